@@ -26,24 +26,26 @@ namespace HardwareConfig.Tests
         [Fact]
         public void ConnectionOfAnAhControllersTableIsInItsDownloadPacket()
         {
-            using (HwConfigToolTests.Start())
-            {
-                AhDescriptionFiles.InstallSet(folder);
-                int cpu = AhDescriptionFiles.Install(folder, "0x00005A75", "AHCPU501-EN", "CPU", AhDescriptionFiles.Backplanes + @"<MachineCode><Module Code=""E008"" /><CPU Code=""5A75"" /></MachineCode>
+            AhDescriptionFiles.InstallSet(folder);
+            int cpu = AhDescriptionFiles.Install(folder, "0x00005A75", "AHCPU501-EN", "CPU", AhDescriptionFiles.Backplanes + @"<MachineCode><Module Code=""E008"" /><CPU Code=""5A75"" /></MachineCode>
 <DataExchange><Item Id=""1"" Name=""COM1"" AreaCode=""D"" Address=""0x7000"" ProtocolType=""Modbus"" Connections=""32"" /></DataExchange>
 <PhysicalPort><Item Id=""1"" Type=""COM"" /></PhysicalPort>
 <DataExchangeMenu><Item Id=""1"" Name=""COM1 Data Exchange"" /></DataExchangeMenu>
 <Mapping><Mode Id=""2""><PhysicalPortDataExchange><Item Id=""1"" PhysicalPortId=""1"" DataExchangeId=""1"" /></PhysicalPortDataExchange><DataExchangeMenuDataExchange><Item Id=""1"" DataExchangeMenuId=""1"" DataExchangeId=""1"" /></DataExchangeMenuDataExchange></Mode></Mapping>");
-                UserProject.SetNameAndDirectory("Plant", Path.Combine(folder, "Plant"));
-                var stationId = UserProject.Station.AddStation(cpu);
-                var station = UserProject.Station.GetStationBases().Single(x => x.Id == stationId);
-                var op = station.GetNodeOperatorAH(station.MasterNodeId);
-                var behavior = op.GetMainModuleBase().FieldBus.HardwareConfiguration.DataExchangeBehavior;
-                Assert.NotNull(behavior.AddModbusDataExchangeInfo(behavior.ModbusDataExchangeList.Single().Id, 1, DeviceType.AS300, DeviceType.AH500));
+            MainFormLoop.AsANewProcess();
+            using (var program = new MainFormLoop())
+            {
+                program.NewProject("Plant", Directory.CreateDirectory(Path.Combine(folder, "Plant")).FullName, cpu);
+                program.Do(() =>
+                {
+                    var station = UserProject.Station.GetStationBases().Single();
+                    var op = station.GetNodeOperatorAH(station.MasterNodeId);
+                    var behavior = op.GetMainModuleBase().FieldBus.HardwareConfiguration.DataExchangeBehavior;
+                    Assert.NotNull(behavior.AddModbusDataExchangeInfo(behavior.ModbusDataExchangeList.Single().Id, 1, DeviceType.AS300, DeviceType.AH500));
 
-                var packet = op.AhPacketHWCONFIGDownload();
-                Assert.Equal(1, packet.CpuSlotInfo.DataExchangeList.Single().DataExchangeItemList.First().StationId);
-                UserProject.Station.RemoveStation(station.Id);
+                    var packet = op.AhPacketHWCONFIGDownload();
+                    Assert.Equal(1, packet.CpuSlotInfo.DataExchangeList.Single().DataExchangeItemList.First().StationId);
+                });
             }
         }
     }

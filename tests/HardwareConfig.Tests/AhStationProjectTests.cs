@@ -14,9 +14,6 @@ namespace HardwareConfig.Tests
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "AhStationProjectTests", Guid.NewGuid().ToString("N"));
 
-        // The description files go under this run's ProgramData, set before the form reads it.
-        public AhStationProjectTests() => System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(AhDescriptionFiles).TypeHandle);
-
         public void Dispose()
         {
             if (Directory.Exists(folder))
@@ -26,34 +23,41 @@ namespace HardwareConfig.Tests
         [Fact]
         public void AhStationWithRacksAndModulesIsSavedAndOpenedBackEqual()
         {
-            using (HwConfigToolTests.Start())
+            var ids = AhDescriptionFiles.InstallSet(folder);
+            MainFormLoop.AsANewProcess();
+            using (var program = new MainFormLoop())
             {
-                var ids = AhDescriptionFiles.InstallSet(folder);
-                UserProject.SetNameAndDirectory("Plant", Path.Combine(folder, "Plant"));
-                var stationId = UserProject.Station.AddStation(ids.Cpu);
-                var station = UserProject.Station.GetStationBases().Single(x => x.Id == stationId);
-                var op = station.GetNodeOperatorAH(station.MasterNodeId);
-                Guid rack = op.AddRack(ids.Rack);
-                Assert.True(op.AddModuleToSlot(rack, 3, ids.Dio, true).Result);
-                Assert.True(op.AddModuleToSlot(op.GetAllRackId().First(), 3, ids.MainOnly, true).Result);
-
+                program.NewProject("Plant", Directory.CreateDirectory(Path.Combine(folder, "Plant")).FullName, ids.Cpu);
+                var station = UserProject.Station.GetStationBases().Single();
                 string[] Modules(SolsaVel.Station.StationBase s) => s.MasterNode.GetAllModuleInfoList().Select(x => x.Modulebase.FieldBus.HardwareConfiguration.ProductInfo.Name).ToArray();
-                var modules = Modules(station);
-                var saved = UserProject.Io.SaveToFile(false, () => { });
-                Assert.True(saved.Result, saved.ErrorMessage);
+                var modules = program.Do(() =>
+                {
+                    var op = station.GetNodeOperatorAH(station.MasterNodeId);
+                    Guid rack = op.AddRack(ids.Rack);
+                    Assert.True(op.AddModuleToSlot(rack, 3, ids.Dio, true).Result);
+                    Assert.True(op.AddModuleToSlot(op.GetAllRackId().First(), 3, ids.MainOnly, true).Result);
+                    return Modules(station);
+                });
                 var file = Path.Combine(folder, "Plant", "Plant" + UserProject.PROJECT_FILE_SUFFIX);
+                program.Click("Save");
+                program.WaitIdle(() => File.Exists(file));
                 var text = File.ReadAllText(file);
 
-                UserProject.Station.ClearAll();
-                var loaded = UserProject.Io.LoadHwc(file, null, out _);
-                Assert.True(loaded.Result, loaded.ErrorMessage);
-
-                var back = UserProject.Station.GetStationBases().Single();
-                Assert.Equal(stationId, back.Id);
-                Assert.Equal(2, back.GetNodeOperatorAH(back.MasterNodeId).GetAllRackId().Count());
-                Assert.Equal(modules, Modules(back));
-                Assert.True(UserProject.Io.SaveToFile(false, () => { }).Result);
+                var back = program.Do(() =>
+                {
+                    UserProject.Station.ClearAll();
+                    var loaded = UserProject.Io.LoadHwc(file, null, out _);
+                    Assert.True(loaded.Result, loaded.ErrorMessage);
+                    return UserProject.Station.GetStationBases().Single();
+                });
+                Assert.Equal(station.Id, back.Id);
+                Assert.Equal(2, program.Do(() => back.GetNodeOperatorAH(back.MasterNodeId).GetAllRackId().Count()));
+                Assert.Equal(modules, program.Do(() => Modules(back)));
+                File.Delete(file);
+                program.Click("Save");
+                program.WaitIdle(() => File.Exists(file));
                 Assert.Equal(text, File.ReadAllText(file));
+                Assert.Empty(program.Errors);
             }
         }
     }

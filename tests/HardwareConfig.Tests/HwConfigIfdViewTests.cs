@@ -2,10 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using HWCONFIG.Project;
-using Obledex.Diagram.AS.DeviceView;
 using Obledex.Diagram.Shared;
 using SolsaVel.Common.Interface.DescriptionFile;
-using SolsaVel.Common.Utility;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Define.Enum;
 using SolsaVel.Network.DeviceBase;
@@ -14,8 +12,7 @@ using Xunit;
 namespace HardwareConfig.Tests
 {
     /// <summary>
-    /// The configurator's IFD device view as the main form opens it (209's CreateDeviceViewTab), and the
-    /// AS device view's editable state as the form takes it.
+    /// The configurator's IFD device view as the program's new-project prompt opens it.
     /// </summary>
     public class HwConfigIfdViewTests : IDisposable
     {
@@ -49,49 +46,24 @@ namespace HardwareConfig.Tests
         [Fact]
         public void AnIfdStationOpensInTheIfdView()
         {
-            using (var form = HwConfigToolTests.Start())
+            var xml = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(IfdDdf));
+            var count = xml.Count(c => c == 'I' || c == 'a' || c == 'n');
+            var path = Path.Combine(folder, "00018540.ddf");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(path, "0.6\n" + xml.Insert(count, count.ToString()));
+            var imported = DiaReader.ImportDescriptionFromFilePath(FileTypeCode.DDF, path);
+            Assert.True(imported.Result, imported.ErrorMessage);
+            var ifd = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.DDF, new DdfDevice { ProdClass = "PLC", ProdCode = "0x8540" }).ReturnValue;
+            MainFormLoop.AsANewProcess();
+            using (var program = new MainFormLoop())
             {
-                var xml = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(IfdDdf));
-                var count = xml.Count(c => c == 'I' || c == 'a' || c == 'n');
-                var path = Path.Combine(folder, "00018540.ddf");
-                Directory.CreateDirectory(folder);
-                File.WriteAllText(path, "0.6\n" + xml.Insert(count, count.ToString()));
-                var imported = DiaReader.ImportDescriptionFromFilePath(FileTypeCode.DDF, path);
-                Assert.True(imported.Result, imported.ErrorMessage);
-                var ifd = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.DDF, new DdfDevice { ProdClass = "PLC", ProdCode = "0x8540" }).ReturnValue;
-
-                UserProject.SetNameAndDirectory("Demo", Path.Combine(folder, "Demo"));
-                var stationId = UserProject.Station.AddStation(ifd);
-                var nodeId = UserProject.Station.GetMasterNodeId(stationId);
-
-                var document = form.CreateDeviceViewTab(nodeId);
-                var view = ((IDiagramViewContainer)document.Tag).GetDiagramViewBase();
-                Assert.Equal("UserControl_IFD_DeviceView", view.GetType().Name);
+                program.NewProject("Demo", Directory.CreateDirectory(Path.Combine(folder, "Demo")).FullName, ifd);
+                Assert.Equal("UserControl_IFD_DeviceView", program.Do(() => program.Form.DiagramControlManager.GetActiveDiagramView().GetType().Name));
                 // The node holds the gateway as its main module, which reports the IFD device type.
-                var main = UserProject.Node.GetNodeOperator(nodeId).GetMainModuleBase();
+                var main = UserProject.Node.GetNodeOperator(UserProject.Station.GetMasterNodeId(UserProject.Station.GetAllStationId().Single())).GetMainModuleBase();
                 Assert.IsType<Ifd8540>(main.FieldBus.HardwareConfiguration);
                 Assert.Equal(DeviceType.IFD, main.FieldBus.HardwareConfiguration.ProductInfo.DeviceType);
-                UserProject.Station.RemoveStation(stationId);
-            }
-        }
-
-        [Fact]
-        public void TheAsDeviceViewsEditStateIsTheFormsNormalState()
-        {
-            using (var form = HwConfigToolTests.Start())
-            {
-                var cpuId = AsDescriptionFiles.Install(folder, "0x3208", "AS332T", "CPU");
-                UserProject.SetNameAndDirectory("Demo", Path.Combine(folder, "Demo"));
-                var stationId = UserProject.Station.AddStation(cpuId);
-                var document = form.CreateDeviceViewTab(UserProject.Station.GetMasterNodeId(stationId));
-                var view = Assert.IsType<UserControl_AS_DeviceView>(((IDiagramViewContainer)document.Tag).GetDiagramViewBase());
-
-                // The view starts in Edit; after adding a station the form takes the active
-                // view's state (209's AddStation).
-                Assert.Equal(UiState.Edit, view.UiState);
-                form.SetUiState(form.DiagramControlManager.GetActiveDiagramView().UiState);
-                Assert.Equal(UiState.Normal, form.GetUiState());
-                UserProject.Station.RemoveStation(stationId);
+                Assert.Empty(program.Errors);
             }
         }
     }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using HWCONFIG;
 using HWCONFIG.Project;
 using Obledex.Diagram.EIP.NetworkView;
 using Obledex.Diagram.Shared;
@@ -37,30 +36,28 @@ namespace HardwareConfig.Tests
         [Fact]
         public void OpensTheEtherNetIpNetworkViewAndAddsAnAdapterNode()
         {
-            using (var form = HwConfigToolTests.Start())
+            var xml = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(EipProjectTreeTests.CpuDdf));
+            var count = xml.Count(c => c == 'I' || c == 'a' || c == 'n');
+            Import(FileTypeCode.DDF, "00013E71.ddf", "0.6\n" + xml.Insert(count, count.ToString()));
+            int cpu = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.DDF, new DdfDevice { ProdClass = "PLC", ProdCode = "0x3E71" }).ReturnValue;
+            var general = EipProjectTreeTests.AdapterEds.Replace("ProdType = 12;", "ProdType = 0;").Replace("ProdCode = 5;", "ProdCode = 1;").Replace("MinRev = 2;", "MinRev = 1;");
+            Import(FileTypeCode.EDS, "general.eds", general);
+            Import(FileTypeCode.EDS, "adapter.eds", EipProjectTreeTests.AdapterEds);
+            int adapter = DiaReader.GetDiaDeviceIdByEipIdentity(799, 12, 5, 1, 2).ReturnValue;
+            MainFormLoop.AsANewProcess();
+            using (var program = new MainFormLoop())
             {
-
-                var xml = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(EipProjectTreeTests.CpuDdf));
-                var count = xml.Count(c => c == 'I' || c == 'a' || c == 'n');
-                Import(FileTypeCode.DDF, "00013E71.ddf", "0.6\n" + xml.Insert(count, count.ToString()));
-                int cpu = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.DDF, new DdfDevice { ProdClass = "PLC", ProdCode = "0x3E71" }).ReturnValue;
-                var general = EipProjectTreeTests.AdapterEds.Replace("ProdType = 12;", "ProdType = 0;").Replace("ProdCode = 5;", "ProdCode = 1;").Replace("MinRev = 2;", "MinRev = 1;");
-                Import(FileTypeCode.EDS, "general.eds", general);
-                Import(FileTypeCode.EDS, "adapter.eds", EipProjectTreeTests.AdapterEds);
-                int adapter = DiaReader.GetDiaDeviceIdByEipIdentity(799, 12, 5, 1, 2).ReturnValue;
-
-                UserProject.SetNameAndDirectory("Demo", Path.Combine(folder, "Demo"));
-                var stationId = UserProject.Station.AddStation(cpu);
-                var station = UserProject.Station.GetStationBases().Single(x => x.Id == stationId);
-                var network = Assert.IsType<EipNetwork>(station.AddNetwork(new BuildingBlock { NodeId = station.MasterNodeId }, ProtocolType.EtherNetIp));
-
-                var document = form.CreateNetworkViewTab(network);
-                var container = Assert.IsType<UserControl_EIP_NetworkViewContainer>(document.Tag);
-                Assert.Same(container.GetDiagramViewBase(), form.DiagramControlManager.GetActiveDiagramView());
-
-                var node = network.AddNode(adapter);
-                Assert.Contains(node, network.AdapterNodes);
-                UserProject.Station.RemoveStation(stationId);
+                program.NewProject("Demo", Directory.CreateDirectory(Path.Combine(folder, "Demo")).FullName, cpu);
+                program.Do(() =>
+                {
+                    var station = UserProject.Station.GetStationBases().Single();
+                    var network = Assert.IsType<EipNetwork>(station.AddNetwork(new BuildingBlock { NodeId = station.MasterNodeId }, ProtocolType.EtherNetIp));
+                    var container = Assert.IsType<UserControl_EIP_NetworkViewContainer>(program.Form.CreateNetworkViewTab(network).Tag);
+                    Assert.Same(container.GetDiagramViewBase(), program.Form.DiagramControlManager.GetActiveDiagramView());
+                    Assert.Contains(network.AddNode(adapter), network.AdapterNodes);
+                });
+                program.WaitIdle();
+                Assert.Empty(program.Errors);
             }
         }
     }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using HWCONFIG.Project;
 using HWCONFIG.View.ToolBar.PurchasingList;
 using Obledex.Diagram.Shared;
@@ -26,25 +25,26 @@ namespace HardwareConfig.Tests
         [Fact]
         public void ListsTheControllerAndModulesOfTheStation()
         {
-            using (var form = HwConfigToolTests.Start())
+            var ids = AhDescriptionFiles.InstallSet(folder);
+            MainFormLoop.AsANewProcess();
+            using (var program = new MainFormLoop())
             {
-                var ids = AhDescriptionFiles.InstallSet(folder);
-                UserProject.SetNameAndDirectory("Demo", Path.Combine(folder, "Demo"));
-                var stationId = UserProject.Station.AddStation(ids.Cpu);
-                var nodeId = UserProject.Station.GetStationBases().Single(x => x.Id == stationId).MasterNodeId;
-                var op = UserProject.Node.GetNodeOperator(nodeId).NodeInfoShell.GetNodeOperatorAH();
-                Assert.True(op.AddModuleToSlot(op.GetAllRackId().First(), 3, ids.Dio, true).Result);
-
-                using (var list = new Form_PurchasingList(nodeId))
+                program.NewProject("Demo", Directory.CreateDirectory(Path.Combine(folder, "Demo")).FullName, ids.Cpu);
+                program.Do(() =>
                 {
-                    var focus = typeof(Form_PurchasingList).GetField("_focusButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
-                    var actions = (System.Collections.IDictionary)typeof(Form_PurchasingList).GetField("_actionDictionary", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
-                    var names = ((Form_PurchasingList.ViewController)actions[focus]).ProductViewModelList.Select(x => x.Name).ToList();
-                    Assert.Contains("AHCPU500-EN", names);
-                    Assert.Contains("AH16DI-T", names);
-                }
+                    var op = UserProject.Node.GetNodeOperator(UserProject.Station.GetMasterNodeId(UserProject.Station.GetAllStationId().Single())).NodeInfoShell.GetNodeOperatorAH();
+                    Assert.True(op.AddModuleToSlot(op.GetAllRackId().First(), 3, ids.Dio, true).Result);
+                });
 
-                UserProject.Station.RemoveStation(stationId);
+                program.Click("Purchasing List");
+                var list = program.WaitFor(x => x is Form_PurchasingList);
+                var names = program.Do(() => ((System.Collections.IEnumerable)MainFormLoop.Descendants(list).OfType<DevExpress.XtraTreeList.TreeList>().Single(x => x.Name == "treeListProduct").DataSource)
+                    .Cast<Form_PurchasingList.VM_PurchasingList>().Select(x => x.Name).ToList());
+                Assert.Contains("AHCPU500-EN", names);
+                Assert.Contains("AH16DI-T", names);
+                program.Do(list.Close);
+                program.WaitIdle();
+                Assert.Empty(program.Errors);
             }
         }
     }

@@ -2,13 +2,11 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using HWCONFIG;
 using HWCONFIG.Project;
 using HWCONFIG.View.MainUI;
 using SolsaVel.Common.Interface.Plugin;
-using AppStartupMethod = SolsaVel.Define.Enum.AppStartupMethod;
 using Xunit;
 
 namespace HardwareConfig.Tests
@@ -40,21 +38,6 @@ namespace HardwareConfig.Tests
             Environment.CurrentDirectory = cwd;
             if (Directory.Exists(folder))
                 Directory.Delete(folder, true);
-        }
-
-        /// <summary>The main form as Show loads it (Show itself blocks under Xvfb).</summary>
-        internal static Form_Main Start()
-        {
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("ProgramData")))
-                Environment.SetEnvironmentVariable("ProgramData", Path.Combine(Path.GetTempPath(), "HardwareConfigTests", Guid.NewGuid().ToString("N"), "ProgramData"));
-            var form = new Form_Main(AppStartupMethod.NO_PROJECT_LOADED);
-            form.Disposed += (s, e) => form.DiagramControlManager?.Dispose(); // as the process's end drops it: it follows the program's one station list
-            // No project is open at this start (an earlier test may have left one in the program's state).
-            UserProject.Station.ClearAll();
-            UserProject.ResetNameAndDirectory();
-            _ = form.Handle;
-            typeof(Form_Main).GetMethod("MainForm_Load", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, EventArgs.Empty });
-            return form;
         }
 
         /// <summary>The program started with no project open, its start's new-project prompt closed unanswered.</summary>

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Obledex.Diagram.Shared.Forms.ActionDialog;
 using HWCONFIG;
@@ -30,35 +29,26 @@ namespace HardwareConfig.Tests
         [Fact]
         public void TheAsDeviceViewStillEditsModulesAfterTheFormsStateChange()
         {
-            using (var form = HwConfigToolTests.Start())
+            AsDescriptionFiles.Install(folder, "0x00003285", "AS16AP11R", "DIO", @"<MachineCode><Module Code=""3285"" /></MachineCode>");
+            int cpu = HwConfigProgramTests.Installed(folder);
+            using (var program = new MainFormLoop())
             {
-                var cpuId = AsDescriptionFiles.Install(folder, "0x3208", "AS332T", "CPU");
-                var moduleId = AsDescriptionFiles.Install(folder, "0x3282", "AS16AM10N", "DI");
+                program.NewProject("Demo", Directory.CreateDirectory(Path.Combine(folder, "Demo")).FullName, cpu);
+                var view = program.Do(() => Assert.IsType<UserControl_AS_DeviceView>(program.Form.DiagramControlManager.GetActiveDiagramView()));
+                // The view starts in Edit; after adding the station the form takes the active view's state (209's AddStation), its Normal.
+                Assert.Equal(UiState.Normal, program.Do(program.Form.GetUiState));
+                Assert.Equal(UiState.Edit, program.Do(() => view.UiState));
 
-                UserProject.SetNameAndDirectory("Demo", Path.Combine(folder, "Demo"));
-                var stationId = UserProject.Station.AddStation(cpuId);
-                var document = form.CreateDeviceViewTab(UserProject.Station.GetMasterNodeId(stationId));
-                var view = Assert.IsType<UserControl_AS_DeviceView>(((IDiagramViewContainer)document.Tag).GetDiagramViewBase());
-
-                // A loaded project with no active view (209's LoadProject) is the form's Normal, which
-                // the form passes to every view.
-                form.SetUiState(UiState.OpenDevice);
-                Assert.Equal(UiState.Normal, form.GetUiState());
-                Assert.Equal(UiState.Edit, view.UiState);
-
-                // The view's own module actions check its edit state: a module put on the controller's
-                // rack (the diagram that offers drop spots is drawn only on a shown form) is deleted
-                // through the view.
-                var node = UserProject.Node.GetNodeOperator(UserProject.Station.GetMasterNodeId(stationId));
-                var rackId = node.GetRackIdByRackIndex(0);
-                var added = Operator.GetNodeOperatorAS(node.NodeInfoShell).AddModuleToTail(rackId, moduleId, false);
-                Assert.True(added.Result, added.ErrorMessage);
-                // The removal confirmation is skipped as the form's batch adds skip their dialogs.
-                SolsaVel.Common.CustomUI.MyRestrictMessageBox.IsSkipDialogAsk = true;
-                try { Assert.True(view.DeleteModule(rackId, added.ReturnValue)); }
-                finally { SolsaVel.Common.CustomUI.MyRestrictMessageBox.IsSkipDialogAsk = false; }
-                Assert.Null(node.GetModuleBase(rackId, added.ReturnValue));
-                UserProject.Station.RemoveStation(stationId);
+                // The view's own module actions check its edit state: a module added from the product list is deleted through the ribbon.
+                program.AddFromProductList("AS16AP11R");
+                var rack = program.Do(() => ((SolsaVel.Network.Structure.NodeInfoBase)UserProject.Node.GetNodeOperator(view.MasterBuildingBlock.NodeId).NodeInfoShell).GetRackInfoList().First());
+                var added = program.Do(() => rack.GetModuleBaseList().Last());
+                program.Select<Obledex.Diagram.AS.DeviceView.DiagramContainer_Module_As>(x => x.GetModuleBase() == added);
+                program.Click("Delete");
+                var question = program.WaitFor(x => x.Text == "Confirm");
+                program.Do(() => question.DialogResult = DialogResult.Yes);
+                program.WaitIdle(() => rack.GetModuleBaseList().Count() == 1);
+                Assert.Empty(program.Errors);
             }
         }
 

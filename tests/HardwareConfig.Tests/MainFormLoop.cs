@@ -65,7 +65,7 @@ namespace HardwareConfig.Tests
             .Select(link => link.Item).First(item => item.Caption == caption);
 
         /// <summary>Answers the new-project prompt that the program's start brings up: a project of the controller in that
-        /// folder; it comes back once the controller's device view shows.</summary>
+        /// folder; it comes back once the controller's device view is the active one.</summary>
         public void NewProject(string name, string directory, int cpu)
         {
             var prompt = (Form_NewProject)WaitFor(x => x is Form_NewProject);
@@ -77,7 +77,7 @@ namespace HardwareConfig.Tests
                 list.SelectedItem = list.Items.Cast<ICpuProductInfo>().Single(x => x.DeviceId == cpu);
                 ((Button)select.AcceptButton).PerformClick();
             });
-            WaitIdle(() => Descendants(Form).OfType<UserControl_ProductList>().Any());
+            WaitIdle(() => Form.DiagramControlManager.GetActiveDiagramView() != null);
         }
 
         /// <summary>Waits for a shown window other than the main form that matches.</summary>

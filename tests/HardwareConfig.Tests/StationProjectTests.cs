@@ -149,42 +149,47 @@ namespace HardwareConfig.Tests
         [Fact]
         public void StationWithModulesAndBothNetworksIsSavedAndLoadedBackEqual()
         {
-            using (HwConfigToolTests.Start())
+            int cpu = InstallCpu(folder, CpuDdf);
+            int module = AsDescriptionFiles.Install(folder, "0x00003281", "AS16AM10N", "DI", @"<MachineCode><Module Code=""3281"" /></MachineCode>");
+            int adapter = InstallAdapter();
+            int slave = InstallSlave();
+            MainFormLoop.AsANewProcess();
+            using (var program = new MainFormLoop())
             {
-                int cpu = InstallCpu(folder, CpuDdf);
-                int module = AsDescriptionFiles.Install(folder, "0x00003281", "AS16AM10N", "DI", @"<MachineCode><Module Code=""3281"" /></MachineCode>");
-                int adapter = InstallAdapter();
-                int slave = InstallSlave();
-                UserProject.SetNameAndDirectory("Plant", Path.Combine(folder, "Plant"));
-
-                var stationId = UserProject.Station.AddStation(cpu);
-                var station = UserProject.Station.GetStationBases().Single(x => x.Id == stationId);
-                var op = station.GetNodeOperatorAS(station.MasterNodeId);
-                var added = op.AddModuleToTail(op.GetAllRackId().First(), module, false);
-                Assert.True(added.Result, added.ErrorMessage);
-                var block = station.GetBuildingBlockByModuleBase(station.MasterNode.GetMainModuleBase());
-                var eip = Assert.IsType<EipNetwork>(UserProject.Station.AddNetwork(stationId, block, ProtocolType.EtherNetIp));
-                eip.AddNode(adapter);
-                eip.AddNode(adapter);
-                var ecat = Assert.IsAssignableFrom<EcatNetwork>(UserProject.Station.AddNetwork(stationId, block, ProtocolType.EtherCAT));
-                TwoSlaves(ecat, slave);
-
-                var saved = UserProject.Io.SaveToFile(false, () => { });
-                Assert.True(saved.Result, saved.ErrorMessage);
+                program.NewProject("Plant", Directory.CreateDirectory(Path.Combine(folder, "Plant")).FullName, cpu);
+                var station = UserProject.Station.GetStationBases().Single();
+                program.Do(() =>
+                {
+                    var op = station.GetNodeOperatorAS(station.MasterNodeId);
+                    var added = op.AddModuleToTail(op.GetAllRackId().First(), module, false);
+                    Assert.True(added.Result, added.ErrorMessage);
+                    var block = station.GetBuildingBlockByModuleBase(station.MasterNode.GetMainModuleBase());
+                    var eip = Assert.IsType<EipNetwork>(UserProject.Station.AddNetwork(station.Id, block, ProtocolType.EtherNetIp));
+                    eip.AddNode(adapter);
+                    eip.AddNode(adapter);
+                    TwoSlaves(Assert.IsAssignableFrom<EcatNetwork>(UserProject.Station.AddNetwork(station.Id, block, ProtocolType.EtherCAT)), slave);
+                });
                 var file = Path.Combine(folder, "Plant", "Plant" + UserProject.PROJECT_FILE_SUFFIX);
+                program.Click("Save");
+                program.WaitIdle(() => File.Exists(file));
                 var text = File.ReadAllText(file);
 
-                UserProject.Station.ClearAll();
-                var loaded = UserProject.Io.LoadHwc(file, null, out _);
-                Assert.True(loaded.Result, loaded.ErrorMessage);
-
-                var back = UserProject.Station.GetStationBases().Single();
-                Assert.Equal(stationId, back.Id);
+                var back = program.Do(() =>
+                {
+                    UserProject.Station.ClearAll();
+                    var loaded = UserProject.Io.LoadHwc(file, null, out _);
+                    Assert.True(loaded.Result, loaded.ErrorMessage);
+                    return UserProject.Station.GetStationBases().Single();
+                });
+                Assert.Equal(station.Id, back.Id);
                 Assert.Equal(new[] { "AS332T", "AS16AM10N" }, back.MasterNode.GetAllModuleInfoList().Select(x => x.Modulebase.FieldBus.HardwareConfiguration.ProductInfo.Name));
                 Assert.Equal(3, back.Networks.OfType<EipNetwork>().Single().Nodes.Count());
                 Assert.Equal(3, back.Networks.OfType<EcatNetwork>().Single().Nodes.Count());
-                Assert.True(UserProject.Io.SaveToFile(false, () => { }).Result);
+                File.Delete(file);
+                program.Click("Save");
+                program.WaitIdle(() => File.Exists(file));
                 Assert.Equal(text, File.ReadAllText(file));
+                Assert.Empty(program.Errors);
             }
         }
     }
