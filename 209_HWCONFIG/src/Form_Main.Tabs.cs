@@ -40,6 +40,9 @@ namespace HWCONFIG
             view.Notify_SetUiState += SetUiState;
             view.Notify_OpenActionDialog += DiagramView_OpenActionDialog;
             view.Notify_OpenCommunicationSetting += DiagramView_OpenCommunicationSetting;
+            // A device view's menu opens a network of its focused module (the AS view names EtherNet/IP by its telegram-level member).
+            if (view is Obledex.Diagram.Base.DeviceView.DeviceViewBase deviceView)
+                deviceView.Notify_OpenNetworkView += (block, protocol) => Uc_Notify_OpenNetworkView(block, protocol == SolsaVel.Define.Enum.ProtocolType.Ethernet_IP_Telegram_Level ? SolsaVel.Define.Enum.ProtocolType.EtherNetIp : protocol);
 
             documentManager.View.Controller.Activate(document);
             return document;

@@ -43,7 +43,6 @@ namespace HardwareConfig.Tests
                     Assert.False(refused.Result);
                     Assert.Contains("main group", refused.ErrorMessage);
                     Assert.True(op.AddModuleToSlot(op.GetAllRackId().First(), 3, ids.MainOnly, true).Result);
-                    view.Redraw(false);
                     return (expansion, dio.ReturnValue);
                 });
 

@@ -14,8 +14,8 @@ using EipNetwork = SolsaVel.Network.EtherNetIP.Network;
 namespace HardwareConfig.Tests
 {
     /// <summary>
-    /// The configurator's network views as the main form opens them (209's CreateNetworkViewTab):
-    /// an EtherNet/IP network of an AS station opens in its view and takes an adapter node.
+    /// The configurator's network views as the device view's menu opens them: an EtherNet/IP network of
+    /// an AS station opens in its view and takes an adapter node.
     /// </summary>
     public class HwConfigNetworkViewTests : IDisposable
     {
@@ -48,12 +48,13 @@ namespace HardwareConfig.Tests
             using (var program = new MainFormLoop())
             {
                 program.NewProject("Demo", Directory.CreateDirectory(Path.Combine(folder, "Demo")).FullName, cpu);
+                // The device view's EtherNet/IP item on its focused controller, as the user picks it from the view's menu.
+                var item = program.Do(() => MainFormLoop.MenuItem((System.Windows.Forms.Control)program.Form.DiagramControlManager.GetActiveDiagramView(), "barButtonItem_Eip"));
+                program.Form.BeginInvoke(new Action(item.PerformClick));
+                program.WaitIdle(() => program.Form.DiagramControlManager.GetActiveDiagramView() is UserControl_EIP_NetworkView);
                 program.Do(() =>
                 {
-                    var station = UserProject.Station.GetStationBases().Single();
-                    var network = Assert.IsType<EipNetwork>(station.AddNetwork(new BuildingBlock { NodeId = station.MasterNodeId }, ProtocolType.EtherNetIp));
-                    var container = Assert.IsType<UserControl_EIP_NetworkViewContainer>(program.Form.CreateNetworkViewTab(network).Tag);
-                    Assert.Same(container.GetDiagramViewBase(), program.Form.DiagramControlManager.GetActiveDiagramView());
+                    var network = UserProject.Station.GetStationBases().Single().Networks.OfType<EipNetwork>().Single();
                     Assert.Contains(network.AddNode(adapter), network.AdapterNodes);
                 });
                 program.WaitIdle();
