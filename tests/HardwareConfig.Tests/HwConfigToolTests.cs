@@ -158,10 +158,6 @@ namespace HardwareConfig.Tests
             }
         }
 
-        /// <summary>The diagram's items and the items inside its containers.</summary>
-        private static System.Collections.Generic.IEnumerable<DevExpress.XtraDiagram.DiagramItem> Items(System.Collections.Generic.IEnumerable<DevExpress.XtraDiagram.DiagramItem> items) =>
-            items.SelectMany(x => new[] { x }.Concat(x is DevExpress.XtraDiagram.DiagramContainer container ? Items(container.Items) : new DevExpress.XtraDiagram.DiagramItem[0]));
-
         /// <summary>Clicks an item of the active device view's bar of tools for the focused module and waits for the window of that type it opens;
         /// closes it and what it brings up over it (the firmware update's error at reaching no controller at the new project's unset address), topmost first.</summary>
         private static void OpensFromTheDeviceView(MainFormLoop program, string item, string window)
@@ -185,13 +181,7 @@ namespace HardwareConfig.Tests
             {
                 program.NewProject("Line1", root, cpu);
                 program.AddFromProductList("AS02LC-A");
-                program.Do(() =>
-                {
-                    var view = (Control)program.Form.DiagramControlManager.GetActiveDiagramView();
-                    var diagram = MainFormLoop.Descendants(view).OfType<DevExpress.XtraDiagram.DiagramControl>().First();
-                    diagram.SelectItem(Items(diagram.Items).OfType<Obledex.Diagram.AS.DeviceView.DiagramContainer_Module_As>()
-                        .Single(x => x.GetModuleBase().FieldBus.HardwareConfiguration.DdfInfo.Product.ProductInformation.ProdType == "AS02LC-A"));
-                });
+                program.Select<Obledex.Diagram.AS.DeviceView.DiagramContainer_Module_As>(x => x.GetModuleBase().FieldBus.HardwareConfiguration.DdfInfo.Product.ProductInformation.ProdType == "AS02LC-A");
                 OpensFromTheDeviceView(program, "LC Wizard", "SolsaVel.Tools.LCWizard.View.MainUI.MainForm");
                 Assert.Empty(program.Errors);
             }
