@@ -14,11 +14,13 @@ namespace SolsaVel.Define.Enum
         UploadFromModuleBase,
         // Members that the AS device view (006) names.
         AnyWay,
-        // Members that the AH device view (005) names.
-        DevScan,
-        ExecuteUploadDdf,
+        // Members that the EtherNet/IP network view (011) names.
         UploadFromPlc,
         RestoreToPlc,
         AdapterScan,
+        // Actions that the AH device view raises under one name and its action dialog's tab factory takes under another:
+        // the scan (raised as Scan) and the upload (raised as ExecuteUploadDdf).
+        DevScan = Scan,
+        ExecuteUploadDdf = Upload,
     }
 }

@@ -92,7 +92,9 @@ namespace Obledex.Diagram.Shared.Forms.ActionDialog
         {
             _viewController = new ViewController(barAction, nodeId, networkId, protocolType, taskTab, delegates);
 
-            Text = barAction.ToString();
+            // The action's first name: an action that the views and the tab factories name apart has two.
+            string caption = typeof(CommunicationAction).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).First(x => barAction.Equals(x.GetValue(null))).Name;
+            Text = caption;
             Width = 800;
             Height = 600;
             StartPosition = FormStartPosition.CenterParent;
@@ -134,7 +136,7 @@ namespace Obledex.Diagram.Shared.Forms.ActionDialog
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
             _buttonClose = new SimpleButton { Text = SolsaVel.Language.Common.Close, DialogResult = DialogResult.Cancel };
             _buttonClose.Click += (s, e) => Close();
-            _buttonRun = new SimpleButton { Text = barAction.ToString() };
+            _buttonRun = new SimpleButton { Text = caption };
             _buttonRun.Click += ButtonRun_Click;
             buttons.Controls.Add(_buttonClose);
             buttons.Controls.Add(_buttonRun);
