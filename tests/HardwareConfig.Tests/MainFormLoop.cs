@@ -52,11 +52,12 @@ namespace HardwareConfig.Tests
 
         public void Do(Action action) => Form.Invoke(action);
 
-        /// <summary>Clicks a ribbon item by its caption; posted, as the click may open a modal window.</summary>
+        /// <summary>Clicks a ribbon item by its caption; posted, as the click may open a modal window (what it throws is
+        /// kept in Errors: Mono keeps it for an EndInvoke of the post, which none calls).</summary>
         public void Click(string caption)
         {
             var item = Do(() => Item(caption));
-            Form.BeginInvoke(new Action(item.PerformClick));
+            Form.BeginInvoke(new Action(() => { try { item.PerformClick(); } catch (Exception e) { Errors.Add(e); } }));
         }
 
         /// <summary>The item of a ribbon page's group that shows this caption.</summary>

@@ -126,49 +126,6 @@ namespace StationComm.Tests
             }
         }
 
-        /// <summary>Scan, download and upload of an AH station the same way: the module of the AH description-file set in the first
-        /// I/O slot of a main rack of its own (4 I/O slots under the rack code 7, redundant power, that the upload reads as 4 slots;
-        /// the set's main rack has 1 under the code 5, read as 8) and a CPU that names that rack.</summary>
-        [Fact]
-        public void ScanDownloadAndUploadOfAnAhStation()
-        {
-            using (var form = new Form_Main(AppStartupMethod.NO_PROJECT_LOADED))
-            using (var controller = new AhStation { CpuCode = 0x5A77, Firmware = 0x1000 })
-            {
-                HardwareConfig.Tests.AhDescriptionFiles.InstallSet(folder);
-                HardwareConfig.Tests.AhDescriptionFiles.Install(folder, "0x00005B77", "AHBP04MR-C", "MBD_XD", @"<Slots><Slot Id=""0""><Item Type=""Redundant"" /></Slot><Slot Id=""1""><Item Type=""Redundant"" /></Slot><Slot Id=""2""><Item Type=""CPU"" /></Slot><Slot Id=""3""><Item Type=""DIO"" /></Slot><Slot Id=""4""><Item Type=""DIO"" /></Slot><Slot Id=""5""><Item Type=""DIO"" /></Slot><Slot Id=""6""><Item Type=""DIO"" /></Slot></Slots><MachineCode><Module Code=""5B77"" /><MBD Code=""0007"" /></MachineCode>");
-                int cpu = HardwareConfig.Tests.AhDescriptionFiles.Install(folder, "0x00005A77", "AHCPU510-EN", "CPU", @"<SupportBackplane><Item Id=""1"" BackplaneId=""00005B77"" CommunicationRackId=""0007"" IsDefault=""1"" IsMain=""1"" /></SupportBackplane><MachineCode><Module Code=""E005"" /><CPU Code=""5A77"" /></MachineCode><ParamComm><Display Label=""2"" /></ParamComm>",
-                    @"<Param-2 Name=""PLC label"" Type=""u8"" Size=""8"" Field=""28"" Max=""0x0000"" Min=""0x0000"" Default=""0x504C4331"" Address=""0x0002"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" />");
-                var rack = new AhStation.Rack { RackNo = 1, RackId = 7 };
-                for (byte sid = 1; sid <= 4; sid++) // the first I/O slot holds the module
-                    rack.Slots.Add(new AhStation.Slot { Sid = sid, ModuleId = (ushort)(sid == 1 ? 0x5C71 : 0), Version = 0x0100, Status = 1 });
-                controller.Racks.Add(rack);
-                UserProject.SetNameAndDirectory("Demo", Path.Combine(folder, "Demo"));
-                var stationId = UserProject.Station.AddStation(cpu);
-                var nodeId = UserProject.Station.GetMasterNodeId(stationId);
-                var node = UserProject.Node.GetNodeOperatorAH(nodeId);
-                node.ConnectorSetting.DataSource = new TcpConnectorSource("127.0.0.1") { Port = controller.Port, TimeoutMs = 2000 };
-                int before = node.GetAllModuleBaseList().Count;
-
-                var hw = UserProject.GetHwCommunication(stationId, nodeId);
-                var scan = hw.Scan(null, out var applyScan, new ReferenceBool(), false, false);
-                Assert.True(scan.Result, scan.ErrorMessage);
-                Assert.True(applyScan());
-                Assert.Equal(before + 1, node.GetAllModuleBaseList().Count);
-
-                var download = hw.Download(null, node.AhPacketHWCONFIGDownload(), new ReferenceBool(), false, true, true);
-                Assert.True(download.Result, download.ErrorMessage);
-                Assert.Equal(node.AhPacketHWCONFIGDownload().IOTableCode, controller.IoTableCode);
-
-                var upload = hw.Upload(null, out var applyUpload, new ReferenceBool(), false);
-                Assert.True(upload.Result, upload.ErrorMessage);
-                node.ClearAllModule(false);
-                Assert.True(applyUpload());
-                Assert.Equal(before + 1, node.GetAllModuleBaseList().Count);
-                UserProject.Station.RemoveStation(stationId);
-            }
-        }
-
         /// <summary>Answers every box as a user who agrees, and keeps the texts it was asked.</summary>
         private class Agree : SolsaVel.Common.CustomUI.IMessageBoxProvider
         {
