@@ -31,6 +31,11 @@ namespace HardwareConfig.Tests
                 Form = new Form_Main(Program.ReadStartupType(new string[0]));
                 Form.Shown += (s, e) => _shown.Set();
                 Form.Disposed += (s, e) => Form.DiagramControlManager?.Dispose(); // as the process's end drops it: it follows the program's one station list
+                Form.Disposed += (s, e) => // and the form's hold on the connectors' packet notices (Mono invokes a closed form from another thread, which throws)
+                {
+                    SolsaVel.Common.Communication.Connector.COMMGR.PacketChangeNotify -= Form.PacketChangeNotify;
+                    SolsaVel.Common.Communication.Connector.ModbusMaster.PacketChangeNotify -= Form.PacketChangeNotify;
+                };
                 Application.Run(Form);
             });
             _thread.SetApartmentState(ApartmentState.STA);
@@ -150,12 +155,15 @@ namespace HardwareConfig.Tests
             }
         }
 
-        /// <summary>The description files the test installed saved, and no project open, as a new process of the program finds them.</summary>
+        /// <summary>The description files the test installed saved, no project open and no main form told of the connectors' packets, as a
+        /// new process of the program finds them.</summary>
         public static void AsANewProcess()
         {
             SolsaVel.DescriptionFile.Manager.DiaReader.SaveDb(); // as the file manager leaves it for the program's start
             HWCONFIG.Project.UserProject.Station.ClearAll(); // an earlier test may have left a project open
             HWCONFIG.Project.UserProject.ResetNameAndDirectory();
+            foreach (var connector in new[] { typeof(SolsaVel.Common.Communication.Connector.COMMGR), typeof(SolsaVel.Common.Communication.Connector.ModbusMaster) })
+                connector.GetField("PacketChangeNotify", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null); // an earlier test's main form may hold them
         }
     }
 }

@@ -44,17 +44,22 @@ namespace Obledex.Diagram.Shared.Forms.ActionDialog
             Controls.Add(_labelItem);
         }
 
-        protected override async void OnShown(EventArgs e)
+        protected override void OnShown(EventArgs e)
         {
             base.OnShown(e);
-            await Task.Run(() => RunAll());
-            _finished = true;
-            if (_autoClose)
+            // The end comes back to the window's own thread by the window (Mono's synchronization context, through which an
+            // await comes back, posts to the thread that made the process's first control).
+            Task.Run(() => RunAll()).ContinueWith(run => BeginInvoke(new Action(() =>
             {
-                Close();
-                return;
-            }
-            _buttonCancel.Text = SolsaVel.Language.Common.Close;
+                run.GetAwaiter().GetResult();
+                _finished = true;
+                if (_autoClose)
+                {
+                    Close();
+                    return;
+                }
+                _buttonCancel.Text = SolsaVel.Language.Common.Close;
+            })));
         }
 
         /// <summary>
