@@ -14,12 +14,11 @@ namespace SolsaVel.Define.Enum
         UploadFromModuleBase,
         // Members that the AS device view (006) names.
         AnyWay,
-        // Members that the EtherNet/IP network view (011) names.
-        UploadFromPlc,
-        RestoreToPlc,
-        AdapterScan,
-        // Actions that the AH device view raises under one name and its action dialog's tab factory takes under another:
-        // the scan (raised as Scan) and the upload (raised as ExecuteUploadDdf).
+        // Actions that a view raises under one name and its action dialog's tab factory takes under another: the
+        // EtherNet/IP network view's (011) upload, download and scan, and the AH device view's scan and upload.
+        UploadFromPlc = Upload,
+        RestoreToPlc = Download,
+        AdapterScan = Scan,
         DevScan = Scan,
         ExecuteUploadDdf = Upload,
     }
