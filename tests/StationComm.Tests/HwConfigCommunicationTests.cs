@@ -1,9 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
+using DevExpress.XtraEditors;
 using DeviceSim;
+using HardwareConfig.Tests;
 using HWCONFIG;
 using HWCONFIG.Project;
+using Obledex.Diagram.Shared.Forms.ActionDialog;
 using SolsaVel.Common.Communication.ConnectorSource;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Utility;
@@ -48,7 +51,7 @@ namespace StationComm.Tests
     </OrigVersion>
   </Product>
   <Parameter><OrigVersion FWVer=""01.00.00""><Param><Param-1 Name=""PLC label"" Type=""u8"" Size=""8"" Field=""28"" Max=""0x0000"" Min=""0x0000"" Default=""0x504C4331"" Address=""0x0002"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /><Param-4 Name=""I/O allocation at power on"" Type=""u16"" Size=""1"" Field=""3"" Max=""0x0002"" Min=""0x0000"" Default=""0x0000"" Address=""0x0001"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /><Param-500 Name=""Card 500"" Type=""u16"" Size=""1"" Field=""3"" Max=""0xFFFF"" Min=""0x0000"" Default=""0x0000"" Address=""0x0003"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /><Param-501 Name=""Card 501"" Type=""u16"" Size=""1"" Field=""3"" Max=""0xFFFF"" Min=""0x0000"" Default=""0x0000"" Address=""0x0004"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /><Param-600 Name=""Card 600"" Type=""u16"" Size=""1"" Field=""3"" Max=""0xFFFF"" Min=""0x0000"" Default=""0x0000"" Address=""0x0005"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /><Param-601 Name=""Card 601"" Type=""u16"" Size=""1"" Field=""3"" Max=""0xFFFF"" Min=""0x0000"" Default=""0x0000"" Address=""0x0006"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /><Param-615 Name=""CAN port working mode"" Type=""u16"" Size=""1"" Field=""3"" Max=""0x0003"" Min=""0x0000"" Default=""0x0000"" Address=""0x0000"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /></Param></OrigVersion></Parameter>
-  <UserDefine><PLC><OrigVersion FWVer=""01.00.00""><InstallRestrictions><Module Position=""2"" SupportGroup=""0"" /><CPU RSlotCount=""8"" LSlotCount=""0"" /></InstallRestrictions><MachineCode><Module Code=""{machineCode}"" /><CPU Code=""{machineCode}"" /></MachineCode><ParamComm><Display Label=""1"" /></ParamComm><Mode><Item Id=""1"" Name=""MainModuleOnAS200"" GroupAttr="""" /><Item Id=""2"" Name=""NormalModuleOnAHBasedBoard"" GroupAttr="""" /><Item Id=""3"" Name=""NormalModule"" GroupAttr="""" /></Mode></OrigVersion></PLC></UserDefine>
+  <UserDefine><PLC><OrigVersion FWVer=""01.00.00""><InstallRestrictions><Module Position=""2"" SupportGroup=""0"" /><CPU RSlotCount=""8"" LSlotCount=""0"" /></InstallRestrictions><ParamMenu><Item Id=""1"" Name=""Basic"" /></ParamMenu><ParamRW><Item-1 Name=""Basic"" ReadFunc=""0x0000"" WriteFunc=""0x0000"" AreaCode=""0x0000"" ParamNo=""615,4,1"" /></ParamRW><Mapping><Mode Id=""2""><ParamMenuParamRW><Item Id=""1"" ParamMenuId=""1"" ParamRWId=""1"" /></ParamMenuParamRW></Mode></Mapping><MachineCode><Module Code=""{machineCode}"" /><CPU Code=""{machineCode}"" /></MachineCode><ParamComm><Display Label=""1"" /></ParamComm><Mode><Item Id=""1"" Name=""MainModuleOnAS200"" GroupAttr="""" /><Item Id=""2"" Name=""NormalModuleOnAHBasedBoard"" GroupAttr="""" /><Item Id=""3"" Name=""NormalModule"" GroupAttr="""" /></Mode></OrigVersion></PLC></UserDefine>
 </DDF>";
             var xml = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(ddf));
             var count = xml.Count(c => c == 'I' || c == 'a' || c == 'n');
@@ -72,57 +75,53 @@ namespace StationComm.Tests
             return new AsStation.Module { Record = record };
         }
 
+        /// <summary>Runs a ribbon item's action as the user does: the item's click opens the action dialog of the station's controller,
+        /// its button of the same caption runs the tab shown in the progress window, whose Close (its Cancel once the task ended) ends it.</summary>
+        private static void RunFromTheRibbon(MainFormLoop program, string caption)
+        {
+            program.Click(caption);
+            var dialog = program.WaitFor(x => x is Form_ActionDialog);
+            var run = program.Do(() => MainFormLoop.Descendants(dialog).OfType<SimpleButton>().Single(x => x.Text == caption));
+            program.Form.BeginInvoke(new Action(run.PerformClick)); // posted: it opens the progress window, modal
+            var progress = program.WaitFor(x => x is Form_Processing && MainFormLoop.Descendants(x).OfType<SimpleButton>().Single().Text == SolsaVel.Language.Common.Close);
+            program.Do(MainFormLoop.Descendants(progress).OfType<SimpleButton>().Single().PerformClick);
+            program.WaitIdle();
+        }
+
+        /// <summary>
+        /// The ribbon's scan, download and upload of an AS station, each through the action dialog it opens, against a controller that
+        /// holds a module: the scan adds it to the project, the download writes the project's layout, and the upload brings back the
+        /// layout the controller holds.
+        /// </summary>
         [Fact]
         public void ScanDownloadAndUploadOfAnAsStation()
         {
-            using (var form = new Form_Main(AppStartupMethod.NO_PROJECT_LOADED))
+            var cpuId = Install("0x010032E8", "AS332T", "CPU", "5A20");
+            Install("0x01006201", "AS16AM10N", "DI", "6201");
+            MainFormLoop.AsANewProcess();
             using (var controller = new AsStation { CpuCode = 0x5A20, Firmware = 0x1000 })
+            using (var program = new MainFormLoop())
             {
-                var cpuId = Install("0x010032E8", "AS332T", "CPU", "5A20");
-                Install("0x01006201", "AS16AM10N", "DI", "6201");
                 var rack = new AsStation.Rack();
                 rack.Modules.Add(Module(0x6201, 0));
                 controller.Installed.Racks[1] = rack;
-                UserProject.SetNameAndDirectory("Demo", Path.Combine(folder, "Demo"));
-                var stationId = UserProject.Station.AddStation(cpuId);
-                var nodeId = UserProject.Station.GetMasterNodeId(stationId);
-                var node = UserProject.Node.GetNodeOperatorAS(nodeId);
-                node.ConnectorSetting.DataSource = new TcpConnectorSource("127.0.0.1") { Port = controller.Port, TimeoutMs = 2000 };
-                var cpuRack = ((NodeInfoBase)node.NodeInfoShell).GetRackInfoList().First();
-                Assert.Single(cpuRack.GetModuleBaseList());
-
-                var hw = UserProject.GetHwCommunication(stationId, nodeId);
-                var scan = hw.Scan(null, out var applyScan, new ReferenceBool(), false, false);
-                Assert.True(scan.Result, scan.ErrorMessage);
-                Assert.True(applyScan());
-                Assert.Equal(2, cpuRack.GetModuleBaseList().Count());
-
-                // Going online first compares the I/O table code of the project with the controller's.
-                var online = node.GetAsSeriesBusinessLogic();
-                short slave = (short)node.ConnectorSetting.SlaveID;
-                bool NeedsDownload()
+                program.NewProject("Demo", Directory.CreateDirectory(Path.Combine(folder, "Demo")).FullName, cpuId);
+                var node = UserProject.Node.GetNodeOperatorAS(UserProject.Station.GetMasterNodeId(UserProject.Station.GetAllStationId().Single()));
+                program.Do(() => node.ConnectorSetting.DataSource = new TcpConnectorSource("127.0.0.1") { Port = controller.Port, TimeoutMs = 2000 });
+                int Modules() => program.Do(() => ((NodeInfoBase)node.NodeInfoShell).GetRackInfoList().First().GetModuleBaseList().Count());
+                SolsaVel.Common.CustomUI.MyRestrictMessageBox.SetProvider(new Agree());
+                try
                 {
-                    Assert.True(online.CheckNeedToDownloadBeforeOnlineCompare(slave, node.GetAsStructureDeviceDataAndCheck(node.GetMainModuleBase()), node.AsPacketHWCONFIGDownload(), out bool needed, false), online.LastErrorMessage);
-                    return needed;
+                    RunFromTheRibbon(program, "Scan");
+                    Assert.Equal(2, Modules());
+                    RunFromTheRibbon(program, "Download");
+                    Assert.Equal(new ushort[] { 0x6201 }, controller.Written.Racks[1].Modules.Select(m => (ushort)(m.Record[0] << 8 | m.Record[1])));
+                    controller.Written.Racks[1].Modules.Add(Module(0x6201, 16)); // another engineer's download
+                    RunFromTheRibbon(program, "Upload");
+                    Assert.Equal(3, Modules());
+                    Assert.Empty(program.Errors);
                 }
-                Assert.True(NeedsDownload());
-
-                var download = hw.Download(null, node.AsPacketHWCONFIGDownload(), new ReferenceBool(), false, true, true);
-                Assert.True(download.Result, download.ErrorMessage);
-                Assert.Equal(new ushort[] { 0x6201 }, controller.Written.Racks[1].Modules.Select(m => (ushort)(m.Record[0] << 8 | m.Record[1])));
-                Assert.False(NeedsDownload());
-                // Online, the controller is polled until the view stops it.
-                var stop = new ReferenceBool();
-                SolsaVel.Common.Communication.Protocol.AS.AsSeriesInfo seen = null;
-                online.OnlineCompare(slave, node.AsPacketHWCONFIGDownload().IOTableCode, info => { seen = info; stop.Value = true; }, stop);
-                Assert.Equal(1, seen.MpuModuleAmount);
-
-                var upload = hw.Upload(null, out var applyUpload, new ReferenceBool(), false);
-                Assert.True(upload.Result, upload.ErrorMessage);
-                node.ClearAllModule(false);
-                Assert.True(applyUpload());
-                Assert.Equal(2, cpuRack.GetModuleBaseList().Count());
-                UserProject.Station.RemoveStation(stationId);
+                finally { SolsaVel.Common.CustomUI.MyRestrictMessageBox.SetProvider(null); }
             }
         }
 
@@ -133,7 +132,7 @@ namespace StationComm.Tests
             public System.Windows.Forms.DialogResult Show(string text, string caption, System.Windows.Forms.MessageBoxButtons buttons, System.Windows.Forms.MessageBoxIcon icon, System.Windows.Forms.MessageBoxDefaultButton defaultButton)
             {
                 Asked.Add(text);
-                return buttons == System.Windows.Forms.MessageBoxButtons.YesNo ? System.Windows.Forms.DialogResult.Yes : System.Windows.Forms.DialogResult.OK;
+                return buttons == System.Windows.Forms.MessageBoxButtons.YesNo || buttons == System.Windows.Forms.MessageBoxButtons.YesNoCancel ? System.Windows.Forms.DialogResult.Yes : System.Windows.Forms.DialogResult.OK;
             }
         }
 

@@ -149,7 +149,7 @@ namespace SolsaVel.Common.Communication.Protocol.AS
         public ushort AreaCode { get; set; }
         public uint BeginAddr { get; set; }
         public ushort WordCount { get; set; }
-        public List<ushort> DataList { get; set; }
+        public List<ushort> DataList { get; set; } = new List<ushort>();
         public bool IsDownload { get; set; }
     }
 }
