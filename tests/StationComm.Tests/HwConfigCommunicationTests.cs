@@ -138,58 +138,38 @@ namespace StationComm.Tests
 
         /// <summary>
         /// The ribbon's online mode on an AS station whose controller holds another configuration: the view asks to
-        /// download first (answered yes), downloads and goes online; the ribbon's second click takes it offline.
+        /// download first (answered yes), downloads and goes online, and reads the CPU's version on the controller's first
+        /// layout reply; the ribbon's second click takes it offline.
         /// </summary>
         [Fact]
         public void TheRibbonsOnlineModeDownloadsAndGoesOnlineWithAnAsStation()
         {
-            using (var form = new Form_Main(AppStartupMethod.NO_PROJECT_LOADED))
+            var cpuId = Install("0x010032E8", "AS332T", "CPU", "5A20");
+            MainFormLoop.AsANewProcess();
             using (var controller = new AsStation { CpuCode = 0x5A20, Firmware = 0x1000 })
+            using (var program = new MainFormLoop())
             {
-                UserProject.Station.ClearAll();
-                UserProject.ResetNameAndDirectory();
-                _ = form.Handle;
-                var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-                typeof(Form_Main).GetMethod("MainForm_Load", flags).Invoke(form, new object[] { form, EventArgs.Empty });
-                var cpuId = Install("0x010032E8", "AS332T", "CPU", "5A20");
-                var stationId = (Guid)typeof(Form_Main).GetMethod("CreateNewProjectWithDeviceId", flags).Invoke(form, new object[] { "Demo", Path.Combine(folder, "Demo"), cpuId, true });
-                var view = Assert.IsType<Obledex.Diagram.AS.DeviceView.UserControl_AS_DeviceView>(form.DiagramControlManager.GetActiveDiagramView());
-                var node = UserProject.Node.GetNodeOperatorAS(UserProject.Station.GetMasterNodeId(stationId));
-                node.ConnectorSetting.DataSource = new TcpConnectorSource("127.0.0.1") { Port = controller.Port, TimeoutMs = 2000 };
-                var online = (DevExpress.XtraBars.BarCheckItem)typeof(Form_Main).GetField("barCheckItemOnlineMode", flags).GetValue(form);
-                var click = typeof(Form_Main).GetMethod("BarCheckItemOnlineMode_ItemClick", flags);
+                program.NewProject("Demo", Directory.CreateDirectory(Path.Combine(folder, "Demo")).FullName, cpuId);
+                var node = UserProject.Node.GetNodeOperatorAS(UserProject.Station.GetMasterNodeId(UserProject.Station.GetAllStationId().Single()));
+                program.Do(() => node.ConnectorSetting.DataSource = new TcpConnectorSource("127.0.0.1") { Port = controller.Port, TimeoutMs = 2000 });
+                var view = program.Do(() => Assert.IsType<Obledex.Diagram.AS.DeviceView.UserControl_AS_DeviceView>(program.Form.DiagramControlManager.GetActiveDiagramView()));
+                var cpu = program.Do(() => node.GetMainModuleBase().FieldBus.HardwareConfiguration.ProductInfo.ModuleVersionInfo);
                 var agree = new Agree();
                 SolsaVel.Common.CustomUI.MyRestrictMessageBox.SetProvider(agree);
                 try
                 {
-                    online.Checked = true;
-                    click.Invoke(form, new object[] { null, null });
-                    Assert.True(online.Checked);
+                    program.Click("Online Mode");
+                    program.WaitIdle(() => cpu.FirmwareVersion == "01.00.00"); // read on the first reply, from the controller's system data
                     Assert.Equal(SolsaVel.Language.Message.OnlineNoMatchAskDownload, agree.Asked[0]);
-                    Assert.Equal(node.AsPacketHWCONFIGDownload().IOTableCode, controller.Written.IoTableCode);
-                    Assert.Equal(SolsaVel.Common.Utility.UiState.Online, view.UiState);
+                    Assert.Equal(program.Do(() => node.AsPacketHWCONFIGDownload().IOTableCode), controller.Written.IoTableCode);
+                    Assert.Equal(UiState.Online, program.Do(() => view.UiState));
                     Assert.True(node.IsOnlineMode());
-                    // The compare hands each layout reply to the view through the form's loop, run here; the
-                    // new-project prompt that the start posted comes up first in it, and is closed.
-                    var cpu = node.GetMainModuleBase().FieldBus.HardwareConfiguration.ProductInfo.ModuleVersionInfo;
-                    using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
-                    {
-                        timer.Tick += (s, e) => System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().FirstOrDefault(f => f.Modal)?.Close();
-                        timer.Start();
-                        for (var end = DateTime.Now.AddSeconds(20); cpu.FirmwareVersion != "01.00.00" && DateTime.Now < end; System.Threading.Thread.Sleep(10))
-                            System.Windows.Forms.Application.DoEvents();
-                    }
-                    Assert.Equal("01.00.00", cpu.FirmwareVersion); // read on the first reply, from the controller's system data
 
-                    online.Checked = false;
-                    click.Invoke(form, new object[] { null, null });
-                    Assert.False(node.IsOnlineMode());
+                    program.Click("Online Mode");
+                    program.WaitIdle(() => !node.IsOnlineMode());
+                    Assert.Empty(program.Errors);
                 }
-                finally
-                {
-                    SolsaVel.Common.CustomUI.MyRestrictMessageBox.SetProvider(null);
-                    UserProject.Station.RemoveStation(stationId);
-                }
+                finally { SolsaVel.Common.CustomUI.MyRestrictMessageBox.SetProvider(null); }
             }
         }
     }
