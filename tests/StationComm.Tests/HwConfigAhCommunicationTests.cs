@@ -33,14 +33,10 @@ namespace StationComm.Tests
                 buttons == MessageBoxButtons.YesNo ? DialogResult.Yes : DialogResult.OK;
         }
 
-        /// <summary>Clicks the ribbon's item (or gives the view's own command), runs the action dialog it opens and closes the progress
-        /// window once done.</summary>
-        private static void Run(MainFormLoop program, string caption, Func<bool> command = null)
+        /// <summary>Clicks the ribbon's item, runs the action dialog it opens and closes the progress window once done.</summary>
+        private static void Run(MainFormLoop program, string caption)
         {
-            if (command == null)
-                program.Click(caption);
-            else
-                program.Form.BeginInvoke(command);
+            program.Click(caption);
             var dialog = (Form_ActionDialog)program.WaitFor(x => x is Form_ActionDialog);
             var run = program.Do(() => MainFormLoop.Descendants(dialog).OfType<SimpleButton>().Single(x => x.Text == caption));
             dialog.BeginInvoke(new Action(run.PerformClick)); // its progress window is modal
@@ -85,10 +81,7 @@ namespace StationComm.Tests
                     Run(program, "Scan");
                     Assert.Equal(before + 1, node.GetAllModuleBaseList().Count);
 
-                    // The ribbon's Download first compiles the station, whose AH node has no operation rule in this program (the node's
-                    // compile gives null, and the item's handler fails on it): the view's own Download command, which the item then gives, is given.
-                    var view = program.Do(() => program.Form.DiagramControlManager.GetActiveDiagramView());
-                    Run(program, "Download", () => view.Communication.Download.PerformClick());
+                    Run(program, "Download");
                     Assert.Equal(node.AhPacketHWCONFIGDownload().IOTableCode, controller.IoTableCode);
 
                     program.Do(() => node.ClearAllModule(false));

@@ -2481,8 +2481,8 @@ namespace HWCONFIG.Project
                         GetDirectoryPathForStation,
                         ProjectTreeCustomNodeList,
                         masterNodeIdFromFile);
-                    // Gives the master node the device-range rule of its CPU (PelreLin.DranoVel.Station's rules).
-                    new PelreLin.DranoVel.Station.SolsaVelStationView(ahStation, MessageBoxService.Instance);
+                    // Gives the master node the tag manager, device-range and operation rules of PelreLin.DranoVel.Station's AH station.
+                    new PelreLin.DranoVel.Station.SolsaVelStation_AH(ahStation, MessageBoxService.Instance);
                     return ahStation;
 
                 case RoughProductSeries.AS:

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using PelreLin.DIAStudio.Station;
 using SolsaVel.Common.Utility;
 using SolsaVel.Define.Enum;
@@ -31,6 +32,48 @@ namespace PelreLin.DranoVel.Station
             {
                 Networks.Add(network);
             }
+        }
+
+        protected override NodeInfoBase CreateMasterNodeInfo(int deviceId, Guid newNodeId, IMessageBoxService messageBoxService, bool isMasterNode, RoughProductSeries hostDevice)
+        {
+            return _masterNode;
+        }
+
+        /// <summary>
+        /// Keeps the copy's networks those of the station, network by network: what the rules and tag managers
+        /// keep of a network comes and goes with it.
+        /// </summary>
+        internal static void Follow(SolsaVel.Station.StationBase station, ObservableCollectionEx<NetworkBase> copy)
+        {
+            void Copy()
+            {
+                foreach (var network in copy.Except(station.Networks).ToList())
+                {
+                    copy.Remove(network);
+                }
+                foreach (var network in station.Networks.Except(copy).ToList())
+                {
+                    copy.Add(network);
+                }
+            }
+            station.Networks.CollectionChanged += (s, e) => Copy();
+            Copy();
+        }
+    }
+
+    /// <summary>
+    /// This namespace's AH station (its tag manager and operation rule) over a SolsaVel.Station station: the
+    /// master node is that station's, and its networks follow that station's.
+    /// </summary>
+    public class SolsaVelStation_AH : Station_AH
+    {
+        [ThreadStatic]
+        private static NodeInfoBase _masterNode;
+
+        public SolsaVelStation_AH(SolsaVel.Station.StationBase station, IMessageBoxService messageBoxService)
+            : base(station.Id, -1, messageBoxService, (id, buffered) => station.GetStationDirectoryPath(buffered), null, (_masterNode = station.MasterNode).Id)
+        {
+            SolsaVelStationView.Follow(station, Networks);
         }
 
         protected override NodeInfoBase CreateMasterNodeInfo(int deviceId, Guid newNodeId, IMessageBoxService messageBoxService, bool isMasterNode, RoughProductSeries hostDevice)
