@@ -1,12 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Windows.Forms;
 using DeviceSim;
-using DevExpress.XtraEditors;
 using HardwareConfig.Tests;
 using HWCONFIG.Project;
-using Obledex.Diagram.Shared.Forms.ActionDialog;
 using SolsaVel.Common.Communication.ConnectorSource;
 using Xunit;
 
@@ -26,28 +23,6 @@ namespace StationComm.Tests
                 Directory.Delete(folder, true);
         }
 
-        /// <summary>Answers every box as a user who agrees.</summary>
-        private class Agree : SolsaVel.Common.CustomUI.IMessageBoxProvider
-        {
-            public DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton) =>
-                buttons == MessageBoxButtons.YesNo ? DialogResult.Yes : DialogResult.OK;
-        }
-
-        /// <summary>Clicks the ribbon's item, runs the action dialog it opens and closes the progress window once done.</summary>
-        private static void Run(MainFormLoop program, string caption)
-        {
-            program.Click(caption);
-            var dialog = (Form_ActionDialog)program.WaitFor(x => x is Form_ActionDialog);
-            var run = program.Do(() => MainFormLoop.Descendants(dialog).OfType<SimpleButton>().Single(x => x.Text == caption));
-            dialog.BeginInvoke(new Action(run.PerformClick)); // its progress window is modal
-            var processing = program.WaitFor(x => x is Form_Processing);
-            var button = program.Do(() => processing.Controls.OfType<SimpleButton>().Single()); // Cancel, and Close once done
-            for (var end = DateTime.Now.AddSeconds(60); program.Do(() => button.Text) != SolsaVel.Language.Common.Close; System.Threading.Thread.Sleep(100))
-                Assert.True(DateTime.Now < end, caption + " did not end");
-            program.Do(button.PerformClick);
-            program.WaitIdle();
-        }
-
         // A parameter menu of the CPU: its download dialog offers a tab of the menus.
         private const string GeneralMenu = @"<ParamRW><Item-1 Name=""PLC label"" ReadFunc="""" WriteFunc="""" AreaCode=""0001"" ParamNo="""" /></ParamRW><ParamMenu><Item Id=""1"" Name=""General"" /></ParamMenu>"
             + @"<Mapping><Mode Id=""2""><ParamMenuParamRW><Item Id=""1"" ParamMenuId=""1"" ParamRWId=""1"" /></ParamMenuParamRW></Mode><Mode Id=""3""><ParamMenuParamRW><Item Id=""2"" ParamMenuId=""1"" ParamRWId=""1"" /></ParamMenuParamRW></Mode></Mapping>";
@@ -63,7 +38,7 @@ namespace StationComm.Tests
             int cpu = AhDescriptionFiles.Install(folder, "0x00005A77", "AHCPU510-EN", "CPU", @"<SupportBackplane><Item Id=""1"" BackplaneId=""00005B77"" CommunicationRackId=""0007"" IsDefault=""1"" IsMain=""1"" /></SupportBackplane><MachineCode><Module Code=""E005"" /><CPU Code=""5A77"" /></MachineCode><ParamComm><Display Label=""2"" /></ParamComm>" + GeneralMenu,
                 @"<Param-2 Name=""PLC label"" Type=""u8"" Size=""8"" Field=""28"" Max=""0x0000"" Min=""0x0000"" Default=""0x504C4331"" Address=""0x0002"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" />");
             MainFormLoop.AsANewProcess();
-            SolsaVel.Common.CustomUI.MyRestrictMessageBox.SetProvider(new Agree());
+            SolsaVel.Common.CustomUI.MyRestrictMessageBox.SetProvider(new HwConfigCommunicationTests.Agree());
             try
             {
                 using (var controller = new AhStation { CpuCode = 0x5A77, Firmware = 0x1000 })
@@ -78,14 +53,14 @@ namespace StationComm.Tests
                     program.Do(() => node.ConnectorSetting.DataSource = new TcpConnectorSource("127.0.0.1") { Port = controller.Port, TimeoutMs = 2000 });
                     int before = node.GetAllModuleBaseList().Count;
 
-                    Run(program, "Scan");
+                    HwConfigCommunicationTests.RunFromTheRibbon(program, "Scan");
                     Assert.Equal(before + 1, node.GetAllModuleBaseList().Count);
 
-                    Run(program, "Download");
+                    HwConfigCommunicationTests.RunFromTheRibbon(program, "Download");
                     Assert.Equal(node.AhPacketHWCONFIGDownload().IOTableCode, controller.IoTableCode);
 
                     program.Do(() => node.ClearAllModule(false));
-                    Run(program, "Upload");
+                    HwConfigCommunicationTests.RunFromTheRibbon(program, "Upload");
                     Assert.Equal(before + 1, node.GetAllModuleBaseList().Count);
                     Assert.Empty(program.Errors);
                 }

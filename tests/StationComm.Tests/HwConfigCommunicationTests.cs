@@ -77,7 +77,7 @@ namespace StationComm.Tests
 
         /// <summary>Runs a ribbon item's action as the user does: the item's click opens the action dialog of the station's controller,
         /// its button of the same caption runs the tab shown in the progress window, whose Close (its Cancel once the task ended) ends it.</summary>
-        private static void RunFromTheRibbon(MainFormLoop program, string caption)
+        internal static void RunFromTheRibbon(MainFormLoop program, string caption)
         {
             program.Click(caption);
             var dialog = program.WaitFor(x => x is Form_ActionDialog);
@@ -126,7 +126,7 @@ namespace StationComm.Tests
         }
 
         /// <summary>Answers every box as a user who agrees, and keeps the texts it was asked.</summary>
-        private class Agree : SolsaVel.Common.CustomUI.IMessageBoxProvider
+        internal class Agree : SolsaVel.Common.CustomUI.IMessageBoxProvider
         {
             public readonly System.Collections.Generic.List<string> Asked = new System.Collections.Generic.List<string>();
             public System.Windows.Forms.DialogResult Show(string text, string caption, System.Windows.Forms.MessageBoxButtons buttons, System.Windows.Forms.MessageBoxIcon icon, System.Windows.Forms.MessageBoxDefaultButton defaultButton)
