@@ -5,9 +5,6 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Windows;
 using PelreLin.DranoVel.PLC;
-using PelreLin.DranoVel.Plc.Function.HWConfig;
-using PelreLin.DranoVel.Plc.Function.IOMapping;
-using PelreLin.DranoVel.Plc.Product;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.ProjectFile.Latest;
@@ -186,31 +183,6 @@ namespace Plc.Tests
   <Register><OrigVersion FWVer=""{Version}"" /></Register>
   <Exception><OrigVersion FWVer=""{Version}"" /></Exception>
 </DDF>";
-        }
-
-        /// <summary>
-        /// A controller for the tests that replace one of its steps (the export, the position plan
-        /// table's callback): the PLC device base of 123's AH_EMC class on the AS description file,
-        /// with the hardware configuration and I/O mapping tool nodes added under the keys and from
-        /// the resource that AS.InitialHWConfigFunction and AS.InitialIOMappingManager use.
-        /// </summary>
-        public class Controller : AH_EMC
-        {
-            public Controller() : base((PlcDdf)PelreLin.DranoVel.Product.DDF.DeviceDescription.CreateDDFByFullProductCode("01", Devices[0].Code, Version))
-            {
-                // The programming project (its global variables), without the editors.
-                ProgrammingProjectFunction = new PelreLin.DranoVel.Programming.Project.UI.Function.ProgrammingProjectFunction { DeviceInfoObject = DeviceInfoObject, ProgrammingProject = CreateProgrammingProject() };
-                var hardwareConfiguration = new HardwareConfiguration(PlcResource, extraToolGenerator);
-                HardwareConfiguration = hardwareConfiguration;
-                AddToolNode(hardwareConfiguration.Name, HardwareConfiguration);
-                AddToolNode("HWC_IOMAP_IOMAPPING", new IOMappingManager(PlcResource, DeviceInfoObject.MonitorAdaptor));
-            }
-
-            private PelreLin.DranoVel.Programming.Address.Option.IAddressOptionManager addressOptions;
-
-            /// <summary>The AS address options, as AS gives them.</summary>
-            public override PelreLin.DranoVel.Programming.Address.Option.IAddressOptionManager AddressOptionManager =>
-                addressOptions ?? (addressOptions = new PelreLin.DranoVel.Plc.Devices.AS.Options.AsAddressOptionManager());
         }
 
         /// <summary>The AS controller as the project creates it from its description file (class AS).</summary>

@@ -12,13 +12,17 @@ namespace Plc.Tests
     /// The shell's export command (182's ExportCommandHandler) on a project tree with the
     /// controller: the nodes checked in its dialog go to the controller's export with the password.
     /// Its Run shows the dialog as a modal WPF window (PopupWindowView.ShowDialog), so the test
-    /// calls the Export its confirm calls; and the controller's own export asks for the file in a
-    /// modal save dialog, so the test's controller takes the nodes and password in its place.
+    /// calls the Export its confirm calls; and the AS controller's own export asks for the file in a
+    /// modal save dialog, so the test's AS takes the nodes and password in its place.
     /// </summary>
     public class ExportTests
     {
-        private class Exporting : AsPlc.Controller
+        private class Exporting : PelreLin.DranoVel.PLC.AS
         {
+            public Exporting() : base((PelreLin.DranoVel.Product.DDF.PlcDdf)PelreLin.DranoVel.Product.DDF.DeviceDescription.CreateDDFByFullProductCode("01", "0x0C01", AsPlc.Version))
+            {
+            }
+
             public List<Node> Exported;
             public string Password;
 

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using PelreLin.DranoVel.Plc.Function.Programming;
 using PelreLin.DranoVel.PositionPlanTable.Model;
@@ -7,43 +10,26 @@ using Xunit;
 namespace Plc.Tests
 {
     /// <summary>
-    /// The position plan table (125) of a controller, as AS and DVP create it in their tool functions
-    /// (InitialPositionPlanTableFunction) and show it under the motion node: a row edited in the
-    /// device's table marks the project modified, is written into the project file's
-    /// PositionPlanningTable element as AS/DVP AppendPositionPlanTable write it, and read back by
-    /// ParsePositionPlanTable.
+    /// The position plan table (125) of the AS controller that the project makes from its description file, as
+    /// AS.InitialToolFunction creates it and AS.ConfigureTreeNodes shows it under the motion node: a row edited in the
+    /// device's table marks the device changed, is saved with the device (AS.Save, its .dpnt file) and read back by a
+    /// new controller's Load.
     /// </summary>
     public class PositionPlanTableNodeTests
     {
-        private class Controller : AsPlc.Controller
-        {
-            public int Modified;
-
-            public Controller()
-            {
-                InitialPositionPlanTableFunction((sender, e) => Modified++);
-            }
-
-            public ITreeNodeItem MotionNode()
-            {
-                var root = CreateDeviceMainNodes();
-                InitialMotionTreeNode(root);
-                return root.Nodes.Single(n => n.Key == "BOP_Motion");
-            }
-
-            public void Parse(System.Xml.Linq.XElement table) => ParsePositionPlanTable(table);
-        }
-
-        private static PositionPlanTableManager Table(Controller plc) =>
+        private static PositionPlanTableManager Table(PelreLin.DranoVel.PLC.AS plc) =>
             ((PlcPositionPlanTableFunction)plc.FunctionNode[nameof(PlcPositionPlanTableFunction)]).PositionPlanTableFunction.PositionPlanTableManager;
+
+        private static IEnumerable<ITreeNodeItem> Nodes(ITreeNodeItem node) => new[] { node }.Concat(node.Nodes.SelectMany(Nodes));
 
         [Fact]
         public void TableEditedFromTheDeviceNodeIsSavedAndLoadedBack()
         {
-            AsPlc.NewController();
-            var plc = new Controller();
-            var motion = plc.MotionNode();
-            Assert.Equal("MOT_Position_Table", motion.Nodes.Single().Key);
+            var plc = AsPlc.NewController();
+            plc.Name = "AS1"; // as the add-device dialog names it
+            Assert.Single(Nodes(plc.DeviceTreeNode), n => n.Key == "MOT_Position_Table");
+            int changed = 0;
+            plc.DataChanged += (sender, e) => changed++;
 
             var table = Table(plc);
             table.AxisUnitItem.Axis1Define.UserInputUnit = "mm";
@@ -52,11 +38,13 @@ namespace Plc.Tests
                 ItemNumber = 1, AxisNum = Axis.Axis1, AddressModeChoies = AddressMode.AbsolutePosition,
                 GoalPosition = 250, GoalVelocity = 5000, AfterAction = ActionEnd.Continue, NextStep = 2
             });
-            Assert.True(plc.Modified > 0);
-            var saved = table.SaveOritationToXML().Descendants("PositionPlanningTable").First();
+            Assert.True(changed > 0);
+            string path = Path.Combine(Path.GetTempPath(), "PositionPlanTable" + Guid.NewGuid().ToString("N"), "AS");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            plc.Save(path);
 
-            var loaded = new Controller();
-            loaded.Parse(saved);
+            var loaded = AsPlc.NewController();
+            loaded.Load(path);
 
             var row = Assert.Single(Table(loaded).PositionItem.AxisList);
             Assert.Equal(250, row.GoalPosition);

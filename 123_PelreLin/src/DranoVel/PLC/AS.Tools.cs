@@ -25,6 +25,7 @@ namespace PelreLin.DranoVel.PLC
             InitialProgrammingProjectFunction(CreateProgrammingProject(libManager), GetPouOptionManager(), new AsVarOptionManager(), GetProjectReader,
                 () => { InitialIntelliSenseFunction(); LoadInstructionWizardManager(); });
             InitialProgrammingRootNodeManager();
+            ProgrammingProjectFunction.ProgrammingProject.CLangResourceManager.OpenProgramEditorEvent += CLangResourceManager_OpenProgramEditor;
             ProgrammingProjectFunction.ProjectNotifyCenter.ProjectModified += ProgrammingModifiedEvent;
             InitialIspCompilationFunction();
             ispCompilationFunction.ProgResourceFunction.ProgResourceList.First().PropertyChanged += ProgResource_PropertyChanged;

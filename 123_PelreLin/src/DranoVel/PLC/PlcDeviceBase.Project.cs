@@ -113,6 +113,9 @@ namespace PelreLin.DranoVel.PLC.Devices
             ppf.GlobalVarViewManager = new GlobalVarViewManager(ppf, AddressFunction);
             ppf.DutViewManager = new DutViewManager(ppf, IoC.Get<IErrorClickEventManager>());
             ppf.CResourceViewManager = new CResourceViewManager(ppf);
+            // The project's C resources and their tree node (InitialProgrammingTreeNode appends its mother node).
+            project.CLangResourceManager = new PelreLin.DranoVel.Programming.Project.BaseProject.Type.CLangResourceManager(project.PouManager);
+            ppf.CResourceTreeNodeManager = new CResourceTreeNodeManager(project.CLangResourceManager, ppf.CResourceViewManager, DeviceInfoObject);
             ppf.TaskTreeNodeManager = new TaskTreeNodeManager(ppf);
             ppf.GlobalVarTreeNodeManager = new GlobalVarTreeNodeManager(ppf, AddressFunction.AddressManager);
             ppf.DutTreeNodeManager = new DutTreeNodeManager(ppf);
