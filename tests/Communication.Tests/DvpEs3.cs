@@ -9,6 +9,7 @@ using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Function.Communication;
 using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.Plc.DVP.Motion.Axis.Model;
 using Xunit;
 
 namespace Communication.Tests
@@ -22,23 +23,37 @@ namespace Communication.Tests
     {
         public const string Code = "0x00003E53";
 
+        /// <summary>The axis parameters the DVP axis binds (its Para_ names), all of them shown and sent.</summary>
+        private static readonly string[] AxisParameters = typeof(GroupItem_ParaBindingDVP).GetProperties()
+            .Where(x => x.Name.StartsWith("Para_")).Select(x => x.Name.Substring(5)).ToArray();
+
         /// <summary>Its description file: the main module's function is RCDevice, the one the module settings offer
-        /// networks for (089 ModuleRemoteNetwork), the Ethernet port of the controller.</summary>
-        private const string Ddf = @"<DDF>
+        /// networks for (089 ModuleRemoteNetwork), the Ethernet port of the controller, and the axis parameters with
+        /// the PLC areas that list them, which its axis service reads (052 AxisDescriptionLoaderPlc).</summary>
+        private static string Ddf()
+        {
+            string numbers = "1-" + AxisParameters.Length;
+            string areas = string.Concat(new[] { "AllParameters", "ParameterSetting", "CommunicationData", "RestoreToDefaultParameters", "CanExportParameters" }
+                .Select((name, i) => $@"<Item-{i + 1} Name=""AxisGraphic_{name}"" ReadFunc="""" WriteFunc="""" AreaCode="""" ParamNo=""{numbers}"" />"));
+            string parameters = string.Concat(AxisParameters.Select((name, i) =>
+                $@"<Param-{i + 1} Name=""{name}"" Type=""u32"" Size=""4"" Field=""3"" Max=""0x000F4240"" Min=""0x00"" Default=""0x00"" Address="""" FieldAttr=""0"" CmdAttr=""0"" />"));
+            return $@"<DDF>
   <File><Content><BuilderDescr DDFContentVer=""1"" /></Content></File>
   <Product><OrigVersion FWVer=""1.00"">
-    <ProdIdent VendorCode=""0x01"" ProdCate=""Controller"" ProdClass=""PLC"" ProdSeries=""DVP"" ProdSubseries=""DVP-ES3"" ProdType=""DVP-ES3"" ProdCode=""" + Code + @""" CheckUnit=""0"" ProdaliasLen=""0"" />
+    <ProdIdent VendorCode=""0x01"" ProdCate=""Controller"" ProdClass=""PLC"" ProdSeries=""DVP"" ProdSubseries=""DVP-ES3"" ProdType=""DVP-ES3"" ProdCode=""{Code}"" CheckUnit=""0"" ProdaliasLen=""0"" />
     <ProdDescr ProdFuncName=""RCDevice"" ProdDescrName=""DVP-ES3 controller"" ProdBriefName=""DVP-ES3"" ProdDescrName_CHS="""" ProdDescrName_CHT="""" SlotNumber=""1"" />
-    <ProdAppear ProdWidth=""1"" CurrentConsumption=""0"" />
+    <ProdAppear ProdWidth=""1"" CurrentConsumption=""0"" /><DataExch MaxParamToD=""0"" />
   </OrigVersion></Product>
-  <Parameter><OrigVersion FWVer=""1.00""><Group /><Param /></OrigVersion></Parameter>
+  <Parameter><OrigVersion FWVer=""1.00""><Group /><Param Endian=""0"">{parameters}</Param></OrigVersion></Parameter>
   <Communication><OrigVersion FWVer=""1.00"">
     <Port DefPCCommPortId=""1""><Port-1 Id=""1"" Name=""Ethernet"" DefItemNum=""1"" IsFwdEnb=""0"" IsPortScanEnb=""0"">
       <Item-1 InterfaceType=""Ethernet"" ProtocolType=""Modbus"" DefIPMode=""Static"" DefIPNum=""127.0.0.1"" DefSubMask=""255.0.0.0"" DefGateway=""127.0.0.1"" DefPortNum=""502"" DefStationNum=""1"" /></Port-1></Port>
     <Baudrate><Baud-1 bps=""9600"" /></Baudrate><Format><Format-1 Type=""7,E,1"" /></Format><ProtocolMode><Mode-1 Mode=""ASCII"" /></ProtocolMode></OrigVersion></Communication>
   <Register><OrigVersion FWVer=""1.00"" /></Register>
   <Exception><OrigVersion FWVer=""1.00""><Error><Item-1 Code=""0x0001"" DescrName=""Error"" /></Error></OrigVersion></Exception>
+  <UserDefine><PLC><OrigVersion FWVer=""1.00""><MachineCode /><Mode /><ParamRW>{areas}</ParamRW></OrigVersion></PLC></UserDefine>
 </DDF>";
+        }
 
         public static DVP_ES3 NewController()
         {
@@ -50,7 +65,7 @@ namespace Communication.Tests
             {
                 File.WriteAllText(Path.Combine(comments, "ES3_CMT_" + language + ".xml"), "<AddressComments />");
             }
-            Install(ProductClassCode.Plc, Code, Ddf);
+            Install(ProductClassCode.Plc, Code, Ddf());
             return Assert.IsType<DVP_ES3>(Plc.Tests.AsPlc.NewDevice(Code, "1.00"));
         }
 

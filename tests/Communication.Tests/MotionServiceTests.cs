@@ -1,16 +1,8 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using DeviceSim;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Motion.Universal;
-using PelreLin.DranoVel.Product.DDF;
-using PelreLin.DranoVel.Product.DescriptionFile;
-using PelreLin.DranoVel.Product.Device;
-using PelreLin.DranoVel.Product.Function;
-using PelreLin.DranoVel.Product.Modules.TreeNodes;
-using PelreLin.DranoVel.UIFramework;
 using PelreLin.Plc.DVP.Motion.Axis.Model;
 using PelreLin.Component.Motion.Axis.Model;
 using Xunit;
@@ -27,92 +19,6 @@ namespace Communication.Tests
     [Collection("Communication manager port 8895")]
     public class MotionServiceTests
     {
-        /// <summary>
-        /// The axes' device. DVP_ES3 is made only from a description file whose ProdFuncName is RCDevice (else
-        /// 089 ModuleRemoteNetwork.cs:85 leaves its networks unset and its constructor throws), and its AxisService
-        /// reads that same file through 027's parser, which takes ProdFuncName as an 018 DetailModuleType keyword and
-        /// refuses RCDevice (DdfParser.2.cs:137-142): DVP_ES3's AxisService is never supported. This device carries
-        /// the axis parameters under the CPU function.
-        /// </summary>
-        private class Plc : DeviceBase
-        {
-            public Plc(DeviceDescription ddf) : base(ddf, false) { }
-            public override DownloadItem DownloadItem { get; set; }
-            public override UploadItem UploadItem { get; set; }
-            public override PelreLin.DIAStudio.IO.IFileInfo File => null;
-            public override void Online() { }
-            public override void Offline() { }
-            public override void StartDownloadToDevice() { }
-            public override void StopDownloadToDevice() { }
-            public override void StartUploadFromDevice() { }
-            public override void StopUploadFromDevice() { }
-            public override void InitialUploadItem() { }
-            public override void InitialDownloadItem() { }
-            protected override DeviceTreeNode ConfigureTreeNodes() => null;
-        }
-
-        private class NoTexts : PelreLin.DranoVel.UIFramework.Globalization.ILanguageResource
-        {
-            public System.Globalization.CultureInfo CurrentCulture { get; set; } = new System.Globalization.CultureInfo("en-US");
-            public string BaseName => "Common";
-            public string GetString(string name) => null;
-        }
-
-        private class CommandList : PelreLin.DranoVel.UIFramework.Commands.ICommandManager
-        {
-            public IEnumerable<PelreLin.DranoVel.UIFramework.Commands.CommandViewModel> Commands => Enumerable.Empty<PelreLin.DranoVel.UIFramework.Commands.CommandViewModel>();
-            public PelreLin.DranoVel.UIFramework.Commands.CommandViewModel GetCommand(Type commandType) => new PelreLin.DranoVel.UIFramework.Commands.CommandViewModel();
-            public void Save(string fullPath) { }
-            public void AppendXml(System.Xml.Linq.XElement source) { }
-            public void Open(string fullPath) { }
-            public void LoadXml(System.Xml.Linq.XElement xmlCommands) { }
-        }
-
-        /// <summary>The axis parameters the DVP axis binds (its Para_ names), all of them shown and sent.</summary>
-        private static readonly string[] AxisParameters = typeof(GroupItem_ParaBindingDVP).GetProperties()
-            .Where(x => x.Name.StartsWith("Para_")).Select(x => x.Name.Substring(5)).ToArray();
-
-        /// <summary>A description file with the DVP axis parameters, in the device data folder.</summary>
-        private static string InstallDdf(string code)
-        {
-            string numbers = "1-" + AxisParameters.Length;
-            string areas = string.Concat(new[] { "AllParameters", "ParameterSetting", "CommunicationData", "RestoreToDefaultParameters", "CanExportParameters" }
-                .Select((name, i) => $@"<Item-{i + 1} Name=""AxisGraphic_{name}"" ReadFunc="""" WriteFunc="""" AreaCode="""" ParamNo=""{numbers}"" />"));
-            string parameters = string.Concat(AxisParameters.Select((name, i) =>
-                $@"<Param-{i + 1} Name=""{name}"" Type=""u32"" Size=""4"" Field=""3"" Max=""0x000F4240"" Min=""0x00"" Default=""0x00"" Address="""" FieldAttr=""0"" CmdAttr=""0"" />"));
-            string xml = $@"<DDF>
-  <File><Content><BuilderDescr DDFContentVer=""1"" /></Content></File>
-  <Product><OrigVersion FWVer=""1.00"">
-    <ProdIdent VendorCode=""0x01"" ProdCate=""Controller"" ProdClass=""PLC"" ProdSeries=""DVP"" ProdSubseries=""DVP-ES3"" ProdType=""DVP24ES3"" ProdCode=""{code}"" CheckUnit=""0"" ProdaliasLen=""0"" />
-    <ProdDescr ProdFuncName=""CPU"" ProdDescrName=""DVP-ES3 controller"" ProdBriefName=""DVP-ES3"" ProdDescrName_CHS="""" ProdDescrName_CHT="""" />
-    <ProdAppear ProdWidth=""1"" /><DataExch MaxParamToD=""0"" />
-  </OrigVersion></Product>
-  <Parameter><OrigVersion FWVer=""1.00""><Group /><Param Endian=""0"">{parameters}</Param></OrigVersion></Parameter>
-  <Communication><OrigVersion FWVer=""1.00"" /></Communication>
-  <Register><OrigVersion FWVer=""1.00"" /></Register>
-  <Exception><OrigVersion FWVer=""1.00""><Error><Item-1 Code=""0x0001"" DescrName=""Error"" /></Error></OrigVersion></Exception>
-  <UserDefine><PLC><OrigVersion FWVer=""1.00""><MachineCode /><Mode /><ParamRW>{areas}</ParamRW></OrigVersion></PLC></UserDefine>
-</DDF>";
-            string folder = Path.Combine(DdfManager.GetDdfFolder(), "0001");
-            Directory.CreateDirectory(folder);
-            string path = Path.Combine(folder, DdfManager.GetDdfName(PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode.Plc, code) + ".ddf");
-            string text = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(xml));
-            int count = text.Count(c => c == 'I' || c == 'a' || c == 'n');
-            File.WriteAllText(path, "0.6\n" + text.Insert(count, count.ToString()));
-            DdfManager.RefreshDeviceDbAndXml(DdfManager.GetDeviceXmlPath(), "1.0");
-            return path;
-        }
-
-        private static Plc NewPlc()
-        {
-            var languageManager = new PelreLin.DIAStudio.UIFramework.Globalization.LanguageManager();
-            languageManager.AddResource(new NoTexts());
-            languageManager.ChangeLanguage("en-US", false);
-            UIFrameworkManager.LanguageManager = languageManager;
-            UIFrameworkManager.CommandManager = new CommandList();
-            return new Plc(new DeviceDescription(InstallDdf("0x00003E54")));
-        }
-
         [Fact]
         public void AxesCreatedEditedSavedLoadedDeletedDownloadedAndUploaded()
         {
@@ -121,8 +27,7 @@ namespace Communication.Tests
             using (var host = new CommgrHost())
             {
                 var communication = DvpEs3.Connect(plc, host, controller.Port);
-                var processManager = (IAxisProcessManager)plc.CommunicationProcessMgr;
-                var service = new AxisService(NewPlc(), processManager, null);
+                var service = (AxisService)plc.AxisService;
                 Assert.True(service.IsSupported);
                 Assert.Equal(8, service.Package.Manager.Properties.SupportMaxGroupNumber);
                 // The series has no new-axis dialog (056 PackageFactory.CreateViewModel_NewAxisForm): the add command makes nothing.
@@ -143,21 +48,21 @@ namespace Communication.Tests
                 copy.Dispose();
                 Assert.Single(manager.GetAxes());
 
-                // The project opened again: a new device's service loads the saved axes (a pool that adds axes loads only when empty).
-                var opened = new AxisService(NewPlc(), processManager, null);
+                service.Download("", "", new DeviceInfomation { AH_PLC_State = ControllerState.Stop }, null);
+                Assert.Equal(manager.CreateCommunicationDataFromObject(), controller.Programs[0x0103]);
+
+                // The project opened again: a new controller's service loads the saved axes (a pool that adds axes loads only when empty).
+                var opened = (AxisService)DvpEs3.NewController().AxisService;
                 opened.Load(saved);
                 var loaded = (AxisSettingDVP)Assert.Single(opened.Package.Manager.GetAxes());
                 Assert.Equal("10000", loaded.GroupItemBinding.Para_MotorPulsePerRound.GetValue());
                 Assert.Single(opened.MainNode.Nodes);
 
-                opened.Download("", "", new DeviceInfomation { AH_PLC_State = ControllerState.Stop }, null);
-                Assert.Equal(((AxisPoolManagerDVP)opened.Package.Manager).CreateCommunicationDataFromObject(), controller.Programs[0x0103]);
-
                 // A new project's axes: with no new-axis dialog, they come up from the controller (123's UploadManager calls
                 // AxisService.Upload, which restores them on the UI dispatcher through Dispatcher.Invoke with a cancellation
                 // token, a member Mono's WindowsBase lacks: the test takes that hop itself).
-                var uploaded = new AxisService(NewPlc(), processManager, null);
-                byte[] block = processManager.UploadAxis("", "", new DeviceInfomation { AH_PLC_State = ControllerState.Stop }, null);
+                var uploaded = (AxisService)DvpEs3.NewController().AxisService;
+                byte[] block = ((IAxisProcessManager)plc.CommunicationProcessMgr).UploadAxis("", "", new DeviceInfomation { AH_PLC_State = ControllerState.Stop }, null);
                 ((AxisPoolManagerDVP)uploaded.Package.Manager).RestoreCommunicationDataToObject(block);
                 var up = (AxisSettingDVP)Assert.Single(uploaded.Package.Manager.GetAxes());
                 Assert.Equal("X", up.IdentifierName.RString);

@@ -182,5 +182,7 @@ namespace SolsaVel.Define.Enum
         EXTENSION_RACK,
         NioModule16Points,
         PhysicalSlot16Points,
+        // A controller's main module (089 ModuleRemoteNetwork), whose description file the axis loader (052) reads here.
+        RCDevice,
     }
 }
