@@ -4,8 +4,7 @@ using BriroNex;
 using PelreLin.DranoVel.IspProgramming.Address;
 using PelreLin.DranoVel.IspProgramming.Checker.Usage;
 using PelreLin.DranoVel.IspProgramming.Project;
-using PelreLin.DranoVel.Programming.Address;
-using PelreLin.DranoVel.Programming.Address.Option;
+using PelreLin.DranoVel.Plc.Devices.AS.Options;
 using PelreLin.DranoVel.Programming.Address.Usage;
 using PelreLin.DranoVel.Programming.Checker;
 using PelreLin.DranoVel.Programming.Compilation.IspSystem;
@@ -26,7 +25,8 @@ namespace Programming.Tests
     /// Issue 11 job 4: the address usage of a project (132's AddressUsageManager filled by the ISP
     /// scan manager of 106 over 136's scans) and the memory usage of the compiled project (137's
     /// CompilationResult raising CompileSucess into IspProgResourceFunction, as IspCompilationFunction
-    /// joins them). The native ISP compiler stands nowhere: its result is made by the test.
+    /// joins them), over the AS controller's address options (123's AsAddressOptionManager, as its
+    /// AddressOptionManager gives them). The native ISP compiler stands nowhere: its result is made by the test.
     /// </summary>
     public class AddressAndMemoryUsageTests
     {
@@ -47,7 +47,7 @@ namespace Programming.Tests
         [Fact]
         public void UsageScanMarksTheAddressesOfVariablesAndOfTheStBody()
         {
-            var addresses = new IspAhAddressManager(new Areas());
+            var addresses = new IspAhAddressManager(new AsAddressOptionManager());
             var project = new ProgrammingProject(new PouManager(), new DutManager(), new GlobalVarManager(), new TaskManager(), new FbInstanceManager(8), new InterfaceManager(), null, null);
             project.TagTypeSizer = new IspVarTypeSizer();
             project.AddressManager = addresses;
@@ -73,10 +73,11 @@ namespace Programming.Tests
         [Fact]
         public void CompiledUsageFillsTheResourceRows()
         {
-            var addresses = new IspAhAddressManager(new Areas());
+            var addresses = new IspAhAddressManager(new AsAddressOptionManager());
             var project = new ProgrammingProject(new PouManager(), new DutManager(), new GlobalVarManager(), new TaskManager(), new FbInstanceManager(8), new InterfaceManager(), null, null);
             var device = new DeviceInfoObject { ProgramSize = 64000, HowManyByteOneStep = 4, SourceCodeSize = 1024 };
-            var resources = new IspProgResourceFunction(device, addresses, project, false);
+            // As the AS's ISP compilation function makes it: FB and SFC memory in rows of their own.
+            var resources = new IspProgResourceFunction(device, addresses, project, true);
             var result = new CompilationResult(new ErrorCodeDefinitionManager());
             result.CompileSucess += resources.GetCompileResult;
 
@@ -88,40 +89,17 @@ namespace Programming.Tests
                 progAddressUsage = 30,
                 progRetainedAddressUsage = 5,
                 fbAddressUsage = 12,
+                sfcAddressUsage = 7,
             });
 
             var rows = resources.ProgResourceList.ToList();
             Assert.Equal((100L, 16000L), (rows[0].Used, rows[0].Total));
-            Assert.Equal((30L, 900L), (rows[2].Used, rows[2].Total));
-            Assert.Equal((5L, 100L), (rows[3].Used, rows[3].Total));
-            Assert.Equal((12L, 500L), (rows[4].Used, rows[4].Total));
+            // The AS's W words: 25000 for programs, 5000 retained; its U words: 16384 for FBs, 32768 for SFC.
+            Assert.Equal((30L, 25000L), (rows[2].Used, rows[2].Total));
+            Assert.Equal((5L, 5000L), (rows[3].Used, rows[3].Total));
+            Assert.Equal((12L, 16384L), (rows[4].Used, rows[4].Total));
+            Assert.Equal((7L, 32768L), (rows[5].Used, rows[5].Total));
             Assert.All(rows, r => Assert.True(r.IsCompiled));
-        }
-
-        /// <summary>The controller's areas the tests use: D words, W program memory (part retained), U for FBs and SFC.</summary>
-        private class Areas : IAddressOptionManager
-        {
-            public Areas()
-            {
-                Add("D", new Range { LowerBound = 0, UpperBound = 999 });
-                Add("W", new Range { LowerBound = 0, UpperBound = 899 }, new Range { LowerBound = 900, UpperBound = 999, IsRetained = true });
-                Add("U", new Range { LowerBound = 0, UpperBound = 499 });
-            }
-
-            private void Add(string location, params Range[] ranges)
-            {
-                var info = new AddressInfo { Location = location, RangeCollection = ranges.ToList(), UsageAvailable = true, UserAvailable = true, CanDot = false, SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit.W };
-                AddressDictionary.Add(location, info);
-                AddressInfoList.Add(info);
-            }
-
-            public bool IsIecAddress { get; set; }
-            public bool? HasEIP_TAG_XYWEnable => false;
-            public Dictionary<string, AddressInfo> AddressDictionary { get; } = new Dictionary<string, AddressInfo>();
-            public List<AddressInfo> AddressInfoList { get; } = new List<AddressInfo>();
-            public bool CanRegCmtImpExport => false;
-            public void InitialAddressInfo() { }
-            public void InitAddressInfoList() { }
         }
     }
 }

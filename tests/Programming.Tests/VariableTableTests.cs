@@ -2,7 +2,7 @@ using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Linq;
 using PelreLin.DIAStudio.UIFramework.Globalization;
-using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DranoVel.Plc.Devices.AS.Options;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.Programming.Checker.Tag;
 using PelreLin.DranoVel.Programming.Project;
@@ -43,7 +43,8 @@ namespace Programming.Tests
 
         private static VariableTableViewModel OpenTable(ProgrammingProject project, VarWorkSheet sheet, System.Func<string, bool> checkNameDuplicated, ObservableCollection<VarScope> scopes)
         {
-            var options = new Options();
+            // The AS controller's variable options (123), which its programming function joins to its ISP project.
+            var options = new AsVarOptionManager();
             var viewModel = new VariableTableViewModel
             {
                 ProjectNotifyCenter = new ProjectNotifyCenter(project),
@@ -137,60 +138,6 @@ namespace Programming.Tests
             public void AppendXml(System.Xml.Linq.XElement source) { }
             public void Open(string fullPath) { }
             public void LoadXml(System.Xml.Linq.XElement xmlCommands) { }
-        }
-
-        private class Options : IVariableOptionManager
-        {
-            public ObservableCollection<VarScope> GetProgVarScopeList { get; } = new ObservableCollection<VarScope> { VarScope.VAR };
-            public ObservableCollection<VarScope> GetFbVarScopeList { get; } = new ObservableCollection<VarScope>();
-            public ObservableCollection<VarScope> GetFuncVarScopeList { get; } = new ObservableCollection<VarScope>();
-            public ObservableCollection<VarScope> GetGlobalVarScopeList { get; } = new ObservableCollection<VarScope> { VarScope.VAR_GLOBAL };
-            public ObservableCollection<VarQualifier> GetProgVarQualifierList { get; } = new ObservableCollection<VarQualifier>();
-            public ObservableCollection<VarQualifier> GetFbVarQualifierList { get; } = new ObservableCollection<VarQualifier>();
-            public ObservableCollection<VarQualifier> GetFuncVarQualifierList { get; } = new ObservableCollection<VarQualifier>();
-            public ObservableCollection<VarQualifier> GetGlobalVarQualifierList { get; } = new ObservableCollection<VarQualifier>();
-            public ObservableCollection<string> GetRetainRegisterSupportList { get; } = new ObservableCollection<string>();
-            public bool IsIspAddress { get; } = false;
-            public bool IsArrayOnlyForDimensionOne { get; } = false;
-            public bool CanKeyInAddressInFb { get; } = false;
-            public bool HasDut { get; } = false;
-            public bool SupportFbTypeInFb { get; } = false;
-            public bool CanKeyInInitialValueInVarInput { get; } = false;
-            public bool CanKeyInDuplicateAddress { get; } = false;
-            public bool CanAutoAddVarNextAddress { get; } = false;
-            public bool CanAutoAllocateAddress { get; } = false;
-            public bool ArraySupportFb { get; } = false;
-            public bool ArraySupportDut { get; } = false;
-            public bool CanDataTypeSupportRefTo { get; } = false;
-            public bool CanLibNsNodesGenInFbTab { get; } = false;
-            public bool CanExpandVarMember { get; } = false;
-            public List<GlobalVarSheetType> PreUploadRemoveGlobalVarSheetTypeList { get; } = new List<GlobalVarSheetType>();
-            public ObservableCollection<BaseType> GetBaseTypeList { get; } = new ObservableCollection<BaseType>();
-            public ObservableCollection<BaseType> GetEipBaseTypeList { get; } = new ObservableCollection<BaseType>();
-            public ObservableCollection<BaseType> GetOpcuaBaseTypeList { get; } = new ObservableCollection<BaseType>();
-            public ObservableCollection<BaseType> GetCBaseTypeList { get; } = new ObservableCollection<BaseType>();
-            public ObservableCollection<BaseType> GetSfcBaseTypeList { get; } = new ObservableCollection<BaseType>();
-            public ObservableCollection<BaseType> GetFuncBaseTypeList { get; } = new ObservableCollection<BaseType>();
-            public ObservableCollection<BaseType> GetVarBaseTypeList { get; } = new ObservableCollection<BaseType>();
-            public ObservableCollection<BaseType> GetVarInputOutputBaseTypeList { get; } = new ObservableCollection<BaseType>();
-            public ObservableCollection<BaseType> GetVarInOutBaseTypeList { get; } = new ObservableCollection<BaseType>();
-            public ObservableCollection<BaseType> GetProgArrayBaseTypeList { get; } = new ObservableCollection<BaseType>();
-            public ObservableCollection<BaseType> GetFbArrayBaseTypeList { get; } = new ObservableCollection<BaseType>();
-            public ObservableCollection<BaseType> GetFuncArrayBaseTypeList { get; } = new ObservableCollection<BaseType>();
-            public ObservableCollection<BaseType> GetGlobalArrayBaseTypeList { get; } = new ObservableCollection<BaseType>();
-            public ObservableCollection<BaseType> GetEipArrayBaseTypeList { get; } = new ObservableCollection<BaseType>();
-            public ObservableCollection<BaseType> GetOpcuaArrayBaseTypeList { get; } = new ObservableCollection<BaseType>();
-            public ObservableCollection<BaseType> GetCArrayBaseTypeList { get; } = new ObservableCollection<BaseType>();
-            public ObservableCollection<BaseType> GetDutBaseTypeList { get; } = new ObservableCollection<BaseType>();
-            public ObservableCollection<BaseType> GetRatainTypeSupportList { get; } = new ObservableCollection<BaseType>();
-            public int EipTagCountLimit { get; } = 0;
-            public int OpcuaTagCountLimit { get; } = 0;
-            public Range GetStringTypeLengthRange { get; } = null;
-            public int CommentMaxLength { get; } = 0;
-            public int ToolTipMaxLength { get; } = 0;
-            public bool CanSupportVarSubCmt { get; } = false;
-            public bool NeedCheckDupZerosAsName { get; } = false;
-            public bool IsVarInOutBaseTypeExist(ElementaryDataType type) => false;
         }
     }
 }
