@@ -3,9 +3,9 @@ using System.Linq;
 using System.Collections.Generic;
 using Caliburn.Micro;
 using PelreLin.DIAStudio.UIFramework.Globalization;
+using PelreLin.DranoVel.CornerProgramming.Address;
 using PelreLin.DranoVel.CornerProgramming.Function;
 using PelreLin.DranoVel.CornerProgramming.Project;
-using PelreLin.DranoVel.IspProgramming.Address;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Address.Option;
 using PelreLin.DranoVel.Programming.Project;
@@ -21,7 +21,8 @@ using Xunit;
 namespace Programming.Tests
 {
     /// <summary>
-    /// Variable tables (162): the table menu's "Export CSV" writes the sheet through CsvTagExportManager,
+    /// Variable tables (162): the table menu's "Export CSV" writes the sheet through CsvTagExportManager (on the
+    /// motion controller's CornerAddressManager, which the program gives its Corner project),
     /// and "Import CSV" reads such a file back through the device's import manager into a global table.
     /// </summary>
     public class VariableCsvExportImportTests
@@ -33,18 +34,23 @@ namespace Programming.Tests
             public string GetString(string name) => null;
         }
 
-        /// <summary>The controller's D words (the export keeps only addresses valid in them).</summary>
+        /// <summary>
+        /// The motion controller's %MW words, one area as 117's QuamevikAddressOptionManager (the options the program gives
+        /// this project) makes from a register of the controller's description file. That manager reads the registers through
+        /// the controller itself, which comes up only with the shell's parts, EtherCAT database and communication thread
+        /// (ShellDevice.Tests, in a test process of its own), so this class stands in for it.
+        /// </summary>
         private class Areas : IAddressOptionManager
         {
             public Areas()
             {
-                var info = new AddressInfo { Location = "D", RangeCollection = new List<Range> { new Range { LowerBound = 0, UpperBound = 999 } }, UsageAvailable = true, UserAvailable = true, SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit.W };
-                AddressDictionary.Add("D", info);
+                var info = new AddressInfo { Location = "MW", RangeCollection = new List<Range> { new Range { LowerBound = 0, UpperBound = 999 } }, UserAvailable = true, VariableReferenceAddress = true, SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit.W };
+                AddressDictionary.Add("MW", info);
                 AddressInfoList.Add(info);
             }
 
-            public bool IsIecAddress { get; set; }
-            public bool? HasEIP_TAG_XYWEnable => false;
+            public bool IsIecAddress { get; set; } = true;
+            public bool? HasEIP_TAG_XYWEnable => null;
             public Dictionary<string, AddressInfo> AddressDictionary { get; } = new Dictionary<string, AddressInfo>();
             public List<AddressInfo> AddressInfoList { get; } = new List<AddressInfo>();
             public bool CanRegCmtImpExport => false;
@@ -73,7 +79,7 @@ namespace Programming.Tests
             var sheet = target.GlobalVarManager.GlobalVarWorkSheetList.Single();
             try
             {
-                Assert.True(new CsvTagExportManager(new IspAhAddressManager(new Areas())).ToCsvFile(source, path));
+                Assert.True(new CsvTagExportManager(new CornerAddressManager(new Areas())).ToCsvFile(source, path));
                 new CornerTagImportManager(target, null).ReadCsvFileToGlobalVariableTable(path, sheet);
             }
             finally
