@@ -37,8 +37,8 @@ namespace Programming.Tests
         /// <summary>
         /// The motion controller's %MW words, one area as 117's QuamevikAddressOptionManager (the options the program gives
         /// this project) makes from a register of the controller's description file. That manager reads the registers through
-        /// the controller itself, which comes up only with the shell's parts, EtherCAT database and communication thread
-        /// (ShellDevice.Tests, in a test process of its own), so this class stands in for it.
+        /// the controller itself, whose programming comes up only with the shell's container and commands (its tree menus),
+        /// EtherCAT database and communication thread (ShellDevice.Tests, in a test process of its own), so this class stands in.
         /// </summary>
         private class Areas : IAddressOptionManager
         {
