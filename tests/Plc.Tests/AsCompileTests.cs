@@ -22,11 +22,9 @@ namespace Plc.Tests
     /// </summary>
     public class AsCompileTests
     {
-        private static PelreLin.DranoVel.Product.DDF.PlcDdf Ddf() => (PelreLin.DranoVel.Product.DDF.PlcDdf)PelreLin.DranoVel.Product.DDF.DeviceDescription.CreateDDFByFullProductCode("01", "0x0C01", AsPlc.Version);
-
         private class Controller : PelreLin.DranoVel.PLC.AS
         {
-            public Controller() : base(Ddf())
+            public Controller() : base(AsPlc.Ddf())
             {
             }
 
@@ -73,7 +71,7 @@ namespace Plc.Tests
         public void LibraryCompileReportsADuplicateNameOfItsFunctionBlock()
         {
             AsPlc.NewController();
-            var library = new PelreLin.DranoVel.PLC.AsLibrary(Ddf(), new PelreLin.DranoVel.Programming.LibraryDeveloper.Base.LibraryInformation { Title = "Lib", Company = "Me" });
+            var library = new PelreLin.DranoVel.PLC.AsLibrary(AsPlc.Ddf(), new PelreLin.DranoVel.Programming.LibraryDeveloper.Base.LibraryInformation { Title = "Lib", Company = "Me" });
             var locals = new LocalVarWorkSheet();
             locals.AddVariable(new Variable("Count", new ElementaryType(ElementaryDataType.INT), VarScope.VAR));
             locals.AddVariable(new Variable("Count", new ElementaryType(ElementaryDataType.INT), VarScope.VAR));

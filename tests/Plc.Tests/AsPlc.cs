@@ -185,6 +185,9 @@ namespace Plc.Tests
 </DDF>";
         }
 
+        /// <summary>The AS controller's description file, for the tests that subclass the program's AS.</summary>
+        public static PelreLin.DranoVel.Product.DDF.PlcDdf Ddf() => (PelreLin.DranoVel.Product.DDF.PlcDdf)PelreLin.DranoVel.Product.DDF.DeviceDescription.CreateDDFByFullProductCode("01", Devices[0].Code, Version);
+
         /// <summary>The AS controller as the project creates it from its description file (class AS).</summary>
         public static AS NewController()
         {

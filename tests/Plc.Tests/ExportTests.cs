@@ -19,7 +19,7 @@ namespace Plc.Tests
     {
         private class Exporting : PelreLin.DranoVel.PLC.AS
         {
-            public Exporting() : base((PelreLin.DranoVel.Product.DDF.PlcDdf)PelreLin.DranoVel.Product.DDF.DeviceDescription.CreateDDFByFullProductCode("01", "0x0C01", AsPlc.Version))
+            public Exporting() : base(AsPlc.Ddf())
             {
             }
 
