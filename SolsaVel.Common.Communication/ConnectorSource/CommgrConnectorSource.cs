@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using SolsaVel.Common.Communication.Connector;
 
@@ -8,11 +10,47 @@ namespace SolsaVel.Common.Communication.ConnectorSource
     /// </summary>
     public partial class CommgrConnectorSource : ConnectorSource
     {
+        /// <summary>
+        /// A new source starts on the manager's first driver.
+        /// </summary>
+        public CommgrConnectorSource()
+        {
+            var names = new List<string>();
+            CommgrSetInfo.GetDriverNameList(ref names);
+            DriverName = names.FirstOrDefault();
+        }
+
         public int DriverId { get; set; }
 
-        public string DriverName { get; set; }
+        private string driverName;
+
+        /// <summary>
+        /// The driver's name (as the Communication Setting dialog picks it); a driver that the manager has set up
+        /// also gives its ID and interface.
+        /// </summary>
+        public string DriverName
+        {
+            get => driverName;
+            set
+            {
+                driverName = value;
+                int id = DriverId;
+                if (CommgrSetInfo.GetDriverIdByDriverName(value, ref id) && CommgrSetInfo.GetDriverType(id, out var driverInterface))
+                {
+                    DriverId = id;
+                    ConInterface = (int)(driverInterface == CommgrSetInfo.DriverInterface.SerialType ? Interface.Serial
+                        : driverInterface == CommgrSetInfo.DriverInterface.USBType ? Interface.Usb : Interface.Ethernet);
+                }
+            }
+        }
 
         public IpAddressInfo TargetIpAddressInfo { get; set; } = new IpAddressInfo();
+
+        /// <summary>The comment the manager keeps for the target address (the action dialog's Label).</summary>
+        public string RemoteComment => CommgrSetInfo.GetRemoteComment(DriverId, TargetIpAddressInfo);
+
+        /// <summary>The device type the manager keeps for the target address (the action dialog's Type).</summary>
+        public string RemoteDeviceTypeStr => CommgrSetInfo.GetRemoteDeviceTypeStr(DriverId, TargetIpAddressInfo);
 
         public bool IsNnu { get; set; }
 

@@ -32,6 +32,9 @@ namespace SolsaVel.Common.Communication.ConnectorSource
         {
             public string DriverName { get; set; }
             public string DriverID { get; set; }
+
+            /// <summary>The driver's name, as a driver list shows the pair.</summary>
+            public override string ToString() => DriverName;
         }
 
         private sealed class Driver

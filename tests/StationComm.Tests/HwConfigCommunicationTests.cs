@@ -6,6 +6,8 @@ using DeviceSim;
 using HardwareConfig.Tests;
 using HWCONFIG;
 using HWCONFIG.Project;
+using PelreLin.DranoVel.Communication.Commgr;
+using PelreLin.DranoVel.Communication.Driver;
 using Obledex.Diagram.Shared.Forms.ActionDialog;
 using SolsaVel.Common.Communication.ConnectorSource;
 using SolsaVel.Common.Interface.DescriptionFile;
@@ -90,8 +92,9 @@ namespace StationComm.Tests
 
         /// <summary>
         /// The ribbon's scan, download and upload of an AS station, each through the action dialog it opens, against a controller that
-        /// holds a module: the scan adds it to the project, the download writes the project's layout, and the upload brings back the
-        /// layout the controller holds.
+        /// holds a module, reached through the communication manager's driver and the device picked in Communication Setting: the scan
+        /// adds the module to the project, the download writes the project's layout, and the upload brings back the layout the
+        /// controller holds.
         /// </summary>
         [Fact]
         public void ScanDownloadAndUploadOfAnAsStation()
@@ -100,14 +103,26 @@ namespace StationComm.Tests
             Install("0x01006201", "AS16AM10N", "DI", "6201");
             MainFormLoop.AsANewProcess();
             using (var controller = new AsStation { CpuCode = 0x5A20, Firmware = 0x1000 })
+            using (var manager = new CommgrHost())
             using (var program = new MainFormLoop())
             {
+                manager.AddDriver(new CommgrDriver { DriverName = "Ethernet1", DriverId = 1, DriverType = CommgrDriverType.Ethernet }, "127.0.0.1:" + controller.Port);
                 var rack = new AsStation.Rack();
                 rack.Modules.Add(Module(0x6201, 0));
                 controller.Installed.Racks[1] = rack;
                 program.NewProject("Demo", Directory.CreateDirectory(Path.Combine(folder, "Demo")).FullName, cpuId);
                 var node = UserProject.Node.GetNodeOperatorAS(UserProject.Station.GetMasterNodeId(UserProject.Station.GetAllStationId().Single()));
-                program.Do(() => node.ConnectorSetting.DataSource = new TcpConnectorSource("127.0.0.1") { Port = controller.Port, TimeoutMs = 2000 });
+                program.Click("Communication Setting");
+                var setting = program.WaitFor(x => x.Name == "Form_CommunicationSetting");
+                program.Do(() =>
+                {
+                    var controls = MainFormLoop.Descendants(setting).ToList();
+                    ((ComboBoxEdit)controls.Single(x => x.Name == "comboBoxDriver")).SelectedItem = "Ethernet1";
+                    ((LookUpEdit)controls.Single(x => x.Name == "lookUpEdit_IpAddress")).SelectedItem = "127.0.0.1:" + controller.Port;
+                    ((SimpleButton)controls.Single(x => x.Name == "simpleButtonFinish")).PerformClick();
+                });
+                program.WaitIdle();
+                Assert.Equal("Ethernet1 127.0.0.1:" + controller.Port, program.Do(() => node.ConnectorSetting.Description));
                 int Modules() => program.Do(() => ((NodeInfoBase)node.NodeInfoShell).GetRackInfoList().First().GetModuleBaseList().Count());
                 SolsaVel.Common.CustomUI.MyRestrictMessageBox.SetProvider(new Agree());
                 try

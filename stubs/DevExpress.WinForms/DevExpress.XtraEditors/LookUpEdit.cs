@@ -1,4 +1,4 @@
-// Stand-in for DevExpress XtraEditors: a lookup editor, a WinForms combo box bound to a list; its edit value is the chosen row's value field.
+// Stand-in for DevExpress XtraEditors: a lookup editor, a WinForms combo box bound to a list (or the items of another sequence); its edit value is the chosen row's value field.
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
@@ -49,7 +49,9 @@ namespace DevExpress.XtraEditors
             {
                 DisplayMember = properties.DisplayMember;
                 ValueMember = properties.ValueMember;
-                DataSource = properties.DataSource;
+                // A list as it is; another sequence (a query) as the list of its items.
+                DataSource = properties.DataSource is System.Collections.IEnumerable items && !(items is System.Collections.IList) && !(items is IListSource)
+                    ? System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<object>(items)) : properties.DataSource;
                 Enabled = !properties.ReadOnly;
                 ShowValue(EditValue);
             }
