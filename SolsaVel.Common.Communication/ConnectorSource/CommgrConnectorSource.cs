@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Net;
 using SolsaVel.Common.Communication.Connector;
@@ -8,13 +9,14 @@ namespace SolsaVel.Common.Communication.ConnectorSource
     /// <summary>
     /// A node reached through the communication manager's driver.
     /// </summary>
-    public partial class CommgrConnectorSource : ConnectorSource
+    public partial class CommgrConnectorSource : ConnectorSource, INotifyPropertyChanged
     {
         /// <summary>
         /// A new source starts on the manager's first driver.
         /// </summary>
         public CommgrConnectorSource()
         {
+            TargetIpAddressInfo = new IpAddressInfo();
             var names = new List<string>();
             CommgrSetInfo.GetDriverNameList(ref names);
             DriverName = names.FirstOrDefault();
@@ -41,10 +43,24 @@ namespace SolsaVel.Common.Communication.ConnectorSource
                     ConInterface = (int)(driverInterface == CommgrSetInfo.DriverInterface.SerialType ? Interface.Serial
                         : driverInterface == CommgrSetInfo.DriverInterface.USBType ? Interface.Usb : Interface.Ethernet);
                 }
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(DriverName)));
             }
         }
 
-        public IpAddressInfo TargetIpAddressInfo { get; set; } = new IpAddressInfo();
+        private IpAddressInfo targetIpAddressInfo;
+
+        public IpAddressInfo TargetIpAddressInfo
+        {
+            get => targetIpAddressInfo;
+            set
+            {
+                targetIpAddressInfo = value;
+                value.PropertyChanged += (sender, e) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(TargetIpAddressInfo)));
+            }
+        }
+
+        /// <summary>Raised when the driver or the target address changes.</summary>
+        public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>The comment the manager keeps for the target address (the action dialog's Label).</summary>
         public string RemoteComment => CommgrSetInfo.GetRemoteComment(DriverId, TargetIpAddressInfo);
@@ -67,6 +83,7 @@ namespace SolsaVel.Common.Communication.ConnectorSource
         public override ConnectorSource Clone()
         {
             var clone = (CommgrConnectorSource)MemberwiseClone();
+            clone.PropertyChanged = null;
             clone.TargetIpAddressInfo = new IpAddressInfo { IpAddress = TargetIpAddressInfo.IpAddress, Port = TargetIpAddressInfo.Port };
             return clone;
         }
@@ -83,7 +100,7 @@ namespace SolsaVel.Common.Communication.ConnectorSource
     /// <summary>
     /// An address and port, shown as "address:port".
     /// </summary>
-    public class IpAddressInfo
+    public class IpAddressInfo : INotifyPropertyChanged
     {
         public IpAddressInfo()
         {
@@ -115,7 +132,10 @@ namespace SolsaVel.Common.Communication.ConnectorSource
                 var parts = value.Split(':');
                 IpAddress = parts[0];
                 Port = parts.Length > 1 && int.TryParse(parts[1], out var port) ? port : Port;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(DisplayName)));
             }
         }
+
+        public event PropertyChangedEventHandler PropertyChanged;
     }
 }

@@ -1,3 +1,5 @@
+using System;
+using System.ComponentModel;
 using SolsaVel.Common.Communication.Connector;
 
 namespace SolsaVel.Common.Communication.ConnectorSource
@@ -17,7 +19,29 @@ namespace SolsaVel.Common.Communication.ConnectorSource
             DataSource = connectorSetting.DataSource.Clone();
         }
 
-        public ConnectorSource DataSource { get; set; }
+        private ConnectorSource dataSource;
+
+        public ConnectorSource DataSource
+        {
+            get => dataSource;
+            set
+            {
+                if (dataSource is INotifyPropertyChanged old)
+                    old.PropertyChanged -= DataSource_PropertyChanged;
+                dataSource = value;
+                if (value is INotifyPropertyChanged source)
+                    source.PropertyChanged += DataSource_PropertyChanged;
+                DataSource_PropertyChanged(value, null);
+            }
+        }
+
+        /// <summary>
+        /// Raised when the source, or a setting of it that Description shows, changes: the status bar's caption, bound to
+        /// Description, follows it (a binding listens to the "Changed" event of its property).
+        /// </summary>
+        public event EventHandler DescriptionChanged;
+
+        private void DataSource_PropertyChanged(object sender, PropertyChangedEventArgs e) => DescriptionChanged?.Invoke(this, EventArgs.Empty);
 
         /// <summary>
         /// Puts the communication-manager source with its default settings in place.

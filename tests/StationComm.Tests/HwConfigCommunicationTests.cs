@@ -122,7 +122,8 @@ namespace StationComm.Tests
                     ((SimpleButton)controls.Single(x => x.Name == "simpleButtonFinish")).PerformClick();
                 });
                 program.WaitIdle();
-                Assert.Equal("Ethernet1 127.0.0.1:" + controller.Port, program.Do(() => node.ConnectorSetting.Description));
+                Assert.Equal("Ethernet1 127.0.0.1:" + controller.Port, program.Do(() => MainFormLoop.Descendants(program.Form).OfType<DevExpress.XtraBars.Ribbon.RibbonStatusBar>().Single()
+                    .ItemLinks.Cast<DevExpress.XtraBars.BarItemLink>().Single(x => x.Item.Name == "barStatusButtonCommSetting").Item.Caption)); // the status bar's link
                 int Modules() => program.Do(() => ((NodeInfoBase)node.NodeInfoShell).GetRackInfoList().First().GetModuleBaseList().Count());
                 SolsaVel.Common.CustomUI.MyRestrictMessageBox.SetProvider(new Agree());
                 try
