@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
@@ -55,7 +56,7 @@ namespace SolsaVel.Common.Communication.ConnectorSource
             set
             {
                 targetIpAddressInfo = value;
-                value.PropertyChanged += (sender, e) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(TargetIpAddressInfo)));
+                value.DisplayNameChanged += (sender, e) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(TargetIpAddressInfo)));
             }
         }
 
@@ -100,7 +101,7 @@ namespace SolsaVel.Common.Communication.ConnectorSource
     /// <summary>
     /// An address and port, shown as "address:port".
     /// </summary>
-    public class IpAddressInfo : INotifyPropertyChanged
+    public class IpAddressInfo
     {
         public IpAddressInfo()
         {
@@ -132,10 +133,11 @@ namespace SolsaVel.Common.Communication.ConnectorSource
                 var parts = value.Split(':');
                 IpAddress = parts[0];
                 Port = parts.Length > 1 && int.TryParse(parts[1], out var port) ? port : Port;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(DisplayName)));
+                DisplayNameChanged?.Invoke(this, EventArgs.Empty);
             }
         }
 
-        public event PropertyChangedEventHandler PropertyChanged;
+        /// <summary>Raised when the address is set by its display name (a binding to DisplayName follows it).</summary>
+        public event EventHandler DisplayNameChanged;
     }
 }
