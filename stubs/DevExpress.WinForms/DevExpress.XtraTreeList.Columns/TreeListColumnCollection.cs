@@ -46,7 +46,12 @@ namespace DevExpress.XtraTreeList.Columns
 
         protected override void ClearItems()
         {
-            foreach (var item in this) item.TreeList = null;
+            foreach (var item in this)
+            {
+                item.SetVisibleIndexCore(-1);
+                item.TreeList = null;
+            }
+            treeList.VisibleColumns.Clear();
             base.ClearItems();
             CollectionChanged?.Invoke(this, new CollectionChangeEventArgs(CollectionChangeAction.Refresh, null));
         }

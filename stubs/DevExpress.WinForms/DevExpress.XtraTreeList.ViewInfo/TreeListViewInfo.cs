@@ -1,7 +1,9 @@
-// Stand-in for DevExpress XtraTreeList.ViewInfo: the tree list's layout: header and row rectangles of the nodes now shown.
+// Stand-in for DevExpress XtraTreeList.ViewInfo: the tree list's layout: header and row rectangles of the nodes now shown;
+// with OptionsView.AutoWidth the columns fill the list's width.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 
@@ -33,12 +35,14 @@ namespace DevExpress.XtraTreeList.ViewInfo
             ViewRect = bounds;
             ColumnsInfo.Clear();
             RowsInfo.Clear();
-            int x = bounds.Left + IndicatorWidth - treeList.LeftCoord;
+            bool autoWidth = treeList.OptionsView.AutoWidth;
+            int x = bounds.Left + IndicatorWidth - (autoWidth ? 0 : treeList.LeftCoord);
             int headerHeight = treeList.OptionsView.ShowColumns ? RowHeight : 0;
-            foreach (TreeListColumn column in treeList.VisibleColumns)
+            int[] widths = autoWidth ? FillWidths(bounds.Width - IndicatorWidth) : treeList.VisibleColumns.Select(c => c.Width).ToArray();
+            for (int i = 0; i < widths.Length; i++)
             {
-                ColumnsInfo.Add(new ColumnInfo(column, new Rectangle(x, bounds.Top, column.Width, headerHeight)));
-                x += column.Width;
+                ColumnsInfo.Add(new ColumnInfo(treeList.VisibleColumns[i], new Rectangle(x, bounds.Top, widths[i], headerHeight)));
+                x += widths[i];
             }
             int y = bounds.Top + headerHeight;
             var visible = treeList.GetVisibleNodes();
@@ -49,6 +53,26 @@ namespace DevExpress.XtraTreeList.ViewInfo
             }
             RC.NeedsRestore = false;
             SummaryFooterInfo.NeedsRecalcAll = false;
+        }
+
+        /// <summary>
+        /// The widths of the visible columns stretched or shrunk in proportion to their Width to fill the
+        /// given width, none below its MinWidth; the last column takes what rounding leaves.
+        /// </summary>
+        int[] FillWidths(int width)
+        {
+            var columns = treeList.VisibleColumns;
+            int total = columns.Sum(c => c.Width);
+            var widths = new int[columns.Count];
+            int used = 0;
+            for (int i = 0; i < columns.Count; i++)
+            {
+                widths[i] = total <= 0 ? 0 : (int)((long)columns[i].Width * width / total);
+                if (i == columns.Count - 1) widths[i] = width - used;
+                widths[i] = Math.Max(widths[i], Math.Max(columns[i].MinWidth, 1));
+                used += widths[i];
+            }
+            return widths;
         }
 
         public RowInfo GetRowInfo(TreeListNode node) => RowsInfo.Find(r => r.Node == node);

@@ -454,14 +454,30 @@ namespace DevExpress.XtraTreeList
             return column as string;
         }
 
-        /// <summary>The cell's text: its value as text, or what the column editor's CustomDisplayText handlers give.</summary>
+        readonly DevExpress.XtraEditors.Repository.RepositoryItemTextEdit defaultEdit = new DevExpress.XtraEditors.Repository.RepositoryItemTextEdit();
+
+        /// <summary>The editor that draws and edits the cell: the column's (a text editor when it has none), or the one CustomNodeCellEdit gives.</summary>
+        internal DevExpress.XtraEditors.Repository.RepositoryItem GetCellEditor(TreeListNode node, TreeListColumn column)
+        {
+            var e = new GetCustomNodeCellEditEventArgs(node, column, column.ColumnEdit ?? defaultEdit);
+            CustomNodeCellEdit?.Invoke(this, e);
+            return e.RepositoryItem;
+        }
+
+        /// <summary>
+        /// The cell's text: its value as text, or what the cell editor gives (a check editor's display value,
+        /// a text editor's CustomDisplayText handlers), then the CustomColumnDisplayText handlers.
+        /// </summary>
         internal string GetNodeDisplayText(TreeListNode node, TreeListColumn column)
         {
             if (column == null) return string.Empty;
             object value = node.GetValue(column);
             string text = Convert.ToString(value) ?? string.Empty;
-            var textEdit = column.ColumnEdit as DevExpress.XtraEditors.Repository.RepositoryItemTextEdit;
+            DevExpress.XtraEditors.Repository.RepositoryItem editor = GetCellEditor(node, column);
+            var textEdit = editor as DevExpress.XtraEditors.Repository.RepositoryItemTextEdit;
+            var checkEdit = editor as DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit;
             if (textEdit != null) text = textEdit.GetDisplayText(value, text);
+            else if (checkEdit != null) text = Convert.ToString((value as bool? ?? false) ? checkEdit.DisplayValueChecked : checkEdit.DisplayValueUnchecked) ?? text;
             if (CustomColumnDisplayText == null) return text;
             var e = new CustomColumnDisplayTextEventArgs(node, column, value, text);
             CustomColumnDisplayText(this, e);
@@ -761,12 +777,11 @@ namespace DevExpress.XtraTreeList
             ColumnInfo columnInfo = viewInfo.ColumnsInfo[column];
             RowInfo rowInfo = viewInfo.GetRowInfo(node);
             if (columnInfo == null || rowInfo == null) return;
-            var edit = new GetCustomNodeCellEditEventArgs(node, column, column.ColumnEdit);
-            CustomNodeCellEdit?.Invoke(this, edit);
-            if (edit.RepositoryItem != null && edit.RepositoryItem.ReadOnly) return;
+            DevExpress.XtraEditors.Repository.RepositoryItem item = GetCellEditor(node, column);
+            if (item != null && item.ReadOnly) return;
             focusedColumn = column;
             var bounds = new Rectangle(columnInfo.Bounds.X, rowInfo.Bounds.Y, columnInfo.Bounds.Width, rowInfo.Bounds.Height);
-            var combo = edit.RepositoryItem as DevExpress.XtraEditors.Repository.RepositoryItemComboBox;
+            var combo = item as DevExpress.XtraEditors.Repository.RepositoryItemComboBox;
             if (combo != null)
             {
                 var box = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
@@ -775,18 +790,17 @@ namespace DevExpress.XtraTreeList
                 box.SelectionChangeCommitted += (s, e) => combo.RaiseEditValueChanged(box);
                 activeEditor = box;
             }
-            else if (edit.RepositoryItem is DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit)
+            else if (item is DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit)
             {
-                var check = (DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit)edit.RepositoryItem;
-                var box = new CheckBox { Checked = node.GetValue(column) is bool && (bool)node.GetValue(column), BackColor = BackColor };
+                var check = (DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit)item;
+                var box = new CheckBox { Checked = node.GetValue(column) is bool && (bool)node.GetValue(column), BackColor = BackColor, Text = check.Caption };
                 box.CheckedChanged += (s, e) => check.RaiseCheckedChanged(box);
                 activeEditor = box;
             }
             else activeEditor = new TextBox { Text = GetNodeDisplayText(node, column) };
             activeEditor.Bounds = bounds;
-            if (edit.RepositoryItem != null)
+            if (item != null)
             {
-                DevExpress.XtraEditors.Repository.RepositoryItem item = edit.RepositoryItem;
                 activeEditor.Click += (s, e) => item.RaiseClick(s);
                 activeEditor.MouseDown += (s, e) => item.RaiseMouseDown(s, e);
             }
@@ -799,6 +813,16 @@ namespace DevExpress.XtraTreeList
             Controls.Add(activeEditor);
             activeEditor.Focus();
             ShownEditor?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>A click on a cell drawn by a check editor toggles it, where the cell may be edited.</summary>
+        internal void ToggleCheckCell()
+        {
+            ShowEditor();
+            var box = activeEditor as CheckBox;
+            if (box == null) return;
+            box.Checked = !box.Checked;
+            EndCurrentEdit();
         }
 
         /// <summary>Writes the editor's text to the cell, converted to the type of the value it replaces.</summary>
@@ -849,7 +873,7 @@ namespace DevExpress.XtraTreeList
             scrollInfo.VScroll.Maximum = Math.Max(0, count - 1);
             scrollInfo.VScroll.LargeChange = rows;
             int width = visibleColumns.Sum(c => c.Width);
-            scrollInfo.HScroll.Visible = horzScrollVisible && width > ClientSize.Width;
+            scrollInfo.HScroll.Visible = horzScrollVisible && !OptionsView.AutoWidth && width > ClientSize.Width;
             scrollInfo.HScroll.Maximum = Math.Max(0, width);
             scrollInfo.HScroll.LargeChange = Math.Max(1, ClientSize.Width);
         }
@@ -865,7 +889,7 @@ namespace DevExpress.XtraTreeList
             if (row == null) { hit.HitInfoType = HitInfoType.Empty; return hit; }
             hit.Node = row.Node;
             int indent = row.Node.Level * viewInfo.LevelWidth;
-            bool onButton = column == viewInfo.ColumnsInfo.FirstOrDefault() && point.X - row.Bounds.X < indent + viewInfo.LevelWidth && point.X - row.Bounds.X >= indent;
+            bool onButton = column == viewInfo.ColumnsInfo.FirstOrDefault() && point.X - column.Bounds.X < indent + viewInfo.LevelWidth && point.X - column.Bounds.X >= indent;
             hit.HitInfoType = onButton && row.Node.HasChildren ? HitInfoType.Button : HitInfoType.Cell;
             return hit;
         }

@@ -1,7 +1,9 @@
-// Stand-in for DevExpress XtraTreeList: turns mouse clicks and keys into focus moves and expanding or collapsing.
+// Stand-in for DevExpress XtraTreeList: turns mouse clicks and keys into focus moves and expanding or collapsing;
+// a click on a check editor's cell toggles it.
 using System;
 using System.Windows.Forms;
 using DevExpress.XtraTreeList.Nodes;
+using DevExpress.XtraTreeList.ViewInfo;
 
 namespace DevExpress.XtraTreeList
 {
@@ -21,6 +23,11 @@ namespace DevExpress.XtraTreeList
             if (hit.HitInfoType == HitInfoType.Button) hit.Node.Expanded = !hit.Node.Expanded;
             treeList.FocusedNode = hit.Node;
             if (hit.Column != null) treeList.FocusedColumn = hit.Column;
+            if (e.Button != MouseButtons.Left || hit.HitInfoType != HitInfoType.Cell || hit.Column == null) return;
+            // In the first column the cell's content starts after the node's indent and expand button.
+            ColumnInfo column = treeList.ViewInfo.ColumnsInfo[hit.Column];
+            int content = column.Bounds.X + (column == treeList.ViewInfo.ColumnsInfo[0] ? (hit.Node.Level + 1) * treeList.ViewInfo.LevelWidth : 0);
+            if (e.X >= content && treeList.GetCellEditor(hit.Node, hit.Column) is DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit) treeList.ToggleCheckCell();
         }
 
         public void OnKeyDown(KeyEventArgs e)
