@@ -70,6 +70,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         internal void Apply(DataGridView grid)
         {
             grid.Columns.Clear();
+            int totalWidth = Math.Max(1, Columns.Where(c => c.Visible).Sum(c => c.Width));
             foreach (GridColumn column in Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex))
             {
                 var gridColumn = new DataGridViewTextBoxColumn
@@ -78,6 +79,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                     DataPropertyName = column.FieldName,
                     HeaderText = column.GetCaption(),
                     Width = column.Width,
+                    FillWeight = Math.Max(1f, column.Width * 1000f / totalWidth), // the data grid's weights may sum to 65535 at most
                     MinimumWidth = Math.Max(2, column.MinWidth),
                     ReadOnly = !OptionsBehavior.Editable || !column.OptionsColumn.AllowEdit || column.OptionsColumn.ReadOnly,
                     SortMode = OptionsCustomization.AllowSort ? DataGridViewColumnSortMode.Automatic : DataGridViewColumnSortMode.NotSortable,
@@ -85,6 +87,8 @@ namespace DevExpress.XtraGrid.Views.Grid
                 };
                 grid.Columns.Add(gridColumn);
             }
+            // As the view's columns fill its width by default (no code here turns that off), in proportion to their widths.
+            grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             grid.MultiSelect = OptionsSelection.MultiSelect;
             grid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             grid.RowHeadersVisible = OptionsView.ShowIndicator;
@@ -92,6 +96,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (rowHeight > 0) grid.RowTemplate.Height = rowHeight;
             if (Appearance.SelectedRow.Options.UseBackColor) grid.DefaultCellStyle.SelectionBackColor = Appearance.SelectedRow.BackColor;
             if (Appearance.SelectedRow.Options.UseForeColor) grid.DefaultCellStyle.SelectionForeColor = Appearance.SelectedRow.ForeColor;
+            else if (Appearance.SelectedRow.Options.UseBackColor) grid.DefaultCellStyle.SelectionForeColor = grid.DefaultCellStyle.ForeColor; // a selected row's own back colour keeps the text colour
             UpdateScrollBars();
         }
 
@@ -176,9 +181,16 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             var e = new CancelEventArgs();
             ShowingEditor?.Invoke(this, e);
+            RepositoryItem editor = e.Cancel ? column.ColumnEdit : GetCellEditor(rowHandle, column);
+            cancel = e.Cancel || (editor?.ReadOnly ?? false);
+            return editor;
+        }
+
+        /// <summary>The editor that draws and edits the cell: the column's, or the one CustomRowCellEdit gives.</summary>
+        internal RepositoryItem GetCellEditor(int rowHandle, GridColumn column)
+        {
             var edit = new CustomRowCellEditEventArgs(rowHandle, column, column.ColumnEdit);
-            if (!e.Cancel) CustomRowCellEdit?.Invoke(this, edit);
-            cancel = e.Cancel || (edit.RepositoryItem?.ReadOnly ?? false);
+            CustomRowCellEdit?.Invoke(this, edit);
             return edit.RepositoryItem;
         }
     }

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress XtraGrid: a data grid control; it shows its data source through its main view,
-// drawn by a WinForms DataGridView.
+// drawn by a WinForms DataGridView; a picture editor's cell shows its image.
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -34,6 +34,7 @@ namespace DevExpress.XtraGrid
             Controls.Add(Grid);
             Grid.MouseDown += (s, e) => OnMouseDown(e);
             Grid.CellFormatting += OnCellFormatting;
+            Grid.CellPainting += OnCellPainting;
             Grid.CellBeginEdit += OnCellBeginEdit;
             Grid.SelectionChanged += (s, e) => { if (!selecting) View?.OnSelectionChanged(CollectionChangeAction.Refresh, View.FocusedRowHandle); };
             Grid.DataError += (s, e) => e.ThrowException = false;
@@ -93,6 +94,19 @@ namespace DevExpress.XtraGrid
             if (!appearance.BackColor.IsEmpty) e.CellStyle.BackColor = appearance.BackColor;
             if (!appearance.ForeColor.IsEmpty) e.CellStyle.ForeColor = appearance.ForeColor;
             if (appearance.Font != null) e.CellStyle.Font = appearance.Font;
+        }
+
+        /// <summary>A cell whose editor (the column's, or the one CustomRowCellEdit gives) is a picture editor shows its image.</summary>
+        void OnCellPainting(object sender, DataGridViewCellPaintingEventArgs e)
+        {
+            GridColumn column = View?.ColumnAt(e.ColumnIndex);
+            if (column == null || e.RowIndex < 0) return;
+            var picture = View.GetCellEditor(e.RowIndex, column) as RepositoryItemPictureEdit;
+            if (picture == null) return;
+            bool selected = (e.State & DataGridViewElementStates.Selected) != 0;
+            e.PaintBackground(e.ClipBounds, selected);
+            DevExpress.XtraTreeList.Painter.TreeListPainter.DrawCell(e.Graphics, e.CellBounds, picture, e.Value, null, e.CellStyle.Font, selected ? e.CellStyle.SelectionForeColor : e.CellStyle.ForeColor);
+            e.Handled = true;
         }
 
         /// <summary>
