@@ -58,7 +58,7 @@ namespace DevExpress.XtraTreeList.Painter
                     }
                     RepositoryItem editor = treeList.GetCellEditor(node, ci.Column);
                     if (appearance.ForeColor.IsEmpty && editor != null && editor.Appearance.Options.UseForeColor) appearance.ForeColor = editor.Appearance.ForeColor;
-                    var e = new CustomDrawNodeCellEventArgs(cache, cell, appearance, node, ci.Column, treeList.GetNodeDisplayText(node, ci.Column));
+                    var e = new CustomDrawNodeCellEventArgs(cache, cell, appearance, node, ci.Column, treeList.GetNodeDisplayText(node, ci.Column, editor));
                     treeList.RaiseCustomDrawNodeCell(e);
                     if (e.Handled) continue;
                     if (!appearance.BackColor.IsEmpty)

@@ -468,12 +468,13 @@ namespace DevExpress.XtraTreeList
         /// The cell's text: its value as text, or what the cell editor gives (a check editor's display value,
         /// a text editor's CustomDisplayText handlers), then the CustomColumnDisplayText handlers.
         /// </summary>
-        internal string GetNodeDisplayText(TreeListNode node, TreeListColumn column)
+        internal string GetNodeDisplayText(TreeListNode node, TreeListColumn column) => column == null ? string.Empty : GetNodeDisplayText(node, column, GetCellEditor(node, column));
+
+        /// <summary>The cell's text through the editor already got for it (the painter asks for the editor once a cell).</summary>
+        internal string GetNodeDisplayText(TreeListNode node, TreeListColumn column, DevExpress.XtraEditors.Repository.RepositoryItem editor)
         {
-            if (column == null) return string.Empty;
             object value = node.GetValue(column);
             string text = Convert.ToString(value) ?? string.Empty;
-            DevExpress.XtraEditors.Repository.RepositoryItem editor = GetCellEditor(node, column);
             var textEdit = editor as DevExpress.XtraEditors.Repository.RepositoryItemTextEdit;
             var checkEdit = editor as DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit;
             if (textEdit != null) text = textEdit.GetDisplayText(value, text);
