@@ -334,7 +334,7 @@ namespace Obledex.Diagram.AS.DeviceView
                         }
                     }
 
-                    SetUiState(UiState.Online, true);
+                    SetUiState(UiState.Offline, true);
                 }
                 catch
                 { }
