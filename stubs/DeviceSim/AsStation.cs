@@ -2,7 +2,7 @@
 // sees it over protocol 0x42: 4252 reads the installed modules (0000 the module amounts of the CPU
 // rack and of each remote rack, 0001 the module records of a rack from a slot with its power
 // module, 0002 the I/O configuration checksum and size, 0003 a module's configuration words);
-// 4221 reads words of the device memory; 4203 writes bit devices (address, bit count, byte count,
+// 4221 reads words of the device memory and 4222 writes them under the access code (the AH stand-in's write without its area word); 4203 writes bit devices (address, bit count, byte count,
 // the bits low bit first) and 4201 reads them back (address, bit count: the byte count, the bits); 4253/4254 write and read a module's memory areas (CR); 4257 writes the same areas (and 0006 the I/O table code) and 4258 reads back what was written.
 // The machine code, system data, access code and memory writes are those of the AH stand-in.
 using System;
@@ -50,6 +50,8 @@ namespace DeviceSim
 
         protected override byte[] Answer(byte[] body)
         {
+            if (body.Length >= 13 && body[1] == 0x42 && body[2] == 0x22) // access code, address (4), word count, words: into area 0, where 4221 reads
+                return base.Answer(body.Take(7).Concat(new byte[2]).Concat(body.Skip(7)).ToArray());
             if (body.Length >= 5 && body[1] == 0x42 && (body[2] == 0x01 || body[2] == 0x03))
                 return Reply(body[2], BitDevices(body[2], body.Skip(5).ToArray()));
             if (body.Length < 7 || body[1] != 0x42 || (body[2] != 0x21 && body[2] != 0x52 && body[2] != 0x53 && body[2] != 0x54 && body[2] != 0x57 && body[2] != 0x58))
