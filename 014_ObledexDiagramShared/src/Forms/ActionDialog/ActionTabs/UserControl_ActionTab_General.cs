@@ -93,6 +93,8 @@ namespace Obledex.Diagram.Shared.Forms.ActionDialog.ActionTabs
 				gridViewTask.OptionsSelection.MultiSelect = false;
 			}
 			memoEditInformation.DataBindings.Add("Text", _viewController, "Information", formattingEnabled: false, DataSourceUpdateMode.OnPropertyChanged);
+			// Mono's binding does not follow PropertyChanged: the box takes the text on its own thread, which the task that sets it is not.
+			_viewController.PropertyChanged += (sender, e) => { if (IsHandleCreated) BeginInvoke(new Action(() => memoEditInformation.Text = _viewController.Information)); };
 			// The grid is initialized before the data source is assigned so the designer columns
 			// bind to the list's fields.
 			gridControlTask.ForceInitialize();

@@ -66,6 +66,8 @@ namespace Obledex.Diagram.Shared.Forms.ActionDialog.ActionTabs
 		private void InitControl()
 		{
 			memoEditInformation.DataBindings.Add("Text", _viewController, "Information", formattingEnabled: false, DataSourceUpdateMode.OnPropertyChanged);
+			// Mono's binding does not follow PropertyChanged: the box takes the text on its own thread, which the task that sets it is not.
+			_viewController.PropertyChanged += (sender, e) => { if (IsHandleCreated) BeginInvoke(new Action(() => memoEditInformation.Text = _viewController.Information)); };
 			treeListTasks.OptionsBehavior.Editable = false;
 			// Data must be bound before ForceInitialize and ExpandAll, or there would be no nodes
 			// to expand.
