@@ -72,7 +72,7 @@ namespace SolsaVel.Common.Communication.Connector
             Open();
             bool answered = IsConnected;
             Close();
-            _lastError = answered ? string.Empty : $"The communication manager does not answer on port {ManagerPort}.";
+            _lastError = answered ? string.Empty : NotAnswering;
             return answered;
         }
 
@@ -84,9 +84,16 @@ namespace SolsaVel.Common.Communication.Connector
             _client = null;
         }
 
+        private string NotAnswering => $"The communication manager does not answer on port {ManagerPort}.";
+
+        /// <summary>
+        /// Throws, with that reason, when Open reached no manager.
+        /// </summary>
         public void Send(byte[] frame)
         {
             NotifyPacket(true, frame);
+            if (_stream == null)
+                throw new IOException(NotAnswering);
             byte[] packet = new byte[10 + frame.Length];
             packet[2] = (byte)(_driverID >> 8);
             packet[3] = (byte)_driverID;
