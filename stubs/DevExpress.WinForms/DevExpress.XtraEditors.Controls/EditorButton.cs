@@ -51,8 +51,12 @@ namespace DevExpress.XtraEditors.Controls
 
     public class EditorButtonCollection : Collection<EditorButton>
     {
+        /// <summary>The button an editor starts with; a designer's AddRange, which lists every button of the editor, takes its place.</summary>
+        internal EditorButton Default { get; } = new EditorButton();
+
         public void AddRange(EditorButton[] buttons)
         {
+            if (Count == 1 && this[0] == Default) Clear();
             foreach (EditorButton button in buttons) Add(button);
         }
     }

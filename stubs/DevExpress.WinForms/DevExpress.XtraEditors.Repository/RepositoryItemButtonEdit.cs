@@ -7,6 +7,12 @@ namespace DevExpress.XtraEditors.Repository
     {
         TextEditStyles textEditStyle;
 
+        /// <summary>An editor starts with one button, which its callers take as Buttons[0].</summary>
+        public RepositoryItemButtonEdit()
+        {
+            Buttons.Add(Buttons.Default);
+        }
+
         public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
 
         public TextEditStyles TextEditStyle
