@@ -78,7 +78,8 @@ namespace StationComm.Tests
         }
 
         /// <summary>Runs a ribbon item's action as the user does: the item's click opens the action dialog of the station's controller,
-        /// its button of the same caption runs the tab shown in the progress window, whose Close (its Cancel once the task ended) ends it.</summary>
+        /// its button of the same caption runs the tab shown in the progress window, whose Close (its Cancel once the task ended) ends it;
+        /// the tab's Information then says it finished.</summary>
         internal static void RunFromTheRibbon(MainFormLoop program, string caption)
         {
             program.Click(caption);
@@ -86,6 +87,7 @@ namespace StationComm.Tests
             var run = program.Do(() => MainFormLoop.Descendants(dialog).OfType<SimpleButton>().Single(x => x.Text == caption));
             program.Form.BeginInvoke(new Action(run.PerformClick)); // posted: it opens the progress window, modal
             var progress = program.WaitFor(x => x is Form_Processing && MainFormLoop.Descendants(x).OfType<SimpleButton>().Single().Text == SolsaVel.Language.Common.Close);
+            Assert.Contains(SolsaVel.Language.Common.Finished, program.Do(() => MainFormLoop.Descendants(dialog).OfType<MemoEdit>().Select(x => x.Text).ToList())); // the tab's Information
             program.Do(MainFormLoop.Descendants(progress).OfType<SimpleButton>().Single().PerformClick);
             program.WaitIdle();
         }
@@ -94,7 +96,7 @@ namespace StationComm.Tests
         /// The ribbon's scan, download and upload of an AS station, each through the action dialog it opens, against a controller that
         /// holds a module, reached through the communication manager's driver and the device picked in Communication Setting: the scan
         /// adds the module to the project, the download writes the project's layout, and the upload brings back the layout the
-        /// controller holds.
+        /// controller holds, with the parameters that the download wrote, so that a scan after it goes through.
         /// </summary>
         [Fact]
         public void ScanDownloadAndUploadOfAnAsStation()
@@ -135,6 +137,8 @@ namespace StationComm.Tests
                     controller.Written.Racks[1].Modules.Add(Module(0x6201, 16)); // another engineer's download
                     RunFromTheRibbon(program, "Upload");
                     Assert.Equal(3, Modules());
+                    RunFromTheRibbon(program, "Scan"); // goes through with the CPU's label that the upload read back
+                    Assert.Equal(2, Modules());
                     Assert.Empty(program.Errors);
                 }
                 finally { SolsaVel.Common.CustomUI.MyRestrictMessageBox.SetProvider(null); }
@@ -155,7 +159,7 @@ namespace StationComm.Tests
         /// <summary>
         /// The ribbon's online mode on an AS station whose controller holds another configuration: the view asks to
         /// download first (answered yes), downloads and goes online, and reads the CPU's version on the controller's first
-        /// layout reply; the ribbon's second click takes it offline.
+        /// layout reply; the ribbon's second click takes it offline, back to editing with the ribbon's actions enabled.
         /// </summary>
         [Fact]
         public void TheRibbonsOnlineModeDownloadsAndGoesOnlineWithAnAsStation()
@@ -182,7 +186,8 @@ namespace StationComm.Tests
                     Assert.True(node.IsOnlineMode());
 
                     program.Click("Online Mode");
-                    program.WaitIdle(() => !node.IsOnlineMode());
+                    program.WaitIdle(() => !node.IsOnlineMode() && view.UiState == UiState.Edit);
+                    Assert.True(program.Do(() => program.Item("Download").Enabled)); // the ribbon offline again
                     Assert.Empty(program.Errors);
                 }
                 finally { SolsaVel.Common.CustomUI.MyRestrictMessageBox.SetProvider(null); }
