@@ -79,15 +79,15 @@ namespace StationComm.Tests
 
         /// <summary>Runs a ribbon item's action as the user does: the item's click opens the action dialog of the station's controller,
         /// its button of the same caption runs the tab shown in the progress window, whose Close (its Cancel once the task ended) ends it;
-        /// the tab's Information then says it finished.</summary>
-        internal static void RunFromTheRibbon(MainFormLoop program, string caption)
+        /// the tab's Information then says it finished (or what it is given).</summary>
+        internal static void RunFromTheRibbon(MainFormLoop program, string caption, string information = null)
         {
             program.Click(caption);
             var dialog = program.WaitFor(x => x is Form_ActionDialog);
             var run = program.Do(() => MainFormLoop.Descendants(dialog).OfType<SimpleButton>().Single(x => x.Text == caption));
             program.Form.BeginInvoke(new Action(run.PerformClick)); // posted: it opens the progress window, modal
             var progress = program.WaitFor(x => x is Form_Processing && MainFormLoop.Descendants(x).OfType<SimpleButton>().Single().Text == SolsaVel.Language.Common.Close);
-            Assert.Contains(SolsaVel.Language.Common.Finished, program.Do(() => MainFormLoop.Descendants(dialog).OfType<MemoEdit>().Select(x => x.Text).ToList())); // the tab's Information
+            Assert.Contains(information ?? SolsaVel.Language.Common.Finished, program.Do(() => MainFormLoop.Descendants(dialog).OfType<MemoEdit>().Select(x => x.Text).ToList())); // the tab's Information
             program.Do(MainFormLoop.Descendants(progress).OfType<SimpleButton>().Single().PerformClick);
             program.WaitIdle();
         }
@@ -139,6 +139,8 @@ namespace StationComm.Tests
                     Assert.Equal(3, Modules());
                     RunFromTheRibbon(program, "Scan"); // goes through with the CPU's label that the upload read back
                     Assert.Equal(2, Modules());
+                    manager.Dispose();
+                    RunFromTheRibbon(program, "Scan", "The communication manager does not answer on port " + CommgrHost.ManagerPort + ".");
                     Assert.Empty(program.Errors);
                 }
                 finally { SolsaVel.Common.CustomUI.MyRestrictMessageBox.SetProvider(null); }
