@@ -28,9 +28,6 @@ namespace HardwareConfig.Tests
             _thread = new Thread(() =>
             {
                 Application.ThreadException += (s, e) => Errors.Add(e.Exception);
-                var post = new Control(); // Mono's synchronization context posts to one control, made on the thread that first used it; it is
-                post.CreateControl();     // pointed at this loop, the process's one loop as in the program (an earlier test's loop has ended)
-                typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, post);
                 Form = new Form_Main(Program.ReadStartupType(new string[0]));
                 Form.Shown += (s, e) => _shown.Set();
                 Form.Disposed += (s, e) => Form.DiagramControlManager?.Dispose(); // as the process's end drops it: it follows the program's one station list

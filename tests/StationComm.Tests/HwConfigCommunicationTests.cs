@@ -171,6 +171,12 @@ namespace StationComm.Tests
             using (var controller = new AsStation { CpuCode = 0x5A20, Firmware = 0x1000 })
             using (var program = new MainFormLoop())
             {
+                program.Do(() => // Mono's synchronization context posts to one control, made on the thread that first used it (an earlier test's
+                {                // ended loop): pointed at this loop, the process's one loop as in the program, so that the view's continuations run
+                    var post = new System.Windows.Forms.Control();
+                    post.CreateControl();
+                    typeof(System.Windows.Forms.WindowsFormsSynchronizationContext).GetField("invoke_control", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, post);
+                });
                 program.NewProject("Demo", Directory.CreateDirectory(Path.Combine(folder, "Demo")).FullName, cpuId);
                 var node = UserProject.Node.GetNodeOperatorAS(UserProject.Station.GetMasterNodeId(UserProject.Station.GetAllStationId().Single()));
                 program.Do(() => node.ConnectorSetting.DataSource = new TcpConnectorSource("127.0.0.1") { Port = controller.Port, TimeoutMs = 2000 });
