@@ -151,7 +151,8 @@ namespace HardwareConfig.Tests
             if (_thread.IsAlive)
             {
                 Form.BeginInvoke(new Action(() => { Form.Dispose(); Application.ExitThread(); }));
-                _thread.Join(TimeSpan.FromSeconds(20));
+                if (!_thread.Join(TimeSpan.FromSeconds(20))) // a loop that outlives its form (Mono's X11 at times) takes the next test's window events
+                    _thread.Abort();
             }
         }
 
