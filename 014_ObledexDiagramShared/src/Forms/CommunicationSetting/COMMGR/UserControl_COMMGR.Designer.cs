@@ -31,7 +31,10 @@ namespace Obledex.Diagram.Shared.Forms.CommunicationSetting.COMMGR
         /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
         protected override void Dispose(bool disposing)
         {
-            Destroy();
+            // Not from the finalizer: the watcher may have been finalized first, and Mono's watcher
+            // throws when it is touched after that, which ends the program.
+            if (disposing)
+                Destroy();
             if (disposing && (components != null))
             {
                 components.Dispose();
