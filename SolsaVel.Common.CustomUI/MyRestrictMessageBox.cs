@@ -38,6 +38,11 @@ namespace SolsaVel.Common.CustomUI
         {
             if (IsSkipDialogAsk)
                 return DialogResult.None;
+            // Asked from a task's thread, the box is shown on the program's UI thread (Mono's X11
+            // backend does not take windows made on a second thread while the main loop runs).
+            var uiForm = Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null;
+            if (uiForm != null && uiForm.InvokeRequired)
+                return (DialogResult)uiForm.Invoke(new System.Func<DialogResult>(() => Show(show)));
             IsShownMessageBox = true;
             IsShowingMessageBox = true;
             try

@@ -96,7 +96,8 @@ namespace StationComm.Tests
         /// The ribbon's scan, download and upload of an AS station, each through the action dialog it opens, against a controller that
         /// holds a module, reached through the communication manager's driver and the device picked in Communication Setting: the scan
         /// adds the module to the project, the download writes the project's layout, and the upload brings back the layout the
-        /// controller holds, with the parameters that the download wrote, so that a scan after it goes through.
+        /// controller holds, with the parameters that the download wrote, so that a scan after it goes through; the Project pane
+        /// lists the modules that the scan and the upload put into the project.
         /// </summary>
         [Fact]
         public void ScanDownloadAndUploadOfAnAsStation()
@@ -127,16 +128,26 @@ namespace StationComm.Tests
                 Assert.Equal("Ethernet1 127.0.0.1:" + controller.Port, program.Do(() => MainFormLoop.Descendants(program.Form).OfType<DevExpress.XtraBars.Ribbon.RibbonStatusBar>().Single()
                     .ItemLinks.Cast<DevExpress.XtraBars.BarItemLink>().Single(x => x.Item.Name == "barStatusButtonCommSetting").Item.Caption)); // the status bar's link
                 int Modules() => program.Do(() => ((NodeInfoBase)node.NodeInfoShell).GetRackInfoList().First().GetModuleBaseList().Count());
+                int InTheProjectPane(string module) => program.Do(() => // the rows of the Project pane that show the module
+                {
+                    var tree = MainFormLoop.Descendants(program.Form).OfType<DevExpress.XtraTreeList.TreeList>().Single(x => x.Parent.GetType().Name == "UserControl_ProjectTree");
+                    var count = 0;
+                    for (var row = 0; tree.GetNodeByVisibleIndex(row) != null; row++)
+                        count += ((SolsaVel.IProjectTreeManager.ProjectTreeCustomNodeBase)tree.GetDataRecordByNode(tree.GetNodeByVisibleIndex(row))).Text.EndsWith("(" + module + ")") ? 1 : 0;
+                    return count;
+                });
                 SolsaVel.Common.CustomUI.MyRestrictMessageBox.SetProvider(new Agree());
                 try
                 {
                     RunFromTheRibbon(program, "Scan");
                     Assert.Equal(2, Modules());
+                    Assert.Equal(1, InTheProjectPane("AS16AM10N"));
                     RunFromTheRibbon(program, "Download");
                     Assert.Equal(new ushort[] { 0x6201 }, controller.Written.Racks[1].Modules.Select(m => (ushort)(m.Record[0] << 8 | m.Record[1])));
                     controller.Written.Racks[1].Modules.Add(Module(0x6201, 16)); // another engineer's download
                     RunFromTheRibbon(program, "Upload");
                     Assert.Equal(3, Modules());
+                    Assert.Equal(2, InTheProjectPane("AS16AM10N"));
                     RunFromTheRibbon(program, "Scan"); // goes through with the CPU's label that the upload read back
                     Assert.Equal(2, Modules());
                     manager.Dispose();

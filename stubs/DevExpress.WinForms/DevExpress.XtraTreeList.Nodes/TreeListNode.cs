@@ -9,7 +9,7 @@ namespace DevExpress.XtraTreeList.Nodes
     {
         internal CheckState checkState;
         readonly Dictionary<string, object> unboundValues = new Dictionary<string, object>();
-        bool expanded;
+        internal bool expanded;
 
         public TreeListNode(int id, TreeListNodes owner)
         {

@@ -339,6 +339,7 @@ namespace DevExpress.XtraTreeList
         {
             if (IsLoading) return;
             object focusedRecord = GetDataRecordByNode(focusedNode);
+            var expandedRecords = new HashSet<object>(dataRecords.Where(p => p.Key.Expanded).Select(p => p.Value));
             BeginUpdate();
             try
             {
@@ -368,6 +369,7 @@ namespace DevExpress.XtraTreeList
                         else parent.Nodes.AddNode(entry.Key);
                         if (CheckBoxFieldName.Length > 0) entry.Key.checkState = GetObjectCheckState(entry.Key);
                     }
+                    foreach (var entry in dataRecords) entry.Key.expanded = expandedRecords.Contains(entry.Value);
                 }
                 FilterNodes();
             }

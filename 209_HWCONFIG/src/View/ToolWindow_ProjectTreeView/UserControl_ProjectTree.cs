@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Windows.Forms;
 using DevExpress.XtraTreeList;
 using HWCONFIG.Project;
@@ -30,7 +31,20 @@ namespace HWCONFIG.View.ToolWindow_ProjectTreeView
         public void AttachBindingList()
         {
             _treeList.DataSource = UserProject.ProjectTree.ProjectTreeCustomNodeList;
+            UserProject.ProjectTree.ProjectTreeCustomNodeList.ListChanged -= ExpandAddedNode;
+            UserProject.ProjectTree.ProjectTreeCustomNodeList.ListChanged += ExpandAddedNode;
             _treeList.ExpandAll();
+        }
+
+        // A node comes into the pane expanded or folded as it says.
+        private void ExpandAddedNode(object sender, ListChangedEventArgs e)
+        {
+            if (e.ListChangedType != ListChangedType.ItemAdded)
+                return;
+            var record = UserProject.ProjectTree.ProjectTreeCustomNodeList[e.NewIndex];
+            var node = _treeList.FindNodeByFieldValue(nameof(ProjectTreeCustomNodeBase.ID), record.ID);
+            if (node != null)
+                node.Expanded = record.ExpandedAtInitial;
         }
 
         public void ClearAll()
@@ -40,8 +54,8 @@ namespace HWCONFIG.View.ToolWindow_ProjectTreeView
 
         public void Redraw()
         {
+            UserProject.ProjectTree.RedrawProjectTree();
             _treeList.RefreshDataSource();
-            _treeList.ExpandAll();
         }
 
         public void SetUiState(UiState uiState)
