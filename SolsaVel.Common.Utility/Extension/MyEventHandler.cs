@@ -4,8 +4,9 @@ using System.Collections.Generic;
 namespace SolsaVel.Common.Utility.Extension
 {
     /// <summary>
-    /// An event whose handlers are kept per subscriber, so a subscriber can take all of its
-    /// handlers off at once.
+    /// An event whose handlers are kept per subscriber, one each: a subscriber that is already
+    /// subscribed is refused (Subscribe returns false), so a view that subscribes again on each
+    /// redraw is called once; Unsubscribe takes the subscriber's handler off.
     /// </summary>
     public class MyEventHandler<T>
     {
@@ -13,6 +14,8 @@ namespace SolsaVel.Common.Utility.Extension
 
         public bool Subscribe(object subscriber, Action<T> handler)
         {
+            if (_handlers.Exists(x => ReferenceEquals(x.subscriber, subscriber)))
+                return false;
             _handlers.Add((subscriber, handler));
             return true;
         }
@@ -43,6 +46,8 @@ namespace SolsaVel.Common.Utility.Extension
 
         public bool Subscribe(object subscriber, Action handler)
         {
+            if (_handlers.Exists(x => ReferenceEquals(x.subscriber, subscriber)))
+                return false;
             _handlers.Add((subscriber, handler));
             return true;
         }
@@ -93,6 +98,8 @@ namespace SolsaVel.Common.Utility.Extension
 
         public bool Subscribe(object subscriber, Action<T> handler)
         {
+            if (_handlers.Exists(x => ReferenceEquals(x.subscriber, subscriber)))
+                return false;
             _handlers.Add((subscriber, handler));
             return true;
         }

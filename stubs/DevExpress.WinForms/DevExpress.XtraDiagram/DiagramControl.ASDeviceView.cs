@@ -18,7 +18,7 @@ namespace DevExpress.XtraDiagram
 
         public void DeleteItems(IEnumerable<DiagramItem> items)
         {
-            foreach (var item in items.ToList()) Items.Remove(item);
+            foreach (var item in items.ToList()) (item.ParentItem?.Items ?? Items).Remove(item);
         }
 
         /// <summary>The stand-in's view always shows the diagram from its origin.</summary>
