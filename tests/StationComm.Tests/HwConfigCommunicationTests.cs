@@ -97,7 +97,8 @@ namespace StationComm.Tests
         /// holds a module, reached through the communication manager's driver and the device picked in Communication Setting: the scan
         /// adds the module to the project, the download writes the project's layout, and the upload brings back the layout the
         /// controller holds, with the parameters that the download wrote, so that a scan after it goes through; the Project pane
-        /// lists the modules that the scan and the upload put into the project.
+        /// lists the modules that the scan and the upload put into the project, and the device view draws a module added or deleted
+        /// after the scan once.
         /// </summary>
         [Fact]
         public void ScanDownloadAndUploadOfAnAsStation()
@@ -136,12 +137,25 @@ namespace StationComm.Tests
                         count += ((SolsaVel.IProjectTreeManager.ProjectTreeCustomNodeBase)tree.GetDataRecordByNode(tree.GetNodeByVisibleIndex(row))).Text.EndsWith("(" + module + ")") ? 1 : 0;
                     return count;
                 });
+                int Drawn() => program.Do(() => // the modules the device view draws
+                {
+                    int Count(System.Collections.Generic.IEnumerable<DevExpress.XtraDiagram.DiagramItem> items) =>
+                        items.Sum(x => (x is Obledex.Diagram.AS.DeviceView.DiagramContainer_Module_As ? 1 : 0) + (x is DevExpress.XtraDiagram.DiagramContainer container ? Count(container.Items) : 0));
+                    return Count(MainFormLoop.Descendants((System.Windows.Forms.Control)program.Form.DiagramControlManager.GetActiveDiagramView()).OfType<DevExpress.XtraDiagram.DiagramControl>().First().Items);
+                });
                 SolsaVel.Common.CustomUI.MyRestrictMessageBox.SetProvider(new Agree());
                 try
                 {
                     RunFromTheRibbon(program, "Scan");
                     Assert.Equal(2, Modules());
                     Assert.Equal(1, InTheProjectPane("AS16AM10N"));
+                    program.AddFromProductList("AS16AM10N"); // after the view's redraw, a module added and deleted is drawn and taken away once
+                    Assert.Equal(3, Drawn());
+                    var added = program.Do(() => ((NodeInfoBase)node.NodeInfoShell).GetRackInfoList().First().GetModuleBaseList().Last());
+                    program.Select<Obledex.Diagram.AS.DeviceView.DiagramContainer_Module_As>(x => x.GetModuleBase() == added);
+                    program.Click("Delete");
+                    program.WaitIdle(() => Modules() == 2);
+                    Assert.Equal(2, Drawn());
                     RunFromTheRibbon(program, "Download");
                     Assert.Equal(new ushort[] { 0x6201 }, controller.Written.Racks[1].Modules.Select(m => (ushort)(m.Record[0] << 8 | m.Record[1])));
                     controller.Written.Racks[1].Modules.Add(Module(0x6201, 16)); // another engineer's download
