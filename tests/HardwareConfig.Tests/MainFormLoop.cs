@@ -137,14 +137,19 @@ namespace HardwareConfig.Tests
             WaitIdle();
         }
 
-        /// <summary>Selects the first item of the active view's diagram, or of its containers, that matches, as the user's click does.</summary>
-        public void Select<T>(Func<T, bool> match) where T : DevExpress.XtraDiagram.DiagramItem => Do(() =>
+        /// <summary>The diagram of the active view.</summary>
+        public DevExpress.XtraDiagram.DiagramControl Diagram => Do(() => Descendants((Control)Form.DiagramControlManager.GetActiveDiagramView()).OfType<DevExpress.XtraDiagram.DiagramControl>().First());
+
+        /// <summary>The items of the active view's diagram and of its containers, as the view draws them.</summary>
+        public List<T> Drawn<T>() where T : DevExpress.XtraDiagram.DiagramItem => Do(() =>
         {
-            var diagram = Descendants((Control)Form.DiagramControlManager.GetActiveDiagramView()).OfType<DevExpress.XtraDiagram.DiagramControl>().First();
             IEnumerable<DevExpress.XtraDiagram.DiagramItem> Items(IEnumerable<DevExpress.XtraDiagram.DiagramItem> items) =>
                 items.SelectMany(x => new[] { x }.Concat(x is DevExpress.XtraDiagram.DiagramContainer container ? Items(container.Items) : new DevExpress.XtraDiagram.DiagramItem[0]));
-            diagram.SelectItem(Items(diagram.Items).OfType<T>().First(match));
+            return Items(Diagram.Items).OfType<T>().ToList();
         });
+
+        /// <summary>Selects the first item of the active view's diagram, or of its containers, that matches, as the user's click does.</summary>
+        public void Select<T>(Func<T, bool> match) where T : DevExpress.XtraDiagram.DiagramItem => Do(() => Diagram.SelectItem(Drawn<T>().First(match)));
 
         public void Dispose()
         {

@@ -133,15 +133,9 @@ namespace StationComm.Tests
                 {
                     var tree = MainFormLoop.Descendants(program.Form).OfType<DevExpress.XtraTreeList.TreeList>().Single(x => x.Parent.GetType().Name == "UserControl_ProjectTree");
                     var count = 0;
-                    for (var row = 0; tree.GetNodeByVisibleIndex(row) != null; row++)
-                        count += ((SolsaVel.IProjectTreeManager.ProjectTreeCustomNodeBase)tree.GetDataRecordByNode(tree.GetNodeByVisibleIndex(row))).Text.EndsWith("(" + module + ")") ? 1 : 0;
+                    for (var (index, row) = (0, tree.GetNodeByVisibleIndex(0)); row != null; row = tree.GetNodeByVisibleIndex(++index))
+                        count += ((SolsaVel.IProjectTreeManager.ProjectTreeCustomNodeBase)tree.GetDataRecordByNode(row)).Text.EndsWith("(" + module + ")") ? 1 : 0;
                     return count;
-                });
-                int Drawn() => program.Do(() => // the modules the device view draws
-                {
-                    int Count(System.Collections.Generic.IEnumerable<DevExpress.XtraDiagram.DiagramItem> items) =>
-                        items.Sum(x => (x is Obledex.Diagram.AS.DeviceView.DiagramContainer_Module_As ? 1 : 0) + (x is DevExpress.XtraDiagram.DiagramContainer container ? Count(container.Items) : 0));
-                    return Count(MainFormLoop.Descendants((System.Windows.Forms.Control)program.Form.DiagramControlManager.GetActiveDiagramView()).OfType<DevExpress.XtraDiagram.DiagramControl>().First().Items);
                 });
                 SolsaVel.Common.CustomUI.MyRestrictMessageBox.SetProvider(new Agree());
                 try
@@ -150,12 +144,12 @@ namespace StationComm.Tests
                     Assert.Equal(2, Modules());
                     Assert.Equal(1, InTheProjectPane("AS16AM10N"));
                     program.AddFromProductList("AS16AM10N"); // after the view's redraw, a module added and deleted is drawn and taken away once
-                    Assert.Equal(3, Drawn());
+                    Assert.Equal(3, program.Drawn<Obledex.Diagram.AS.DeviceView.DiagramContainer_Module_As>().Count);
                     var added = program.Do(() => ((NodeInfoBase)node.NodeInfoShell).GetRackInfoList().First().GetModuleBaseList().Last());
                     program.Select<Obledex.Diagram.AS.DeviceView.DiagramContainer_Module_As>(x => x.GetModuleBase() == added);
                     program.Click("Delete");
                     program.WaitIdle(() => Modules() == 2);
-                    Assert.Equal(2, Drawn());
+                    Assert.Equal(2, program.Drawn<Obledex.Diagram.AS.DeviceView.DiagramContainer_Module_As>().Count);
                     RunFromTheRibbon(program, "Download");
                     Assert.Equal(new ushort[] { 0x6201 }, controller.Written.Racks[1].Modules.Select(m => (ushort)(m.Record[0] << 8 | m.Record[1])));
                     controller.Written.Racks[1].Modules.Add(Module(0x6201, 16)); // another engineer's download
