@@ -51,7 +51,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.AutoImportDescriptionFile
                 {
                     // A failed import only breaks into an attached debugger; the loop continues
                     // with the remaining files.
-                    if (!DiaReader.ImportDescriptionFromFilePath(fileType, filePath, false))
+                    if (!DiaReader.ImportDescriptionFromFilePath(fileType, filePath, false) && Debugger.IsAttached)
                     {
                         Debugger.Break();
                     }
