@@ -1515,7 +1515,7 @@ namespace Prj_DataTracer.Model
             SampleParams PC10 = new SampleParams(PC10_devices, PC10_config);
             //     取自 plc 端
             SampleParams PLC = new SampleParams(devices, config);
-            if (PLC.CompareTo(PC10) != 0)
+            if (!allParamsIsEmpty && PLC.CompareTo(PC10) != 0)
             {
                 MessageBoxResult ret = MessageBox.Show(App.CulturesHelper.GetString(ScopeDTracerLangMsgKey.OnlinePageLinkedNotEqualOverride.ToString()), App.CulturesHelper.GetString(ScopeDTracerLangMsgKey.ConfirmMsgTitle.ToString()), MessageBoxButton.OKCancel);
                 if (ret == MessageBoxResult.OK)
