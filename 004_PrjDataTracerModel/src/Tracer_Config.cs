@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using OscilloscopeBase.Model;
 using OscilloscopeBase.General;
 
@@ -118,10 +119,9 @@ namespace Prj_DataTracer.Model
             // value cannot be read back.
             retStr += ((short)highByte).ToString() + ","; ;
             retStr += lowByte.ToString() + ",";
-            // Uses the current culture, so a comma decimal separator adds a field and the read
-            // back fails the four-field check.
-            retStr += word1.ToString() + ",";
-            retStr += word2.ToString();
+            // Uses the invariant culture, so a comma decimal separator cannot add a field.
+            retStr += word1.ToString(CultureInfo.InvariantCulture) + ",";
+            retStr += word2.ToString(CultureInfo.InvariantCulture);
             return retStr;
         }
         #endregion
@@ -140,8 +140,8 @@ namespace Prj_DataTracer.Model
             tmpTri.lowByte = byte.Parse(strVal[1]);
             // Parsed as Single, so a double written out by ToString comes back with less precision
             // and may not equal the saved value.
-            tmpTri.word1 = Single.Parse(strVal[2]);
-            tmpTri.word2 = Single.Parse(strVal[3]);
+            tmpTri.word1 = Single.Parse(strVal[2], CultureInfo.InvariantCulture);
+            tmpTri.word2 = Single.Parse(strVal[3], CultureInfo.InvariantCulture);
 
             return tmpTri;
         }

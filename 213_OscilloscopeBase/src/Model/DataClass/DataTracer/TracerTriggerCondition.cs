@@ -170,7 +170,7 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
             string description = "";
             // The format is "type,op,word1,word2", with the type written as a short. This is the
             // same four-field layout that GetInstanceFromIniConfig parses back.
-            description += ((short)highByte).ToString() + "," + lowByte.ToString() + "," + word1.ToString() + "," + word2.ToString();
+            description += ((short)highByte).ToString() + "," + lowByte.ToString() + "," + word1.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + word2.ToString(System.Globalization.CultureInfo.InvariantCulture);
             return description;
         }
 
@@ -186,14 +186,14 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
             if (itemTexts.Length != 4)
                 throw new Exception("Ini File Error");
             // The parse calls throw on non-numeric or out-of-range text, for example a type above
-            // 65535 or an op above 255. They use the current culture's number format.
+            // 65535 or an op above 255. The operands use the invariant number format.
             condition.highByte = (DeviceDataType)ushort.Parse(itemTexts[0]);
             condition.lowByte = byte.Parse(itemTexts[1]);
             // The operands are parsed as float before widening to double, so values keep only
             // single precision. A value that differs from the saved double beyond float precision
             // will not compare equal in CompareTo.
-            condition.word1 = (double)float.Parse(itemTexts[2]);
-            condition.word2 = (double)float.Parse(itemTexts[3]);
+            condition.word1 = (double)float.Parse(itemTexts[2], System.Globalization.CultureInfo.InvariantCulture);
+            condition.word2 = (double)float.Parse(itemTexts[3], System.Globalization.CultureInfo.InvariantCulture);
             return condition;
         }
         #endregion
