@@ -83,8 +83,9 @@ namespace Obledex.Diagram.AH.DeviceView
             var moduleScope = _nodeOperator.GetSlotModuleBase(RackId, SlotIndex);
             if (moduleScope == null)
             {
-                // An empty slot keeps no items, but ModuleContainer still points at the previous
-                // module because it is not cleared here.
+                // An empty slot keeps no items, and ModuleContainer is cleared so GetModule
+                // returns null.
+                ModuleContainer = null;
                 return;
             }
 
