@@ -205,10 +205,14 @@ namespace Obledex.Diagram.AH.DeviceView
             else if (mainModule.FieldBus.HardwareConfiguration is AhCpu5x0Base || mainModule.FieldBus.HardwareConfiguration is AhCpu5x1Base)
             {
                 // On these CPU families the item is shown only for racks after index 0. For rack 0
-                // the visibility is not set here, so it keeps its previous value.
+                // the item is hidden.
                 if (this._nodeOperator.GetRackIndexByRackId(this.CurrentFocus.RackId) > 0)
                 {
                     this.barButtonItem_ShowRackVersion.Visibility = BarItemVisibility.Always;
+                }
+                else
+                {
+                    this.barButtonItem_ShowRackVersion.Visibility = BarItemVisibility.Never;
                 }
             }
             else
