@@ -168,12 +168,11 @@ namespace Obledex.Diagram.AH.DeviceView
                         // of swapping.
                         if (_dcTargetItem is DiagramShape_PreAddEntityRack)
                         {
-                            // These indices are read before the null checks below, so both
-                            // containers must be non-null by this point.
-                            var srcRackIndex = _nodeOperator.GetRackIndexByRackId(srcContainer.RackId);
-                            var dstRackIndex = _nodeOperator.GetRackIndexByRackId(dstContainer.RackId);
-                            if (dstContainer != null)
-                                if (srcContainer != null && srcContainer != dstContainer && (srcRackIndex - 1) != dstRackIndex)
+                            // Each index is read only when its container was found; the check
+                            // below refuses the drop when either container is missing.
+                            var srcRackIndex = srcContainer == null ? default : _nodeOperator.GetRackIndexByRackId(srcContainer.RackId);
+                            var dstRackIndex = dstContainer == null ? default : _nodeOperator.GetRackIndexByRackId(dstContainer.RackId);
+                                if (dstContainer != null && srcContainer != null && srcContainer != dstContainer && (srcRackIndex - 1) != dstRackIndex)
                                 {
                                     if (!_nodeOperator.InsertRack(srcContainer.RackId, dstContainer.RackId))
                                     {
