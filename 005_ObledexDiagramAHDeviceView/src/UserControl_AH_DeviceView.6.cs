@@ -550,10 +550,17 @@ namespace Obledex.Diagram.AH.DeviceView
             else
             {
                 // 出現錯誤訊息時，使用先前值
-                var lastSlot = entityRack.GetSlots().Last(x => x.NodeId == focusBlock.NodeId &&
+                var lastSlot = entityRack.GetSlots().LastOrDefault(x => x.NodeId == focusBlock.NodeId &&
                                                               x.RackId == focusBlock.RackId &&
                                                               x.ModuleContainer != null);
-                diagramControl.SelectItem(lastSlot.ModuleContainer);
+                if (lastSlot != null)
+                {
+                    diagramControl.SelectItem(lastSlot.ModuleContainer);
+                }
+                else
+                {
+                    diagramControl.SelectItem(entityRack.GetRackDiagramEntityRackArea());
+                }
             }
 
 
