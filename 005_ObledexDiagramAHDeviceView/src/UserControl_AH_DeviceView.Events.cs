@@ -465,15 +465,19 @@ namespace Obledex.Diagram.AH.DeviceView
                 this.diagramControl.SafeInvoke(new MethodInvoker(() =>
                 {
                     diagramControl.BeginUpdate();
-                    // FirstOrDefault can return null here, and RefreshText on null throws before
-                    // EndUpdate is reached. EndUpdate is queued through a second SafeInvoke, not
-                    // run in a finally block.
-                    this.diagramControl.Items.OfType<DiagramContainer_EntityRack>().FirstOrDefault(x => (x.NodeId == nodeId) && (x.RackId == rackId)).RefreshText();
-
-                    this.diagramControl.SafeInvoke(new MethodInvoker(() =>
+                    // FirstOrDefault can return null here, and then no text is refreshed.
+                    // EndUpdate is queued through a second SafeInvoke from a finally block.
+                    try
                     {
-                        diagramControl.EndUpdate();
-                    }));
+                        this.diagramControl.Items.OfType<DiagramContainer_EntityRack>().FirstOrDefault(x => (x.NodeId == nodeId) && (x.RackId == rackId))?.RefreshText();
+                    }
+                    finally
+                    {
+                        this.diagramControl.SafeInvoke(new MethodInvoker(() =>
+                        {
+                            diagramControl.EndUpdate();
+                        }));
+                    }
                 }));
             };
 
