@@ -246,6 +246,9 @@ namespace Obledex.Diagram.AS.DeviceView
                 {
                     foreach (var preAddModule in diagramImage_PreAddModuleList)
                     {
+                        if (preAddModule.Direction == AppendDirection.Left)
+                            Items.ForEach(x => x.X -= preAddModule.Width + Space);
+
                         Items.Remove(preAddModule);
                     }
                 }
