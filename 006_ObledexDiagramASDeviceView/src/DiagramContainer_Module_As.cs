@@ -794,7 +794,7 @@ namespace Obledex.Diagram.AS.DeviceView
         {
             // Disposed can fire more than once. Because _moduleBase is set to null below, a second
             // pass would fail at its unsubscribe calls.
-            if (_nodeOperatorAS == null)
+            if (_moduleBase == null)
             {
                 return;
             }
