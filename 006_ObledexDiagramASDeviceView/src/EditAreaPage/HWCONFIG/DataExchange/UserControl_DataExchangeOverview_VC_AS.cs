@@ -157,9 +157,9 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage.HWCONFIG.DataExchange
         /// <param name="functionCardSlotType">functionCardSlotType 功能卡類型</param>
         private void UpdateViewModel(int physicalPortId, SolsaVel.Define.Enum.FunctionCardSlotType functionCardSlotType)
         {
-            // Main modules follow the As300VariantCpuBase rules and other modules the As00Scm
-            // rules, the same split the initial build makes.
-            if (_moduleBase.IsMainModule)
+            // The hardware type decides whether the As300VariantCpuBase or the As00Scm rules
+            // apply, the same split the initial build makes.
+            if (_moduleBase.FieldBus.HardwareConfiguration is As300VariantCpuBase)
             {
                 UpdateMainModuleViewModel(physicalPortId, functionCardSlotType);
                 return;
