@@ -218,9 +218,9 @@ public class IoLinkOnlineManager
 
         if (!deviceStatusList.Any())
         {
-            // An empty status list throws, because the skip offset is taken from the first entry
-            // and the list count divides the block.
-            throw new InvalidOperationException();
+            // An empty status list fails the update, because the skip offset is taken from the
+            // first entry and the list count divides the block.
+            return MyResult.Failure("The device status list is empty.");
         }
 
         // WordBegin is a word offset. Doubling it gives the number of bytes to skip before the
@@ -516,9 +516,8 @@ public class IoLinkOnlineManager
 
                 return MyResult.OK();
             default:
-                // An answer status outside the handled set throws, and the exception ends the
-                // monitor task.
-                throw new InvalidOperationException();
+                // An answer status outside the handled set fails the comparison.
+                return MyResult.Failure(message + "ISDU answer status is not handled.");
         }
     }
 
