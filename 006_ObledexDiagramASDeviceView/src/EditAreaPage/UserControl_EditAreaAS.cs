@@ -124,11 +124,13 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage
                 _ioLinkBuilderPage.Dispose();
             }
 
-            // Both calls rebuild _userControllerCustomizePages, so the IO-Link call replaces the
-            // list the hardware-configuration page was built with; the list later used by
-            // FocusHardwareConfigurationInnerTab is not the one that page holds.
+            // Both calls rebuild _userControllerCustomizePages, so the list the hardware-configuration
+            // page was built with is restored after the IO-Link call for use by
+            // FocusHardwareConfigurationInnerTab.
             _hwConfigPage = CreateProtocolPage(BuilderType.HWCONFIG) as UserControl_Protocol_HWCONFIG_AS;
+            var hwConfigCustomizePages = _userControllerCustomizePages;
             _ioLinkBuilderPage = CreateProtocolPage(BuilderType.IOLink_Builder) as UserControl_Protocol_IOLINK;
+            _userControllerCustomizePages = hwConfigCustomizePages;
         }
 
         protected override void SetTabsVisibility(ModuleBase moduleBase)
