@@ -325,14 +325,14 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage
                 if (customizePage is UserControl_IndustrialInternetOfThings ugw)
                 {
                     var ddfFocusFactory = Operator.GetNodeOperator(_nodeInfoShell);
-                    // This chain assumes the focused module has a hardware configuration with a
-                    // function card box; any null link throws here.
+                    // This chain yields null when the focused module, its hardware configuration
+                    // or any further link is missing.
                     var asFFTP01 = _moduleBase
-                        .FieldBus
-                        .HardwareConfiguration
-                        .FunctionCardBehavior
-                        .FunctionCardBox
-                        .AsFFTP01;
+                        ?.FieldBus
+                        ?.HardwareConfiguration
+                        ?.FunctionCardBehavior
+                        ?.FunctionCardBox
+                        ?.AsFFTP01;
 
                     // Without the function card the IoT page is marked invisible and the tab is
                     // hidden just below.
