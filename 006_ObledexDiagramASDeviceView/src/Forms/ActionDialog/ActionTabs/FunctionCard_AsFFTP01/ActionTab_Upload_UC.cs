@@ -49,7 +49,18 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs.FunctionCa
             // Unchecking any child clears the whole group, including its other children.
             if (e.Node.CheckState == System.Windows.Forms.CheckState.Checked)
             {
-                parentNode.CheckAll();
+                if (e.Node.ParentNode.ChildrenCheckBoxStyle == DevExpress.XtraTreeList.NodeCheckBoxStyle.Radio)
+                {
+                    // A radio choice checks its ancestors only, leaving the siblings unchecked.
+                    for (TreeListNode node = e.Node.ParentNode; node != null; node = node.ParentNode)
+                    {
+                        node.Checked = true;
+                    }
+                }
+                else
+                {
+                    parentNode.CheckAll();
+                }
             }
             else
             {
