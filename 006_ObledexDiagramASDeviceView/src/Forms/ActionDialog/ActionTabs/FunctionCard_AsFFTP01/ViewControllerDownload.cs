@@ -29,7 +29,7 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs.FunctionCa
         {
             ModuleBase master = ActionDelegates.GetNodeOperator(_nodeId).GetMainModuleBase();
             _asFFTP01 = master.FieldBus.HardwareConfiguration.FunctionCardBehavior.FunctionCardBox.AsFFTP01;
-            GroupText = _asFFTP01.ToString();
+            GroupText = _asFFTP01?.ToString();
             AllowSelect = true;
             ActionText = UserInterface.Download;
             // The list is built only after _asFFTP01 is assigned, because InitializeDownload reads
