@@ -99,9 +99,8 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs.HWCONFIG_I
             short slaveId = (short)nodeOperator.ConnectorSetting.SlaveID;
             TaskItem.TaskSubItemList.Clear();
             // Integer share of the bar per module: with 3 modules each step adds 33, so the last
-            // report is 99, not 100. Throws DivideByZeroException when the project holds no
-            // IO-Link master, so the list must not be empty here.
-            var progressBarValue = 100 / _ioLinkMasterModuleBaseList.Count();
+            // report is 99, not 100. When the project holds no IO-Link master, no task is made.
+            var progressBarValue = _ioLinkMasterModuleBaseList.Count() == 0 ? 0 : 100 / _ioLinkMasterModuleBaseList.Count();
             int times = 1;
             foreach (var moduleBase in _ioLinkMasterModuleBaseList)
             {
