@@ -505,17 +505,17 @@ namespace Obledex.Diagram.AS.DeviceView
                 return result;
             }
 
+            // The confirmation prompt appears only when the environment setting enables it.
+            // Answering No returns false before anything is changed.
+            if (EnvironmentSettingInfo.Instance.GeneralInfo.EnablePromptConfirmation)
+            {
+                if (MessageBox.ShowDialog(Message.RemoveModuleConfirm, Common.Confirm, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.No)
+                {
+                    return false;
+                }
+            }
             try
             {
-                // The confirmation prompt appears only when the environment setting enables it.
-                // Answering No returns false before anything is changed.
-                if (EnvironmentSettingInfo.Instance.GeneralInfo.EnablePromptConfirmation)
-                {
-                    if (MessageBox.ShowDialog(Message.RemoveModuleConfirm, Common.Confirm, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.No)
-                    {
-                        return false;
-                    }
-                }
                 // Updates are suspended here, after the confirmation dialog, so the diagram does
                 // not redraw while items are removed and a new selection is made. The finally
                 // block always calls EndUpdate, even on the early returns inside the try.
@@ -526,12 +526,13 @@ namespace Obledex.Diagram.AS.DeviceView
                     // 先刪module選取主控，才刪rack
                     ModuleBase nextGroupMaster = _nodeOperatorAS.GetNextGroupMaster(rackId);
                     BuildingBlock nextBuildingBlock = _nodeOperatorAS.GetBuildingBlockByModuleBase(nextGroupMaster);
-                    // On this path the method returns false when RemoveRack fails, and returns the
-                    // unchanged initial value when it succeeds, since result is not assigned here.
+                    // On this path the method returns false when RemoveRack fails, and true when
+                    // it succeeds.
                     if (!_nodeOperatorAS.RemoveRack(rackId))
                     {
                         return false;
                     }
+                    result = true;
 
                     // 刪除模組後，刪除Virtual Mater下FunctionCard Slot
                     if (nextGroupMaster.IsMainModule)

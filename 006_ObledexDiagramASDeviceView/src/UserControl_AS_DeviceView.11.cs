@@ -185,21 +185,21 @@ namespace Obledex.Diagram.AS.DeviceView
                         return result;
                     }
 
+                    var promptConfirmation = EnvironmentSettingInfo.Instance.GeneralInfo.EnablePromptConfirmation;
+
+                    if (promptConfirmation &&
+                        MyRestrictMessageBox.ShowDialog(
+                            Message.RemoveModuleConfirm,
+                            Common.Confirm,
+                            MessageBoxButtons.YesNo,
+                            MessageBoxIcon.Question,
+                            MessageBoxDefaultButton.Button1) == DialogResult.No)
+                    {
+                        return result;
+                    }
+
                     try
                     {
-                        var promptConfirmation = EnvironmentSettingInfo.Instance.GeneralInfo.EnablePromptConfirmation;
-
-                        if (promptConfirmation &&
-                            MyRestrictMessageBox.ShowDialog(
-                                Message.RemoveModuleConfirm,
-                                Common.Confirm,
-                                MessageBoxButtons.YesNo,
-                                MessageBoxIcon.Question,
-                                MessageBoxDefaultButton.Button1) == DialogResult.No)
-                        {
-                            return result;
-                        }
-
                         // BeginUpdate is matched by EndUpdate in the finally block. This keeps the
                         // diagram balanced even on the early returns inside the try.
                         diagramControl.BeginUpdate();
