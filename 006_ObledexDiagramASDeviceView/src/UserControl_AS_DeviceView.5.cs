@@ -244,7 +244,8 @@ namespace Obledex.Diagram.AS.DeviceView
                     {
                         ModuleBase baseAS = target.GetModuleBase();
                         DefBaseEn.FunctionCardSlotType currentAddDevice = deviceName.GetEnumValueFromPrimaryKeyword<DefBaseEn.FunctionCardSlotType>();
-                        _nodeOperatorAS.ReplaceFunctionCardSlot(rackId, baseAS.Id, target.FunctionCardPhysicalPortId, currentAddDevice, true);
+                        var slotRackId = _nodeOperatorAS.GetAllRackId().First(r => _nodeOperatorAS.GetAllModuleBasesInRack(r).Any(m => m.Id == baseAS.Id));
+                        _nodeOperatorAS.ReplaceFunctionCardSlot(slotRackId, baseAS.Id, target.FunctionCardPhysicalPortId, currentAddDevice, true);
                     }
                 }
             }
@@ -266,7 +267,7 @@ namespace Obledex.Diagram.AS.DeviceView
                         {
                             ModuleBase baseAS = target.GetModuleBase();
                             DefBaseEn.FunctionCardBoxType currentAddDevice = deviceName.GetEnumValueFromPrimaryKeyword<DefBaseEn.FunctionCardBoxType>();
-                            _nodeOperatorAS.ReplaceFunctionCardBox(rackId, baseAS.Id, currentAddDevice);
+                            _nodeOperatorAS.ReplaceFunctionCardBox(target.RackId, baseAS.Id, currentAddDevice);
                         }
                     }
                 }
@@ -301,7 +302,7 @@ namespace Obledex.Diagram.AS.DeviceView
                     // before the loop.
                     for (int i = 1; i < quantity; i++) // 已經新增了一個所以後續i=1
                     {
-                        MyResult<Guid> replicateModuleResult = _nodeOperatorAS.InsertSameModule(rackId, addModuleId, targetPreAdd.Direction);
+                        MyResult<Guid> replicateModuleResult = _nodeOperatorAS.InsertSameModule(targetPreAdd.RackId, addModuleId, targetPreAdd.Direction);
                         if (replicateModuleResult.Result == false)
                         {
                             // A failed copy ends the run, but the modules added up to that point
