@@ -445,6 +445,8 @@ namespace Obledex.Diagram.AS.DeviceView
 
                 if ( destEntity == null )//empty area
                 {
+                    _dcTargetModule = null;
+                    Highlight(null);
                     AddArrowOnTopLeft(null);
                     return;
                 }
