@@ -400,6 +400,11 @@ namespace Obledex.Diagram.AS.DeviceView
                     _nodeOperatorAS.GetFunctionCardBox(sourceModuleDiagramContainer.RackId, sourceModuleDiagramContainer.ModuleId)
                     .FunctionCardSlotList
                     .FirstOrDefault(x => x.PhysicalPortId == sourceFunctionCardSlot.FunctionCardPhysicalPortId);
+            if (dstFunctionCardSlot == null || sourceFunctionCardSlot2 == null)
+            {
+                ReLocateDeviceTobackPosition();
+                return;
+            }
             //==連續動作: 先刪除介面擴充設備, 再反向加回.
             _nodeOperatorAS.DeleteDevice(
                 sourceModuleDiagramContainer.RackId,
@@ -422,10 +427,10 @@ namespace Obledex.Diagram.AS.DeviceView
               sourceFunctionCardSlot2.Type);
             //交換完後抓取實際介面擴充卡Container之Slot確認置換結果
             targetModuleDiagramContainer = diagramControl.GetAllDiagramItem<DiagramContainer_Module_As>()
-                .FirstOrDefault(x => x.ModuleId == targetModuleDiagramContainer.ModuleId);
+                .FirstOrDefault(x => x.ModuleId == targetModuleDiagramContainer.ModuleId && x.RackId == targetModuleDiagramContainer.RackId);
 
             sourceModuleDiagramContainer = this.diagramControl.GetAllDiagramItem<DiagramContainer_Module_As>()
-                .FirstOrDefault(x => x.ModuleId == sourceModuleDiagramContainer.ModuleId);
+                .FirstOrDefault(x => x.ModuleId == sourceModuleDiagramContainer.ModuleId && x.RackId == sourceModuleDiagramContainer.RackId);
             sourceModuleDiagramContainer.RedrawFunctionCardBox();
             targetModuleDiagramContainer.RedrawFunctionCardBox();
             diagramControl.SelectItem(
@@ -510,7 +515,7 @@ namespace Obledex.Diagram.AS.DeviceView
                 }
                 else
                 {   
-                    var sourceFunctionCardSlot = sourceDcRackMainModule.FunctionCardBox.FunctionCardSlotList
+                    var sourceFunctionCardSlot = sourceDcRackMainModule.FunctionCardBox?.FunctionCardSlotList
                         .FirstOrDefault(x => x.FunctionCardSlotType == FunctionCardSlotType.MrmRtu);
                     if (sourceFunctionCardSlot == null)
                     {
