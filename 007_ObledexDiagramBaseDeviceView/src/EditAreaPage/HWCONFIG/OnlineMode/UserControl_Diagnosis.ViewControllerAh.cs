@@ -9,7 +9,9 @@ using SolsaVel.Language;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.Structure;
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
@@ -53,9 +55,8 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
             short slaveID = (short)nodeOperator.ConnectorSetting.SlaveID;
             ModuleBase mainModule = nodeOperator.GetMainModuleBase();
 
-            // Redundant mode is taken to be on whenever the setting has a value, whether true or
-            // false.
-            bool isRedundant = nodeOperator.IsEnableRedundantMode().HasValue;
+            // Redundant mode is taken to be on only when the setting has a value of true.
+            bool isRedundant = nodeOperator.IsEnableRedundantMode() == true;
 
             if (!isRedundant)
             {
@@ -92,22 +93,31 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
                 }
             }
 
+            SynchronizationContext uiContext = SynchronizationContext.Current ?? new SynchronizationContext();
             Task.Run(() =>
             {
-                lock (ViewModelList)
+                AhModuleDiagnosis ahModuleDiagnosis;
+                // The return value is not checked, so ahModuleDiagnosis is used as returned.
+                _ahSeries.GetModuleDiagnosis(slaveID, bid, sid, isMaster, out ahModuleDiagnosis);
+
+                List<VM_DdfDiagnosisAh> items = new List<VM_DdfDiagnosisAh>();
+                foreach (AhErrorLogItem item in ahModuleDiagnosis.ErrorLogItems)
                 {
-                    ViewModelList.Clear();
-
-                    AhModuleDiagnosis ahModuleDiagnosis;
-                    // The return value is not checked, so ahModuleDiagnosis is used as returned.
-                    _ahSeries.GetModuleDiagnosis(slaveID, bid, sid, isMaster, out ahModuleDiagnosis);
-
-                    foreach (AhErrorLogItem item in ahModuleDiagnosis.ErrorLogItems)
-                    {
-                        VM_DdfDiagnosisAh vM_DdfDiagnosisAh = new VM_DdfDiagnosisAh(this._nodeInfoShell, _nodeId, _moduleBase, item);
-                        ViewModelList.Add(vM_DdfDiagnosisAh);
-                    }
+                    VM_DdfDiagnosisAh vM_DdfDiagnosisAh = new VM_DdfDiagnosisAh(this._nodeInfoShell, _nodeId, _moduleBase, item);
+                    items.Add(vM_DdfDiagnosisAh);
                 }
+
+                uiContext.Post(state =>
+                {
+                    lock (ViewModelList)
+                    {
+                        ViewModelList.Clear();
+                        foreach (VM_DdfDiagnosisAh vM_DdfDiagnosisAh in items)
+                        {
+                            ViewModelList.Add(vM_DdfDiagnosisAh);
+                        }
+                    }
+                }, null);
             });
             }
 
@@ -124,7 +134,10 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
 
                 Task.Run(() =>
                 {
-                    ViewModelList.Clear();
+                    lock (ViewModelList)
+                    {
+                        ViewModelList.Clear();
+                    }
                     _ahSeries.ClearModuleDiagnosis(slaveID, bid, sid);
                 });
             }
