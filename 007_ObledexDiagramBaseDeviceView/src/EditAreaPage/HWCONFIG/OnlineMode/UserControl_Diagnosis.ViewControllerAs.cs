@@ -14,6 +14,7 @@ using MoreLinq;
 using System;
 using System.ComponentModel;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
@@ -59,13 +60,14 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
                 // background task.
                 short slaveID = (short)nodeOperator.ConnectorSetting.SlaveID;
                 nodeOperator.GetModuleLocation(this._moduleBase, out bid, out sid);
+                SynchronizationContext uiContext = SynchronizationContext.Current ?? new SynchronizationContext();
                 Task.Run(() => 
                 {
                     // Refresh locks the list so two refreshes cannot interleave their Clear and
-                    // Add calls; clear does not take this lock.
+                    // Add calls; clear takes the same lock.
                     lock (ViewModelList)
                     {
-                        ViewModelList.Clear();
+                        uiContext.Post(state => ViewModelList.Clear(), null);
 
                         AsStructureScanFunctionCard asStructureScanFunctionCard;
                         // Function card checks run only when the module has a card box and the
@@ -80,7 +82,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
                                 MyResult<VM_DdfDiagnosisAsCustomMessage> vM_DdfDiagnosisAsCustomMessage = this.IsFunctionCardConflict(i, bid, sid, asStructureScanFunctionCard);
                                 if (vM_DdfDiagnosisAsCustomMessage.Result)
                                 {
-                                    this.ViewModelList.Add(vM_DdfDiagnosisAsCustomMessage.ReturnValue);
+                                    uiContext.Post(state => this.ViewModelList.Add(vM_DdfDiagnosisAsCustomMessage.ReturnValue), null);
                                 }
                             }
                         }
@@ -130,12 +132,12 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
                                 // On the main module each entry keeps its own BID and SID; other
                                 // modules use their own location for every entry.
                                 VM_DdfDiagnosisAs vM_DdfDiagnosisAs = new VM_DdfDiagnosisAs(this._nodeInfoShell, _nodeId, item.BID, item.SID, moduleName, item);
-                                this.ViewModelList.Add(vM_DdfDiagnosisAs);
+                                uiContext.Post(state => this.ViewModelList.Add(vM_DdfDiagnosisAs), null);
                             }
                             else
                             {
                                 VM_DdfDiagnosisAs vM_DdfDiagnosisAs = new VM_DdfDiagnosisAs(this._nodeInfoShell, _nodeId, bid, sid, moduleName, item);
-                                this.ViewModelList.Add(vM_DdfDiagnosisAs);
+                                uiContext.Post(state => this.ViewModelList.Add(vM_DdfDiagnosisAs), null);
                             }
                         }
                     }
@@ -151,11 +153,15 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
                 short slaveID = (short)nodeOperator.ConnectorSetting.SlaveID;
                 nodeOperator.GetModuleLocation(this._moduleBase, out bid, out sid);
 
+                SynchronizationContext uiContext = SynchronizationContext.Current ?? new SynchronizationContext();
                 Task.Run(() =>
                 {
                     // The list is cleared before the device is asked to clear, so the view is
                     // empty even if the request then fails.
-                    ViewModelList.Clear();
+                    lock (ViewModelList)
+                    {
+                        uiContext.Post(state => ViewModelList.Clear(), null);
+                    }
                     _businessLogic.ClearModuleDiagnosis(slaveID, bid, sid);
                 });
             }
@@ -212,16 +218,19 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
                         {
                             // On an As00Scm group master, any known card in the device's first
                             // entry is reported as a mismatch with slot number 1.
-                            FunctionCardSlotType functionCardSlotType = ("0x" + asStructureScanFunctionCard.AsStructureScanFunctionCardInfoList.ElementAt(slotIndex).ProductCode.ToString("X4")).GetEnumValueFromProductCode<FunctionCardSlotType>();
+                            FunctionCardSlotType functionCardSlotType = ("0x" + asStructureScanFunctionCard.AsStructureScanFunctionCardInfoList.ElementAt(0).ProductCode.ToString("X4")).GetEnumValueFromProductCode<FunctionCardSlotType>();
                             if (functionCardSlotType != FunctionCardSlotType.None)
                             {
-                                string result = string.Format(UserInterface.FunctionCardError1, slotIndex + 1, functionCardSlotType.GetDisplayName());
+                                string result = string.Format(UserInterface.FunctionCardError1, 1, functionCardSlotType.GetDisplayName());
                                 return MyResult<VM_DdfDiagnosisAsCustomMessage>.OK(new VM_DdfDiagnosisAsCustomMessage(_nodeInfoShell, _nodeId, bid, sid, _moduleBase.FieldBus.HardwareConfiguration.ProductInfo.Name, asErrorLogItem, result));
                             }
                         }
                         catch
                         {
-                            Log.Write(Level.Debug, "尚未支援的功能卡產品代碼：0x" + asStructureScanFunctionCard.AsStructureScanFunctionCardInfoList.ElementAt(slotIndex).ProductCode.ToString("X4"));
+                            if (asStructureScanFunctionCard.AsStructureScanFunctionCardInfoList.Any())
+                            {
+                                Log.Write(Level.Debug, "尚未支援的功能卡產品代碼：0x" + asStructureScanFunctionCard.AsStructureScanFunctionCardInfoList.ElementAt(0).ProductCode.ToString("X4"));
+                            }
                         }
 
                         // After the first entry has been checked, the comparison below moves on to
