@@ -164,8 +164,11 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
                     _viewController = new ViewControllerAh(_nodeInfoShell, focus.NodeId, _moduleBase);
                     break;
                 default:
-                    // For device types other than AS and AH, the old controller and data source
-                    // stay in place, so the tree keeps showing the previous module.
+                    // For device types other than AS and AH, no controller is set and the tree is
+                    // emptied, so nothing of the previous module is shown.
+                    _viewController = null;
+                    this.treeListDiagnosis.DataSource = null;
+                    this.barButtonDeleteAll.Enabled = false;
                     return;
             }
 
