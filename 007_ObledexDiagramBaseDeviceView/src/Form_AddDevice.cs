@@ -296,6 +296,7 @@ namespace Obledex.Diagram.Base.DeviceView
 
         private void InitializeComponent()
         {
+            components = new Container();
             ComponentResourceManager resources = new ComponentResourceManager(typeof(Form_AddDevice));
             tableLayoutPanel1 = new TableLayoutPanel();
             tableLayoutPanel2 = new TableLayoutPanel();
@@ -304,7 +305,7 @@ namespace Obledex.Diagram.Base.DeviceView
             tableLayoutPanel5 = new TableLayoutPanel();
             tableLayoutPanel3 = new TableLayoutPanel();
             treeListProductList = new MyRestrictTreeList();
-            barManager = new BarManager();
+            barManager = new BarManager(components);
             barDockControlTop = new BarDockControl();
             barDockControlBottom = new BarDockControl();
             barDockControlLeft = new BarDockControl();

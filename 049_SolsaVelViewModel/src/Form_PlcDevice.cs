@@ -256,6 +256,7 @@ namespace SolsaVel.ViewModel
 
         private void InitializeComponent()
         {
+            components = new Container();
             var resources = new ComponentResourceManager(typeof(Form_PlcDevice));
             tableLayoutPanel1 = new TableLayoutPanel();
             groupControl1 = new GroupControl();
@@ -269,7 +270,7 @@ namespace SolsaVel.ViewModel
             tableLayoutPanel2 = new TableLayoutPanel();
             buttonOk = new SimpleButton();
             buttonCancel = new SimpleButton();
-            barManager = new BarManager();
+            barManager = new BarManager(components);
             barDockControlTop = new BarDockControl();
             barDockControlBottom = new BarDockControl();
             barDockControlLeft = new BarDockControl();
