@@ -120,7 +120,10 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage
                     ParentPanel.Close();
                 }
 
-                ShowOnlineUnusualStateInfo();
+                if (!Controls.Contains(_ShowOnlineStateOverlay))
+                {
+                    ShowOnlineUnusualStateInfo();
+                }
 
                 return;
             }
@@ -238,9 +241,8 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage
 
                         _ShowOnlineStateOverlay.Dock = DockStyle.Fill;
                         Controls.Add(_ShowOnlineStateOverlay);
-                        // Returning false after adding the overlay still reaches
-                        // ShowOnlineUnusualStateInfo, which in online mode calls Controls.Add on
-                        // the same overlay again with the module state.
+                        // Returning false after adding the overlay skips
+                        // ShowOnlineUnusualStateInfo, so the compile message stays shown.
                         return false;
                     }
                 }
