@@ -91,7 +91,12 @@ namespace Obledex.Diagram.Base.DeviceView
         {
             // MaxLength 7 limits the text to seven characters. Seven digits reach at most
             // 9,999,999, which is well within uint.
-            var number = uint.Parse(textEditDeviceNumber.Text);
+            uint number;
+            if (!uint.TryParse(textEditDeviceNumber.Text, out number))
+            {
+                MyRestrictMessageBox.ShowDialog(labelControlDeviceRangeDescription.Text, Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+                return;
+            }
             var result = _nodeInfoShell.GetNodeOperator().DeviceRange.ResetDeviceRangeStartValue(_targetId, this._type, number, this._deviceRangeInOut);
             if (!result.Result)
             {
