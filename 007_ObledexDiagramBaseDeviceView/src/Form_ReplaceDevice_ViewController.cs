@@ -169,7 +169,7 @@ namespace Obledex.Diagram.Base.DeviceView
                     var functionCardSlotObject = functionCardBoxObject.FunctionCardSlotList.FirstOrDefault(x => x.PhysicalPortId == _Focus.FunctionCardPhysicalPortId);
                     if (functionCardSlotObject == null)
                         return;
-                    infoProdInfo = functionCardSlotObject.HardwareConfigurationWithoutFwValue.DdfInfo.Product.ProductInformation;
+                    infoProdInfo = functionCardSlotObject.HardwareConfigurationWithoutFwValue.DdfInfo?.Product.ProductInformation;
                     break;
                 case ProductType.Rack:
                     // Expects the rack info to be an EntityRack.
