@@ -87,7 +87,7 @@ namespace Obledex.Diagram.Base.DeviceView.Forms.DeviceUsageStatistics
             else
             {
                 // Returning false tells the caller the range has no X, Y or D address; the caller
-                // then removes the row.
+                // then removes the row if it holds no address at all.
                 return false;
             }
 
@@ -178,10 +178,13 @@ namespace Obledex.Diagram.Base.DeviceView.Forms.DeviceUsageStatistics
                 // module can still find this row by ModuleId.
                 viewModel.Data.Add(range);
 
-                if (SetAddressStringForRootNode(viewModel, range) == false)
+                if (SetAddressStringForRootNode(viewModel, range) == false
+                    && string.IsNullOrWhiteSpace(viewModel.AddressX)
+                    && string.IsNullOrWhiteSpace(viewModel.AddressY)
+                    && string.IsNullOrWhiteSpace(viewModel.AddressD))
                 {
-                    // Removing the row here also drops any addresses of the same module merged
-                    // into it earlier, and a later range of that module then starts a new row.
+                    // The row is removed only when it holds no address, and a later range of that
+                    // module then starts a new row.
                     returnValue.Remove(viewModel);
                 }
             }
