@@ -400,10 +400,13 @@ namespace Obledex.Diagram.Base.DeviceView.ProductList
                 pictureBoxDevice.Visible = true;
 
                 var image = DiaReader.GetSimulateIcon(dataRecord.DeviceId, dataRecord.Text);
-                // If the device has no image, the method returns here. The labels are made
-                // visible, but the description text and AutoScroll are left as they were.
+                // If the device has no image, the picture and description are hidden and the
+                // method returns here. AutoScroll is left as it was.
                 if (image == null)
                 {
+                    pictureBoxDevice.Visible = false;
+                    labelDescription.Visible = false;
+                    labelDescriptionInfo.Visible = false;
                     return;
                 }
 
