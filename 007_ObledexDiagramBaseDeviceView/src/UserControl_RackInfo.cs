@@ -200,6 +200,11 @@ namespace Obledex.Diagram.Base.DeviceView
         {
             // The finally block always pairs BeginUpdate with EndUpdate, including on the early
             // return, so the tree is never left in a suspended state.
+            if (focus == null)
+            {
+                return;
+            }
+
             try
             {
                 this.treeListGroupInfoList.BeginUpdate();
@@ -2395,7 +2400,7 @@ namespace Obledex.Diagram.Base.DeviceView
                     }
 
                     var startRegister = this.FunctionCardSlot.HardwareConfigurationWithoutFwValue.FunctionCardDeviceRange.OutputStartValue;
-                    var endRegister = startRegister + FunctionCardDeviceRange.INPUT_LENGTH - 1;
+                    var endRegister = startRegister + FunctionCardDeviceRange.OUTPUT_LENGTH - 1;
                     var dataType = this.FunctionCardSlot.HardwareConfigurationWithoutFwValue.FunctionCardDeviceRange.OutputType;
                     return $"{dataType.GetDisplayName()}{startRegister} - {dataType.GetDisplayName()}{endRegister}";
                 }
