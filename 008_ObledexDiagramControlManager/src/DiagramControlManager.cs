@@ -338,6 +338,7 @@ namespace Obledex.Diagram.ControlManager
                                 // documents leave the view while the handler is still usable.
                                 TabControlObjectMap[stationBase].CloseAllTabs();
                                 TabControlObjectMap[stationBase].Dispose();
+                                TabControlObjectMap.Remove(stationBase);
                             }
                         }
                         break;
