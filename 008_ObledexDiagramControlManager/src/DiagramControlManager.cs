@@ -220,9 +220,9 @@ namespace Obledex.Diagram.ControlManager
             {
                 return null;
             }
-            // This assumes every document control implements IDiagramViewContainer; any other
-            // control throws here.
-            return (doc.Control as IDiagramViewContainer).GetDiagramViewBase();
+            // A document whose control is no IDiagramViewContainer, such as the tag view, gives
+            // null.
+            return (doc.Control as IDiagramViewContainer)?.GetDiagramViewBase();
         }
 
         /// <summary>

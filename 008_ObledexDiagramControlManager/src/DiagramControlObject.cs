@@ -293,7 +293,7 @@ namespace Obledex.Diagram.ControlManager
             }
 
             // This returns null when no document is active.
-            return (activeDocument.Control as IDiagramViewContainer).GetDiagramViewBase();
+            return (activeDocument.Tag as IDiagramViewContainer)?.GetDiagramViewBase();
         }
 
         public BaseDocument GetActiveDocument()
