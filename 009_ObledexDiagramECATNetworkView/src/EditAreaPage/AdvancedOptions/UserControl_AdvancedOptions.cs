@@ -30,6 +30,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.AdvancedOptions
 		private static readonly bool CanRevisionNumberWayChanged = false;
 		private readonly Network _network;
 		private UserControl_AdvancedOptions_ViewModel _vm;
+		private bool _isBindingIdentification;
 
 		#endregion Fields
 
@@ -148,7 +149,15 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.AdvancedOptions
 			this.checkEditCheckSerialNumber.DataBindings.Add("Checked", this._vm, "StartupChecking_CheckSerialNumber", false, DataSourceUpdateMode.OnPropertyChanged);
 			this.RefreshRevisionNumberCheckTypeComboBox();
 
-			this.checkEditCheckIdentification.DataBindings.Add("Checked", this._vm, "IdentificationChecking_CheckIdentification", false, DataSourceUpdateMode.OnPropertyChanged);
+			this._isBindingIdentification = true;
+			try
+			{
+				this.checkEditCheckIdentification.DataBindings.Add("Checked", this._vm, "IdentificationChecking_CheckIdentification", false, DataSourceUpdateMode.OnPropertyChanged);
+			}
+			finally
+			{
+				this._isBindingIdentification = false;
+			}
 			this.radioGroupIdentificationFormat.DataBindings.Add("Enabled", this._vm, "IdentificationChecking_CheckIdentification", false, DataSourceUpdateMode.OnPropertyChanged);
 			this.textEditCheckIdentificationValue.DataBindings.Add("EditValue", this._vm, "IdentificationChecking_CheckIdentificationValue", true, DataSourceUpdateMode.OnPropertyChanged);
 
@@ -455,6 +464,10 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.AdvancedOptions
 		/// </summary>
 		private void CheckEditCheckIdentification_CheckedChanged(object sender, EventArgs e)
 		{
+			if(this._isBindingIdentification)
+			{
+				return;
+			}
 			var slave = this._network.Slaves.FirstOrDefault(x => x.Id == this._currentFocus.NodeId);
 			if(null == slave)
 			{

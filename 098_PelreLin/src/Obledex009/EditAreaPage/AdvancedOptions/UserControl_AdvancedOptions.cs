@@ -31,6 +31,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.AdvancedOption
 		private static readonly bool CanRevisionNumberWayChanged = false;
 		private readonly global::PelreLin.DranoVel.Network.EtherCAT.Network _network;
 		private UserControl_AdvancedOptions_ViewModel _vm;
+		private bool _isBindingIdentification;
 
 		#endregion Fields
 
@@ -151,7 +152,15 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.AdvancedOption
 			this.checkEditCheckSerialNumber.DataBindings.Add("Checked", this._vm, "StartupChecking_CheckSerialNumber", false, DataSourceUpdateMode.OnPropertyChanged);
 			this.RefreshRevisionNumberCheckTypeComboBox();
 
-			this.checkEditCheckIdentification.DataBindings.Add("Checked", this._vm, "IdentificationChecking_CheckIdentification", false, DataSourceUpdateMode.OnPropertyChanged);
+			this._isBindingIdentification = true;
+			try
+			{
+				this.checkEditCheckIdentification.DataBindings.Add("Checked", this._vm, "IdentificationChecking_CheckIdentification", false, DataSourceUpdateMode.OnPropertyChanged);
+			}
+			finally
+			{
+				this._isBindingIdentification = false;
+			}
 			this.radioGroupIdentificationFormat.DataBindings.Add("Enabled", this._vm, "IdentificationChecking_CheckIdentification", false, DataSourceUpdateMode.OnPropertyChanged);
 			this.textEditCheckIdentificationValue.DataBindings.Add("EditValue", this._vm, "IdentificationChecking_CheckIdentificationValue", true, DataSourceUpdateMode.OnPropertyChanged);
 
@@ -458,6 +467,10 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.AdvancedOption
 		/// </summary>
 		private void CheckEditCheckIdentification_CheckedChanged(object sender, EventArgs e)
 		{
+			if(this._isBindingIdentification)
+			{
+				return;
+			}
 			var slave = this._network.Slaves.FirstOrDefault(x => x.Id == this._currentFocus.NodeId);
 			if(null == slave)
 			{
