@@ -264,7 +264,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.EditValue
             }
 
             // Max Value (10進位數字)
-            ulong max = 0;
+            ulong max = ulong.MaxValue;
             if (!string.IsNullOrEmpty(_objectInfo.Info.MaxValue))
             {
                 var result = EsiReader.GetDecimalFromHexDec(_objectInfo.Info.MaxValue);

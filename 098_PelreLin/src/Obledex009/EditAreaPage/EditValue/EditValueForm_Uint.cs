@@ -265,7 +265,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.EditValue
             }
 
             // Max Value (10進位數字)
-            ulong max = 0;
+            ulong max = ulong.MaxValue;
             if (!string.IsNullOrEmpty(_objectInfo.Info.MaxValue))
             {
                 var result = EsiReader.GetDecimalFromHexDec(_objectInfo.Info.MaxValue);
