@@ -297,7 +297,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.EditValue
                     }
                     else
                     {
-                        value = element.Value.ToString();
+                        value = _isHexFormat.Value && _objectInfo.GetArrayDisplayValue(element.Index, element.Value, ValueType.Decimal) is var decValue && decValue.Result ? decValue.ReturnValue : element.Value.ToString();
                     }
 
                     // Elements are joined in list order with single spaces, and the trailing space
