@@ -874,11 +874,11 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
 
         private void OpenEditArrayForm(ObjectBase objectInfo)
         {
-            // Tag holds array elements separated by spaces, which are split back into one entry
-            // per element.
+            // Tag holds array elements separated by spaces or commas, which are split back into
+            // one entry per element.
             string value = this.buttonEditValue.Tag.ToString();
 
-            EditValueForm_Array valueForm = new EditValueForm_Array(value.Split(' ').ToList(), objectInfo, true);
+            EditValueForm_Array valueForm = new EditValueForm_Array(value.Split(' ', ',').ToList(), objectInfo, true);
             if (valueForm.ShowDialog() == DialogResult.OK)
             {
                 if (valueForm.Value == null)

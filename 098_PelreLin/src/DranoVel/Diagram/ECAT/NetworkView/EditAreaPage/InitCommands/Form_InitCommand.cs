@@ -1016,8 +1016,8 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
         /// <param name="objectInfo"></param>
         private void OpenEditArrayForm(ObjectBase objectInfo)
         {
-            // The stored array value is split on spaces into one element per array entry.
-            var arrayForm = new EditValueForm_Array(buttonEditValue.Tag.ToString().Split(' ').ToList(), objectInfo, true);
+            // The stored array value is split on spaces or commas into one element per array entry.
+            var arrayForm = new EditValueForm_Array(buttonEditValue.Tag.ToString().Split(' ', ',').ToList(), objectInfo, true);
             if (arrayForm.ShowDialog() == DialogResult.OK)
             {
                 if (arrayForm.Value == null)

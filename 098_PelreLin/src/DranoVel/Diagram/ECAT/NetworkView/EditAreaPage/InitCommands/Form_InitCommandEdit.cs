@@ -704,9 +704,9 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
 
         private void OpenEditArrayForm(ObjectBase objectInfo)
         {
-            // The raw value is taken as a space-separated list with one element per entry, so "1 2
-            // 3" gives three elements.
-            EditValueForm_Array form = new EditValueForm_Array(this.buttonEditValue.Tag.ToString().Split(' ').ToList()
+            // The raw value is taken as a space- or comma-separated list with one element per entry,
+            // so "1 2 3" or "1,2,3" gives three elements.
+            EditValueForm_Array form = new EditValueForm_Array(this.buttonEditValue.Tag.ToString().Split(' ', ',').ToList()
                                                              , objectInfo, true);
 
             if (form.ShowDialog() == DialogResult.OK)
