@@ -186,8 +186,9 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Forms
         private void UpdateOkButtonState()
         {
             // OK stays disabled while the typed index/sub-index pair matches an entry already in
-            // the PDO, so the same object cannot be mapped twice.
-            if (_existingPdoEntry.Any(x => x.Index == tbIndex.InputNumber && x.Subindex == tbSubIndex.InputNumber))
+            // the PDO, so the same object cannot be mapped twice. The reserved entry (index 0) may
+            // be added more than once.
+            if (tbIndex.InputNumber != 0 && _existingPdoEntry.Any(x => x.Index == tbIndex.InputNumber && x.Subindex == tbSubIndex.InputNumber))
             {
                 btnOk.Enabled = false;
                 return;
