@@ -108,8 +108,9 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Overview
 		public override void Dispose() 
 		{
 			// The entry handlers are detached from the PDOs currently in the model.
-			// Pdo_CollectionChanged is not detached here.
+			// Pdo_CollectionChanged is detached from the PDO list as well.
 			var pdoMappingList = this.PdoMappingList;
+			pdoMappingList.CollectionChanged -= this.Pdo_CollectionChanged;
 			foreach (var data in pdoMappingList)
 			{
 				data.PdoEntries.CollectionChanged -= this.PdoEntries_CollectionChanged;
@@ -537,7 +538,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Overview
 			}
 
 			// This skips adding the PDO when a PDO row already matches the rule in this lambda.
-			if (this._viewModelList.Any(x => x is UserControl_PdoMappingTable_ViewModel_Pdo vm && vm.Data.Id == x.ID))
+			if (this._viewModelList.Any(x => x is UserControl_PdoMappingTable_ViewModel_Pdo vm && vm.Data.Id == info.Id))
 			{
 				return;
 			}

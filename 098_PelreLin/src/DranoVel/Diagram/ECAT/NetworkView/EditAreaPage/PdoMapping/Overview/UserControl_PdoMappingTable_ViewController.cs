@@ -66,6 +66,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ove
             // Reads the list once before the loop. A mapping type other than Tx or Rx yields null,
             // and the foreach then throws.
             var _ = PdoMappingList;
+            PdoMappingList.CollectionChanged -= Pdo_CollectionChanged;
             foreach (var item in PdoMappingList)
             {
                 ((INotifyCollectionChanged)item.PdoEntries).CollectionChanged -= PdoEntries_CollectionChanged;
@@ -508,7 +509,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ove
 
             // Guards against adding the same PDO twice, for example when the collection raises Add
             // for an item already shown.
-            var curItem = ViewModelList.FirstOrDefault(x => x is UserControl_PdoMappingTable_ViewModel_Pdo p && p.Data.Id == x.ID);
+            var curItem = ViewModelList.FirstOrDefault(x => x is UserControl_PdoMappingTable_ViewModel_Pdo p && p.Data.Id == info.Id);
             if (curItem != null)
             {
                 return;
