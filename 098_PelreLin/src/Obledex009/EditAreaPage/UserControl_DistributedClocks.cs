@@ -59,11 +59,10 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage
     }
     private void LookUpEditOperationMode_EditValueChanged(object sender, EventArgs e)
     {
-      // The cast yields null unless the event arguments are ChangingEventArgs, and NewValue is
-      // read from it directly.
-      var myEvent = e as DevExpress.XtraEditors.Controls.ChangingEventArgs;
+      // EditValueChanged carries plain EventArgs, so the new value is read from the editor itself.
+      var newValue = lookUpEditOperationMode.EditValue as string;
       var nodeInfo = _network.Slaves.FirstOrDefault(x => x.Id == _currentFocusBuildingBlock.NodeId) as NodeInfo_ECAT_DeviceBase;
-      nodeInfo.DistributedClock.SetOpMode(myEvent.NewValue as string);
+      nodeInfo.DistributedClock.SetOpMode(newValue);
 
     }
     private void UserControl_DistributedClocks_Load(object sender, EventArgs e)
