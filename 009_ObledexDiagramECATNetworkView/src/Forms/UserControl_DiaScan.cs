@@ -507,11 +507,11 @@ namespace Obledex.Diagram.ECAT.NetworkView.Forms
                     return false;
                 }
 
-                // Modules are placed only after every slave exists, and each slave is found by a
-                // station address equal to its scanned alias.
+                // Modules are placed only after every slave exists, and each slave is found by an
+                // alias address equal to its scanned alias (a reused slave keeps its station address).
                 foreach (var scanInfo in this.ScannedDevices)
                 {
-                    var device = this._network.Slaves.FirstOrDefault(x => x.Information.StationAddress == scanInfo.AliasAddr);
+                    var device = this._network.Slaves.FirstOrDefault(x => x.Information.AliasAddress == scanInfo.AliasAddr);
                     foreach (var module in scanInfo.Modules)
                     {
                         device!.AddModuleToSlot((uint)module.SlotIndex, module.ModuleIdent);

@@ -323,11 +323,11 @@ namespace Obledex.Diagram.ECAT.NetworkView.Forms.ActionDialog.ActionTabs.EtherCA
                 // 掃描結果已經存入網路，將掃描到的模組加入對應裝置的插槽。
                 foreach (Scan_VM scanInfo in ScannedDevices)
                 {
-                    // Slaves are found by station address, which equals the scanned alias only for
-                    // newly built slaves. A reused old slave keeps its previous station address,
-                    // so this lookup can return null for it.
+                    // Slaves are found by alias address, which is set to the scanned alias for both
+                    // newly built and reused old slaves. A reused old slave keeps its previous
+                    // station address, so the station address cannot be used here.
                     NodeInfo_ECAT_DeviceBase newSlave =
-                        ecatNw.Slaves.FirstOrDefault(x => x.Information.StationAddress == scanInfo.AliasAddr);
+                        ecatNw.Slaves.FirstOrDefault(x => x.Information.AliasAddress == scanInfo.AliasAddr);
 
                     foreach (Scan_VM_Module module in scanInfo.Modules)
                     {

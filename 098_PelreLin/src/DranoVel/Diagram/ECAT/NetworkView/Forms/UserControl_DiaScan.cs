@@ -434,12 +434,12 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms
                     return false;
                 }
 
-                // Looks slaves up by station address equal to the scanned alias. That holds for
-                // newly inserted slaves, but reused slaves only get a new alias, so this relies on
-                // their existing station address already matching.
+                // Looks slaves up by alias address equal to the scanned alias. Newly inserted and
+                // reused slaves both get the scanned alias, while reused slaves keep their station
+                // address.
                 foreach (var scanInfo in ScannedDevices)
                 {
-                    var network = _network.Slaves.FirstOrDefault(x => x.Information.StationAddress == scanInfo.AliasAddr);
+                    var network = _network.Slaves.FirstOrDefault(x => x.Information.AliasAddress == scanInfo.AliasAddr);
                     foreach (var module in scanInfo.Modules)
                     {
                         network.AddModuleToSlot((uint)module.SlotIndex, module.ModuleIdent, false);

@@ -269,9 +269,9 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms.ActionDialog.ActionTa
                 }
 
                 // Modules are added only after the whole topology exists. Slaves are found by
-                // station address, so these must match the scanned aliases at this point.
+                // alias address, which every slave, new or reused, took from the scan.
                 foreach (var scanInfo in this.ScannedDevices) {
-                    var node = ecatNw.Slaves.FirstOrDefault(x => x.Information.StationAddress == scanInfo.AliasAddr);
+                    var node = ecatNw.Slaves.FirstOrDefault(x => x.Information.AliasAddress == scanInfo.AliasAddr);
 
                     foreach (var module in scanInfo.Modules) {
                         node.AddModuleToSlot((uint)module.SlotIndex, module.ModuleIdent, false);
