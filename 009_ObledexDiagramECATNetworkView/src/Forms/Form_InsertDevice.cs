@@ -394,6 +394,10 @@ namespace Obledex.Diagram.ECAT.NetworkView.Forms
                 this._connectAtPhysicsType = physics;
                 this.UpdateViewModelVisible();
             }
+            else
+            {
+                this.ControlSpinEditMultiAddDeviceDisplay();
+            }
         }
 
         /// <summary>

@@ -395,6 +395,10 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms
                 this._connectAtPhysicsType = physics;
                 this.UpdateViewModelVisible();
             }
+            else
+            {
+                this.ControlSpinEditMultiAddDeviceDisplay();
+            }
         }
 
         /// <summary>
