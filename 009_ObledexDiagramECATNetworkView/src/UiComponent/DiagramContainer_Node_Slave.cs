@@ -211,7 +211,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent
                     break;
                 case DiagramPortHelper.PortPosition.Right_Upper:
                     shapePort.X = (_moduleArea.X) + (_moduleArea.Width);
-                    shapePort.Y = _moduleArea.Height / 2 - shapePort.Height / 2 + _moduleArea.Y;
+                    shapePort.Y = _moduleArea.Height / 4 - shapePort.Height / 2 + _moduleArea.Y;
                     break;
                 case DiagramPortHelper.PortPosition.Right_Center:
                     shapePort.X = (_moduleArea.X) + (_moduleArea.Width);

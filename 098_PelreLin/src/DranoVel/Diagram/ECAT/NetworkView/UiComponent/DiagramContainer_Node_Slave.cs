@@ -202,7 +202,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.UiComponent
 
                 case DiagramPortHelper.PortPosition.Right_Upper:
                     shapePort.X = _moduleArea.X + _moduleArea.Width;
-                    shapePort.Y = (_moduleArea.Height / 2) - (shapePort.Height / 2) + _moduleArea.Y;
+                    shapePort.Y = (_moduleArea.Height / 4) - (shapePort.Height / 2) + _moduleArea.Y;
                     break;
 
                 case DiagramPortHelper.PortPosition.Right_Center:
