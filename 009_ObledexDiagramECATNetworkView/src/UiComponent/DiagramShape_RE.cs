@@ -44,8 +44,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent
         /// </summary>
         public DiagramShape_RE(uint reId, Port port, NodeInfo_ECAT_Base nodeInfo, bool isUseToConnectedPort = true)
         {
-            // The node may not be a device. In that case _device is null, and NodeId, or a label
-            // for an RE not tied to a port, would fail.
+            // The node may not be a device. In that case _device is null, and NodeId would fail.
             this._device = nodeInfo as NodeInfo_ECAT_DeviceBase;
             this.PortType = port;
             this._isUseToConnectedPort = isUseToConnectedPort;
@@ -82,7 +81,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent
             else
             {
                 // An RE not tied to a port also shows the device station address on a second line.
-                this.Content = string.Format("RE{0}\n{1}", this.ReId, this._device.Information.StationAddress);
+                this.Content = string.Format("RE{0}\n{1}", this.ReId, this._device?.Information.StationAddress);
             }
         }
         #endregion

@@ -24,7 +24,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.UiComponent
 
         public DiagramShape_RE(uint reId, SolsaVel.ProjectFile.V0008.Port port, NodeInfo_ECAT_Base nodeInfo, bool isUseToConnectedPort = true)
         {
-            // Null if nodeInfo is not a device; NodeId and the station-address label then throw.
+            // Null if nodeInfo is not a device; NodeId then throws.
             _device = nodeInfo as NodeInfo_ECAT_DeviceBase;
             PortType = port;
             _isUseToConnectedPort = isUseToConnectedPort;
@@ -58,7 +58,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.UiComponent
                 // "RE3" then the address.
                 Content = string.Format("RE{0}\n{1}",
                                     ReId,
-                                    _device.Information.StationAddress);
+                                    _device?.Information.StationAddress);
             }
         }
 
