@@ -176,6 +176,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
 		private void StackFuncAddNode(DiagramContainer_Node nodeContainer, Group headerGroup, bool isForMainArea = true)
 		{
 			var stackForNode = new Stack<(DiagramContainer_Node, Group)>();
+			var visitedNodes = new HashSet<DiagramContainer_Node> { nodeContainer };
 			stackForNode.Push((nodeContainer,headerGroup));
 			while(stackForNode.Any())
 			{
@@ -191,6 +192,12 @@ namespace Obledex.Diagram.ECAT.NetworkView
 
 						var diagramContainerconnectTo = CreateEcatDiagramContainer(deviceBaseConnectTo);
 						if (diagramContainerconnectTo is null)
+						{
+							continue;
+						}
+
+						// A container already placed by this walk is not placed or walked again.
+						if (!visitedNodes.Add(diagramContainerconnectTo))
 						{
 							continue;
 						}
