@@ -134,7 +134,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                         var oldNode = oldNodeInfo.PortA.ConnectTo;
                         // Only RE containers on the device that the replaced one hung from on
                         // PortA are checked. Their ports may be freed by the replacement.
-                        foreach (var reNodeContainer in scope.Items.OfType<DiagramContainer_Node_RE>().Where(x => x.NodeId == oldNode.Node.Id).ToList())
+                        foreach (var reNodeContainer in scope.Items.OfType<DiagramContainer_Node_RE>().Where(x => x.NodeId == oldNode?.Node.Id).ToList())
                         {
                             if (reNodeContainer.Port.ConnectTo == null)
                             {
