@@ -163,7 +163,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
 
         //===Getter-Setter-Start===
 
-        public override ProtocolType ProtocolType => ProtocolType.ALL;
+        public override ProtocolType ProtocolType => ProtocolType.EtherCAT;
 
         public override DiagramView DiagramView => DiagramView.NetworkView;
 
@@ -178,7 +178,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
         public override List<ProtocolType> GetEditAreaProtocolList()
         {
             // Inside this class ProtocolType resolves to the overridden property, so the list
-            // holds ALL.
+            // holds EtherCAT.
             return new List<ProtocolType>()
             {
                 ProtocolType

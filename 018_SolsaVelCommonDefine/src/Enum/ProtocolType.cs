@@ -81,7 +81,7 @@ namespace SolsaVel.Define.Enum
         ModbusRtuMaster,
         AhSoft,
         FixedFormat,
-        // Every protocol: what the EtherCAT network view (009) reports and clears its focus to.
+        // Every protocol: what the EtherCAT network view (009) clears its focus to.
         ALL = 200,
         // Named by the configurator (209 HWCONFIG).
         EIP_Master,
