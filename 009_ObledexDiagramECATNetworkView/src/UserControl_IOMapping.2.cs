@@ -430,9 +430,8 @@ namespace Obledex.Diagram.ECAT.NetworkView
 
         private void InitializeViewModel()
         {
-            // With no device mappings, stale rows are cleared before returning. In the network
-            // constructor _nodeInfo is null, so a CollectionChanged there empties the list rather
-            // than rebuilding the master list.
+            // With no device mappings, stale rows are cleared before returning. The network view
+            // rebuilds its master list in CollectionChanged instead of calling this method.
             if (IoMappingList == null && _viewModelList.Any())
             {
                 _viewModelList.Clear();
@@ -526,6 +525,37 @@ namespace Obledex.Diagram.ECAT.NetworkView
         }
 
 
+        private void RebuildMasterList()
+        {
+            foreach (var node in _network.Nodes)
+            {
+                if (node is NodeInfo_ECAT_DeviceBase slave && slave.IoMapping != null)
+                {
+                    slave.IoMapping.IoMappings.CollectionChanged -= CollectionChanged;
+                    foreach (var ioMapping in slave.IoMapping.IoMappings)
+                    {
+                        ioMapping.CheckSymbolLegal -= slave.CheckSymbolLegal;
+                    }
+                }
+            }
+
+            _ioMappingMasterList.Clear();
+            foreach (var ioMapping in GetIoMappingMasterList())
+            {
+                _ioMappingMasterList.Add(ioMapping);
+            }
+
+            if (_ioMappingMasterList.Any())
+            {
+                InitializeViewModelMaster();
+            }
+            else
+            {
+                _viewModelList.Clear();
+            }
+            _viewModelList.ResetBindings();
+        }
+
         #endregion 私有方法
 
         #region Eventhandler
@@ -540,7 +570,14 @@ namespace Obledex.Diagram.ECAT.NetworkView
                     case NotifyCollectionChangedAction.Remove:
                     case NotifyCollectionChangedAction.Replace:
                     case NotifyCollectionChangedAction.Move:
-                    InitializeViewModel();
+                    if (_nodeInfo == null && _network != null)
+                    {
+                        RebuildMasterList();
+                    }
+                    else
+                    {
+                        InitializeViewModel();
+                    }
                     RefreshDataSource?.Invoke();
                     break;
             }

@@ -377,9 +377,33 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
             return results;
         }
 
+        private void RebuildMasterList()
+        {
+            foreach (IFieldBusNode node in _network.Nodes)
+            {
+                if (!(node is NodeInfo_ECAT_DeviceBase ecat_node) || ecat_node.IoMapping == null)
+                    continue;
+
+                ecat_node.IoMapping.IoMappings.CollectionChanged -= CollectionChanged;
+                foreach (IoMappingInfo x in ecat_node.IoMapping.IoMappings)
+                    x.CheckSymbolLegal -= ecat_node.CheckSymbolLegal;
+            }
+
+            _ioMappingMasterList.Clear();
+            foreach (IoMappingInfo x in GetIoMappingMasterList())
+                _ioMappingMasterList.Add(x);
+
+            if (_ioMappingMasterList.Any())
+                InitializeViewModelMaster();
+            else
+                _viewModelList.Clear();
+            _viewModelList.ResetBindings();
+        }
+
         private void InitializeViewModel()
         {
             // If the node has no mapping list, stale rows are cleared so the grid shows nothing.
+            // The network view rebuilds its master list in CollectionChanged instead.
             if (IoMappingList == null && _viewModelList.Any())
                 _viewModelList.Clear();
 
@@ -446,7 +470,10 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Replace:
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Reset:
-                    InitializeViewModel();
+                    if (_nodeInfo == null && _network != null)
+                        RebuildMasterList();
+                    else
+                        InitializeViewModel();
                     RefreshDataSource?.Invoke();
                     break;
                 default:
