@@ -471,8 +471,10 @@ namespace Obledex.Diagram.ECAT.NetworkView
 
                     using (ExcelPackage excelPackage = new ExcelPackage(fileInfo))
                     {
-                        excelPackage.Workbook.Worksheets.Add(Path.GetFileNameWithoutExtension(saveFileDialog.FileName));
-                        var workSheet = excelPackage.Workbook.Worksheets[Path.GetFileNameWithoutExtension(saveFileDialog.FileName)];
+                        string sheetName = Path.GetFileNameWithoutExtension(saveFileDialog.FileName);
+                        if (sheetName.Length > 31) { sheetName = sheetName.Substring(0, 31); }
+                        excelPackage.Workbook.Worksheets.Add(sheetName);
+                        var workSheet = excelPackage.Workbook.Worksheets[sheetName];
                         workSheet.Cells["A1"].Value = "Key";
                         workSheet.Cells["B1"].Value = Message.NAME;
                         workSheet.Cells["C1"].Value = Message.SYMBOL;

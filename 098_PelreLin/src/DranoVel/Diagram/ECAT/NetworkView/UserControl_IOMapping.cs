@@ -499,9 +499,12 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
 
                     using (ExcelPackage package = new ExcelPackage(newFile))
                     {
-                        package.Workbook.Worksheets.Add(Path.GetFileNameWithoutExtension(saveFileDialog.FileName));
+                        string sheetName = Path.GetFileNameWithoutExtension(saveFileDialog.FileName);
+                        if (sheetName.Length > 31)
+                            sheetName = sheetName.Substring(0, 31);
+                        package.Workbook.Worksheets.Add(sheetName);
                         // The sheet is named after the file, so it is looked up by that same name.
-                        ExcelWorksheet worksheet = package.Workbook.Worksheets[Path.GetFileNameWithoutExtension(saveFileDialog.FileName)];
+                        ExcelWorksheet worksheet = package.Workbook.Worksheets[sheetName];
 
                         // This literal header is what the import checks in A1.
                         worksheet.Cells["A1"].Value = "Key";
