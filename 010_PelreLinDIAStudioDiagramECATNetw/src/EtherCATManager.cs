@@ -416,7 +416,12 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
                 // Two different sources with the same file name would collide in the flat
                 // DeviceSetting folder, so the later one gets a random suffix, e.g. "Drive.xml"
                 // becomes "Drive_a9Kq.xml".
-                if (copies.Any(x => Path.GetFileNameWithoutExtension(x.Destination) == Path.GetFileNameWithoutExtension(targetPath) &&
+                if (copies.Any(x => x.Source == fullDeviceSettingPath))
+                {
+                    targetPath = copies.First(x => x.Source == fullDeviceSettingPath).Destination;
+                    xmlText = deviceSettingRootPath + Path.GetFileName(targetPath);
+                }
+                else if (copies.Any(x => Path.GetFileNameWithoutExtension(x.Destination) == Path.GetFileNameWithoutExtension(targetPath) &&
                                     x.Source != fullDeviceSettingPath))
                 {
                     // rename it
