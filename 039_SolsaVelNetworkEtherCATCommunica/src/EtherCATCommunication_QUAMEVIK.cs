@@ -399,15 +399,23 @@ namespace SolsaVel.Network.EtherCAT.Communication
                         return myResult;
                     }
 
-                    // Download ignores the per-item results the host returns, so a rejected write
-                    // does not make the operation fail.
-                    _etherCATQuamevikCommunicationNotify.RaiseNotify_ObjectDictionary(cc);
+                    // Item-level write failures make the result a failure, while the remaining
+                    // slaves are still written.
+                    var failedItems = _etherCATQuamevikCommunicationNotify.RaiseNotify_ObjectDictionary(cc)
+                        .Where(x => x.CommuncationResult == CommuncationResult.Failure)
+                        .Select(x => "0x" + x.ObjectDictionaryItem.Index.ToString("X") + ":" + x.ObjectDictionaryItem.SubIndex.ToString("000"))
+                        .ToList();
+                    if (failedItems.Any())
+                    {
+                        string errorMessage = cc.Slave.Information.StationAddress.ToString() + ": " + string.Join(", ", failedItems);
+                        myResult = myResult.Result ? MyResult.Failure(errorMessage) : MyResult.Failure(myResult.ErrorMessage + Environment.NewLine + errorMessage);
+                    }
                 }
                 if (progressNotify != null)
                 {
                     progressNotify(100);
                 }
-                return MyResult.OK();
+                return myResult;
             }
             finally
             {

@@ -398,7 +398,17 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Communication
                         return analysisResult;
                     }
 
-                    _etherCATQuamevikCommunicationNotify.RaiseNotify_ObjectDictionary(item);
+                    // Item-level write failures make the result a failure, while the remaining
+                    // slaves are still written.
+                    var failedItems = _etherCATQuamevikCommunicationNotify.RaiseNotify_ObjectDictionary(item)
+                        .Where(x => x.CommuncationResult == CommuncationResult.Failure)
+                        .Select(x => "0x" + x.ObjectDictionaryItem.Index.ToString("X") + ":" + x.ObjectDictionaryItem.SubIndex.ToString("000"))
+                        .ToList();
+                    if (failedItems.Any())
+                    {
+                        var logMsg = item.Slave.Information.StationAddress.ToString() + ": " + string.Join(", ", failedItems);
+                        analysisResult = analysisResult.Result ? MyResult.Failure(logMsg) : MyResult.Failure(analysisResult.ErrorMessage + Environment.NewLine + logMsg);
+                    }
                 }
 
                 if (progressNotify != null)
@@ -406,7 +416,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Communication
                     progressNotify(100);
                 }
 
-                return MyResult.OK();
+                return analysisResult;
             }
             finally
             {

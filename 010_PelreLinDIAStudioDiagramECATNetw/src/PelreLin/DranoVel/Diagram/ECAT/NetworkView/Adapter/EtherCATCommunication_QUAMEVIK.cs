@@ -331,12 +331,21 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Adapter
                         return result;
                     }
 
-                    // The per-item results are not examined, so item-level write failures do not
-                    // change the returned result.
-                    _etherCATQuamevikCommunicationNotify.RaiseNotify_ObjectDictionary(objectDictionaryArg);
+                    // Item-level write failures are collected per slave and make the returned
+                    // result a failure, while the remaining slaves are still written.
+                    var parameterCommunicationResults = _etherCATQuamevikCommunicationNotify.RaiseNotify_ObjectDictionary(objectDictionaryArg);
+                    var failedItems = parameterCommunicationResults
+                        .Where(x => x.CommuncationResult == CommuncationResult.Failed)
+                        .Select(x => "0x" + x.ObjectDictionaryItem.Index.ToString("X") + ":" + x.ObjectDictionaryItem.SubIndex.ToString("000"))
+                        .ToList();
+                    if (failedItems.Any())
+                    {
+                        var errorMessage = objectDictionaryArg.Slave.Information.StationAddress.ToString() + ": " + string.Join(", ", failedItems);
+                        result = result.Result ? MyResult.Failure(errorMessage) : MyResult.Failure(result.ErrorMessage + Environment.NewLine + errorMessage);
+                    }
                 }
                 progressNotify?.Invoke(100);
-                return MyResult.OK();
+                return result.Result ? MyResult.OK() : result;
             }
             finally
             {
