@@ -81,9 +81,12 @@ namespace Obledex.Diagram.EIP.NetworkView
         /// </summary>
         private void Alignment()
         {
-            // First() throws when no port shape was added, for example when the port list is null
-            // or empty.
-            var itemWidth = Items.OfType<DiagramShape_LogicPort>().First().Width;
+            // No port shape is added when the port list is null or empty, so there is nothing to
+            // lay out.
+            var firstPort = Items.OfType<DiagramShape_LogicPort>().FirstOrDefault();
+            if (firstPort == null)
+                return;
+            var itemWidth = firstPort.Width;
             // Items.Count() counts all items, and only port shapes are added here.
             var shapeTotalWidth = (Items.Count() * itemWidth) + ((Items.Count() - 1) * _portSpace) + DiagramParameters.PADDING_SIZE * 2;
             var extraPixel = 0f;
