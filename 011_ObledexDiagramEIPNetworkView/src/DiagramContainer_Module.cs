@@ -476,8 +476,9 @@ namespace Obledex.Diagram.EIP.NetworkView
                         _nsLightTimer.Stop();
                     switch (ModuleBase.FieldBus.EtherNetIp.NsLightState)
                     {
-                        // NotPoweredNotIp leaves the colour as it was, after stopping any blink.
+                        // NotPoweredNotIp turns the light black, after stopping any blink.
                         case NsLedLightState.NotPoweredNotIp:
+                            _diagramShape_Light_Ns.Appearance.BackColor = Color.Black;
                             break;
                         case NsLedLightState.OnLinePowered:
                             _diagramShape_Light_Ns.Appearance.BackColor = Color.Green;
