@@ -76,27 +76,24 @@ namespace Obledex.Diagram.EIP.NetworkView.EditAreaPage.EipParameter
         #region Implement interface
 
         /// <summary>
-        /// Runs on a thread-pool thread, so InitializeViewModel also rebuilds the bound list off
-        /// the UI thread. On failure _group and the current rows stay as they were.
+        /// Reads on a thread-pool thread, then InitializeViewModel rebuilds the bound list back on
+        /// the caller's context. On failure _group and the current rows stay as they were.
         /// </summary>
-        public override Task<MyResult> UploadFromDeviceAsync()
+        public override async Task<MyResult> UploadFromDeviceAsync()
         {
-            return Task.Run(() =>
+            // 取得Member變數
+            MyResult<IEipParameterGroup> result = await Task.Run(() => new Eip().UploadEtherNetIpParameter(_groupType, _moduleBase.FieldBus.EtherNetIp));
+            if (!result.Result)
             {
-                // 取得Member變數
-                MyResult<IEipParameterGroup> result = new Eip().UploadEtherNetIpParameter(_groupType, _moduleBase.FieldBus.EtherNetIp);
-                if (!result.Result)
-                {
-                    return MyResult.Failure(result.ErrorMessage);
-                }
+                return MyResult.Failure(result.ErrorMessage);
+            }
 
-                // _group must be set before InitializeViewModel, which returns false and builds
-                // nothing while it is null.
-                _group = result.ReturnValue;
-                InitializeViewModel();
-                
-                return MyResult.OK();
-            });
+            // _group must be set before InitializeViewModel, which returns false and builds
+            // nothing while it is null.
+            _group = result.ReturnValue;
+            InitializeViewModel();
+
+            return MyResult.OK();
         }
 
         /// <summary>
@@ -226,6 +223,7 @@ namespace Obledex.Diagram.EIP.NetworkView.EditAreaPage.EipParameter
                 finally
                 {
                     _viewModelList.RaiseListChangedEvents = true;
+                    RefreshDataSource?.Invoke();
                 }
 
                 return true;
