@@ -169,9 +169,9 @@ namespace Obledex.Diagram.EIP.NetworkView.EditAreaPage.EipParameter
                 {
                     for (int i = 1; i < countButton; i++)
                     {
-                        var button = new EditorButton() { Kind = ButtonPredefines.Glyph, Caption = " " + Item.Actions[i].Key + " " };
-                        // All buttons share one handler, and that handler always runs the first
-                        // action.
+                        var button = new EditorButton() { Kind = ButtonPredefines.Glyph, Caption = " " + Item.Actions[i].Key + " ", Tag = i };
+                        // All buttons share one handler, which runs the action whose index is
+                        // stored in the button's Tag.
                         button.Click += this.ActionButton_Click;
                         repo.Buttons.Add(button);
                     }
@@ -288,7 +288,8 @@ namespace Obledex.Diagram.EIP.NetworkView.EditAreaPage.EipParameter
         {
             // The action and the follow-up re-read start on the UI thread, under a splash screen.
             MySplashScreenManager.ShowForm("", "");
-            Item.Actions[0].Value();
+            var actionIndex = (sender as EditorButton)?.Tag is int index ? index : 0;
+            Item.Actions[actionIndex].Value();
             ActionClick?.Invoke();
             MySplashScreenManager.CloseForm();
         }
