@@ -67,7 +67,7 @@ namespace Obledex.Diagram.EIP.NetworkView.EditAreaPage.EipParameter
         keyValuePairList.Add(option);
       }
 
-      repositoryItemComboBox.EditValueChanged += RepositoryItemComboBox_EditValueChanged;
+      repositoryItemComboBox.EditValueChanging += RepositoryItemComboBox_EditValueChanged;
       // Each call replaces _options, so the getter and the handler both use the list from the most
       // recent editor.
       _options = keyValuePairList;
