@@ -147,9 +147,9 @@ namespace Obledex.Diagram.EIP.NetworkView.Forms.ActionDialog.ActionTabs.EtherNet
                     }
                     catch (Exception ex)
                     {
-                        // An exception shows a message but does not fail the item, because
-                        // execution falls through to return true.
+                        // An exception shows a message and fails the item.
                         MyRestrictMessageBox.ShowDialog(string.Format(Message.FailedToSaveFile, ex.ToString()), Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+                        return false;
                     }
 
                     return true;
