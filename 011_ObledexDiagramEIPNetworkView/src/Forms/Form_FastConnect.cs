@@ -157,7 +157,7 @@ namespace Obledex.Diagram.EIP.NetworkView.Forms
                     }
 
                     // If no port under the module is checked yet, the first enabled port is
-                    // checked. When the module is unchecked, only the first enabled port is
+                    // checked. When the module is unchecked, every enabled port is
                     // cleared here.
                     if (!isChecked || !e.Node.Nodes.Any(x => x.Checked == isChecked)) {
                         foreach (var node in e.Node.Nodes) {
@@ -167,7 +167,9 @@ namespace Obledex.Diagram.EIP.NetworkView.Forms
 
                         if (modelF.DataType == TreeListType.Port && modelF.IsEnabled) {
                             node.Checked = isChecked;
-                            break;
+                            if (isChecked) {
+                                break;
+                            }
                         }
                     }
                     }
