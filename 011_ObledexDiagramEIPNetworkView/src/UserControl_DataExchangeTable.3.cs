@@ -129,9 +129,9 @@ namespace Obledex.Diagram.EIP.NetworkView
             // Tag cell whose row supports tags; those cells are edited in place.
             if (info.InRow || info.InRowCell)
             {
-                if (info.Column.FieldName == "Enable") return;
+                if (info.Column?.FieldName == "Enable") return;
 
-                if (info.Column.FieldName == "Tag")
+                if (info.Column?.FieldName == "Tag")
                 {
                     VM_DataExchangeTable dataExchangeTable = DataExchangeGridView.GetRow(info.RowHandle) as VM_DataExchangeTable;
                     if (dataExchangeTable != null && dataExchangeTable.IsSupportTag) return;
