@@ -460,8 +460,8 @@ namespace Obledex.Diagram.EIP.NetworkView
 
             ModuleBase moduleBase = null;
             NodeInfo_EIP_Slave nodeInfoEipSlave = null;
-            // Returns from the whole method as soon as any slave node has no communication module,
-            // even if a later node would match. When several nodes own the building block, the
+            // Slave nodes without a communication module are skipped, so a later node can still
+            // match. When several nodes own the building block, the
             // last match wins.
             foreach (IFieldBusNode nodeInfoEip in _network.Nodes.Where(x => x is NodeInfo_EIP_Slave))
             {
@@ -469,7 +469,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                 var targetModuleBase = tempNodeInfoEip.CommunicationModuleBaseList.FirstOrDefault();
                 if (targetModuleBase == null)
                 {
-                    return;
+                    continue;
                 }
 
                 if (tempNodeInfoEip.GetPortBuildingBlockList().Any(x => x.Equals(oneInfo.BuildingBlock)))
