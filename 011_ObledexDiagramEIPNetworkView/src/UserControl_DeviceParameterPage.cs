@@ -1011,7 +1011,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                     return;
                 }
 
-                using (var inputReader = new StreamReader(opf.FileName, Encoding.Default))
+                using (var inputReader = new StreamReader(opf.FileName, Encoding.UTF8))
                 using (var csv = new CsvHelper.CsvReader(inputReader, CultureInfo.InvariantCulture,false))
                 {
                     string itemNo = string.Empty;
