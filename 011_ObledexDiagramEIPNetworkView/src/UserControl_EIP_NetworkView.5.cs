@@ -36,7 +36,7 @@ namespace Obledex.Diagram.EIP.NetworkView
         {
             // The "as" cast yields null when the node found is not an EIP node.
             var form = new Form_ParameterBackupRestore(
-                _network.Nodes.FirstOrDefault(x => x.Id == CurrentFocus.NodeId) as NodeInfo_EIP_Base,
+                _network.Nodes.FirstOrDefault(x => x.Id == nodeId) as NodeInfo_EIP_Base,
                 CurrentFocus, _network);
 
             form.ShowDialog();
