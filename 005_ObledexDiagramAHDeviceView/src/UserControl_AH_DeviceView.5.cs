@@ -41,6 +41,8 @@ namespace Obledex.Diagram.AH.DeviceView
             //drop on MainWindow
             try
             {
+                // Batches the remove and the rebuild; the finally block always calls EndUpdate.
+                diagramControl.BeginUpdate();
                 // A cancelled drag leaves the diagram untouched, so nothing needs resyncing.
                 if (e.Canceled)
                     return;
@@ -56,10 +58,6 @@ namespace Obledex.Diagram.AH.DeviceView
                         SyncDiagramAndNodeOperator();
                         return;
                     }
-
-                    // Batches the remove and the rebuild; the finally block always calls
-                    // EndUpdate.
-                    diagramControl.BeginUpdate();
 
                     //先將原本的模組圖元移除
                     diagramControl.Items.Remove(srcModule);
@@ -147,8 +145,6 @@ namespace Obledex.Diagram.AH.DeviceView
                             return;
                         }
 
-                        diagramControl.BeginUpdate();
-
                         //先將原本的模組圖元移除
                         diagramControl.Items.Remove(srcItemEntityRackArea);
 
@@ -213,9 +209,7 @@ namespace Obledex.Diagram.AH.DeviceView
             }
             finally
             {
-                // Paired with the BeginUpdate in either drag branch; when neither branch matched
-                // (item is neither a module nor a rack area), EndUpdate runs without a matching
-                // BeginUpdate.
+                // Paired with the BeginUpdate at the top of the try, on every exit path.
                 diagramControl.EndUpdate();
                 UpdateFocus(CurrentFocus, true);
                 // Drag feedback (insert arrow, highlight) is cleared on every exit path, including

@@ -508,10 +508,13 @@ namespace Obledex.Diagram.EIP.NetworkView
             }
 
             var pointerPos = diagramControl.PointToClient(Cursor.Position);
-            // Over empty space the action and the highlight are left as they are, so the last hint
-            // stays shown while the pointer crosses gaps.
+            // Over empty space the target, arrow and highlight are cleared, so a drop there
+            // changes nothing.
             if (diagramControl.CalcHitItem(pointerPos) == null)
             {
+                _dcTargetItem = null;
+                AddArrowOnTopMiddle(null, false);
+                Highlight(null);
                 return;
             }
 
@@ -599,12 +602,12 @@ namespace Obledex.Diagram.EIP.NetworkView
 
             try
             {
+                diagramControl.BeginUpdate();
                 if (e.Canceled)
                 {
                     return;
                 }
 
-                diagramControl.BeginUpdate();
                 if (!(e.Items.FirstOrDefault() is DiagramContainer_NodeArea startNodeArea))
                 {
                     return;
