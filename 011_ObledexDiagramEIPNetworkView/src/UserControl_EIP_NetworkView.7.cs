@@ -716,6 +716,10 @@ namespace Obledex.Diagram.EIP.NetworkView
                 for (int i = 0; i < _availableNodeList.Count; i++)
                 {
                     var item = _availableNodeList[i];
+                    if (item is null)
+                    {
+                        continue;
+                    }
                     var itemLocationX = item.DiagramPosition().X;
                     var itemRightLimitX = itemLocationX + item.Width;
 
@@ -819,6 +823,10 @@ namespace Obledex.Diagram.EIP.NetworkView
 
             foreach (var item in _availableNodeList)
             {
+                if (item is null)
+                {
+                    continue;
+                }
                 item.Appearance.BorderColor = AutoColorDefine.FromSkin.TRANSPARENT;
             }
         }
