@@ -630,7 +630,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                 var tmpModuleBase = this._network.GetModuleBaseByConnectionInfo(connection);
                 // Only the first connection whose module is the master node is used. All later
                 // connections are ignored.
-                if (tmpModuleBase.IsMasterNode == false) continue;//只抓master底下的節點
+                if (tmpModuleBase == null || tmpModuleBase.IsMasterNode == false) continue;//只抓master底下的節點
                 hasMaster = true;
                 masterModuleBase = tmpModuleBase;
                 masterConnectionInfo = connection;
