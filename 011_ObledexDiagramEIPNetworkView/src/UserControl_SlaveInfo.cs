@@ -65,6 +65,17 @@ namespace Obledex.Diagram.EIP.NetworkView
             // selection stop reacting.
             _viewController?.Dispose();
 
+            _viewController = null;
+
+            myGridControlPorts.DataSource = null;
+
+            foreach (System.Windows.Forms.Control control in new System.Windows.Forms.Control[] { labelControlUserDefineName, labelControlProductName, labelControlRevision, labelControlVendCode, labelControlProdType, labelControlProdCode, labelControlMajRev, labelControlMinRev, memoEditComment })
+            {
+                control.DataBindings.Clear();
+
+                control.Text = string.Empty;
+            }
+
             if (nodeInfoEip == null || network == null)
             {
                 return;
