@@ -91,6 +91,10 @@ namespace Obledex.Diagram.Shared
                     _dockPanel.MouseDoubleClick -= DockPanel_MouseDoubleClick;
                     _dockPanel.DockChanged -= DockPanel_DockChanged;
                     _diagramViewContainer.Disposed -= DiagramViewContainer_Disposed;
+                    if (_dockPanel.FloatForm != null)
+                    {
+                        ((Form)_dockPanel.FloatForm).Deactivate -= Form_Deactivate;
+                    }
                     _dockPanel = null;
                     _diagramViewContainer = null;
                 }
