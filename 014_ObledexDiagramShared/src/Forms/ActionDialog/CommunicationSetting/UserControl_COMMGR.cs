@@ -34,6 +34,7 @@ namespace Obledex.Diagram.Shared.Forms.ActionDialog.CommunicationSetting
             CommgrConnectorSource commgrSetting;
             if (vc != null && (commgrSetting = vc.ConnectorSetting.DataSource as CommgrConnectorSource) != null)
             {
+                this.Enabled = true;
             }
             else
             {
@@ -71,6 +72,11 @@ namespace Obledex.Diagram.Shared.Forms.ActionDialog.CommunicationSetting
 
                 this.SetVisibilityForIpTypeUi(DevExpress.XtraLayout.Utils.LayoutVisibility.Never);
                 return;
+            }
+
+            foreach (Control cs in this.GetInteractiveControls())
+            {
+                cs.Enabled = true;
             }
 
             foreach (var item1 in driverNameIdPairList)
