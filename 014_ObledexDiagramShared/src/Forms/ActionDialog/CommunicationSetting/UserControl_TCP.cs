@@ -56,6 +56,7 @@ namespace Obledex.Diagram.Shared.Forms.ActionDialog.CommunicationSetting
 
             // Clearing first keeps repeated calls from adding a second binding to the same Text
             // property, which WinForms rejects with an exception.
+            this.Enabled = true;
             ClearDataBindings();
             WeakVc.SetTarget(vc);
 

@@ -45,6 +45,7 @@ namespace Obledex.Diagram.Shared.Forms.ActionDialog.CommunicationSetting
 
             // Bindings are cleared before rebinding; adding a second "Text" binding to the same
             // control would throw.
+            this.Enabled = true;
             ClearDataBindings();
 
             WeakVc.SetTarget(vc);
