@@ -94,10 +94,13 @@ namespace Obledex.Diagram.Shared.Forms.CommunicationSetting.COMMGR
 
                 List<IpAddressInfo> ipAddressInfoList = new List<IpAddressInfo>();
                 // If the IP list cannot be loaded, the driver and station bindings stay in place
-                // but _viewControllerIpList, the lookup source and the tree keep their values from
-                // the previous node.
+                // and _viewControllerIpList is cleared, but the lookup source and the tree keep their
+                // values from the previous node.
                 if (!CommgrSetInfo.GetIpList(targetInfo.DriverId, ipAddressInfoList, true))
+                {
+                    _viewControllerIpList = null;
                     return;
+                }
 
                 //base on ipAddressInfoList init grid view model
                 _viewControllerIpList = new ViewControllerIpList(targetInfo, ipAddressInfoList);
@@ -340,8 +343,14 @@ namespace Obledex.Diagram.Shared.Forms.CommunicationSetting.COMMGR
                 MethodInvoker invoker = new MethodInvoker(this.RefreshUi);
                 // FileSystemWatcher raises Changed on a thread-pool thread, so the refresh is
                 // marshalled to the UI thread with BeginInvoke; BeginInvoke needs the control's
-                // window handle to exist.
-                BeginInvoke(invoker);
+                // window handle to exist; without a live handle the refresh is skipped.
+                try
+                {
+                    BeginInvoke(invoker);
+                }
+                catch (InvalidOperationException)
+                {
+                }
             }
         }
 
