@@ -80,10 +80,10 @@ namespace Obledex.Diagram.Shared.Forms.CommunicationSetting.TCP
                     return;
                 }
 
-                // Records the old id only when moving between two non-empty nodes. A switch to or
-                // from Guid.Empty leaves the previous id untouched, which is what lets Redraw
-                // recognise a return to the same node.
-                if (value != Guid.Empty && _nodeId != Guid.Empty)
+                // Records the old id whenever it is non-empty. A switch from Guid.Empty leaves the
+                // previous id untouched, which is what lets Redraw recognise a return to the same
+                // node.
+                if (_nodeId != Guid.Empty)
                 {
                     _previousNonNullNodeId = _nodeId;
                 }
@@ -110,8 +110,8 @@ namespace Obledex.Diagram.Shared.Forms.CommunicationSetting.TCP
             if (InvokeGetConnectorSetting(NodeId).DataSource is TcpConnectorSource connectorSource)
             {
                 // Restores the IP the user typed when coming back to the same node via an empty
-                // selection. Example: with A→B, B→Empty, Empty→A the setter leaves
-                // _previousNonNullNodeId at A, so the typed IP is written back. Otherwise the
+                // selection. Example: with B→Empty, Empty→B the setter leaves
+                // _previousNonNullNodeId at B, so the typed IP is written back. Otherwise the
                 // source's stored IP becomes the new baseline.
                 if (_nodeId == _previousNonNullNodeId && !string.IsNullOrWhiteSpace(_previouslyInputIp) && IPAddress.TryParse(_previouslyInputIp, out _))
                 {
