@@ -123,7 +123,7 @@ namespace Obledex.Diagram.Shared.Forms.ScanDevice
                     conflictList.ToList().ForEach(x => x.Comment = Message.IpConflict);
                     deviceInfo.Comment = Message.IpConflict;
                 }
-                if (!VM_Setting.DeviceInfoList.Any(x => x.MacAddress == targetIpAddress))
+                if (!VM_Setting.DeviceInfoList.Any(x => x.MacAddress == deviceInfo.MacAddress))
                 {
                     VM_Setting.DeviceInfoList.Add(deviceInfo);
                 }
