@@ -81,9 +81,9 @@ namespace Obledex.Diagram.Shared.Forms.ScanDevice
                     byte[] arrByte = Encoding.Default.GetBytes(value.Trim());
                     // The whole buffer is zeroed before copying so a shorter new description
                     // leaves no bytes of the old one behind. A value whose encoded length exceeds
-                    // Device_Id.Length makes BlockCopy throw.
+                    // Device_Id.Length is truncated to fit.
                     Array.Clear(ScanInfo.AppendedFrame_Basic.Device_Id, 0, ScanInfo.AppendedFrame_Basic.Device_Id.Length);
-                    Buffer.BlockCopy(arrByte, 0, ScanInfo.AppendedFrame_Basic.Device_Id, 0, arrByte.Length);
+                    Buffer.BlockCopy(arrByte, 0, ScanInfo.AppendedFrame_Basic.Device_Id, 0, Math.Min(arrByte.Length, ScanInfo.AppendedFrame_Basic.Device_Id.Length));
                     OnPropertyChanged(nameof(Description));
                 }
             }
