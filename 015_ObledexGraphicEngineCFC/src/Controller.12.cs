@@ -353,7 +353,7 @@ public partial class Controller : PropertyObservable, IGraphicParent, IDisposabl
 					list.Add(new DerivedType(cAVFBGraphic.Block.TypeName));
 				}
 			}
-			string text = comboBoxEdit.EditValue.ToString();
+			string text = comboBoxEdit.EditValue?.ToString() ?? string.Empty;
 			// A highlighted suggestion overrides the typed text, using its full name.
 			if (comboBoxPopupListBoxForm != null && comboBoxPopupListBoxForm.SelectedItemIndex >= 0)
 			{
