@@ -238,16 +238,17 @@ namespace Obledex.GraphicEngine.CFC
                 var fbList = GetFBGraphicsWithIndex();
                 List<(int[], BaseElement)> changedPlurality = new List<(int[], BaseElement)>();
                 ObservableCollectionEx<Block> cfcBlockList = _cfcWorkSheet.CfcBlockList;
-                // This walks the block list in execution order. Block i should sit at the z-index
-                // of the i-th graphic in fbList.
+                // This walks the block list in execution order. The k-th block that has a graphic
+                // should sit at the z-index of the k-th graphic in fbList.
+                int slot = 0;
                 for (int i = 0; i < cfcBlockList.Count; ++i)
                 {
                     (CAVFBGraphic, int) fb = fbList.FirstOrDefault(x => x.Item1.OrderObjectGlobalId == cfcBlockList[i].GlobalId);
                     if (fb.Item1 != null)
                     {
                         int posIndex = fbList.IndexOf(fb);
-                        int orderIndex = i;
-                        // The pair is (this graphic's z-index, z-index of slot i). Blocks with no
+                        int orderIndex = slot++;
+                        // The pair is (this graphic's z-index, z-index of its slot). Blocks with no
                         // graphic are skipped and add no pair.
                         changedPlurality.Add((new int[] { fbList[posIndex].Item2, fbList[orderIndex].Item2 }, fbList[posIndex].Item1));
                     }
