@@ -350,9 +350,10 @@ namespace Obledex.GraphicEngine.CFC
                 {
                     var block = cgGraphic.Block;
 
-                    // This undo record is added even when undo is not allowed, unlike the other
-                    // commands.
-                    this._undoList.AddUndo(new CAVUndoEnabled(block));
+                    if (this._undoList.IsAllowedToAddUndo)
+                    {
+                        this._undoList.AddUndo(new CAVUndoEnabled(block));
+                    }
 
                     // 設定block的Active狀態
                     block.IsActivate = !block.IsActivate;
