@@ -53,7 +53,7 @@ namespace Obledex.GraphicEngine.CFC
                 {
                     // The test is on the candidate's left edge first. If that edge lies outside
                     // the column, the candidate still counts as overlapping unless it lies wholly
-                    // left of the column or ends past its right edge.
+                    // left of the column or wholly right of it.
                     if (nowRectangle.X < alreadyOccupySpaceMap[i].X || nowRectangle.X > alreadyOccupySpaceMap[i].X + alreadyOccupySpaceMap[i].Width)
                     {
                         if (nowRectangle.X + nowRectangle.Width < alreadyOccupySpaceMap[i].X)
@@ -61,7 +61,7 @@ namespace Obledex.GraphicEngine.CFC
                             continue;
                         }
 
-                        if (nowRectangle.X + nowRectangle.Width > alreadyOccupySpaceMap[i].X + alreadyOccupySpaceMap[i].Width)
+                        if (nowRectangle.X > alreadyOccupySpaceMap[i].X + alreadyOccupySpaceMap[i].Width)
                         {
                             continue;
                         }
