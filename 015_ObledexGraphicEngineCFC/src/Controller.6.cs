@@ -192,6 +192,11 @@ namespace Obledex.GraphicEngine.CFC
             {
                 // When neither candidate exists, the selection is cleared and the search runs
                 // again from the origin.
+                if (selectedElement == null)
+                {
+                    return null;
+                }
+
                 ClearSelection();
                 return SearchNextGraphic(isBackwardSearch);
             }
