@@ -238,11 +238,10 @@ namespace Obledex.GraphicEngine.CFC
 
                             if (_undoList.IsAllowedToAddUndo)
                             {
-                                // The undo pair is the pin and the first entry of that
-                                // connection's own ConnectionList. For inputs the pin comes first;
-                                // for outputs the order is swapped.
+                                // The undo pair is the connected output and this input. For
+                                // outputs the order is swapped.
                                 _undoList.AddUndo(
-                                    CAVUndoAddConnection.GetUndoAdd(cPoint, cPoint.ConnectionList.FirstOrDefault()));
+                                    CAVUndoAddConnection.GetUndoAdd(cPoint, variable));
                             }
                         }
 

@@ -318,7 +318,7 @@ namespace Obledex.GraphicEngine.CFC
                             var pinBase = inputVariable.ConnectionList.FirstOrDefault();
                             if (pinBase == null) continue;
 
-                            _undoList.AddUndo(CAVUndoAddConnection.GetUndoAdd(pinBase,pinBase.ConnectionList.FirstOrDefault()));
+                            _undoList.AddUndo(CAVUndoAddConnection.GetUndoAdd(pinBase,inputVariable));
                         }
 
                         foreach (var outputVariable in fbGraphic.Block.OutputVariables)
