@@ -26,12 +26,13 @@ namespace Obledex.GraphicEngine.CFC.UIMenuItem.UiItems
         }
 
         /// <summary>
-        /// Visible is not included in the change notices raised here.
+        /// Visible is included in the change notices raised here.
         /// </summary>
         public override void UpdateItemStatus()
         {      
             OnPropertyChanged("Caption");
             OnPropertyChanged("Enabled");
+            OnPropertyChanged("Visible");
         }
 
         public void SetVisible(bool visible)

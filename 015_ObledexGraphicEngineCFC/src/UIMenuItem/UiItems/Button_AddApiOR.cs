@@ -26,12 +26,13 @@ namespace Obledex.GraphicEngine.CFC.UIMenuItem.UiItems
         }
 
         /// <summary>
-        /// Announces Caption and Enabled only, the same pattern as undo and redo.
+        /// Announces Caption, Enabled and Visible, the same pattern as undo and redo.
         /// </summary>
         public override void UpdateItemStatus()
         {
             OnPropertyChanged("Caption");
             OnPropertyChanged("Enabled");
+            OnPropertyChanged("Visible");
         }
 
         public void SetVisible(bool visible)

@@ -25,12 +25,13 @@ namespace Obledex.GraphicEngine.CFC.UIMenuItem.UiItems
         }
 
         /// <summary>
-        /// Refreshes Caption and Enabled only.
+        /// Refreshes Caption, Enabled and Visible.
         /// </summary>
         public override void UpdateItemStatus()
         {
             OnPropertyChanged("Caption");
             OnPropertyChanged("Enabled");
+            OnPropertyChanged("Visible");
         }
 
         public void SetVisible(bool visible)

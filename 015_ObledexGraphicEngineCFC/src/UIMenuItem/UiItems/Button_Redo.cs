@@ -37,13 +37,14 @@ namespace Obledex.GraphicEngine.CFC.UIMenuItem.UiItems
         }
 
         /// <summary>
-        /// Raises change notices for Caption and Enabled only. A change made through SetVisible is
-        /// therefore not announced by this method.
+        /// Raises change notices for Caption, Enabled and Visible, so a change made through
+        /// SetVisible is announced by this method.
         /// </summary>
         public override void UpdateItemStatus()
         {
             OnPropertyChanged("Caption");
             OnPropertyChanged("Enabled");
+            OnPropertyChanged("Visible");
         }
 
         /// <summary>

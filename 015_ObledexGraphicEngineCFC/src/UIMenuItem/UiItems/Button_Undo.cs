@@ -34,13 +34,13 @@ namespace Obledex.GraphicEngine.CFC.UIMenuItem.UiItems
         }
 
         /// <summary>
-        /// Only Caption and Enabled are re-announced here. Visibility changes are not part of this
-        /// refresh.
+        /// Caption, Enabled and Visible are re-announced here.
         /// </summary>
         public override void UpdateItemStatus()
         {
             OnPropertyChanged("Caption");
             OnPropertyChanged("Enabled");
+            OnPropertyChanged("Visible");
         }
 
         /// <summary>
