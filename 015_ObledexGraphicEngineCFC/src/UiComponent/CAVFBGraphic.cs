@@ -245,7 +245,10 @@ namespace Obledex.GraphicEngine.CFC.UiComponent
         {
             float size = _gParam.GridSize * 0.8f;
             RectangleF debugArea = new RectangleF(r.X + r.Width + 2, r.Y + 3, size, size);
-            g.DrawImage((global::Obledex.GraphicEngine.CFC.Properties.Resources.BOP_Bookmark).ToBitmap(), debugArea);
+            using (Bitmap bookmarkImage = (global::Obledex.GraphicEngine.CFC.Properties.Resources.BOP_Bookmark).ToBitmap())
+            {
+                g.DrawImage(bookmarkImage, debugArea);
+            }
         }
 
         protected override (Brush brush, bool isGradientType) GetBrush(Rectangle r)
