@@ -24,13 +24,18 @@ namespace SolsaVel.Define.Project
         }
 
         /// <summary>
-        /// The finalizer saves the singleton, not this object. It runs on the finalizer thread at
-        /// an unpredictable time.
+        /// Saves the singleton, not this object, when the process exits normally.
         /// </summary>
-        ~EnvironmentSettingInfo()
+        static EnvironmentSettingInfo()
         {
-            // Reading Instance here can load or create the singleton when it is null.
-            var strSetting = EnvironmentSettingInfo.Instance.SerializeObject();
+            System.AppDomain.CurrentDomain.ProcessExit += SaveOnProcessExit;
+        }
+
+        private static void SaveOnProcessExit(object sender, System.EventArgs e)
+        {
+            // Nothing was loaded or changed when the singleton was never created.
+            if (_instance == null) return;
+            var strSetting = _instance.SerializeObject();
             ENVIRONMENT_FILE_PATH.WriteTextWheneverDirectoryExistsOrNot(strSetting);
         }
 
