@@ -70,7 +70,7 @@ namespace SolsaVel.Define.Protocol.HWCONFIG.Ddf
                     RegisterType.IEC_Input_Word,
                     new RegisterInfo(
                         RegisterType.IEC_Input_Word,
-                        regClass: RegisterClass.Coil,
+                        regClass: RegisterClass.Register,
                         dataType: DataType.NONE,
                         unit: DataUnit.Word,
                         dataExchangeQuantity: new Quantity(0x0000, 0x0064),
