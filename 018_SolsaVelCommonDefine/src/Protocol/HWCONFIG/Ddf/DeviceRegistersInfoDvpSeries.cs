@@ -341,7 +341,7 @@ namespace SolsaVel.Define.Protocol.HWCONFIG.Ddf
                         regClass: RegisterClass.Register,
                         dataType: DataType.C,
                         unit: DataUnit.Word,
-                        dataExchangeQuantity: new Quantity(minQuantity: 0x0000, maxQuantity: 0x0100),
+                        dataExchangeQuantity: new Quantity(minQuantity: 0x0000, maxQuantity: 0x0064),
                         isReadable: true,
                         isWritable: true,
                         new List<AddressInterval>
@@ -398,7 +398,7 @@ namespace SolsaVel.Define.Protocol.HWCONFIG.Ddf
 
             // The ES3 table is stored under DeviceType.DVP_ES3_Series, although the property
             // is named Info_DVP_ES3_Series. In this table the bit areas allow 0x0100 (256) per
-            // transfer and most word areas allow 0x0064 (100). C_Register allows 256, and
+            // transfer and most word areas allow 0x0064 (100), while
             // HC_Register allows 0x0032 (50). SM, SR, HC_Coil, HC_Register and E are marked
             // neither readable nor writable. E additionally uses Quantity.NotForDataExchange and
             // spans only 0xFE00–0xFE09, which is 10 words. Several coil and register pairs share
