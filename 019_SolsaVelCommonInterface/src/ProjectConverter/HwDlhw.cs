@@ -408,6 +408,7 @@ namespace SolsaVel.Common.Interface.ProjectConverter
 
 							bool isSkip = false;
 							//讀到DDF ComuData就永遠跳掉
+							if (ddfInfo != null)
 							foreach (IDataExchange item in ddfInfo.UserDefine.DataExchangeList)
 							{
 								//--- DDF取出“DWORD：參數開始絕對地址”與DDF裡的Addr进行比較
@@ -594,7 +595,7 @@ namespace SolsaVel.Common.Interface.ProjectConverter
 				});
 				ini.WriteString("ModuleClass", key2, hwDlhwDeviceString);
 			}
-			ini.WriteInteger("ModuleClass", "FileVersion", hwDlhwInfo.FileVersion);
+			ini.WriteInteger("ModuleClass", "FileVersion", Math.Max(hwDlhwInfo.FileVersion, 2));
 			ini.WriteInteger("ModuleClass", "ModuleInst", hwDlhwInfo.ModuleInst);
 			ini.WriteInteger("ModuleClass", "RowCount", hwDlhwInfo.RowCount);
 			ini.WriteString("ModuleClass", "OnlineCode", hwDlhwInfo.OnlineCode);

@@ -1673,9 +1673,9 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                         + (int)device.OutputDataType + "," + device.OutputAddress + "," + device.OutputLength + "," + device.ModuleLabel + "," + device.Comment + ",";
                     ini.WriteString("ModuleClass", deviceNumberString, deviceNumberValue);
                 }
-                // FileVersion is written back as it was loaded. If it is 1, the loader will split
-                // on control character 11 while these lines use commas.
-                ini.WriteInteger("ModuleClass", "FileVersion", hwDlhwInfo.FileVersion);
+                // These lines use commas, so a version 1 file, which the loader splits on control
+                // character 11, is written back as version 2.
+                ini.WriteInteger("ModuleClass", "FileVersion", hwDlhwInfo.FileVersion == 1 ? 2 : hwDlhwInfo.FileVersion);
                 ini.WriteInteger("ModuleClass", "ModuleInst", hwDlhwInfo.DeviceList.Count);
                 ini.WriteInteger("ModuleClass", "RowCount", hwDlhwInfo.RowCount);
                 ini.WriteString("ModuleClass", "OnlineCode", hwDlhwInfo.OnlineCode);
