@@ -389,6 +389,11 @@ namespace SolsaVel.Communication.AhSeries
                                 }
                             }//retry count
 
+                            if (currTryCount >= AhSeries.MAX_RETRY_COUNT)
+                            {
+                                return CommunicationFailedOrCancelled(this.Communication.AhPacketFactory.GetLastError());
+                            }
+
                         }
 
                     }//IsDownload
