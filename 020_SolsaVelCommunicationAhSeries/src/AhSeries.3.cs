@@ -362,7 +362,7 @@ namespace SolsaVel.Communication.AhSeries
                         if (!Communication.AhPacketFactory.Unpack(recvData))
                         {
                             if (Communication.AhPacketFactory.ResponseBlock.FuncCode != 0xC255 &&
-                                (Communication.AhPacketFactory.ResponseBlock.ExceptCode != 0x8553 ||
+                                (Communication.AhPacketFactory.ResponseBlock.ExceptCode != 0x8553 &&
                                  Communication.AhPacketFactory.ResponseBlock.ExceptCode != 0x8220))
                             {
                                 return CommunicationFailedOrCancelled(Communication.AhPacketFactory.GetLastError());
@@ -521,7 +521,7 @@ namespace SolsaVel.Communication.AhSeries
                             if (!Communication.AhPacketFactory.Unpack(recvData))
                             {
                                 if (Communication.AhPacketFactory.ResponseBlock.FuncCode != 0xC255 &&
-                                    (Communication.AhPacketFactory.ResponseBlock.ExceptCode != 0x8553 ||
+                                    (Communication.AhPacketFactory.ResponseBlock.ExceptCode != 0x8553 &&
                                      Communication.AhPacketFactory.ResponseBlock.ExceptCode != 0x8220))
                                 {
                                     return CommunicationFailedOrCancelled(Communication.AhPacketFactory.GetLastError());
