@@ -900,11 +900,15 @@ namespace SolsaVel.Communication.AhSeries
             {
                 return CommunicationFailedOrCancelled(ex.Message);
             }
+            finally
+            {
+                // The packet factory is restored and the connection closed on every exit,
+                // including early returns and exceptions.
+                RestoreToNormalPacketFactoryIfNecessary(bid, sid);
 
-            // The connection is closed here only on the success path. Failure returns leave this
-            // step out.
-            this.Communication.Close();
-            IsKeepCommunication = false;
+                this.Communication.Close();
+                IsKeepCommunication = false;
+            }
 
             return true;
         }

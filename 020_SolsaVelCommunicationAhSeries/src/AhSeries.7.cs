@@ -374,11 +374,16 @@ namespace SolsaVel.Communication.AhSeries
             {
                 return CommunicationFailedOrCancelled(e.Message);
             }
+            finally
+            {
+                // The packet factory is restored and the connection closed on every exit,
+                // including early returns and exceptions.
+                RestoreToNormalPacketFactoryIfNecessary(bid, sid);
 
-            // The connection is closed only on success. Every early return goes through
-            // CommunicationFailedOrCancelled instead and leaves IsKeepCommunication as it was.
-            Communication.Close();
-            IsKeepCommunication = false;
+                Communication.Close();
+                IsKeepCommunication = false;
+            }
+
             return true;
         }
 
