@@ -579,6 +579,11 @@ namespace SolsaVel.Communication.AhSeries
                                     }
                                 }
                             }
+
+                            if (retryCount >= AhSeries.MAX_RETRY_COUNT)
+                            {
+                                return this.CommunicationFailedOrCancelled(this.Communication.AhPacketFactory.GetLastError());
+                            }
                         }
                     }
                 }

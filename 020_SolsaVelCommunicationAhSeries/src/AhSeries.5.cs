@@ -145,6 +145,11 @@ namespace SolsaVel.Communication.AhSeries
                     return CommunicationFailedOrCancelled(Communication.AhPacketFactory.GetLastError());
                   }
                 }
+
+                if (retryCount >= MAX_RETRY_COUNT)
+                {
+                  return CommunicationFailedOrCancelled(Communication.AhPacketFactory.GetLastError());
+                }
               }
             }
           }
@@ -260,6 +265,11 @@ namespace SolsaVel.Communication.AhSeries
                 {
                   return CommunicationFailedOrCancelled(Communication.AhPacketFactory.GetLastError());
                 }
+              }
+
+              if (retryCount >= MAX_RETRY_COUNT)
+              {
+                return CommunicationFailedOrCancelled(Communication.AhPacketFactory.GetLastError());
               }
             }
           }

@@ -705,6 +705,10 @@ namespace SolsaVel.Communication.AhSeries
                         else if (Communication.AhPacketFactory.ResponseBlock.FuncCode == 0xC212 && Communication.AhPacketFactory.ResponseBlock.ExceptCode == 0x7203)
                         {
                             // Access Code Invalid
+                            if (z == MAX_RETRY_COUNT - 1)
+                            {
+                                return CommunicationFailedOrCancelled(Communication.AhPacketFactory.GetLastError());
+                            }
 
                             ushort tmpAccessCode;
                             if (!GetAccessCode(slaveID, out tmpAccessCode))
@@ -776,6 +780,11 @@ namespace SolsaVel.Communication.AhSeries
                     }
                 }
 
+                if (retryCount >= MAX_RETRY_COUNT)
+                {
+                    return CommunicationFailedOrCancelled(Communication.AhPacketFactory.GetLastError());
+                }
+
                 // This is the byte count the device should report back: the header plus one
                 // fixed-length entry per item.
                 uint sendSize = (uint)(ECAT_PARAMETER_HEADER_LENGTH + ahEcatParameterData.ParameterDataItemList.Count * ECAT_PARAMETER_DATA_LENGTH);
@@ -836,6 +845,11 @@ namespace SolsaVel.Communication.AhSeries
                         }
                         Thread.Sleep(100);
                     }
+                }
+
+                if (retryCount >= MAX_RETRY_COUNT)
+                {
+                    return CommunicationFailedOrCancelled(Communication.AhPacketFactory.GetLastError());
                 }
 
                 // The access code is released before reading back, because the reads that follow

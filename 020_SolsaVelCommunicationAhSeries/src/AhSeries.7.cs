@@ -160,8 +160,8 @@ namespace SolsaVel.Communication.AhSeries
 
                     retryCount = 0;
                     // If every attempt gets the access-code error, the loop runs out after
-                    // MAX_RETRY_COUNT and moves on without a successful write. The download and
-                    // completion steps below then run anyway.
+                    // MAX_RETRY_COUNT and the operation fails before the download and
+                    // completion steps below.
                     while (retryCount < MAX_RETRY_COUNT)
                     {
                         if (isTaskCanceled.Value)
@@ -200,6 +200,11 @@ namespace SolsaVel.Communication.AhSeries
                         {
                             return CommunicationFailedOrCancelled(Communication.AhPacketFactory.GetLastError());
                         }
+                    }
+
+                    if (retryCount >= MAX_RETRY_COUNT)
+                    {
+                        return CommunicationFailedOrCancelled(Communication.AhPacketFactory.GetLastError());
                     }
 
                     // Writing covers the 10 to 50 band of the progress bar. Integer division in
@@ -250,6 +255,11 @@ namespace SolsaVel.Communication.AhSeries
                     {
                         return CommunicationFailedOrCancelled(Communication.AhPacketFactory.GetLastError());
                     }
+                }
+
+                if (retryCount >= MAX_RETRY_COUNT)
+                {
+                    return CommunicationFailedOrCancelled(Communication.AhPacketFactory.GetLastError());
                 }
 
                 #endregion
@@ -310,6 +320,11 @@ namespace SolsaVel.Communication.AhSeries
                     }
 
                     Thread.Sleep(100);
+                }
+
+                if (retryCount >= MAX_RETRY_COUNT)
+                {
+                    return CommunicationFailedOrCancelled(Communication.AhPacketFactory.GetLastError());
                 }
 
                 #endregion
@@ -531,10 +546,10 @@ namespace SolsaVel.Communication.AhSeries
 
             ushort scanStatus = STATUS_SCAN;
 
-            // The poll has no limit. It ends only on STATUS_COMPLETE or on a failed status read.
+            // The poll has no limit. It ends on STATUS_COMPLETE, on STATUS_ERROR or on a failed status read.
             do
             {
-                if (!GetScanStatus(slaveID, ref scanStatus, false))
+                if (!GetScanStatus(slaveID, ref scanStatus, false) || scanStatus == STATUS_ERROR)
                 {
                     throw new Exception("Get scan status failure!");
                 }
@@ -642,8 +657,8 @@ namespace SolsaVel.Communication.AhSeries
                 ushort scanStatus = STATUS_SCAN;
                 do
                 {
-                    // In the module scan a status of STATUS_ERROR stops the polling. The plain
-                    // slave scan has no such check and polls until STATUS_COMPLETE.
+                    // In the module scan a status of STATUS_ERROR stops the polling, the same
+                    // as in the plain slave scan.
                     if (!GetScanStatus(slaveID, ref scanStatus, true) || scanStatus == STATUS_ERROR)
                         throw new Exception("Get scan status failure");
                     Thread.Sleep(100);

@@ -125,6 +125,11 @@ namespace SolsaVel.Communication.AhSeries
                         }
                     }
 
+                    if (retryCount >= MAX_RETRY_COUNT)
+                    {
+                        return CommunicationFailedOrCancelled(Communication.AhPacketFactory.GetLastError());
+                    }
+
                     if (progressNotify != null)
                     {
                         // Stage 1 maps onto 0–70 % of the progress bar. wordIndex holds the byte
@@ -176,6 +181,11 @@ namespace SolsaVel.Communication.AhSeries
                     {
                         return CommunicationFailedOrCancelled(Communication.AhPacketFactory.GetLastError());
                     }
+                }
+
+                if (retryCount >= MAX_RETRY_COUNT)
+                {
+                    return CommunicationFailedOrCancelled(Communication.AhPacketFactory.GetLastError());
                 }
 
                 if (progressNotify != null)
