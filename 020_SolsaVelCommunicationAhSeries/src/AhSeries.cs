@@ -119,8 +119,9 @@ namespace SolsaVel.Communication.AhSeries
 				do
 				{
 					// Sends the mode 1 request until the controller reports AutoDetectStatus == 1.
-					// The loop has no retry limit and does not check isTaskCanceled, so it runs
-					// until that status arrives or a send throws.
+					// The loop has no retry limit, so it runs until that status arrives, a send
+					// throws, or isTaskCanceled is set.
+					if (isTaskCanceled.Value) return CommunicationFailedOrCancelled(Language.CancelScan);
 					Communication.AhPacketFactory.Set4252FuncParams(slaveID, 1);
 					arrReqPacket = Communication.AhPacketFactory.Pack(null);
 					arrResPacket = Communication.SendAndReceive(arrReqPacket);
