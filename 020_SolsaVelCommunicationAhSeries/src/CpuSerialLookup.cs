@@ -35,8 +35,8 @@ namespace SolsaVel.Communication.AhSeries
         /// </summary>
         public static bool IsAh5X0(ushort serial) => serial >= AH67_530RS2 && serial <= AH67_500EN;
         /// <summary>
-        /// Inclusive span 0xE008 to 0xE00E, so codes from 0xE00F upward fall outside it.
+        /// Inclusive span 0xE008 to 0xE011, so codes from 0xE012 upward fall outside it.
         /// </summary>
-        public static bool IsAh5X1(ushort serial) => serial >= AH67_501RS2 && serial <= AH67_560EN2;
+        public static bool IsAh5X1(ushort serial) => serial >= AH67_501RS2 && serial <= AH67_521DNP3;
     }
 }
