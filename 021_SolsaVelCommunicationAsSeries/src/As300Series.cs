@@ -927,6 +927,14 @@ namespace SolsaVel.Communication.AsSeries
 
                             return true;
                         }
+
+                        using (MemoryStream ms = new MemoryStream(_communication.AhPacketFactory.ResponseBlock.Data))
+                        using (BinaryReader br = new BinaryReader(ms))
+                        {
+                            totalTagRawDataLength = br.ReadUInt32().ReverseBytes();
+                        }
+
+                        totalLengthOfByte += BitConverter.GetBytes(totalTagRawDataLength).Length;
                     }
 
                     // For example, 1000 bytes with a limit of 512 gives 2 reads: 512 bytes from
@@ -1222,7 +1230,7 @@ namespace SolsaVel.Communication.AsSeries
 
             // Combines the two bytes of the single ModuleID word. AsFFTP01PreCheck matches
             // FunctionCard2Type against the card list.
-            asSeriesScanInfo.CpuSlotInfo.FunctionCard1Type = (ushort)((bufferArray[0] << 4) | bufferArray[1]);
+            asSeriesScanInfo.CpuSlotInfo.FunctionCard1Type = (ushort)((bufferArray[0] << 8) | bufferArray[1]);
 
             // 告知進度
             if (isTaskCanceled.Value == true)
@@ -1243,7 +1251,7 @@ namespace SolsaVel.Communication.AsSeries
 
             bufferArray = _communication.AsPacketFactory.ResponseBlock.Data;
 
-            asSeriesScanInfo.CpuSlotInfo.FunctionCard2Type = (ushort)((bufferArray[0] << 4) | bufferArray[1]);
+            asSeriesScanInfo.CpuSlotInfo.FunctionCard2Type = (ushort)((bufferArray[0] << 8) | bufferArray[1]);
 
             // 告知進度
             if (isTaskCanceled.Value == true)
