@@ -187,6 +187,8 @@ namespace SolsaVel.Communication.AsSeries
                                     else
                                         return CommunicationFailedOrCancelled(_communication.AsPacketFactory.GetLastError());
                                 } while (retryCount <= MAX_RETRY_COUNT);
+                                if (retryCount > MAX_RETRY_COUNT)
+                                    return CommunicationFailedOrCancelled(_communication.AsPacketFactory.GetLastError());
                             }
                         }
                     }
@@ -223,7 +225,7 @@ namespace SolsaVel.Communication.AsSeries
 
                 // 參數寫入completed
                 if (!Send4222ParameterWriteFinish(slaveID, refAccessCode))
-                    return true;
+                    return false;
 
                 // 詢問回復Run
                 if (isStopPlc.Value &&
@@ -658,7 +660,11 @@ namespace SolsaVel.Communication.AsSeries
                         return false;
 
                     if (asSystemData.ErrorLogAmount == 0)
+                    {
+                        _communication.Close();
+                        IsKeepCommunication = false;
                         return true;
+                    }
 
                     // The number of entries requested equals the error-log count reported by the
                     // system data, so a count of zero returns early above with an empty list.
