@@ -140,13 +140,13 @@ namespace SolsaVel.Communication.AsSeries
 					_communication.Open();
 				}
 				_communication.AsPacketFactory.Set4261FuncParams(slaveID, requestStatus);
-				// The issue status sends nothing, so status and data stay at their defaults, and
-				// the status-0 branch below then reads from a null data. Any status other than
+				// The issue status sends nothing and returns at once, with status and data at
+				// their defaults. Any status other than
 				// issue and ready sends a bare request with no body.
 				switch (requestStatus)
 				{
 					case ResponseCondition.STATUS_READ_REQUEST_ISSUED://issue
-						break;
+						return true;
 					default://execute or error
 						{
 							byte[] packBytes = _communication.AsPacketFactory.Pack();
@@ -254,7 +254,7 @@ namespace SolsaVel.Communication.AsSeries
 				switch (requestStatus)
 				{
 					case ResponseCondition.STATUS_READ_REQUEST_ISSUED://issue
-						break;
+						return true;
 					default://execute or error
 						{
 							byte[] packBytes = _communication.AsPacketFactory.Pack();
