@@ -95,9 +95,9 @@ namespace SolsaVel.Communication.AsSeries
                     IsKeepCommunication = true;
                     _communication.Open();
                 }
-                // The quantity passed to Set10FuncParams is 1, while the whole data array is
-                // packed as the payload.
-                _communication.ModbusPacketFactory.Set10FuncParams(slaveID, startAddress, 1);
+                // The quantity passed to Set10FuncParams is the data length in 16-bit registers,
+                // rounded up, and the whole data array is packed as the payload.
+                _communication.ModbusPacketFactory.Set10FuncParams(slaveID, startAddress, (short)((data.Length + 1) / 2));
                 byte[] packet = _communication.ModbusPacketFactory.Pack(data, data.Length);
                 byte[] response = _communication.SendAndReceive(packet);
                 if (!_communication.ModbusPacketFactory.Unpack(response))
@@ -448,7 +448,7 @@ namespace SolsaVel.Communication.AsSeries
                 {
                     byte[] data = processDataListPacket[i];
                     _communication.AsPacketFactory.Set4257FuncParamsAreaCode0008(slaveID, bid, sid);
-                    byte[] packet = _communication.AsPacketFactory.Pack(data, 0);
+                    byte[] packet = _communication.AsPacketFactory.Pack(data, data.Length);
                     byte[] response = _communication.SendAndReceive(packet);
                     if (isTaskCanceled.Value == true)
                     {
