@@ -815,13 +815,17 @@ namespace SolsaVel.Communication.AsSeries
                         {
                             if (_communication.AsPacketFactory.ResponseBlock.FuncCode == 0xC212 && _communication.AsPacketFactory.ResponseBlock.ExceptCode == 0x7203)
                             {
+                                if (++retryCount >= MAX_RETRY_COUNT)
+                                {
+                                    return CommunicationFailedOrCancelled(_communication.AsPacketFactory.GetLastError());
+                                }
+
                                 if (!GetAccessCode(slaveID, out var _accessCode))
                                 {
                                     return false;
                                 }
 
                                 getAccessCode = _accessCode;
-                                retryCount++;
                                 continue;
                             }
 
@@ -865,13 +869,17 @@ namespace SolsaVel.Communication.AsSeries
                     {
                         if (_communication.AsPacketFactory.ResponseBlock.FuncCode == 0xC212 && _communication.AsPacketFactory.ResponseBlock.ExceptCode == 0x7203)
                         {
+                            if (++retryCount >= MAX_RETRY_COUNT)
+                            {
+                                return CommunicationFailedOrCancelled(_communication.AsPacketFactory.GetLastError());
+                            }
+
                             if (!GetAccessCode(slaveID, out var _accessCode))
                             {
                                 return false;
                             }
 
                             getAccessCode = _accessCode;
-                            retryCount++;
                             continue;
                         }
 
