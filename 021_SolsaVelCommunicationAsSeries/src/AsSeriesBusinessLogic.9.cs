@@ -204,7 +204,7 @@ namespace SolsaVel.Communication.AsSeries
                 // The 35..90 progress range is shared out by integer division. For example, 4
                 // entries get 13 points each and end at 87, and the jump to 90 comes afterwards.
                 // With more than 55 entries the share is 0.
-                int progressValue = 55 / dataExFwPacketAs.Count;
+                int progressValue = dataExFwPacketAs.Count == 0 ? 0 : 55 / dataExFwPacketAs.Count;
 
                 for (int indx = 0; indx < eipDataExchangeBytesList.Count; indx++)
                 {
@@ -956,9 +956,10 @@ namespace SolsaVel.Communication.AsSeries
                 }
                 else
                 {
-                    // In the layout without tags, four zero bytes are written at this point,
-                    // followed by the 10 reserved bytes.
-                    writer.Write((int)0x00);
+                    // In the layout without tags, TransportType and RtuOptimizeConnection are
+                    // written at this point, followed by the 10 reserved bytes.
+                    writer.Write(packet.TransportType);
+                    writer.Write(packet.RtuOptimizeConnection);
                     packet.Reserved = new byte[10];
                     writer.Write(packet.Reserved, 0, 10);
                 }
