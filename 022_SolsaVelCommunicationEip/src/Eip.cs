@@ -215,7 +215,7 @@ namespace SolsaVel.Communication.Eip
                         EipErrorInfo errInfo = EipCommunication.ReadStatus(response.CipStatus);
                         // The no-break space keeps the "|" separator from being split from the
                         // description when the text wraps.
-                        string message = "No " + item.No + ", " +  errInfo.Name + " |\u00A0" + errInfo.Description;
+                        string message = "No " + item.No + ", " + (errInfo == null ? response.CipStatus.ToString() : errInfo.Name + " |\u00A0" + errInfo.Description);
                         LastErrorMessage.Add((Level.Warning, message));
                         continue;
 
@@ -1637,12 +1637,12 @@ namespace SolsaVel.Communication.Eip
             string revision = orig[10].ToString() + "." + orig[11].ToString();
             string owned = ReferToEipParameterValues("Owned", orig[12].GetBitFromByte(0).ToString());
             string configured = ReferToEipParameterValues("Configured", orig[12].GetBitFromByte(2).ToString());
-            // The status bits are taken from orig[12], using the bit positions of the 16-bit
-            // identity status word: bit 0 owned, bit 2 configured, bits 4 to 7 internal state,
-            // bits 8 to 11 faults.
+            // The status bits come from the 16-bit identity status word in orig[12] and orig[13]:
+            // bit 0 owned, bit 2 configured, bits 4 to 7 internal state, and bits 8 to 11 faults,
+            // which are bits 0 to 3 of orig[13].
             string internalState = ReferToEipParameterValues("Internal State", orig[12].GetBitFromByteRange(4, 4).ToString());
-            string minorFault = ReferToEipParameterValues("Minor Fault", orig[12].GetBitFromByteRange(8, 2).IntToBinString(2));
-            string majorFault = ReferToEipParameterValues("Major Fault", orig[12].GetBitFromByteRange(10, 2).IntToBinString(2)); // Major faults (2 bits)
+            string minorFault = ReferToEipParameterValues("Minor Fault", orig[13].GetBitFromByteRange(0, 2).IntToBinString(2));
+            string majorFault = ReferToEipParameterValues("Major Fault", orig[13].GetBitFromByteRange(2, 2).IntToBinString(2)); // Major faults (2 bits)
             int productNameLength = orig[18]; // Product name (1 to 32 SHORT_STRING)
             if (productNameLength > 32)
             {

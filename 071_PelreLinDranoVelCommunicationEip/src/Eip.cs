@@ -703,11 +703,12 @@ namespace PelreLin.DranoVel.Communication.Eip
 
             string strOwned = ReferToEipParameterValues("Owned", tmp_device_get_IdentityObject_data[12].GetBitFromByte(0).ToString());
             string strConfigured = ReferToEipParameterValues("Configured", tmp_device_get_IdentityObject_data[12].GetBitFromByte(2).ToString());
-            // Bits are read from the 16-bit status word through byte 12. Bits 4-7 hold the
-            // internal state, and bits 8-11 hold the fault pairs formatted as 2-digit binary keys.
+            // Bits are read from the 16-bit status word in bytes 12 and 13. Bits 4-7 hold the
+            // internal state, and bits 8-11 (bits 0-3 of byte 13) hold the fault pairs formatted
+            // as 2-digit binary keys.
             string strInternalSt = ReferToEipParameterValues("Internal State", tmp_device_get_IdentityObject_data[12].GetBitFromByteRange(4, 4).ToString());
-            string strMinorFault = ReferToEipParameterValues("Minor Fault", tmp_device_get_IdentityObject_data[12].GetBitFromByteRange(8, 2).IntToBinString(2));
-            string strMajorFault = ReferToEipParameterValues("Major Fault", tmp_device_get_IdentityObject_data[12].GetBitFromByteRange(10, 2).IntToBinString(2));
+            string strMinorFault = ReferToEipParameterValues("Minor Fault", tmp_device_get_IdentityObject_data[13].GetBitFromByteRange(0, 2).IntToBinString(2));
+            string strMajorFault = ReferToEipParameterValues("Major Fault", tmp_device_get_IdentityObject_data[13].GetBitFromByteRange(2, 2).IntToBinString(2));
             string strProdName = string.Empty;
             int tmp_productNameLen = tmp_device_get_IdentityObject_data[18];
             if (tmp_productNameLen > 32)
