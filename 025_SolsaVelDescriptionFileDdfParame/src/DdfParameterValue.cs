@@ -513,7 +513,10 @@ namespace SolsaVel.DescriptionFile.DdfParameter
             {
                 hexValue = hexValue.Replace("0x", String.Empty).Replace("0X", String.Empty);
                 hexValue = ZeroPadding(hexValue);
-                return InRange(ref hexValue);
+                var currentValue = Value;
+                var result = InRange(ref hexValue);
+                Value = currentValue;
+                return result;
             }
             catch (Exception exp)
             {
@@ -1008,8 +1011,8 @@ namespace SolsaVel.DescriptionFile.DdfParameter
                 if (Type == "u8")
                 {
                     // u8 values are only checked for length. This compares the byte count with
-                    // Size*2, which equals ByteSize for even sizes.
-                    if (hexValue.ConvertHexStringToBytes().Length > Size * 2)
+                    // ByteSize.
+                    if (hexValue.ConvertHexStringToBytes().Length > ByteSize)
                     {
                         Log.Write(Level.Debug, _moduleName + " ParamN:" + Param_N + " " + Parameter.Name + ": " + Message.SizeOutOfRange);
                         return DoNotCheckRange;
@@ -1115,12 +1118,12 @@ namespace SolsaVel.DescriptionFile.DdfParameter
 
         /// <summary>
         /// Numeric types are left-padded to their full hex width, so "1F" for u16 becomes "001F".
-        /// u8 data is right-padded to 4*Size characters, so the bytes keep their leading position.
+        /// u8 data is right-padded to 2*ByteSize characters, so the bytes keep their leading position.
         /// </summary>
         private string ZeroPadding(string hexValue)
         {
             if (Type == "u8")
-                return hexValue.PadRight(4 * (int)Size, '0');
+                return hexValue.PadRight(2 * (int)ByteSize, '0');
             if (Type == "s16")
                 return hexValue.PadLeft(4, '0');
             if (Type == "u16")
