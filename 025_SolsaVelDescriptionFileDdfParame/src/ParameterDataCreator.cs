@@ -191,9 +191,9 @@ namespace SolsaVel.DescriptionFile.DdfParameter
             {
                 return false;
             }
-            // The ordering here is an ordinal string sort, not numeric, so "1.10" comes before
-            // "1.9". It can disagree with GetMinimumVersion.
-            var ddfVersions = DdfInfoList.Select(x => x.Basic.FWVer).OrderBy(q => q);
+            // The ordering here is numeric when the versions parse, so "1.10" comes after "1.9",
+            // and falls back to a string comparison otherwise.
+            var ddfVersions = DdfInfoList.Select(x => x.Basic.FWVer).OrderBy(q => q, Comparer<string>.Create(CompareVersion));
             if (!ddfVersions.Any())
             {
                 return false;
@@ -221,7 +221,7 @@ namespace SolsaVel.DescriptionFile.DdfParameter
 
                 // The version is assigned before this check when not selecting lower, so the first
                 // version that exceeds the target is the one kept.
-                if (string.Compare(version, targetVersion) > 0)
+                if (CompareVersion(version, targetVersion) > 0)
                 {
                     break;
                 }
@@ -240,9 +240,18 @@ namespace SolsaVel.DescriptionFile.DdfParameter
         /// </summary>
         public string GetLatestDdfVersion()
         {
-            // Throws when DdfInfoList is empty. It uses the same string ordering as
+            // Throws when DdfInfoList is empty. It uses the same version ordering as
             // ChangeToClosetDdfVersion.
-            return DdfInfoList.Select(x => x.Basic.FWVer).OrderBy(q => q).Last();
+            return DdfInfoList.Select(x => x.Basic.FWVer).OrderBy(q => q, Comparer<string>.Create(CompareVersion)).Last();
+        }
+
+        private static int CompareVersion(string a, string b)
+        {
+            if (Version.TryParse(a, out var va) && Version.TryParse(b, out var vb))
+            {
+                return va.CompareTo(vb);
+            }
+            return string.Compare(a, b);
         }
 
         /// <summary>
