@@ -27,9 +27,7 @@ namespace SolsaVel.DescriptionFile.Manager
         /// <summary>
         /// On first use, the bundled settings folder is copied into the default data folder only
         /// when the bundled file exists and the target file does not, so an existing user copy is
-        /// never replaced. The existence check uses the assembly location, but the copy source is
-        /// taken from the current directory, so the two can differ when the process starts
-        /// elsewhere.
+        /// never replaced. The existence check and the copy source both use the assembly location.
         /// </summary>
         static ObledexEtherCATReader()
         {
@@ -47,7 +45,7 @@ namespace SolsaVel.DescriptionFile.Manager
                 return;
             if (isExistFile)
                 return;
-            var sourceDirectory = Path.Combine(Environment.CurrentDirectory, RELATIVE_PATH);
+            var sourceDirectory = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), RELATIVE_PATH);
             var destinationPath = DEFAULT_FOLDER_PATH;
             sourceDirectory.Copy(destinationPath, false);
            
@@ -142,11 +140,12 @@ namespace SolsaVel.DescriptionFile.Manager
                     // 以下比較設定檔中設定的開啟方式找尋相符的設備並檢查設定檔中的設定描述有幾項條文不相符於 xml esi
                     foreach (var deviceGroup in esiDevices.ToLookup(x => new EsiVendorAndDevice(x.EsiDevice.VendorId, x.EsiDevice.ProductCode)))
                     {
-                        // The indexer throws KeyNotFoundException when a restriction has no entry
-                        // for an ESI vendor and product pair that appears in the list. Every
-                        // grouped device must therefore be described in every restriction of every
-                        // master.
-                        var device = restriction.DeviceLookUpbyVendorIdAndProdId[deviceGroup.Key];
+                        // A restriction that has no entry for an ESI vendor and product pair in
+                        // the list is skipped for that pair.
+                        if (!restriction.DeviceLookUpbyVendorIdAndProdId.TryGetValue(deviceGroup.Key, out var device))
+                        {
+                            continue;
+                        }
                         foreach (var esiDevice in deviceGroup)
                         {
                             // Only customised settings whose revision key is at or below the ESI
