@@ -1535,9 +1535,12 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult.Failure(ddfInfoTemp.ErrorMessage);
                     }
 
-                    // The result of the inner import is not checked, so a failed copy or link
-                    // still returns OK here.
-                    ImportDdfDescription(ddfInfoTemp.ReturnValue, isLock);
+                    // A failed copy or link in the inner import is passed back to the caller.
+                    var ddfResult = ImportDdfDescription(ddfInfoTemp.ReturnValue, isLock);
+                    if (!ddfResult.Result)
+                    {
+                        return MyResult.Failure(ddfResult.ErrorMessage);
+                    }
                     break;
 
                 case FileTypeCode.EDS:
@@ -1548,7 +1551,11 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult.Failure(edsInfo.ErrorMessage);
                     }
 
-                    ImportEdsDescription(edsInfo.ReturnValue, isLock);
+                    var edsResult = ImportEdsDescription(edsInfo.ReturnValue, isLock);
+                    if (!edsResult.Result)
+                    {
+                        return MyResult.Failure(edsResult.ErrorMessage);
+                    }
                     break;
 
                 case FileTypeCode.IODD:
@@ -1559,7 +1566,11 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult.Failure(ioddInfo.ErrorMessage);
                     }
 
-                    ImportIoddDescription(ioddInfo.ReturnValue, isLock);
+                    var ioddResult = ImportIoddDescription(ioddInfo.ReturnValue, isLock);
+                    if (!ioddResult.Result)
+                    {
+                        return MyResult.Failure(ioddResult.ErrorMessage);
+                    }
                     break;
 
                 case FileTypeCode.ESI:
