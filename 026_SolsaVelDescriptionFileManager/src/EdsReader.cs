@@ -609,13 +609,13 @@ namespace SolsaVel.DescriptionFile.Manager
             switch (connection.TriggerAndTransport.GetBitRangeValue(24, 27))
             {
                 case 0x1:
-                    result = (ushort)ProjectFile.V0008.Owner.TheOriginalOwner;
+                    result = (ushort)ProjectFile.V0008.Owner.ListenOnly;
                     break;
                 case 0x2:
                     result = (ushort)ProjectFile.V0008.Owner.TheNonOriginalOwner;
                     break;
                 case 0x4:
-                    result = (ushort)ProjectFile.V0008.Owner.ListenOnly;
+                    result = (ushort)ProjectFile.V0008.Owner.ExclusiveOwner;
                     break;
                 case 0x8:
                     result = (ushort)ProjectFile.V0008.Owner.ExclusiveOwner;
@@ -698,11 +698,11 @@ namespace SolsaVel.DescriptionFile.Manager
         {
             if (rowType == ProjectFile.V0008.DataExchangeInfoRowTypeOptions.Output)
             {
-                return connection.ConnectionParameters.GetBitRangeValue(12, 14); // O2T
+                return connection.ConnectionParameters.GetBitRangeValue(8, 10); // O2T
             }
             else
             {
-                return connection.ConnectionParameters.GetBitRangeValue(8, 10); // T2O
+                return connection.ConnectionParameters.GetBitRangeValue(12, 14); // T2O
             }
         }
 
@@ -901,7 +901,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return BitConverter.ToInt32(dataArray, 0);
                     case DataType.I_DINT:
                     case DataType.DWORD_ARRAY:
-                        return BitConverter.ToInt64(dataArray, 0);
+                        return BitConverter.ToInt32(dataArray, 0);
                     case DataType.SSINT:
                     case DataType.SYNCH_IS_USINT:
                         return dataArray.First();
@@ -1029,7 +1029,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         }
                     case DataType.I_SINT:
                     case DataType.BOOL_ARRAY_ARRAY:
-                        return BitConverter.GetBytes(Convert.ToSByte(value));
+                        return new byte[] { unchecked((byte)Convert.ToSByte(value)) };
                     case DataType.INT:
                     case DataType.WORD:
                         return BitConverter.GetBytes(Convert.ToInt16(value));
