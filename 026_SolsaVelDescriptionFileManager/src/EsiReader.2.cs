@@ -370,7 +370,7 @@ namespace SolsaVel.DescriptionFile.Manager
                     sbyte sbyteVal = sbyteResult.ReturnValue;
                     if (valueType == ValueType.Hex)
                     {
-                        return MyResult<string>.OK(Convert.ToString(sbyteVal, 16).ToString());
+                        return MyResult<string>.OK(Convert.ToString(unchecked((byte)sbyteVal), 16).ToString());
                     }
                     else
                     {
@@ -641,7 +641,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(floatResult.ErrorMessage);
                     }
                     float floatVal = floatResult.ReturnValue;
-                    long floatLongValue = BitConverter.DoubleToInt64Bits(floatVal);
+                    long floatLongValue = BitConverter.ToUInt32(BitConverter.GetBytes(floatVal), 0);
                     if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(floatLongValue.ToString("X"));
