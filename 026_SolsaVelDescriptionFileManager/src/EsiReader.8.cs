@@ -5,6 +5,7 @@ using SolsaVel.DescriptionFile.Parser.ESI;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Numerics;
 
 namespace SolsaVel.DescriptionFile.Manager
 {
@@ -279,6 +280,27 @@ namespace SolsaVel.DescriptionFile.Manager
         }
 
         /// <summary>
+        /// Split array data into one little-endian decimal value per element, signed when the
+        /// base type's minimum is negative
+        /// </summary>
+        private static List<string> SplitArrayElementValues(byte[] data, int elementCount, string baseType)
+        {
+            List<string> values = new List<string>();
+            int elementSize = Math.Max(1, data.Length / Math.Max(1, elementCount));
+            var limit = GetLimitByBaseDataType(baseType);
+            bool isSigned = limit.Result && limit.ReturnValue.minValue.StartsWith("-");
+
+            for (int k = 0; k < elementCount && (k + 1) * elementSize <= data.Length; k++)
+            {
+                byte[] element = new byte[isSigned ? elementSize : elementSize + 1];
+                Array.Copy(data, k * elementSize, element, 0, elementSize);
+                values.Add(new BigInteger(element).ToString());
+            }
+
+            return values;
+        }
+
+        /// <summary>
         /// 依據物件的SubObject的info類型來解析資料
         /// </summary>
         private static void SetObjectInfoWhenInfoIsSequenceData(IObjectInfoTypeSubItem subItem, IObjectInfo tempObjectInfo, bool isTypeASpecialString)
@@ -302,14 +324,15 @@ namespace SolsaVel.DescriptionFile.Manager
                     if (objectBaseInfo != null && objectBaseInfo.ArrayIndexInfo.Any())
                     {
                         defaultData = subItem.Info.InfoType.DefaultData;
-                        // For arrays, each default byte fills one element in ascending key order
-                        // as a decimal string. The bytes are not reversed here, so the first byte
-                        // goes to the lowest key.
+                        // For arrays, the default data is split into equal little-endian parts,
+                        // one per element in ascending key order, each as a decimal string. The
+                        // first part in the file goes to the lowest key.
                         var arrayIndexList = objectBaseInfo.ArrayIndexInfo.OrderBy(x => x.Key).Select(x => x.Key).ToList();
 
-                        for (uint i = 0; i < defaultData.Count(); i++)
+                        var defaultValues = SplitArrayElementValues(defaultData, arrayIndexList.Count, objectBaseInfo.ArrayBaseType);
+                        for (int i = 0; i < defaultValues.Count; i++)
                         {
-                            objectBaseInfo.SetArrayInfoDefaultValue(arrayIndexList[(int)i], defaultData[i].ToString());
+                            objectBaseInfo.SetArrayInfoDefaultValue(arrayIndexList[i], defaultValues[i]);
                         }
                     }
                     else
@@ -330,8 +353,8 @@ namespace SolsaVel.DescriptionFile.Manager
                 }
                 else
                 {
-                    // Unlike the defaults, min data is reversed before it is spread over the array
-                    // elements, so the last byte in the file goes to the lowest key.
+                    // Min data is reversed before it is converted to hex. Array elements are
+                    // split from the file order, like the defaults.
                     minData = subItem.Info.InfoType.MinData.Reverse().ToArray();
                 }
 
@@ -341,9 +364,10 @@ namespace SolsaVel.DescriptionFile.Manager
                 {
                     var arrayIndexList = objectBaseInfo.ArrayIndexInfo.OrderBy(x => x.Key).Select(x => x.Key).ToList();
 
-                    for (uint i = 0; i < minData.Count(); i++)
+                    var minValues = SplitArrayElementValues(subItem.Info.InfoType.MinData, arrayIndexList.Count, objectBaseInfo.ArrayBaseType);
+                    for (int i = 0; i < minValues.Count; i++)
                     {
-                        objectBaseInfo.SetArrayInfoMinValue(arrayIndexList[(int)i], minData[i].ToString());
+                        objectBaseInfo.SetArrayInfoMinValue(arrayIndexList[i], minValues[i]);
                     }
                 }
                 else
@@ -362,7 +386,7 @@ namespace SolsaVel.DescriptionFile.Manager
                 else
                 {
                     // Max data follows the same order as min data: it is reversed before being
-                    // split per element or converted to hex.
+                    // converted to hex, and array elements are split from the file order.
                     maxData = subItem.Info.InfoType.MaxData.Reverse().ToArray();
                 }
 
@@ -372,9 +396,10 @@ namespace SolsaVel.DescriptionFile.Manager
                 {
                     var arrayIndexList = objectBaseInfo.ArrayIndexInfo.OrderBy(x => x.Key).Select(x => x.Key).ToList();
 
-                    for (uint i = 0; i < maxData.Count(); i++)
+                    var maxValues = SplitArrayElementValues(subItem.Info.InfoType.MaxData, arrayIndexList.Count, objectBaseInfo.ArrayBaseType);
+                    for (int i = 0; i < maxValues.Count; i++)
                     {
-                        objectBaseInfo.SetArrayInfoMaxValue(arrayIndexList[(int)i], maxData[i].ToString());
+                        objectBaseInfo.SetArrayInfoMaxValue(arrayIndexList[i], maxValues[i]);
                     }
                 }
                 else
