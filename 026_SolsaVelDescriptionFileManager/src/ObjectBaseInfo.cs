@@ -169,13 +169,13 @@ namespace SolsaVel.DescriptionFile.Manager
 
             if (EnumList.Any())
             {
-                // The hex form of the value is compared with the enumeration values as they are
+                // The decimal form of the value is compared with the enumeration values as they are
                 // stored.
                 var tempDisplayResult = EsiReader.GetValueByEsiRowData(dataType,
                                                                        inputValue,
                                                                        MinValue,
                                                                        MaxValue,
-                                                                       ValueType.Hex);
+                                                                       ValueType.Decimal);
                 if (!tempDisplayResult.Result) return tempDisplayResult;
 
                 var tempValue = tempDisplayResult.ReturnValue;
