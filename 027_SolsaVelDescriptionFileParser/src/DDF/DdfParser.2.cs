@@ -111,7 +111,13 @@ namespace SolsaVel.DescriptionFile.Parser.DDF {
                                 for (int j = 0; j < prodFuncActulalNames.Length; ++j) {
                                     string funcName = prodFuncActulalNames[j];
                                     if (!string.IsNullOrWhiteSpace(funcName)) {
-                                        prodFuncNameList.Add(funcName.GetEnumValueFromPrimaryKeyword<DetailModuleType>());
+                                        try {
+                                            prodFuncNameList.Add(funcName.GetEnumValueFromPrimaryKeyword<DetailModuleType>());
+                                        } catch (ArgumentException e) {
+                                            if (!_isForAmbd) {
+                                                throw new ArgumentException(e.Message);
+                                            }
+                                        }
                                     }
                                 }
                                 // With cpuFirst the primary function is forced to CPU even when
