@@ -371,7 +371,9 @@ namespace SolsaVel.DescriptionFile.Parser.DDF
 
                 parameterInfo.FieldAttr = attribute.Value;
                 attribute = paramElement.Attribute("CmdAttr");
-                // CmdAttr is read without a null check, unlike the other required attributes.
+                // CmdAttr is checked the same way as the other required attributes.
+                if (attribute == null) { return MyResult<List<ParameterInfo>>.Failure(tag + " -> [CmdAttr] is necessary."); }
+
                 parameterInfo.CmdAttr = attribute.Value;
 
                 // The range check runs per parameter, after all attributes have been read. The
