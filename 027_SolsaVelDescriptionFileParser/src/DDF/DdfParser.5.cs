@@ -280,13 +280,15 @@ namespace SolsaVel.DescriptionFile.Parser.DDF
                 {
                     parameterInfo.BitComboPar.ComboSets.ToList().ForEach(comboSet =>
                     {
-                        comboSetList.RemoveAll(x => x.ComboSetId == comboSet.ComboSetId);
-                        comboSetList.Add(comboSet);
+                        if (!comboSetList.Any(x => x.ComboSetId == comboSet.ComboSetId))
+                        {
+                            comboSetList.Add(comboSet);
+                        }
                     });
                 }
 
                 // The parameter's bit options are replaced with this object, which is built from
-                // this element's sets.
+                // this element's sets plus any existing sets whose ComboSetId this element lacks.
                 parameterInfo.BitComboPar = bitComboPar;
             }
 
