@@ -274,7 +274,7 @@ namespace SolsaVel.DescriptionFile.Parser.DDF
             {
                 var item = new DeviceRangeItem
                 {
-                    Type = outputDeviceRangeRow.Type.ChangeToEnum<Define.Enum.DataType>(),
+                    Type = outputDeviceRangeRow.Type.GetEnumValueFromPrimaryKeyword<Define.Enum.DataType>(),
                     Size = outputDeviceRangeRow.Size,
                     FillSize = outputDeviceRangeRow.FillSize
                 };
