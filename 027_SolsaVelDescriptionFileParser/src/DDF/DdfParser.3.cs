@@ -145,7 +145,7 @@ namespace SolsaVel.DescriptionFile.Parser.DDF
                     if (version == ddfVersion) { break; }
 
                     // 如果Version與指定的Version大於的情況下終止迴圈
-                    if (string.Compare(version, ddfVersion) > 0) { break; }
+                    if (CompareVersion(version, ddfVersion) > 0) { break; }
 
                     closestVersion = version;
                 }

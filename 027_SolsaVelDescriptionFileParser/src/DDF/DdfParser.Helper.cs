@@ -63,11 +63,10 @@ namespace SolsaVel.DescriptionFile.Parser.DDF
                         break;
                     }
 
-                    // string.Compare is a culture-sensitive text comparison, not a numeric one. It
-                    // orders "10.0" before "9.0", so multi-digit version parts can pick an
-                    // unexpected block. For example, asking for "1.05" with blocks "1.00", "1.02",
-                    // "1.10" selects "1.02".
-                    if (string.Compare(v, version) > 0)
+                    // Versions are compared part by part, numerically where both parts are
+                    // numbers, so "10.0" sorts after "9.0". For example, asking for "1.05" with
+                    // blocks "1.00", "1.02", "1.10" selects "1.02".
+                    if (CompareVersion(v, version) > 0)
                     {
                         break;
                     }
@@ -610,7 +609,7 @@ namespace SolsaVel.DescriptionFile.Parser.DDF
         {
             // The version selection repeats the PLC reader: an exact FWVer match, otherwise a
             // fallback to the latest block with children that does not sort after the requested
-            // version. The same rules for missing attributes, empty sections and string ordering
+            // version. The same rules for missing attributes, empty sections and version ordering
             // apply.
             var elements = xmlElementUserDefineVfd.Elements();
             var itemWithVersion = elements.FirstOrDefault(x => x.Attribute("FWVer").Value.Equals(version));
@@ -630,7 +629,7 @@ namespace SolsaVel.DescriptionFile.Parser.DDF
                         break;
                     }
 
-                    if (string.Compare(v, version) > 0)
+                    if (CompareVersion(v, version) > 0)
                     {
                         break;
                     }
@@ -677,6 +676,22 @@ namespace SolsaVel.DescriptionFile.Parser.DDF
             }
 
             return CommonUtil.MyResult<DSDFStruct.VFD>.OK(result);
+        }
+
+        private static int CompareVersion(string a, string b)
+        {
+            var pa = a.Split('.');
+            var pb = b.Split('.');
+            for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
+            {
+                var sa = i < pa.Length ? pa[i] : "0";
+                var sb = i < pb.Length ? pb[i] : "0";
+                int c = long.TryParse(sa, out long na) && long.TryParse(sb, out long nb)
+                    ? na.CompareTo(nb)
+                    : string.Compare(sa, sb);
+                if (c != 0) return c;
+            }
+            return 0;
         }
 
 

@@ -671,7 +671,7 @@ namespace SolsaVel.DescriptionFile.Parser.DDF
                                 {
                                     if (targetVersion == version)
                                         break;
-                                    if (string.Compare(targetVersion, version) > 0)
+                                    if (CompareVersion(targetVersion, version) > 0)
                                         break;
                                     maxVersion = targetVersion;
                                 }
