@@ -632,9 +632,12 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                 }
                 groupNumberRestriction.Add(parseGroupResult.ReturnValue);
             }
-            // restrictionUndefinedXml comes from FirstOrDefault and is used without a null check,
-            // so a number restriction with named groups but no undefined-group element throws
-            // here.
+            // restrictionUndefinedXml comes from FirstOrDefault, so a number restriction with
+            // named groups but no undefined-group element is reported as a failure.
+            if (restrictionUndefinedXml == null)
+            {
+                return MyResult.Failure("NumberRestriction 定義錯誤");
+            }
             var undefinedArray = restrictionUndefinedXml.Items;
             var undefinedCount = undefinedArray.OfType<CountType>();
             var undefinedIdRange = undefinedArray.OfType<ObledexEtherCAT_Library.IdRangeType>();
@@ -801,10 +804,12 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                                                       ", ProductCode:" + currentVersionDevices.ProductCode + "): " +
                                                       pathOfExternalReference + " file not found.");
                         }
-                        catch
+                        catch (Exception e)
                         {
 
-                            goto default;
+                            return MyResult<ISlaveDevice>.Failure("reference setting of ESI device(VendorID:" +
+                                                      currentVersionDevices.VendorID +
+                                                      ", ProductCode:" + currentVersionDevices.ProductCode + "): " + e.Message);
                         }
                     }
                 case ItemsChoiceType2.WithCustomizedSettingByRevisions:
