@@ -41,12 +41,12 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                 }
                 return false;
             }
-            // The pattern is not anchored. Any run of letters, digits, spaces, underscores or '['
-            // followed by ']' anywhere in the trimmed line makes it a section. This is why the
-            // caller cuts the line after the first ']'.
+            // The pattern is anchored at the start. The trimmed line must begin with '[' and hold a
+            // name and a ']', so "[TCP/IP Interface Class]" is a section but a statement whose value
+            // holds a bracketed token is not. The caller cuts the line after the first ']'.
             static bool IsSection(string str)
             {
-                string pattern = @"[[A-Za-z _0-9]+]";
+                string pattern = @"^\[[^\]]+\]";
                 str = str.Trim();
                 return Regex.Match(str, pattern).Success;
             }
