@@ -42,7 +42,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
             foreach (var field in allFieldList)
             {
                 // Each field is matched by its position. If the list is shorter than 10, the
-                // required fields 6–10 are never visited and so never reported missing.
+                // required fields 6–10 are not visited here and are reported missing after the loop.
                 if (fieldIndex == 1)
                 {
                     // A blank name is allowed and is stored as an empty string instead of null.
@@ -316,6 +316,11 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
             // Past field 10, entries must come in value/entry pairs. An odd count such as 11 would
             // leave a value with no entry after it, and the pair loop below would read beyond the
             // end of the list. Counts of 10 or fewer pass this check even when odd.
+            if (allFieldList.Count < 10)
+            {
+                return MyResult<VariantExaN>.Failure($@"This required field size is less than 10.");
+            }
+
             if (allFieldList.Count > 10 && allFieldList.Count % 2 == 1)
             {
                 return MyResult<VariantExaN>.Failure($@"The total number of fields is not even.");
@@ -457,12 +462,16 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
 
             var allFieldList = EdsConvert.GetFieldList(allFields);
             // At least 9 fields are needed so that field 6 and one full triple (fields 7–9) exist.
-            // Fields after the first triple are not checked against a multiple of 3. A trailing
-            // incomplete group, such as a total of 10 or 11, makes index + 1 or index + 2 run past
-            // the end of the list.
+            // Fields after the first triple must also come in full groups of 3. A trailing
+            // incomplete group, such as a total of 10 or 11, is rejected.
             if (allFieldList.Count < 9)
             {
                 return MyResult<BitStringVariantN>.Failure($@"This required field size is less than 9.");
+            }
+
+            if ((allFieldList.Count - 6) % 3 != 0)
+            {
+                return MyResult<BitStringVariantN>.Failure($@"The total number of fields is not a complete group of 3.");
             }
 
             var result = new BitStringVariantN(number);
