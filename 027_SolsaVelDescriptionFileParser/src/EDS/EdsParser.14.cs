@@ -147,7 +147,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                 {
                     // Text with no known prefix lands here. After the number parses, the value is
                     // discarded and the result is OK with no object and the ErrorPath kind.
-                    var temp = EdsConvert.ToEdsUdint(context.Substring("ConstructedParam".Count()), 0u, uint.MaxValue);
+                    var temp = EdsConvert.ToEdsUdint(context.Substring(Math.Min(context.Length, "ConstructedParam".Count())), 0u, uint.MaxValue);
                     if (!temp.Result)
                         return MyResult<(object, ConnectionManager_ConnectionN_Format)>.Failure($"[{section}] - {entry} - {temp.ErrorMessage}");
 
