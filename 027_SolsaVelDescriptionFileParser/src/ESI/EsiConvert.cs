@@ -317,13 +317,19 @@ namespace SolsaVel.DescriptionFile.Parser.ESI
             value = value.Trim().ToLowerInvariant();
             if (value.StartsWith("0x"))
             {
-                // Convert.ToByte with base 16 accepts the "0x" prefix itself, so the prefix is not
-                // stripped here.
-                retValue = Convert.ToByte(value, 16);
+                // The "0x" prefix is stripped and the remaining digits are read as one byte.
+                if (!byte.TryParse(value.Substring(2), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out byte hexValue))
+                {
+                    return MyResult<bool>.Failure("Input value: \"" + value + "\", format incorrect!");
+                }
+                retValue = hexValue;
             }
             else
             {
-                int.TryParse(value, out retValue);
+                if (!int.TryParse(value, out retValue) && value != "true" && value != "false")
+                {
+                    return MyResult<bool>.Failure("Input value: \"" + value + "\", format incorrect!");
+                }
             }
 
             // A numeric value of 1 in either base counts as true. For example, "0x01" and "01"
@@ -1326,7 +1332,7 @@ namespace SolsaVel.DescriptionFile.Parser.ESI
             }
             else
             {
-                return float.TryParse(s, out value);
+                return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out value) || float.TryParse(s, out value);
             }
         }
 
@@ -1349,7 +1355,7 @@ namespace SolsaVel.DescriptionFile.Parser.ESI
             }
             else
             {
-                return double.TryParse(s, out value);
+                return double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out value) || double.TryParse(s, out value);
             }
         }
         #endregion
