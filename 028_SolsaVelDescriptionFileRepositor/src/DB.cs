@@ -124,6 +124,11 @@ namespace SolsaVel.DescriptionFile.Repository.TableWrite
                 RemoveIodd(diaDevice.IoddDeviceId.Value);
             }
 
+            if (diaDevice.EsiDeviceId.HasValue)
+            {
+                RemoveEsi(diaDevice.EsiDeviceId.Value);
+            }
+
             ClearDiaDeviceTable();
         }
 
