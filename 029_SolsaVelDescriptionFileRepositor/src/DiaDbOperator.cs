@@ -389,7 +389,8 @@ namespace SolsaVel.DescriptionFile.RepositoryOperator
 
         internal static void ClearAll()
         {
-            foreach (int dataId in DIA_W_Device.Select(x => x.Id))
+            // Each removal also drops the rows left with no link, so an id may be gone already.
+            foreach (int dataId in DIA_W_Device.Select(x => x.Id).ToList().Where(id => DIA_W_Device.Any(x => x.Id == id)))
             {
                 TableWrite.DB.RemoveDia(dataId);
             }
@@ -399,8 +400,8 @@ namespace SolsaVel.DescriptionFile.RepositoryOperator
         {
             // A row is removable only when all four format links are null. Rows with any link
             // survive.
-            var nullRow = DIA_W_Device.Where(x => x.DdfDeviceId == null && x.EdsDeviceId == null && x.EsiDeviceId == null && x.IoddDeviceId == null);
-            foreach (var nullRow2 in nullRow)
+            var nullRow = DIA_W_Device.Where(x => x.DdfDeviceId == null && x.EdsDeviceId == null && x.EsiDeviceId == null && x.IoddDeviceId == null).ToList();
+            foreach (var nullRow2 in nullRow.Where(x => DIA_W_Device.Contains(x)))
             {
                 TableWrite.DB.RemoveDia(nullRow2.Id);
             }
