@@ -230,9 +230,8 @@ namespace SolsaVel.DescriptionFile.RepositoryOperator
 
             if (productRow.DeviceSymbol != null)
             {
-                // This path places the symbol beneath the file name segment, unlike GetProductIcon
-                // which joins the symbol directly to the folder.
-                iconPath = Path.Combine(ProjectInfo.DESCRIPTION_PATH_IODD, deviceRow.FolderName, deviceRow.FileName, productRow.DeviceSymbol);
+                // Like GetProductIcon, this path joins the symbol directly to the folder.
+                iconPath = Path.Combine(ProjectInfo.DESCRIPTION_PATH_IODD, deviceRow.FolderName, productRow.DeviceSymbol);
 
                 if (File.Exists(iconPath))
                 {
@@ -246,7 +245,7 @@ namespace SolsaVel.DescriptionFile.RepositoryOperator
 
             if (productRow.DeviceIcon != null)
             {
-                iconPath = Path.Combine(ProjectInfo.DESCRIPTION_PATH_IODD, deviceRow.FolderName, deviceRow.FileName, productRow.DeviceIcon);
+                iconPath = Path.Combine(ProjectInfo.DESCRIPTION_PATH_IODD, deviceRow.FolderName, productRow.DeviceIcon);
 
                 if (File.Exists(iconPath))
                 {
@@ -399,7 +398,7 @@ namespace SolsaVel.DescriptionFile.RepositoryOperator
                 return productIcon;
             }
 
-            string iconPath = Path.Combine(ProjectInfo.DESCRIPTION_PATH_IODD, deviceRow.FolderName, productRow.DeviceSymbol);
+            string iconPath = Path.Combine(ProjectInfo.DESCRIPTION_PATH_IODD, deviceRow.FolderName, productRow.DeviceSymbol ?? string.Empty);
             if (File.Exists(iconPath))
             {
                 productIcon = iconPath.GetImage();
