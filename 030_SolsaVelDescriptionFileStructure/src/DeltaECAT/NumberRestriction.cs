@@ -247,10 +247,10 @@ namespace SolsaVel.DescriptionFile.Structure.ObledexECAT
         {
             if (NoRestriction)
             {
-                // Enumerable.Range takes a start and a count, so maxValue is used as the count.
+                // Enumerable.Range takes a start and a count, so the count is maxValue - minValue + 1.
                 // For example, 1 and 5 give 1 to 5. A value above int.MaxValue wraps negative when
                 // cast and Range throws.
-                return MyResult<IEnumerable<uint>>.OK(Enumerable.Range((int)minValue, (int)maxValue).Select(x => (uint)x));
+                return MyResult<IEnumerable<uint>>.OK(Enumerable.Range((int)minValue, (int)(maxValue - minValue + 1)).Select(x => (uint)x));
             }
 
             var deviceNumberRestriction = GetGroupNumberRestrictionByProfileNoOrDeviceGroupName(deviceGroupName, profileNo);
