@@ -357,8 +357,8 @@ namespace SolsaVel.DescriptionFile.Structure.ObledexECAT
                         start = (st + 1 > section.StartValue) ? (st + 1) : section.StartValue;
                         // end的部分與 st 和 ed 之間的index數可交集
                         end = ed > end ? end : ed;
-                        // Start equal to end means the gap and the interval share no address.
-                        if (start == end)
+                        // Start at or past end means the gap and the interval share no address.
+                        if (start >= end)
                         {
                             continue;
                         }
@@ -366,15 +366,17 @@ namespace SolsaVel.DescriptionFile.Structure.ObledexECAT
                         return true;
                     }
                     // skip used section
-                    idIntevals = idIntevals.Skip(i);
+                    idIntevals = idIntevals.Where(x => x.StartValue + x.Length > ed).ToArray();
                 }
             }
-            // After the last used address, the first remaining interval start is returned without
-            // checking that it is unused.
-            if (idIntevals.Any())
+            // After the last used address, the first remaining address that is not used is
+            // returned.
+            var last = ordered.Last();
+            var rest = idIntevals.Where(x => x.StartValue + x.Length > last + 1).ToArray();
+            if (rest.Any())
             {
-                var tmp = idIntevals.First();
-                availableSlaveAddress = tmp.StartValue;
+                var tmp = rest.First();
+                availableSlaveAddress = tmp.StartValue > last ? tmp.StartValue : last + 1;
                 return true;
             }
             availableSlaveAddress = 0;
