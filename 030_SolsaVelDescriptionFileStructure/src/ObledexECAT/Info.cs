@@ -39,9 +39,12 @@ namespace SolsaVel.DescriptionFile.Structure.ObledexECAT
         public Info(IInfo info, string basePath)
         {
             Inherited = true;
-            // The cast requires the source to be an InheritableRestriction, or this throws
+            // The source must be an Info or an InheritableRestriction, or the cast throws
             // InvalidCastException. The new path is the source path plus basePath.
-            var list = ((InheritableRestriction)info).InheritPath.ToList();
+            var sourceInfo = info as Info;
+            var list = sourceInfo != null
+                ? sourceInfo.InheritPath.ToList()
+                : ((InheritableRestriction)info).InheritPath.ToList();
             list.Add(basePath);
             InheritPath = list; // reference
 
