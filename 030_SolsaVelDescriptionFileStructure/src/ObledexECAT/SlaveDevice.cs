@@ -33,6 +33,7 @@ namespace SolsaVel.DescriptionFile.Structure.ObledexECAT
                 CustomizedSettingByRevision.Add(def.Key, def.Value.Clone());
             }
             IsCANopenBuilderMotionVisibleDevice = basedDevice.IsCANopenBuilderMotionVisibleDevice;
+            UseOriginalSettingOfEsi = (basedDevice as SlaveDevice)?.UseOriginalSettingOfEsi ?? false;
             // With no revisions, MinRevision keeps its default of 0.
             if (CustomizedSettingByRevision.Any())
             {
