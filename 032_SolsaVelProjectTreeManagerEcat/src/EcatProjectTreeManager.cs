@@ -355,9 +355,10 @@ namespace SolsaVel.ProjectTreeManager.Ecat
                 slaveNode.Id,
                 Guid.Empty);
             ProjectTreeCustomNodeList.Add(treeNode);
-            // This lambda is anonymous and can never be unsubscribed, so every rebuild adds one
-            // more handler. Each handler keeps the tree node it captured.
-            slaveNode.Information.PropertyChanged += (sender, e) =>
+            // This handler is detached by UnsubscribeNetworkEvent before the next rebuild, so each
+            // rebuild leaves only one handler on the slave.
+            var information = slaveNode.Information;
+            PropertyChangedEventHandler onNameChanged = (sender, e) =>
             {
                 if (!(sender is Information infoEcat))
                 {
@@ -370,6 +371,8 @@ namespace SolsaVel.ProjectTreeManager.Ecat
                 }
                 treeNode.Text = infoEcat.Name;
             };
+            information.PropertyChanged += onNameChanged;
+            DeferUnsubscribe(network, () => { information.PropertyChanged -= onNameChanged; });
 
             if (slaveNode.HasSlotsInfo)
             {
@@ -407,7 +410,8 @@ namespace SolsaVel.ProjectTreeManager.Ecat
                 slaveNode.Id,
                 Guid.Empty);
             ProjectTreeCustomNodeList.Add(treeNode);
-            slaveNode.Information.PropertyChanged += (sender, e) =>
+            var information = slaveNode.Information;
+            PropertyChangedEventHandler onNameChanged = (sender, e) =>
             {
                 if (!(sender is Information infoEcat))
                 {
@@ -420,6 +424,8 @@ namespace SolsaVel.ProjectTreeManager.Ecat
                 }
                 treeNode.Text = infoEcat.Name;
             };
+            information.PropertyChanged += onNameChanged;
+            DeferUnsubscribe(network, () => { information.PropertyChanged -= onNameChanged; });
 
             if (slaveNode.HasSlotsInfo)
             {
@@ -630,6 +636,16 @@ namespace SolsaVel.ProjectTreeManager.Ecat
                     slave.Slots.SlotHasModuleList.CollectionChanged -= SlotsNotifyChanged;
                 }
             }
+        }
+
+        private void DeferUnsubscribe(Network.EtherCAT.Network network, Action unsubscribe)
+        {
+            if (!_deferredUnsubscribeActions.TryGetValue(network, out var stack))
+            {
+                stack = new Stack<Action>();
+                _deferredUnsubscribeActions[network] = stack;
+            }
+            stack.Push(unsubscribe);
         }
 
         /// <summary>
@@ -880,7 +896,7 @@ namespace SolsaVel.ProjectTreeManager.Ecat
             var node = ProjectTreeCustomNodeList
                 .OfType<EcatProjectTreeCustomNode>()
                 .FirstOrDefault(x => x.ParentID == slotsFolderNode &&
-                    x.NetworkId == networkId && x.NetworkUiId == networkUiId &&
+                    x.NetworkId == networkId &&
                     x.NodeId == nodeId && x.ModuleId == slotInfo.Id && x.SlotIndexId == slotInfo.Index);
             if (node != null)
             {

@@ -360,15 +360,17 @@ namespace PelreLin.DIAStudio.NetworkView.EcatProjectTreeManager
                 Guid.Empty);
             ProjectTreeCustomNodeList.Add(treeNode);
 
-            // This closure captures the tree node of this build and is never detached. After a
-            // rebuild, older closures set Text on nodes that are already out of the list.
-            slaveNode.Information.PropertyChanged += (sender, e) =>
+            // This closure captures the tree node of this build. It is detached through the
+            // deferred stack by UnsubscribeNetworkEvent before the next rebuild.
+            System.ComponentModel.PropertyChangedEventHandler nameChangedHandler = (sender, e) =>
             {
                 if (sender is not Information info) return;
                 if (e.PropertyName != nameof(Information.Name)) return;
 
                 treeNode.Text = info.Name;
             };
+            slaveNode.Information.PropertyChanged += nameChangedHandler;
+            DeferUnsubscribe(network, () => slaveNode.Information.PropertyChanged -= nameChangedHandler);
 
             if (!slaveNode.HasSlotsInfo)
             {
@@ -413,13 +415,15 @@ namespace PelreLin.DIAStudio.NetworkView.EcatProjectTreeManager
                 Guid.Empty);
             ProjectTreeCustomNodeList.Add(treeNode);
 
-            slaveNode.Information.PropertyChanged += (sender, e) =>
+            System.ComponentModel.PropertyChangedEventHandler nameChangedHandler = (sender, e) =>
             {
                 if (sender is not Information info) return;
                 if (e.PropertyName != nameof(Information.Name)) return;
 
                 treeNode.Text = info.Name;
             };
+            slaveNode.Information.PropertyChanged += nameChangedHandler;
+            DeferUnsubscribe(network, () => slaveNode.Information.PropertyChanged -= nameChangedHandler);
 
             if (!slaveNode.HasSlotsInfo)
             {
@@ -635,6 +639,16 @@ namespace PelreLin.DIAStudio.NetworkView.EcatProjectTreeManager
                 }
                 slave.Slots.SlotHasModuleList.CollectionChanged -= SlotsNotifyChanged;
             }
+        }
+
+        private void DeferUnsubscribe(Network network, Action unsubscribe)
+        {
+            if (!_deferredUnsubscribeActions.TryGetValue(network, out var actions))
+            {
+                actions = new Stack<Action>();
+                _deferredUnsubscribeActions[network] = actions;
+            }
+            actions.Push(unsubscribe);
         }
 
         private EcatProjectTreeCustomNode CreateEcatProjectTreeCustomNode(
@@ -872,7 +886,7 @@ namespace PelreLin.DIAStudio.NetworkView.EcatProjectTreeManager
         {
             var node = ProjectTreeCustomNodeList.OfType<EcatProjectTreeCustomNode>()
                 .FirstOrDefault(x => x.ParentID == slotsFolderNode &&
-                                     x.NetworkId == networkId && x.NetworkUiId == networkUiId && x.NodeId == nodeId &&
+                                     x.NetworkId == networkId && x.NodeId == nodeId &&
                                      x.ModuleId == slotInfo.Id && x.SlotIndexId == slotInfo.Index);
             if (node != null)
             {
