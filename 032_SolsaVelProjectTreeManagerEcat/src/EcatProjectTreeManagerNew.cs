@@ -147,7 +147,7 @@ namespace SolsaVel.ProjectTreeManager.Ecat
                     // The device's PortA link leads to its predecessor. If the predecessor has no
                     // node yet, the device is left out of the tree.
                     ConnectTo previousSlave = deviceBase.PortA.ConnectTo;
-                    EcatProjectTreeSlaveNode existSlaveNode = ProjectTreeCustomNodeList.OfType<EcatProjectTreeSlaveNode>().FirstOrDefault(x => x.SlaveId == previousSlave.Node.Id);
+                    EcatProjectTreeSlaveNode existSlaveNode = ProjectTreeCustomNodeList.OfType<EcatProjectTreeSlaveNode>().FirstOrDefault(x => x.SlaveId == previousSlave?.Node.Id);
                     if (existSlaveNode == null)
                     {
                         return;
@@ -373,7 +373,7 @@ namespace SolsaVel.ProjectTreeManager.Ecat
                         IEnumerable<PortEtherCAT> ports = deviceBase.Ports.Where(x => !x.Input && x.ConnectTo != null);
                         if (!ports.Any())
                         {
-                            return;
+                            continue;
                         }
                         foreach (var port in ports)
                         {
