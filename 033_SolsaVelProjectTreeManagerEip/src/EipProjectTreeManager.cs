@@ -34,9 +34,13 @@ namespace SolsaVel.ProjectTreeManager.Eip
         {
             StationBase.Networks.OfType<Network.EtherNetIP.Network>().ForEach(x =>
             {
-                // Handlers are detached before AddNetwork attaches them, so a redraw does not
-                // leave two Nodes or Connections handlers on the same network.
-                UnsubscribeNetworkEvent(x);
+                // When the network has no folder yet, handlers are detached before AddNetwork
+                // attaches them, so a redraw does not leave two Nodes or Connections handlers on
+                // the same network.
+                if (!ProjectTreeCustomNodeList.OfType<EipProjectTreeCustomNode>().Any(n => n.NetworkId == x.Id))
+                {
+                    UnsubscribeNetworkEvent(x);
+                }
                 AddNetwork(x);
             });
         }
