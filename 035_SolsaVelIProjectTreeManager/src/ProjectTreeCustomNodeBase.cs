@@ -83,7 +83,7 @@ namespace SolsaVel.IProjectTreeManager
             return item;
         }
 
-        private void BarManager_ShortcutItemClick(object sender, ShortcutItemClickEventArgs e)
+        private static void BarManager_ShortcutItemClick(object sender, ShortcutItemClickEventArgs e)
         {
             // Walks every item the manager holds, so the loop assumes all of them were created
             // with a context-menu Bar in their Tag.
