@@ -347,18 +347,18 @@ namespace SolsaVel.Network.Operator
             int slotIndex = replaceModuleInfo.SyncId.Value;
             Guid moduleId = replaceModuleInfo.Id;
 
+            if (!buildingBlock.SlotIndex.HasValue)
+            {
+                // 有可能會是 protect。
+                return new MyResult<Guid> { Result = false };
+            }
+
             // The old module is removed even for a dry run. The slot must be empty to test whether
             // the new device fits.
             MyResult deleteResult = this.DeleteModule(buildingBlock.RackId, buildingBlock.ModuleId);
             if (!deleteResult.Result)
             {
                 return new MyResult<Guid> { Result = false, ErrorMessage = deleteResult.ErrorMessage };
-            }
-
-            if (!buildingBlock.SlotIndex.HasValue)
-            {
-                // 有可能會是 protect。
-                return new MyResult<Guid> { Result = false };
             }
 
             // The install check is done with forceInstall false, so replacements obey the normal
@@ -2085,7 +2085,7 @@ namespace SolsaVel.Network.Operator
                             if (dia_DeviceId == -1)
                             {
                                 // 未知裝置
-                                dia_DeviceId = DiaReader.GetDiaDeviceIdByMachineCode("0000", "AS");
+                                dia_DeviceId = DiaReader.GetDiaDeviceIdByMachineCode("0000", "AH");
                                 isNonDeterminedModule = true;
                             }
 
@@ -2426,10 +2426,16 @@ namespace SolsaVel.Network.Operator
                             moduleBase.FieldBus.HardwareConfiguration.ChangeDdfVersion(ddfVersionString);
 
                             // 還要有所有參數，所有參數在 Add 的時候會取用裝置
-                            moduleBase.FieldBus.HardwareConfiguration.ParameterBehavior.SetModuleParameter(
+                            MyResult paramResult = moduleBase.FieldBus.HardwareConfiguration.ParameterBehavior.SetModuleParameter(
                                 CommunicationAction.Upload,
                                 slotInfo.ConfigData,
                                 true);
+                            if (!paramResult.Result)
+                            {
+                                this.ClearAllModule(false);
+                                Log.Write(Define.Enum.Level.Error, paramResult.ErrorMessage);
+                                return false;
+                            }
 
                             // 已下來的參數 (ConfigData) 是依據 vendor mode 提供，且不止一個 RW 區。
                             // 下面 IDdfParameterValue 使用是依據 ReadDdf模式下 所有唯讀和可讀寫的參數位置，故不能呼叫 ParameterBehavior 的 SetParameterValue
