@@ -119,7 +119,7 @@ namespace SolsaVel.Network.Operator
 				// The main module is fetched again because clearing and rebuilding replaced it;
 				// mainModuleBase still refers to the instance taken before the upload.
 				var mainModule = this.GetMainModuleBase();
-				UpdateModelParameterValue(mainModuleBase, asSeriesUploadInfo.CpuSlotInfo.ParameterInfoList);
+				UpdateModelParameterValue(mainModule, asSeriesUploadInfo.CpuSlotInfo.ParameterInfoList);
 				mainModule.FieldBus.HardwareConfiguration.DataExchangeBehavior.SetDataExchangeTable(asSeriesUploadInfo.CpuSlotInfo.DataExchangeList);
 				
 				return true;
