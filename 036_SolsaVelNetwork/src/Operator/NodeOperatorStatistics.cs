@@ -169,7 +169,7 @@ namespace SolsaVel.Network.Operator
             }
 
             // The cast yields null if the configuration does not implement IFunctionCardBehavior.
-            IEnumerable<FunctionCardSlot> functionCardSlots = (hardwareConfiguration as IFunctionCardBehavior).FunctionCardBox.FunctionCardSlotList;
+            IEnumerable<FunctionCardSlot> functionCardSlots = (hardwareConfiguration as IFunctionCardBehavior)?.FunctionCardBox.FunctionCardSlotList;
 
             if (functionCardSlots is not null)
             {
