@@ -73,6 +73,7 @@ namespace SolsaVel.Network.Structure
             // no description data.
             Image = new Bitmap(entityRack.Image);
             Name = entityRack.Name;
+            DeviceId = entityRack.DeviceId;
             DdfInfo = entityRack.DdfInfo;
             IsRedundantRack = entityRack.IsRedundantRack;
             _rackState = RackState.Normal;
