@@ -396,7 +396,10 @@ namespace SolsaVel.Network.Structure
                 return MyResult.OK();
 
             // The module is taken out of its source rack first and then placed in the destination;
-            // if placing fails it is not put back.
+            // if placing fails it is put back beside its former neighbour.
+            ModuleInfo srcPrvModule = srcModule.Left;
+            Guid srcOldId = srcModule.Id;
+            int srcOldSyncId = srcModule.SyncId.Value;
             var isSuccess = srcRackInfo.RemoveModuleByModuleId(srcModuleId);
             if (isSuccess == false)
             {
@@ -410,6 +413,12 @@ namespace SolsaVel.Network.Structure
             }
             else
             {
+                if (srcPrvModule != null)
+                    srcRackInfo.InsertModule(srcModule, srcPrvModule, SolsaVel.Define.Enum.AppendDirection.Right);
+                else
+                    srcRackInfo.InsertModule(srcModule, srcRackInfo.GetLastModule(SolsaVel.Define.Enum.AppendDirection.Left), SolsaVel.Define.Enum.AppendDirection.Left);
+                srcModule.Id = srcOldId;
+                srcModule.SyncId.Value = srcOldSyncId;
                 return MyResult.Failure(Language.Message.MoveModuleFail);
             }            
         }
