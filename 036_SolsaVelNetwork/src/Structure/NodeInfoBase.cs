@@ -1251,10 +1251,9 @@ namespace SolsaVel.Network.Structure
                 }
 
                 var maxConnectionCount = dnp3DataExchangeTable.MaxConnections;
-                // Once one table meets or exceeds its connection limit, the whole method returns,
-                // so later tables are not loaded. For example, with a limit of 4, four rows is
-                // already too many.
-                if (projectDnp3DataExchangeTable.Rows.Count >= maxConnectionCount)
+                // Once one table exceeds its connection limit, the whole method returns, so later
+                // tables are not loaded. For example, with a limit of 4, four rows are allowed.
+                if (projectDnp3DataExchangeTable.Rows.Count > maxConnectionCount)
                 {
                     Log.Warn(string.Format(Message.OverMaxDataExchangeCount, maxConnectionCount, dataExchangeTable.ProtocolType));
                     return;
