@@ -178,6 +178,12 @@ namespace SolsaVel.Network.Structure
                         // there is no fallback to a default backplane here.
                         ISupportBackplane supportBackplane = mainModuleBase.FieldBus.HardwareConfiguration.DdfInfo.UserDefine.PLC.SupportBackplaneList
                             .FirstOrDefault(x => !x.IsMainBackplane && x.CommunicationRackId.Equals(rack.RackId.ToString("X4")));
+                        if (supportBackplane == null)
+                        {
+                            Log.Write(Level.Warn, string.Format(Message.FailedToLoadAhRack, j + 1));
+                            j++;
+                            continue;
+                        }
 
                         MyResult<int> diaDeviceIdRack = DiaReader.GetDiaDeviceIdByProdCode("0x" + supportBackplane.ModuleID);
                         if (!diaDeviceIdRack.Result)
