@@ -386,8 +386,14 @@ namespace SolsaVel.Network.Structure
                                             && x.CommunicationRackId.Equals(rack.RackId.ToString("X4")));
 
                         // A backplane is matched by its RackId rendered as four hex digits, for
-                        // example 0x1A gives "001A". If no backplane in the list matches, plate is
-                        // null and this line throws.
+                        // example 0x1A gives "001A". If no backplane in the list matches, the rack
+                        // is logged as failed and skipped.
+                        if (plate == null)
+                        {
+                            Log.Write(Level.Error, string.Format(Language.Message.FailedToLoadAhRack, idx + 1));
+                            ++idx;
+                            continue;
+                        }
                         MyResult<int> myResult = DiaReader.GetDiaDeviceIdByProdCode("0x" + plate.ModuleID);
                         if (!myResult.Result)
                         {
@@ -416,6 +422,12 @@ namespace SolsaVel.Network.Structure
                                 .DdfInfo.UserDefine.PLC.SupportBackplaneList
                                 .FirstOrDefault(x => !x.IsMainBackplane
                                             && x.CommunicationRackId.Equals(rack.RackId.ToString("X4")));
+                        if (plate == null)
+                        {
+                            Log.Write(Level.Error, string.Format(Language.Message.FailedToLoadAhRack, idx + 1));
+                            ++idx;
+                            continue;
+                        }
 
                         MyResult<int> myResult = DiaReader.GetDiaDeviceIdByProdCode("0x" + plate.ModuleID);
                         if (!myResult.Result)
