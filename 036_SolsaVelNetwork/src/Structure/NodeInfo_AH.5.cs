@@ -97,17 +97,20 @@ namespace SolsaVel.Network.Structure
                     if (!isExistRedundantPower)
                     {
                         // Here the power module is looked up by the Redundant module type, and its
-                        // machine code gives the ID. If no such module is in the rack, the next
-                        // line throws.
+                        // machine code gives the ID. If no such module is in the rack, the ID is 0.
                         ModuleBase powerModualBase = rack
                             .GetModuleBaseList()
                             .FirstOrDefault(x =>
                                 x.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType ==
                                 DetailModuleType.Redundant);
-                        UInt16 id = powerModualBase.FieldBus.HardwareConfiguration.DdfInfo.UserDefine.PLC.MachineCode.ModuleCode
-                            .ConvertHexStringToUInt16();
-                        UInt16 powerModuleId = powerModualBase.FieldBus.HardwareConfiguration.DdfInfo.UserDefine.PLC.MachineCode
-                            .PowerCode.ConvertHexStringToUInt16();
+                        UInt16 id = powerModualBase != null
+                            ? powerModualBase.FieldBus.HardwareConfiguration.DdfInfo.UserDefine.PLC.MachineCode.ModuleCode
+                                .ConvertHexStringToUInt16()
+                            : (UInt16)0;
+                        UInt16 powerModuleId = powerModualBase != null
+                            ? powerModualBase.FieldBus.HardwareConfiguration.DdfInfo.UserDefine.PLC.MachineCode
+                                .PowerCode.ConvertHexStringToUInt16()
+                            : (UInt16)0;
                         AhSeriesPowerInfo powerInfo = new AhSeriesPowerInfo()
                         {
                             PowerId = isAhEmc ? id : powerModuleId
