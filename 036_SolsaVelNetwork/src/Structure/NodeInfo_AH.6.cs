@@ -273,8 +273,8 @@ namespace SolsaVel.Network.Structure
                 }
                 else
                 {
-                    // Every existing position updates rack 0, whatever the rack index is.
-                    var rackInfo = RackInfoList[0];
+                    // Each existing position updates the rack at the same index.
+                    var rackInfo = RackInfoList[rackIndex];
                     rackInfo.Id = projectEntityRackInfo.Guid;
 
                     // The rack type is replaced only when the name differs. A matching name keeps
