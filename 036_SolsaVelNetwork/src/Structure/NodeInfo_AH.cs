@@ -821,6 +821,7 @@ namespace SolsaVel.Network.Structure
 
          // The module is removed before it is added back, so a move within the same rack does not
          // collide with its own old slot.
+         int srcSlotIndex = srcRackInfo.SlotInfoList.ToList().FindIndex(x => x.ModuleInfo == moduleInfo);
          if (!srcRackInfo.RemoveModuleByModuleId(srcModuleId))
          {
             return MyResult.Failure(Message.RemoveModuleFail);
@@ -831,6 +832,8 @@ namespace SolsaVel.Network.Structure
          this.SyncMasterRackAndRedundantRack();
          if (!dstRackInfo.AddModuleToSlot(moduleInfo, dstSlotIndex).Result)
          {
+            srcRackInfo.AddModuleToSlot(moduleInfo, srcSlotIndex);
+            this.SyncMasterRackAndRedundantRack();
             return MyResult.Failure(Message.AddModuleToSlotFail);
          }
 
@@ -899,8 +902,26 @@ namespace SolsaVel.Network.Structure
 
          // NOTE - 为该模组增加模组
          this.SyncMasterRackAndRedundantRack();
-         aRack.AddModuleToSlot(bModule, aSlotIndex);
-         bRack.AddModuleToSlot(aModule, bSlotIndex);
+         bool bAdded = aRack.AddModuleToSlot(bModule, aSlotIndex).Result;
+         bool aAdded = bRack.AddModuleToSlot(aModule, bSlotIndex).Result;
+         if (!bAdded || !aAdded)
+         {
+            if (bAdded)
+            {
+               aRack.RemoveModuleByModuleId(bModule.Id);
+            }
+
+            if (aAdded)
+            {
+               bRack.RemoveModuleByModuleId(aModule.Id);
+            }
+
+            aRack.AddModuleToSlot(aModule, aSlotIndex);
+            bRack.AddModuleToSlot(bModule, bSlotIndex);
+            this.SyncMasterRackAndRedundantRack();
+            return MyResult.Failure(Message.AddModuleToSlotFail);
+         }
+
          this.SyncMasterRackAndRedundantRack();
          return MyResult.OK();
       }
