@@ -323,10 +323,10 @@ namespace SolsaVel.Network.Structure
                         var addModuleDiaDeviceIdResult = DiaReader.GetDiaDeviceIdByProdCode(module.ProjectHardwareConfiguration.ProdCode);
                         if (!addModuleDiaDeviceIdResult.Result)
                         {
-                            // If the product code cannot be resolved, the load stops here and
-                            // returns only the messages gathered so far. Any later modules and
-                            // racks in the project are not loaded.
-                            return msgList;
+                            // If the product code cannot be resolved, the module is reported and
+                            // skipped, and loading continues with the next module.
+                            msgList.Add(string.Format(Language.Message.NotSupportDevice, module.ProjectHardwareConfiguration.Name));
+                            continue;
                         }
 
                         int diaDeviceId = addModuleDiaDeviceIdResult.ReturnValue;
