@@ -326,7 +326,8 @@ namespace SolsaVel.Network.Structure
                     return ShouldParamImportedFromAsSeriesProject(ddfParameterValue, cpuChanged);
                 });
                 //set master syncId
-                mainModuleBase.SyncId.Value = (int)dev_0_0.SyncId;
+                if (dev_0_0 != null)
+                    mainModuleBase.SyncId.Value = (int)dev_0_0.SyncId;
 
                 // RTU
                 var rowCount = dlhw.RowCount - 1;
@@ -366,7 +367,8 @@ namespace SolsaVel.Network.Structure
                     }
                 }
 
-                mainModuleBase.FieldBus.HardwareConfiguration.ProductInfo.Comment = dev_0_0.Comment;
+                if (dev_0_0 != null)
+                    mainModuleBase.FieldBus.HardwareConfiguration.ProductInfo.Comment = dev_0_0.Comment;
 
 
                 // Power modules were handled above. The main module of rack 0 is skipped inside
