@@ -28,8 +28,7 @@ namespace SolsaVel.Network.Structure
             : base(selfId, deviceId, messageBoxService, isMasterNode, hostDevice, masterNodeConnectorSetting)
         {
             RackInfoList = new List<VirtualRack>();
-            // Parser only constructs a rack and never adds it to RackInfoList. That leaves the
-            // list empty unless the VirtualRack constructor registers the rack somewhere.
+            // Parser constructs the node's rack and adds it to RackInfoList.
             Parser(deviceId);
         }
 
@@ -106,13 +105,18 @@ namespace SolsaVel.Network.Structure
 
             var result = new List<string>();
             // Saved racks are matched to current racks by position, not by Guid. A project with
-            // more racks than this node throws an index error.
+            // more racks than this node has its extra racks skipped.
             foreach (var rackInfo in nodeProject.VirtualRackInfoList)
             {
                 var rackInfoIndex = nodeProject.VirtualRackInfoList.IndexOf(rackInfo);
                 // The rack list is re-materialised on each pass, so this is quadratic in the rack
                 // count. It is fine for the single rack this node keeps.
-                var currentRackId = GetRackInfoList().ToList()[rackInfoIndex].Id;
+                var currentRackList = GetRackInfoList().ToList();
+                if (rackInfoIndex >= currentRackList.Count)
+                {
+                    continue;
+                }
+                var currentRackId = currentRackList[rackInfoIndex].Id;
 
                 var currentVirtualRack = GetRackInfoByRackId(currentRackId);
                 currentVirtualRack.DeviceRangeStartAddressTypeD = rackInfo.DeviveRangeStartAddressTypeD;
@@ -247,7 +251,7 @@ namespace SolsaVel.Network.Structure
             // The sync-id counter is reset to -1 before the rack is built, presumably so the first
             // id it hands out starts from a known point.
             _AutoSyncId.Value = -1;
-            _ = new VirtualRack(diaDeviceId, _AutoSyncId);
+            RackInfoList.Add(new VirtualRack(diaDeviceId, _AutoSyncId));
         }
 
         /// <summary>
