@@ -63,5 +63,22 @@ namespace DataTracer.Tests
             Assert.Equal(0, condition.CompareTo(TracerTriggerCondition.GetInstanceFromIniConfig(condition.ToString())));
             Assert.Equal("Ini File Error", Assert.Throws<Exception>(() => TracerTriggerCondition.GetInstanceFromIniConfig("3,4,1.5")).Message);
         }
+
+        [Fact]
+        public void TriggerConditionSavesAndLoadsUnderACommaDecimalCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                TracerTriggerCondition condition = new TracerTriggerCondition();
+                condition.SetNumericTypeCondition(DeviceInfo.DeviceDataType.Float, TracerTriggerCondition.NumericCompareOp.ClosedInterval, 1.5, 2.5);
+                Assert.Equal(0, condition.CompareTo(TracerTriggerCondition.GetInstanceFromIniConfig(condition.ToString())));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
     }
 }
