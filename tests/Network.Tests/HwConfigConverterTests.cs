@@ -68,6 +68,28 @@ namespace Network.Tests
         }
 
         [Fact]
+        public void AsDlhwOfVersion1LoadedSavedAndLoadedBack()
+        {
+            // Version 1 separates the fields with control character 11 and writes "_" for an empty text.
+            var path = Path.Combine(folder, "HW", "HW.dlhw");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            string Fields(params object[] values) => string.Join("\v", values);
+            File.WriteAllLines(path, new[] { "[1]", "Param1=" + Fields("100", "W", 1, (int)FieldType.TextEdit_Decimal, "D100", "WORD"), "MaxParamInst=1", "Version=5",
+                "[ModuleClass]", "HW_Check=AB12", "FileVersion=1", "ModuleInst=2",
+                "Device1=" + Fields(1, 2, 0, "AS332T-A", 8193, 1, 1, 0, 0, 0, 0, 0, 0, "cpu", "_"),
+                "Device2=" + Fields(1, 0, 1, "AS16AM10N-A", 1025, 2, 2, (int)DataType.X, 0, 16, (int)DataType.Y, 0, 0, "_", "inputs") });
+
+            var loaded = HwConfigConverter.LoadHwDlhw(DeviceType.AS300, path);
+            Assert.True(loaded.Result, loaded.ErrorMessage);
+            Assert.True(HwConfigConverter.SaveHwDlhw(loaded.ReturnValue, path).Result);
+            var back = HwConfigConverter.LoadHwDlhw(DeviceType.AS300, path);
+
+            Assert.True(back.Result, back.ErrorMessage);
+            Assert.Equal("100", Assert.Single(Assert.Single(back.ReturnValue.ModuleBlockList).ParamList).Value);
+            Assert.Equal(new[] { "AS332T-A", "AS16AM10N-A" }, back.ReturnValue.DeviceList.ConvertAll(x => x.ModuleName));
+        }
+
+        [Fact]
         public void ExSavedAndLoadedBackEqual()
         {
             var port = new HwExPortInfo { Index = 1, ProtocolType = ProtocolType.Ethernet, Mode = DataExchangeMode.AlwaysEnable };
