@@ -56,5 +56,15 @@ namespace HardwareConfig.Tests
                 Assert.True(answering.Wait(TimeSpan.FromSeconds(5)));
             }
         }
+
+        /// <summary>A description edited longer than the module's 32-byte name field is cut to fit.</summary>
+        [Fact]
+        public void ALongDescriptionIsCutToTheDeviceIdField()
+        {
+            var deviceInfo = new Form_Scan_Device_ViewModel.DeviceInfoEzConfig(new EzConfig.ScanInfo());
+            deviceInfo.Description = "AH10EN Line 1";
+            deviceInfo.Description = new string('A', EzConfig.DeviceIdLength + 8);
+            Assert.Equal(new string('A', EzConfig.DeviceIdLength), deviceInfo.Description);
+        }
     }
 }
