@@ -18,9 +18,9 @@ namespace HardwareConfig.Tests
     /// <summary>
     /// The configurator's EtherCAT network view as the main form, shown on its own loop, opens it (209's CreateNetworkViewTab):
     /// the AS controller's EtherCAT network takes a slave from an ESI, drawn behind the master, and the
-    /// view deletes the focused slave, leaving the master drawn alone. (A second slave chained behind the
-    /// first hangs the redraw: 009's StackFuncAddNode also follows a slave's input port A back to the
-    /// previous slave, so the two push each other without end; first-commit code, left as it is.)
+    /// view deletes the focused slave, leaving the master drawn alone; two slaves chained behind the master
+    /// are then both drawn (the redraw's walk also meets a slave's input port A, linked back to the previous
+    /// slave, and must not walk it again).
     /// </summary>
     public class HwConfigEcatViewTests : IDisposable
     {
@@ -74,6 +74,7 @@ namespace HardwareConfig.Tests
                     var block = station.GetBuildingBlockByModuleBase(station.MasterNode.GetMainModuleBase());
                     var ecat = Assert.IsAssignableFrom<EcatNetwork>(UserProject.Station.AddNetwork(id, block, ProtocolType.EtherCAT));
                     var document = program.Form.CreateNetworkViewTab(ecat);
+                    Assert.Equal("EtherCAT", document.Caption);
                     var container = Assert.IsType<UserControl_ECAT_NetworkViewContainer>(document.Tag);
                     var networkView = Assert.IsType<UserControl_ECAT_NetworkView>(container.GetDiagramViewBase());
                     Assert.Same(networkView, program.Form.DiagramControlManager.GetActiveDiagramView());
@@ -104,6 +105,13 @@ namespace HardwareConfig.Tests
                 Assert.True((bool)program.Form.EndInvoke(deleted));
                 Assert.Empty(network.Slaves);
                 Assert.Equal(new[] { network.MasterNode.Id }, Drawn());
+
+                // Two slaves chained behind the master: the redraw comes back and draws both.
+                var chained = program.Form.BeginInvoke(new Func<bool>(() => network.InsertMultiSlaves(2, network.MasterNode.Id, slave.ReturnValue, Port.B).Result));
+                Assert.True(chained.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(60)), "the redraw of two chained slaves did not end");
+                Assert.True((bool)program.Form.EndInvoke(chained));
+                Assert.Equal(2, network.Slaves.Count());
+                Assert.Equal(network.Slaves.Select(x => x.Id).Concat(new[] { network.MasterNode.Id }).OrderBy(x => x), Drawn());
             }
         }
     }
