@@ -140,5 +140,24 @@ namespace Cfc.Tests
             controller.Undo();
             Assert.Equal(new[] { second, first }, sheet.CfcBlockList);
         }
+
+        [Fact]
+        public void NextElementSearchWithTheOnlyBlockInTheFirstGridCellSelectsNothing()
+        {
+            var (sheet, control) = NewEditor();
+            Controller controller = control.Controller;
+            controller.CreateCommandBlock(AndBlock(), true);
+            CAVFBGraphic graphic = BlockGraphic(control, sheet.CfcBlockList.Single());
+            controller.ClearSelection();
+            controller.AddSelected(graphic);
+            var at = graphic.GetSelectRectangle().Location;
+            control.Designer.MovingSelectedElements(-at.X, -at.Y);
+            Assert.Equal(System.Drawing.Point.Empty, graphic.GetSelectRectangle().Location);
+
+            controller.ClearSelection();
+            controller.SelectNextElement(true);
+
+            Assert.Empty(control.Designer.Document.SelectedElements);
+        }
     }
 }
