@@ -105,5 +105,23 @@ namespace HardwareConfig.Tests
             Assert.DoesNotContain(tree.OfType<AHProjectTreeCustomNode>(), x => x.RackId == rackId && x.NodeType == AHStationNodeType.Slot && x.ModuleId != Guid.Empty);
             Assert.True(op.AddModuleToSlot(op.GetAllRackId().First(), 1, mainOnly, true).Result);
         }
+
+        [Fact]
+        public void SwapThatASlotRefusesKeepsBothModulesInTheirSlots()
+        {
+            var (station, _, _, dio, _) = Build();
+            int rack = Install("0x5B73", "AHBP03E2-T", "EXPRACK", @"<Slots><Slot Id=""0""><Item Type=""DIO"" /></Slot><Slot Id=""1""><Item Type=""DIO"" /></Slot><Slot Id=""2""><Item Type=""AIO"" /></Slot></Slots>");
+            int aio = Install("0x5C73", "AH04AD-T", "AIO", @"<InstallRestrictions><Module Position=""2"" SupportGroup=""2"" /></InstallRestrictions>");
+            var op = station.GetNodeOperatorAH(station.MasterNodeId);
+            Guid rackId = op.AddRack(rack);
+            var a = op.AddModuleToSlot(rackId, 1, dio, true);
+            var b = op.AddModuleToSlot(rackId, 2, aio, true);
+            Assert.True(a.Result && b.Result, a.ErrorMessage + b.ErrorMessage);
+
+            // The analog module does not fit the digital slot, so the swap is refused and nothing moves.
+            Assert.False(op.SwapModule(rackId, 1, a.ReturnValue, rackId, 2, b.ReturnValue, true).Result);
+            Assert.Equal(a.ReturnValue, op.GetModuleBaseBySlotIndex(rackId, 1)?.Id);
+            Assert.Equal(b.ReturnValue, op.GetModuleBaseBySlotIndex(rackId, 2)?.Id);
+        }
     }
 }
