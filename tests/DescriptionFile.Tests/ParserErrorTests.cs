@@ -63,6 +63,15 @@ namespace DescriptionFile.Tests
         }
 
         [Fact]
+        public void EdsStatement_WithABracketInItsValue_IsKept()
+        {
+            var eds = EdsReader.GetEdsInfo(Write("bracket.eds", DescriptionFiles.Eds.Replace("ProdTypeStr = \"Communications Adapter\";", "ProdTypeStr = \"Communications Adapter [A1]\";")));
+            Assert.True(eds.Result, eds.ErrorMessage);
+            Assert.Equal(5, eds.ReturnValue.Basic.Device.ProdCode);
+            Assert.Equal(2, eds.ReturnValue.Basic.Device.MinRev);
+        }
+
+        [Fact]
         public void IoddFile_WithoutStandardDefinitions_IsRefused()
         {
             var result = IoddReader.GetIoddInfo(Write("sensor.xml", DescriptionFiles.Iodd));
