@@ -170,10 +170,10 @@ namespace SolsaVel.Network.Structure
 
                     targetModule.Left = sourceModule;
                     sourceModule.Right = targetModule;
-                    // The source is added to the flat list even when it is already in it, so
-                    // moving a module already in this rack leaves a duplicate entry; Count-based
-                    // slot limits then count it twice.
-                    _moduleInfoList.Add(sourceModule);
+                    // The source is added to the flat list only when it is not already in it, so
+                    // moving a module already in this rack keeps a single entry for Count-based
+                    // slot limits.
+                    if (!_moduleInfoList.Contains(sourceModule)) _moduleInfoList.Add(sourceModule);
                     break;
                 case AppendDirection.Right:
                     if (targetModule.Right != null)
@@ -190,7 +190,7 @@ namespace SolsaVel.Network.Structure
 
                     targetModule.Right = sourceModule;
                     sourceModule.Left = targetModule;
-                    _moduleInfoList.Add(sourceModule);
+                    if (!_moduleInfoList.Contains(sourceModule)) _moduleInfoList.Add(sourceModule);
                     break;
                 default:
                     return false;
@@ -333,6 +333,7 @@ namespace SolsaVel.Network.Structure
             {
                 moduleInfo = this._moduleInfoList.FirstOrDefault(x => x.Modulebase.IsGroupMaster);
             }
+            if (moduleInfo == null) return MyResult.Failure(string.Empty);
             return CanAppendModuleByRackLimit(moduleInfo, direction);
         }
 
@@ -353,6 +354,7 @@ namespace SolsaVel.Network.Structure
             {
                 moduleInfo = this._moduleInfoList.FirstOrDefault(x => x.Modulebase.IsGroupMaster);
             }
+            if (moduleInfo == null) return MyResult.Failure(string.Empty);
             // When the master's hardware configuration does not expose a product catalogue, the
             // answer is failure with an empty message.
             if (moduleInfo.Modulebase.FieldBus.HardwareConfiguration is IProductCatalog hardwareConfiguration)
@@ -383,6 +385,7 @@ namespace SolsaVel.Network.Structure
             {
                 moduleInfo = this._moduleInfoList.FirstOrDefault(x => x.Modulebase.IsGroupMaster);
             }
+            if (moduleInfo == null) return MyResult.Failure(string.Empty);
 
             if (moduleInfo.Modulebase.FieldBus.HardwareConfiguration is IProductCatalog hardwareConfiguration)
             {
@@ -489,9 +492,9 @@ namespace SolsaVel.Network.Structure
             }
 
             var tempDirection = modulePosition == ModulePosition.Left ? AppendDirection.Left : AppendDirection.Right;
-            // Only the slot limit for the resulting side is checked; the install-restriction
-            // catalogue is not consulted for inserts.
-            var result = CanAppendModuleByRackLimit(tempDirection);
+            // Only the slot limit for the resulting side is checked, and only for a module not
+            // already in this rack; the install-restriction catalogue is not consulted for inserts.
+            var result = _moduleInfoList.Contains(sourceModule) ? MyResult.OK() : CanAppendModuleByRackLimit(tempDirection);
             if (!result.Result) return result;
             return MyResult.OK();
         }
