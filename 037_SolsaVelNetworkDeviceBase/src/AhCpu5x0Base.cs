@@ -96,7 +96,7 @@ namespace SolsaVel.Network.DeviceBase
 
                 if (targetDdfDataExchange == null)
                 {
-                    return;
+                    continue;
                 }
 
                 // seq numbers only the entries actually added, starting at 1. An entry skipped for
