@@ -264,15 +264,14 @@ namespace SolsaVel.Network.DeviceBase
         /// <inheritdoc/>
         public override void SetDataExchangeTable(IEnumerable<object> dataExchangeList)
         {
-            // Tables are matched by Id; the first unknown Id ends the whole load, leaving later
-            // tables untouched.
+            // Tables are matched by Id; a table with an unknown Id is skipped.
             foreach (AhDataExchange dataExchangeTable in dataExchangeList.Cast<AhDataExchange>())
             {
                 var ddfDataExchange = this.ModbusDataExchangeList.FirstOrDefault(x => x.Id == dataExchangeTable.Id);
 
                 if (ddfDataExchange == null)
                 {
-                    return;
+                    continue;
                 }
 
                 // Row ids restart at 1 per table and count only items actually added.

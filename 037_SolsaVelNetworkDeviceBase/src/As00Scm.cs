@@ -365,9 +365,8 @@ namespace SolsaVel.Network.DeviceBase
         }
 
         /// <summary>
-        /// Rebuilds the UI rows of each known table from loaded items. It stops at the first table
-        /// whose Id has no entry in ModbusDataExchangeList, so any tables after it in the input are
-        /// left as they were.
+        /// Rebuilds the UI rows of each known table from loaded items. A table whose Id has no entry
+        /// in ModbusDataExchangeList is skipped.
         /// </summary>
         public override void SetDataExchangeTable(IEnumerable<object> dataExchangeList)
         {
@@ -377,7 +376,7 @@ namespace SolsaVel.Network.DeviceBase
                     ModbusDataExchangeList.FirstOrDefault(x => x.Id == dataExchangeTable.Id);
                 if (dataExchangeTableUI == null)
                 {
-                    return;
+                    continue;
                 }
 
                 int curID = 0;

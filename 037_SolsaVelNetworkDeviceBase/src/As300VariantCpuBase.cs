@@ -734,8 +734,8 @@ namespace SolsaVel.Network.DeviceBase
             foreach (var dataExchangeTable in dataExchangeList.Cast<AsDataExchange>())
             {
                 var dataExchangeTableInstance = ModbusDataExchangeList.FirstOrDefault(x => x.Id == dataExchangeTable.Id);
-                // An unknown table id stops the whole load, so later tables are not loaded either.
-                if (dataExchangeTableInstance == null) return;
+                // A table with an unknown id is skipped; later tables are still loaded.
+                if (dataExchangeTableInstance == null) continue;
                 int id = 0;
                 // The table is cleared before loading. List events are muted so the UI gets one
                 // reset at the end instead of one event per entry.
