@@ -389,10 +389,10 @@ namespace SolsaVel.Network.DeviceBase
                 var tempParameter = parameters.FirstOrDefault(x => x.Param_N == paramNoList[i]);
                 if (tempParameter != null)
                 {
-                    // The i == 0 branch runs only when the addressed parameter is the first in its
-                    // block. If the walk starts mid-block, the first parameter goes through the
-                    // else branch and adds its offset from the previous parameter before reading.
-                    if (i == 0)
+                    // The first branch runs for the addressed parameter, which is read from the
+                    // start of data. Later parameters go through the else branch and add their
+                    // offset from the previous parameter before reading.
+                    if (i == paramNoList.IndexOf(ddfParameter.Param_N))
                     {
                         // Size is in words, so size is in bytes, and size * 2 is the number of hex
                         // characters. A Size of 2 gives 8 characters.
@@ -405,8 +405,8 @@ namespace SolsaVel.Network.DeviceBase
                         var sameParam = DdfInfo.Parameter.ParameterList.FirstOrDefault(x => x.Id == paramNoList[i]);
 
                         // With no confirmation delegate, or no matching parameter definition, the
-                        // value is always loaded. When a declined parameter is skipped, its width
-                        // is not added to the index.
+                        // value is always loaded. A declined parameter is skipped, but its width
+                        // is still added to the index.
                         if (sameParam == null || confirmLoadParam == null || confirmLoadParam.Invoke(tempParameter))
                         {
                             // A u8 parameter with Field 30 is decoded as Unicode text and
@@ -429,8 +429,8 @@ namespace SolsaVel.Network.DeviceBase
                             {
                                 SetParameterValue(tempParameter, subValue);
                             }
-                            sameParamRWCurrentIndex += size * 2;
                         }
+                        sameParamRWCurrentIndex += size * 2;
                     }
                     else
                     {
@@ -470,8 +470,8 @@ namespace SolsaVel.Network.DeviceBase
                                 SetParameterValue(tempParameter, subValue);
 
                             }
-                            sameParamRWCurrentIndex += size * 2;
                         }
+                        sameParamRWCurrentIndex += size * 2;
                     }
                 }
             }
