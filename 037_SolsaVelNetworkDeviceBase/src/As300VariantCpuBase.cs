@@ -446,7 +446,7 @@ namespace SolsaVel.Network.DeviceBase
                     var tabooWords = ParameterOperator.GetAddressOffset(parameter, lastParameter);
                     // Skips the word gap between this parameter and the previous one, the same way
                     // GetCpuParameterInfoList packed the data.
-                    offset += (tabooWords * 2);
+                    offset += tabooWords;
                 }
 
                 var size = (uint)parameter.Size;
@@ -834,7 +834,7 @@ namespace SolsaVel.Network.DeviceBase
             {
                 var cardDetectionModeN = 0;
 
-                cardDetectionModeN = DdfParameterValueList.FirstOrDefault(x =>x.Enabled == true && x.Visible == true && x.Param_N == Card2_Detect_Mode).Value.ConvertHexStringToInt32();
+                cardDetectionModeN = DdfParameterValueList.FirstOrDefault(x =>x.Enabled == true && x.Visible == true && x.Param_N == Card2_Detect_Mode)?.Value.ConvertHexStringToInt32() ?? 0;
 
                 // With Card2 detection mode 0 the remote group count is reset to 0 and the working
                 // mode is not checked.
