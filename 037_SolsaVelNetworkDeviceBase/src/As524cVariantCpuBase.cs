@@ -153,6 +153,10 @@ namespace SolsaVel.Network.DeviceBase
         public bool SetCpuParameterByAreaCode(string areaCode, string data)
         {
             var parameter = DdfInfo.UserDefine.PLC.ParamRWList.FirstOrDefault(x => x.AreaCode == areaCode);
+            if (parameter == null)
+            {
+                return false;
+            }
             // Strips every "0x" marker, so the area data can come in with or without hex prefixes
             // and still line up with the four-characters-per-unit slicing below.
             data = data.Replace("0x", string.Empty);
