@@ -59,7 +59,7 @@ namespace SolsaVel.Network.DeviceBase
             // source's password.
             ResetPassword();
             // This is null when the description file has no group named LOG_NODE.
-            // CalculateChecksum reads its LogTableList without a null check.
+            // CalculateChecksum then skips the log section.
             LogSettingInformation = GetLogSettingInformation();
             CertificationInformation = new CertificationInformation();
         }
@@ -217,7 +217,7 @@ namespace SolsaVel.Network.DeviceBase
 
             // Each table is weighted by its position starting at 1, and each row by its own ID.
             // Rows with ID 0 therefore add nothing, and reordering the tables changes the result.
-            foreach (LogTable logTable in LogSettingInformation.LogTableList)
+            foreach (LogTable logTable in LogSettingInformation?.LogTableList ?? Enumerable.Empty<LogTable>())
             {
                 tableCount++;
                 CalculateLog(logTable.LogRowDataList, ref checksum, ref tableCount);
