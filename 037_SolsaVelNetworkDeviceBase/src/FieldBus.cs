@@ -21,9 +21,10 @@ namespace SolsaVel.Network.DeviceBase
         private readonly bool _isMainModule;
         private readonly bool _isGroupMaster;
         private readonly bool _isMasterNode;
-        private readonly Guid _moduleId;
+        private Guid _moduleId;
         private readonly RoughProductSeries _hostDevice;
         private int _deviceId;
+        private bool _isEtherNetIpLinked;
 
         public FieldBus(Guid id, int deviceId, bool isMainModule, bool isGroupMaster, bool isMasterNode, RoughProductSeries hostDevice)
         {
@@ -41,8 +42,7 @@ namespace SolsaVel.Network.DeviceBase
         }
 
         /// <summary>
-        /// Used by Clone: it copies the protocol objects and the flags but not the module id or
-        /// device id, so _deviceId stays 0 in the copy.
+        /// Used by Clone: it copies the protocol objects, the flags, the module id and the device id.
         /// </summary>
         private FieldBus(FieldBus fieldBus)
         {
@@ -54,6 +54,8 @@ namespace SolsaVel.Network.DeviceBase
             this._isGroupMaster = fieldBus._isGroupMaster;
             this._isMasterNode = fieldBus._isMasterNode;
             this._hostDevice = fieldBus._hostDevice;
+            this._moduleId = fieldBus._moduleId;
+            this._deviceId = fieldBus._deviceId;
         }
 
         public virtual HardwareConfiguration HardwareConfiguration { get; private set; } = null;
@@ -97,8 +99,12 @@ namespace SolsaVel.Network.DeviceBase
                     // stay unlinked.
                     if (this.HardwareConfiguration != null)
                     {
+                        if (!this._isEtherNetIpLinked)
                         (this.HardwareConfiguration as IEvent).ChangeSpecificParameterEventNotify.Subscribe(this, (SpecificParameterChangedEventArgs args) =>
                         {
+                            if (this.EtherNetIp == null)
+                                return;
+
                             // Device name
                             this.EtherNetIp.UserDefineName = args.LabelName;
 
@@ -114,6 +120,7 @@ namespace SolsaVel.Network.DeviceBase
                             });
                         });
 
+                        this._isEtherNetIpLinked = true;
 
                         (this.HardwareConfiguration as IEvent).ChangeSpecificParameterEventNotify.Trigger();
                     }
@@ -138,6 +145,7 @@ namespace SolsaVel.Network.DeviceBase
         public FieldBus Clone(Guid id)
         {
             FieldBus cloned = new FieldBus(this);
+            cloned._moduleId = id;
 
             if (cloned.HardwareConfiguration != null)
             {
