@@ -43,6 +43,15 @@ namespace SolsaVel.Network.DeviceBase
             // Needs _moduleMode and _ddfInfo already set, because building the slots reads the
             // mode's port list.
             this._functionCardSlotList = this.GetFunctionCardSlotByFunctionCardBox(functionCardBoxType);
+
+            if (functionCardBoxType != FunctionCardBoxType.AsFEN01 && (int)FunctionCardMap.GetDedicatedSlotByBox(functionCardBoxType) == 33554698)
+            {
+                MyResult<int> result = DiaReader.GetDiaDeviceIdByProdCode("0x00000200010A");
+                if (result.Result)
+                {
+                    this._asFFTP01 = new AsFFTP01(result.ReturnValue, false, false, RoughProductSeries.CX2);
+                }
+            }
         }
 
         // ------------------------ Property ------------------------ //
@@ -196,7 +205,7 @@ namespace SolsaVel.Network.DeviceBase
             }
 
             // 如果相同type未改變，直接離開
-            if (_functionCardSlotList.FirstOrDefault(x => x.PhysicalPortId == functionCardPhysicalPortId).Type == slotType)
+            if (_functionCardSlotList.FirstOrDefault(x => x.PhysicalPortId == functionCardPhysicalPortId)?.Type == slotType)
             {
                 return true;
             }
