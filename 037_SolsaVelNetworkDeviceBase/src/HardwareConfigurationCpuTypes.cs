@@ -7,12 +7,17 @@ namespace SolsaVel.Network.DeviceBase
     using SolsaVel.ProjectFile.V0008;
 
     /// <summary>
-    /// The constructor takes an AhCpu500En, not this type, and passes it to the base as the source
-    /// to copy.
+    /// One constructor takes an AhCpu500En and another takes this type; each passes its argument
+    /// to the base as the source to copy.
     /// </summary>
     public class AhCpu500Rs2 : AhCpu5x0Base, IDeviceRangeRule
     {
         public AhCpu500Rs2(AhCpu500En hardwareConfiguration)
+            : base(hardwareConfiguration)
+        {
+        }
+
+        public AhCpu500Rs2(AhCpu500Rs2 hardwareConfiguration)
             : base(hardwareConfiguration)
         {
         }
