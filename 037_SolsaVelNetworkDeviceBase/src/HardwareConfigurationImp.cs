@@ -903,7 +903,10 @@ namespace SolsaVel.Network.DeviceBase
                 // A disabled module is drawn with the shared transparency applied.
                 if (ModuleState == ModuleState.Disable || ModuleState == ModuleState.DisableWithErrorMsg)
                 {
-                    moduleImage = new Bitmap(moduleImage).TransparentImage(AppearanceDefine.TRANSPARENT_IMAGE);
+                    using (var copy = new Bitmap(moduleImage))
+                    {
+                        return copy.TransparentImage(AppearanceDefine.TRANSPARENT_IMAGE);
+                    }
                 }
 
                 return new Bitmap(moduleImage);
@@ -994,11 +997,14 @@ namespace SolsaVel.Network.DeviceBase
 
         public RectangleF GetModuleDiagramImage()
         {
-            return new RectangleF()
+            using (var image = Image)
             {
-                Height = AppearanceDefine.MODULE_HEIGHT - 2 * AppearanceDefine.PADDING_SIZE,
-                Width = Image.Width * (AppearanceDefine.MODULE_HEIGHT - 2 * AppearanceDefine.PADDING_SIZE) / Image.Height,
-            };
+                return new RectangleF()
+                {
+                    Height = AppearanceDefine.MODULE_HEIGHT - 2 * AppearanceDefine.PADDING_SIZE,
+                    Width = image.Width * (AppearanceDefine.MODULE_HEIGHT - 2 * AppearanceDefine.PADDING_SIZE) / image.Height,
+                };
+            }
         }
 
         public RectangleF GetModuleDisableIcon()
