@@ -111,8 +111,8 @@ namespace SolsaVel.Network.DeviceBase
 
         /// <summary>
         /// Matches saved tags to items by address "DT&lt;start word&gt;". All boolean items share
-        /// one tag at the first boolean item's start word, while every other item is matched at its
-        /// own start word. Items with no matching entry keep their current values.
+        /// one tag at the first boolean item's start word with bit ".0", while every other item is
+        /// matched at its own start word. Items with no matching entry keep their current values.
         /// </summary>
         public void LoadTagFromFile(List<TagInfo> tagList)
         {
@@ -120,9 +120,9 @@ namespace SolsaVel.Network.DeviceBase
             {
                 var bitCount = Input.ProcessDataList.Where(x => x.DataType == IoddDescription.DATA_TYPE_BOOLEAN).Sum(x => x.BitLength);
                 var boolItem = Input.ProcessDataList.FirstOrDefault(x => x.DataType == IoddDescription.DATA_TYPE_BOOLEAN);
-                // The lookup key has no ".0" suffix, although SetTagInfo writes the boolean
+                // The lookup key has the ".0" suffix, as SetTagInfo writes the boolean
                 // TagAddress with ".0".
-                var tag = tagList.FirstOrDefault(x => x.TagAddress.Equals($"{DataType.DT}{boolItem.PlcAddress.StartValue.ToString()}"));
+                var tag = tagList.FirstOrDefault(x => x.TagAddress.Equals($"{DataType.DT}{boolItem.PlcAddress.StartValue.ToString()}" + ".0"));
 
                 if (tag != null)
                 {
@@ -150,7 +150,7 @@ namespace SolsaVel.Network.DeviceBase
             {
                 var bitCount = Output.ProcessDataList.Where(x => x.DataType == IoddDescription.DATA_TYPE_BOOLEAN).Sum(x => x.BitLength);
                 var boolItem = Output.ProcessDataList.FirstOrDefault(x => x.DataType == IoddDescription.DATA_TYPE_BOOLEAN);
-                var tag = tagList.FirstOrDefault(x => x.TagAddress.Equals($"{DataType.DT}{boolItem.PlcAddress.StartValue.ToString()}"));
+                var tag = tagList.FirstOrDefault(x => x.TagAddress.Equals($"{DataType.DT}{boolItem.PlcAddress.StartValue.ToString()}" + ".0"));
 
                 if (tag != null)
                 {
@@ -455,9 +455,9 @@ namespace SolsaVel.Network.DeviceBase
             this.InitializeProcessData();
         }
         /// <summary>
-        /// Copy constructor: gives the copy a new Guid and empty Input/Output lists. It sets
-        /// _operatingMode through the field, so InitializeProcessData never runs and no process
-        /// data items are created for the copy. Tag names and comments are not copied.
+        /// Copy constructor: gives the copy a new Guid and new Input/Output lists, which
+        /// InitializeProcessData fills for the copied operating mode. Tag names and comments are
+        /// not copied.
         /// </summary>
         public IOLinkDeviceIsDefault(IOLinkDeviceIsDefault deviceIsDefault)
         {
@@ -473,6 +473,7 @@ namespace SolsaVel.Network.DeviceBase
             this.Guid = System.Guid.NewGuid();
             this.Input = new ProcessData(DeviceRangeInOut.Input);
             this.Output = new ProcessData(DeviceRangeInOut.Output);
+            this.InitializeProcessData();
         }
         #endregion : Constructors :
 
