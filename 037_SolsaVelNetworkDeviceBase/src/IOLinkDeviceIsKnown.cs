@@ -1306,6 +1306,7 @@ namespace SolsaVel.Network.DeviceBase
 
             IoddModel = result.ReturnValue;
             GetAllParameterList();
+            _productName = GetProductName(_productId);
             // The values must be applied after GetAllParameterList and before
             // InitializeProcessData, so that the condition parameter selects the copied layout.
             SetModifiedParameterList(parameterList);
