@@ -271,12 +271,10 @@ namespace SolsaVel.Network.DeviceBase
             {
                 List<uint> paramNoList = rw.ParamNo.SplitParamNoToList();
                 ParameterInfo itemInfo = new ParameterInfo();
-                // startParam and endParam are dereferenced without a null check, so every ParamRW
-                // must name parameters present in DdfParameterValueList.
                 var startParam = ParameterBehavior.DdfParameterValueList.FirstOrDefault(x => x.Param_N == paramNoList.FirstOrDefault());
                 var endParam = ParameterBehavior.DdfParameterValueList.LastOrDefault(x => x.Param_N == paramNoList.LastOrDefault());
-                // A parameter with a blank address gets BeginAddr 0.
-                itemInfo.BeginAddr = string.IsNullOrWhiteSpace(startParam.Address) ? 0 : startParam.Address.ConvertHexStringToUInt32();
+                // A missing parameter or one with a blank address gets BeginAddr 0.
+                itemInfo.BeginAddr = string.IsNullOrWhiteSpace(startParam?.Address) ? 0 : startParam.Address.ConvertHexStringToUInt32();
 
      
 
@@ -342,7 +340,7 @@ namespace SolsaVel.Network.DeviceBase
                 // WordCount spans from the start address to the end of the last parameter. For
                 // example, a start of 0x0400 and a last parameter at 0x0410 with Size 2 give 0x12,
                 // or 18 words. A block is emitted only when both ends have addresses.
-                if (!string.IsNullOrWhiteSpace(endParam.Address) && !string.IsNullOrWhiteSpace(startParam.Address))
+                if (!string.IsNullOrWhiteSpace(endParam?.Address) && !string.IsNullOrWhiteSpace(startParam?.Address))
                 {
                     itemInfo.WordCount = (ushort)(endParam.Address.ConvertHexStringToUInt32() + endParam.Size - startParam.Address.ConvertHexStringToUInt32());
                     itemInfo.Id = (int)rw.Id;

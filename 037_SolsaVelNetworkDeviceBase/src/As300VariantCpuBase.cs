@@ -236,9 +236,9 @@ namespace SolsaVel.Network.DeviceBase
                 ParameterInfo info = new ParameterInfo();
                 IDdfParameterValue firstParameterValue = ParameterBehavior.DdfParameterValueList.FirstOrDefault(x => x.Param_N == paramNoList.FirstOrDefault());
                 IDdfParameterValue lastParameterValue = ParameterBehavior.DdfParameterValueList.LastOrDefault(x => x.Param_N == paramNoList.LastOrDefault());
-                // A first parameter with no address begins at 0. The whole entry is skipped
-                // further down when its address is blank.
-                info.BeginAddr = string.IsNullOrWhiteSpace(firstParameterValue.Address) ? 0 : firstParameterValue.Address.ConvertHexStringToUInt32();
+                // A first parameter that is missing or has no address begins at 0. The whole entry
+                // is skipped further down when either end is missing or its address is blank.
+                info.BeginAddr = string.IsNullOrWhiteSpace(firstParameterValue?.Address) ? 0 : firstParameterValue.Address.ConvertHexStringToUInt32();
                 for (int paramNo = 0; paramNo < paramNoList.Count; paramNo++)
                 {
                     var param = ParameterBehavior.DdfParameterValueList.FirstOrDefault(x => x.Param_N == paramNoList[paramNo]) as DdfParameterValue;
@@ -299,9 +299,9 @@ namespace SolsaVel.Network.DeviceBase
                     }
                 }
 
-                // The data built above is dropped when either end has no address, so that entry
-                // never gets into the result.
-                if (string.IsNullOrWhiteSpace(lastParameterValue.Address) || string.IsNullOrWhiteSpace(firstParameterValue.Address))
+                // The data built above is dropped when either end is missing or has no address, so
+                // that entry never gets into the result.
+                if (string.IsNullOrWhiteSpace(lastParameterValue?.Address) || string.IsNullOrWhiteSpace(firstParameterValue?.Address))
                 {
                     // invalid, ignore it
                     continue;

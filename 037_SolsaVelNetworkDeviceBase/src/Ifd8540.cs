@@ -53,7 +53,7 @@ namespace SolsaVel.Network.DeviceBase
                     .LastOrDefault(x => x.Param_N == paramNoList.LastOrDefault());
 
                 // A begin parameter without an address gives a start address of 0.
-                parameterInfo.BeginAddr = (string.IsNullOrWhiteSpace(ddfParameterValueBegin.Address)) ? 0
+                parameterInfo.BeginAddr = (string.IsNullOrWhiteSpace(ddfParameterValueBegin?.Address)) ? 0
                     : ddfParameterValueBegin.Address.ConvertHexStringToUInt32();
 
                 for (int paramNo = 0; paramNo < paramNoList.Count; paramNo++)
@@ -136,8 +136,8 @@ namespace SolsaVel.Network.DeviceBase
                 // A block is emitted only when both end points have addresses; otherwise it is
                 // dropped even if data was collected.
                 if (
-                    !string.IsNullOrWhiteSpace(ddfParameterValueEnd.Address)
-                    && !string.IsNullOrWhiteSpace(ddfParameterValueBegin.Address)
+                    !string.IsNullOrWhiteSpace(ddfParameterValueEnd?.Address)
+                    && !string.IsNullOrWhiteSpace(ddfParameterValueBegin?.Address)
                 )
                 {
                     // Word count runs from the first address to the end of the last parameter; for
@@ -217,7 +217,7 @@ namespace SolsaVel.Network.DeviceBase
 
                     var paraminfo = DdfInfo.Parameter.ParameterList.FirstOrDefault(x => x.Id == paramNoList[i]);
                     // A null callback loads every parameter; otherwise a parameter the callback
-                    // rejects is skipped and the cursor does not advance past it.
+                    // rejects is skipped and the cursor still advances past it.
                     if (paraminfo == null || confirmLoadParam == null || confirmLoadParam(dataEdit))
                     {
                         if (paraminfo != null && paraminfo.Type == "u8")
@@ -241,8 +241,8 @@ namespace SolsaVel.Network.DeviceBase
                         {
                             SetParamValueToParameterValueSource(dataEdit, dataSubStr);
                         }
-                        tmpAddressIndex += charSize * 2;
                     }
+                    tmpAddressIndex += charSize * 2;
                 }
                 else
                 {
@@ -284,8 +284,8 @@ namespace SolsaVel.Network.DeviceBase
                         {
                             SetParamValueToParameterValueSource(dataEdit, dataSubStr);
                         }
-                        tmpAddressIndex += (charSize * 2);
                     }
+                    tmpAddressIndex += (charSize * 2);
                 }
             }
             return true;
