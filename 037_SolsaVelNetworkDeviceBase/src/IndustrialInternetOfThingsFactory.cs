@@ -126,7 +126,7 @@ namespace SolsaVel.Network.DeviceBase
                                     var certificationInformation = iot.CertificationInformation.MqttCertification.GetCertificationFile(ddfParameterValue.Param_N);
                                     if (certificationInformation != null)
                                     {
-                                        dataByteArrayDictionary.Add($"cert/{ddfParameterValue.GetValue()}", certificationInformation.FileDataByteArray);
+                                        dataByteArrayDictionary[$"cert/{ddfParameterValue.GetValue()}"] = certificationInformation.FileDataByteArray;
                                     }
                                 }
                             }
@@ -792,7 +792,7 @@ namespace SolsaVel.Network.DeviceBase
                 }
                 else if (parameterValue.FieldType == FieldType.Radio)
                 {
-                    bool isClick = (text.Equals("True") || int.Parse(text) > 0);
+                    bool isClick = (text.Equals("True") || (int.TryParse(text, out int radioValue) && radioValue > 0));
                     hexString = isClick ? "0x0001" : "0x0000";
                 }
                 else if (parameterValue.FieldType == FieldType.RegisterDev)
