@@ -227,6 +227,7 @@ namespace SolsaVel.Network.DeviceBase
                 // A row with the same ID is removed first, so its old name does not count as a
                 // duplicate and a replacement still fits at 60 rows.
                 var foundLogRowData = LogRowDataList.FirstOrDefault(x => x.ID == logRowData.ID);
+                int foundIndex = foundLogRowData != null ? LogRowDataList.IndexOf(foundLogRowData) : -1;
                 if (foundLogRowData != null) { LogRowDataList.Remove(foundLogRowData); }
 
                 // A name already used by another row (case-sensitive comparison) is cleared rather
@@ -239,7 +240,8 @@ namespace SolsaVel.Network.DeviceBase
                 // A new row beyond 60 is dropped without notice.
                 if (LogRowDataList.Count < LogDataCount)
                 {
-                    LogRowDataList.Add(logRowData);
+                    if (foundIndex >= 0) { LogRowDataList.Insert(foundIndex, logRowData); }
+                    else { LogRowDataList.Add(logRowData); }
                 }
             }
         }
