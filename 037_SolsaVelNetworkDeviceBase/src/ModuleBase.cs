@@ -230,12 +230,12 @@ namespace SolsaVel.Network.DeviceBase
                 else if (FieldBus.HardwareConfiguration is As00Scm ddfAs00)
                 {
                     // Finds the card slot whose physical port matches box slot A. A missing slot
-                    // makes FirstOrDefault return null, and the next line then throws.
+                    // makes FirstOrDefault return null, and that buffer start is then sent as zero.
                     var slot = (FieldBus.HardwareConfiguration as IFunctionCardBehavior).FunctionCardBox.FunctionCardSlotList.FirstOrDefault(x => x.PhysicalPortId == ((FieldBus.HardwareConfiguration as IFunctionCardBehavior).FunctionCardBox.GetFunctionCardPortId(FunctionCardBoxSlot.A)));
-                    asSlotConfigData.Buffer1DStartNo = (ushort)slot.HardwareConfigurationWithoutFwValue.FunctionCardDeviceRange.InputStartValue;
+                    asSlotConfigData.Buffer1DStartNo = slot != null ? (ushort)slot.HardwareConfigurationWithoutFwValue.FunctionCardDeviceRange.InputStartValue : (ushort)0;
 
                     slot = (FieldBus.HardwareConfiguration as IFunctionCardBehavior).FunctionCardBox.FunctionCardSlotList.FirstOrDefault(x => x.PhysicalPortId == ((FieldBus.HardwareConfiguration as IFunctionCardBehavior).FunctionCardBox.GetFunctionCardPortId(FunctionCardBoxSlot.B)));
-                    asSlotConfigData.Buffer2DStartNo = (ushort)slot.HardwareConfigurationWithoutFwValue.FunctionCardDeviceRange.InputStartValue;
+                    asSlotConfigData.Buffer2DStartNo = slot != null ? (ushort)slot.HardwareConfigurationWithoutFwValue.FunctionCardDeviceRange.InputStartValue : (ushort)0;
                 }
             }
             else
@@ -275,6 +275,7 @@ namespace SolsaVel.Network.DeviceBase
             }
 
             // 設定功能卡BOX的訂單範圍(包含預留的兩組功能卡)
+            if (FieldBus.HardwareConfiguration is not IFunctionCardBehavior) return isSetDeviceRange;
             var slot = (FieldBus.HardwareConfiguration as IFunctionCardBehavior)
                         .FunctionCardBox.FunctionCardSlotList
                         .FirstOrDefault(x => x.PhysicalPortId
@@ -549,8 +550,8 @@ namespace SolsaVel.Network.DeviceBase
                 if (value.GetValue() != value.Default || value.MappingInformation != null || hasUserComments)
                 {
                     //複製 UserComments 避免輸出xml時，將Param File加入UserComments(註解)
-                    string[] userComments = new string[value.UserComments.Length];
-                    for (int i = 0; i < value.UserComments.Length; i++)
+                    string[] userComments = value.UserComments == null ? null : new string[value.UserComments.Length];
+                    for (int i = 0; i < (userComments?.Length ?? 0); i++)
                         userComments[i] = value.UserComments[i];
 
                     var projectDdfParameterValue = new ProjectDdfParameterValue()
