@@ -167,7 +167,7 @@ namespace SolsaVel.Network.DeviceBase
             {
                 if (_isDiOrDoMode)
                 {
-                    return Value == "0" ? new byte[] {0, 0} : new byte[] {0, 1};
+                    return Value == "1" ? new byte[] {0, 1} : new byte[] {0, 0};
                 }
 
                 var result = (byte[]) null;
