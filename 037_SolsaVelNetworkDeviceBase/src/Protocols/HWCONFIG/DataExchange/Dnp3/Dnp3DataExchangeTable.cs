@@ -369,10 +369,10 @@ namespace SolsaVel.Network.DeviceBase.Protocols.HWCONFIG.DataExchange.Dnp3
                     // with the next one; a row overlaps its successor when its start plus its
                     // quantity passes the successor's start. For example, 0 with quantity 5 covers
                     // nodes 0 to 4, so a successor at 4 fails and a successor at 5 passes.
-                    for (int i = 0; i < list.Count - 2; i++)
+                    for (int i = 0; i < list.Count - 1; i++)
                     {
                         var item1 = list[i];
-                        var item2 = list[i + 1]; //데이타타입에 따라 Sort한 뒤에 마지막 2개만 남기고 loop
+                        var item2 = list[i + 1]; //데이타타입에 따라 Sort한 뒤에 인접한 2개씩 비교
                         if ((item1.RemoteNodeNumber + item1.RemoteNodeQuantity) > item2.RemoteNodeNumber)
                         {
                             return MyResult.Failure(Message.Dnp3DataExchangeHasDuplicateRemoteNodeNumber);
