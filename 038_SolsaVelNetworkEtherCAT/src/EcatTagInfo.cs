@@ -63,13 +63,29 @@ namespace SolsaVel.Network.EtherCAT
         }
 
         /// <summary>
-        /// No GetHashCode override goes with this equality, so hash-based collections still use
-        /// reference identity.
+        /// GetHashCode is overridden to match this equality, so hash-based collections group
+        /// equal tags together.
         /// </summary>
         public bool Equals(EcatTagInfo other)
         {
             // A null other throws inside CompareTo instead of returning false.
             return 0 == this.CompareTo(other);
+        }
+
+        public override int GetHashCode()
+        {
+            // NodeID is left out because it is compared culture-aware, not ordinally.
+            unchecked
+            {
+                int hash = 17;
+                hash = (hash * 31) + (this.UnitName?.GetHashCode() ?? 0);
+                hash = (hash * 31) + (this.Name?.GetHashCode() ?? 0);
+                hash = (hash * 31) + (this.Address?.GetHashCode() ?? 0);
+                hash = (hash * 31) + (this.DataType?.GetHashCode() ?? 0);
+                hash = (hash * 31) + (this.Variable?.GetHashCode() ?? 0);
+                hash = (hash * 31) + (this.Comment?.GetHashCode() ?? 0);
+                return hash;
+            }
         }
     }
 }

@@ -230,11 +230,27 @@ namespace PelreLin.DranoVel.Network.EtherCAT
 
         /// <summary>
         /// Equality is defined through CompareTo, so tags differing only in MIndex, BIndex or
-        /// BitLength are equal; GetHashCode is not overridden to match.
+        /// BitLength are equal; GetHashCode is overridden to match.
         /// </summary>
         public bool Equals(EcatTagInfo other)
         {
             return CompareTo(other) == 0;
+        }
+
+        public override int GetHashCode()
+        {
+            // NodeID is left out because it is compared culture-aware, not ordinally.
+            unchecked
+            {
+                int hash = 17;
+                hash = (hash * 31) + (UnitName?.GetHashCode() ?? 0);
+                hash = (hash * 31) + (Name?.GetHashCode() ?? 0);
+                hash = (hash * 31) + (Address?.GetHashCode() ?? 0);
+                hash = (hash * 31) + (DataType?.GetHashCode() ?? 0);
+                hash = (hash * 31) + (Variable?.GetHashCode() ?? 0);
+                hash = (hash * 31) + (Comment?.GetHashCode() ?? 0);
+                return hash;
+            }
         }
     }
     #endregion
