@@ -495,10 +495,9 @@ namespace SolsaVel.Network.EtherCAT.Eni
                 return MyResult.Failure(string.Format(Message.ECAT_Eni_CannotCreateEbiDir, err.Message));
             }
 
-            // The config is written through an out parameter that is discarded, not to
-            // tmpEbiFileName. The CreateEni overload called below still loads tmpEbiFileName, so
-            // that file has to come from somewhere else.
-            if (!config.CreateXml(out _))
+            // The config is written to tmpEbiFileName, which the CreateEni overload called below
+            // loads.
+            if (!config.CreateXml(tmpEbiFileName))
             {
                 return MyResult.Failure(string.Format(Message.ECAT_Eni_OutputEbiFailed_Format, "Cannot export config"));
             }
@@ -1361,9 +1360,8 @@ namespace SolsaVel.Network.EtherCAT.Eni
                     arguments += " /PROCESSIMAGELAYOUT=1";
                 }
 
-                // Both stdout and stderr are redirected but only stderr is drained before
-                // WaitForExit. A child that fills the stdout pipe buffer would block, and
-                // WaitForExit would then never return.
+                // Both stdout and stderr are redirected. Stdout is drained in the background while
+                // stderr is read, so neither pipe can fill and block the child.
                 using (var process = Process.Start(new ProcessStartInfo
                 {
                     CreateNoWindow = true,
@@ -1378,8 +1376,10 @@ namespace SolsaVel.Network.EtherCAT.Eni
                     // Failure is detected two ways: an "ERR |" marker anywhere in the stderr text,
                     // or a non-zero exit code. The marker check runs first, so a process that
                     // printed an error but exited 0 is still reported as a failure.
+                    var stdoutDrainTask = process.StandardOutput.ReadToEndAsync();
                     string stdoutReferenceString = process.StandardError.ReadToEnd();
                     process.WaitForExit();
+                    stdoutDrainTask.Wait();
                     if (stdoutReferenceString.Contains("ERR |"))
                     {
                         return MyResult.Failure("Cannot generate ENI: " + stdoutReferenceString);

@@ -1723,11 +1723,12 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
                                Arguments = args
                            }))
                 {
-                    // Stderr is read fully before waiting, so a full pipe cannot block the child.
-                    // Stdout is redirected but never read, and large output there could block the
-                    // process.
+                    // Stderr is read fully before waiting, and stdout is drained in the background,
+                    // so neither full pipe can block the child.
+                    var stdoutDrainTask = process.StandardOutput.ReadToEndAsync();
                     var processErrorOutput = process.StandardError.ReadToEnd();
                     process.WaitForExit();
+                    stdoutDrainTask.Wait();
 
                     if (processErrorOutput.Contains("ERR |"))
                     {
