@@ -466,12 +466,12 @@ namespace SolsaVel.Network.EtherCAT.InitCommand
                     else if (info.Item2.Info.ArrayIndexInfo.Any())
                     {
                         var ls = new List<string>();
+                        str = string.Empty;
                         for (uint i = 0; i < info.Item1.Data.Value.Length; i++)
                         {
                             ls.Add(info.Item1.Data.Value[i].ToString("X"));
-                            // str already holds the display value from above, so the hex bytes are
-                            // added after it instead of replacing it. For array entries the value
-                            // starts with that text.
+                            // str is cleared before the loop, so for array entries the value
+                            // holds only the hex bytes joined by spaces.
                             str += info.Item1.Data.Value[i].ToString("X") + " ";
                         }
                         str = str.Trim(' ');
@@ -584,7 +584,7 @@ namespace SolsaVel.Network.EtherCAT.InitCommand
                         // order without sorting by key.
                         var ls = info.Item2.Info.ArrayIndexInfo.Select(x => x.Value.DefaultValue).ToList();
                         strLs.AddRange(ls);
-                        str += string.Join(" ", ls);
+                        str = string.Join(" ", ls);
                         initCommand = new InitCommandArray(baseIndex + offset, info.Item1.SubIndex, info.Item2.Type, str, ModifySymbol.AddCommandFromESI, slotIndex, strLs, info.Item2.Info.ArrayBaseType);
                     }
                     else
@@ -661,8 +661,12 @@ namespace SolsaVel.Network.EtherCAT.InitCommand
             else
             {
                 // A module being added or replaced in the slot appends its ESI defaults. Commands
-                // already tied to this slot are not removed first, so a replace or a repeated add
-                // can leave duplicate entries.
+                // already tied to this slot are removed first, so no stale or duplicate entries
+                // remain.
+                foreach (var x in InitCommands.Where(x => x.DependingSlot.HasValue && x.DependingSlot.Value == slotIndex).ToList())
+                {
+                    InitCommands.Remove(x);
+                }
                 AddModuleDefaultInitCommand(currentSlot.Index, GetWeakDevice().Slots, currentSlot);
             }
         }
