@@ -347,7 +347,7 @@ namespace SolsaVel.Network.EtherCAT
                         // A saved port A that matches the master's port B Id is linked in both
                         // directions directly to the master. The master is not in allNodeList, so
                         // the lookup used by ConnectNewNode cannot resolve it.
-                        if (projectEcatNetwork.Master.PortB.ConnectTo.ConnectToGuid == projectSlave.Id)
+                        if (projectEcatNetwork.Master.PortB.ConnectTo != null && projectEcatNetwork.Master.PortB.ConnectTo.ConnectToGuid == projectSlave.Id)
                         {
                             this.MasterNode.PortB.ConnectTo = new ConnectTo(LastNode1, ProjectFile.V0008.Port.A);
                             LastNode1.PortA.ConnectTo = new ConnectTo(this.MasterNode, ProjectFile.V0008.Port.B);

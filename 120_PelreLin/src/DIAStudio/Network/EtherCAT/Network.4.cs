@@ -189,7 +189,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                         // A slave whose Id matches the one saved on master port B is linked
                         // straight to the master. Every other port A link goes through
                         // ConnectPort_A.
-                        if (projectEcatNetwork.Master.PortB.ConnectTo.ConnectToGuid == projectSlave.Id)
+                        if (projectEcatNetwork.Master.PortB.ConnectTo != null && projectEcatNetwork.Master.PortB.ConnectTo.ConnectToGuid == projectSlave.Id)
                         {
                             MasterNode.PortB.ConnectTo = new ConnectTo(slaveDevice, Port.A);
                             slaveDevice.PortA.ConnectTo = new ConnectTo(MasterNode, Port.B);
