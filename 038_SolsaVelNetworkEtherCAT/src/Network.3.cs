@@ -557,8 +557,8 @@ namespace SolsaVel.Network.EtherCAT
                             // An unmatched keyword leaves null, and the cast on the next line then
                             // throws, ending the whole load. Matching compares the exact text of
                             // the keyword, including case and surrounding spaces.
-                            Transition? transition = EnumExtension.GetEnumList<Transition>().FirstOrDefault(x =>
-                                x.GetEniGeneratorKeyword().Equals(transitionStr));
+                            Transition? transition = EnumExtension.GetEnumList<Transition>().Where(x =>
+                                x.GetEniGeneratorKeyword().Equals(transitionStr)).Select(x => (Transition?)x).FirstOrDefault();
                             transitions.Add((Transition)transition!);
                         }
                     }

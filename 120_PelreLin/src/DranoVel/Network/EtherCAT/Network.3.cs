@@ -730,12 +730,12 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                     List<Transition> transitionList = new List<Transition>();
                     foreach (string transitionStr in transitions)
                     {
-                        if (!string.IsNullOrWhiteSpace(transition))
+                        if (!string.IsNullOrWhiteSpace(transitionStr))
                         {
-                            // A keyword that matches no Transition yields the enum's default value
-                            // rather than being dropped.
+                            // A keyword that matches no Transition throws, ending the whole load,
+                            // rather than taking the enum's first value.
                             Transition tran = EnumExtension.GetEnumList<Transition>()
-                                .FirstOrDefault(x => x.GetEniGeneratorKeyword().Equals(transitionStr));
+                                .First(x => x.GetEniGeneratorKeyword().Equals(transitionStr));
                             transitionList.Add(tran);
                         }
                     }
