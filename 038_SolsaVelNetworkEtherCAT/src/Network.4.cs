@@ -94,9 +94,9 @@ namespace SolsaVel.Network.EtherCAT
             var nodeCommentInfos = converter.GetNodeCommentList();
             foreach (var (legacyNodeId, legacyModuleId, comment) in nodeCommentInfos)
             {
-                // Assumes every commented node was created; a comment on a skipped slave makes
-                // FirstOrDefault return null and throws here.
-                allNodes.FirstOrDefault(x => x.Id == converter.GetGuidNodeId(legacyNodeId, legacyModuleId)).Comment = comment;
+                // A comment on a skipped slave finds no node and is ignored.
+                var commentNode = allNodes.FirstOrDefault(x => x.Id == converter.GetGuidNodeId(legacyNodeId, legacyModuleId));
+                if (commentNode != null) commentNode.Comment = comment;
             }
 
             // statiom address
@@ -105,7 +105,7 @@ namespace SolsaVel.Network.EtherCAT
             // are looked up by station address.
             foreach (var (nodeId, moduleId, address) in stationAddressInfos)
             {
-                (allNodes.FirstOrDefault(x => x.Id == converter.GetGuidNodeId(nodeId, moduleId)) as NodeInfo_ECAT_DeviceBase).Information.StationAddress = address;
+                if (allNodes.FirstOrDefault(x => x.Id == converter.GetGuidNodeId(nodeId, moduleId)) is NodeInfo_ECAT_DeviceBase addressDevice) addressDevice.Information.StationAddress = address;
             }
 
             // startup checking

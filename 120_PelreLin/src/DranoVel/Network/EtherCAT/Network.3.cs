@@ -579,7 +579,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                 int lagacyModuleId = comment.lagacyModuleId;
                 string comment1 = comment.comment;
                 var node = nodeInfoList.FirstOrDefault(x => x.Id == converter.GetGuidNodeId(lagacyNodeId, lagacyModuleId));
-                node.Comment = comment1;
+                if (node != null) node.Comment = comment1;
             }
 
             //Set DeviceStationAdress
@@ -589,7 +589,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                 int lagacyModuleId = stationAddress.lagacyModuleId;
                 uint stationAddress1 = stationAddress.stationAddress;
                 var slaveDev = (nodeInfoList.FirstOrDefault(x => x.Id == converter.GetGuidNodeId(lagacyNodeId, lagacyModuleId))) as NodeInfo_ECAT_DeviceBase;
-                slaveDev.Information.StationAddress = stationAddress1;
+                if (slaveDev != null) slaveDev.Information.StationAddress = stationAddress1;
             }
 
             //StartupChecking
