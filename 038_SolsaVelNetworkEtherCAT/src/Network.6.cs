@@ -277,7 +277,7 @@ namespace SolsaVel.Network.EtherCAT
                 lastNodeId = result.ReturnValue;
                 // Each following copy chains onto the last one, through a port other than A that
                 // has the same physical type as the original attach port.
-                if (wantToInsertCount > 1)  //後面連接的Port
+                if (i + 1 < insertSlavesCount)  //後面連接的Port
                 {
                     previousDevice = temp;
                     var nextPort = previousDevice.Ports.FirstOrDefault(x => (x.Port != SolsaVel.ProjectFile.V0008.Port.A) && (x.PhysicsType == previousPhysicsType));

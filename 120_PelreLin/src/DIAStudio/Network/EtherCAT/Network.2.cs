@@ -261,7 +261,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                 // Each later device is chained behind the one just inserted, through its first
                 // known port whose physics type matches the port chosen on the original previous
                 // node.
-                if (slaveCount > 1)
+                if (i + 1 < insertSlavesCount)
                 {
                     pre = newDevice;
                     var connectPort = pre.Ports
