@@ -256,15 +256,14 @@ namespace SolsaVel.Network.EtherCAT
         public MyResult<IEnumerable<NodeInfo_ECAT_DeviceBase>> GetGroupMembers(string groupName)
         {
             #region Step 1: 搜尋該Group節點
-            // Only a member whose PortA is connected can be the start, which limits this to fixed
-            // groups.
-            NodeInfo_ECAT_DeviceBase nodeInfo = Slaves.FirstOrDefault(x => x.Group != null && x.Group.GroupName == groupName && x.PortA != null && x.PortA.ConnectTo != null);
+            // The group master is the start of the walk.
+            NodeInfo_ECAT_DeviceBase nodeInfo = Slaves.FirstOrDefault(x => x.Group != null && x.Group.GroupName == groupName && x.Group.IsGroupMaster);
             if (nodeInfo == null)
             {
                 return MyResult<IEnumerable<NodeInfo_ECAT_DeviceBase>>.Failure(Message_EtherCAT.ErrorCanNotFindTheSlave);
             }
 
-            if (nodeInfo.PortA.ConnectTo == null)
+            if (nodeInfo.PortA == null || nodeInfo.PortA.ConnectTo == null)
             {
                 return MyResult<IEnumerable<NodeInfo_ECAT_DeviceBase>>.Failure(Message_EtherCAT.ErrorCannotEditNonFixGroup);
             }

@@ -178,14 +178,13 @@ namespace PelreLin.DranoVel.Network.EtherCAT
 
         public MyResult<IEnumerable<NodeInfo_ECAT_DeviceBase>> GetGroupMembers(string groupName)
         {
-            // Only a group whose master has a connected input port is found, so a non-fixed group
-            // gets the "cannot find" error instead of the one below.
-            var groupMaster = this.Slaves.FirstOrDefault(x => x.Group != null && x.Group.GroupName == groupName && x.PortA != null && x.PortA.ConnectTo != null);
+            // The group master is the start of the walk.
+            var groupMaster = this.Slaves.FirstOrDefault(x => x.Group != null && x.Group.GroupName == groupName && x.Group.IsGroupMaster);
             if (groupMaster == null)
             {
                 return MyResult<IEnumerable<NodeInfo_ECAT_DeviceBase>>.Failure(Message_EtherCAT.ErrorCanNotFindTheSlave);
             }
-            if (groupMaster.PortA.ConnectTo == null)
+            if (groupMaster.PortA == null || groupMaster.PortA.ConnectTo == null)
             {
                 return MyResult<IEnumerable<NodeInfo_ECAT_DeviceBase>>.Failure(Message_EtherCAT.ErrorCannotEditNonFixGroup);
             }
