@@ -426,13 +426,13 @@ namespace SolsaVel.Network.EtherCAT
                 return;
             }
             // When no customized setting exists for this device, PDOs and init commands are all
-            // locked as read-only rather than left editable.
+            // left editable.
             var deviceCustomizedSetting = overwriteManager.GetDeviceCustomizedSettingByEsiDevice(DeviceInfo.EsiDevice);
             if (deviceCustomizedSetting.Result == false)
             {
-                IsTxPdosReadonly = true;
-                IsRxPdosReadonly = true;
-                IsInitCmdsReadonly = true;
+                IsTxPdosReadonly = false;
+                IsRxPdosReadonly = false;
+                IsInitCmdsReadonly = false;
                 return;
             }
             var devCustomizedSetting = deviceCustomizedSetting.ReturnValue;

@@ -399,12 +399,12 @@ namespace PelreLin.DranoVel.Network.EtherCAT
             var result = overwriteManager.GetDeviceCustomizedSettingByEsiDevice(this.DeviceInfo.EsiDevice);
 
             // When the manager has no customized setting for this ESI device, all three areas
-            // become read-only rather than editable.
+            // are left editable.
             if (result.Result is false)
             {
-                this.IsTxPdosReadonly = true;
-                this.IsRxPdosReadonly = true;
-                this.IsInitCmdsReadonly = true;
+                this.IsTxPdosReadonly = false;
+                this.IsRxPdosReadonly = false;
+                this.IsInitCmdsReadonly = false;
                 return;
             }
 
