@@ -202,7 +202,7 @@ namespace SolsaVel.Network.EtherCAT.Pdo
                     else
                     {
                         _ = existingDuplicatedEntry.CopyFrom(newEntry);
-                        _pdoEntries.Move(idxOfExistingDuplicatedEntry, maxMoveToIndex);
+                        _pdoEntries.Move(_pdoEntries.IndexOf(existingDuplicatedEntry), _pdoEntries.Count() - 1);
                     }
                 }
                 else

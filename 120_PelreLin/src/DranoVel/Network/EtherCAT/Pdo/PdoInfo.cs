@@ -167,7 +167,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
                     else
                     {
                         entrySameIndex.CopyFrom(newEntry);
-                        _pdoEntries.Move(idxOfTheFirstValidEntry, indexToBeInsert);
+                        _pdoEntries.Move(_pdoEntries.IndexOf(entrySameIndex), _pdoEntries.Count() - 1);
                     }
                 }
                 else
