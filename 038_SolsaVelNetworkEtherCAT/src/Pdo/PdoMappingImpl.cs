@@ -325,7 +325,7 @@ namespace SolsaVel.Network.EtherCAT.Pdo
                         continue;
                     }
 
-                    if (pdoBefore.Name != pdoAfter.Name)
+                    if (entryBefore.Name != entryAfter.Name || entryBefore.BitLen != entryAfter.BitLen || entryBefore.Datatype != entryAfter.Datatype)
                     {
                         pdoEntriesEdited.Add((pdoAfter, entryAfter));
                     }
@@ -677,7 +677,7 @@ namespace SolsaVel.Network.EtherCAT.Pdo
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Reset:
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Replace:
-                    foreach (SlotInfo newItem in e.NewItems)
+                    foreach (SlotInfo newItem in e.NewItems ?? new List<SlotInfo>())
                     {
                         HandleSlotChange(newItem.Index, e.Action);
                     }

@@ -162,11 +162,11 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                 case NotifyCollectionChangedAction.Move:
                     break;
                 case NotifyCollectionChangedAction.Reset:
-                    foreach (SlotInfo oldModuleInfo in e.NewItems)
+                    foreach (SlotInfo oldModuleInfo in e.NewItems ?? new List<SlotInfo>())
                     {
                         RemoveSlotParameter(oldModuleInfo.Index);
                     }
-                    foreach (SlotInfo newModuleInfo in e.NewItems)
+                    foreach (SlotInfo newModuleInfo in e.NewItems ?? new List<SlotInfo>())
                     {
                         AddSlotParameter(newModuleInfo.Index);
                     }

@@ -650,7 +650,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
                 case NotifyCollectionChangedAction.Replace:
                 case NotifyCollectionChangedAction.Reset:
                     // Reset is handled through NewItems like Add and Replace.
-                    foreach (var newSlotInfo in e.NewItems)
+                    foreach (var newSlotInfo in e.NewItems ?? new List<SlotInfo>())
                     {
                         HandleSlotChange(((SlotInfo)newSlotInfo).Index, e.Action);
                     }
