@@ -34,13 +34,16 @@ namespace SolsaVel.Network
         /// <param name="moduleBase">The reference.</param>
         public ECATMasterModuleInfo(ModuleBase moduleBase)
         {
-            // The constructor reads through the module without a null check, so a null module
-            // throws here even though the setter accepts null.
+            // The module may be null or lack a configuration, as the setter accepts, so the
+            // subscription below is guarded by the same check.
             _moduleBase = moduleBase;
 
             // Subscribing here pairs with the unsubscribe in the ModuleBase setter; that setter
             // only detaches while a hardware configuration is present.
-            this._moduleBase.FieldBus.HardwareConfiguration.PropertyChanged += HardwareConfiguration_PropertyChanged;
+            if (this.HasHardwareConfiguration)
+            {
+                this._moduleBase.FieldBus.HardwareConfiguration.PropertyChanged += HardwareConfiguration_PropertyChanged;
+            }
         }
 
         #endregion
