@@ -50,12 +50,14 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                     p.StandardOutput.ReadToEnd();
                     p.StandardError.ReadToEnd();
                     p.WaitForExit();
+                    if (p.ExitCode != 0)
+                        return MyResult.Failure("compressing failed");
                 }
             }
             catch (System.Exception ex)
             {
-                // Start and I/O failures come back as a failed result instead of an exception; the
-                // compressor's exit code is never checked.
+                // Start and I/O failures come back as a failed result instead of an exception; a
+                // non-zero compressor exit code is checked above.
                 return MyResult.Failure(ex.Message);
             }
 
@@ -102,6 +104,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                     p.StandardOutput.ReadToEnd();
                     p.StandardError.ReadToEnd();
                     p.WaitForExit();
+                    if (p.ExitCode != 0)
+                        return false;
                 }
             }
             catch (System.Exception ex)
