@@ -235,8 +235,11 @@ namespace SolsaVel.Network.EtherNetIP
             var nodeInfo = this.AddNode(edsDeviceId);
             // The saved Id replaces the fresh Guid from AddNode(int) so connections stored in the
             // project that refer to this node still resolve after loading.
-            nodeInfo.Id = projectNode.Id;
-            nodeInfo.NodeAnnotation = projectNode.UserDefinedAnnotation;
+            if (nodeInfo != null)
+            {
+                nodeInfo.Id = projectNode.Id;
+                nodeInfo.NodeAnnotation = projectNode.UserDefinedAnnotation;
+            }
 
             switch (nodeInfo)
             {
