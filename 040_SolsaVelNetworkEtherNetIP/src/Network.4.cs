@@ -143,7 +143,7 @@ namespace SolsaVel.Network.EtherNetIP
 						AdapterNodes.Move(indexOfSrcNode3, indexOfDstNode4);
 						return true;
 					}
-					AdapterNodes.Move(indexOfSrcNode3, indexOfDstNode4);
+					AdapterNodes.Move(indexOfSrcNode3, (indexOfSrcNode3 < indexOfDstNode4) ? (indexOfDstNode4 - 1) : indexOfDstNode4);
 					return true;
 				}
 				// An empty destination sends the node to one end of its list: the end when moving
@@ -181,7 +181,7 @@ namespace SolsaVel.Network.EtherNetIP
 						ScannerNodes.Move(indexOfSrcNode, indexOfDstNode3);
 						return true;
 					}
-					ScannerNodes.Move(indexOfSrcNode, indexOfDstNode3);
+					ScannerNodes.Move(indexOfSrcNode, (indexOfSrcNode < indexOfDstNode3) ? (indexOfDstNode3 - 1) : indexOfDstNode3);
 					return true;
 				}
 				if (dstNodeId == System.Guid.Empty)
@@ -235,7 +235,7 @@ namespace SolsaVel.Network.EtherNetIP
 		/// <summary>
 		/// Every EtherNet/IP node gets one entry, with its communication modules and each module's
 		/// ports and IP addresses. The node name comes from the first module that has EtherNet/IP
-		/// data, and an empty string is used when that name is null.
+		/// data, and an empty string is used when there is no such module or that name is null.
 		/// </summary>
 		public System.Collections.Generic.IEnumerable<SolsaVel.Network.EtherNetIP.Basic.NodeBasicInfo> GetNodeBasicInfoList()
 		{
@@ -250,10 +250,14 @@ namespace SolsaVel.Network.EtherNetIP
 				SolsaVel.Network.EtherNetIP.Basic.NodeBasicInfo nodeBasicInfo = new SolsaVel.Network.EtherNetIP.Basic.NodeBasicInfo
 				{
 					NodeId = nodeInfo.Id,
-					NodeUserDefinedName = (nodeInfo.AllModuleBaseList.FirstOrDefault((SolsaVel.Network.DeviceBase.ModuleBase m) => m.FieldBus.EtherNetIp != null).FieldBus.EtherNetIp.UserDefineName ?? "")
+					NodeUserDefinedName = (nodeInfo.AllModuleBaseList.FirstOrDefault((SolsaVel.Network.DeviceBase.ModuleBase m) => m.FieldBus.EtherNetIp != null)?.FieldBus.EtherNetIp.UserDefineName ?? "")
 				};
 				foreach (SolsaVel.Network.DeviceBase.ModuleBase module in nodeInfo.CommunicationModuleBaseList)
 				{
+					if (module.FieldBus.EtherNetIp == null)
+					{
+						continue;
+					}
 					SolsaVel.Network.EtherNetIP.Basic.ModuleBasicInfo moduleBasicInfo = new SolsaVel.Network.EtherNetIP.Basic.ModuleBasicInfo
 					{
 						ModuleId = module.Id,
@@ -282,7 +286,8 @@ namespace SolsaVel.Network.EtherNetIP
 		}
 
 		/// <summary>
-		/// Only connections that do not belong to the master node are walked here. The result holds
+		/// Only connections that do not belong to the master node and lie on a bus the master node
+		/// is on are walked here. The result holds
 		/// the AsRtu adapter nodes on those connections, one entry per connection, so a node with
 		/// several connections appears more than once.
 		/// </summary>
@@ -291,7 +296,7 @@ namespace SolsaVel.Network.EtherNetIP
 			System.Collections.Generic.List<SolsaVel.Network.EtherNetIP.Node.NodeInfo_EIP_AsRtu> connectedAsRtuNodeList = new System.Collections.Generic.List<SolsaVel.Network.EtherNetIP.Node.NodeInfo_EIP_AsRtu>();
 			System.Collections.Generic.IEnumerable<System.Guid> connectedToMasterNodeBusList = from x in base.Connections.Where((SolsaVel.Network.Structure.ConnectionInfo x) => x.BuildingBlock.NodeId == MasterNode.Id)
 				select x.BusId;
-			foreach (SolsaVel.Network.Structure.ConnectionInfo connection in base.Connections.Where((SolsaVel.Network.Structure.ConnectionInfo x) => !x.BuildingBlock.NodeId.Equals(MasterNode.Id)))
+			foreach (SolsaVel.Network.Structure.ConnectionInfo connection in base.Connections.Where((SolsaVel.Network.Structure.ConnectionInfo x) => !x.BuildingBlock.NodeId.Equals(MasterNode.Id) && connectedToMasterNodeBusList.Contains(x.BusId)))
 			{
 				SolsaVel.Network.EtherNetIP.Node.NodeInfo_EIP_AsRtu node = AdapterNodes.OfType<SolsaVel.Network.EtherNetIP.Node.NodeInfo_EIP_AsRtu>().FirstOrDefault((SolsaVel.Network.EtherNetIP.Node.NodeInfo_EIP_AsRtu x) => x.Id.Equals(connection.BuildingBlock.NodeId));
 				if (node != null)
@@ -303,14 +308,15 @@ namespace SolsaVel.Network.EtherNetIP
 		}
 
 		/// <summary>
-		/// Returns each non-master connection whose node is an EIP slave, not the nodes themselves.
+		/// Returns each non-master connection on a bus the master node is on whose node is an EIP
+		/// slave, not the nodes themselves.
 		/// </summary>
 		public System.Collections.Generic.IEnumerable<SolsaVel.Network.Structure.ConnectionInfo> GetConnectedToMasterSlaveNodes()
 		{
 			System.Collections.Generic.List<SolsaVel.Network.Structure.ConnectionInfo> connectedNodes = new System.Collections.Generic.List<SolsaVel.Network.Structure.ConnectionInfo>();
 			System.Collections.Generic.IEnumerable<System.Guid> connectedToMasterNodeBusList = from x in base.Connections.Where((SolsaVel.Network.Structure.ConnectionInfo x) => x.BuildingBlock.NodeId == MasterNode.Id)
 				select x.BusId;
-			foreach (SolsaVel.Network.Structure.ConnectionInfo connection in base.Connections.Where((SolsaVel.Network.Structure.ConnectionInfo x) => !x.BuildingBlock.NodeId.Equals(MasterNode.Id)))
+			foreach (SolsaVel.Network.Structure.ConnectionInfo connection in base.Connections.Where((SolsaVel.Network.Structure.ConnectionInfo x) => !x.BuildingBlock.NodeId.Equals(MasterNode.Id) && connectedToMasterNodeBusList.Contains(x.BusId)))
 			{
 				if (base.Nodes.OfType<SolsaVel.Network.EtherNetIP.Node.NodeInfo_EIP_Slave>().FirstOrDefault((SolsaVel.Network.EtherNetIP.Node.NodeInfo_EIP_Slave x) => x.Id.Equals(connection.BuildingBlock.NodeId)) != null)
 				{
