@@ -77,8 +77,12 @@ namespace SolsaVel.Network.EtherNetIP
         /// <returns></returns>
         public MyResult CompareVerifyCode(IDataExchangeTable table, EipOnlineInfo eipOnlineInfo, ReferenceBool isTaskCanceled)
         {
-            // The result of the connection setup is not checked before logic is used.
+            // The result of the connection setup is checked before logic is used.
             MyResult result = GetAsBusinessLogic(out ConnectorSetting connectorSetting, out AsSeriesBusinessLogic logic, isTaskCanceled);
+            if (!result.Result)
+            {
+                return MyResult.Failure(result.ErrorMessage);
+            }
             // The layout lengths depend on whether the device reports a nonzero version, and the
             // same flag is passed to the packing.
             var cpuEipDataexchangetableParm = logic.GetCpuEipDataExchangeTableLength(eipOnlineInfo.Version != 0);
