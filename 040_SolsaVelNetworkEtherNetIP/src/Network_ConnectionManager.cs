@@ -139,6 +139,10 @@ namespace SolsaVel.Network.EtherNetIP
                 // This picks the first IPv4 address on the adapter that is not a loopback address.
                 // If the adapter has no such address, adapterInfo is null.
                 var adapterInfo = adapterRef.GetIPProperties().UnicastAddresses.FirstOrDefault(x => !IPAddress.IsLoopback(x.Address) && x.Address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork);
+                if (adapterInfo == null)
+                {
+                    return MyResult<(string, string)>.Failure("The selected network adapter has no IPv4 address");
+                }
                 var ip = adapterInfo.Address.ToString();
                 var mask = adapterInfo.IPv4Mask.ToString();
                 return MyResult<(string, string)>.OK((ip, mask));
