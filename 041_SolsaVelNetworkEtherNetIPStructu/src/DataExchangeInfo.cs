@@ -445,7 +445,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 
 				if (isFind)
 				{
-					this.ChangeToTagConnection(tagList, projectEipDataExchangeInfo.SelectConnection, checkEipTagNamelegal);
+					this.ChangeToTagConnection(tagList, connection.Number, checkEipTagNamelegal);
 					this.RemoteRowType = projectEipDataExchangeInfo.RemoteRowType;
 					// Saved config values are matched to entries by position. Each value is
 					// rounded down and then checked against the entry's range. Extra saved values
@@ -463,7 +463,8 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 				{
 					// When no address matches, the first connection is used instead of a tag
 					// connection, and a warning is written.
-					this.ChangeConnection(this.EdsInfo.ConnectionManager.ConnectionList.First().Number);
+					connection = this.EdsInfo.ConnectionManager.ConnectionList.First();
+					this.ChangeConnection(connection.Number);
 					this.RemoteRowType = projectEipDataExchangeInfo.RemoteRowType;
 					string message = Language.Message.CannotFindEIPTagFromIsp;
 					Common.Logger.Log.Write(Define.Enum.Level.Warning, message);
@@ -480,7 +481,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 			}
 			else
 			{
-				this.ChangeConnection(projectEipDataExchangeInfo.SelectConnection);
+				this.ChangeConnection(connection.Number);
 				this.RemoteRowType = projectEipDataExchangeInfo.RemoteRowType;
 				for (int i = 0; i < ConfigDataList.Count; i++)
 				{
@@ -796,6 +797,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 								byte[] data = new byte[iparam.DataSize]; //type使用參數宣告型態來作為長度宣告.
 								byte[] configValue = BitConverter.GetBytes(Convert.ToUInt64(this.ConfigDataList[0].Value));
 								configValue.ByteArraySwap();
+								Array.Copy(configValue, 0, data, 0, data.Length);
 								foreach (byte dataByte in data)
 								{
 									dataList.Add(dataByte);
