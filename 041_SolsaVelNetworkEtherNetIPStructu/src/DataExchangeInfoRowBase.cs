@@ -583,7 +583,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
         public override string GetRemoteAddress()
         {
             return
-                $"{this.SupportAddressTypeList[Convert.ToUInt32(this.RemoteStartAddressType)]}" +
+                $"{(this.SupportAddressTypeList.TryGetValue(Convert.ToUInt32(this.RemoteStartAddressType), out string typeName) ? typeName : string.Empty)}" +
                 $"{this.RemoteStartAddressInteger.ToString()}";
         }
 
@@ -837,7 +837,11 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 
             // The typed value is a tag identifier. It is turned into that tag's full address
             // before the usual address check.
-            string address = TagList.FirstOrDefault(x => x.Identifiers.Equals(value)).TotalAddress;
+            string address = TagList.FirstOrDefault(x => x.Identifiers.Equals(value))?.TotalAddress;
+            if (address == null)
+            {
+                return new MyResult { Result = false, ErrorMessage = $"{Message.InputValue}{value}" };
+            }
             var myResult = base.SaveLocalAddressIllegal(deviceType, address);
 
             if (myResult.Result)
