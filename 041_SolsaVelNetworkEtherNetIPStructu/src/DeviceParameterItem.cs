@@ -208,29 +208,34 @@ namespace SolsaVel.Network.EtherNetIP.Structure
             if (IsSupportFloatOperation == true)
             {
                 
-
+                string rawText;
                 try
                 {
                     // Parsing as double allows fractional input for scaled integer types. The text
-                    // is then stored unchanged.
+                    // is then converted back to the raw whole number.
                     double value = double.Parse(newValue);
                     // Min and Max are parsed from their ToString text. If they are not numeric,
                     // the catch reports a data type error.
                     double max = double.Parse(IParamN.MaximumValue.ToString());
                     double min = double.Parse(IParamN.MinimumValue.ToString());
+                    // Reverses the getter's scaling so _value keeps the raw number, which is the
+                    // number that Min and Max limit.
+                    decimal? rawValue = (decimal)value * IParamN.ScalingDivider / IParamN.ScalingBase / IParamN.ScalingMultiplier - IParamN.ScalingOffset;
+                    double raw = rawValue.HasValue ? (double)rawValue.Value : value;
                     // Written as negated comparisons so that NaN, which fails every comparison, is
                     // rejected as out of range.
-                    if (!(value <= max) || !(value >= min))
+                    if (!(raw <= max) || !(raw >= min))
                     {
                         return MyResult.Failure(Message.ValueExceedsTheRange);
                     }
+                    rawText = rawValue.HasValue ? rawValue.Value.ToString("f0") : newValue;
                 }
                 catch
                 {
                     // Any parse failure ends up here, including overflow of the double parse.
                     return MyResult.Failure(string.Format(Message.DataTypeWrong, IParamN.DataType.ToString()));
                 }
-                SetValue = newValue;
+                SetValue = rawText;
                 return MyResult.OK();
             }
 
@@ -404,8 +409,13 @@ namespace SolsaVel.Network.EtherNetIP.Structure
                     if (value is string)
                     {
 
-                        // A string is read as an integer, so "0" and "1" work but "true" throws.
-                        // Any non-zero number encodes as true.
+                        // "True" and "False" are read as booleans; other strings are read as an
+                        // integer, so "0" and "1" work. Any non-zero number encodes as true.
+                        bool flag;
+                        if (bool.TryParse((string)value, out flag))
+                        {
+                            return BitConverter.GetBytes(flag);
+                        }
                         if (Convert.ToInt32(value) == 0)
                         {
                             // BitConverter.GetBytes(bool) yields a single byte, 0 or 1.
@@ -432,7 +442,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
                 
 
                 case DataType.SINT:
-                        return BitConverter.GetBytes(sbyte.Parse(value));
+                        return new byte[1] { unchecked((byte)sbyte.Parse((string)value)) };
 
                 case DataType.INT:
                         return BitConverter.GetBytes(short.Parse(value) );

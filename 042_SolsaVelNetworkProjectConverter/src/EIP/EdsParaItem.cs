@@ -176,7 +176,7 @@ namespace SolsaVel.Network.ProjectConverter.EIP
                         return BitConverter.GetBytes((bool)true);
 
                 case 0xc2:
-                    return BitConverter.GetBytes((sbyte)value);
+                    return new byte[] { (byte)(sbyte)value };
 
                 case 0xc3:
                     return BitConverter.GetBytes((short)value);
