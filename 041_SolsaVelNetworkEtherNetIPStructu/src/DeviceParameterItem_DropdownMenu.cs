@@ -78,14 +78,20 @@ namespace SolsaVel.Network.EtherNetIP.Structure
         }
 
         /// <summary>
-        /// Callers pass display text (an option Key); it is translated to the stored number string
-        /// before being set.
+        /// Callers pass display text (an option Key), which is translated to the stored number
+        /// string before being set, or that number string itself, as a saved project holds it.
         /// </summary>
         public override MyResult SetNewValue(string newValue)
         {
-            // Text that matches no Key is refused and leaves the current value untouched.
+            // Text that matches no Key is refused and leaves the current value untouched, unless
+            // it is an option's Value, as SetValue returns it, which is stored as it is.
             if (!Options.Any(x => x.Key == newValue))
             {
+                if (Options.Any(x => x.Value == newValue))
+                {
+                    SetValue = newValue;
+                    return MyResult.OK();
+                }
                 return MyResult.Failure("new value is not an option of this parameter");
             }
 
