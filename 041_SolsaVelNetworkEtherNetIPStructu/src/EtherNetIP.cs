@@ -86,12 +86,13 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 
                 this.DataExchangeBehavior = new DataExchangeBehavior();
 
-                ushort maxInst = this.EdsInfo.TcpIpInterfaceClass.MaxInst;
+                ushort maxInst = this.EdsInfo.TcpIpInterfaceClass?.MaxInst ?? (ushort)etherNetIP.PortList.Count();
                 List<PortEtherNetIp> ports = new();
-                for (int i = 0; i < maxInst; i++)
+                for (int i = 0; i < maxInst && i < etherNetIP.PortList.Count(); i++)
                 {
-                    // The clone keeps each port's IpAddress but renumbers ids from 0 to MaxInst-1.
-                    // The source PortList is read by index, so it needs at least MaxInst entries.
+                    // The clone keeps each port's IpAddress but renumbers ids from 0 to MaxInst-1,
+                    // or over the source's ports when the interface class is missing. The source
+                    // PortList is read by index, and only entries it holds are copied.
                     var port = new PortEtherNetIp(etherNetIP.PortList.ElementAt(i).IpAddress)
                     {
                         Id = i,
