@@ -221,14 +221,17 @@ namespace SolsaVel.Network.ProjectConverter.ECAT.Struct.ESIPaser
 
             try
             {
-                // Modules are not cleared between attempts. A version that fails partway can leave
-                // modules that a later attempt adds again.
+                // Modules added by a version that fails partway are removed before the next
+                // attempt. Modules already in the list are kept.
                 foreach (EsiSchema schema in _schemas)
                 {
+                    int moduleCount = Modules.Count;
                     if (Parse(schema))
                     {
                         return true;
                     }
+
+                    Modules.RemoveRange(moduleCount, Modules.Count - moduleCount);
                 }
 
                 return false;
@@ -1881,11 +1884,11 @@ namespace SolsaVel.Network.ProjectConverter.ECAT.Struct.ESIPaser
                         pdoInfo.OverwrittenByModule = Utility.ParseBoolean(overwrittenByModule);
                     }
 
-                    // A PDO flagged OverwrittenByModule ends the scan of this node name with
-                    // success, and the flagged PDO is not added.
+                    // A PDO flagged OverwrittenByModule is skipped and not added. The scan goes on
+                    // with the next PDO of this node name.
                     if (pdoInfo.OverwrittenByModule == 1)
                     {
-                        return true;
+                        continue;
                     }
 
                     XPathNavigator xTransitionNav = xNodeNav.SelectSingleNode("Index");
