@@ -541,7 +541,7 @@ namespace SolsaVel.Network.ProjectConverter.ECAT.Struct.ESIPaser
         public static UInt16 IsARRAYBaceType(string dataType)
         {
             // UINT is checked before SINT and INT, since "UINT" also contains "INT".
-            if (dataType.Contains("BYTE")) { return 0x000A; }
+            if (dataType.Contains("BYTE") || dataType.Contains("USINT")) { return 0x000A; }
             else if (dataType.Contains("UINT")) { return 0x0B; }
             else if (dataType.Contains("SINT")) { return 0x0261; }
             else if (dataType.Contains("UDINT")) { return 0x0263; }
