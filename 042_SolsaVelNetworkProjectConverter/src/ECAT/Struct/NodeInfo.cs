@@ -252,7 +252,7 @@ namespace SolsaVel.Network.ProjectConverter.ECAT.Struct
                 autoModuleId = moduleList.Max(x => x.Id) + 1;
 
                 // 如果已經有相同的 Module Id 就不加入
-                if (this.RightModuleList.Exists(y => y.Id == autoModuleId) == true)
+                if (moduleList.Exists(y => y.Id == autoModuleId) == true)
                 {
                     return false;
                 }
