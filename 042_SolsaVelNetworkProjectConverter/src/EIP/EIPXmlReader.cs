@@ -138,7 +138,7 @@ namespace SolsaVel.Network.ProjectConverter.EIP
 
             byte[] resultArray;
 
-            using (MemoryStream memoryStream = new MemoryStream(fileByte))
+            using (MemoryStream memoryStream = new MemoryStream())
             {
                 using (CryptoStream cryptoStream = new CryptoStream(memoryStream, d.CreateDecryptor(), CryptoStreamMode.Write))
                 {
