@@ -374,9 +374,9 @@ namespace SolsaVel.Network.ProjectConverter.EIP
 
         public object ParseStringToValue(string str)
         {
-            // Any text containing "0X", in any case, is taken as hex and its first two characters
-            // are dropped. So the prefix has to come first: "10x" would lose "10" and leave "x".
-            if (str.ToUpperInvariant().Contains("0X"))
+            // Text starting with "0X", in any case, is taken as hex and its first two characters
+            // are dropped. So the prefix has to come first: "10x" is not read as hex.
+            if (str.ToUpperInvariant().StartsWith("0X", StringComparison.Ordinal))
             {
                 str = str.Substring(2);
                 switch (DataType)
@@ -454,11 +454,10 @@ namespace SolsaVel.Network.ProjectConverter.EIP
                 case 0xd2:
                 case 0xd3:
                 case 0xd4:
-                    // Decimal text is first rounded through float, so "2.5" becomes 2 (banker's
-                    // rounding) before the integer conversion. Float keeps only about 7
-                    // significant digits, so large 32-bit and 64-bit values can change at this
-                    // step.
-                    str = (Math.Round(float.Parse(str))).ToString();
+                    // Decimal text is first rounded through decimal, so "2.5" becomes 2 (banker's
+                    // rounding) before the integer conversion. Decimal keeps enough significant
+                    // digits for 32-bit and 64-bit values.
+                    str = (Math.Round(decimal.Parse(str, NumberStyles.Float | NumberStyles.AllowThousands))).ToString();
                     break;
             }
             // Decimal bool text does not pass through the rounding step above, so "1.0" counts as
@@ -573,7 +572,7 @@ namespace SolsaVel.Network.ProjectConverter.EIP
                             // Display value = (raw + offset) * multiplier * base / divider. With
                             // raw 25, offset 0, multiplier 2, base 1 and divider 10, this gives
                             // 5.0, which shows as "5.00" at precision 2.
-                            var temp1 = (value + ScalingOffset) * ScalingMultiplier * ScalingBase / (double)ScalingDivider;
+                            var temp1 = ((double)value + ScalingOffset) * ScalingMultiplier * ScalingBase / (double)ScalingDivider;
 
                             if (Precision <= 5)
                                 return temp1.ToString("f" + Precision);
@@ -633,21 +632,24 @@ namespace SolsaVel.Network.ProjectConverter.EIP
                         // This inverts the display formula in GetDisplayValue. With multiplier 2,
                         // base 1, divider 10 and offset 0, text "5" stores 5 * 10 / 2 = 25, which
                         // shows again as 5.00 at precision 2.
-                        double temp = double.Parse(value) * ScalingDivider / (ScalingMultiplier * ScalingBase) - ScalingOffset;
-                        // Casting to int drops any fraction toward zero, and Value becomes an int
+                        double parsed;
+                        if (!double.TryParse(value, out parsed))
+                            return false;
+                        double temp = parsed * ScalingDivider / (ScalingMultiplier * ScalingBase) - ScalingOffset;
+                        // Truncating drops any fraction toward zero, and Value becomes a double
                         // whatever DataType says. ValueToByte then casts it to the declared width,
                         // so a value outside that width is narrowed or throws depending on the
                         // cast.
-                        Value = (int)temp;
+                        Value = Math.Truncate(temp);
                         return true;
                     }
                     else
                     {
                         try
                         {
-                            // Only this path catches parse errors and returns false. In the scaled
-                            // branch above, bad text throws.
-                            Value = (int)double.Parse(value);
+                            // This path and the scaled branch above both return false on parse
+                            // errors.
+                            Value = Math.Truncate(double.Parse(value));
                             return true;
                         }
                         catch
