@@ -38,8 +38,7 @@ namespace SolsaVel.Network.ProjectConverter.EIP
             // from it.
             DataExFwPacketList = GetDataExFwPacketList();
             _asRtuDirPathTable = new Dictionary<Guid, string>();
-            // LoadAllPara1 walks the nodes without a null check, so a failed load makes
-            // construction throw here.
+            // LoadAllPara1 returns an empty table when the network failed to load.
             _para1MappingTable = LoadAllPara1();
         }
 
@@ -438,6 +437,10 @@ namespace SolsaVel.Network.ProjectConverter.EIP
         private Dictionary<int, Dictionary<uint, EdsParaItem>> LoadAllPara1()
         {
             var result = new Dictionary<int, Dictionary<uint, EdsParaItem>>();
+            if (_legacyNetworkStruct == null)
+            {
+                return result;
+            }
 
             foreach (var node in _legacyNetworkStruct.Nodes)
             {
