@@ -625,9 +625,9 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                 }
 
                 ini.WriteInteger("ModuleClass", "RackInst", hwHwInfo.RackInst);
-                // ModuleInst is written from the list count, but keys use each module's own
-                // Number, so non-consecutive numbers above the count are not reached on reload.
-                ini.WriteInteger("ModuleClass", "ModuleInst", hwHwInfo.ModuleList.Count());
+                // ModuleInst is written as the highest module Number, since keys use each
+                // module's own Number and reload reads keys up to ModuleInst.
+                ini.WriteInteger("ModuleClass", "ModuleInst", hwHwInfo.ModuleList.Any() ? (int)hwHwInfo.ModuleList.Max(x => x.Number) : 0);
 
                 ini.WriteString("ModuleClass", "RackInfo", hwHwInfo.RackInfo);
                 ini.WriteString("ModuleClass", "OnlineCode", hwHwInfo.OnlineCode);

@@ -570,9 +570,9 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                 }
                 ini.WriteInteger(blockNumber, "Version", moduleBlock.Version);
 
-                // DeviceInst is the count of devices, but lines use device.Number. If the numbers
-                // have gaps, the loader's 1..DeviceInst scan misses the higher ones.
-                ini.WriteString("ModuleClass", "DeviceInst", hwDlhwInfo.DeviceList.Count().ToString());
+                // DeviceInst is written as the highest device Number, since lines use
+                // device.Number and the loader's 1..DeviceInst scan reads keys up to it.
+                ini.WriteString("ModuleClass", "DeviceInst", (hwDlhwInfo.DeviceList.Any() ? hwDlhwInfo.DeviceList.Max(x => x.Number) : 0).ToString());
                 foreach (var device in hwDlhwInfo.DeviceList)
                 {
                     string deviceNumberString = "Device" + device.Number;
@@ -737,7 +737,7 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                 }
 
                 ini.WriteInteger("ModuleClass", "FileVersion", hwDlhwInfo.FileVersion);
-                ini.WriteString("ModuleClass", "DeviceInst", hwDlhwInfo.DeviceList.Count().ToString());
+                ini.WriteString("ModuleClass", "DeviceInst", (hwDlhwInfo.DeviceList.Any() ? hwDlhwInfo.DeviceList.Max(x => x.Number) : 0).ToString());
                 ini.WriteInteger("ModuleClass", "RackInst", hwDlhwInfo.RackInst);
                 ini.WriteString("ModuleClass", "RackInfo", hwDlhwInfo.RackInfo);
                 // RackId is written from the stored raw string and not rebuilt from RackList as in
