@@ -14,7 +14,7 @@ namespace SolsaVel.Common.Interface.ProjectConverter
     {
         /// <summary>
         /// Writes the exchange setup as XML for the AS series and returns true. For any other
-        /// device type the target file is still emptied and the method returns false.
+        /// device type an existing target file is left as it is and the method returns false.
         /// </summary>
         public static bool Save(HwExInfo hwExInfo, string path)
         {
@@ -25,10 +25,10 @@ namespace SolsaVel.Common.Interface.ProjectConverter
             if (!Directory.Exists(dir))
                 Directory.CreateDirectory(dir);
 
-            // 清空檔案
-            File.WriteAllText(path, string.Empty);
-            // By this point the old file content is already gone. If the device type is
-            // unsupported, an empty file is left behind.
+            // A missing file is created. An existing file keeps its content until the XML is
+            // saved, so an unsupported device type leaves it as it was.
+            if (!File.Exists(path))
+                File.WriteAllText(path, string.Empty);
             switch (hwExInfo.DeviceType)
             {
                 case DeviceType.AS:
@@ -93,7 +93,7 @@ namespace SolsaVel.Common.Interface.ProjectConverter
             foreach (var port in hwExInfo.PortList)
             {
                 var everyPortEle = new XElement("Port");
-                everyPortEle.SetAttributeValue("Index", port.Index);
+                everyPortEle.SetAttributeValue("Index", port.Index.ToString("X"));
                 var tablesEle = new XElement("Tables");
                 var tableEle = new XElement("Table");
                 tableEle.SetAttributeValue("ProtocolType", port.ProtocolType.ToString());
@@ -199,9 +199,7 @@ namespace SolsaVel.Common.Interface.ProjectConverter
                     var port = new HwExPortInfo();
                     if (portEle.Attribute("Index") != null)
                     {
-                        // Index is parsed as hex on load but written with a plain ToString on
-                        // save. A decimal index of 10 or more would come back as a different
-                        // value.
+                        // Index is parsed as hex on load, as the save writes it.
                         port.Index = portEle.Attribute("Index").Value.ConvertHexStringToUInt16();
                     }
 

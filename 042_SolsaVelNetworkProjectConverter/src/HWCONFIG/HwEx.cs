@@ -138,7 +138,7 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                 foreach (var item_PortIndex in hwExInfo.PortList)
                 {
                     XElement xePort = new XElement("Port");
-                    xePort.SetAttributeValue("Index", item_PortIndex.Index);
+                    xePort.SetAttributeValue("Index", item_PortIndex.Index.ToString("X"));
                     XElement xeTables = new XElement("Tables");
                     XElement xeTable = new XElement("Table");
                     xeTable.SetAttributeValue("ProtocolType", item_PortIndex.ProtocolType.ToString());
@@ -212,7 +212,7 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                 xeTotalData.Add(xePorts);
                 xeConfiguration.Add(xeTotalData);
                 xdoc.Add(xeConfiguration);
-                // Save replaces the content that Save() already emptied.
+                // Save replaces any existing content of the file.
                 xdoc.Save(path);
             }
             catch
@@ -262,9 +262,9 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
         }
 
         /// <summary>
-        /// Creates the folder when it is missing, and empties or creates the file before
-        /// dispatching on hwExInfo.DeviceType. Because of this order, the file is truncated even
-        /// when the device type is then rejected.
+        /// Creates the folder when it is missing, and creates the file when it is missing, before
+        /// dispatching on hwExInfo.DeviceType. An existing file keeps its content until the XML
+        /// is saved.
         /// </summary>
         public static MyResult<bool> Save(HwExInfo hwExInfo, string path)
         {
@@ -274,9 +274,10 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                 if (!Directory.Exists(directory))
                     directory.CreateAndSetEveryone();
 
-                // This empties an existing file, or creates a new one, and proves the path is
-                // writable before the XML is built.
-                File.WriteAllText(path, string.Empty);
+                // This creates a new file when none exists, and proves the path is writable
+                // before the XML is built.
+                if (!File.Exists(path))
+                    File.WriteAllText(path, string.Empty);
             }
             catch
             {
@@ -401,7 +402,7 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                 foreach (var item_PortIndex in hwExInfo.PortList)
                 {
                     XElement xePort = new XElement("Port");
-                    xePort.SetAttributeValue("Index", item_PortIndex.Index);
+                    xePort.SetAttributeValue("Index", item_PortIndex.Index.ToString("X"));
                     XElement xeTables = new XElement("Tables");
                     XElement xeTable = new XElement("Table");
                     xeTable.SetAttributeValue("ProtocolType", item_PortIndex.ProtocolType.ToString());
