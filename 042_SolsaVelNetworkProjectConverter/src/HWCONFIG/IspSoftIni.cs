@@ -246,9 +246,10 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                     }
                     else
                     {
-                        // For the other racks, the section name is the BID followed by SID minus
-                        // one. BID 2, SID 3 gives SLOT22, and SID 0 gives SLOT2-1.
-                        slotStr += item.BID + (item.SID - 1).ToString();
+                        // For the other racks, the section name is the BID digits followed by the
+                        // SID digits. BID 2, SID 3 gives SLOT23, which the loader reads back as
+                        // BID 2, SID 3.
+                        slotStr += item.BID.ToString() + item.SID.ToString();
                     }
 
                     // The id is written as upper-case hex with no padding, for example 0x5881. The
