@@ -165,7 +165,7 @@ namespace SolsaVel.Programming.CFC
                 else if (innerElem.Name.LocalName.Equals("CAVOutPinGraphic"))
                     ParsingBoxOutPin(innerElem, block, codeWorkSheet);
                 else if (innerElem.Name.LocalName.Equals("CAVCommentGraphic"))
-                    ParsingGraphicWithComment(boxElement, block, block.GraphPosition.X, block.GraphPosition.Y, codeWorkSheet);
+                    ParsingGraphicWithComment(new XElement(boxElement.Name, innerElem), block, block.GraphPosition.X, block.GraphPosition.Y, codeWorkSheet);
             }
 
             // The EN/ENO pins are assumed to be the first input and output. This relies on pins
