@@ -452,6 +452,7 @@ namespace SolsaVel.Programming.CFC.GraphicObject
          public Block(Block copy)
          {
              this._gridWidth = copy._gridWidth;
+             this._minBlockHeight = copy._minBlockHeight;
              this.Height = copy.Height;
              this.Width = copy.Width;
              this.GraphPosition = copy.GraphPosition.DeepCopy();
@@ -466,15 +467,17 @@ namespace SolsaVel.Programming.CFC.GraphicObject
              // deep copy input variables            
              var listInVar = copy.inputVariables.Select((inVar) => inVar.DeepCopy()).ToList();
              // The pins are copied, not shared, so editing the copy leaves the source's pins
-             // untouched. These adds happen before RegisterEvent, so ParentBlock is not reassigned
-             // by the handler here.
+             // untouched. These adds happen before RegisterEvent, so ParentBlock is set by hand
+             // rather than by the handler here.
              this.inputVariables.Clear();
              this.inputVariables.AddRange(listInVar);
+             listInVar.ForEach((inVar) => inVar.ParentBlock = this);
 
              // deep copy output variables
              var listOutVar = copy.outputVariables.Select((outVar) => outVar.DeepCopy()).ToList();
              this.outputVariables.Clear();
              this.outputVariables.AddRange(listOutVar);
+             listOutVar.ForEach((outVar) => outVar.ParentBlock = this);
 
              // deep copy comments
              var commentList = copy.commentList.Select((comment) => comment.DeepCopy()).ToList();
