@@ -87,9 +87,11 @@ namespace SolsaVel.Programming.CFC.GraphicObject
             this.typeList = new List<BaseType>(typeList);
 
             var commentList = copy.commentList.Select(comment => comment.DeepCopy()).ToList();
-            // The new collection needs its own handler. Owner of the copied comments is not
-            // reassigned here, since handing items to the constructor raises no Add event.
+            // The new collection needs its own handler. Owner of the copied comments is set
+            // here, since handing items to the constructor raises no Add event.
             this.commentList = new ObservableCollection<Comment>(commentList);
+            foreach (var comment in this.commentList)
+                comment.Owner = this;
             this.commentList.CollectionChanged += CommentCollectionChanged;
 
             pProgramModified = copy.pProgramModified;
