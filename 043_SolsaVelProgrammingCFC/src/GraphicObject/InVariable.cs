@@ -472,6 +472,8 @@ namespace SolsaVel.Programming.CFC.GraphicObject
             AppendBaseGraphObjectXmlInfo(element);
             // Written as lowercase "true"/"false"; bool.TryParse in ParseXml accepts this form.
             element.Add(new XAttribute(PLCopenXMLTag.Negated, Convert.ToString(this.negated).ToLower()));
+            element.Add(new XAttribute(PLCopenXMLTag.Edge, this.edgeModifier.ToString()));
+            element.Add(new XAttribute(PLCopenXMLTag.Storage, this.storageModifier.ToString()));
             element.Add(new XAttribute(PLCopenXMLTag.OutPinId, Convert.ToString(this.OutPinId)));
 
             if (this.commentList.Count != 0)
