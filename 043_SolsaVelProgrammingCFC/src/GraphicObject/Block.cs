@@ -482,8 +482,9 @@ namespace SolsaVel.Programming.CFC.GraphicObject
              // deep copy comments
              var commentList = copy.commentList.Select((comment) => comment.DeepCopy()).ToList();
              // commentList is replaced before RegisterEvent, so the handler is attached to the new
-             // collection.
+             // collection; the copied comments raise no Add event, so their Owner is set by hand.
              this.commentList = new ObservableCollection<Comment>(commentList);
+             commentList.ForEach((comment) => comment.Owner = this);
 
              // The ProgramModified notifier is shared with the source, not copied.
              this.pProgramModified = copy.pProgramModified;

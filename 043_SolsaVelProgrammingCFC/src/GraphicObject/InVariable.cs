@@ -123,11 +123,13 @@ namespace SolsaVel.Programming.CFC.GraphicObject
             List<Comment> comments = copy.commentList.Select(comment => comment.DeepCopy()).ToList();
             this.commentList = new ObservableCollection<Comment>(comments);
             // The copy constructor does not call RegisterEvent, so the handlers are attached here
-            // on the fresh collections. Copied comments get Owner set only when they are added
-            // later, not for the ones passed in here.
+            // on the fresh collections. The comments passed in raise no Add event, so their Owner
+            // is set here.
+            comments.ForEach(comment => comment.Owner = this);
             this.commentList.CollectionChanged += Comment_CollectionChanged;
             List<Comment> connectorComments = copy.connectorCommentList.Select(comment => comment.DeepCopy()).ToList();
             this.connectorCommentList = new ObservableCollection<Comment>(connectorComments);
+            connectorComments.ForEach(comment => comment.Owner = this);
             this.connectorCommentList.CollectionChanged += ConnectorComment_CollectionChanged;
             this.pProgramModified = copy.pProgramModified;
         }

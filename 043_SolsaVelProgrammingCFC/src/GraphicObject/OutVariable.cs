@@ -118,15 +118,19 @@ namespace SolsaVel.Programming.CFC.GraphicObject
             typeList = new List<BaseType>(tempTypeList);
 
             // Building the collection from an existing list does not raise Add events, so the
-            // copied comments keep whatever Owner the copy gave them until they are re-added.
+            // copied comments are given this object as Owner here.
             List<Comment> tempCommentList = copy.commentList.Select(comment => comment.DeepCopy()).ToList();
             commentList = new ObservableCollection<Comment>(tempCommentList);
+            foreach (Comment comment in commentList)
+                comment.Owner = this;
             // Hooked on the new collection, so only comments added after this point get this
             // object as Owner.
             commentList.CollectionChanged += Comment_CollectionChanged;
 
             List<Comment> tempConnectorCommentList = copy.connectorCommentList.Select(comment => comment.DeepCopy()).ToList();
             connectorCommentList = new ObservableCollection<Comment>(tempConnectorCommentList);
+            foreach (Comment comment in connectorCommentList)
+                comment.Owner = this;
             connectorCommentList.CollectionChanged += ConnectorComment_CollectionChanged;
 
             connectObject = copy.connectObject;
