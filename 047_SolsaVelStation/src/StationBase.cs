@@ -598,8 +598,20 @@ namespace SolsaVel.Station
             if (masterBlock != null)
                 return masterBlock;
 
-            // Only the master node is searched, so a module that lives inside a network gives
-            // null.
+            // Modules of RTU nodes inside EtherNet/IP networks are searched next; if none
+            // matches, null is returned.
+            foreach (var network in this.Networks.OfType<Network.EtherNetIP.Network>())
+            {
+                foreach (var node in network.Nodes)
+                {
+                    var block = (node as NodeInfo_EIP_AsRtu)?.NodeInfoShell.GetBuildingBlockByModuleBase(moduleBase)
+                        ?? (node as NodeInfo_EIP_AhRtu)?.NodeInfoShell.GetBuildingBlockByModuleBase(moduleBase);
+
+                    if (block != null)
+                        return block;
+                }
+            }
+
             return null;
         }
         /// <summary>

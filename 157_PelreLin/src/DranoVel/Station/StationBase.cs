@@ -432,6 +432,19 @@ namespace PelreLin.DranoVel.Station
             {
                 return buildingBlock;
             }
+            // Modules of RTU nodes inside EtherNet/IP networks are searched next.
+            foreach (var network in Networks.OfType<EIPNetwork>())
+            {
+                foreach (var node in network.Nodes)
+                {
+                    buildingBlock = (node as NodeInfo_EIP_AsRtu)?.NodeInfoShell.GetBuildingBlockByModuleBase(moduleBase)
+                        ?? (node as NodeInfo_EIP_AhRtu)?.NodeInfoShell.GetBuildingBlockByModuleBase(moduleBase);
+                    if (buildingBlock != null)
+                    {
+                        return buildingBlock;
+                    }
+                }
+            }
             return null;
         }
         public List<ModuleBase> GetAllModuleBases()
