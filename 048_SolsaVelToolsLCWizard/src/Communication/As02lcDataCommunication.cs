@@ -130,7 +130,7 @@ namespace SolsaVel.Tools.LCWizard.Communication
                 // throws a NullReferenceException here.
                 if (ddfParameterValue.Type == "s16" || ddfParameterValue.Type == "u16")
                 {
-                    ushort num3 = Convert.ToUInt16(ddfParameterValue.GetValue());
+                    ushort num3 = ddfParameterValue.Type == "s16" ? unchecked((ushort)Convert.ToInt16(ddfParameterValue.GetValue())) : Convert.ToUInt16(ddfParameterValue.GetValue());
                     // Parameters 68 and 69 hold the decimal point, which is sent by its own
                     // command and so kept out of the block write.
                     if (itemParamNo == 68U || itemParamNo == 69U)
@@ -140,9 +140,9 @@ namespace SolsaVel.Tools.LCWizard.Communication
                 }
                 else if (ddfParameterValue.Type == "u32" || ddfParameterValue.Type == "fl32")
                 {
-                    // Both u32 and fl32 are parsed as a float and sent as IEEE 754 words, low word
+                    // u32 is sent as an unsigned integer and fl32 as IEEE 754 words, both low word
                     // first.
-                    byte[] bytes = BitConverter.GetBytes(float.Parse(ddfParameterValue.GetValue(), (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
+                    byte[] bytes = ddfParameterValue.Type == "u32" ? BitConverter.GetBytes(Convert.ToUInt32(ddfParameterValue.GetValue())) : BitConverter.GetBytes(float.Parse(ddfParameterValue.GetValue(), (IFormatProvider)CultureInfo.InvariantCulture.NumberFormat));
                     dataList.Add((ushort)((int)bytes[1] << 8 | (int)bytes[0]));
                     dataList.Add((ushort)((int)bytes[3] << 8 | (int)bytes[2]));
                 }
@@ -151,12 +151,11 @@ namespace SolsaVel.Tools.LCWizard.Communication
                     throw new NotImplementedException();
                 }
             }
-            // On channel 1 or 2 parameter settings the result of this block write is dropped and
-            // only the decimal point write result is returned, so a failed block write does not
-            // show.
+            // On channel 1 or 2 parameter settings the decimal point is written only after a
+            // successful block write; a failed block write returns its own result.
             MyResult result = ((As02lcCommunication)MyModuleCommunication).SetModuleParameterSettingCommand(currentDataSource, dataList);
             dataList.Clear();
-            if (currentDataSource == DataSource.ParameterSettingChannel1 || currentDataSource == DataSource.ParameterSettingChannel2)
+            if (result.Result && (currentDataSource == DataSource.ParameterSettingChannel1 || currentDataSource == DataSource.ParameterSettingChannel2))
             {
                 dataList.Add(num2);
                 MyResult myResult = ((As02lcCommunication)MyModuleCommunication).SetModuleSettingCommandDecimalPoint(currentDataSource, dataList);
@@ -201,10 +200,9 @@ namespace SolsaVel.Tools.LCWizard.Communication
                     IDdfParameterValue ddfParameterValue = this.DdfParameterValueList.FirstOrDefault<IDdfParameterValue>((Func<IDdfParameterValue, bool>)(x => (int)x.Param_N == (int)itemParamNo));
                     if (ddfParameterValue.Type == "s16")
                     {
-                        // TryParse of a ushort's text fails for values above 32767, so those s16
-                        // values are left unchanged instead of being read as negative.
-                        if (short.TryParse(temp.Dequeue().ToString(), out short result))
-                            ddfParameterValue.SetValue(result.ToString("X"));
+                        // The word is reinterpreted as signed, so values above 32767 read as negative.
+                        short result = unchecked((short)temp.Dequeue());
+                        ddfParameterValue.SetValue(result.ToString("X"));
                     }
                     else if (ddfParameterValue.Type == "u16")
                     {
