@@ -21,10 +21,10 @@ namespace SolsaVel.Tools.LCWizard.Communication
         private static readonly int THREAD_SLEEP = 100;
         private DataCommunication _dataCommunication;
         /// <summary>
-        /// Volatile because the polling task reads it while Start and Stop replace or cancel it
-        /// from the caller's thread.
+        /// Volatile because Start and Stop replace or cancel it from the caller's thread.
         /// </summary>
         private volatile CancellationTokenSource _cancelGetModuleOutput;
+        private Task _getModuleOutputTask;
         /// <summary>
         /// Decimal places per channel, index 0 for channel 1. Filled once per polling run and
         /// cleared when the run ends.
@@ -94,10 +94,17 @@ namespace SolsaVel.Tools.LCWizard.Communication
                 }
             }
 
-            this._cancelGetModuleOutput = new CancellationTokenSource();
+            CancellationTokenSource cancelSource = new CancellationTokenSource();
+            this._cancelGetModuleOutput = cancelSource;
+            Task previousTask = this._getModuleOutputTask;
 
-            Task.Run(() =>
+            this._getModuleOutputTask = Task.Run(() =>
             {
+                if (previousTask != null)
+                {
+                    previousTask.ContinueWith(t => { }).Wait();
+                }
+
                 this.ConnectExceptionErrorMessage = string.Empty;
                 this.OnPropertyChanged("ConnectExceptionErrorMessage");
 
@@ -121,7 +128,7 @@ namespace SolsaVel.Tools.LCWizard.Communication
                     }
                 }
 
-                while (!this._cancelGetModuleOutput.Token.IsCancellationRequested)
+                while (!cancelSource.Token.IsCancellationRequested)
                 {
                     if (MainForm.ModuleId == SupportModule.AS02LC_A)
                     {
@@ -133,7 +140,7 @@ namespace SolsaVel.Tools.LCWizard.Communication
 
                             // Cancelling marks the run as finished, so the cleanup after the loop
                             // runs and a later Start creates a fresh source.
-                            this._cancelGetModuleOutput.Cancel();
+                            cancelSource.Cancel();
                             break;
                         }
 
