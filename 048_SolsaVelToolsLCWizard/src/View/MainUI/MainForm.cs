@@ -98,6 +98,11 @@ namespace SolsaVel.Tools.LCWizard.View.MainUI
 		private ParameterDataCreator _parameterDataCreator;
 
 		/// <summary>
+		/// 此表單建立的 MyDataCommunication
+		/// </summary>
+		private DataCommunication _ownDataCommunication;
+
+		/// <summary>
 		/// 取得模組名稱
 		/// </summary>
 		public string ModuleName { get; set; } = string.Empty;
@@ -377,6 +382,7 @@ namespace SolsaVel.Tools.LCWizard.View.MainUI
 
 				MyDataCommunication = new As02lcDataCommunication(
 				   DdfParameterValueList, _moduleCommunication as As02lcCommunication, _nodeOperator);
+				_ownDataCommunication = MyDataCommunication;
 
 				// Status polling runs on a second data communication built on the keeping
 				// connection, so polling and parameter transfers use separate channels.
@@ -605,9 +611,9 @@ namespace SolsaVel.Tools.LCWizard.View.MainUI
 
 
 
-			// The static communication is closed and cleared so that a later MainForm does not
-			// close it a second time.
-			if (MyDataCommunication != null)
+			// The static communication is closed and cleared, only while this form still owns it,
+			// so that a later MainForm does not close it a second time.
+			if (MyDataCommunication != null && ReferenceEquals(MyDataCommunication, _ownDataCommunication))
 			{
 				MyDataCommunication.CloseCommunication();
 				MyDataCommunication = null;
@@ -764,7 +770,7 @@ namespace SolsaVel.Tools.LCWizard.View.MainUI
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
+		private async void MainForm_FormClosing(object sender, FormClosingEventArgs e)
 		{
 			// A null value counts as calibration not enabled, and nothing is checked.
 			if (IsEnableCabrationEnabled != null && (bool)IsEnableCabrationEnabled)
@@ -798,9 +804,13 @@ namespace SolsaVel.Tools.LCWizard.View.MainUI
 									MessageBoxButtons.YesNo,
 									MessageBoxIcon.Information) == DialogResult.Yes)
 							{
-								tool.SetUserCommandAsync(
+								e.Cancel = true;
+								IsEnableCabrationEnabled = false;
+								await tool.SetUserCommandAsync(
 									As02LcCalibrationCR201Command.CloseAdjustCalibrationFunction,
 									DataSource.ParameterSettingChannel1);
+								Close();
+								return;
 							}
 						}
 					}
