@@ -129,8 +129,8 @@ namespace SolsaVel.Tools.LCWizard.View.MainUI.Monitoring
             Resources.actions_checkcircled : Resources.appointmentnightclock;
 
         /// <summary>
-        /// Both maps must be filled first, because this touches every signal label and channel keys
-        /// 0 and 1.
+        /// Both maps must be created first, because this touches every signal label and channel keys
+        /// 0 and 1 where they are present.
         /// </summary>
         private void ResetUi()
         {
@@ -141,7 +141,10 @@ namespace SolsaVel.Tools.LCWizard.View.MainUI.Monitoring
 
             for (var i = 0x00; i < 0x02; ++i)
             {
-                _channelMonitorMap[i].RefreshUi(null);
+                if (_channelMonitorMap.ContainsKey(i))
+                {
+                    _channelMonitorMap[i].RefreshUi(null);
+                }
             }
         }
 
