@@ -21,9 +21,11 @@ namespace SolsaVel.ViewModel.DdfGeneralPageParameterSetting
             _parameter = ddfParameterValue.Parameter;
             ControlType = ControlType.TextBox;
             FieldType = FieldType.ParameterSetting_TextBox;
-            // The mask allows only an optional sign and up to ten digits, so decimal points and
-            // exponents cannot be typed here.
-            EditMask = @"[+-]?[0-9]{1,10}";
+            // The mask allows an optional sign, digits and a fraction after the current culture's
+            // decimal separator.
+            string sep = System.Text.RegularExpressions.Regex.Escape(
+                System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+            EditMask = @"[+-]?[0-9]+(" + sep + @"[0-9]+)?";
         }
 
         #region Static Member
