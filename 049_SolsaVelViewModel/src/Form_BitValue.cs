@@ -141,6 +141,19 @@ namespace SolsaVel.ViewModel
             if (DialogResult != DialogResult.OK)
                 return;
 
+            if (!(comboBoxEditDeviceName.EditValue is DataType))
+            {
+                e.Cancel = true;
+                comboBoxEditDeviceName.Focus();
+                return;
+            }
+            if (comboBoxEditState.SelectedItem == null)
+            {
+                e.Cancel = true;
+                comboBoxEditState.Focus();
+                return;
+            }
+
             var dataType = (DataType)comboBoxEditDeviceName.EditValue;
             var registerType = DdfMappingTable.GetRegisterType(_deviceType, RegisterClass.Register, dataType);
             // A device number that is empty or above uint.MaxValue fails TryParse. A number and
@@ -169,11 +182,10 @@ namespace SolsaVel.ViewModel
             // stored address. X4 pads to at least four digits, for example 300 becomes "012C".
             _bitValueDdfParam.SetValue(totalAddress.ToString("X4"));
 
-            // The state is stored as the selected entry's Index when an entry with that Index
-            // exists, and as its list position otherwise. For example, Index "10" is written as
+            // The state is stored as the selected entry's Index when that entry has one, and as
+            // its list position otherwise. For example, Index "10" is written as
             // "000A".
-            var selectIndex = _stateParam.ComboParList.Select(x => x.Name).ToList().IndexOf(comboBoxEditState.SelectedItem.ToString());
-            var parameter = _stateParam.ComboParList.FirstOrDefault(x => x.Index == selectIndex.ToString());
+            var parameter = _stateParam.ComboParList.FirstOrDefault(x => x.Name == comboBoxEditState.SelectedItem.ToString());
 
             if (parameter == null || string.IsNullOrWhiteSpace(parameter.Index))
             {
