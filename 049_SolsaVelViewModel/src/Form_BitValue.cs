@@ -201,6 +201,12 @@ namespace SolsaVel.ViewModel
 
         private void ComboBoxEditDeviceName_EditValueChanged(object sender, EventArgs e)
         {
+            if (comboBoxEditDeviceName.EditValue == null)
+            {
+                textEditDeviceNumber.ToolTip = string.Empty;
+                return;
+            }
+
             var dataType = (DataType)comboBoxEditDeviceName.EditValue;
             var registerType = DdfMappingTable.GetRegisterType(_deviceType, RegisterClass.Register, dataType);
             var registerInfo = DdfMappingTable.DevicesRegisterInfo[_deviceType].RegistersInfo[registerType];

@@ -93,7 +93,7 @@ namespace SolsaVel.ViewModel
                 _ddfAddressParam.Value.ConvertHexStringToUInt32());
             // The fields are filled in only when the stored address maps to a register type;
             // otherwise they stay empty and the user has to enter them.
-            if (registerType.GetRegisterType(true).Contains("Register"))
+            if (registerType != null && registerType.GetRegisterType(true).Contains("Register"))
             {
                 textEditDeviceNumber.Text = registerType.Value.Integer.ToString();
                 var dataType = registerType.RegisterInfo.DataType;
@@ -133,13 +133,20 @@ namespace SolsaVel.ViewModel
                 return;
             }
 
+            if (comboBoxEditDeviceName.EditValue == null)
+            {
+                e.Cancel = true;
+                comboBoxEditDeviceName.Focus();
+                return;
+            }
+
             var dataType = (DataType)comboBoxEditDeviceName.EditValue;
-            var address = Convert.ToUInt32(textEditDeviceNumber.Text);
             var registerType = DdfMappingTable.GetRegisterType(_deviceType, RegisterClass.Register, dataType);
             // The typed device number is relative to the chosen data type; this turns it into the
             // flat address stored in the parameter and fails when it lies outside every area of
             // that type.
-            if (!DdfMappingTable.GetTotalAddress(_deviceType, registerType, address, 0,
+            if (!uint.TryParse(textEditDeviceNumber.Text, out var address) ||
+                !DdfMappingTable.GetTotalAddress(_deviceType, registerType, address, 0,
                     out var totalAddress))
             {
                 // Cancelling the close keeps the dialog open so the user can correct the value
@@ -170,14 +177,14 @@ namespace SolsaVel.ViewModel
                 return;
             }
 
-            var length = Convert.ToInt32(textEditLength.Text);
+            var lengthParsed = int.TryParse(textEditLength.Text, out var length);
             var lengthMin = _lengthParam.Min.ConvertHexStringToInt32();
             var lengthMax = _lengthParam.Max.ConvertHexStringToInt32();
 
             // A zero length skips the end-of-block check, because totalAddress + 0 - 1 would point
-            // before the start; zero is then judged only against the parameter's min and max
-            // below.
-            if (length != 0)
+            // before the start; zero, like a length that is empty or no number, is then judged
+            // only against the parameter's min and max below.
+            if (lengthParsed && length != 0)
             {
                 var maxAddressValue = register.RegisterInfo.Intervals.Max(x => x.Max.Integer);
                 var lengthRegister =
@@ -203,7 +210,7 @@ namespace SolsaVel.ViewModel
                 }
             }
 
-            if (length < lengthMin || length > lengthMax)
+            if (!lengthParsed || length < lengthMin || length > lengthMax)
             {
                 e.Cancel = true;
 
@@ -229,6 +236,12 @@ namespace SolsaVel.ViewModel
         /// </summary>
         private void ComboBoxEditDeviceName_EditValueChanged(object sender, EventArgs e)
         {
+            if (comboBoxEditDeviceName.EditValue == null)
+            {
+                textEditDeviceNumber.ToolTip = string.Empty;
+                return;
+            }
+
             textEditDeviceNumber.ToolTip = GetAddressRange();
         }
 
