@@ -60,8 +60,10 @@ namespace SolsaVel.ViewModel
                 try
                 {
                     // The stored value is first matched against option names; when none matches it
-                    // is read as a hex position, e.g. "2" picks the third name.
-                    IComboPar comboPar = _parameter.ComboParList.FirstOrDefault(x => x.Name == DdfParameterValue.Value);
+                    // is read as a hex code matched against option indexes, and failing that as a
+                    // hex position, e.g. "2" picks the third name.
+                    IComboPar comboPar = _parameter.ComboParList.FirstOrDefault(x => x.Name == DdfParameterValue.Value)
+                        ?? _parameter.ComboParList.FirstOrDefault(x => x.Index == DdfParameterValue.Value.ConvertHexStringToInt32().ToString());
                     return comboPar == null
                         ? DisplayValues[DdfParameterValue.Value.ConvertHexStringToInt32()]
                         : DisplayValues[_parameter.ComboParList.IndexOf(comboPar)];
