@@ -290,9 +290,9 @@ namespace SolsaVel.ViewModel
                 {
                     MyRestrictMessageBox.ShowDialog(Message.ComStationChangedWarning, Language.Common.Warning, MessageBoxButtons.OK,
                         MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-                    // Unlike the setter, which warns after storing, a changed COM station number
-                    // here causes validation to fail.
-                    return false;
+                    // As in the setter, a changed COM station number only raises a warning and
+                    // does not cause validation to fail.
+                    return true;
                 }
             }
             return true;
