@@ -45,9 +45,11 @@ namespace SolsaVel.ViewModel
             _parameter = ddfParameterValue.Parameter;
             ControlType = ControlType.TextEdit;
             FieldType = FieldType.TextEdit_6;
-            // The last group limits the fraction to decimalPlace digits. With 0 places the {1,0}
-            // quantifier is not a valid range.
-            EditMask = string.Format(@"[+-]?(([0-9]{{1,10}}\.?)|([0-9]{{0,10}}\.[0-9]{{1,{0}}}))", decimalPlace);
+            // The last group limits the fraction to decimalPlace digits. With 0 places only an
+            // integer is accepted.
+            EditMask = decimalPlace == 0
+                ? @"[+-]?[0-9]{1,10}"
+                : string.Format(@"[+-]?(([0-9]{{1,10}}\.?)|([0-9]{{0,10}}\.[0-9]{{1,{0}}}))", decimalPlace);
         }
 
         /// <summary>
@@ -65,7 +67,9 @@ namespace SolsaVel.ViewModel
             _parameter = ddfParameterValue.Parameter;
             ControlType = ControlType.TextEdit;
             FieldType = FieldType.TextEdit_6;
-            EditMask = string.Format(@"[+-]?(([0-9]{{1,10}}[\.]?)|([0-9]{{0,10}}[\.][0-9]{{1,{0}}}))", decimalPoint);
+            EditMask = decimalPoint == 0
+                ? @"[+-]?[0-9]{1,10}"
+                : string.Format(@"[+-]?(([0-9]{{1,10}}[\.]?)|([0-9]{{0,10}}[\.][0-9]{{1,{0}}}))", decimalPoint);
         }
 
         #endregion Constructor
