@@ -167,11 +167,12 @@ namespace PelreLin.Component.Common.UI.ControlEx
                 int maxWidth = 0;
                 foreach (var item in repositoryItemComboBox.Items)
                 {
-                    if (item is DevExpress.XtraEditors.Controls.ImageListBoxItem textItem)
+                    if (item != null)
                     {
-                        // Only ImageListBoxItem entries are measured; other item types add nothing
-                        // to the width.
-                        SizeF textSize = repositoryItemComboBox.AppearanceDropDown.CalcTextSize(g, repositoryItemComboBox.AppearanceDropDown.GetStringFormat(), textItem.Value.ToString(), 0);
+                        // ImageListBoxItem entries are measured by their value; other items by
+                        // their display text.
+                        string itemText = item is DevExpress.XtraEditors.Controls.ImageListBoxItem textItem ? Convert.ToString(textItem.Value) : Convert.ToString(item);
+                        SizeF textSize = repositoryItemComboBox.AppearanceDropDown.CalcTextSize(g, repositoryItemComboBox.AppearanceDropDown.GetStringFormat(), itemText ?? string.Empty, 0);
                         int textWidth = (int)textSize.Width;
                         maxWidth = Math.Max(maxWidth, textWidth);
                     }
