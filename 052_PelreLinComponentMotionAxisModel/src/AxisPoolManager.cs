@@ -460,15 +460,19 @@ namespace PelreLin.Component.Motion.Axis.Model
             {
                 throw new Exception(ResourceGeneral.NotSupportPasteObject);
             }
+            // The limit is checked for the whole paste before any axis is added.
+            int pasteCount = 0;
+            foreach (var countNode in reader.GetPoolNode())
+                pasteCount++;
+            if ((Properties as AxisProperties).IsCheckMaxSupportAxisNumberWhenAdding && _Axes.Count + pasteCount > Properties.SupportMaxGroupNumber)
+                throw new Exception(ResourceAxis.AxisNumberExceedsLimit + Properties.SupportMaxGroupNumber.ToString());
             foreach (var node in reader.GetPoolNode())
             {
-                // The limit is checked before each axis is added, so a paste that crosses the
-                // limit throws midway and keeps the axes already added without sending a change
-                // notice.
+                // The limit is also checked before each axis is added.
                 if ((Properties as AxisProperties).IsCheckMaxSupportAxisNumberWhenAdding)
                 {
-                    // With a limit of 8 and 7 axes, the first pasted axis brings the count to 8
-                    // and the second one throws.
+                    // With a limit of 8 and 7 axes, a paste of more than one axis is refused
+                    // before any axis is added.
                     if (_Axes.Count + 1 > Properties.SupportMaxGroupNumber)
                     {
                         throw new Exception(ResourceAxis.AxisNumberExceedsLimit + Properties.SupportMaxGroupNumber.ToString());
