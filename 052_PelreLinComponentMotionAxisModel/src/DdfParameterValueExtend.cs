@@ -86,7 +86,7 @@ namespace PelreLin.Component.Motion.Axis.Model
             {
                 return UInt32.MaxValue.ToString("X");
             }
-            else if (paramType == "f32")
+            else if (paramType == "fl32")
             {
                 return Single.MaxValue.ToIEEE754HexString();
             }
@@ -111,7 +111,7 @@ namespace PelreLin.Component.Motion.Axis.Model
                 return hexStr.ConvertHexStringToUInt16();
 
             if (type == "s16")
-                return hexStr.ConvertHexStringToUInt16();
+                return unchecked((short)hexStr.ConvertHexStringToUInt16());
 
             if (type == "s32")
                 return hexStr.ConvertHexStringToInt32();
@@ -297,6 +297,18 @@ namespace PelreLin.Component.Motion.Axis.Model
                 {
                     return Convert.ToUInt32(inputValue).ToString("X");
                 }
+                else if (ddfType == "s16")
+                {
+                    return Convert.ToInt16(inputValue).ToString("X");
+                }
+                else if (ddfType == "s32")
+                {
+                    return Convert.ToInt32(inputValue).ToString("X");
+                }
+                else if (ddfType == "fl32")
+                {
+                    return Convert.ToSingle(inputValue).ToIEEE754HexString();
+                }
                 else if (ddfType == "fl64")
                 {
                     return Convert.ToDouble(inputValue).ToIEEE754HexString();
@@ -387,7 +399,7 @@ namespace PelreLin.Component.Motion.Axis.Model
             {
                 return 4;
             }
-            else if (param.Type == "f32")
+            else if (param.Type == "fl32")
             {
                 return 4;
             }
@@ -413,7 +425,7 @@ namespace PelreLin.Component.Motion.Axis.Model
         }
 
         /// <summary>
-        /// The attribute text is stored exactly as read, including any "0x" prefix. A missing
+        /// The attribute text is stored as read, without any "0x" prefix. A missing
         /// attribute keeps the current value.
         /// </summary>
         public static void FromXmlElement(this IDdfParameterValue param, XmlElement element)
@@ -421,6 +433,8 @@ namespace PelreLin.Component.Motion.Axis.Model
             if (element.HasAttribute("Value"))
             {
                 string value = element.GetAttribute("Value");
+                if (value.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
+                    value = value.Substring(2);
                 param.SetValue(value);
             }
         }
