@@ -2,6 +2,7 @@ using PelreLin.Component.Common.Utils.Interface;
 using SolsaVel.Common.Utility;
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Xml;
 
 namespace PelreLin.Component.Motion.Axis.Model.ViewItemBase
@@ -36,7 +37,7 @@ namespace PelreLin.Component.Motion.Axis.Model.ViewItemBase
         }
 
         /// <summary>
-        /// The element name must equal the concrete type name. The attribute is read as decimal
+        /// The element name must equal the concrete type name. The attribute is read as hexadecimal
         /// text, and a failed parse gives 0. No change notification is raised.
         /// </summary>
         public void FromXmlElement(XmlElement element)
@@ -47,7 +48,7 @@ namespace PelreLin.Component.Motion.Axis.Model.ViewItemBase
             }
             if (element.HasAttribute("Value"))
             {
-                byte.TryParse(element.GetAttribute("Value"), out byte resultData);
+                byte.TryParse(element.GetAttribute("Value"), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out byte resultData);
                 this._Value.Value = resultData;
             }
         }
