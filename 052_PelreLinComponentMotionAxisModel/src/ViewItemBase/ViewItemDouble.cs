@@ -2,6 +2,7 @@ using PelreLin.Component.Common.Utils.Interface;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using System;
+using System.Globalization;
 using System.Xml;
 
 namespace PelreLin.Component.Motion.Axis.Model.ViewItemBase
@@ -35,8 +36,8 @@ namespace PelreLin.Component.Motion.Axis.Model.ViewItemBase
         }
 
         /// <summary>
-        /// The element name must equal the concrete type name. The attribute is read as decimal
-        /// text, and a failed parse gives 0. No change notification is raised.
+        /// The element name must equal the concrete type name. The attribute is read as IEEE 754 hex
+        /// text, or as decimal text, and a failed parse gives 0. No change notification is raised.
         /// </summary>
         public void FromXmlElement(XmlElement element)
         {
@@ -46,9 +47,23 @@ namespace PelreLin.Component.Motion.Axis.Model.ViewItemBase
             }
             if (element.HasAttribute("Value"))
             {
-                Double.TryParse(element.GetAttribute("Value"), out Double resultData);
+                Double resultData = ParseStoredDouble(element.GetAttribute("Value"));
                 this._Value.Value = resultData;
             }
+        }
+        private static Double ParseStoredDouble(string text)
+        {
+            string hex = text.Trim();
+            if (hex.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
+            {
+                hex = hex.Substring(2);
+            }
+            if (ulong.TryParse(hex, NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out ulong bits))
+            {
+                return BitConverter.Int64BitsToDouble(unchecked((long)bits));
+            }
+            Double.TryParse(text, out Double resultData);
+            return resultData;
         }
         public XmlElement ToXmlElement(XmlDocument document)
         {
