@@ -51,11 +51,11 @@ namespace PelreLin.Component.Motion.Axis.Model.ViewItemsExt
             }
         }
         /// <summary>
-        /// Raises the change under the name "_Value", not "Value".
+        /// Raises the change under the name "Value".
         /// </summary>
         public void Unit_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            OnPropertyChanged(nameof(this._Value));
+            OnPropertyChanged(nameof(this.Value));
         }
     }
 }
