@@ -137,7 +137,7 @@ namespace PelreLin.Component.Motion.Axis.UI.View
             // When the selection holds exactly one image, it is collapsed to an empty range just
             // before that image, so images can't be selected.
             if (images.Count != 1) return;
-            editor.Document.Selection = editor.Document.CreateRange(images[0].Range.Start.ToInt() - 1, 0);
+            editor.Document.Selection = editor.Document.CreateRange(Math.Max(images[0].Range.Start.ToInt() - 1, 0), 0);
         }
 
         protected override void Dispose(bool disposing)
