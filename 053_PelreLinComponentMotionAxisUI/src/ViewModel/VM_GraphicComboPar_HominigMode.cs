@@ -74,10 +74,8 @@ namespace PelreLin.Component.Motion.Axis.UI.ViewModel
                 VM_GraphicComboParItem item = this.ComboParList.FirstOrDefault(x => x.Index == modeID.ToString());
                 if (item == null)
                 {
-                    // For a mode with no entry, the mode number is used as a list position. For
-                    // example, mode 16 shows the 17th entry, mode 18's name. A value of 31 or more
-                    // throws here.
-                    return this.ComboParList.Select(x => x.Name).ToList()[modeID];
+                    // For a mode with no entry, the mode number itself is shown.
+                    return modeID.ToString();
                 }
                 else
                 {
@@ -100,9 +98,8 @@ namespace PelreLin.Component.Motion.Axis.UI.ViewModel
 
         public override int SelectedIndex
         {
-            // This returns the raw mode number, not a position in DisplayValues. The two differ
-            // from mode 18 on, where mode 18 sits at position 15.
-            get { return this.Para_Item.Value.ConvertHexStringToInt32(); }
+            // This returns the position of the current mode in DisplayValues, or -1 if it has no entry.
+            get { return this.ComboParList.FindIndex(x => x.Index == this.Para_Item.Value.ConvertHexStringToInt32().ToString()); }
         }
 
         public override IEnumerable<string> DisplayValues
