@@ -293,7 +293,7 @@ namespace PelreLin.Component.Motion.Axis.UI.ViewModel
                 repositoryComboBox.Items.EndUpdate();
             }
 
-            if (!comb.IsPopupOpen)
+            if (!comb.IsPopupOpen && result != null)
             {
                 // The popup is kept closed only when the single suggestion matches the typed text
                 // exactly. This line needs result to be non-null.
