@@ -145,10 +145,12 @@ namespace PelreLin.Component.Motion.Axis.UI.ViewModel
                             continue;
                         }
                         // This call matches the IBitPar overload. The trailing id argument is the
-                        // parent's number, cast from uint to int. A null value here still reaches
-                        // AddViewModel.
+                        // parent's number, cast from uint to int. A null value here adds no row.
                         viewModel = GetViewModel(field, parameterBitPar, _ddfParameterValues.FirstOrDefault(x => x.Param_N == parameter.Id), (int)parameter.Id);
-                        AddViewModel(viewModel);
+                        if (viewModel != null)
+                        {
+                            AddViewModel(viewModel);
+                        }
                     }
                 }
                 catch (OverflowException) { }
