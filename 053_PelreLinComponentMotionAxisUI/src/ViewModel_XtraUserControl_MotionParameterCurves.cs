@@ -267,7 +267,7 @@ namespace PelreLin.Component.Motion.Axis.UI
             // The value is constrained to int range before the conversion below, so that
             // Convert.ToInt32 does not overflow on large ratios.
             yPos = ComputationMethod.DoubleFitInIntRange(yPos);
-            return (yPos <= yMax) ? Convert.ToInt32(yPos) : Convert.ToInt32(yMax);
+            return (yPos <= yPixMax) ? Convert.ToInt32(yPos) : yPixMax;
         }
     }
 }
