@@ -81,7 +81,7 @@ namespace PelreLin.Component.Motion.ECam.Model.CurveAlgorithm
             double display_x_y;
 
             // Below the split the accelerating parabola is used, above it the decelerating one.
-            if (inp_variable < _check_value)
+            if (inp_variable < _check_value || _const2 == 0)
             {
                 temp_x = inp_variable / _const1;
                 display_x_y = _c2 * temp_x * temp_x;
@@ -104,7 +104,7 @@ namespace PelreLin.Component.Motion.ECam.Model.CurveAlgorithm
             double temp_x;
             double input_variable = x - _startPt.X;
 
-            if (input_variable < _check_value)
+            if (input_variable < _check_value || _const2 == 0)
             {
                 temp_x = input_variable / _const1;
                 // Velocity is independent of the stretch, since x and y are scaled by the same
@@ -124,7 +124,7 @@ namespace PelreLin.Component.Motion.ECam.Model.CurveAlgorithm
 
             // Acceleration is constant on each half, positive before the split and negative after
             // it for a positive delta_y.
-            if (input_variable < _check_value)
+            if (input_variable < _check_value || _const2 == 0)
                 return 2 * this._c2 / _const1;
             else
                 return 2 * _c5 / _const2;

@@ -74,8 +74,8 @@ namespace PelreLin.Component.Motion.ECam.Model.CurveAlgorithm
             // unstretched polynomial.
             _check_value = _symmetry * _delta_x;
 
-            // Stretch factors of the two halves; symmetry 0 or 1 makes one of them zero and its
-            // branch divides by zero.
+            // Stretch factors of the two halves; symmetry 0 or 1 makes one of them zero, and its
+            // branch is then not taken within the span.
             _const1 = 2 * _symmetry;
             _const2 = 2 * (1 - _symmetry);
         }
@@ -89,7 +89,7 @@ namespace PelreLin.Component.Motion.ECam.Model.CurveAlgorithm
 
             // The first half maps u in [0, check_value) onto the polynomial's own first half [0,
             // 0.5*delta_x).
-            if (inp_variable < _check_value)
+            if (inp_variable < _check_value || _const2 == 0)
             {
                 temp_x = inp_variable / _const1;
                 display_x_y = _c2 * Math.Pow(temp_x, 2) + _c3 * Math.Pow(temp_x, 3);
@@ -112,7 +112,7 @@ namespace PelreLin.Component.Motion.ECam.Model.CurveAlgorithm
             double temp_x;
             double input_variable = x - _startPt.X;
 
-            if (input_variable < _check_value)
+            if (input_variable < _check_value || _const2 == 0)
             {
                 temp_x = input_variable / _const1;
             }
@@ -130,7 +130,7 @@ namespace PelreLin.Component.Motion.ECam.Model.CurveAlgorithm
             double temp_x;
             double input_variable = x - _startPt.X;
 
-            if (input_variable < _check_value)
+            if (input_variable < _check_value || _const2 == 0)
             {
                 temp_x = input_variable / _const1;
                 return (6 * _c3 * temp_x + 2 * _c2) / _const1;
@@ -148,7 +148,7 @@ namespace PelreLin.Component.Motion.ECam.Model.CurveAlgorithm
             double temp_x;
             double jerk;
 
-            if (inp_variable < _check_value)
+            if (inp_variable < _check_value || _const2 == 0)
             {
                 temp_x = inp_variable / _const1;
                 // The cubic has a constant third derivative, so temp_x does not affect jerk.

@@ -93,7 +93,7 @@ namespace PelreLin.Component.Motion.ECam.Model.CurveAlgorithm
             double display_x_y;
 
             // First half: the curve's own first half, stretched by const1.
-            if (inp_variable < _check_value)
+            if (inp_variable < _check_value || _const2 == 0)
             {
                 temp_x = inp_variable / _const1;
                 display_x_y = _c3 * Math.Pow(temp_x,3) + _c4 * Math.Pow(temp_x, 4) + _c5 * Math.Pow(temp_x, 5);
@@ -116,7 +116,7 @@ namespace PelreLin.Component.Motion.ECam.Model.CurveAlgorithm
             double temp_x;
             double input_variable = x - _startPt.X;
 
-            if (input_variable < _check_value)
+            if (input_variable < _check_value || _const2 == 0)
             {
                 temp_x = input_variable / _const1;
             }
@@ -134,7 +134,7 @@ namespace PelreLin.Component.Motion.ECam.Model.CurveAlgorithm
             double temp_x;
             double input_variable = x - _startPt.X;
 
-            if (input_variable < _check_value)
+            if (input_variable < _check_value || _const2 == 0)
             {
                 temp_x = input_variable / _const1;
                 return (20 * _c5 * Math.Pow(temp_x, 3) + 12 * _c4 * Math.Pow(temp_x, 2) + 6 * _c3 * temp_x) / _const1;
@@ -151,7 +151,7 @@ namespace PelreLin.Component.Motion.ECam.Model.CurveAlgorithm
             double inp_variable = x - _startPt.X;     
             double temp_x;
 
-            if (inp_variable < _check_value)
+            if (inp_variable < _check_value || _const2 == 0)
             {
                 temp_x = inp_variable / _const1;              
                 // Jerk is divided by the square of the stretch factor because two extra

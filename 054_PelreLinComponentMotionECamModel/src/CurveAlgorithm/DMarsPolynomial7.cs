@@ -108,7 +108,7 @@ namespace PelreLin.Component.Motion.ECam.Model.CurveAlgorithm
             // The split is taken from symmetry in the same way as the other symmetry curves, and
             // is set after the coefficients because it does not depend on them.
             _check_value = _symmetry * _delta_x;
-            // Symmetry 0 or 1 makes one stretch factor zero and its branch divides by zero.
+            // Symmetry 0 or 1 makes one stretch factor zero; its branch is then not taken within the span.
             _const1 = 2 * _symmetry;
             _const2 = 2 * (1 - _symmetry);
         }
@@ -120,7 +120,7 @@ namespace PelreLin.Component.Motion.ECam.Model.CurveAlgorithm
             double temp_x;
             double display_x_y;
 
-            if (inp_variable < _check_value)
+            if (inp_variable < _check_value || _const2 == 0)
             {
                 temp_x = inp_variable / _const1;
                 // Only c4..c7 are summed; this matches the full polynomial only because c0..c3 are
@@ -145,7 +145,7 @@ namespace PelreLin.Component.Motion.ECam.Model.CurveAlgorithm
             double temp_x;
             double input_variable = x - _startPt.X;
 
-            if (input_variable < _check_value)
+            if (input_variable < _check_value || _const2 == 0)
             {
                 temp_x = input_variable / _const1;
             }
@@ -163,7 +163,7 @@ namespace PelreLin.Component.Motion.ECam.Model.CurveAlgorithm
             double temp_x;
             double input_variable = x - _startPt.X;
 
-            if (input_variable < _check_value)
+            if (input_variable < _check_value || _const2 == 0)
             {
                 temp_x = input_variable / _const1;
                 // Acceleration is divided once by the stretch factor of the half it falls in.
@@ -181,7 +181,7 @@ namespace PelreLin.Component.Motion.ECam.Model.CurveAlgorithm
             double inp_variable = x - _startPt.X;
             double temp_x;
 
-            if (inp_variable < _check_value)
+            if (inp_variable < _check_value || _const2 == 0)
             {
                 temp_x = inp_variable / _const1;
                 // Jerk is divided by the square of the stretch factor, one for each extra

@@ -60,7 +60,7 @@ namespace PelreLin.Component.Motion.ECam.Model.CurveAlgorithm
 
             _symmetry = symmetry;
             // A symmetry of 0.5 makes _const1 and _const2 both 1, giving a plain half cosine; 0 or
-            // 1 makes one of them 0, and the divisions below give infinite or NaN values.
+            // 1 makes one of them 0, and its branch below is then not taken within the span.
             _const1 = 2 * _symmetry;
             _const2 = 2 * (1 - _symmetry);
             // _const3, _const4 and _const5 scale the slope, acceleration and jerk by powers of
@@ -80,7 +80,7 @@ namespace PelreLin.Component.Motion.ECam.Model.CurveAlgorithm
             double y;
             var s = (x - _startPt.X) / _delta_x;
             // Before the symmetry point, u goes from 0 to 0.5 over s in [0, symmetry).
-            if (s < _symmetry)
+            if (s < _symmetry || _const2 == 0)
             {
                 var u = s / _const1;
                 // At s = symmetry this part reaches Δy * symmetry, the same value the second part
@@ -106,7 +106,7 @@ namespace PelreLin.Component.Motion.ECam.Model.CurveAlgorithm
         {
             double u;
             var s = (x - _startPt.X) / _delta_x;
-            if (s < _symmetry)
+            if (s < _symmetry || _const2 == 0)
             {
                 u = s / _const1;
             }
@@ -127,7 +127,7 @@ namespace PelreLin.Component.Motion.ECam.Model.CurveAlgorithm
         public double GetddY(double x)
         {
             var s = (x - _startPt.X) / _delta_x;
-            if (s < _symmetry)
+            if (s < _symmetry || _const2 == 0)
             {
                 var u = s / _const1;
                 // The acceleration is divided by the scale of its own part, so with any symmetry
@@ -149,7 +149,7 @@ namespace PelreLin.Component.Motion.ECam.Model.CurveAlgorithm
         public double GetJerk(double x)
         {
             var s = (x - _startPt.X) / _delta_x;
-            if (s < _symmetry)
+            if (s < _symmetry || _const2 == 0)
             {
                 var u = s / (_const1);
                 return _const5 * (-0.5 * Math.Sin(Math.PI * u) * Math.Pow(Math.PI, 3)) / Math.Pow(_const1, 2);
