@@ -44,8 +44,11 @@ namespace PelreLin.Component.Motion.ECam.Model
                     if (root.HasChildNodes == true)
                     {
                         //節點
-                        foreach (XmlElement child in root.ChildNodes)
+                        foreach (XmlNode node in root.ChildNodes)
                         {
+                            XmlElement child = node as XmlElement;
+                            if (child == null)
+                                continue;
                             //Properties 節點
                             if (child.Name.Equals("Properties"))
                             {

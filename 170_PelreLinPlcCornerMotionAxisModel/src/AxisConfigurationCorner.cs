@@ -35,10 +35,13 @@ namespace PelreLin.Plc.Corner.Motion.Axis.Model
                 // unchanged.
                 if (devInfoNode.Name == "DeviceInformation" && devInfoNode.HasChildNodes)
                 {
-                    // Elements other than "Properties" are ignored. A comment or text node among
-                    // the children fails the XmlElement cast and is rethrown as a parse error.
-                    foreach (XmlElement element in devInfoNode.ChildNodes)
+                    // Elements other than "Properties" are ignored, and so are comment or text
+                    // nodes among the children.
+                    foreach (XmlNode node in devInfoNode.ChildNodes)
                     {
+                        XmlElement element = node as XmlElement;
+                        if (element == null)
+                            continue;
                         switch (element.Name)
                         {
                             case "Properties":

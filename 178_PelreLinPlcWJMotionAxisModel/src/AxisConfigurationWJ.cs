@@ -31,8 +31,11 @@ namespace PelreLin.Plc.WJ.Motion.Axis.Model
                 // previous value.
                 if (node.Name == "DeviceInformation" && node.HasChildNodes)
                 {
-                    foreach (XmlElement item in node.ChildNodes)
+                    foreach (XmlNode child in node.ChildNodes)
                     {
+                        XmlElement item = child as XmlElement;
+                        if (item == null)
+                            continue;
                         if (item.Name == "Properties")
                         {
                             if (item.HasAttribute("IsEtherCatMachine"))
