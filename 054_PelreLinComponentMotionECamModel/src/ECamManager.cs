@@ -487,6 +487,8 @@ namespace PelreLin.Component.Motion.ECam.Model
 				throw new Exception(Common.MultiLangMsg.ResourceGeneral.NotSupportPasteObject);
 			}
 
+			try
+			{
 			foreach (object obj in xmlFormatReader.GetECamDataPoolNode())
 			{
 				//確認ECam數量
@@ -517,6 +519,8 @@ namespace PelreLin.Component.Motion.ECam.Model
 
 				//4.第二個如果都ok推到ecamManager內
 				this.AddECam(ecamData);
+				// Listed at once, so a cam left in the list by a later throw is in the notice too.
+				rtnECamList.Add(ecamData);
 
 				//5.deserialize from xml elements
 				(ecamData as ECamData).FromXmlElement(ecamXmlElement);
@@ -528,10 +532,10 @@ namespace PelreLin.Component.Motion.ECam.Model
 				// Zeroing first frees this cam's own pasted ID so it is not counted as used. First
 				// throws when no ID is free.
 				ecamData.Id.Value = this.GetECamUnUsedIDList().First();
-
-				//7.加入清單
-				rtnECamList.Add(ecamData);
 			}
+			}
+			finally
+			{
 
 			//Count大於0才通知manager內有更動
 			if (rtnECamList.Count > 0)
@@ -544,6 +548,7 @@ namespace PelreLin.Component.Motion.ECam.Model
 				{
 					((ICommponentDataChangedMethod)this.AppImpFuncObj).InformApplicationDataChanged(new ECamDataAdd(this, rtnECamList));
 				}
+			}
 			}
 			return rtnECamList;
 		}
