@@ -580,7 +580,7 @@ namespace PelreLin.Component.Motion.ECam.Model
                 mastetPos = _ECamData.MinMasterPosition;
             }
             //得到SlaveAxis
-            double slavePos = Node.ControlPoint.CurveAlgorithm.GetY(location.X);
+            double slavePos = Node.ControlPoint.CurveAlgorithm.GetY(mastetPos);
             nodeTappetData.MoveTo(mastetPos, slavePos);
 
             //不在編輯器裡去通知資料改變
