@@ -639,6 +639,8 @@ namespace PelreLin.Component.Motion.ECam.Model
             if (_ECamProps.ControlPointProperties.IsFixedMasterPosition)
             {
                 ReCalculateMasterPosition();
+                UpdateAlgorithmForControlPoints();
+                _ECamData.TappetGroupManager?.RelocatedAllTappetData();
             }
         }
 
@@ -722,9 +724,9 @@ namespace PelreLin.Component.Motion.ECam.Model
                 {
                     loc.X = position0.X + _MinIntervalIfMasterPosition;
                 }
-                else if (loc.X + _MinIntervalIfMasterPosition >= position1.X)
+                else if (loc.X + _MinIntervalIfMasterPosition * (makeALine ? 2 : 1) >= position1.X)
                 {
-                    loc.X = position1.X - _MinIntervalIfMasterPosition;
+                    loc.X = position1.X - _MinIntervalIfMasterPosition * (makeALine ? 2 : 1);
                 }
 
                 if (loc.Y > _ECamData.MaxSlavePosition)
@@ -760,7 +762,7 @@ namespace PelreLin.Component.Motion.ECam.Model
             if (makeALine)
             {
                 // A null result here would be passed to MakePolynomial5LineBetween2ControlPoints;
-                // the three-gap check above is what leaves room for this second insert.
+                // the three-gap check and the clamp above leave room for this second insert.
                 NodeControlPoint node3 = this.InsertNodeControlPointAfter(node2);
                 CurveController.MakePolynomial5LineBetween2ControlPoints(node2, node3);
             }
