@@ -74,8 +74,8 @@ namespace PelreLin.Component.Motion.ECam.Model.UndoRedoData
 
             //TappetGroups
             CamData.TappetGroupManager.NodeTappetDataGroupList.RaiseCollectionChangedEvents = false;
-            // Groups are appended without clearing first, so any groups already in the list stay
-            // in front of the restored ones.
+            // The list is cleared first, so only the restored groups remain.
+            CamData.TappetGroupManager.NodeTappetDataGroupList.Clear();
             CamData.TappetGroupManager.NodeTappetDataGroupList.AddRange(_TmpTappetGroupList);
             _TmpTappetGroupList.Clear();
             _TmpTappetGroupList.AddRange(mTappetGroupList);
