@@ -23,11 +23,11 @@ namespace PelreLin.Component.Motion.ECam.Model.UndoRedoData
 
         public void Dispose()
         {
-            // While the step is undone, Dispose also disposes the whole group, not only the
-            // removed point.
+            // While the step is undone, Dispose only drops the reference to the group and
+            // disposes the removed point.
             if (NeedKillNode && CurrentTappetGroupPtr != null)
             {
-                CurrentTappetGroupPtr.Dispose();
+                CurrentTappetGroupPtr = null;
             }
             if (NeedKillNode && CurrentTappetPointPtr != null)
             {
