@@ -21,10 +21,10 @@ namespace PelreLin.Component.Motion.ECam.Model.UndoRedoData
         }
         public void Dispose()
         {
-            // Once the point is removed, disposing this entry disposes the whole captured group as
-            // well as the point.
+            // Once the point is removed, disposing this entry drops the reference to the captured
+            // group and disposes the point.
             if (NeedKillNode && CurrentTappetGroupPtr != null)
-                CurrentTappetGroupPtr.Dispose();
+                CurrentTappetGroupPtr = null;
             if (NeedKillNode && CurrentTappetPointPtr != null)
                 CurrentTappetPointPtr.Dispose();
         }
