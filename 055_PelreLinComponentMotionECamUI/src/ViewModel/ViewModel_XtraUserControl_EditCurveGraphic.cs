@@ -540,6 +540,9 @@ namespace PelreLin.Component.Motion.ECam.UI.ViewModel
                         {
                             VM_ChartTappetGroup vm_tpGroup = new VM_ChartTappetGroup(_ChartEventHandle, this.ParentGid, group);
                             this._TappetGroup.Add(vm_tpGroup);
+
+                            //add Points
+                            this.EventHandle.AddTappetSeries?.Invoke(vm_tpGroup);
                         }
                         this._TappetGroup.RaiseCollectionChangedEvents = true;
                         this._TappetGroup.ResetBindings();
