@@ -113,9 +113,9 @@ namespace PelreLin.Component.Motion.ECam.UI.ViewModel
 
             var Point = this._Controller.InsertNodeTappetDataOnGroup(group);
             var handler = this.TappetTableHandler;
-            // The null-conditional covers only the handler. Invoke throws if RefreshFocus itself
-            // has no subscriber.
-            handler?.RefreshFocus.Invoke();
+            // The null-conditionals cover both the handler and RefreshFocus, so a missing
+            // subscriber is skipped.
+            handler?.RefreshFocus?.Invoke();
             return Point;
         }
 
@@ -127,7 +127,7 @@ namespace PelreLin.Component.Motion.ECam.UI.ViewModel
             }
 
             var point = this._Controller.InsertNodeTappetDataAfterEx(node);
-            this.TappetTableHandler?.RefreshFocus.Invoke();
+            this.TappetTableHandler?.RefreshFocus?.Invoke();
             return point;
         }
 
@@ -139,7 +139,7 @@ namespace PelreLin.Component.Motion.ECam.UI.ViewModel
             }
 
             this._Controller.RemoveNodeTappetData(node, true);
-            this.TappetTableHandler?.RefreshFocus.Invoke();   
+            this.TappetTableHandler?.RefreshFocus?.Invoke();   
         }
 
         internal void InsertTappetGroup(NodeTappetDataGroup group)
@@ -151,7 +151,7 @@ namespace PelreLin.Component.Motion.ECam.UI.ViewModel
 
            this._Controller.InsertTappetGroup(group);
 
-            this.TappetTableHandler?.RefreshFocus.Invoke();
+            this.TappetTableHandler?.RefreshFocus?.Invoke();
 
 
         }
@@ -169,7 +169,7 @@ namespace PelreLin.Component.Motion.ECam.UI.ViewModel
 
             this._Controller.RemoveTappetGroup(group);
 
-            this.TappetTableHandler?.RefreshFocus.Invoke();
+            this.TappetTableHandler?.RefreshFocus?.Invoke();
 
 
         }
