@@ -236,15 +236,15 @@ namespace PelreLin.Component.Motion.ECam.UI
             BarCheckItem_DisplayMaxMin.DataBindings.Add("BindableChecked", vModel.ViewController,
                 "IsShowMaxMinValue", true, DataSourceUpdateMode.OnPropertyChanged);
 
-            // Unlike the block above, this access is not guarded for null
-            // CamEditorSettingProperties. If those settings are absent, this line throws.
-            BarCheckItem_DisplayWarningArea.Visibility = vModel.CamEditorSettingProperties.IsSupportWarningArea
+            // Like the block above, this access is guarded for null
+            // CamEditorSettingProperties. If those settings are absent, the item is hidden.
+            BarCheckItem_DisplayWarningArea.Visibility = vModel.CamEditorSettingProperties?.IsSupportWarningArea == true
                 ? DevExpress.XtraBars.BarItemVisibility.Always
                 : DevExpress.XtraBars.BarItemVisibility.Never;
             BarCheckItem_DisplayWarningArea.DataBindings.Add("BindableChecked", vModel.ViewController,
                 "IsShowWarningArea", true, DataSourceUpdateMode.OnPropertyChanged);
 
-            BarCheckItem_DisplayLimitLine.Visibility = vModel.CamEditorSettingProperties.IsSupportWarningArea
+            BarCheckItem_DisplayLimitLine.Visibility = vModel.CamEditorSettingProperties?.IsSupportWarningArea == true
                 ? DevExpress.XtraBars.BarItemVisibility.Always
                 : DevExpress.XtraBars.BarItemVisibility.Never;
             BarCheckItem_DisplayLimitLine.DataBindings.Add("BindableChecked", vModel.ViewController,
