@@ -638,7 +638,7 @@ namespace PelreLin.Component.Motion.ECam.UI
 
             ChartControl chart = ChartControl_CurveEdit;
 
-            if (_vModel.IsShowMaxMinValue && (_vModel.CurvePointList != null))  // It picks various ranges for showing MaxMinValue
+            if (_vModel.IsShowMaxMinValue && (_vModel.CurvePointList != null) && _vModel.CurvePointList.Count > 0)  // It picks various ranges for showing MaxMinValue
             {
                 var q1 = (from p1 in _vModel.CurvePointList orderby p1.Y select p1);
                 Vector p2Min = q1.First<Vector>(); // first one is min value
@@ -1045,7 +1045,7 @@ namespace PelreLin.Component.Motion.ECam.UI
         }
         private void SetLimitLinesProperties()
         {
-            if (_vModel == null) return;
+            if (_vModel == null || _lowerLimitLine == null || _upperLimitLine == null) return;
             if (!_vModel.ViewController.IsShowLimitLine || _vModel.WarningLowerLimit >= _vModel.WarningtUpperLimit)
             {
                 _lowerLimitLine.Visible = _upperLimitLine.Visible = false;
