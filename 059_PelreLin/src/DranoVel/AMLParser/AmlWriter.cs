@@ -259,9 +259,8 @@ namespace PelreLin.DranoVel.AMLParser
                     var insHierarchy = ieElemntsLst[ieElemntsLst.Count - 1];
                     ieElemntsLst.Add(CreateInsHierarchyElement(ref insHierarchy, amlElement.ElementName,  groupId.ToString(), amlElement.Description, false));
                     CreateSupportedClasses(ieElemntsLst[ieElemntsLst.Count - 1], "DeviceUserFolder");
-                    // A second element with the same generated ID is appended beside the group, so
-                    // the two share one ID.
-                    depElemntsLst.Add(CreateInsHierarchyElement(ref insHierarchy, amlElement.ElementName, groupId.ToString(), amlElement.Description, false));
+                    // The group itself is also recorded as a possible parent for devices.
+                    depElemntsLst.Add(ieElemntsLst[ieElemntsLst.Count - 1]);
                 }
                 else
                 {
