@@ -18,7 +18,7 @@ namespace PelreLin.DranoVel.Solradex.Buffer
             get { return arrayLength; }
             private set
             {
-                if (value == arrayLength)
+                if (value == arrayLength && array != null)
                     return;
                 // A negative length is clamped to an empty buffer. Setting the same length again
                 // keeps the existing contents and raises no event.
