@@ -532,9 +532,9 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
                         // with the low word. Example: words 0x0001 and 0x86A0 give 0x000186A0,
                         // which is 100000. Each word is a 16-bit value at a fixed offset in the
                         // response: max at 0/2, min at 4/6, default at 8/10.
-                        maximum = BitConverter.ToUInt16(data, 0) << (1 * 16) | BitConverter.ToUInt16(data, 2);
-                        minimum = BitConverter.ToUInt16(data, 4) << (1 * 16) | BitConverter.ToUInt16(data, 6);
-                        defaultValue = BitConverter.ToUInt16(data, 8) << (1 * 16) | BitConverter.ToUInt16(data, 10);
+                        maximum = (Int64)BitConverter.ToUInt16(data, 0) << (1 * 16) | BitConverter.ToUInt16(data, 2);
+                        minimum = (Int64)BitConverter.ToUInt16(data, 4) << (1 * 16) | BitConverter.ToUInt16(data, 6);
+                        defaultValue = (Int64)BitConverter.ToUInt16(data, 8) << (1 * 16) | BitConverter.ToUInt16(data, 10);
                     }
                     else
                     {
@@ -813,7 +813,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
                         case 20000:
                             hctlProtocol.SetScopeFormat(
                                 0.00005,
-                                10,
+                                20,
                                 4,
                                 1,
                                 1);
@@ -1375,8 +1375,8 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
                                         verifyResult = this.VerifyConnectedDevice();
                                         if (verifyResult == VerifyDeviceResultType.Matched)
                                         {
-                                            // This break leaves only the innermost loop. The outer
-                                            // loops keep running and may overwrite the settings.
+                                            // This break leaves the innermost loop. The checks after
+                                            // each outer loop then end the scan.
                                             break;
                                         }
                                     }
@@ -1384,7 +1384,22 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
                             }
 
                         }
+
+                        if (verifyResult == VerifyDeviceResultType.Matched)
+                        {
+                            break;
+                        }
                     }
+
+                    if (verifyResult == VerifyDeviceResultType.Matched)
+                    {
+                        break;
+                    }
+                }
+
+                if (verifyResult == VerifyDeviceResultType.Matched)
+                {
+                    break;
                 }
             }
 
