@@ -107,9 +107,9 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
         // 큐 작업 종료 요청 함수.
         public void Stop(bool cancelQueueItem)
         {
-            // With an empty queue this returns at once, without setting the flags or waiting for
-            // the worker.
-            if (jobQueue.Count == 0)
+            // Once the worker has ended this returns at once, without setting the flags or waiting
+            // for it.
+            if (schedulingThread.IsAlive == false)
             {
                 // 모든 큐 작업 종료.
                 return;
@@ -129,11 +129,11 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
         // 동기 블럭을 통한 작업 수행 함수.
         private void ExecuteJob()
         {
-            // 중지요청이 들어오거나 또는 큐 작업취소 요청이 들어오거나 또는 큐 항목이 없을 때까지 반복.
+            // 중지요청이 들어오거나 또는 큐 작업취소 요청이 들어올 때까지 반복.
             while (true)
             {
-                // The worker also ends when no signal arrives within THREAD_MAX_WAITING_TIME (3000
-                // ms).
+                // The worker waits up to THREAD_MAX_WAITING_TIME (3000 ms) for a signal, then
+                // checks again.
                 if (jobQueue.Count > 0)
                 {
                     // 중지요청이 들어오지 않았고 MAX 대기 시간 동안에 enqueueNotify가 신호를 받아 true가 리턴됐을 경우에 진입.
@@ -180,11 +180,16 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
                     }
                 }
 
-                // 중지 요청, &&, 작업강제 중지요청, 또는 큐에 항목이 들어있지 않을 때.
-                if (stop == true || cancel == true || enqueueNotify.WaitOne(THREAD_MAX_WAITING_TIME, true) == false)
+                // 중지 요청, &&, 작업강제 중지요청.
+                if (stop == true || cancel == true)
                 {
                     // 스레드 종료.
                     break;
+                }
+
+                if (enqueueNotify.WaitOne(THREAD_MAX_WAITING_TIME, true) == true)
+                {
+                    enqueueNotify.Reset();
                 }
             } // while (true).
         }
