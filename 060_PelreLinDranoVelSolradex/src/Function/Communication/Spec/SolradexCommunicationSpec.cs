@@ -111,10 +111,12 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication.Spec {
             }
 
             this.HasSerialPort = true;
-            this.StandardSpec = ModbusSerialPortSpec.CreateWithCommunicationInfoAndPort(communicationInfo, portCN3.DefaultPortItem);
-            this.DefaultSerialPortSpec = this.StandardSpec;
-            // 標準通訊 for Modbus
-            this.serialPortNameSpecDictionary.Add(nameof(CnConnectorName.CN3), this.StandardSpec);
+            if (portCN3 != null) {
+                this.StandardSpec = ModbusSerialPortSpec.CreateWithCommunicationInfoAndPort(communicationInfo, portCN3.DefaultPortItem);
+                this.DefaultSerialPortSpec = this.StandardSpec;
+                // 標準通訊 for Modbus
+                this.serialPortNameSpecDictionary.Add(nameof(CnConnectorName.CN3), this.StandardSpec);
+            }
             // A2, A2R, A3 and B3 expose the custom protocol on a separate CN4 connector.
             if (this.resource.DeviceTypeCode == SolradexDeviceTypeCode.A2 ||
                 this.resource.DeviceTypeCode == SolradexDeviceTypeCode.A2R ||
