@@ -152,7 +152,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Configuration
         {
             // Bits 4-7 of the same parameter. A value not defined in InitialPositionMode leaves
             // the property unchanged.
-            long value = (AnalogPCommandActiveControlParm.BufferValue & 240);
+            long value = (AnalogPCommandActiveControlParm.BufferValue & 240) >> 4;
 
             if (Enum.IsDefined(typeof(InitialPositionMode), (short)value))
             {
