@@ -37,6 +37,8 @@ namespace PelreLin.DranoVel.Solradex.Function.Configuration
 
         private MonItemCollection monItems = new MonItemCollection();
 
+        private bool isLoadingMonItems;
+
         public ICollection MonItemCollection => monItems;
 
         /// <summary>
@@ -88,6 +90,9 @@ namespace PelreLin.DranoVel.Solradex.Function.Configuration
         }
         private void ChangeMonItemFromPolarityParm()
         {
+            isLoadingMonItems = true;
+            try
+            {
             MonItem item = monItems.GetItem(0);
             // Bit 1 is monitor 1 and bit 0 is monitor 2, each read as 0 or 1.
             Int32 temp = (PolarityParm.BufferValue & 0x2) > 0 ? 1 : 0;
@@ -96,6 +101,11 @@ namespace PelreLin.DranoVel.Solradex.Function.Configuration
             item = monItems.GetItem(1);
             temp = (PolarityParm.BufferValue & 0x1) > 0 ? 1 : 0;
             item.PolarityDir = (PolarityDir)Enum.ToObject(typeof(PolarityDir), temp);
+            }
+            finally
+            {
+                isLoadingMonItems = false;
+            }
         }
 
         private void ChangePolarityParmFromMonItem()
@@ -111,6 +121,9 @@ namespace PelreLin.DranoVel.Solradex.Function.Configuration
 
         private void ChangeMonItemFromMonitoringParm()
         {
+            isLoadingMonItems = true;
+            try
+            {
             MonItem item = monItems.GetItem(0);
             Int64 temp;
             // The high nibble is monitor 1 and the low nibble is monitor 2, so 0x31 gives 3 and 1.
@@ -122,6 +135,11 @@ namespace PelreLin.DranoVel.Solradex.Function.Configuration
             item = monItems.GetItem(1);
             temp = (MonitoringParm.BufferValue & 0xF);
             item.MonitoringOutputItem = (MonitoringOutputItem)Enum.ToObject(typeof(MonitoringOutputItem), temp);
+            }
+            finally
+            {
+                isLoadingMonItems = false;
+            }
         }
 
         private void ChangeMonitoringParmFromMonItem()
@@ -166,6 +184,10 @@ namespace PelreLin.DranoVel.Solradex.Function.Configuration
 
         private void MonItem_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            if (isLoadingMonItems)
+            {
+                return;
+            }
             ChangePolarityParmFromMonItem();
             ChangeMonitoringParmFromMonItem();
         }
