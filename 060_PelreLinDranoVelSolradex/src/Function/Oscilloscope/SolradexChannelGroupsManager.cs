@@ -120,9 +120,9 @@ namespace PelreLin.DranoVel.Solradex.Function.Oscilloscope
             {
                 foreach (var item in defaultSolradexChannelGroups[oscilloscopeInformation.Id][oscilloscopeInformation.Firmware])
                 {
-                    // Default entries go in by reference, not as clones, so every manager for the
-                    // same model and firmware shares these group instances.
-                    channelGroups.Add(item.Key, item.Value);
+                    // Default entries go in as clones, so each manager holds its own instances
+                    // and the cached groups stay untouched.
+                    channelGroups.Add(item.Key, CloneChannelGroup(item.Value));
                 }
             }
             else
@@ -130,7 +130,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Oscilloscope
                 Dictionary<string, SolradexChannelGroup> buffer = new Dictionary<string, SolradexChannelGroup>();
                 foreach (var item in oscilloscopeInformation.DefaultChannelGroups)
                 {
-                    channelGroups.Add(item.Name, item);
+                    channelGroups.Add(item.Name, CloneChannelGroup(item));
                     // Each item is stored under its Name, so a duplicate name in the defaults
                     // throws on either Add.
                     buffer.Add(item.Name, item);

@@ -143,10 +143,9 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
             {
                 foreach (var channelGroupsKV in defaultQuamevikChannelGroups[this.oscilloscopeInformation.Id][this.oscilloscopeInformation.Firmware])
                 {
-                    // The cached group objects themselves are put in this manager, not copies, so
-                    // every manager for the same Id and firmware holds the same instances as the
-                    // cache.
-                    channelGroups.Add(channelGroupsKV.Key, channelGroupsKV.Value);
+                    // Copies of the cached groups are put in this manager, so each manager holds
+                    // its own instances and the cache stays untouched.
+                    channelGroups.Add(channelGroupsKV.Key, CloneChannelGroup(channelGroupsKV.Value));
                 }
                 return;
             }
@@ -154,9 +153,9 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
             Dictionary<string, QuamevikChannelGroup> channelGroupsForFirmware = new Dictionary<string, QuamevikChannelGroup>();
             foreach (var channelGroup in this.oscilloscopeInformation.DefaultChannelGroups)
             {
-                // The same instance goes into this manager and into the cache; a duplicate Name in
+                // A copy goes into this manager and the instance into the cache; a duplicate Name in
                 // DefaultChannelGroups throws here, before anything is cached.
-                channelGroups.Add(channelGroup.Name,channelGroup);
+                channelGroups.Add(channelGroup.Name,CloneChannelGroup(channelGroup));
                 channelGroupsForFirmware.Add(channelGroup.Name, channelGroup);
             }
 
