@@ -254,9 +254,8 @@ namespace PelreLin.DranoVel.Solradex.Function.Oscilloscope
                     int sitemValue = int.Parse(itemValue.Value);
                     // An empty SubItemValue becomes 0 instead of failing to parse.
                     int ssubItemValue = (subItemValue.Value == "") ? 0 : int.Parse(subItemValue.Value);
-                    // MonitorIndex is also keyed on SubItemValue being empty, so it is parsed only
-                    // when SubItemValue has a value.
-                    int smonitorIndex = (subItemValue.Value == "") ? 0 : int.Parse(monitorIndex.Value);
+                    // A missing or empty MonitorIndex becomes 0 instead of failing to parse.
+                    int smonitorIndex = (monitorIndex == null || monitorIndex.Value == "") ? 0 : int.Parse(monitorIndex.Value);
                     // Channel names are the group name plus the index, e.g. "Default_1" and index
                     // 3 give "Default_13".
                     SolradexDeviceChannel asdchannel = new SolradexDeviceChannel(chIndex, sname + chIndex.ToString(), type, sitemValue, ssubItemValue);
