@@ -28,10 +28,10 @@ namespace PelreLin.DranoVel.Solradex.Function.Parameter
         protected virtual void Dispose(bool disposing)
         {
             // Each control is disposed and its field set to null, so a later call cannot reach it
-            // again. The disposing flag is not checked, so the finalizer takes the same steps.
+            // again. The disposing flag is checked, so the finalizer leaves the controls alone.
             // There is no GC.SuppressFinalize, and the finalizer's call does nothing after
             // Dispose() thanks to disposedValue.
-            if (disposedValue == false)
+            if (disposedValue == false && disposing)
             {
                 if (this.ParameterCustomToolbar != null)
                 {

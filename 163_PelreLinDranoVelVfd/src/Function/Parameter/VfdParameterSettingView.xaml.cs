@@ -32,7 +32,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
         protected virtual void Dispose(bool disposing)
         {
             // The flag makes a repeated Dispose call do nothing.
-            if (!disposedValue)
+            if (!disposedValue && disposing)
             {
                 if (this.ParameterCustomToolbar != null)
                 {

@@ -15,7 +15,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
         {
             // Later calls do nothing. The toolbar and grid fields are nulled after Dispose, so
             // each is released at most once.
-            if (!disposedValue)
+            if (!disposedValue && disposing)
             {
                 if (ParameterCustomToolbar != null)
                 {

@@ -21,7 +21,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
         #region IDisposable Support
         protected virtual void Dispose(bool disposing)
         {
-            if (!disposedValue)
+            if (!disposedValue && disposing)
             {
                 if (ParameterCustomToolbar != null)
                 {
