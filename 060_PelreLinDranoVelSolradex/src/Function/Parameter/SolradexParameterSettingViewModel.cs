@@ -398,7 +398,18 @@ namespace PelreLin.DranoVel.Solradex.Function.Parameter
         {
             // A new view model replaces the current one, and the change notification makes
             // bindings pick it up.
+            if (this.parameterViewModel != null)
+            {
+                this.parameterViewModel.AddToMonitorManagementList -= ParameterViewModel_AddToMonitorManagementList;
+                this.parameterViewModel.RemoveFromMonitorManagementList -= ParameterViewModel_RemoveFromMonitorManagementList;
+                this.parameterViewModel.UpdateCanMonitor -= ParameterViewModel_UpdateCanMonitor;
+                this.parameterViewModel.UpdateContinuouslyCommunicationFailed -= ParameterViewModel_UpdateContinuouslyCommunicationFailed;
+            }
             this.parameterViewModel = new ParameterViewModel(parameterSetting);
+            this.parameterViewModel.AddToMonitorManagementList += ParameterViewModel_AddToMonitorManagementList;
+            this.parameterViewModel.RemoveFromMonitorManagementList += ParameterViewModel_RemoveFromMonitorManagementList;
+            this.parameterViewModel.UpdateCanMonitor += ParameterViewModel_UpdateCanMonitor;
+            this.parameterViewModel.UpdateContinuouslyCommunicationFailed += ParameterViewModel_UpdateContinuouslyCommunicationFailed;
             this.RaisePropertyChanged(() => this.ParameterViewModel);
         }
 
