@@ -279,7 +279,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Parameter.Utility.FileFormatManage
                                         foreach (XElement parameterNode in parameterNodes)
                                         {
                                             //Matching parameter.ID
-                                            string number = parameterNode.Attribute("Id").Value;
+                                            string number = parameterNode.Attribute("Id")?.Value;
                                             if (number != null)
                                             {
                                                 // Ids are matched only within the group of the same
