@@ -66,7 +66,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Pr {
 		/// building a graph, because the counts carry over between graphs.
 		/// </summary>
 		public void ResetEmptyBloack() {
-			for (int i = 0; i < 100; i++) {
+			for (int i = 0; i < bloackMode.Length; i++) {
 				bloackMode[i] = -1;
 			}
 		}
@@ -79,7 +79,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Pr {
 		/// </summary>
 		public string EmptyBloack() {
 			string str = "\n";
-			for (int i = 0; i < 100; i++) {
+			for (int i = 0; i < bloackMode.Length; i++) {
 				if ((bloackMode[i] >= 0) && (bloackMode[i] < 256)) {
 					str = str + "\n" + "Pr_" + i.ToString() + " [shape=none, margin=0, fontsize=11, href=\"#Pr_" + i.ToString() + "\", label=<";
 					str += PR_FRAME;
