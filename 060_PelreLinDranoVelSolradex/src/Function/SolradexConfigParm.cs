@@ -249,6 +249,8 @@ namespace PelreLin.DranoVel.Solradex.Function
 
         private void LanguageManager_LanguageChanged(object sender, EventArgs e)
         {
+            if (this.disposedValue)
+                return;
             this.ResetDescription();
             // Name is raised too because it includes the item's Description.
             RaisePropertyChanged(() => this.Name);
