@@ -134,6 +134,8 @@ namespace PelreLin.DranoVel.Solradex.Function
                     this.deviceReource = null;
                 }
 
+                UIFrameworkManager.LanguageManager.LanguageChanged -= LanguageManager_LanguageChanged;
+
                 this.toolViews = null;
                 this.Name = null;
                 this.PasswordWindows = null;
