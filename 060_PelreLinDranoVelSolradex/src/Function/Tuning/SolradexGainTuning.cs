@@ -686,13 +686,13 @@ namespace PelreLin.DranoVel.Solradex.Function.Tuning
             try
             {
                 P1_37MotorInertiaRatio.BufferValue = jlRatio;
-                // Example for bandwidth 100: P2.000 is 157, P2.004 is 628, and P2.025 is 16.0.
+                // Example for bandwidth 100: P2.000 is 157, P2.004 is 628, and P2.025 is 16.7.
                 P2_00PosLoopPGain.BufferValue = (int)(1.57 * bandwidth) + "";
                 P2_02PosFeedforwardGain.BufferValue = (50) + "";
                 P2_04SpeedLoopGain.BufferValue = (long)(6.28 * bandwidth) + "";
-                // 1666 / bandwidth is integer division, so the fraction is dropped before
-                // formatting. Example: 1666 / 300 gives "5.0", not "5.6".
-                P2_25LowPassFilter.BufferValue = String.Format("{0:F01}", 1666 / bandwidth);
+                // 1666 / bandwidth is decimal division, so the fraction is kept before
+                // formatting. Example: 1666 / 300 gives "5.6".
+                P2_25LowPassFilter.BufferValue = String.Format("{0:F01}", 1666m / bandwidth);
 
                 // P2.026 is bandwidth * rigid, capped at the parameter's Maximum.
                 double P226FormulaVal = bandwidth * rigid;
