@@ -1355,6 +1355,14 @@ namespace PelreLin.DranoVel.Solradex.Function.Tuning
                     IsParmsRecoverSuccessful &= Tuning.DownloadSolradexConfigParmToDevice(P5_43DelayTimeAfterPositionCompleted);
                     isUploadingSuccess &= IsParmsRecoverSuccessful;
 
+                    P5_20AccOrDecTime.BufferValue = orgP5_20AccOrDecTime;
+                    IsParmsRecoverSuccessful &= Tuning.DownloadSolradexConfigParmToDevice(P5_20AccOrDecTime);
+                    isUploadingSuccess &= IsParmsRecoverSuccessful;
+
+                    P5_21AccOrDecTime.BufferValue = orgP5_21AccOrDecTime;
+                    IsParmsRecoverSuccessful &= Tuning.DownloadSolradexConfigParmToDevice(P5_21AccOrDecTime);
+                    isUploadingSuccess &= IsParmsRecoverSuccessful;
+
                     /* if set unknown value then restart will show error message.
                      * Motion Review JIRA Issue - CN-678: After modifying and resetting the resource_PR_JOG to return the A2 and A3 parameters to their original values.
                      * India Sprint Last Phase
@@ -1374,6 +1382,10 @@ namespace PelreLin.DranoVel.Solradex.Function.Tuning
                     //Restore original value.
                     P3_03CommunicationErrorDisposal.BufferValue = orgP3_03CommunicationErrorDisposal;
                     IsParmsRecoverSuccessful &= Tuning.DownloadSolradexConfigParmToDevice(P3_03CommunicationErrorDisposal);
+                    isUploadingSuccess &= IsParmsRecoverSuccessful;
+
+                    P3_04CommunicationTimeOut.BufferValue = orgP3_04CommunicationTimeOut;
+                    IsParmsRecoverSuccessful &= Tuning.DownloadSolradexConfigParmToDevice(P3_04CommunicationTimeOut);
                     isUploadingSuccess &= IsParmsRecoverSuccessful;
                 }
                 else
