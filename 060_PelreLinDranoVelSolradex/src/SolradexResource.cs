@@ -309,7 +309,7 @@ namespace PelreLin.DranoVel.Solradex
 
                 // Thread.Sleep blocks the calling thread for 300 ms while the oscilloscope is
                 // capturing.
-                if (!this.Oscilloscope.IsStop)
+                if (this.Oscilloscope != null && !this.Oscilloscope.IsStop)
                 {
                     //示波器捕捉中時，先等待300毫秒再詢問狀態
                     Thread.Sleep(300);
