@@ -10,7 +10,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
     /// <summary>
     /// ConfigCommunicationView.xaml 的互動邏輯
     /// </summary>
-    public partial class ConfigCommunicationView : UserControlBase
+    public partial class ConfigCommunicationView
     {
         public ConfigCommunicationView()
         {

@@ -10,7 +10,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
     /// <summary>
     /// ConfigEncoderFilterView.xaml 的互動邏輯
     /// </summary>
-    public partial class ConfigEncoderFilterView : UserControlBase
+    public partial class ConfigEncoderFilterView
     {
         public ConfigEncoderFilterView()
         {

@@ -10,7 +10,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
     /// <summary>
     /// ConfigGeneralSetupView.xaml 的互動邏輯
     /// </summary>
-    public partial class ConfigGeneralSetupView : UserControlBase
+    public partial class ConfigGeneralSetupView
     {
         public ConfigGeneralSetupView()
         {

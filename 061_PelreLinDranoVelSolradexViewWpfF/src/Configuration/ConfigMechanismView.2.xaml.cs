@@ -11,7 +11,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
     /// <summary>
     /// ConfigMechanismView.xaml 的互動邏輯
     /// </summary>
-    public partial class ConfigMechanismView : UserControlBase
+    public partial class ConfigMechanismView
     {
         public ConfigMechanismView()
         {

@@ -11,7 +11,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
     /// <summary>
     /// ConfigMotorSetupView.xaml 的互動邏輯
     /// </summary>
-    public partial class ConfigMotorSetupView : UserControlBase
+    public partial class ConfigMotorSetupView
     {
         public ConfigMotorSetupView()
         {

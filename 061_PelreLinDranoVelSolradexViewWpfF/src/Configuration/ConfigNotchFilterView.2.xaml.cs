@@ -14,7 +14,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
     /// <summary>
     /// ConfigNotchFilterView.xaml 的互動邏輯
     /// </summary>
-    public partial class ConfigNotchFilterView : UserControlBase
+    public partial class ConfigNotchFilterView
     {
         public ConfigNotchFilterView()
         {

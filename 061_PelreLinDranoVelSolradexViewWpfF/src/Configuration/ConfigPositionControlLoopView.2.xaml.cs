@@ -12,7 +12,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
     /// <summary>
     /// ConfigPositionControlLoopView.xaml 的互動邏輯
     /// </summary>
-    public partial class ConfigPositionControlLoopView : UserControlBase
+    public partial class ConfigPositionControlLoopView
     {
         public ConfigPositionControlLoopView()
         {

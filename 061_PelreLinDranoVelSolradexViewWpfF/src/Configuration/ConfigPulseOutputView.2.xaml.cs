@@ -10,7 +10,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
     /// <summary>
     /// ConfigPulseOutputView.xaml 的互動邏輯
     /// </summary>
-    public partial class ConfigPulseOutputView : UserControlBase
+    public partial class ConfigPulseOutputView
     {        
         public ConfigPulseOutputView()
         {

@@ -9,7 +9,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
     /// <summary>
     /// ConfigSpeedLimitView.xaml 的互動邏輯
     /// </summary>
-    public partial class ConfigSpeedLimitView : UserControlBase
+    public partial class ConfigSpeedLimitView
     {
         public ConfigSpeedLimitView()
         {

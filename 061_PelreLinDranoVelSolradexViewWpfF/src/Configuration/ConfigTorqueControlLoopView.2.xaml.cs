@@ -10,7 +10,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
     /// <summary>
     /// ConfigTorqueControlLoopView.xaml 的互動邏輯
     /// </summary>
-    public partial class ConfigTorqueControlLoopView : UserControlBase
+    public partial class ConfigTorqueControlLoopView
     {
         public ConfigTorqueControlLoopView()
         {

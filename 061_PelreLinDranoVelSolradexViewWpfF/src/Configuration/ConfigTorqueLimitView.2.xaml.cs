@@ -10,7 +10,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
     /// <summary>
     /// ConfigTorqueLimitView.xaml 的互動邏輯
     /// </summary>
-    public partial class ConfigTorqueLimitView : UserControlBase
+    public partial class ConfigTorqueLimitView
     {
         public ConfigTorqueLimitView()
         {

@@ -10,7 +10,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
     /// <summary>
     /// ConfigVelocityControlLoopView.xaml 的互動邏輯
     /// </summary>
-    public partial class ConfigVelocityControlLoopView : UserControlBase
+    public partial class ConfigVelocityControlLoopView
     {
         public ConfigVelocityControlLoopView()
         {
