@@ -72,7 +72,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = ErrorType.Critical;
                     e.ErrorContent = errMsg;
-                    configTool.Timeout.BufferValue = e.Value.ToString();
+                    configTool.Timeout.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }

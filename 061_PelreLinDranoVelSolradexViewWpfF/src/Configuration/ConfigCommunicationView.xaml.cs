@@ -75,7 +75,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorContent = message;
 
                     // 設定與實際不符要用Buffer
-                    configCommunication.Timeout.BufferValue = e.Value.ToString();
+                    configCommunication.Timeout.BufferValue = System.Convert.ToString(e.Value);
                 }
             }
         }

@@ -43,7 +43,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorContent = errMsg;
                     // Only the out-of-range case writes here; an accepted value leaves BufferValue
                     // untouched.
-                    configTool.Tacc.BufferValue = e.Value.ToString();
+                    configTool.Tacc.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -69,7 +69,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = ErrorType.Critical;
                     e.ErrorContent = errMsg;
-                    configTool.Tdec.BufferValue = e.Value.ToString();
+                    configTool.Tdec.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -95,7 +95,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = ErrorType.Critical;
                     e.ErrorContent = errMsg;
-                    configTool.Tsl.BufferValue = e.Value.ToString();
+                    configTool.Tsl.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }

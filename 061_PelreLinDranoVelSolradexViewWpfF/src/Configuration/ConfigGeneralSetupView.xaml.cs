@@ -41,7 +41,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorContent = message;
 
                     // 設定與實際不符要用Buffer
-                    configGeneralSetup.Tacc.BufferValue = e.Value.ToString();
+                    configGeneralSetup.Tacc.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -71,7 +71,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorContent = message;
 
                     // 設定與實際不符要用Buffer
-                    configGeneralSetup.Tdec.BufferValue = e.Value.ToString();
+                    configGeneralSetup.Tdec.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -101,7 +101,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorContent = message;
 
                     // 設定與實際不符要用Buffer
-                    configGeneralSetup.Tsl.BufferValue = e.Value.ToString();
+                    configGeneralSetup.Tsl.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }

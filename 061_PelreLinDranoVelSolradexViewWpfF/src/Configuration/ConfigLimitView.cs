@@ -45,7 +45,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                 e.ErrorContent = errorInfo;
                 // Rejected text is kept in BufferValue; values inside the range leave BufferValue
                 // untouched here.
-                configLimit.ForwardSwLimit.BufferValue = e.Value.ToString();
+                configLimit.ForwardSwLimit.BufferValue = Convert.ToString(e.Value);
             }
         }
         private void ForwardSwLimitTextEdit_LostFocus(object sender, RoutedEventArgs e)
@@ -77,7 +77,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                 e.IsValid = false;
                 e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                 e.ErrorContent = errorInfo;
-                configLimit.ReverseSwLimit.BufferValue = e.Value.ToString();
+                configLimit.ReverseSwLimit.BufferValue = Convert.ToString(e.Value);
             }
         }
         private void ReverseSwLimitTextEdit_LostFocus(object sender, RoutedEventArgs e)
@@ -107,7 +107,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                 e.IsValid = false;
                 e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                 e.ErrorContent = errorInfo;
-                configLimit.MaxSpeedLimit.BufferValue = e.Value.ToString();
+                configLimit.MaxSpeedLimit.BufferValue = Convert.ToString(e.Value);
             }
         }
         private void MaxSpeedLimitTextEdit_LostFocus(object sender, RoutedEventArgs e)

@@ -40,7 +40,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
             {
                 ConfigLimit config = viewModel.ConfigTool as ConfigLimit;
                 if (!CheckRange(e, config.ForwardSwLimit.Maximum, config.ForwardSwLimit.Minimum))
-                    config.ForwardSwLimit.BufferValue = e.Value.ToString();
+                    config.ForwardSwLimit.BufferValue = Convert.ToString(e.Value);
             }
         }
 
@@ -55,7 +55,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
             {
                 ConfigLimit config = viewModel.ConfigTool as ConfigLimit;
                 if (!CheckRange(e, config.ReverseSwLimit.Maximum, config.ReverseSwLimit.Minimum))
-                    config.ReverseSwLimit.BufferValue = e.Value.ToString();
+                    config.ReverseSwLimit.BufferValue = Convert.ToString(e.Value);
             }
         }
 
@@ -70,7 +70,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
             {
                 ConfigLimit config = viewModel.ConfigTool as ConfigLimit;
                 if (!CheckRange(e, config.MaxSpeedLimit.Maximum, config.MaxSpeedLimit.Minimum))
-                    config.MaxSpeedLimit.BufferValue = e.Value.ToString();
+                    config.MaxSpeedLimit.BufferValue = Convert.ToString(e.Value);
             }
         }
 

@@ -47,7 +47,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorContent = errMsg;
                     // The rejected text is kept in BufferValue so the out-of-range entry stays as
                     // pending input instead of being dropped.
-                    configTool.RegenerativeResistor.BufferValue = e.Value.ToString();
+                    configTool.RegenerativeResistor.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -74,7 +74,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = ErrorType.Critical;
                     e.ErrorContent = errMsg;
-                    configTool.RegenerativeResistorCapacity.BufferValue = e.Value.ToString();
+                    configTool.RegenerativeResistorCapacity.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -101,7 +101,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = ErrorType.Critical;
                     e.ErrorContent = errMsg;
-                    configTool.MBT1.BufferValue = e.Value.ToString();
+                    configTool.MBT1.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -128,7 +128,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = ErrorType.Critical;
                     e.ErrorContent = errMsg;
-                    configTool.MBT2.BufferValue = e.Value.ToString();
+                    configTool.MBT2.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -155,7 +155,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = ErrorType.Critical;
                     e.ErrorContent = errMsg;
-                    configTool.ZeroSpeedRange.BufferValue = e.Value.ToString();
+                    configTool.ZeroSpeedRange.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }

@@ -45,7 +45,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorContent = message;
 
                     // 設定與實際不符要用Buffer
-                    configMotorSetup.RegenerativeResistor.BufferValue = e.Value.ToString();
+                    configMotorSetup.RegenerativeResistor.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -76,7 +76,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorContent = message;
 
                     // 設定與實際不符要用Buffer
-                    configMotorSetup.RegenerativeResistorCapacity.BufferValue = e.Value.ToString();
+                    configMotorSetup.RegenerativeResistorCapacity.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -107,7 +107,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorContent = message;
 
                     // 設定與實際不符要用Buffer
-                    configMotorSetup.MBT1.BufferValue = e.Value.ToString();
+                    configMotorSetup.MBT1.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -137,7 +137,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorContent = message;
 
                     // 設定與實際不符要用Buffer
-                    configMotorSetup.MBT2.BufferValue = e.Value.ToString();
+                    configMotorSetup.MBT2.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -167,7 +167,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorContent = message;
 
                     // 設定與實際不符要用Buffer
-                    configMotorSetup.ZeroSpeedRange.BufferValue = e.Value.ToString();
+                    configMotorSetup.ZeroSpeedRange.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }

@@ -37,7 +37,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = res;
-                    configTool.LowPassFilter.BufferValue = e.Value.ToString();
+                    configTool.LowPassFilter.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -63,7 +63,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = res;
-                    configTool.MovingFilter.BufferValue = e.Value.ToString();
+                    configTool.MovingFilter.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }

@@ -187,7 +187,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = errorInfo;
 
-                    configTool.PositionLoopGain.BufferValue = e.Value.ToString();
+                    configTool.PositionLoopGain.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -220,7 +220,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = errorInfo;
 
-                    configTool.PositionFeedforwardGain.BufferValue = e.Value.ToString();
+                    configTool.PositionFeedforwardGain.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -253,7 +253,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = errorInfo;
 
-                    configTool.PositionLoopSmoothingConstant.BufferValue = e.Value.ToString();
+                    configTool.PositionLoopSmoothingConstant.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -286,7 +286,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = errorInfo;
 
-                    configTool.PositionIntegralCompensation.BufferValue = e.Value.ToString();
+                    configTool.PositionIntegralCompensation.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -319,7 +319,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = errorInfo;
 
-                    configTool.LowPassFilterTimeConstant.BufferValue = e.Value.ToString();
+                    configTool.LowPassFilterTimeConstant.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }

@@ -192,7 +192,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorContent = message;
 
                     // Keep the rejected entry so it is not lost when validation fails.
-                    config.PositionLoopGain.BufferValue = e.Value.ToString();
+                    config.PositionLoopGain.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -223,7 +223,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = message;
 
-                    config.PositionFeedforwardGain.BufferValue = e.Value.ToString();
+                    config.PositionFeedforwardGain.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -251,7 +251,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = message;
 
-                    config.PositionLoopSmoothingConstant.BufferValue = e.Value.ToString();
+                    config.PositionLoopSmoothingConstant.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -279,7 +279,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = message;
 
-                    config.PositionIntegralCompensation.BufferValue = e.Value.ToString();
+                    config.PositionIntegralCompensation.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -307,7 +307,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = message;
 
-                    config.LowPassFilterTimeConstant.BufferValue = e.Value.ToString();
+                    config.LowPassFilterTimeConstant.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }

@@ -43,7 +43,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorContent = res;
                     // BufferValue receives the rejected text only. A value inside the range leaves
                     // it as it was.
-                    configTool.SpeedRegister1.BufferValue = e.Value.ToString();
+                    configTool.SpeedRegister1.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -69,7 +69,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = res;
-                    configTool.SpeedRegister2.BufferValue = e.Value.ToString();
+                    configTool.SpeedRegister2.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -95,7 +95,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = res;
-                    configTool.SpeedRegister3.BufferValue = e.Value.ToString();
+                    configTool.SpeedRegister3.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -121,7 +121,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = res;
-                    configTool.LowPassFilter.BufferValue = e.Value.ToString();
+                    configTool.LowPassFilter.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -148,7 +148,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = res;
-                    configTool.MovingFilter.BufferValue = e.Value.ToString();
+                    configTool.MovingFilter.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }

@@ -218,7 +218,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = errorInfo;
 
-                    configTool.SpeedRegister1.BufferValue = e.Value.ToString();
+                    configTool.SpeedRegister1.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -249,7 +249,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = errorInfo;
 
-                    configTool.SpeedRegister2.BufferValue = e.Value.ToString();
+                    configTool.SpeedRegister2.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -280,7 +280,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = errorInfo;
 
-                    configTool.SpeedRegister3.BufferValue = e.Value.ToString();
+                    configTool.SpeedRegister3.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }

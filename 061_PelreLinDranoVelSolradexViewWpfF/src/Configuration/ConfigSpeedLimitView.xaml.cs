@@ -176,7 +176,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorContent = message;
 
                     // Keep the rejected entry so it is not lost when validation fails.
-                    config.SpeedRegister1.BufferValue = e.Value.ToString();
+                    config.SpeedRegister1.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -207,7 +207,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = message;
 
-                    config.SpeedRegister2.BufferValue = e.Value.ToString();
+                    config.SpeedRegister2.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -235,7 +235,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = message;
 
-                    config.SpeedRegister3.BufferValue = e.Value.ToString();
+                    config.SpeedRegister3.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }

@@ -50,7 +50,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorContent = errorString;
                     // The rejected text is kept in BufferValue. An in-range entry leaves
                     // BufferValue as it was.
-                    configCommandAndFilter.TorqueRegister1.BufferValue = e.Value.ToString();
+                    configCommandAndFilter.TorqueRegister1.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -81,7 +81,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = errorString;
-                    configCommandAndFilter.TorqueRegister2.BufferValue = e.Value.ToString();
+                    configCommandAndFilter.TorqueRegister2.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -108,7 +108,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = errorString;
-                    configCommandAndFilter.TorqueRegister3.BufferValue = e.Value.ToString();
+                    configCommandAndFilter.TorqueRegister3.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -135,7 +135,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = errorString;
-                    configCommandAndFilter.LowPassFilter.BufferValue = e.Value.ToString();
+                    configCommandAndFilter.LowPassFilter.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -178,7 +178,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = errorString;
-                    configCommandAndFilter.SpeedRegister1.BufferValue = e.Value.ToString();
+                    configCommandAndFilter.SpeedRegister1.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -205,7 +205,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = errorString;
-                    configCommandAndFilter.SpeedRegister2.BufferValue = e.Value.ToString();
+                    configCommandAndFilter.SpeedRegister2.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -232,7 +232,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = errorString;
-                    configCommandAndFilter.SpeedRegister3.BufferValue = e.Value.ToString();
+                    configCommandAndFilter.SpeedRegister3.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -259,7 +259,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = errorString;
-                    configCommandAndFilter.LowPassFilter.BufferValue = e.Value.ToString();
+                    configCommandAndFilter.LowPassFilter.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -286,7 +286,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = errorString;
-                    configCommandAndFilter.MovingFilter.BufferValue = e.Value.ToString();
+                    configCommandAndFilter.MovingFilter.BufferValue = Convert.ToString(e.Value);
                 }
             }
 
@@ -329,7 +329,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = errorString;
-                    configCommandAndFilter.LowPassFilter.BufferValue = e.Value.ToString();
+                    configCommandAndFilter.LowPassFilter.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -356,7 +356,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = errorString;
-                    configCommandAndFilter.MovingFilter.BufferValue = e.Value.ToString();
+                    configCommandAndFilter.MovingFilter.BufferValue = Convert.ToString(e.Value);
                 }
             }
 

@@ -213,7 +213,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Information;
                     e.ErrorContent = message;
-                    configTool.LowPassFilter.BufferValue = e.Value.ToString();
+                    configTool.LowPassFilter.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }

@@ -155,7 +155,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorContent = message;
                     // Out-of-range input is kept in BufferValue as text while the editor shows an
                     // Information-level error.
-                    configTool.TorqueRegister1.BufferValue = e.Value.ToString();
+                    configTool.TorqueRegister1.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -182,7 +182,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Information;
                     e.ErrorContent = message;
-                    configTool.TorqueRegister2.BufferValue = e.Value.ToString();
+                    configTool.TorqueRegister2.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -209,7 +209,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Information;
                     e.ErrorContent = message;
-                    configTool.TorqueRegister3.BufferValue = e.Value.ToString();
+                    configTool.TorqueRegister3.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }

@@ -255,7 +255,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                 e.IsValid = false;
                 e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                 e.ErrorContent = errorInfo;
-                configTool.VelocityLoopGain.BufferValue = e.Value.ToString();
+                configTool.VelocityLoopGain.BufferValue = Convert.ToString(e.Value);
             }
         }
         private void VelocityLoopGainTextEdit_LostFocus(object sender, RoutedEventArgs e)
@@ -283,7 +283,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                 e.IsValid = false;
                 e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                 e.ErrorContent = errorInfo;
-                configTool.VelocityIntegralCompensation.BufferValue = e.Value.ToString();
+                configTool.VelocityIntegralCompensation.BufferValue = Convert.ToString(e.Value);
             }
         }
         private void VelocityIntegralCompensationTextEdit_LostFocus(object sender, RoutedEventArgs e)
@@ -312,7 +312,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                 e.IsValid = false;
                 e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                 e.ErrorContent = errorInfo;
-                configTool.VelocityFeedforwardGain.BufferValue = e.Value.ToString();
+                configTool.VelocityFeedforwardGain.BufferValue = Convert.ToString(e.Value);
             }
         }
         private void VelocityFeedforwardGainTextEdit_LostFocus(object sender, RoutedEventArgs e)
@@ -342,7 +342,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                 e.IsValid = false;
                 e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                 e.ErrorContent = errorInfo;
-                configTool.VelocityDetectionFilter.BufferValue = e.Value.ToString();
+                configTool.VelocityDetectionFilter.BufferValue = Convert.ToString(e.Value);
             }
         }
         private void VelocityDetectionFilterTextEdit_LostFocus(object sender, RoutedEventArgs e)
@@ -370,7 +370,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                 e.IsValid = false;
                 e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                 e.ErrorContent = errorInfo;
-                configTool.InertiaRatio.BufferValue = e.Value.ToString();
+                configTool.InertiaRatio.BufferValue = Convert.ToString(e.Value);
             }
         }
         private void InertiaRatioTextEdit_LostFocus(object sender, RoutedEventArgs e)

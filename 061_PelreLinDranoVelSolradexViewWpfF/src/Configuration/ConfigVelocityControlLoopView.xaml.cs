@@ -239,7 +239,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
             {
                 ConfigVelocityControlLoop config = viewModel.ConfigTool as ConfigVelocityControlLoop;
                 if (!CheckRange(e, config.VelocityLoopGain.Maximum, config.VelocityLoopGain.Minimum))
-                    config.VelocityLoopGain.BufferValue = e.Value.ToString();
+                    config.VelocityLoopGain.BufferValue = Convert.ToString(e.Value);
             }
         }
 
@@ -254,7 +254,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
             {
                 ConfigVelocityControlLoop config = viewModel.ConfigTool as ConfigVelocityControlLoop;
                 if (!CheckRange(e, config.VelocityIntegralCompensation.Maximum, config.VelocityIntegralCompensation.Minimum))
-                    config.VelocityIntegralCompensation.BufferValue = e.Value.ToString();
+                    config.VelocityIntegralCompensation.BufferValue = Convert.ToString(e.Value);
             }
         }
 
@@ -269,7 +269,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
             {
                 ConfigVelocityControlLoop config = viewModel.ConfigTool as ConfigVelocityControlLoop;
                 if (!CheckRange(e, config.VelocityFeedforwardGain.Maximum, config.VelocityFeedforwardGain.Minimum))
-                    config.VelocityFeedforwardGain.BufferValue = e.Value.ToString();
+                    config.VelocityFeedforwardGain.BufferValue = Convert.ToString(e.Value);
             }
         }
 
@@ -284,7 +284,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
             {
                 ConfigVelocityControlLoop config = viewModel.ConfigTool as ConfigVelocityControlLoop;
                 if (!CheckRange(e, config.VelocityDetectionFilter.Maximum, config.VelocityDetectionFilter.Minimum))
-                    config.VelocityDetectionFilter.BufferValue = e.Value.ToString();
+                    config.VelocityDetectionFilter.BufferValue = Convert.ToString(e.Value);
             }
         }
 
@@ -299,7 +299,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
             {
                 ConfigVelocityControlLoop config = viewModel.ConfigTool as ConfigVelocityControlLoop;
                 if (!CheckRange(e, config.InertiaRatio.Maximum, config.InertiaRatio.Minimum))
-                    config.InertiaRatio.BufferValue = e.Value.ToString();
+                    config.InertiaRatio.BufferValue = Convert.ToString(e.Value);
             }
         }
 

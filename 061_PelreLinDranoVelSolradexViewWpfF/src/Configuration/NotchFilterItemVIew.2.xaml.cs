@@ -84,7 +84,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                 e.ErrorContent = error;
                 // Even when rejected, the entered text is written to BufferValue, so the buffer
                 // holds the out-of-range entry.
-                this.NotchFilterItem.Frequency.BufferValue = e.Value.ToString();
+                this.NotchFilterItem.Frequency.BufferValue = Convert.ToString(e.Value);
             }
         }
 
@@ -106,7 +106,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                 e.IsValid = false;
                 e.ErrorType = ErrorType.Critical;
                 e.ErrorContent = error;
-                this.NotchFilterItem.Depth.BufferValue = e.Value.ToString();
+                this.NotchFilterItem.Depth.BufferValue = Convert.ToString(e.Value);
             }
         }
 
@@ -127,7 +127,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                 e.IsValid = false;
                 e.ErrorType = ErrorType.Critical;
                 e.ErrorContent = error;
-                this.NotchFilterItem.Width.BufferValue = e.Value.ToString();
+                this.NotchFilterItem.Width.BufferValue = Convert.ToString(e.Value);
             }
         }
 

@@ -99,7 +99,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorContent = errorText;
 
                     // Rejected input is still kept, as text, in BufferValue.
-                    this.NotchFilterItem.Frequency.BufferValue = e.Value.ToString();
+                    this.NotchFilterItem.Frequency.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -122,7 +122,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = errorText;
 
-                    this.NotchFilterItem.Depth.BufferValue = e.Value.ToString();
+                    this.NotchFilterItem.Depth.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -145,7 +145,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = errorText;
 
-                    this.NotchFilterItem.Width.BufferValue = e.Value.ToString();
+                    this.NotchFilterItem.Width.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
