@@ -43,7 +43,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.ErrorContent = res;
                     // Only rejected input is copied to BufferValue, as text. A value that passes
                     // leaves BufferValue untouched here.
-                    configTool.TorqueRegister1.BufferValue = e.Value.ToString();
+                    configTool.TorqueRegister1.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -69,7 +69,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = res;
-                    configTool.TorqueRegister2.BufferValue = e.Value.ToString();
+                    configTool.TorqueRegister2.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -95,7 +95,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = res;
-                    configTool.TorqueRegister3.BufferValue = e.Value.ToString();
+                    configTool.TorqueRegister3.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
@@ -121,7 +121,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
                     e.IsValid = false;
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = res;
-                    configTool.LowPassFilter.BufferValue = e.Value.ToString();
+                    configTool.LowPassFilter.BufferValue = Convert.ToString(e.Value);
                 }
             }
         }
