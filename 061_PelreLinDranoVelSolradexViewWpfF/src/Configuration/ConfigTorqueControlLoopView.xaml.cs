@@ -224,14 +224,14 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
         }
 
         /// <summary>
-        /// Hit-testing uses coordinates relative to the image. The first enabled button under the
+        /// Hit-testing uses coordinates relative to the image, scaled back to its native size. The first enabled button under the
         /// pointer wins, and break keeps canClick true. Disabled tools are never highlighted.
         /// </summary>
         private void torqueControlLoopImage_MouseMove(object sender, MouseEventArgs e)
         {
             ConfigTorqueControlLoopViewModel vm = DataContext as ConfigTorqueControlLoopViewModel;
-            double x1 = e.GetPosition(torqueControlLoopImage).X;
-            double y1 = e.GetPosition(torqueControlLoopImage).Y;
+            double x1 = e.GetPosition(torqueControlLoopImage).X / ScaleW;
+            double y1 = e.GetPosition(torqueControlLoopImage).Y / ScaleH;
             foreach (VirtualButton btn in virtualButtons)
             {
                 if (btn.IsBlockIn(new Point(x1, y1)) && vm != null && vm.IsToolEnabled(btn.ToolName))

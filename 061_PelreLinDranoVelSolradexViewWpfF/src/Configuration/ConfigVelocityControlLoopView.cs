@@ -383,14 +383,14 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
 
         /// <summary>
         /// Attached to the transparent overlay, but the pointer is measured relative to the image,
-        /// in rendered units, and passed to IsBlockIn as is.
+        /// in rendered units, and scaled back to native image space before IsBlockIn.
         /// </summary>
         private void speedControlLoopImage_MouseMove(object sender, MouseEventArgs e)
         {
             ConfigVelocityControlLoopViewModel viewModel = this.DataContext as ConfigVelocityControlLoopViewModel;
 
-            double clickX = e.GetPosition(this.speedControlLoopImage).X;
-            double clickY = e.GetPosition(this.speedControlLoopImage).Y;
+            double clickX = e.GetPosition(this.speedControlLoopImage).X / ScaleW;
+            double clickY = e.GetPosition(this.speedControlLoopImage).Y / ScaleH;
 
             foreach (VirtualButton item in virtualButtons)
             {

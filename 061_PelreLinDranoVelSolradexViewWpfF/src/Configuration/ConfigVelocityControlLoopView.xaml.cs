@@ -308,15 +308,15 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
         }
 
         /// <summary>
-        /// The position is measured relative to the image. The first button containing it whose
+        /// The position is measured relative to the image and scaled back to its native size. The first button containing it whose
         /// tool is enabled wins and stops the loop. A disabled tool or a missing DataContext gives
         /// no hover state.
         /// </summary>
         private void speedControlLoopImage_MouseMove(object sender, MouseEventArgs e)
         {
             ConfigVelocityControlLoopViewModel viewModel = DataContext as ConfigVelocityControlLoopViewModel;
-            double x1 = e.GetPosition(this.speedControlLoopImage).X;
-            double y1 = e.GetPosition(this.speedControlLoopImage).Y;
+            double x1 = e.GetPosition(this.speedControlLoopImage).X / ScaleW;
+            double y1 = e.GetPosition(this.speedControlLoopImage).Y / ScaleH;
 
             foreach (var btn in virtualButtons)
             {
