@@ -105,9 +105,9 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
         #region IDisposable Support
         protected virtual void Dispose(bool disposing)
         {
-            // disposedValue makes a second call a no-op, whether it comes from Dispose() or the
-            // finalizer.
-            if (!disposedValue)
+            // disposedValue makes a second call from Dispose() a no-op; the finalizer leaves the
+            // thread-affine controls untouched.
+            if (!disposedValue && disposing)
             {
                 if (disposing)
                 {
@@ -383,7 +383,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                         var min = parm.Frequency.Minimum;
                         // A null e.Value converts to 0 and is range-checked as 0. Text that is not
                         // a number throws FormatException and goes to the catch below, which logs
-                        // it without setting e.IsValid. Parsing uses the current culture.
+                        // it and marks the input invalid. Parsing uses the current culture.
                         var value = Convert.ToDouble(e.Value);
 
                         // The argument order is value, max, min, with the maximum before the
@@ -404,6 +404,9 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
             }
             catch (Exception ex)
             {
+                e.IsValid = false;
+                e.ErrorType = ErrorType.Critical;
+                e.ErrorContent = ex.Message;
                 SolradexTuning.WriteErrorLogMessage(true, true, "[SolradexTuning]", "", ex);
             }
         }
@@ -426,7 +429,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                         var max = parm.Depth.Maximum;
                         var min = parm.Depth.Minimum;
                         // Same parsing rules as the frequency handler: null becomes 0, and
-                        // non-numeric text throws into the catch without setting e.IsValid.
+                        // non-numeric text throws into the catch, which marks the input invalid.
                         var value = Convert.ToDouble(e.Value);
 
                         var error = ValidateService.CheckValueRange(value, max, min);
@@ -443,6 +446,9 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
             }
             catch (Exception ex)
             {
+                e.IsValid = false;
+                e.ErrorType = ErrorType.Critical;
+                e.ErrorContent = ex.Message;
                 SolradexTuning.WriteErrorLogMessage(true, true, "[SolradexTuning]", "", ex);
             }
         }

@@ -462,6 +462,9 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
             }
             catch (Exception ex)
             {
+                e.IsValid = false;
+                e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
+                e.ErrorContent = ex.Message;
                 SolradexTuning.WriteErrorLogMessage(true, true, "[SolradexTuning]", "", ex);
             }
         }
@@ -499,6 +502,9 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
             }
             catch (Exception ex)
             {
+                e.IsValid = false;
+                e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
+                e.ErrorContent = ex.Message;
                 SolradexTuning.WriteErrorLogMessage(true, true, "[SolradexTuning]", "", ex);
             }
         }
