@@ -532,8 +532,8 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
 
                     foreach (var item in textBlocks)
                     {
-                        var x = item.Point.X + (image.ActualWidth - imageMaxWidth) / 2;
-                        var y = item.Point.Y + (image.ActualHeight - imageMaxHeight) / 2;
+                        var x = item.Point.X + (grid.ActualWidth - imageMaxWidth) / 2;
+                        var y = item.Point.Y + (grid.ActualHeight - imageMaxHeight) / 2;
 
                         Point newpoint = new Point(x, y);
                         // Both the image and grid sizes are read when the event fires, after

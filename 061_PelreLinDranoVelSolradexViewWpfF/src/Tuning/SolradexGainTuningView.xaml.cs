@@ -584,8 +584,8 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                     double widht = image.ActualWidth;
                     foreach (ConfigTextBlock item in textBlocks)
                     {
-                        double originX = item.Point.X + (image.ActualWidth - widht) / 2;
-                        double originY = item.Point.Y + (image.ActualHeight - height) / 2;
+                        double originX = item.Point.X + (grid.ActualWidth - widht) / 2;
+                        double originY = item.Point.Y + (grid.ActualHeight - height) / 2;
                         Point originPoint = new Point(originX, originY);
                         // Runs on every size change of the grid. Each label is laid out again from
                         // the design point it got at construction, against the grid's current

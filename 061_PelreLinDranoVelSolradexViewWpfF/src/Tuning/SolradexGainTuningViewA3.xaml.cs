@@ -98,9 +98,9 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
-            // Guards the release below so it runs at most once per instance, whichever of
-            // Dispose() or the finalizer comes first.
-            if (!disposedValue)
+            // Guards the release below so it runs at most once per instance, and only from
+            // Dispose(), since the finalizer thread must not touch UI objects.
+            if (!disposedValue && disposing)
             {
                 // Fields are released one by one. The two lists further down hold these same label
                 // objects.
@@ -355,8 +355,8 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                     // grid's current size, not the image's.
                     foreach (var textBlock in textBlocks)
                     {
-                        double x = textBlock.Point.X + (image.ActualWidth - width) / 2;
-                        double y = textBlock.Point.Y + (image.ActualHeight - height) / 2;
+                        double x = textBlock.Point.X + (grid.ActualWidth - width) / 2;
+                        double y = textBlock.Point.Y + (grid.ActualHeight - height) / 2;
                         Point point = new Point(x, y);
                         textBlock.SetMargin(point, new Size(grid.ActualWidth, grid.ActualHeight));
                     }
