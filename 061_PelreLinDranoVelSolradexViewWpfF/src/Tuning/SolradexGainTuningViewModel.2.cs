@@ -93,7 +93,8 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
             {
                 if (!string.IsNullOrEmpty(Bandwidth) && !string.IsNullOrEmpty(InertiaRatio))
                 {
-                    UInt16 bw = Convert.ToUInt16(Bandwidth);
+                    UInt16 bw;
+                    if (!UInt16.TryParse(Bandwidth, out bw)) return false;
 
                     // MinBandwidth and MaxBandwidth are parsed on every call, so both must hold
                     // integer text by the time the view reads this.
@@ -673,12 +674,16 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                     // An empty list is logged the same way as a null one.
                     if (solradexGainTuning.NotchFilterItems != null && solradexGainTuning.NotchFilterItems.Count > 0)
                     {
+                        bool allOk = true;
                         for (int i = 0; i < solradexGainTuning.NotchFilterItems.Count; i++)
                         {
                             NotchFilterItem notchFilter = solradexGainTuning.NotchFilterItems[i];
 
                             if (notchFilter != null)
-                                iswithError = solradexGainTuning.UploadNotchFilterItemFromDevice(notchFilter);
+                            {
+                                allOk &= solradexGainTuning.UploadNotchFilterItemFromDevice(notchFilter);
+                                iswithError = allOk;
+                            }
                         }
                     }
                     else SolradexTuning.WriteErrorLogMessage(true, true, "[SolradexTuning]", "solradexGainTuning.Tuning.NotchFilterItems is null", null);
@@ -782,12 +787,16 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
 
                     if (solradexGainTuning.NotchFilterItems != null && solradexGainTuning.NotchFilterItems.Count > 0 && notchCount <= solradexGainTuning.NotchFilterItems.Count)
                     {
+                        bool allOk = true;
                         for (int i = 0; i < notchCount; i++)
                         {
                             NotchFilterItem notchFilter = solradexGainTuning.NotchFilterItems[i];
 
                             if (notchFilter != null)
-                                iswithError = solradexGainTuning.DownloadNotchFilterItemFromDevice(notchFilter);
+                            {
+                                allOk &= solradexGainTuning.DownloadNotchFilterItemFromDevice(notchFilter);
+                                iswithError = allOk;
+                            }
                         }
                     }
                     else SolradexTuning.WriteErrorLogMessage(true, true, "[SolradexTuning]", "solradexGainTuning.Tuning.NotchFilterItems is null", null);

@@ -395,9 +395,9 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                 if (!string.IsNullOrEmpty(Bandwidth) && !string.IsNullOrEmpty(InertiaRatio))
                 {
                     UInt16 ibandwidth;
-                    // Bandwidth must parse as a whole number from 0 to 65535. Otherwise Convert
-                    // throws out of this getter, because nothing here catches it.
-                    ibandwidth = Convert.ToUInt16(Bandwidth);
+                    // Bandwidth must parse as a whole number from 0 to 65535. Otherwise the
+                    // button is disabled.
+                    if (!UInt16.TryParse(Bandwidth, out ibandwidth)) return false;
                     // Both limits are inclusive and are parsed from the strings set in
                     // InitMinMaxBandwidth. For example, with limits "1" and "500", a bandwidth of
                     // "100" enables the button and "600" disables it.
