@@ -1022,12 +1022,13 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                     // An empty or null notch list returns false and logs.
                     if (solradexGainTuning.NotchFilterItems != null && solradexGainTuning.NotchFilterItems.Count > 0)
                     {
+                        isSuccess = true;
                         for (int i = 0; i < this.solradexGainTuning.NotchFilterItems.Count; i++)
                         {
                             var item = this.solradexGainTuning.NotchFilterItems[i];
                             if (item != null)
                             {
-                                isSuccess = this.solradexGainTuning.UploadNotchFilterItemFromDevice(item);
+                                isSuccess &= this.solradexGainTuning.UploadNotchFilterItemFromDevice(item);
                             }
                         }
                     }
@@ -1168,12 +1169,13 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                     // items needed) with a list of 2 writes nothing and returns false.
                     if (this.solradexGainTuning.NotchFilterItems != null && this.solradexGainTuning.NotchFilterItems.Count > 0  &&  itemCount <= this.solradexGainTuning.NotchFilterItems.Count)
                     {
+                        isSuccess = true;
                         for (int i = 0; i < itemCount; i++)
                         {
                             var item = this.solradexGainTuning.NotchFilterItems[i];
                             if (item != null)
                             {
-                                isSuccess = this.solradexGainTuning.DownloadNotchFilterItemFromDevice(item);
+                                isSuccess &= this.solradexGainTuning.DownloadNotchFilterItemFromDevice(item);
                             }
                         }
                     }

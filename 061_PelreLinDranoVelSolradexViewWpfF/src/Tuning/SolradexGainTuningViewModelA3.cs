@@ -778,14 +778,15 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                 {
                     if (null != solradexGainTuning.NotchFilterItems && solradexGainTuning.NotchFilterItems.Count > 0)
                     {
+                        value = true;
                         for (int i = 0; i < solradexGainTuning.NotchFilterItems.Count; i++)
                         {
                             NotchFilterItem notchFilterItem = solradexGainTuning.NotchFilterItems[i];
                             if (null != notchFilterItem)
                             {
-                                // Same rule as the download: every item from index 0 is read, but
-                                // the return value is that of the last non-null item only.
-                                value = solradexGainTuning.UploadNotchFilterItemFromDevice(notchFilterItem);
+                                // Same rule as the download: every item from index 0 is read, and
+                                // any failed item makes the return value false.
+                                value &= solradexGainTuning.UploadNotchFilterItemFromDevice(notchFilterItem);
                             }
                         }
                     }
@@ -912,14 +913,15 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                     // items, nothing is written, the error is logged and the method returns false.
                     if (null != solradexGainTuning.NotchFilterItems && solradexGainTuning.NotchFilterItems.Count > 0 && index <= solradexGainTuning.NotchFilterItems.Count)
                     {
+                        value = true;
                         for (int i = 0; i < index; i++)
                         {
                             NotchFilterItem notchFilterItem = solradexGainTuning.NotchFilterItems[i];
                             if (null != notchFilterItem)
                             {
-                                // Only the result of the last non-null item is kept, so an earlier
-                                // failed item does not change the return value.
-                                value = solradexGainTuning.DownloadNotchFilterItemFromDevice(notchFilterItem);
+                                // Any failed item makes the return value false, whatever the later
+                                // items give.
+                                value &= solradexGainTuning.DownloadNotchFilterItemFromDevice(notchFilterItem);
                             }
                         }
                     }
