@@ -90,6 +90,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                 PopupWindowView win;
                 // Runs the cancel path first, so the panel closes and Canceled listeners are
                 // notified before the estimation window opens.
+                isOK = true;
                 OnCancelInfomViewCommand();
                 windowViewTitle = UIFrameworkManager.LanguageManager.GetString("CMS_InertiaEstimation");
                 SolradexInertiaEstimationViewA3 solradexInertiaEstimationViewA32 = null;
