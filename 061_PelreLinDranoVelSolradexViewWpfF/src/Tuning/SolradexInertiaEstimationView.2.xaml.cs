@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows;
@@ -52,6 +53,10 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
         /// 點選反轉是否放開
         /// </summary>
         private bool flag2;
+        /// <summary>
+        /// 目前驗證失敗的欄位名稱
+        /// </summary>
+        private readonly HashSet<string> invalidFields = new HashSet<string>();
 
         /// <summary>
         /// Both hold flags start false, so the first press on either jog button sends its commands.
@@ -142,12 +147,16 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                                 else if (currentTextEidt.Name == TEXT_TIMEINTERVAL && viewModel.SolradexInertiaEstimation != null && viewModel.SolradexInertiaEstimation.P5_41DelayTimeAfterPositionCompleted != null)
                                     viewModel.SolradexInertiaEstimation.P5_41DelayTimeAfterPositionCompleted.BufferValue = e.Value.ToString();
 
-                                // CanDownload reflects only the most recently validated field. A
-                                // later valid entry in another field sets it back to true.
+                                // CanDownload stays false until every rejected field holds a
+                                // valid entry again.
+                                invalidFields.Add(currentTextEidt.Name);
                                 viewModel.CanDownload = false;
                             }
                             else
-                                viewModel.CanDownload = true;
+                            {
+                                invalidFields.Remove(currentTextEidt.Name);
+                                viewModel.CanDownload = invalidFields.Count == 0;
+                            }
                         }
                         else if (e.Value != null && string.IsNullOrEmpty(e.Value.ToString()))
                         {
@@ -156,6 +165,8 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                             e.IsValid = false;
                             e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                             e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("CMS_PAR_EDIT_CANNOTEMPTY");
+                            if (currentTextEidt != null)
+                                invalidFields.Add(currentTextEidt.Name);
                             viewModel.CanDownload = false;
                         }
                     }
@@ -185,10 +196,11 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                     if (viewModel != null && viewModel.SolradexInertiaEstimation != null && viewModel.SolradexInertiaEstimation.Tuning != null)
                     {
                         // The order is: communication timeout first, then the jog speed into
-                        // P4_05, then 4998 into the same P4_05. Each download result overwrites
-                        // IsEnableInertiaEstimation, so only the last one is kept.
+                        // P4_05, then 4998 into the same P4_05. A failed download skips the
+                        // remaining steps and leaves IsEnableInertiaEstimation false.
                         viewModel.SolradexInertiaEstimation.P3_04CommunicationTimeOut.BufferValue = 2.ToString();
-                        viewModel.IsEnableInertiaEstimation = viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(viewModel.SolradexInertiaEstimation.P3_04CommunicationTimeOut);
+                        bool sent = viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(viewModel.SolradexInertiaEstimation.P3_04CommunicationTimeOut);
+                        viewModel.IsEnableInertiaEstimation = sent;
 
                         string jogSpeedStr = String.Empty;
                         // Only the integer part of the jog speed is sent: "1500.5" becomes "1500".
@@ -202,11 +214,11 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                             jogSpeedStr = viewModel.SolradexInertiaEstimation.P5_60JogSpeed.ActualValue;
 
                         viewModel.SolradexInertiaEstimation.P4_05JogOperation.BufferValue = jogSpeedStr;
-                        viewModel.IsEnableInertiaEstimation = viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(viewModel.SolradexInertiaEstimation.P4_05JogOperation);
+                        viewModel.IsEnableInertiaEstimation = sent = sent && viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(viewModel.SolradexInertiaEstimation.P4_05JogOperation);
 
                         //向下
                         viewModel.SolradexInertiaEstimation.P4_05JogOperation.BufferValue = 4998.ToString();
-                        viewModel.IsEnableInertiaEstimation = viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(viewModel.SolradexInertiaEstimation.P4_05JogOperation);
+                        viewModel.IsEnableInertiaEstimation = sent && viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(viewModel.SolradexInertiaEstimation.P4_05JogOperation);
                     }
                     else
                     {
@@ -289,7 +301,8 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                     if (viewModel != null && viewModel.SolradexInertiaEstimation != null && viewModel.SolradexInertiaEstimation.Tuning != null)
                     {
                         viewModel.SolradexInertiaEstimation.P3_04CommunicationTimeOut.BufferValue = 2.ToString();
-                        viewModel.IsEnableInertiaEstimation = viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(viewModel.SolradexInertiaEstimation.P3_04CommunicationTimeOut);
+                        bool sent = viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(viewModel.SolradexInertiaEstimation.P3_04CommunicationTimeOut);
+                        viewModel.IsEnableInertiaEstimation = sent;
 
                         string jogSpeedStr = String.Empty;
                         // Same truncation as the negative jog: "1500.5" is sent as "1500".
@@ -302,12 +315,12 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                             jogSpeedStr = viewModel.SolradexInertiaEstimation.P5_60JogSpeed.ActualValue;
                         
                         viewModel.SolradexInertiaEstimation.P4_05JogOperation.BufferValue = jogSpeedStr;
-                        viewModel.IsEnableInertiaEstimation = viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(viewModel.SolradexInertiaEstimation.P4_05JogOperation);
+                        viewModel.IsEnableInertiaEstimation = sent = sent && viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(viewModel.SolradexInertiaEstimation.P4_05JogOperation);
                         
                         //向上
                         
                         viewModel.SolradexInertiaEstimation.P4_05JogOperation.BufferValue = 4999.ToString();
-                        viewModel.IsEnableInertiaEstimation = viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(viewModel.SolradexInertiaEstimation.P4_05JogOperation);
+                        viewModel.IsEnableInertiaEstimation = sent && viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(viewModel.SolradexInertiaEstimation.P4_05JogOperation);
                     }
                     else
                     {
