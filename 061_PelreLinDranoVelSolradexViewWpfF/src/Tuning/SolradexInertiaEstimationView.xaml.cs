@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows.Input;
 using PelreLin.DranoVel.Solradex.Function.Tuning;
@@ -48,6 +49,11 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
         /// </summary>
         private bool flag_btnMoveNegetive_Run;
         private bool flag_btnMovePositive_Run;
+
+        /// <summary>
+        /// Names of the editors whose last validation failed.
+        /// </summary>
+        private readonly HashSet<string> invalidFields = new HashSet<string>();
         #endregion
         #endregion
 
@@ -147,13 +153,15 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                             }
 
                             // Any out-of-range field blocks download.
+                            this.invalidFields.Add(textEdit.Name);
                             viewModel.CanDownload = false;
                         }
                         else
                         {
-                            // CanDownload follows the last field validated. A passing field
-                            // re-enables download even if another field failed earlier.
-                            viewModel.CanDownload = true;
+                            // A passing field re-enables download only when no other field
+                            // is still failing.
+                            this.invalidFields.Remove(textEdit.Name);
+                            viewModel.CanDownload = this.invalidFields.Count == 0;
 
                         }
                     }
@@ -166,6 +174,10 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                             e.IsValid = false;
                             e.ErrorType = ErrorType.Critical;
                             e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("CMS_PAR_EDIT_CANNOTEMPTY");
+                            if (textEdit != null)
+                            {
+                                this.invalidFields.Add(textEdit.Name);
+                            }
                             viewModel.CanDownload = false;
                         }
                     }
@@ -202,8 +214,9 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
 
                         //Set the communication timeout as 2 second
                         viewModel.SolradexInertiaEstimation.P3_04CommunicationTimeOut.BufferValue = 2.ToString();
-                        viewModel.IsEnableInertiaEstimation = viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(
+                        bool sent = viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(
                                                                 viewModel.SolradexInertiaEstimation.P3_04CommunicationTimeOut);
+                        viewModel.IsEnableInertiaEstimation = sent;
 
 
                         //Set jog speed
@@ -220,15 +233,18 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                         }
 
                         viewModel.SolradexInertiaEstimation.P4_05JogOperation.BufferValue = JogSpeed;
-                        viewModel.IsEnableInertiaEstimation = viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(
+                        viewModel.IsEnableInertiaEstimation = sent = sent && viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(
                                                                 viewModel.SolradexInertiaEstimation.P4_05JogOperation);
 
                         //Jog in negative direction
-                        viewModel.SolradexInertiaEstimation.P4_05JogOperation.BufferValue = 4998.ToString();
-                        // Each download overwrites IsEnableInertiaEstimation, so only the result
-                        // of the last download remains.
-                        viewModel.IsEnableInertiaEstimation = viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(
-                                                                viewModel.SolradexInertiaEstimation.P4_05JogOperation);
+                        // The direction code is sent only when the timeout and speed downloads
+                        // both succeeded.
+                        if (sent)
+                        {
+                            viewModel.SolradexInertiaEstimation.P4_05JogOperation.BufferValue = 4998.ToString();
+                            viewModel.IsEnableInertiaEstimation = viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(
+                                                                    viewModel.SolradexInertiaEstimation.P4_05JogOperation);
+                        }
 
                     }
                     else if (viewModel == null)
@@ -342,8 +358,9 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
 
                         //Set the communication timeout as 2 second
                         viewModel.SolradexInertiaEstimation.P3_04CommunicationTimeOut.BufferValue = 2.ToString();
-                        viewModel.IsEnableInertiaEstimation = viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(
+                        bool sent = viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(
                                                                 viewModel.SolradexInertiaEstimation.P3_04CommunicationTimeOut);
+                        viewModel.IsEnableInertiaEstimation = sent;
 
 
                         //Set jog speed
@@ -358,14 +375,17 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                         }
 
                         viewModel.SolradexInertiaEstimation.P4_05JogOperation.BufferValue = JogSpeed;
-                        viewModel.IsEnableInertiaEstimation = viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(
+                        viewModel.IsEnableInertiaEstimation = sent = sent && viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(
                                                                 viewModel.SolradexInertiaEstimation.P4_05JogOperation);
 
                         //Jog in positive direction
-                        viewModel.SolradexInertiaEstimation.P4_05JogOperation.BufferValue = 4999.ToString();
-                        // The overall result again reflects only this last download.
-                        viewModel.IsEnableInertiaEstimation = viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(
-                                                                viewModel.SolradexInertiaEstimation.P4_05JogOperation);
+                        // The direction code is sent only when the earlier downloads succeeded.
+                        if (sent)
+                        {
+                            viewModel.SolradexInertiaEstimation.P4_05JogOperation.BufferValue = 4999.ToString();
+                            viewModel.IsEnableInertiaEstimation = viewModel.SolradexInertiaEstimation.Tuning.DownloadSolradexConfigParmToDevice(
+                                                                    viewModel.SolradexInertiaEstimation.P4_05JogOperation);
+                        }
 
                     }
                     else if (viewModel == null)
