@@ -569,22 +569,22 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                     // BackUpParams runs before any Initial call changes drive parameters, so
                     // OnClose can restore the originals with RecoverBackUpParams.
                     IsEnableInertiaEstimation = SolradexInertiaEstimation.BackUpParams();
-                    IsEnableInertiaEstimation = SolradexInertiaEstimation.InitialGainModeParams();
-                    IsEnableInertiaEstimation = SolradexInertiaEstimation.InitialDIEDIParams();
-                    IsEnableInertiaEstimation = SolradexInertiaEstimation.ResetAlarmParams();
-                    IsEnableInertiaEstimation = SolradexInertiaEstimation.InitialPRPathParams();
-                    IsEnableInertiaEstimation = SolradexInertiaEstimation.InitialACC_DEC_SCurveParams();
-                    IsEnableInertiaEstimation = SolradexInertiaEstimation.InitialJogSpeedParams(jogSpeedText);
-                    IsEnableInertiaEstimation = SolradexInertiaEstimation.InitialMonitorStatus();
+                    IsEnableInertiaEstimation &= SolradexInertiaEstimation.InitialGainModeParams();
+                    IsEnableInertiaEstimation &= SolradexInertiaEstimation.InitialDIEDIParams();
+                    IsEnableInertiaEstimation &= SolradexInertiaEstimation.ResetAlarmParams();
+                    IsEnableInertiaEstimation &= SolradexInertiaEstimation.InitialPRPathParams();
+                    IsEnableInertiaEstimation &= SolradexInertiaEstimation.InitialACC_DEC_SCurveParams();
+                    IsEnableInertiaEstimation &= SolradexInertiaEstimation.InitialJogSpeedParams(jogSpeedText);
+                    IsEnableInertiaEstimation &= SolradexInertiaEstimation.InitialMonitorStatus();
 
                     bool hasIOError = false;
                     // Reads the actual servo state from the drive, which may already be on,
                     // replacing the false set above.
                     IsServoOn = SolradexInertiaEstimation.CheckIsServoOn(out hasIOError);
-                    IsEnableInertiaEstimation = !hasIOError;
+                    IsEnableInertiaEstimation &= !hasIOError;
 
                     // Started last, so the loop flag depends on the IsEnableInertiaEstimation left
-                    // by the servo check.
+                    // by the backup, the initial writes and the servo check.
                     StartBackgroundMonitor();
 
                 }
