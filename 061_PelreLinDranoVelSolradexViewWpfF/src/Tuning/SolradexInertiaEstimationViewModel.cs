@@ -718,24 +718,30 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
 
                     InitialVisibility();
                     // Parameters are backed up before any of them is overwritten, so OnClose can
-                    // restore them with RecoverBackUpParams. Each step assigns
-                    // IsEnableInertiaEstimation, so its result replaces the one before.
-                    IsEnableInertiaEstimation = SolradexInertiaEstimation.BackUpParams();
-                    IsEnableInertiaEstimation = SolradexInertiaEstimation.InitialGainModeParams();
-                    IsEnableInertiaEstimation = SolradexInertiaEstimation.InitialDIEDIParams();
-                    IsEnableInertiaEstimation = SolradexInertiaEstimation.ResetAlarmParams();
-                    IsEnableInertiaEstimation = SolradexInertiaEstimation.InitialPRPathParams();
-                    IsEnableInertiaEstimation = SolradexInertiaEstimation.InitialACC_DEC_SCurveParams();
+                    // restore them with RecoverBackUpParams. A step runs only while every step
+                    // before it succeeded, so IsEnableInertiaEstimation keeps the first failure.
+                    bool isBackedUp = SolradexInertiaEstimation.BackUpParams();
+                    IsEnableInertiaEstimation = isBackedUp;
+                    IsEnableInertiaEstimation = IsEnableInertiaEstimation && SolradexInertiaEstimation.InitialGainModeParams();
+                    IsEnableInertiaEstimation = IsEnableInertiaEstimation && SolradexInertiaEstimation.InitialDIEDIParams();
+                    IsEnableInertiaEstimation = IsEnableInertiaEstimation && SolradexInertiaEstimation.ResetAlarmParams();
+                    IsEnableInertiaEstimation = IsEnableInertiaEstimation && SolradexInertiaEstimation.InitialPRPathParams();
+                    IsEnableInertiaEstimation = IsEnableInertiaEstimation && SolradexInertiaEstimation.InitialACC_DEC_SCurveParams();
                     // jogSpeedText was filled by the JogSpeed assignment above, so it already has
                     // a decimal part. Keep that assignment before this call.
-                    IsEnableInertiaEstimation = SolradexInertiaEstimation.InitialJogSpeedParams(jogSpeedText);
-                    IsEnableInertiaEstimation = SolradexInertiaEstimation.InitialMonitorStatus();
+                    IsEnableInertiaEstimation = IsEnableInertiaEstimation && SolradexInertiaEstimation.InitialJogSpeedParams(jogSpeedText);
+                    IsEnableInertiaEstimation = IsEnableInertiaEstimation && SolradexInertiaEstimation.InitialMonitorStatus();
 
                     bool isOscilloscopeCapturing = false;
                     // The dialog starts from the servo state the drive reports, not from the false
                     // set above.
                     IsServoOn = SolradexInertiaEstimation.CheckIsServoOn(out isOscilloscopeCapturing);
-                    IsEnableInertiaEstimation = !isOscilloscopeCapturing;
+                    IsEnableInertiaEstimation = IsEnableInertiaEstimation && !isOscilloscopeCapturing;
+                    if (isBackedUp && !IsEnableInertiaEstimation)
+                    {
+                        // No window opens, so the backed-up parameters are restored here.
+                        SolradexInertiaEstimation.RecoverBackUpParams();
+                    }
                     // The monitor starts last, after the backup and the initialisation writes.
                     StartBackgroundMonitor();
                 }
