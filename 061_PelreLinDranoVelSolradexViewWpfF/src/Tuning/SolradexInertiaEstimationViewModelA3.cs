@@ -397,6 +397,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
             try
             {
 
+                this.PropertyChanged += this.SolradexInertiaEstimationViewModel_PropertyChanged;
                 if (solradexGainTuningViewModel != null && solradexGainTuningViewModel.Tuning != null)
                 {
                     #region solradexGainTuningViewModel
@@ -456,6 +457,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
             try
             {
 
+                this.PropertyChanged += this.SolradexInertiaEstimationViewModel_PropertyChanged;
                 this.solradexInertiaEstimation = solradexInertiaEstimation;
                 if (this.solradexInertiaEstimation != null)
                 {
