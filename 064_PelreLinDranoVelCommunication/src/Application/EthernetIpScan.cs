@@ -127,8 +127,11 @@ namespace PelreLin.DranoVel.Communication.Application
         public void StopScanEipNode()
         {
             this.isScanRunning = false;
-            // Throws if no scan thread exists; the private mac constructor never creates one.
-            this.scanThread.Join();
+            // The private mac constructor never creates a scan thread, so one may not exist or run.
+            if (this.scanThread != null && this.scanThread.IsAlive)
+            {
+                this.scanThread.Join();
+            }
             this.OnScanAborted?.Invoke(this);
         }
 
@@ -214,7 +217,8 @@ namespace PelreLin.DranoVel.Communication.Application
             catch (Exception)
             {
                 // Any exception, including a socket or parse error, raises OnScanFailed, and the
-                // broadcast socket is left unclosed.
+                // broadcast socket is closed.
+                this.udpBroadcastConnector?.Close();
                 this.OnScanFailed?.Invoke(this);
             }
         }
