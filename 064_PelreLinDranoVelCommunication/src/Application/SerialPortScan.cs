@@ -120,9 +120,9 @@ namespace PelreLin.DranoVel.Communication.Application
 		{
 			SerialPortScanErrors error = SerialPortScanErrors.None;
 			bool isSuccess = CheckUserDefinedCommSetting(out error);
-			// Success, cancel or a missing port end the scan; any other failure on the user's
-			// setting falls through to the full search.
-			if (isSuccess || (!isSuccess && (error == SerialPortScanErrors.Cancel || error == SerialPortScanErrors.UnPlug)))
+			// Success, cancel, a missing port or a port held by another program end the scan; any
+			// other failure on the user's setting falls through to the full search.
+			if (isSuccess || (!isSuccess && (error == SerialPortScanErrors.Cancel || error == SerialPortScanErrors.UnPlug || error == SerialPortScanErrors.AccessDeny)))
 			{
 				Disconnect();
 				return;
@@ -363,9 +363,9 @@ namespace PelreLin.DranoVel.Communication.Application
 				{
 					deviceInfo = new DeviceInformation(productCode, firmwareVersion, this.Setup.SetupData);
 
-					// The station text is parsed as decimal; only the low byte is kept. Example:
-					// "300" gives 0x012C, so the station becomes 44.
-					byte[] staction = BitConverter.GetBytes(Convert.ToInt16(station));
+					// The station text is parsed as hexadecimal; only the low byte is kept. Example:
+					// "12C" gives 0x012C, so the station becomes 44.
+					byte[] staction = BitConverter.GetBytes(Convert.ToInt16(station, 16));
 					deviceInfo.CommunicationSetupData.StationNumber = staction[0];
 
 					return true;
@@ -420,9 +420,14 @@ namespace PelreLin.DranoVel.Communication.Application
 				return false;
 			}
 
-			// Throws if the code is shorter than four characters or its first four are not digits;
+			// A code shorter than four characters or whose first four are not digits does not match;
 			// "2101AB" gives 2101.
-			int searchProductCode = int.Parse(productCode.Substring(0, 4));
+			int searchProductCode;
+			if (productCode.Length < 4 || !int.TryParse(productCode.Substring(0, 4), out searchProductCode))
+			{
+				return false;
+			}
+
 			if (searchProductCode != TargetProductClassCode)
 			{
 				return false;
