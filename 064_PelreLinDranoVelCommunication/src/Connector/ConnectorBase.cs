@@ -262,7 +262,7 @@ namespace PelreLin.DranoVel.Communication.Connector
 
         private void OnOpen(object o)
         {
-            Opened(this, null);
+            Opened?.Invoke(this, null);
 
         }
 
@@ -277,17 +277,17 @@ namespace PelreLin.DranoVel.Communication.Connector
 
         private void OnDataSend(object o)
         {
-            DataSended(this, (byte[])o);
+            DataSended?.Invoke(this, (byte[])o);
         }
 
         private void OnDataReceiving(object o)
         {
-            DataReceiving(this, (byte[])o);
+            DataReceiving?.Invoke(this, (byte[])o);
         }
 
         private void OnDataReceived(object o)
         {
-            DataReceived(this, (byte[])o);
+            DataReceived?.Invoke(this, (byte[])o);
         }
         #endregion //private method
 
