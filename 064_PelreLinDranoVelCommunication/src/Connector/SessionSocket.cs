@@ -83,6 +83,7 @@ namespace PelreLin.DranoVel.Communication.Connector
                     bool bSuccess = result.AsyncWaitHandle.WaitOne(3000, true);
                     if (bSuccess)
                     {
+                            socket.EndConnect(result);
                             this.OnOpen(this, EventArgs.Empty);
                     }
                     else
@@ -103,7 +104,8 @@ namespace PelreLin.DranoVel.Communication.Connector
         {
             if (this.socket == null)
                 return;
-            socket.Shutdown(SocketShutdown.Both);
+            if (socket.Connected)
+                socket.Shutdown(SocketShutdown.Both);
             socket.Close();
             socket.Dispose();
             // Setting null makes a repeated Close a no-op and makes IsConnected return false.
@@ -170,7 +172,12 @@ namespace PelreLin.DranoVel.Communication.Connector
 
         public void ClearBuffer()
         {
-            this.byteReadBuffers.Initialize();
+            if (this.socket != null)
+            {
+                while (this.socket.Available > 0)
+                    this.socket.Receive(this.byteReadBuffers);
+            }
+            Array.Clear(this.byteReadBuffers, 0, this.byteReadBuffers.Length);
         }
 
 
