@@ -175,7 +175,8 @@ namespace PelreLin.DranoVel.Communication.Connector
                 // loop starts.
                 this.ClearBuffer();
                 this.networkStream.WriteTimeout = 500;
-                thrReceiveLoop = ThreadHelper.Start(ReceiveLoop);
+                if (thrReceiveLoop == null || !thrReceiveLoop.IsAlive)
+                    thrReceiveLoop = ThreadHelper.Start(ReceiveLoop);
             }
             // Opened is raised outside the lock, after the receive loop has started.
             this.OnOpen(this,null);
