@@ -462,7 +462,7 @@ namespace PelreLin.DranoVel.Communication.Connector
 
             lock (this)
             {
-                Receive(out data, 0, tcpClient.ReceiveBufferSize);
+                Receive(out data, 0, byteReadBuffers.Length);
             }
 
             return data;
