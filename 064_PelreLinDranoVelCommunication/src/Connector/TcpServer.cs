@@ -117,6 +117,7 @@ namespace PelreLin.DranoVel.Communication.Connector
                     tcpListener.Stop();
                     tcpListener = null;
                 }
+                serverStatus = SocketStatus.Failed;
                 tcpServers.Remove(this);
                 // Placed last because the listen thread may already be gone or null; the empty
                 // catch then hides any failure, including from earlier steps.
@@ -186,7 +187,7 @@ namespace PelreLin.DranoVel.Communication.Connector
         {
             try
             {
-                // Nothing shown here sets Failed, so the loop ends only when AcceptSocket throws,
+                // Failed is set only on disposal, so otherwise the loop ends when AcceptSocket throws,
                 // which the catch records.
                 while (serverStatus != SocketStatus.Failed)
                 {
@@ -197,7 +198,7 @@ namespace PelreLin.DranoVel.Communication.Connector
                     TcpTunnel tunnel = new TcpTunnel(this, socket, this.ReceiveTimeout, this.SendTimeout);
                     // Tunnel creation already starts its receive thread, so data can arrive before
                     // the tunnel is in the list and before the event.
-                    tcpTunnels.Add(tunnel);
+                    lock (tcpTunnels) { tcpTunnels.Add(tunnel); }
                     OnTunnelsChanged(tunnel);
                     // Pauses 1 ms between accepts.
                     Time.Delay_ms(1, true);
@@ -218,8 +219,8 @@ namespace PelreLin.DranoVel.Communication.Connector
             StopListen();
 
 
-            // Iterates the live list, so a tunnel removed by another thread during the loop throws
-            // InvalidOperationException.
+            // Iterates the live list under its lock, so no tunnel is added or removed meanwhile.
+            lock (tcpTunnels)
             foreach (var tunnel in tcpTunnels)
             {
                 tunnel.Close();
@@ -238,6 +239,7 @@ namespace PelreLin.DranoVel.Communication.Connector
                 {
                     // Dispose removes the tunnel from this list, so the index is stepped back to
                     // revisit the slot the next tunnel moves into.
+                    lock (tcpTunnels)
                     for (int i = 0; i < tcpTunnels.Count; i++)
                     {
                         var tunnel = tcpTunnels[i];

@@ -201,9 +201,9 @@ namespace PelreLin.DranoVel.Communication.Connector
                 }
 
                 // This removal is what lets the server's scan loop step its index back safely.
-                if (this.server != null && this.server.tcpTunnels.IndexOf(this) >= 0)
+                if (this.server != null)
                 {
-                    this.server.tcpTunnels.Remove(this);
+                    lock (this.server.tcpTunnels) { this.server.tcpTunnels.Remove(this); }
                 }
 
                 base.Dispose();
