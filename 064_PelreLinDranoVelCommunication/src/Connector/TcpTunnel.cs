@@ -261,10 +261,12 @@ namespace PelreLin.DranoVel.Communication.Connector
 
                     if (this.socket == null)
                     {
-                        this.socket = new System.Net.Sockets.Socket(AddressFamily.Unspecified, SocketType.Stream, ProtocolType.Tcp);
+                        this.socket = new System.Net.Sockets.Socket(this.remoteEP.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
                         this.socket.SendTimeout = this.sendTimeout;
                         this.socket.ReceiveTimeout = this.receiveTimeout;
                         this.socket.Connect(this.remoteEP);
+                        this.networkStream = new System.Net.Sockets.NetworkStream(this.socket);
+                        AutoReceiveStart();
                     }
                 }
             }
@@ -325,8 +327,13 @@ namespace PelreLin.DranoVel.Communication.Connector
         public int Receive(out byte[] buffer, int offset)
         {
             // Takes one queued packet, not all pending data; when the queue is empty the result is
-            // null and the Length access below throws.
+            // null and 0 is returned.
             buffer = Receive();
+
+            if (buffer == null)
+            {
+                return 0;
+            }
 
             if (offset == 0)
             {
