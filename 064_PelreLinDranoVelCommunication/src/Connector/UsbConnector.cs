@@ -101,10 +101,10 @@ namespace PelreLin.DranoVel.Communication.Connector
         {
             try
             {
-                // The handle is stored as returned; isConnected becomes true whenever no exception
-                // is thrown, without checking the handle.
+                // The handle is stored as returned; isConnected becomes true only when the handle
+                // is not zero.
                 this.hUSB = InitializeDevice(bulkVid, bulkPid, ref this.GUID_DEVINTERFACE_LUMINARY_BULK, ref this.bDriverInstalled);
-                this.isConnected = true;
+                this.isConnected = this.hUSB != IntPtr.Zero;
                 ClearBuffer();
             }
             catch (Exception ex)
@@ -123,8 +123,10 @@ namespace PelreLin.DranoVel.Communication.Connector
         /// </summary>
         public override void Close()
         {
-            // Close does not reset isConnected or hUSB, so IsConnected stays true after closing.
+            // Close resets isConnected and hUSB, so IsConnected is false after closing.
             TerminateDevice(this.hUSB);
+            this.isConnected = false;
+            this.hUSB = IntPtr.Zero;
         }
         /// <summary>
         /// 发送数据
@@ -134,8 +136,9 @@ namespace PelreLin.DranoVel.Communication.Connector
         /// <param name="offset">发送数据偏移</param>
         public void Send(byte[] buffer, int length, int offset = 0)
         {
-            // The offset argument is not used; writing always starts at index 0 of buffer.
-            WriteUSBPacket(this.hUSB, buffer, (uint)length, ref this.pulWritten);
+            // Writing starts at index offset of buffer.
+            byte[] data = offset == 0 ? buffer : buffer.Skip(offset).Take(length).ToArray();
+            WriteUSBPacket(this.hUSB, data, (uint)length, ref this.pulWritten);
         }
 
         /// <summary>
@@ -153,10 +156,10 @@ namespace PelreLin.DranoVel.Communication.Connector
         /// <returns></returns>
         public byte[] Receive()
         {
-            // The return value is discarded, so a failed read still returns a zero-filled array of
-            // bufferSize bytes, never null.
-            Receive(out var buffer, 0, 0);
-            return buffer;
+            // A failed read returns an empty array, never null; otherwise the array holds only the
+            // bytes read.
+            int length = Receive(out var buffer, 0, 0);
+            return length < 0 ? new byte[0] : buffer.Take(length).ToArray();
         }
 
         /// <summary>
@@ -179,13 +182,15 @@ namespace PelreLin.DranoVel.Communication.Connector
         /// <returns>success:receive data length    fail:-1 </returns>
         public int Receive(out byte[] buffer, int offset, int count)
         {
-            // The array holds at least offset + count bytes and at least bufferSize bytes, but
-            // only bufferSize bytes are passed to the read, so the data always starts at index 0
-            // and offset and count only grow the array.
-            buffer = new byte[Math.Max(offset + count, (int)this.bufferSize)];
+            // The read asks for count bytes, or bufferSize bytes when count is 0, and the data is
+            // copied into the array starting at index offset.
+            uint size = count > 0 ? (uint)count : this.bufferSize;
+            buffer = new byte[Math.Max(offset + (int)size, (int)this.bufferSize)];
+            byte[] packet = new byte[size];
             // The timeout is INFINITE, so the call blocks until a packet arrives or the hBreak
             // event fires.
-            this.stateCode = ReadUSBPacket(this.hUSB, buffer, this.bufferSize, ref this.ulRead, INFINITE, this.hBreak);
+            this.stateCode = ReadUSBPacket(this.hUSB, packet, size, ref this.ulRead, INFINITE, this.hBreak);
+            Array.Copy(packet, 0, buffer, offset, Math.Min((int)this.ulRead, (int)size));
             // Any nonzero state code from the read is reported as -1, and the code itself stays in
             // stateCode.
             if (this.stateCode != 0)
