@@ -93,7 +93,7 @@ namespace PelreLin.DranoVel.Communication.Protocol.CIP
             ItemTypeCode = Conv.ToUInt16(encapsulatedData, offset + 2);
             ItemLength = Conv.ToUInt16(encapsulatedData, offset + 4);
             EncapsulatedProtocolVersion = Conv.ToUInt16(encapsulatedData, offset + 6);
-            SinPort = Conv.ToUInt16(encapsulatedData, offset + 10);
+            SinPort = (ushort)((encapsulatedData[offset + 10] << 8) | encapsulatedData[offset + 11]);
 
             SinAddress = new byte[4];
             Array.Copy(encapsulatedData, offset + 12, SinAddress, 0, 4);
