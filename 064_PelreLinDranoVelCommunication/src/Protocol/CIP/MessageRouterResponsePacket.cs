@@ -41,6 +41,7 @@ namespace PelreLin.DranoVel.Communication.Protocol.CIP
             offset++; offset++;
             GeneralStatus = (GeneratStatusType)Enum.ToObject(typeof(GeneratStatusType), response[offset]); offset++;
             AdditionalStatusSize = response[offset++];
+            AdditionalStatus = null;
 
             if (AdditionalStatusSize > 0)
             {
@@ -52,6 +53,7 @@ namespace PelreLin.DranoVel.Communication.Protocol.CIP
                 }
             }
 
+            ResponseData = null;
             int tmpDataSize = response.Length - offset;
             if (tmpDataSize > 0)
             {
