@@ -68,9 +68,8 @@ namespace PelreLin.DranoVel.Communication.Protocol
 				// Start at all ones and invert at the end, the standard CRC-32 setting. Example:
 				// the text "123456789" gives 0xCBF43926.
 				uint result = 0xFFFFFFFF;
-				// The loop stops at index length, not offset plus length, so a non-zero offset
-				// checks fewer bytes than length.
-				for (int i = offset; i < length; i++)
+				// The loop covers length bytes, starting at index offset.
+				for (int i = offset; i < offset + length; i++)
 				{
 					result = (result >> 8) ^ (crc32Table[(result ^ bytes[i]) & 0xff]);
 				}
