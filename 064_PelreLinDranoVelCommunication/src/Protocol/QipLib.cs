@@ -1274,15 +1274,16 @@ namespace PelreLin.DranoVel.Communication.Protocol
 
             exceptionCode = 0;
 
-            // Requires the full 10-byte frame up front, including the 2-byte scan time, even
-            // before the exception check.
-            if (responseBuffer == null || responseBuffer.Length < 10 + responseOffset) { return false; }
+            // Three bytes are enough for the exception path. The normal reply checks for its own
+            // 8-byte frame, including the 2-byte scan time, below.
+            if (responseBuffer == null || responseBuffer.Length < 3 + responseOffset) { return false; }
 
             byte functionCode = responseBuffer[responseOffset + 1];
 
             switch (functionCode)
             {
                 case QIP_FUNCTION:
+                    if (responseBuffer.Length < responseOffset + 8) { return false; }
                     if (responseBuffer[responseOffset + 2] != (byte)CommandType.SecondProtocolPart ||
                         responseBuffer[responseOffset + 3] != (byte)CommandCode.PortScan) { return false; }
 
