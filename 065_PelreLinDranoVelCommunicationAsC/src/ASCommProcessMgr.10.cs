@@ -68,10 +68,10 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                             string _compareLabelName = GetCurrentDeviceLabelNameEvent?.Invoke();
                             if (_plcLabelName.Equals(_compareLabelName))
                             {
-                                // When the labels match, ReadParameter runs directly on the
-                                // current list index, skipping PrepareUploadDataEx and its
-                                // fieldbus dispatch.
-                                this.CurrentSubAct = SubAction.ReadParameter;
+                                // When the labels match, the prompt is skipped and the upload
+                                // starts with PrepareUploadDataEx and its fieldbus dispatch.
+                                this.InvokeSyncOnProgressEvent(OnProgressUploadDataExchangeTableEvent, this.asDataExTableInfo.DeviceID, ProgressStatus.Begin, this.progress.Value, this.progress.MaxValue);
+                                this.CurrentSubAct = SubAction.PrepareUploadDataEx;
                             }
                             else
                             {
@@ -93,8 +93,8 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         // same as Connect.
                         if (ua == UserAction.Connect || ua == null)
                         {
-                            // The Start progress event is raised only on this path. When the
-                            // labels match, ReadParameter is entered without it.
+                            // The Start progress event is raised here and on the matching-label
+                            // path.
                             this.InvokeSyncOnProgressEvent(OnProgressUploadDataExchangeTableEvent, this.asDataExTableInfo.DeviceID, ProgressStatus.Begin, this.progress.Value, this.progress.MaxValue);
                             this.CurrentSubAct = SubAction.PrepareUploadDataEx;
                         }
@@ -109,7 +109,11 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     {
                         // A null or empty list goes to Sub_NoAction, which ends the process as
                         // NoAction.
-                        if (asDataExTableInfo.DataExTableInfoList?.Count > 0)
+                        if (asDataExTableInfo.DataExTableInfoList?.Count > 0 && asDataExTableInfo.CurListIndex >= asDataExTableInfo.DataExTableInfoList.Count)
+                        {
+                            this.CurrentSubAct = SubAction.Success;
+                        }
+                        else if (asDataExTableInfo.DataExTableInfoList?.Count > 0)
                         {
                             int index = asDataExTableInfo.CurListIndex;
                             // This is set before dispatch so that Failure and Sub_NoAction can
