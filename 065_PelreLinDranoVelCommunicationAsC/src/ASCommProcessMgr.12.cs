@@ -223,7 +223,7 @@ public partial class ASCommProcessMgr : AHProtocol_ProcessMgr
                 {
                     CurrentSubAct = SubAction.Download_Send0002;
                     byte[] ResultData;
-                    byte[] Data = new byte[8] { DownLoadCode[0], DownLoadCode[1], 0, 5, 0, 0, 0, 0 };
+                    byte[] Data = new byte[8] { DownLoadCode[0], DownLoadCode[1], 0, 3, 0, 0, 0, 0 };
                     // The checksum goes out high word first, each word low byte first. On a
                     // little-endian host 0x11223344 gives tmp = 44 33 22 11, so Data[4..7] = 22 11
                     // 44 33.
