@@ -280,7 +280,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         {
                             // The reply C2 12 81 04 marks a checksum mismatch. Any other failure
                             // is reported as a flash write error.
-                            if (retData4 != null && retData4[1] == 0xc2 && retData4[2] == 0x12 &&
+                            if (retData4 != null && retData4.Length > 4 && retData4[1] == 0xc2 && retData4[2] == 0x12 &&
                                 retData4[3] == 0x81 && retData4[4] == 0x04)
                             {
                                 DownloadLastErrorMsg = "0200.0003"; // Check Sum error.
@@ -522,8 +522,8 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         sendData[6] = temp[1];
                         sendData[7] = temp[0];
 
-                        // When this call fails, no error is set and the state stays
-                        // Positioning_DecideSize, so the same request is sent again.
+                        // When this call fails, a communication error is set and the upload
+                        // moves to Failure.
                         if (this.asCommunication.Send4211Func(SlaveID, sendData, out retData))
                         {
                             byte[] tempData = new byte[UL_PositionPlanTable_CodeSize];
@@ -578,6 +578,11 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                                     UL_PositionPlanTable_CodeSize = PPTUploadResult.UploadByteCode.Length - UL_PositionPlanTable_StartPos;
                                 }
                             }
+                        }
+                        else
+                        {
+                            UploadLastErrorMsg = "0200.0007"; // Communication and command may be failed.
+                            CurrentSubAct = SubAction.Failure;
                         }
 
                         RunSubAction();
