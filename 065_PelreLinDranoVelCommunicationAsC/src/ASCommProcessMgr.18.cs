@@ -102,6 +102,8 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         /// <param name="cts_Token">緊急停止記號</param>
         protected override void CommThreadLoop(CancellationToken cts_Token)
         {
+            while (true)
+            {
             try
             {
                 //執行緒執行區塊
@@ -116,11 +118,12 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
                 //檢查執行緒執行狀態
                 } while (cts_Token.IsCancellationRequested == false);
+                return;
             }
             catch (OutOfMemoryException OOMe)
             {
-                // The loop restarts by calling itself from the handler, so each caught exception
-                // adds one stack frame; the steps below run in order: fail the current sub action,
+                // The loop restarts from the handler without adding stack frames; the steps below
+                // run in order: fail the current sub action,
                 // drain pending flags once, report a timeout, reset, then resume.
                 exceptionCode = "0200.0031";
 
@@ -143,7 +146,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 // Re-entering the loop with the same token keeps honouring an outside
                 // cancellation; if cancellation was already requested, the do-while body still
                 // runs once before exiting.
-                CommThreadLoop(cts_Token);
+                continue;
             }
             catch (System.Exception ex)
             {
@@ -157,7 +160,8 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 CheckMainActionStatus();
                 this.OnTimeoutFromCommunicationModule();
                 ResetCommProcessMgr();
-                CommThreadLoop(cts_Token);
+                continue;
+            }
             }
        }
 
