@@ -325,10 +325,10 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         #region DiffLabelNameAction
         case SubAction.DiffLabelNameAction:
           {
-            // A null result, meaning no subscriber, counts the same as Cancel and continues the
-            // download. Any other answer ends the process as Failure.
+            // A null result, meaning no subscriber, or any answer but Cancel (the setting page
+            // answers Execute) continues the download. Cancel ends the process as Failure.
             var userAction = OnDiffLabelNameEvent?.Invoke(UserAction.Overwrite);
-            if (userAction == UserAction.Cancel || userAction == null)
+            if (userAction != UserAction.Cancel)
             {
               CurrentSubAct = SubAction.GetPLCAccessCode;
             }
@@ -583,10 +583,10 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         #region DiffLabelNameAction
         case SubAction.DiffLabelNameAction:
           {
-            // Here too a null result or Cancel continues the upload. Any other answer ends quietly
-            // with Sub_NoAction, not Failure.
+            // Here too a null result or any answer but Cancel continues the upload. Cancel ends
+            // quietly with Sub_NoAction, not Failure.
             var userAction = OnDiffLabelNameEvent?.Invoke(UserAction.Overwrite);
-            if (userAction == UserAction.Cancel || userAction == null)
+            if (userAction != UserAction.Cancel)
             {
               CurrentSubAct = SubAction.ReadParameter;
             }
@@ -603,6 +603,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         case SubAction.ReadParameter:
           {
             byte[] douta = null;
+            CurrentSubAct = SubAction.Success;
             int count = parameterDataInfo.CPUParameterList.Count;
             for (int index = 0; index < count; index++)
             {

@@ -90,10 +90,10 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     {
                         UserAction? userAct = OnDiffLabelNameEvent?.Invoke(UserAction.Retry);
                         // A null result means no handler is attached to OnDiffLabelNameEvent.
-                        // Cancel, or no handler, carries on with the download despite the label
-                        // mismatch. Any other answer, including the Retry default passed in, ends
-                        // in Failure.
-                        if (userAct == UserAction.Cancel || userAct == null)
+                        // No handler, or any answer but Cancel (the setting page answers Execute),
+                        // carries on with the download despite the label mismatch. Cancel ends in
+                        // Failure.
+                        if (userAct != UserAction.Cancel)
                         {
                             this.CurrentSubAct = SubAction.WriteIOTableCode;
                         }
