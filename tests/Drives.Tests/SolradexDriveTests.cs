@@ -191,6 +191,20 @@ public class SolradexDriveTests : IDisposable
     }
 
     [Fact]
+    public void GainTuningDownloadFailsWhenAnEarlierNotchFilterIsRefused()
+    {
+        // ARS off: the tuning screen writes notch filters 1 to 3. The first filter's depth holds
+        // text that is no number; the filters after it are written.
+        SolradexDevice a2 = Open("0x04A003");   // A2L
+        var gainTuning = new PelreLin.DranoVel.Solradex.Function.Tuning.SolradexGainTuning(a2.Tuning);
+        var viewModel = new PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning.SolradexGainTuningViewModel(gainTuning);
+        Assert.Equal(PelreLin.DranoVel.Solradex.Function.Tuning.AutoResonanceSuppressionMode.Disable, gainTuning.ARSMode);
+        gainTuning.NotchFilterItems[0].Depth.BufferValue = "x";
+
+        Assert.False(viewModel.DownloadNotchFilterItemFromDevice());
+    }
+
+    [Fact]
     public void JogOfTheInertiaEstimationSetsItsSpeedAndMovesAndStopsTheMotor()
     {
         // The inertia estimation page of an A2 drive; its jog buttons write P4-05 as below.
@@ -390,7 +404,7 @@ public class SolradexDriveTests : IDisposable
         (4, 0, "0x0001", 0, 0xFFFF, 0), (4, 1, "0x0001", 0, 0xFFFF, 0), (4, 2, "0x0001", 0, 0xFFFF, 0),
         (4, 3, "0x0001", 0, 0xFFFF, 0), (4, 4, "0x0001", 0, 0xFFFF, 0),
         (4, 5, "0x0000", 0, 5000, 20), (5, 60, "0x0000", 0, 50000, 200), (5, 61, "0x0000", 0, 50000, 200),
-    }.Concat(Numbers((0, 18, 20), (1, 34, 36), (2, 10, 17), (2, 36, 41), (3, 3, 5), (5, 20, 21), (5, 40, 43), (6, 3, 3), (6, 5, 5))).ToArray();
+    }.Concat(Numbers((0, 18, 20), (1, 34, 36), (2, 10, 17), (2, 23, 24), (2, 36, 41), (2, 43, 47), (2, 95, 97), (3, 3, 5), (5, 20, 21), (5, 40, 43), (6, 3, 3), (6, 5, 5))).ToArray();
 
     /// <summary>Plain parameters (0 to 65535, default 0), for the pages that take many.</summary>
     private static IEnumerable<(int, int, string, int, int, int)> Numbers(params (int Group, int First, int Last)[] ranges) =>
