@@ -110,5 +110,14 @@ namespace Motion.Tests
             Assert.Equal(cam.IdentifierName.RString, loaded.IdentifierName.RString);
             Assert.Equal(100, loaded.ControlPointManager.NodeControlPointList[1].SlavePositionReally, 6);
         }
+
+        // A curve whose symmetry is 1 still ends at its end point.
+        [Fact]
+        public void CurveWithSymmetryOneEndsAtItsEndPoint()
+        {
+            var curve = new PelreLin.Component.Motion.ECam.Model.CurveAlgorithm.DMarsPolynomial7();
+            curve.CalculateCoefficients(new Vector(0, 0), new Vector(10, 100), 1);
+            Assert.Equal(100, curve.GetY(10), 6);
+        }
     }
 }
