@@ -119,5 +119,13 @@ namespace Motion.Tests
             curve.CalculateCoefficients(new Vector(0, 0), new Vector(10, 100), 1);
             Assert.Equal(100, curve.GetY(10), 6);
         }
+
+        // A comment in the cam configuration does not stop its settings from being read.
+        [Fact]
+        public void ConfigurationWithCommentIsRead()
+        {
+            var manager = (ECamManager)new DevicePackageECam().CreateManager(PlcMachineNames.DVPES3, "<DeviceInformation><!-- limits --><Properties MaxNumberOfECam=\"3\"/></DeviceInformation>");
+            Assert.Equal(3, manager.Properties.MaxSupportECamNumber);
+        }
     }
 }
