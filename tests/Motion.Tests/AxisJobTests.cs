@@ -182,5 +182,18 @@ namespace Motion.Tests
             manager.DeleteAxis(axis);
             Assert.Empty(manager.GetAxes());
         }
+
+        // A signed parameter keeps the value it is set to.
+        [Fact]
+        public void SignedParameterKeepsSetValue()
+        {
+            var param = new DdfParameterValue(new ParameterInfo
+            {
+                Id = 1, NameENG = "Offset", Type = "s16", Field = "TextEdit_Decimal", FieldAttr = "0",
+                Min = "FC18", Max = "03E8", Default = "0",
+            }, "Axis", false);
+            param.SetValidValue("-5");
+            Assert.Equal("-5", param.GetValue());
+        }
     }
 }
