@@ -108,5 +108,22 @@ namespace Network.Tests
             Assert.Equal(new[] { Name(first), Name(second) }, other.AdapterNodes.Select(Name));
             Assert.Equal(new[] { Ip(first), Ip(second) }, other.AdapterNodes.Select(Ip));
         }
+
+        [Fact]
+        public void AdapterMovedBeforeALaterAdapterLandsBeforeIt()
+        {
+            Directory.CreateDirectory(folder);
+            var master = new NodeInfo_AS(Guid.NewGuid(), InstallAsCpu(), null, true, RoughProductSeries.AS300_AH300, null);
+            var adapterId = InstallAdapter();
+            var network = new EipNetwork(Guid.NewGuid(), master, null, _ => (folder, "station"));
+            var first = network.AddNode(adapterId);
+            var second = network.AddNode(adapterId);
+            var third = network.AddNode(adapterId);
+
+            Assert.True(network.MoveNode(first.Id, third.Id, false));
+
+            Assert.Equal(new[] { second.Id, first.Id, third.Id }, network.AdapterNodes.Select(x => x.Id));
+        }
+
     }
 }
