@@ -125,5 +125,31 @@ namespace Network.Tests
             Assert.Equal(new[] { second.Id, first.Id, third.Id }, network.AdapterNodes.Select(x => x.Id));
         }
 
+        [Fact]
+        public void ChosenOptionOfAnAdapterParameterIsLoadedBack()
+        {
+            Directory.CreateDirectory(folder);
+            var master = new NodeInfo_AS(Guid.NewGuid(), InstallAsCpu(), null, true, RoughProductSeries.AS300_AH300, null);
+            var eds = Path.Combine(folder, "valve.eds");
+            File.WriteAllText(eds, AdapterEds.Replace("ProdCode = 5;", "ProdCode = 7;") +
+                "\n[Params]\nParam1 = 0, 6, \"20 0F 24 01 30 01\", 0x0000, 0xC6, 1, \"Mode\", \"\", \"\", 0, 1, 0;\nEnum1 = 0, \"Off\", 1, \"On\";\n");
+            Assert.True(DiaReader.ImportDescriptionFromFilePath(FileTypeCode.EDS, eds).Result);
+            var network = new EipNetwork(Guid.NewGuid(), master, null, _ => (folder, "station"));
+            var node = network.AddNode(DiaReader.GetDiaDeviceIdByEipIdentity(799, 12, 7, 1, 2).ReturnValue);
+            Assert.True(node.CommunicationModuleBaseList.First().FieldBus.EtherNetIp.DeviceParameterValue.Single().SetNewValue("On").Result);
+
+            var project = new ProjectStructure { Name = "Plant", ProjectVersion = "1.0.0.8" };
+            project.Stations.Add(new ProjectStation { Guid = Guid.NewGuid(), MasterNode = master.GetProjectNode() });
+            project.Stations[0].Networks.Add(network.GetProjectNetwork());
+            var path = Path.Combine(folder, "plant.json");
+            File.WriteAllText(path, project.GetSerializeProjectString());
+            var loaded = ProjectStructure.LoadProject(path);
+            Assert.True(loaded.Result, loaded.ErrorMessage);
+            var savedNetwork = Assert.IsType<ProjectNetworkEtherNetIP>(loaded.ReturnValue.Stations[0].Networks.Single());
+            var other = new EipNetwork(savedNetwork.Id, master, null, _ => (folder, "station"));
+            other.AddNode(savedNetwork.Nodes.Single(), loaded.ReturnValue);
+
+            Assert.Equal("1", other.AdapterNodes.Single().CommunicationModuleBaseList.First().FieldBus.EtherNetIp.DeviceParameterValue.Single().SetValue);
+        }
     }
 }
