@@ -139,6 +139,25 @@ namespace Network.Tests
         }
 
         [Fact]
+        public void IspSoftIniModuleOnASecondRackKeepsItsSlot()
+        {
+            DB.Database.DDF_W_Products.Add(new DDF_W_Product { Id = 901, VersionId = 901, ProdSeries = "AH500", ProdCode = "AHCPU530-EN" });
+            DB.Database.DDF_W_UserDefines.Add(new DDF_W_UserDefine { Id = 901, VersionId = 901 });
+            DB.Database.DDF_W_UserDefine_MachineCodes.Add(new DDF_W_UserDefine_MachineCode { Id = 901, UserDefineId = 901, Code = "E001", Type = MachineCodeType.Cpu });
+            var info = new IspSoftIniInfo { Language = "ENU", CPU = "E001", DeviceLabel = "Line1", DriverName = "Ethernet", TargetIp = "127.0.0.1", TargetPort = 502, TargetStation = 1, EthCardName = "eth0", EthCardMacAddress = "0" };
+            info.SlotInfoList.Add(new HwSlotInfo { BID = 1, SID = 0, ModuleId = 0xE001, SynchId = 1 });
+            info.SlotInfoList.Add(new HwSlotInfo { BID = 2, SID = 3, ModuleId = 0x5881, SynchId = 2 });
+            var path = Path.Combine(folder, "Line1.ini");
+
+            var saved = HwConfigConverter.SaveIspSoftIni(info, path);
+            Assert.True(saved.Result, saved.ErrorMessage);
+            var loaded = HwConfigConverter.LoadIspSoftIni(path);
+
+            Assert.True(loaded.Result, loaded.ErrorMessage);
+            Assert.Equal(new[] { "1/0/0xE001", "2/3/0x5881" }, loaded.ReturnValue.SlotInfoList.ConvertAll(x => x.BID + "/" + x.SID + "/0x" + x.ModuleId.ToString("X")));
+        }
+
+        [Fact]
         public void MissingIniFailsNamingThePath()
         {
             var path = Path.Combine(folder, "none.ini");
