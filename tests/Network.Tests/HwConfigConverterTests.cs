@@ -158,6 +158,22 @@ namespace Network.Tests
         }
 
         [Fact]
+        public void AhHwWithAGapInModuleNumbersLoadsEveryModuleBack()
+        {
+            var info = new HwHwInfo { DeviceType = DeviceType.AH500, CpuSlotInfo = new HwSlotInfo { ModuleId = 0xE001 } };
+            info.ModuleList.Add(new Module { Number = 1, BID = 1, SID = 1, ModuleName = "AH16AM10N-5A", ModuleId = 0x5881 });
+            info.ModuleList.Add(new Module { Number = 3, BID = 1, SID = 2, ModuleName = "AH16AN01T-5A", ModuleId = 0x5882 });
+            var path = Path.Combine(folder, "HW.hw");
+
+            var saved = HwConfigConverter.SaveHwHw(info, path);
+            Assert.True(saved.Result, saved.ErrorMessage);
+            var loaded = HwConfigConverter.LoadHwHw(DeviceType.AH500, path);
+
+            Assert.True(loaded.Result, loaded.ErrorMessage);
+            Assert.Equal(new[] { "AH16AM10N-5A", "AH16AN01T-5A" }, loaded.ReturnValue.ModuleList.ConvertAll(x => x.ModuleName));
+        }
+
+        [Fact]
         public void MissingIniFailsNamingThePath()
         {
             var path = Path.Combine(folder, "none.ini");
