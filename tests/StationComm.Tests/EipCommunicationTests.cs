@@ -99,6 +99,23 @@ namespace StationComm.Tests
         }
 
         [Fact]
+        public void BoolParameterSetByTheUserIsDownloaded()
+        {
+            using (new EipDevice { VendorId = 799, DeviceType = 12, ProductCode = 10, ProductName = "Valve" })
+            {
+                var path = Path.Combine(Path.GetTempPath(), "EipCommunicationTests", Guid.NewGuid().ToString("N") + ".eds");
+                File.WriteAllText(path, DriveEds.Replace("ProdCode = 9;", "ProdCode = 10;").Replace("0xC6, 1, \"Mode\", \"\", \"\", 0, 3, 1", "0xC1, 1, \"Open\", \"\", \"\", 0, 1, 0"));
+                Assert.True(DiaReader.ImportDescriptionFromFilePath(FileTypeCode.EDS, path).Result);
+                var valve = new EtherNetIP(DiaReader.GetDiaDeviceIdByEipIdentity(799, 12, 10, 1, 2).ReturnValue);
+                valve.PortList.Single().IpAddress = "127.0.0.1".IpAddressStringToUint();
+                var eip = new Eip();
+
+                Assert.True(valve.DeviceParameterValue.Single(x => x.No == "2").SetNewValue("True").Result);
+                Assert.True(eip.DownloadEdsParameter(string.Empty, valve), Messages(eip));
+            }
+        }
+
+        [Fact]
         public void PreOnlineCompareChecksIdentityAndReadsVersionAndVerifyCodes()
         {
             using (new EipDevice { VendorId = 0x31F, DeviceType = 0x0C, ProductCode = 5, MajorRevision = 1, MinorRevision = 2, ProductName = "Scanner" })
