@@ -71,5 +71,31 @@ namespace LCWizard.Tests
                 Assert.Equal((ushort)96, station.ModuleWords[cr201]);
             }
         }
+
+        [Fact]
+        public void ANegativeSigned16BitSettingIsWrittenAndReadBack()
+        {
+            using (var station = new AsStation())
+            {
+                var group = GroupDataCreator.GetGroupData(SupportModule.AS02LC_A, MainTreeNodeId.ParameterSetting).Sub1GroupList
+                    .Single(g => g.Id == (ushort)DataSource.ParameterSettingChannel1);
+                var parameters = Parameters(Enumerable.Range(0, 200).Select(i => (uint)i));
+                parameters[1] = new DdfParameterValue(
+                    new ParameterInfo { Id = 1, Address = "1", Type = "s16", Size = "16", Field = "TextEdit_Decimal", FieldAttr = "0", Min = "8000", Max = "7FFF", Default = "0" },
+                    "AS02LC-A", false);
+                var connector = ModbusMaster.GetModbusTCP(0, "127.0.0.1", station.Port, 1000, 1);
+                var communication = new As02lcDataCommunication(parameters, new As02lcCommunication(connector, 0, 1, 3), null);
+                Assert.True(UserControl_GeneralSetting.TrySetValue(parameters[1], "-5"));
+
+                var download = communication.ParameterSettingDownloadAsync(group).Result;
+                Assert.True(download.Result, download.ErrorMessage);
+                Assert.Equal((ushort)0xFFFB, station.ModuleWords[System.Tuple.Create(1, 3, 4, 101)]);
+
+                parameters[1].SetValue("0");
+                var upload = communication.ParameterSettingUploadAsync(group).Result;
+                Assert.True(upload.Result, upload.ErrorMessage);
+                Assert.Equal("-5", parameters[1].GetValue());
+            }
+        }
     }
 }
