@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
 using Dalssoft.DiagramNet;
 using Obledex.GraphicEngine.CFC;
 using Obledex.GraphicEngine.CFC.UiComponent;
@@ -159,5 +160,25 @@ namespace Cfc.Tests
 
             Assert.Empty(control.Designer.Document.SelectedElements);
         }
+
+        [Fact]
+        public void AnInputVariablesEdgeAndStorageModifiersSurviveSavingAndLoading()
+        {
+            var (sheet, control) = NewEditor();
+            control.Controller.ToolInput(true);
+            InVariable input = Assert.Single(sheet.CfcVariableList.OfType<InVariable>());
+            input.EdgeModifier = EdgeModifierType.rising;
+            input.StorageModifier = StorageModifierType.set;
+
+            var saved = new XElement("body");
+            sheet.AppendXml(saved);
+            var loaded = new CFCWorkSheetEx();
+            loaded.ParseXml(saved);
+
+            InVariable reloaded = Assert.Single(loaded.CfcVariableList.OfType<InVariable>());
+            Assert.Equal(EdgeModifierType.rising, reloaded.EdgeModifier);
+            Assert.Equal(StorageModifierType.set, reloaded.StorageModifier);
+        }
+
     }
 }
