@@ -180,5 +180,20 @@ namespace Cfc.Tests
             Assert.Equal(StorageModifierType.set, reloaded.StorageModifier);
         }
 
+        [Fact]
+        public void ABlockImportedWithTwoCommentsGetsEachCommentOnce()
+        {
+            var sheet = new CFCWorkSheetEx();
+            var graphic = XElement.Parse(
+                "<Graphic><Page><CAVContainerGraphic>" +
+                "<CAVFBGraphic X=\"32\" Y=\"32\" Width=\"80\" Height=\"48\" Text=\"AND\">" +
+                "<CAVCommentGraphic X=\"0\" Y=\"0\" Width=\"64\" Height=\"16\"><Text>first</Text></CAVCommentGraphic>" +
+                "<CAVCommentGraphic X=\"0\" Y=\"64\" Width=\"64\" Height=\"16\"><Text>second</Text></CAVCommentGraphic>" +
+                "</CAVFBGraphic></CAVContainerGraphic></Page></Graphic>");
+
+            CFCParserEx.ParsingCFCGraphic(graphic, sheet);
+
+            Assert.Equal(new[] { "first", "second" }, Assert.Single(sheet.CfcBlockList).CommentList.Select(c => c.Content));
+        }
     }
 }
