@@ -27,5 +27,16 @@ namespace Communication.Tests
                 Assert.Equal(7, node.ProductCode);
             }
         }
+
+        [Fact]
+        public void StopBeforeAnyScan_ReportsAborted()
+        {
+            bool aborted = false;
+            var scan = EthernetIPScan.CreateWithIP("127.0.0.1");
+            scan.OnScanAborted += s => aborted = true;
+            scan.StopScanEipNode();
+
+            Assert.True(aborted);
+        }
     }
 }
