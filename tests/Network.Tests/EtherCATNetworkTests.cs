@@ -144,6 +144,19 @@ namespace Network.Tests
         }
 
         [Fact]
+        public void EniMadeInProcessListsBothSlaves()
+        {
+            var (network, first, second) = BuildTwoSlaves();
+            var eni = Path.Combine(folder, "eni-dll", "eni.xml");
+
+            var result = network.OutputEniToFileDll(eni);
+
+            Assert.True(result.Result, result.ErrorMessage);
+            var slaves = XDocument.Load(eni).Descendants("Config").Elements("Slave").Select(x => x.Element("Info")).ToList();
+            Assert.Equal(network.Slaves.Select(x => x.Information.StationAddress.ToString()), slaves.Select(x => (string)x.Element("PhysAddr")));
+        }
+
+        [Fact]
         public void SlaveWithoutDescriptionIsRefused()
         {
             var network = NewNetwork(Guid.NewGuid(), Guid.NewGuid());
