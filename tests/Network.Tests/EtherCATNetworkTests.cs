@@ -156,6 +156,45 @@ namespace Network.Tests
             Assert.Equal(network.Slaves.Select(x => x.Information.StationAddress.ToString()), slaves.Select(x => (string)x.Element("PhysAddr")));
         }
 
+        private const string SlotEsi = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<EtherCATInfo Version=""1.6"">
+  <Vendor><Id>#x1DD</Id><Name>Vendor A</Name></Vendor>
+  <Descriptions>
+    <Groups><Group><Type>IO</Type><Name LcId=""1033"">IO Modules</Name></Group></Groups>
+    <Devices>
+      <Device Physics=""YY"">
+        <Type ProductCode=""#x300"" RevisionNo=""#x10001"">Slot-Slave</Type>
+        <Name LcId=""1033"">Slot Slave</Name>
+        <GroupType>IO</GroupType>
+        <Mailbox><CoE /></Mailbox>
+        <Slots><Slot MinInstances=""0"" MaxInstances=""1""><Name>Slot</Name><ModuleIdent>#x1001</ModuleIdent><ModuleIdent>#x1002</ModuleIdent></Slot></Slots>
+      </Device>
+    </Devices>
+    <Modules>
+      <Module><Type ModuleIdent=""#x1001"">ModA</Type><Name>Module A</Name><Mailbox><CoE><InitCmd><Transition>PS</Transition><Index>#x8000</Index><SubIndex>1</SubIndex><Data><Value>01</Value></Data></InitCmd></CoE></Mailbox></Module>
+      <Module><Type ModuleIdent=""#x1002"">ModB</Type><Name>Module B</Name><Mailbox><CoE><InitCmd><Transition>PS</Transition><Index>#x8000</Index><SubIndex>2</SubIndex><Data><Value>02</Value></Data></InitCmd></CoE></Mailbox></Module>
+    </Modules>
+  </Descriptions>
+</EtherCATInfo>";
+
+        [Fact]
+        public void ReplacedSlotModuleLeavesOnlyItsOwnInitCommands()
+        {
+            var path = Path.Combine(folder, "slotslave.xml");
+            File.WriteAllText(path, SlotEsi);
+            Assert.True(DiaReader.ImportDescriptionFromFilePath(FileTypeCode.ESI, path).Result);
+            var id = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.ESI, new EsiDevice { VendorId = 0x1DD, ProductCode = 0x300, RevisionNo = 0x10001 });
+            var network = NewNetwork(Guid.NewGuid(), Guid.NewGuid());
+            var inserted = network.InsertSlave(network.MasterNode.Id, id.ReturnValue, Port.B);
+            Assert.True(inserted.Result, inserted.ErrorMessage);
+            var slave = network.Slaves.Single(x => x.Id == inserted.ReturnValue);
+
+            Assert.True(slave.AddModuleToSlot(1, 0x1001).Result);
+            Assert.True(slave.AddModuleToSlot(1, 0x1002).Result);
+
+            Assert.Equal(new uint[] { 2 }, slave.InitCommandBehavior.InitCommands.Where(x => x.DependingSlot == 1).Select(x => x.SubIndex));
+        }
+
         [Fact]
         public void SlaveWithoutDescriptionIsRefused()
         {
