@@ -130,6 +130,20 @@ namespace Network.Tests
         }
 
         [Fact]
+        public void ProjectWhoseMasterPortBIsUnlinkedLoads()
+        {
+            var (network, first, second) = BuildTwoSlaves();
+            var saved = network.GetProjectEcatNetwork();
+            saved.Master.PortB.ConnectTo = null;
+
+            var other = NewNetwork(network.Id, network.MasterNode.Id);
+            var loaded = other.ImplementEcatProject(saved, false);
+
+            Assert.True(loaded.Result, loaded.ErrorMessage);
+            Assert.Equal(first, other.Slaves.Single(x => x.Id == second).PortA.ConnectTo.Node.Id);
+        }
+
+        [Fact]
         public void EniOfTheNetworkListsBothSlaves()
         {
             var (network, first, second) = BuildTwoSlaves();
