@@ -205,6 +205,24 @@ public class SolradexDriveTests : IDisposable
     }
 
     [Fact]
+    public void InertiaEstimationPutsBackTheAccelerationTimesAndTheCommunicationTimeout()
+    {
+        SolradexDevice a2 = Open("0x04A003");   // A2L
+        SetParameter(1, 34, 200);
+        SetParameter(1, 35, 300);
+        SetParameter(5, 20, 50);
+        SetParameter(5, 21, 60);
+        SetParameter(3, 4, 20);   // P3-04: communication timeout
+        var estimation = a2.Tuning.SolradexInertiaEstimation;
+        Assert.True(estimation.BackUpParams());
+        Assert.True(estimation.InitialACC_DEC_SCurveParams());   // P5-20/21 take P1-34/35
+        Assert.Equal(200, Parameter(5, 20));
+
+        Assert.True(estimation.RecoverBackUpParams());
+        Assert.Equal(new[] { 50, 60, 20 }, new[] { Parameter(5, 20), Parameter(5, 21), Parameter(3, 4) });
+    }
+
+    [Fact]
     public void JogOfTheInertiaEstimationSetsItsSpeedAndMovesAndStopsTheMotor()
     {
         // The inertia estimation page of an A2 drive; its jog buttons write P4-05 as below.
