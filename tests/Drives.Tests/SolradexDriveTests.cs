@@ -150,6 +150,20 @@ public class SolradexDriveTests : IDisposable
     }
 
     [Fact]
+    public void AnalogMonitoringOutputPageReadsBothMonitorsOnUpload()
+    {
+        var configuration = new PelreLin.DranoVel.Solradex.Function.Configuration.SolradexDeviceConfiguration(device.ParameterSetting.SolradexResource);
+        var page = configuration.ConfigAnalogMonitoringOutput;
+        SetParameter(1, 3, 0x3);    // P1-03: both monitors reversed
+        SetParameter(0, 3, 0x21);   // P0-03: monitor 1 item 2, monitor 2 item 1
+        page.Upload();
+
+        var monitors = page.MonItemCollection.Cast<PelreLin.DranoVel.Solradex.Function.Configuration.MonItem>().ToArray();
+        Assert.Equal(new[] { 1, 1 }, monitors.Select(m => (int)m.PolarityDir));
+        Assert.Equal(new[] { 2, 1 }, monitors.Select(m => (int)m.MonitoringOutputItem));
+    }
+
+    [Fact]
     public void SpeedLimitPageReadsAndWritesTheSpeedRegisters()
     {
         var configuration = new PelreLin.DranoVel.Solradex.Function.Configuration.SolradexDeviceConfiguration(device.ParameterSetting.SolradexResource);
@@ -422,7 +436,7 @@ public class SolradexDriveTests : IDisposable
         (4, 0, "0x0001", 0, 0xFFFF, 0), (4, 1, "0x0001", 0, 0xFFFF, 0), (4, 2, "0x0001", 0, 0xFFFF, 0),
         (4, 3, "0x0001", 0, 0xFFFF, 0), (4, 4, "0x0001", 0, 0xFFFF, 0),
         (4, 5, "0x0000", 0, 5000, 20), (5, 60, "0x0000", 0, 50000, 200), (5, 61, "0x0000", 0, 50000, 200),
-    }.Concat(Numbers((0, 18, 20), (1, 34, 36), (2, 10, 17), (2, 23, 24), (2, 36, 41), (2, 43, 47), (2, 95, 97), (3, 3, 5), (5, 20, 21), (5, 40, 43), (6, 3, 3), (6, 5, 5))).ToArray();
+    }.Concat(Numbers((0, 18, 20), (1, 34, 36), (2, 10, 17), (2, 23, 24), (2, 36, 41), (2, 43, 47), (2, 95, 97), (3, 3, 5), (5, 20, 21), (5, 40, 43), (6, 3, 3), (6, 5, 5), (0, 3, 3), (1, 3, 5))).ToArray();
 
     /// <summary>Plain parameters (0 to 65535, default 0), for the pages that take many.</summary>
     private static IEnumerable<(int, int, string, int, int, int)> Numbers(params (int Group, int First, int Last)[] ranges) =>
