@@ -44,14 +44,7 @@ namespace SolsaVel.Network.DeviceBase
             // mode's port list.
             this._functionCardSlotList = this.GetFunctionCardSlotByFunctionCardBox(functionCardBoxType);
 
-            if (functionCardBoxType != FunctionCardBoxType.AsFEN01 && (int)FunctionCardMap.GetDedicatedSlotByBox(functionCardBoxType) == 33554698)
-            {
-                MyResult<int> result = DiaReader.GetDiaDeviceIdByProdCode("0x00000200010A");
-                if (result.Result)
-                {
-                    this._asFFTP01 = new AsFFTP01(result.ReturnValue, false, false, RoughProductSeries.CX2);
-                }
-            }
+            this.CreateAsFFTP01ForDedicatedSlot(FunctionCardMap.GetDedicatedSlotByBox(functionCardBoxType));
         }
 
         // ------------------------ Property ------------------------ //
@@ -114,6 +107,23 @@ namespace SolsaVel.Network.DeviceBase
             }
         }
 
+        /// <summary>
+        /// This dedicated slot type also creates an AsFFTP01 object. If the device id lookup
+        /// fails, the property stays null.
+        /// </summary>
+        private void CreateAsFFTP01ForDedicatedSlot(FunctionCardSlotType dedicatedSlotType)
+        {
+            if ((int)dedicatedSlotType == 33554698)
+            {
+                // #748749
+                MyResult<int> result = DiaReader.GetDiaDeviceIdByProdCode("0x00000200010A");
+                if (result.Result)
+                {
+                    _asFFTP01 = new AsFFTP01(result.ReturnValue, false, false, RoughProductSeries.CX2);
+                }
+            }
+        }
+
         public void ChangeBoxType(FunctionCardBoxType functionCardBoxType)
         {
             // 和現在相同型態時直接離開
@@ -163,17 +173,7 @@ namespace SolsaVel.Network.DeviceBase
                 return;
             }
 
-            // This dedicated slot type also creates an AsFFTP01 object. If the device id lookup
-            // fails, the property stays null.
-            if ((int)dedicatedSlotType == 33554698)
-            {
-                // #748749
-                MyResult<int> result = DiaReader.GetDiaDeviceIdByProdCode("0x00000200010A");
-                if (result.Result)
-                {
-                    _asFFTP01 = new AsFFTP01(result.ReturnValue, false, false, RoughProductSeries.CX2);
-                }
-            }
+            CreateAsFFTP01ForDedicatedSlot(dedicatedSlotType);
 
             var rs422PortList = (from x in GetModeInformation().PhysicalPortList
                                  where x.FunctionCardList.Any()
