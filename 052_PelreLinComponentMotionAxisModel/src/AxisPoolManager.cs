@@ -461,9 +461,7 @@ namespace PelreLin.Component.Motion.Axis.Model
                 throw new Exception(ResourceGeneral.NotSupportPasteObject);
             }
             // The limit is checked for the whole paste before any axis is added.
-            int pasteCount = 0;
-            foreach (var countNode in reader.GetPoolNode())
-                pasteCount++;
+            int pasteCount = reader.GetPoolNode().ChildNodes.Count;
             if ((Properties as AxisProperties).IsCheckMaxSupportAxisNumberWhenAdding && _Axes.Count + pasteCount > Properties.SupportMaxGroupNumber)
                 throw new Exception(ResourceAxis.AxisNumberExceedsLimit + Properties.SupportMaxGroupNumber.ToString());
             foreach (var node in reader.GetPoolNode())
