@@ -125,6 +125,12 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         {
                             RBX_PassChange[Index] = 0x00;
                         }
+
+                        // The current password fills at most the 16 bytes before offset 20.
+                        if (Index == 20 - 1)
+                        {
+                            break;
+                        }
                         Index += 1;
                     }
 
