@@ -475,7 +475,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         // started marks only that table with Status_0 and moves on to the next
                         // one; a failure before any table was taken up (identity, label or index
                         // check) ends the whole download.
-                        if ((curIndex < this.asDataExTableInfo.DataExTableInfoList.Count) && this.asDataExTableInfo.DataExTableInfoList[curIndex].IsAlreadyUsed)
+                        if ((curIndex < this.asDataExTableInfo.DataExTableInfoList?.Count) && this.asDataExTableInfo.DataExTableInfoList[curIndex].IsAlreadyUsed)
                         {
                             this.asDataExTableInfo.DataExTableInfoList[curIndex].ResultStatus = ResultStatus.Failure;
                             CurrentSubAct = SubAction.PrepareDownloadDataEx;
@@ -497,7 +497,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         // Same pattern as Failure, but with StatusF_1; reached when the table list
                         // is empty or null, where curIndex is out of range and the run ends with
                         // StatusF_1.
-                        if ((curIndex < this.asDataExTableInfo.DataExTableInfoList.Count) && this.asDataExTableInfo.DataExTableInfoList[curIndex].IsAlreadyUsed)
+                        if ((curIndex < this.asDataExTableInfo.DataExTableInfoList?.Count) && this.asDataExTableInfo.DataExTableInfoList[curIndex].IsAlreadyUsed)
                         {
                             this.asDataExTableInfo.DataExTableInfoList[curIndex].ResultStatus = ResultStatus.None;
                             CurrentSubAct = SubAction.PrepareDownloadDataEx;
