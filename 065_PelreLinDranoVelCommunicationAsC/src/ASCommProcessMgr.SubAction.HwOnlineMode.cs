@@ -251,7 +251,6 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     {
                         CurrentSubAct = SubAction.Failure;
                     }
-                    CurrentSubAct = SubAction.ReadLocalIOTableData;
                     RunSubAction();
                     break;
                 #endregion
@@ -662,11 +661,11 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
                     foreach (var rtuGroup in asHwOnlineDataInfo.ASIOModuleDataInfo.RTUGroupList ?? Enumerable.Empty<RTUGroup>())
                     {
-                        // Unlike the MPU loop, this loop expects RTUModuleList and each
-                        // ParameterData to be non-null. A null here throws NullReferenceException.
+                        // Unlike the MPU loop, this loop expects RTUModuleList to be non-null.
+                        // A null list here throws NullReferenceException.
                         foreach (var rtuModule in rtuGroup.RTUModuleList)
                         {
-                            var rawData = rtuModule.ParameterData.PackUserData();
+                            var rawData = rtuModule.ParameterData?.PackUserData();
                             byte[] raw = rawData ?? Enumerable.Empty<byte>().ToArray();
 
                             byte[] crcSheckBuff = BitConverter.GetBytes(Convert.ToUInt16(CommProcessUtilies.CalculateCRC(raw, raw.Length, 0)));
