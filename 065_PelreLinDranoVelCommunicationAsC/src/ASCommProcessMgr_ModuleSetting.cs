@@ -631,7 +631,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         IEnumerable<Byte> bytes = Enumerable.Empty<Byte>();
                         foreach (var item in rtuGroup.RTUModuleList)
                         {
-                            var curData = item.ParameterData.PackUserData();
+                            var curData = item.ParameterData?.PackUserData();
                             byte[] curData2 = curData ?? Enumerable.Empty<byte>().ToArray();
                             // Each module's packed parameter bytes get their own CRC, stored as
                             // two bytes in host byte order. A module with no packed data
