@@ -335,7 +335,6 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     CheckMainAction();
                     break;
             }
-            CheckMainAction();
         }
 
         private void dispatch_DownloadParamBackup()
@@ -488,7 +487,6 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     CheckMainAction();
                     break;
             }
-            CheckMainAction();
         }
 
         private void dispatch_SetWorkingMode()

@@ -528,7 +528,6 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     CheckMainAction();
                     break;
             }
-            CheckMainAction();
         }
 
         private void dispatch_DowndloadDataExchangeTableByCANopen()
@@ -566,7 +565,6 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     CheckMainAction();
                     break;
             }
-            CheckMainAction();
         }
 
         private void dispatch_Online()
