@@ -631,7 +631,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
         /// <summary>
         /// The default form starts with IsOnlineFirst false and an IO module info built with false.
         /// </summary>
-        public CornerHwOnlineDataInfo() : this(new CornerIOModuleDataInfo(false)) { }
+        public CornerHwOnlineDataInfo() : this(false, new CornerIOModuleDataInfo(false)) { }
         public CornerHwOnlineDataInfo(bool isOnlineFirst) : this(isOnlineFirst, new CornerIOModuleDataInfo(false)) { }
         /// <summary>
         /// Passing only module info implies IsOnlineFirst = true.
