@@ -299,9 +299,9 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     if (bSuccess)
                     {
                         // Enum.ToObject does not check the value, so an undefined byte becomes an
-                        // unnamed enum value rather than an error. Both statuses are taken from
-                        // byte 1 of the reply.
-                        eipNSStatus = (EtherNetIPNSStatusType)Enum.ToObject(typeof(EtherNetIPNSStatusType), readStr[1]);
+                        // unnamed enum value rather than an error. The NS status is taken from
+                        // byte 0 of the reply and the MS status from byte 1.
+                        eipNSStatus = (EtherNetIPNSStatusType)Enum.ToObject(typeof(EtherNetIPNSStatusType), readStr[0]);
                         eipMSStatus = (EtherNetIPMSStatusType)Enum.ToObject(typeof(EtherNetIPMSStatusType), readStr[1]);
                         this.InvokeAsyncOnFinishEvent<EtherNetIPNSStatusType, EtherNetIPMSStatusType>(this.OnFinishGetEIPSignalEvent, eipNSStatus, eipMSStatus, ResultStatus.Success);
                     }

@@ -157,10 +157,10 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     if (base.IProcessManagerConfiguration.ModbusSetup.ModbusComm.TryReadDeviceStatus(
                         7, 1, out status, out byte exceptionCode))
                     {// Read CPU EIP Signal successfully
-                        // The NS and MS states are both taken from status[1], and status[0] is
-                        // never used. The read asks for a length of 1, yet the code reaches index
+                        // The NS state is taken from status[0] and the MS state from status[1].
+                        // The read asks for a length of 1, yet the code reaches index
                         // 1, so the reply has to be at least two bytes long.
-                        nsStatus2 = (PelreLin.DranoVel.Communication.Protocol.QipLib.EtherNetIPNSStatusType)Enum.ToObject(typeof(PelreLin.DranoVel.Communication.Protocol.QipLib.EtherNetIPNSStatusType), status[1]);
+                        nsStatus2 = (PelreLin.DranoVel.Communication.Protocol.QipLib.EtherNetIPNSStatusType)Enum.ToObject(typeof(PelreLin.DranoVel.Communication.Protocol.QipLib.EtherNetIPNSStatusType), status[0]);
                         msStatus2 = (PelreLin.DranoVel.Communication.Protocol.QipLib.EtherNetIPMSStatusType)Enum.ToObject(typeof(PelreLin.DranoVel.Communication.Protocol.QipLib.EtherNetIPMSStatusType), status[1]);
 
                         this.InvokeAsyncOnFinishEvent<PelreLin.DranoVel.Communication.Protocol.QipLib.EtherNetIPNSStatusType, PelreLin.DranoVel.Communication.Protocol.QipLib.EtherNetIPMSStatusType>(this.OnFinishGetEIPSignalEvent, nsStatus2, msStatus2, ResultStatus.Success);
@@ -672,6 +672,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                         // Neighbouring parameters are merged into one read request. Within this
                         // loop ValueTypeSize is handled as a byte count and halved to get words.
                         int iRepeatTotal = parameterDataInfo.CPUParameterList.Count;
+                        CurrentSubAct = SubAction.Success;
                         for (int iRepeat = 0; iRepeat < iRepeatTotal; iRepeat++)
                         {
                             int paraNums = 1;
