@@ -200,6 +200,8 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                                 msgSend[msgSendIndex] = (byte)j;
                             else
                                 msgSend[msgSendIndex] = 0x00;
+                            if (msgSendIndex == 19)
+                                break;
                             msgSendIndex++;
                         }
                         // The new password always starts at byte 20, however long the current
@@ -289,7 +291,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                                 msgSend[msgSendIndex] = (byte)j;
                             else
                                 msgSend[msgSendIndex] = 0x00;
-                            if (msgSendIndex == 19)
+                            if (msgSendIndex == 15)
                                 break;
                             msgSendIndex++;
                         }
@@ -359,7 +361,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                                 msgSend[msgSendIndex] = (byte)j;
                             else
                                 msgSend[msgSendIndex] = 0x00;
-                            if (msgSendIndex == 19)
+                            if (msgSendIndex == 15)
                                 break;
                             msgSendIndex++;
                         }
