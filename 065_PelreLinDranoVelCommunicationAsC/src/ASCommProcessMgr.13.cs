@@ -102,9 +102,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         else
                         {
                             DownloadLastErrorMsg = "0200.0005"; // Security level or code error.
-                            // These ID errors move to Sub_NoAction rather than Failure, so the
-                            // finish event reports Success along with the error code.
-                            CurrentSubAct = SubAction.Sub_NoAction;
+                            CurrentSubAct = SubAction.Failure;
                         }
                     }
                     else if (PPTDownloadOption.PrjPLCID == "" && SystemData.PLCIDLock != 1)

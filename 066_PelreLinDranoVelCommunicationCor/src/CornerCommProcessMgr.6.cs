@@ -338,7 +338,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                         else
                         {
                             DownloadLastErrorMsg = "0200.0005";
-                            CurrentSubAct = SubAction.Sub_NoAction;
+                            CurrentSubAct = SubAction.ReleaseAccessCode;
                         }
 
                         SendBuffer2 = null;
@@ -791,10 +791,9 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     CMDSet3[6] = UL1_PosTab_CodeSize[1];
                     CMDSet3[7] = UL1_PosTab_CodeSize[0];
 
-                    // A successful reply that is too short, with fewer than 9 header bytes plus
-                    // 84, is treated as a communication error. If the send itself fails and
-                    // returns a buffer, the next branch parses it anyway.
-                    if (asCommunication.Send4211Func(SlaveID, CMDSet3, out SendBuffer5) && (SendBuffer5 == null || SendBuffer5.Length < 9 + UL_PositionPlanTable_CodeSize))
+                    // A failed send, or a reply that is too short, with fewer than 9 header bytes
+                    // plus 84, is treated as a communication error.
+                    if (!asCommunication.Send4211Func(SlaveID, CMDSet3, out SendBuffer5) || (SendBuffer5 == null || SendBuffer5.Length < 9 + UL_PositionPlanTable_CodeSize))
                     {
                         UploadLastErrorMsg = "0200.0007";
                         CurrentSubAct = SubAction.Failure;
