@@ -490,9 +490,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
                         if (asCommunication.Send4226Func(SlaveID, logReqCmd, out LogReadResp))
                         {
-                            // A single LogInformation object is reused for every entry. Each Add
-                            // puts the same reference into the list, so all items end up holding
-                            // the last entry's values.
+                            // Each entry gets its own LogInformation object.
                             LogInformation logInfo = new LogInformation();
 
                             bool isLittleEndian = BitConverter.IsLittleEndian;
@@ -508,6 +506,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                             // entry. That is a different exception from the one caught below.
                             for (int i = receiveStartPos; i < LogReadResp.Length; i += logLength)
                             {
+                                logInfo = new LogInformation();
                                 try
                                 {
                                     Array.Copy(LogReadResp, i, data, 0, logLength);

@@ -109,6 +109,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                                 byte[] byte_Array = new byte[12];
                                 for (int i = startPos; i < responBlock.Length; i += unitLength)
                                 {
+                                    l_LogInformation = new LogInformation();
                                     try
                                     {
                                         // If an entry runs past the end of responBlock, Array.Copy
@@ -299,6 +300,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             switch (l_act)
             {
                 // Sub_NoAction reports Success with whatever codes errChecksum holds.
+                case SubAction.Success:
                 case SubAction.Sub_NoAction:
                     {
                         InvokeAsyncOnFinishEvent(OnFinishCompareChecksumEvent, errChecksum, ResultStatus.Success);
