@@ -269,16 +269,16 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
     /// <param name="curRTUIndex">RTU index</param>
     public uint CalculateIOTableCodeV2(int curRTUIndex)
     {
-        // As the remote part of CalculateIOTableCode, counting only the module at position
-        // curRTUIndex inside each rack.
+        // As the remote part of CalculateIOTableCode, counting only the modules of the rack at
+        // position curRTUIndex.
         int sum = 0;
         int order = 1;
-        for (int i = 0; i < RTUGroupList?.Count; i++)
+        var modules = curRTUIndex < RTUGroupList?.Count ? RTUGroupList[curRTUIndex].RTUModuleList : null;
+        for (int j = 0; j < modules?.Count; j++)
         {
-            var modules = RTUGroupList[i].RTUModuleList;
-            if (curRTUIndex < modules?.Count && modules[curRTUIndex].ConfigData.moduleID != 0)
+            if (modules[j].ConfigData.moduleID != 0)
             {
-                sum += order++ * (i + 1 + curRTUIndex + 1 + ModuleCode(modules[curRTUIndex]));
+                sum += order++ * (curRTUIndex + 1 + j + 1 + ModuleCode(modules[j]));
             }
         }
         return (uint)Convert.ToInt64(sum);

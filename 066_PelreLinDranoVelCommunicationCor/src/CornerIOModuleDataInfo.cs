@@ -309,10 +309,10 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 rtuGroupOrder = i + 1;
                 for (var j = 0; j < RTUGroupList[i].RTUModuleList?.Count; j++)
                 {
-                    // The index compared with curRTUIndex is the module position j inside a rack,
-                    // not the rack position i.
+                    // The index compared with curRTUIndex is the rack position i, not the module
+                    // position j inside a rack.
                     if (RTUGroupList[i].RTUModuleList[j].ConfigData.moduleID != 0
-                        && j == curRTUIndex)
+                        && i == curRTUIndex)
                     {
                         int groupNo = j == 0 ? 1 : 2;//1是1~8 2是9~16
                         int slotNo = j == 0 ? 0 : j - 1;//慎防excel印出和實際值少一
