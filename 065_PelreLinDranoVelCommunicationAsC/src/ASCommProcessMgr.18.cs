@@ -136,13 +136,20 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 // Marking the sub action as Failure before RunSubAction lets the sub action unit
                 // finish the interrupted request with a failure result instead of leaving it
                 // waiting.
-                CurrentSubAct = SubAction.Failure;
-                this.RunSubAction();
-                // One more pass over the request flags so that requests raised before the error
-                // are scheduled or cleared before the manager is reset.
-                CheckMainActionStatus();
-                this.OnTimeoutFromCommunicationModule();
-                ResetCommProcessMgr();
+                try
+                {
+                    CurrentSubAct = SubAction.Failure;
+                    this.RunSubAction();
+                    // One more pass over the request flags so that requests raised before the
+                    // error are scheduled or cleared before the manager is reset.
+                    CheckMainActionStatus();
+                    this.OnTimeoutFromCommunicationModule();
+                    ResetCommProcessMgr();
+                }
+                catch (System.Exception recoveryException)
+                {
+                    LogService.Error("[Title]ASCommProcessMgr\n[Function]CommThreadLoop\nException", recoveryException);
+                }
                 // Re-entering the loop with the same token keeps honouring an outside
                 // cancellation; if cancellation was already requested, the do-while body still
                 // runs once before exiting.
@@ -155,11 +162,18 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 LogService.Error("[Title]ASCommProcessMgr\n[Function]CommThreadLoop\nException", ex);
                 ErrorProcessor.Record("Title: ASCommProcessMgr, Function: CommThreadLoop, Exception: " + ex);
 
-                CurrentSubAct = SubAction.Failure;
-                this.RunSubAction();
-                CheckMainActionStatus();
-                this.OnTimeoutFromCommunicationModule();
-                ResetCommProcessMgr();
+                try
+                {
+                    CurrentSubAct = SubAction.Failure;
+                    this.RunSubAction();
+                    CheckMainActionStatus();
+                    this.OnTimeoutFromCommunicationModule();
+                    ResetCommProcessMgr();
+                }
+                catch (System.Exception recoveryException)
+                {
+                    LogService.Error("[Title]ASCommProcessMgr\n[Function]CommThreadLoop\nException", recoveryException);
+                }
                 continue;
             }
             }

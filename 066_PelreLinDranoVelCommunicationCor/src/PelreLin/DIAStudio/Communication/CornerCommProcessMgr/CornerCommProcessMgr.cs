@@ -677,6 +677,8 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
         protected override void CommThreadLoop(CancellationToken cts_Token)
         {
+            do
+            {
             try
             {
                 var languageManager = UIFrameworkManager.LanguageManager;
@@ -700,15 +702,22 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 e.Message.ToString();
                 LogService.Error("[Title]ASCommProcessMgr\n" + "[Function]CommThreadLoop\n" + "Exception", e);
                 base.Record("Title: ASCommProcessMgr, Function: CommThreadLoop, Exception: " + e);
-                CurrentSubAct = SubAction.Failure;
-                RunSubAction();
-                CheckMainActionStatus();
-                OnTimeoutFromCommunicationModule();
-                ResetCommProcessMgr();
-                // After a failure the state is reset and the loop is entered again by recursion,
-                // so each exception adds one stack frame.
-                CommThreadLoop(cts_Token);
+                try
+                {
+                    CurrentSubAct = SubAction.Failure;
+                    RunSubAction();
+                    CheckMainActionStatus();
+                    OnTimeoutFromCommunicationModule();
+                    ResetCommProcessMgr();
+                }
+                catch (Exception recoveryException)
+                {
+                    LogService.Error("[Title]ASCommProcessMgr\n" + "[Function]CommThreadLoop\n" + "Exception", recoveryException);
+                }
+                // After a failure the state is reset and the outer loop enters the polling loop
+                // again.
             }
+            } while (!cts_Token.IsCancellationRequested);
 
         }
         protected override void InitialCommThread()
