@@ -212,7 +212,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
             bool Result = SecondProtocolReadCommunication(moduleNum, numberCR, commandNum, out temp);
 
             //! 前面表示錯誤碼或其他前置資料，扣除後面兩個byte才是資料
-            byte[] data = GetDataFromPackage(temp, 2);
+            byte[] data = Result ? GetDataFromPackage(temp, 2) : null;
 
             // On failure result is -1. Callers must check the return value, since -1 is also a
             // valid reply.
