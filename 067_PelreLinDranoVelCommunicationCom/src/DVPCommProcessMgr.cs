@@ -64,12 +64,16 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
         }
 
         private List<MainAction> ScheduleList = null;
+        private readonly object scheduleListLock = new object();
         /// <summary>
         /// Jobs are appended and taken from the front, so they run in request order.
         /// </summary>
         private void AddToScheduleList(MainAction mainAct)
         {
-            ScheduleList.Add(mainAct);
+            lock (scheduleListLock)
+            {
+                ScheduleList.Add(mainAct);
+            }
         }
 
         /// <summary>
@@ -108,16 +112,22 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
         {
             if (ScheduleList.Count > 0)
             {
-                CurrentMainAct = ScheduleList.First();
+                lock (scheduleListLock)
+                {
+                    CurrentMainAct = ScheduleList.First();
+                }
                 // SubActionStop sets CurrentMainAct to Main_NoAction before this thread wakes, so
                 // the name is kept for the log line.
                 MainAction temp = CurrentMainAct;
                 mainActionDictionary[CurrentMainAct].IsInitialState = true;
+                pauseEvent_mainThread.Reset();
                 mainActionDictionary[CurrentMainAct].Run();
                 // Blocks until SubActionStop sets the event.
-                pauseEvent_mainThread.Reset();
                 pauseEvent_mainThread.WaitOne(Timeout.Infinite);
-                ScheduleList.RemoveAt(0);
+                lock (scheduleListLock)
+                {
+                    ScheduleList.RemoveAt(0);
+                }
                 Record(typeof(MainAction).Name + ": " + temp.ToString() + ": Done!");
             }
             else
@@ -404,7 +414,22 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
         /// </summary>
         public override void ExeStopAllCommunicationFunction()
         {
+            var oldActions = mainActionDictionary;
+            var oldMainEvent = pauseEvent_mainThread;
+            var oldUserEvent = pauseEvent_FromUserControl;
             InitialCommThread();
+            if (oldActions != null)
+            {
+                foreach (var comm in oldActions.Values)
+                {
+                    if (comm != null)
+                        comm.Stop();
+                }
+            }
+            if (oldMainEvent != null)
+                oldMainEvent.Set();
+            if (oldUserEvent != null)
+                oldUserEvent.Set();
         }
 
         public override bool Pause()
