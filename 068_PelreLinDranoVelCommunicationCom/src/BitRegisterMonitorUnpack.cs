@@ -29,7 +29,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         /// <returns></returns>
         public bool Unpack4201(byte[] DataArray, List<string> RegisterList, ref Dictionary<string, BitRegisterEntry> bitDictionary)
         {
-            if (DataArray[1] != 0x42 && DataArray[2] != 0x01)
+            if (DataArray[1] != 0x42 || DataArray[2] != 0x01)
             {
                 LastErrorMsg = "Exception code";
                 return false;
@@ -68,7 +68,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         /// <returns></returns>
         public bool Unpack4301(byte[] DataArray, List<string> RegisterList, ref Dictionary<string, BitRegisterEntry> bitDictionary)
         {
-            if (DataArray[1] != 0x43 && DataArray[2] != 0x01)
+            if (DataArray[1] != 0x43 || DataArray[2] != 0x01)
             {
                 LastErrorMsg = "Exception code";
                 return false;
