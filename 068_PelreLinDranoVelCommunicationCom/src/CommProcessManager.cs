@@ -499,10 +499,10 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
 
         public void StartCommthread()
         {
-            // A new loop is started unless the current task reports Running. A loop that has
+            // A new loop is started unless the current task has not yet completed. A loop that has
             // finished, faulted or been cancelled is replaced, so calling this twice while the
             // loop is running does not start a second loop.
-            if (commMainThread != null && (commMainThread.Status == TaskStatus.Running))
+            if (commMainThread != null && (!commMainThread.IsCompleted))
                 return;
 
             // A fresh token source is made on every start. A token cancelled by an earlier
