@@ -768,7 +768,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
             public class AHData : DataExBase
             {
                 [MarshalAs(UnmanagedType.ByValArray, SizeConst = 500)]
-                public byte[] CfgData = Enumerable.Repeat((byte)0, 400).ToArray();
+                public byte[] CfgData = Enumerable.Repeat((byte)0, 500).ToArray();
 
                 public ushort Enable;
 
