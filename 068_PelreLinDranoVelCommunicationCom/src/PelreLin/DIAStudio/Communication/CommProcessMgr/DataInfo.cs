@@ -352,13 +352,13 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         }
 
         /// <summary>
-        /// Both lists may be null here, and ModuleEnable is not created, so CalculateIOTableCode
-        /// would throw on ModuleEnable from this constructor.
+        /// Both lists may be null here; ModuleEnable starts with its default settings.
         /// </summary>
         public IOModuleDataInfo(ObservableCollection<PhysicalModule> cpuModuleList = null, ObservableCollection<RTUGroup> rtuGroupList = null)
         {
             this.CPUModuleList = cpuModuleList;
             this.RTUGroupList = rtuGroupList;
+            this.ModuleEnable = new ModuleEnable();
         }
 
         /// <summary>
