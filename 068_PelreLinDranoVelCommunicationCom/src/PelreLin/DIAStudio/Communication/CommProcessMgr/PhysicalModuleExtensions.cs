@@ -155,15 +155,16 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
             {
                 foreach (var ROM in src)
                 {
+                    var rawData = ROM.RawData;
                     if ((ROM.RawData.Length > 1)
                             && (BitConverter.IsLittleEndian))
                     {
-                        // This reverses the caller's RawData in place, so each call flips its byte
-                        // order again and two calls in a row give different CRCs.
-                        Array.Reverse(ROM.RawData);
+                        // A copy is reversed, so the caller's RawData keeps its byte order.
+                        rawData = (byte[])ROM.RawData.Clone();
+                        Array.Reverse(rawData);
                     }
 
-                    ms.Write(ROM.RawData, 0, ROM.RawData.Length);
+                    ms.Write(rawData, 0, rawData.Length);
                 }
                 ms.Position = 0;
 
