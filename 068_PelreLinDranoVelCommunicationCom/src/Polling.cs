@@ -69,14 +69,17 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         public void DoMainAction(object mainActionID)
         {
 
+            ManualResetEvent? pauseEvent = _pauseEvent;
+            ManualResetEvent? shutdownEvent = _shutdownEvent;
+
             while (true)
             {
                 try
                 {
-                    _pauseEvent?.WaitOne(Timeout.Infinite);
-                    if (_shutdownEvent != null)
+                    pauseEvent?.WaitOne(Timeout.Infinite);
+                    if (shutdownEvent != null)
                     {
-                        if (_shutdownEvent.WaitOne(0))
+                        if (shutdownEvent.WaitOne(0))
                         {
                             break;
                         }
@@ -106,19 +109,19 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
                 SpinWait.SpinUntil(() => false, 1);
             }
 
-            // The loop owns the events once running and disposes them on exit; Wait and Run
-            // afterwards do nothing because the fields are null.
-            if (_pauseEvent is not null)
+            // The loop owns the events it started with and disposes them on exit; the fields are
+            // cleared only if they still hold those events, so a newer loop keeps its own.
+            if (pauseEvent is not null)
             {
-                _pauseEvent.Close();
-                _pauseEvent.Dispose();
-                _pauseEvent = null;
+                Interlocked.CompareExchange(ref _pauseEvent, null, pauseEvent);
+                pauseEvent.Close();
+                pauseEvent.Dispose();
             }
-            if (_shutdownEvent is not null)
+            if (shutdownEvent is not null)
             {
-                _shutdownEvent.Close();
-                _shutdownEvent.Dispose();
-                _shutdownEvent = null;
+                Interlocked.CompareExchange(ref _shutdownEvent, null, shutdownEvent);
+                shutdownEvent.Close();
+                shutdownEvent.Dispose();
             }
         }
 
