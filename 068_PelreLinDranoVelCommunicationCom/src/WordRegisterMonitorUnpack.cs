@@ -28,7 +28,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         /// <returns></returns>
         public bool Unpack4202(byte[] DataArray, List<string> RegisterList, ref Dictionary<string, WordRegisterEntry> WordDictionary)
         {
-            if (DataArray[1] != 0x42 && DataArray[2] != 0x02)
+            if (DataArray[1] != 0x42 || DataArray[2] != 0x02)
             {
                 LastErrorMsg = "Exception code";
                 return false;
@@ -65,7 +65,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         /// <returns></returns>
         public bool Unpack4302(byte[] DataArray, Dictionary<string, int> RegisterList, ref Dictionary<string, WordRegisterEntry> WordDictionary, bool IsValueLengthFix = true)
         {
-            if (DataArray[1] != 0x43 && DataArray[2] != 0x02)
+            if (DataArray[1] != 0x43 || DataArray[2] != 0x02)
             {
                 LastErrorMsg = "Exception code";
                 return false;
