@@ -366,7 +366,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                                     }
                                     // Stops the read loop on devices that never report an END
                                     // code; this can replace the P_RegisterFgdisable choice.
-                                    if (ULStartPos > PLCsysData.MemorySize)
+                                    if (ULStartPos >= PLCsysData.MemorySize)
                                     {
                                         exceptionCode = "0202.0002";//存取受拒
                                         CurrentSubAct = SubAction.Failure;
