@@ -713,12 +713,12 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                             if (WordRegUnpack.UnpackContinueReadRegisterWord(buffer, CurrentSection_DevType, CurrentSection_SendPt, (ushort)(ByteLength / 2), ref MonitorWordDictionary))
                             {
                                 OnProgressWordMonitorRegisterMethod1Event?.Invoke(ProgressStatus.Running, ++CurProgressCount, TotalProgressCount);
-                                CurrentSection_SendPt += SendPtAddend;
+                                CurrentSection_SendPt += (ushort)(ByteLength / 2);
 
-                                // A range is done once the send point reaches or passes its
+                                // A range is done once the send point passes its
                                 // inclusive end; the next range's fields are then loaded and
                                 // reading carries on in the same sub-action.
-                                if (CurrentSection_SendPt >= CurrentSection_EndPost)
+                                if (CurrentSection_SendPt > CurrentSection_EndPost)
                                 {
                                     CurrentSection++;
                                     if (CurrentSection < ReadWordDVPRegisterRangeList.Count)
