@@ -161,7 +161,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
 
 
                             //7.檢查設定範圍處理區域
-                            if (CurrentSection_SendPt >= CurrentSection_EndPost)
+                            if (CurrentSection_SendPt > CurrentSection_EndPost)
                             {
                                 CurrentSection++; //指到下一個區段範圍
                                 if (CurrentSection < SetWordDVPRegisterRangeList.Count) //判斷如果還沒有設置完成
@@ -490,8 +490,12 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                         int iRangeDataTotalSize = Convert.ToInt16(Math.Ceiling((double)SendPtAddend / (double)8)); //轉成byte array長度
                         var byEnterData = new byte[iRangeDataTotalSize];
 
-                        Array.Copy(SetBitDVPRegisterRangeList[CurrentSection].RegisterRangeData,
-                                   RegisterRangeDataPos, byEnterData, 0, iRangeDataTotalSize);
+                        for (int i = 0; i < SendPtAddend; i++)
+                        {
+                            int iBit = RegisterRangeDataPos + i;
+                            if ((SetBitDVPRegisterRangeList[CurrentSection].RegisterRangeData[iBit / 8] & (1 << (iBit % 8))) != 0)
+                                byEnterData[i / 8] |= (byte)(1 << (i % 8));
+                        }
 
                         // The point count is passed along with the packed bytes, so any padding
                         // bits in the last byte are not written.
@@ -504,7 +508,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                             #endregion
 
                             //6.下一個掃描範圍的起始位置
-                            RegisterRangeDataPos = (ushort)(RegisterRangeDataPos + iRangeDataTotalSize); //下一個掃描範圍的起始位置
+                            RegisterRangeDataPos = (ushort)(RegisterRangeDataPos + SendPtAddend); //下一個掃描範圍的起始位置
                             CurrentSection_SendPt = (ushort)(CurrentSection_SendPt + SendPtAddend); //下一個掃描範圍的首位置
 
                             //7.檢查設定範圍處理區域
@@ -927,6 +931,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
 
         protected override void CommThreadLoop(CancellationToken cts_Token)
         {
+            restart:
             try
             {
                 var lMgr = UIFrameworkManager.LanguageManager;
@@ -960,12 +965,11 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                 OnTimeoutFromCommunicationModule();
                 ResetCommProcessMgr();
 
-                #region 在dispatch mother thread中發現modbus通訊有錯誤 那就會進行 CommThreadLoop(cts_Token) 遞迴專屬於此任務的dispatch mother thread
+                #region 在dispatch mother thread中發現modbus通訊有錯誤 那就會重新執行 CommThreadLoop(cts_Token) 專屬於此任務的dispatch mother thread
 
-                // After the reset the loop starts again through a recursive call. Each caught
-                // exception adds one stack frame, and the recursion ends only when cancellation is
-                // requested.
-                CommThreadLoop(cts_Token);
+                // After the reset the loop starts again from the top without adding a stack
+                // frame, and it ends only when cancellation is requested.
+                goto restart;
 
                 #endregion
             }
