@@ -188,6 +188,8 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                 // Program ID and password are checked once before any item is read. Neither check
                 // is done when the list is empty.
                 CompareProgramIdForUpload(slaveId, id, deviceInformation).ComparePassword(slaveId, password, deviceInformation);
+                try
+                {
                 var processCount = 0;
                 foreach (var eCamId in eCamIds)
                 {
@@ -231,10 +233,13 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                         100.0 *
                         (++processCount) / eCamIds.Count);
                 }
-
-                // The lock is re-enabled only after every item has been read. If any read throws,
-                // this step is skipped.
-                EnablePasswordLock(slaveId, deviceInformation);
+                }
+                finally
+                {
+                    // The lock is re-enabled once reading ends, whether every item was read or a
+                    // read threw.
+                    EnablePasswordLock(slaveId, deviceInformation);
+                }
             }
             else
             {
@@ -280,6 +285,8 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                 // Program ID and password are checked once before any item is read. Neither check
                 // is done when the list is empty.
                 CompareProgramIdForUpload(slaveId, id, deviceInformation).ComparePassword(slaveId, password, deviceInformation);
+                try
+                {
                 var processCount = 0;
                 foreach (var eCamId in eCamIds)
                 {
@@ -321,10 +328,13 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
 
                     if (reportCallback != null) await reportCallback(100.0 * (++processCount) / eCamIds.Count);
                 }
-
-                // The lock is re-enabled only after every item has been read. If any read throws,
-                // this step is skipped.
-                EnablePasswordLock(slaveId, deviceInformation);
+                }
+                finally
+                {
+                    // The lock is re-enabled once reading ends, whether every item was read or a
+                    // read threw.
+                    EnablePasswordLock(slaveId, deviceInformation);
+                }
             }
             else
             {
