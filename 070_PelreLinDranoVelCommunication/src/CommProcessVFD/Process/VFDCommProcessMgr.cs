@@ -965,10 +965,18 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
             if (this._asCommunication.Send4221Func(slaveId, request, out response))
             {
                 // The label is a zero-terminated UTF-16 string starting at byte 9. The terminator
-                // is searched for only within DVP_DL_MAX_SIZE bytes. If no zero is found, IndexOf
-                // returns -1, length becomes -10, and the label is set to empty. A zero right at
+                // is a zero character at an even offset, searched for only within DVP_DL_MAX_SIZE
+                // bytes. If none is found, the label is set to empty. A zero character right at
                 // byte 9 also gives an empty label.
-                var length = Array.IndexOf(response, 0, 9, DVP_DL_MAX_SIZE) - 9;
+                var length = -1;
+                for (var i = 9; i + 1 < 9 + DVP_DL_MAX_SIZE; i += 2)
+                {
+                    if (response[i] == 0 && response[i + 1] == 0)
+                    {
+                        length = i - 9;
+                        break;
+                    }
+                }
 
                 deviceInformation.PLCLabel
                     = length > 0
@@ -1057,7 +1065,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                 // prevLength is reset for each buffer because the controller's count starts again
                 // for every program type.
                 var prevLength = 0;
-                while (true)
+                while (programBuffer.Data.Length > 0)
                 {
                     // The same abort check is repeated inside the polling loop, because a buffer
                     // can stay here for many round trips.
@@ -1158,7 +1166,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                 }
 
                 var prevLength = 0;
-                while (true)
+                while (programBuffer.Data.Length > 0)
                 {
                     if (this.Suspend_Comm_FromCommModule ||
                         this.Suspend_Comm_FromUserControl ||
