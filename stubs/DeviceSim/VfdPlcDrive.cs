@@ -3,7 +3,8 @@
 // data): 0x0B writes the 4-byte password, 0x0C with 01 asks the lock state and with 00 locks with the
 // written password, 0x0D with the password unlocks, 0x25 reads the tries left (none counted), 0x2A the
 // ID lock state. State replies are 64 02 command 01 value (lock: 01 open, FF locked; ID: 00 open);
-// accepted writes are echoed; a wrong password is answered 64 02 0D 01 00. The rest as ModbusTcpDevice.
+// accepted writes are echoed; a wrong password is answered 64 02 0D 01 00. Request type 0x00 with
+// command 0x0B erases the PLC's program and is echoed. The rest as ModbusTcpDevice.
 using System;
 
 namespace DeviceSim
@@ -19,8 +20,16 @@ namespace DeviceSim
         /// <summary>The password the PLC is locked with (null when open).</summary>
         public string Password { get; private set; }
 
+        /// <summary>Whether the PLC's program has been erased.</summary>
+        public bool ProgramErased { get; private set; }
+
         protected override byte[] Answer(byte[] pdu)
         {
+            if (pdu.Length >= 4 && pdu[0] == 0x64 && pdu[1] == 0x00 && pdu[2] == 0x0B)
+            {
+                ProgramErased = true;
+                return pdu;
+            }
             if (pdu.Length < 5 || pdu[0] != 0x64 || pdu[1] != 0x01)
                 return base.Answer(pdu);
             var data = new byte[Math.Min(pdu[3], pdu.Length - 4)];

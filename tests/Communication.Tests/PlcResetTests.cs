@@ -58,7 +58,7 @@ namespace Communication.Tests
             language.ChangeLanguage("en-US", false);
             UIFrameworkManager.LanguageManager = language;
 
-            using (var device = new ModbusTcpDevice())
+            using (var device = new VfdPlcDrive())
             using (var host = new CommgrHost())
             {
                 var address = "127.0.0.1:" + device.Port;
@@ -81,6 +81,7 @@ namespace Communication.Tests
                 viewModel.SetCommand.Execute(null);
                 Assert.True(finished.Task.Wait(10000));
                 Assert.Equal(ResultStatus.Success, finished.Task.Result);
+                Assert.True(device.ProgramErased);
                 Assert.True(SpinWait.SpinUntil(() => viewModel.CommandStatus != null, 5000));
                 Assert.EndsWith("COM_PLC_PROGRAM_CLEAR", viewModel.CommandStatus);
 

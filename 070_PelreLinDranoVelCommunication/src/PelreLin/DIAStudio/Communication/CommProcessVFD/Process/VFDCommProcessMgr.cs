@@ -111,7 +111,6 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                         exceptionCode = "0200.0007";
                         CurrentSubAct = SubAction.Failure;
                     }
-                    CurrentSubAct = SubAction.Success;
                     RunSubAction();
                     break;
 
@@ -242,7 +241,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                             byte[] RecieveBuf = null;
                             // Function 0x0B writes the 4-byte password. An echoed reply is taken
                             // as acceptance and moves the job to StartPasswordLock.
-                            if (secondProtocolLib.SecondTransfer((byte)SlaveID, 0x64, 0x01, 0x0B, SendDataBuf, SendDataBufPt, out SendBuf, out RecieveBuf))
+                            if (CurrentSubAct != SubAction.Failure && secondProtocolLib.SecondTransfer((byte)SlaveID, 0x64, 0x01, 0x0B, SendDataBuf, SendDataBufPt, out SendBuf, out RecieveBuf))
                             {
                                 if (RecieveBuf.SequenceEqual(SendBuf))
                                 {
@@ -417,7 +416,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                         {
                             byte[] SendBuf = null;
                             byte[] RecieveBuf = null;
-                            if (secondProtocolLib.SecondTransfer((byte)SlaveID, 0x64, 0x01, 0x0B, SendDataBuf, SendDataBufPt, out SendBuf, out RecieveBuf))
+                            if (CurrentSubAct != SubAction.Failure && secondProtocolLib.SecondTransfer((byte)SlaveID, 0x64, 0x01, 0x0B, SendDataBuf, SendDataBufPt, out SendBuf, out RecieveBuf))
                             {
                                 if (RecieveBuf.SequenceEqual(SendBuf))
                                 {
@@ -450,12 +449,17 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                         byte[] RecieveBuf = null;
                         byte[] passwd4 = new byte[4];
                         byte[] org = Encoding.ASCII.GetBytes(passwordInformation.Password);
-                        System.Array.Copy(org, passwd4, org.Length);
+                        System.Array.Copy(org, passwd4, Math.Min(org.Length, passwd4.Length));
                         System.Array.Copy(passwd4, SendDataBuf, passwd4.Length);
                         SendDataBufPt = 4;
                         SendBuf = null;
                         RecieveBuf = null;
-                        if (secondProtocolLib.SecondTransfer((byte)SlaveID, 0x64, 0x01, 0x0D, SendDataBuf, SendDataBufPt, out SendBuf, out RecieveBuf))
+                        if (org.Length > passwd4.Length)
+                        {
+                            CurrentSubAct = SubAction.Failure;
+                            exceptionCode = "0200.0006";
+                        }
+                        else if (secondProtocolLib.SecondTransfer((byte)SlaveID, 0x64, 0x01, 0x0D, SendDataBuf, SendDataBufPt, out SendBuf, out RecieveBuf))
                         {
                             if (RecieveBuf.SequenceEqual(SendBuf))
                             {
@@ -486,7 +490,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                                 // old one in SendDataBuf before the 0x0B write.
                                 byte[] passwd4new = new byte[4];
                                 byte[] orgnew = Encoding.ASCII.GetBytes(passwordInformation.newPassword);
-                                System.Array.Copy(orgnew, passwd4new, org.Length);
+                                System.Array.Copy(orgnew, passwd4new, orgnew.Length);
                                 System.Array.Copy(passwd4new, SendDataBuf, passwd4new.Length);
                                 SendDataBufPt = 4;
                                 SendBuf = null;
