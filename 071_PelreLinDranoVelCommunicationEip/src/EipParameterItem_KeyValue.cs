@@ -47,6 +47,7 @@ namespace PelreLin.DranoVel.Communication.Eip
             if (evs == null)
             {
                 SetValue = newValue;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SetValue)));
                 return MyResult.OK();
             }
             else
@@ -55,6 +56,7 @@ namespace PelreLin.DranoVel.Communication.Eip
                 if (myResult.Result)
                 {
                     SetValue = newValue;
+                    PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SetValue)));
                 }
                 return myResult;
             }
