@@ -84,6 +84,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
             if(monitorAdaptor != null)
             {
                 monitorAdaptor.OnLineStatusChanged += MonitorAdaptor_OnLineStatusChanged;
+                MonitorAdaptor_OnLineStatusChanged();
             }
             
         }
