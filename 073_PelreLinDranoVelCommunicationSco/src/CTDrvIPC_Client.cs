@@ -468,8 +468,8 @@ namespace PelreLin.DranoVel.Communication.ScopeIPC
             XmlNodeList varInfoesList = respNode.GetElementsByTagName(XML_TAG_GET_VAR_INFO_FROM_STRUCT);
             if (varInfoesList != null && varInfoesList.Count > 0)
             {
-                // This section requires a count of exactly 2 for this tag name.
-                if (varInfoesList.Count != 2)
+                // This section requires a count of exactly 1 for this tag name.
+                if (varInfoesList.Count != 1)
                 {
                     throw new Exception("Resp format error ...");
                 }
@@ -525,7 +525,7 @@ namespace PelreLin.DranoVel.Communication.ScopeIPC
 
 
                     //VarInfoes of structuredVar info, to show child struct members 
-                    foreach (XmlNode varInfoChildNode in varInfoesList)
+                    foreach (XmlNode varInfoChildNode in ((XmlElement)varInfoesList.Item(0)).GetElementsByTagName(XML_TAG_VAR_INFO))
                     {
                         if (varInfoChildNode is XmlElement)
                         {
