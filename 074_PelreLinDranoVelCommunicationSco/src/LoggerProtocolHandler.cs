@@ -1032,6 +1032,22 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
                     realRecords[i] = IPAddress.NetworkToHostOrder(reader.ReadInt32());
                 }
             }
+            else if (type == RegisterDataTypes.Type_LWord)
+            {
+                lwordRecords = new long[dataDotCount];
+                for (int i = 0; i < dataDotCount; i++)
+                {
+                    lwordRecords[i] = IPAddress.NetworkToHostOrder(reader.ReadInt64());
+                }
+            }
+            else if (type == RegisterDataTypes.Type_LReal)
+            {
+                lrealRecords = new double[dataDotCount];
+                for (int i = 0; i < dataDotCount; i++)
+                {
+                    lrealRecords[i] = BitConverter.Int64BitsToDouble(IPAddress.NetworkToHostOrder(reader.ReadInt64()));
+                }
+            }
             return dataDotCount;
         }
 
