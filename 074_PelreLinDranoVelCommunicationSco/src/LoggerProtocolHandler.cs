@@ -480,9 +480,9 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
                 realRecords = new float[dotCount];
                 for (int i = 0; i < dotCount; i++)
                 {
-                    // The 32-bit value is converted to float numerically; its bits are not
-                    // reinterpreted as an IEEE single.
-                    realRecords[i] = IPAddress.NetworkToHostOrder(reader.ReadInt32());
+                    // The 32-bit value is reinterpreted as IEEE single bits, not converted as a
+                    // number.
+                    realRecords[i] = BitConverter.ToSingle(BitConverter.GetBytes(IPAddress.NetworkToHostOrder(reader.ReadInt32())), 0);
                 }
             }
             // The record count is returned even for a type none of the branches handles. In that
@@ -608,8 +608,8 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
                 realRecords = new float[realCount];
                 for (int i = 0; i < realCount; i++)
                 {
-                    // Integer-to-float conversion, as in action 0x0005.
-                    realRecords[i] = IPAddress.NetworkToHostOrder(reader.ReadInt32());
+                    // Reinterpreted as IEEE single bits, as in action 0x0005.
+                    realRecords[i] = BitConverter.ToSingle(BitConverter.GetBytes(IPAddress.NetworkToHostOrder(reader.ReadInt32())), 0);
                 }
             }
         }
@@ -1029,7 +1029,7 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
                 realRecords = new float[dataDotCount];
                 for (int i = 0; i < dataDotCount; i++)
                 {
-                    realRecords[i] = IPAddress.NetworkToHostOrder(reader.ReadInt32());
+                    realRecords[i] = BitConverter.ToSingle(BitConverter.GetBytes(IPAddress.NetworkToHostOrder(reader.ReadInt32())), 0);
                 }
             }
             else if (type == RegisterDataTypes.Type_LWord)

@@ -675,10 +675,10 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
                 realRecords = new Single[returnNumber];
                 for (UInt32 indx = 0; indx < returnNumber; ++indx)
                 {
-                    // The 32-bit value is converted to a float as a number, not reinterpreted as
-                    // IEEE bits. Example: a wire value of 5 gives 5.0f.
+                    // The 32-bit value is reinterpreted as IEEE single bits, not converted as a
+                    // number.
                     Int32 tmpBuf = IPAddress.NetworkToHostOrder(reader.ReadInt32());
-                    realRecords[indx] = (Single)tmpBuf;
+                    realRecords[indx] = BitConverter.ToSingle(BitConverter.GetBytes(tmpBuf), 0);
                 }
             }
             // The streams are closed only when parsing succeeds. A throw above leaves that to
@@ -810,9 +810,8 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
                 for (int indx = 0; indx < returnRealDatNumer; ++indx)
                 {
                     Int32 tmpBuf = (Int32)IPAddress.NetworkToHostOrder(reader.ReadInt32());
-                    // As in 0x8005, the integer value is converted to a float, not reinterpreted
-                    // as IEEE bits.
-                    realRecords[indx] = (Single)tmpBuf;
+                    // As in 0x8005, the value is reinterpreted as IEEE single bits.
+                    realRecords[indx] = BitConverter.ToSingle(BitConverter.GetBytes(tmpBuf), 0);
                 }
             }
             memStream.Close();
@@ -1510,7 +1509,7 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
                 {// Single array
                     realRecords = new Single[returnNumber];
                     for (UInt32 indx = 0; indx < returnNumber; ++indx)
-                        realRecords[indx] = (Single)IPAddress.NetworkToHostOrder(reader.ReadInt32());
+                        realRecords[indx] = BitConverter.ToSingle(BitConverter.GetBytes(IPAddress.NetworkToHostOrder(reader.ReadInt32())), 0);
                 }
                 else if (type == RegisterDataTypes.Type_LWord)
                 {// UInt64 array
@@ -1522,7 +1521,7 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
                 {// Double array
                     lrealRecords = new Double[returnNumber];
                     for (UInt32 indx = 0; indx < returnNumber; ++indx)
-                        lrealRecords[indx] = (Double)IPAddress.NetworkToHostOrder(reader.ReadInt64());
+                        lrealRecords[indx] = BitConverter.Int64BitsToDouble(IPAddress.NetworkToHostOrder(reader.ReadInt64()));
                 }
 
                 return returnNumber;
