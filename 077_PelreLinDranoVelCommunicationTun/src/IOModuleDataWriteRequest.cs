@@ -112,8 +112,9 @@ namespace PelreLin.DranoVel.Communication.Tunnel.Corner
                     // Size counts quantity as a byte count: quantity 10 gives 10 + 6 = 16 bytes.
                     var dataCount = WriteDataList[index].quantity + 6;
                     //資料總量沒超過maxDataLength，以及資料區總量沒超過maxParaAmount，才會繼續加入
-                    if (nowCount < maxParaAmount &&
-                         nowDataLength + dataCount <= maxDataLength)
+                    // An entry that does not fit even alone is placed by itself in its own packet.
+                    if (nowCount == 0 || (nowCount < maxParaAmount &&
+                         nowDataLength + dataCount <= maxDataLength))
                     {
                         nowDataLength += dataCount;
 
@@ -151,8 +152,7 @@ namespace PelreLin.DranoVel.Communication.Tunnel.Corner
                     if (needNextData)
                     {
                         // Step back so the same entry is retried in the next packet. An entry
-                        // larger than maxDataLength alone never fits and keeps the loop from
-                        // advancing.
+                        // larger than maxDataLength alone is then sent by itself in that packet.
                         index -= 1;
                         nowCount = 0;
                         needNextData = false;
