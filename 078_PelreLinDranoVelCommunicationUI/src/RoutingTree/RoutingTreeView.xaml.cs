@@ -16,6 +16,11 @@ namespace PelreLin.DranoVel.Communication.UI.RoutingTree
         /// </summary>
         RoutingTreeControl routingTreeControl = new RoutingTreeControl();
 
+        /// <summary>
+        /// The host that wraps routingTreeControl; created on the first load and kept afterwards.
+        /// </summary>
+        WindowsFormsHost routingTreeHost;
+
         public RoutingTreeView()
         {
             InitializeComponent();
@@ -27,9 +32,12 @@ namespace PelreLin.DranoVel.Communication.UI.RoutingTree
         {
             // Wraps the Windows Forms control so it can sit in the WPF DockPanel. As the last
             // child, it fills the panel.
+            if (routingTreeHost != null)
+                return;
             WindowsFormsHost host = new WindowsFormsHost();
             host.Child = routingTreeControl;
             this.routingTreeMainDockPanel.Children.Add(host);
+            routingTreeHost = host;
 
         }
     }
