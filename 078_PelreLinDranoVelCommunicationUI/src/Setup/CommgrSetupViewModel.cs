@@ -198,7 +198,7 @@ namespace PelreLin.DranoVel.Communication.UI.Setup
                 {
                     HasCompleteIPWarning = true;
                 }
-                else if (!this.SupportedIPAddress.Any(ip => ip.Equals(this.SetupData.CompleteIP)))
+                else if (this.SupportedIPAddress == null || !this.SupportedIPAddress.Any(ip => ip.Equals(this.SetupData.CompleteIP)))
                 {
                     HasCompleteIPWarning = true;
                 }
@@ -212,6 +212,8 @@ namespace PelreLin.DranoVel.Communication.UI.Setup
             this.RaisePropertyChanged(() => CurrentDriverName);
             this.RaisePropertyChanged(() => IsEthernetConfigVisible);
             this.RaisePropertyChanged(() => StationNumber);
+            this.RaisePropertyChanged(() => SupportedIPAddress);
+            this.RaisePropertyChanged(() => CurrentIPAddress);
         }
 
         /// <summary>
