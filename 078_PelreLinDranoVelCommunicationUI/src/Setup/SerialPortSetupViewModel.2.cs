@@ -413,6 +413,7 @@ namespace PelreLin.DranoVel.Communication.UI.Setup
             // forced 8 is shown.
             this.RaisePropertyChanged(() => SupportDataBits);
             this.RaisePropertyChanged(() => DataBits);
+            this.RaisePropertyChanged(() => ReceiveTimeOut);
         }
 
         private void Setup_PropertyChanged(object sender, PropertyChangedEventArgs e)
