@@ -44,6 +44,7 @@ namespace BriroNex
             {
                 Module1.aij(converter);
                 Module1.delete((void*) converter, 0x18);
+                this.converter = null;
             }
         }
 
