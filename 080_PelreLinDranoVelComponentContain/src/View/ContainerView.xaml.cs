@@ -19,7 +19,7 @@ namespace PelreLin.DranoVel.ComponentContainer.View
             if (!(sender is Control control)) return;
             // The Focus() call below re-raises GotFocus; this ends that pass.
             if (control.IsFocused) return;
-            if (!ReferenceEquals(Keyboard.FocusedElement, control))
+            if (!control.IsKeyboardFocusWithin)
             {
                 control.Focus();
             }
