@@ -103,7 +103,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.DragDrop
                     }
 
                     // A module with Transparency 0 never accepts a drop.
-                    if (curControllerModule.Transparency == 0)
+                    if (curControllerModule != null && curControllerModule.Transparency == 0)
                     {
                         return;
                     }
