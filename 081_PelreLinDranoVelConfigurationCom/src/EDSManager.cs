@@ -151,8 +151,8 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
         /// <returns></returns>
         public static string GetCANopenEdsDevImageByName(string edsName)
         {
-            // Tries the whole name first, then its first 22 and then 23 characters; a name shorter
-            // than 23 throws in Substring before the loop can reach that length.
+            // Tries the whole name first, then its first 22 and then 23 characters; a length beyond
+            // the name is cut to the whole name.
             List<int> lengList = new List<int> { edsName.Length, 22, 23 };
             string imgPath = Path.Combine(" ", " ");
             bool found = false;
@@ -160,7 +160,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
             // and the caller's File.Exists check handles that.
             for (int i = 0; i < lengList.Count && !found; i++)
             {
-                imgPath = EdsManager.GetCANImagePath(edsName.Substring(0, lengList[i]) + ".png");
+                imgPath = EdsManager.GetCANImagePath(edsName.Substring(0, Math.Min(lengList[i], edsName.Length)) + ".png");
                 found = File.Exists(imgPath);
             }
 
