@@ -1459,8 +1459,8 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                             // Only the part before the dot is kept, so "X2.0-X45.5" gives start 2,
                             // end 45 and a length of 44. The bit suffix never takes part in the
                             // length check.
-                            subAddressStart = subAddressStart.Remove(subAddressStart.IndexOf('.'), subAddressStart.Length - subAddressStart.IndexOf('.'));
-                            subAddressEnd = subAddressEnd.Remove(subAddressEnd.IndexOf('.'), subAddressEnd.Length - subAddressEnd.IndexOf('.'));
+                            subAddressStart = subAddressStart.Contains('.') ? subAddressStart.Remove(subAddressStart.IndexOf('.'), subAddressStart.Length - subAddressStart.IndexOf('.')) : subAddressStart;
+                            subAddressEnd = subAddressEnd.Contains('.') ? subAddressEnd.Remove(subAddressEnd.IndexOf('.'), subAddressEnd.Length - subAddressEnd.IndexOf('.')) : subAddressEnd;
                         }
                         RegInputAddressStart = Convert.ToInt32(subAddressStart);
                         RegInputAddressEnd = Convert.ToInt32(subAddressEnd);
@@ -1500,8 +1500,8 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                         //例：輸入位置為X2.0-X45.5時，ES2區段會去檢查X45.5(小數點前面的數字)的長度是否合理。
                         if (subAddressStart.Contains('.') || subAddressEnd.Contains('.'))
                         {
-                            subAddressStart = subAddressStart.Remove(subAddressStart.IndexOf('.'), subAddressStart.Length - subAddressStart.IndexOf('.'));
-                            subAddressEnd = subAddressEnd.Remove(subAddressEnd.IndexOf('.'), subAddressEnd.Length - subAddressEnd.IndexOf('.'));
+                            subAddressStart = subAddressStart.Contains('.') ? subAddressStart.Remove(subAddressStart.IndexOf('.'), subAddressStart.Length - subAddressStart.IndexOf('.')) : subAddressStart;
+                            subAddressEnd = subAddressEnd.Contains('.') ? subAddressEnd.Remove(subAddressEnd.IndexOf('.'), subAddressEnd.Length - subAddressEnd.IndexOf('.')) : subAddressEnd;
                         }
                         RegOutputAddressStart = Convert.ToInt32(subAddressStart);
                         RegOutputAddressEnd = Convert.ToInt32(subAddressEnd);
