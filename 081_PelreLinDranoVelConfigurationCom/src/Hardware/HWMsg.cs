@@ -32,6 +32,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
         public HWMsg()
         {
             ErrorListManager = UIFrameworkManager.ErrorListManager;
+            initStr();
         }
 
         #endregion
