@@ -1523,10 +1523,11 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                         IControllerModuleBase module = srcRack.ModuleLists[i];
                         srcRack.RemoveModule(module);
                     }
-                    // Disposal happens before removal from the list. The CollectionChanged handler
-                    // therefore unhooks events from an already disposed rack.
+                    // The rack is removed from the bus list that holds it before disposal, so the
+                    // CollectionChanged handler unhooks events from a rack not yet disposed.
+                    ObservableCollection<IVirtualRack> ownerList = new[] { CANopenRackList, EIPRackList, ModbusTcpRackList, DeviceNetRackList }.FirstOrDefault(x => x.Contains(srcRack)) ?? RemoteRackList;
+                    ownerList?.Remove(srcRack);
                     srcRack.Dispose();
-                    RemoteRackList.Remove(srcRack);
                     result = true;
                 }
                 else
