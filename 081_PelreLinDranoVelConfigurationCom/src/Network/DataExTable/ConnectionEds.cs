@@ -2618,8 +2618,8 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable
                     {
                         connectionKey = connectionKey.Replace("ProxyConnect", "");
                         connectionKey = "ProxiedConnect" + connectionKey;
-                        // The read appends to the list already filled from the owner file, so
-                        // field 2 still holds the owner's value.
+                        // The list is cleared first so field 2 comes from the module file's entry.
+                        listConnectString.Clear();
                         releaseUnit.ReadStringList(edsName, "Connection Manager", connectionKey, ref listConnectString);
 
                         strRpi = listConnectString[2];
@@ -2878,8 +2878,9 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable
                         {
                             connectionKey = connectionKey.Replace("ProxyConnect", "");
                             connectionKey = "ProxiedConnect" + connectionKey;
-                            // As in GetRPI, this read appends to the already filled list, so field
-                            // 11 keeps its earlier value.
+                            // As in GetRPI, the list is cleared first so field 11 comes from the
+                            // module file's entry.
+                            listConnectString.Clear();
                             releaseUnit.ReadStringList(edsName, "Connection Manager", connectionKey, ref listConnectString);
 
                             configDataFormat = listConnectString[11];
@@ -4863,11 +4864,11 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable
             string tmpParamKey;
             if (iso2t)
             {
-                tmpParamKey = listConnectString[6];
+                tmpParamKey = listConnectString[3];
             }
             else
             {
-                tmpParamKey = listConnectString[9];
+                tmpParamKey = listConnectString[6];
             }
 
             if (tmpParamKey.Contains("Param"))
@@ -5661,7 +5662,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable
                         }
                     }
                 }
-                else if (ConnPathDataType(classType) == 2)
+                else if (ConnPathDataType(classType) == 3)
                 {
                     if (path[index + 1].Contains("Param"))
                     {
