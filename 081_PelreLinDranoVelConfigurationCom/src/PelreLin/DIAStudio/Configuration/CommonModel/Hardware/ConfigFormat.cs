@@ -140,7 +140,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                     case DevUseRackMode.ENUM_ENTITY_RACK_MODE:
                         // projInfoNode is only assigned by the XML constructor, so after the
                         // parameterless constructor it is null here.
-                        HWMsg.WriteToLog("HWConfig don't support this device:" + projInfoNode.parentPartNumber, null);
+                        HWMsg.WriteToLog("HWConfig don't support this device:" + currentHWinfo.mainDevicePartNumber, null);
                         break;
                 }
             }
