@@ -71,14 +71,14 @@ namespace PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK
             {
                 // I/O modules always go at index 1, right after the CPU. That assumes the CPU was
                 // added first, and a later I/O module lands ahead of earlier ones.
-                result = InsertModule(1, module); // Insert module between cpu and storage index = 1
+                result = InsertModule(Math.Min(1, ModuleList.Count), module); // Insert module between cpu and storage index = 1
             }
             else
             {
                 // Servo and storage modules go just before the last entry, which is taken to be
-                // the power module. On an empty list the index is -1, so the insert check runs
-                // with -1.
-                result = InsertModule(ModuleList.Count - 1, module); // Insert module between storage and power index = ModuleList.Count - 1
+                // the power module. On an empty list the index is 0, so the insert check runs
+                // with 0.
+                result = InsertModule(Math.Max(0, ModuleList.Count - 1), module); // Insert module between storage and power index = ModuleList.Count - 1
             }
             return result;
         }
