@@ -68,8 +68,9 @@ namespace PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.Model
             // Find the next avaliable slot, and filter the match module functions.
             IEnumerable<IToolBoxItem> displayDeviceModule = null;
             int index = ModuleList.IndexOf(SelectModule);
-            // This throws if the rack has no CPU module.
-            var currDevModule = ModuleList.First(module => module.ModuleType == ModuleType.CPU_MODULE);
+            // Without a CPU module there is no device description to filter by, so nothing is offered.
+            var currDevModule = ModuleList.FirstOrDefault(module => module.ModuleType == ModuleType.CPU_MODULE);
+            if (currDevModule == null) { return displayDeviceModule; }
 
             if (index == 0)
             {
