@@ -265,8 +265,8 @@ namespace PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK
             // delegates with the source. Only the ID is new.
             IModule clone = (IModule)MemberwiseClone();
             clone.ID = Guid.NewGuid().ToString();
-            // The cloned axis list is assigned to this instance, not to the clone.
-            AxisList = AxisList?.Select(axis => (IHWAxis)axis.Clone()).ToList();
+            // The clone gets its own copy of the axis list.
+            ((ModuleBase)clone).AxisList = AxisList?.Select(axis => (IHWAxis)axis.Clone()).ToList();
             return clone;
         }
 
