@@ -152,7 +152,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModelVFD.Model
         {
             if (disposedValue) return;
 
-            Dispose();
+            base.Dispose(disposing);
 
             disposedValue = true;
         }

@@ -193,13 +193,13 @@ namespace PelreLin.DranoVel.Configuration.CommonModelVFD.Model
 				this.InitialRealModule(ddf);
 
 				// 初始化實體模組軸(不會隨 Card 而變化)
-				if (this.AxisAmount > 0)
+				if (this.AxisAmount > 0 && this.axisList.Count == 0)
 				{
 					this.InitialAxes();
 				}
 
 				// 如果 CardAmount == 0，表示不需要初始卡片部分
-				if (this.CardAmount > 0)
+				if (this.CardAmount > 0 && this.cardList.Count == 0)
 				{
 					InitialCards();
 				}
@@ -327,12 +327,14 @@ namespace PelreLin.DranoVel.Configuration.CommonModelVFD.Model
 		#region Dispose Pattern
 
 		/// <summary>
-		/// A call through a ModuleBase reference reaches only this method. The full cleanup runs
-		/// only through IDisposable.Dispose.
+		/// A call through a ModuleBase reference reaches this method, which runs the same full
+		/// cleanup as IDisposable.Dispose.
 		/// </summary>
 		public void Dispose()
 		{
 			this.DeviceDescription = null;
+			Dispose(true);
+			GC.SuppressFinalize(this);
 		}
 
 		protected virtual void Dispose(bool disposing)
