@@ -170,9 +170,9 @@ namespace PelreLin.DranoVel.Configuration.CommonModelVFD.Model
             var tmpCardXml = new XElement(this.XmlName_FuncCard,
                                           new XAttribute(this.XmlName_Index, this.Index),
                                           new XAttribute(this.XmlName_IsDummy, this.IsDummy),
-                                          new XAttribute(this.XmlName_PartNumber, this.ProductName),
-                                          new XAttribute(this.XmlName_FullProductCode, this.FullProductCode),
-                                          new XAttribute(this.XmlName_DDFVersion, this.DDFVersion));
+                                          new XAttribute(this.XmlName_PartNumber, this.ProductName ?? string.Empty),
+                                          new XAttribute(this.XmlName_FullProductCode, this.FullProductCode ?? string.Empty),
+                                          new XAttribute(this.XmlName_DDFVersion, this.DDFVersion ?? string.Empty));
             srcXml.Add(tmpCardXml);
         }
 
