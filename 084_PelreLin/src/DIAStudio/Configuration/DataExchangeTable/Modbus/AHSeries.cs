@@ -99,8 +99,8 @@ using PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus;
             RegisterUnit m0 = RegisterUnit.NewRegisterUnit("M", Type.BIT, InputBase.DECIMAL, false, 0x0000, 0x0000, 0x2000);
             RegisterUnit sm0 = RegisterUnit.NewRegisterUnit("SM", Type.BIT, InputBase.DECIMAL, false, 0x0000, 0x4000, 0x1000);
             RegisterUnit sr0 = RegisterUnit.NewRegisterUnit("SR", Type.WORD, InputBase.DECIMAL, false, 0x0000, 0xC000, 0x1000);
-            // D is split at 0x8000. The second segment adds 0x38000, giving 0x40000 devices in
-            // total, beyond a 16-bit device number.
+            // D is split at 0x8000. The second segment adds 0x8000, giving 0x10000 devices in
+            // total, the full 16-bit device number range.
             RegisterUnit d0 = RegisterUnit.NewRegisterUnit("D", Type.WORD, InputBase.DECIMAL, false, new List<RegisterUnit.AddressInfo> {
                 new RegisterUnit.AddressInfo(null){
                     DeviceStart = 0x0000,
@@ -110,7 +110,7 @@ using PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus;
                 new RegisterUnit.AddressInfo(null) {
                     DeviceStart = 0x8000,
                     HexMemoryStart = 0x20008000,
-                    AddressLength = 0x38000
+                    AddressLength = 0x8000
                 }
             });
             RegisterUnit s = RegisterUnit.NewRegisterUnit("S", Type.BIT, InputBase.DECIMAL, false, 0x0000, 0x5000, 0x800);
