@@ -7,6 +7,7 @@ namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.Modbus
     using PelreLin.DranoVel.ProjectFile.Latest;
     using PelreLin.DranoVel.Configuration.CommonModel;
     using PelreLin.DIAStudio.UIFramework;
+    using Type = PelreLin.DranoVel.Product.DDF.Parser.Type;
 
     /// <summary>
     /// This is the register map of ES2/EX2/SA2/SX2, which also serves the PLC built into the drive,

@@ -7,6 +7,7 @@ namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.Modbus
     using PelreLin.DranoVel.ProjectFile.Latest;
     using PelreLin.DranoVel.Configuration.CommonModel;
     using PelreLin.DIAStudio.UIFramework;
+    using Type = PelreLin.DranoVel.Product.DDF.Parser.Type;
 
     /// <summary>
     /// This is the register map of ES3. Its device-type code comes from RemoteDeviceTypeCode below,
