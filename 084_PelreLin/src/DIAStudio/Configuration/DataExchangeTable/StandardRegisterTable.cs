@@ -114,11 +114,11 @@ namespace PelreLin.DIAStudio.Configuration.DataExchangeTable
             writeRemoteRegTableList.Add(reg9);
 
             writeRemoteRegTableList.Add(reg10);
-            readRemoteRegTableList.Add(reg11);
+            writeRemoteRegTableList.Add(reg11);
 
             writeRemoteRegTableList.Add(reg12);
 
-            readRemoteRegTableList.Add(reg13);
+            writeRemoteRegTableList.Add(reg13);
 
             writeRemoteRegTableList.Add(reg14);
         }
