@@ -393,8 +393,8 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.CANopen
                             // instead of throwing.
                             if ((value1 != "") && (value2 != "") && (value3 != "") && (value4 != ""))
                             {
-                                if (IsPDOMappingItemValid(mode, TransFormToInt(value[i + 1].Remove(0, 2)),
-                                        TransFormToInt(value[i + 2].Remove(0, 2)),
+                                if (IsPDOMappingItemValid(mode, TransFormToInt(value[i + 1]),
+                                        TransFormToInt(value[i + 2]),
                                         value[i + 3], TransFormToInt(value[i + 5])))
                                 {
                                     pdoMappingList.Add(new PDOMappingItem(this.parentPDOItem)
@@ -459,8 +459,8 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.CANopen
                             {
                                 if (valueTemp[j + 1] != string.Empty)
                                 {
-                                    if (IsPDOMappingItemValid(mode, TransFormToInt(valueTemp[j + 1].Remove(0, 2)),
-                                            TransFormToInt(valueTemp[j + 2].Remove(0, 2)),
+                                    if (IsPDOMappingItemValid(mode, TransFormToInt(valueTemp[j + 1]),
+                                            TransFormToInt(valueTemp[j + 2]),
                                             valueTemp[j + 3], accessType))
                                     {
                                         item.ChildMappingList.Add(new PDOMappingItem(this.parentPDOItem)
