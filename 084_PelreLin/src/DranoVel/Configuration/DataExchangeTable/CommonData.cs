@@ -591,7 +591,15 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
                     // Register Number
                     int registerStart = Convert.ToInt32(registerTable.DeviceStart);
                     int registerEnd = Convert.ToInt32(registerTable.DeviceEnd);
-                    int registerValue = Convert.ToInt32(deviceString);
+                    long registerValue;
+                    try
+                    {
+                        registerValue = Convert.ToInt64(deviceString);
+                    }
+                    catch (OverflowException)
+                    {
+                        registerValue = long.MaxValue;
+                    }
                     if (registerValue < registerStart || registerValue > registerEnd)
                     {
                         isCorrect = false;
@@ -604,7 +612,15 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
                     // Bit Number
                     if (!string.IsNullOrWhiteSpace(decimalString))
                     {
-                        int bitValue = Convert.ToInt32(decimalString);
+                        long bitValue;
+                        try
+                        {
+                            bitValue = Convert.ToInt64(decimalString);
+                        }
+                        catch (OverflowException)
+                        {
+                            bitValue = long.MaxValue;
+                        }
                         if (bitValue < registerTable.DotRange.LowerBound || bitValue > registerTable.DotRange.UpperBound)
                         {
                             isCorrect = false;
