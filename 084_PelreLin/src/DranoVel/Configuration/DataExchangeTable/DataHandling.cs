@@ -16,6 +16,20 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
 {
     public static class DataHandling
     {
+        [ThreadStatic]
+        private static List<KeyValuePair<object, object>> _clonesInProgress;
+
+        private static object FindCloneInProgress(object source)
+        {
+            if (_clonesInProgress == null)
+                return null;
+            foreach (var pair in _clonesInProgress)
+            {
+                if (ReferenceEquals(pair.Key, source))
+                    return pair.Value;
+            }
+            return null;
+        }
         public static string EnumNameToString(Enum enumValue)
         {
             return Enum.GetName(enumValue.GetType(), enumValue);
@@ -113,8 +127,8 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
         }
 
         /// <summary>
-        /// Any exception is swallowed and default(T) is returned, so callers cannot tell a failed
-        /// copy from a null source.
+        /// If the XML copy throws, the reflection copy is used instead; a failed copy returns
+        /// default(T), so callers cannot tell it from a null source.
         /// </summary>
         public static T DeepClone<T>(T opSource)
         {
@@ -132,7 +146,10 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
             }
             catch
             {
-
+                if (typeof(T).IsSerializable)
+                {
+                    dest = DeepCloneWithNoSerializable<T>(opSource);
+                }
             }
             return (T)dest;
         }
@@ -166,6 +183,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
         public static T DeepCloneWithNoSerializable<T>(T opSource)
         {
             object dest = null;
+            bool registered = false;
             try
             {
                 Type type = opSource?.GetType();
@@ -275,6 +293,11 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
                 }
                 else if (type.IsClass)
                 {
+                    object inProgress = FindCloneInProgress(opSource);
+                    if (inProgress != null)
+                    {
+                        return (T)inProgress;
+                    }
                     ParameterInfo[] parameterInfos = null;
                     // Prefers a parameterless constructor; otherwise it uses the first public one
                     // and fills each parameter from a property with the same name, ignoring case.
@@ -324,6 +347,10 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
                     }
                     else
                         dest = Activator.CreateInstance(type, new object[] { });
+                    if (_clonesInProgress == null)
+                        _clonesInProgress = new List<KeyValuePair<object, object>>();
+                    _clonesInProgress.Add(new KeyValuePair<object, object>(opSource, dest));
+                    registered = true;
                     // Non-public properties are included, so setters of any access are used; a
                     // property that fails to copy is skipped and keeps the value the constructor
                     // gave it.
@@ -365,6 +392,11 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
             catch
             {
 
+            }
+            finally
+            {
+                if (registered)
+                    _clonesInProgress.RemoveAt(_clonesInProgress.Count - 1);
             }
             return (T)dest;
         }
