@@ -1328,7 +1328,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
                         }
                         else
-                            BitCount += Convert.ToUInt32(valueList[7 + (i * 2)], 10);
+                            BitCount += Convert.ToUInt32(valueList[6 + (i * 2)], 10);
                     }
                     else if (valueList[7 + (i * 2)].Contains("ModuleMemberList"))
                     {
@@ -1336,7 +1336,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                         BitCount += count;
                     }
                     else
-                        BitCount += Convert.ToUInt32(valueList[7 + (i * 2)], 10);
+                        BitCount += Convert.ToUInt32(valueList[6 + (i * 2)], 10);
                 }
                 resultVal = (ushort)(BitCount);
             }
@@ -1429,7 +1429,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 }
             }
             else
-                CreateMinMaxValue(dataType, false, ref minVal);
+                CreateMinMaxValue(dataType, false, ref maxVal);
 
             if (valueList[11] != "")//DEFAULT_VALUE
             {
@@ -1525,7 +1525,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                     maxVal = Convert.ToInt32(valueList[10], 10).ToString();
             }
             else
-                CreateMinMaxValue(dataType, false, ref minVal);
+                CreateMinMaxValue(dataType, false, ref maxVal);
 
             if (valueList[11] != string.Empty)//DEFAULT_VALUE
             {
@@ -3857,7 +3857,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
         /// </summary>
         private void CreateMinMaxValue(string dataType, bool isMin, ref string value)
         {
-            switch (dataType.ToUpper())
+            switch (dataType.ToUpper().Replace("0X", "0x"))
             {
                 case @"0xC1": if (isMin) value = @"0"; else value = @"1"; break;//BOOL
                 case @"0xC2": if (isMin) value = @"-128"; else value = @"127"; break;//SINT
@@ -4046,9 +4046,9 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
             string connSize;
             if (iso2t)
-                connSize = allConnectionValue[6];
+                connSize = allConnectionValue[3];
             else
-                connSize = allConnectionValue[9];
+                connSize = allConnectionValue[6];
 
             if (connSize.Contains("Param"))
             {
@@ -4760,14 +4760,14 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                     if (pathArray[i + 1].Contains("Param"))
                     {
                         if (count == 1)
-                            pathArray[i + 1] = blk.Config_Inst.ToString();
+                            pathArray[i + 1] = blk.Config_Inst.ToString("X2");
                         else if (count == 2)
-                            pathArray[i + 1] = blk.O2T_Inst.ToString();
+                            pathArray[i + 1] = blk.O2T_Inst.ToString("X2");
                         else if (count == 3)
-                            pathArray[i + 1] = blk.T2O_Inst.ToString();
+                            pathArray[i + 1] = blk.T2O_Inst.ToString("X2");
                     }
                 }
-                else if (ConnPathDataType(path) == 0x02)
+                else if (ConnPathDataType(path) == 0x03)
                 {
                     if (pathArray[i + 1].Contains("Param"))
                     {
