@@ -308,8 +308,8 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
             #region 检测所有字符格式是否合法
 
-            // Local and remote read content is checked only for read commands, and its results do
-            // not decide the return value.
+            // Local and remote read content is checked only for read commands, and either failing
+            // rejects the entry.
             if(this.OperationMode == OperationModeEnum.REGISTER_MODE)//读命令执行才会检查本地和远程实例
             {
                 //检查本地内容
@@ -318,6 +318,11 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 //检查远程内容
                 var readRemoteContent = this.ReadRemoteContent.ToString();
                 var retReadRemote = CheckSlaveTextFormat(this.RegisterTables.ReadRemoteRegTableList, RWAttribute.Read, ref readRemoteContent, ref tmpCheckErrorInfo);
+                if ((retReadLocal == false)
+                        || (retReadRemote == false))
+                {
+                    return retVal;
+                }
             }
 
             //检查写命令的本地内容
