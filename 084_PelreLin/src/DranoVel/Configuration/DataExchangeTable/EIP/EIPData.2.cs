@@ -410,7 +410,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 							// A stored address that is missing from ValueArray leaves that
 							// parameter unchanged, but the read position still advances by one
 							// word.
-							if (readPara.ParamInfoAddr.ValueArray.ContainsKey(readParamAddr))
+							if (readPara.ParamInfoAddr != null && readPara.ParamInfoAddr.ValueArray.ContainsKey(readParamAddr))
 							{
 								readPara.ParamInfoAddr.Name = readPara.ParamInfoAddr.ValueArray[readParamAddr];
 								readPara.ParamInfoAddr.CurrValue = readParamAddr;
