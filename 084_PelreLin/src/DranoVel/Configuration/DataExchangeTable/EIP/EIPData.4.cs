@@ -95,10 +95,10 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                             }
                             else if (propertyInfo.PropertyType.Equals(typeof(System.Collections.Generic.Dictionary<System.String, PropertyData>)))
                             {
-                                // The source dictionary is read but not copied. The copy always
-                                // gets a new, empty dictionary of PropertyData.
+                                // The copy gets a new dictionary holding the source's entries.
+                                // The PropertyData values themselves are shared with the source.
                                 Dictionary<System.String, PropertyData> oc = propertyInfo.GetValue(objLocal, null) as Dictionary<System.String, PropertyData>;
-                                Dictionary<System.String, PropertyData> data = new Dictionary<System.String, PropertyData>();
+                                Dictionary<System.String, PropertyData> data = new Dictionary<System.String, PropertyData>(oc);
 
                                 propertyInfo.SetValue(objResult, data, null);
                             }
