@@ -337,9 +337,9 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 IsDataFormatSupport = IsCurrentMasterRegisterSupport(ReadLocalReg);
                 if (!IsDataFormatSupport)
                 {
-                    // SelectedSlaveDeviceName is dereferenced here, so it must have been found by
-                    // DeviceId for this path.
-                    string content = string.Format(UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_MSG_CONNECTION_NOT_SUPPORT_MASTER_REGISTER_TYPE"), SelectedSlaveDeviceName.DisplayName);
+                    // SelectedSlaveDeviceName may be null here when no device matched the stored
+                    // DeviceId, in which case the name is left empty.
+                    string content = string.Format(UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_MSG_CONNECTION_NOT_SUPPORT_MASTER_REGISTER_TYPE"), SelectedSlaveDeviceName?.DisplayName);
                     string sourceModuleName = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                     string targetTopologyName = GetMasterDeviceInformation()?.DeviceName ?? string.Empty;
                     ErrorListManager.AddItem(ErrorListType.ErrorList, ErrorListItemType.Level0, content, sourceModuleName, targetTopologyName, string.Empty);
@@ -389,7 +389,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 IsDataFormatSupport = IsCurrentMasterRegisterSupport(WriteLocalReg);
                 if (!IsDataFormatSupport)
                 {
-                    string content = string.Format(UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_MSG_CONNECTION_NOT_SUPPORT_MASTER_REGISTER_TYPE"), SelectedSlaveDeviceName.DisplayName);
+                    string content = string.Format(UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_MSG_CONNECTION_NOT_SUPPORT_MASTER_REGISTER_TYPE"), SelectedSlaveDeviceName?.DisplayName);
                     string sourceModuleName = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                     string targetTopologyName = GetMasterDeviceInformation()?.DeviceName ?? string.Empty;
                     ErrorListManager.AddItem(ErrorListType.ErrorList, ErrorListItemType.Level0, content, sourceModuleName, targetTopologyName, string.Empty);
