@@ -106,7 +106,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 // Loads stop at whichever is shorter, the existing parameter list or the saved
                 // items. The list is never grown here, so extra saved items are ignored and list
                 // entries beyond the saved count keep their current values.
-                if (i >= readRemote?.Count)
+                if (readRemote == null || i >= readRemote.Count)
                     break;
 
                 var item = readRemote[i];
@@ -128,7 +128,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
             for (int i = 0; i < WriteParaDataList.Count; i++)
             {
-                if (i >= writeRemote?.Count)
+                if (writeRemote == null || i >= writeRemote.Count)
                     break;
 
                 var item = writeRemote[i];
