@@ -163,7 +163,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                         {
                             try
                             {
-                                var xml = cfgItemList.FirstOrDefault(x => x.Name == newData.CfgName);
+                                var xml = cfgItemList.FirstOrDefault(x => x.Attribute(DataExchangeTableOpenXMLTag.ConfigName)?.Value == newData.CfgName);
                                 if (xml != null)
                                 {
                                     newData.LoadXml(xml);
