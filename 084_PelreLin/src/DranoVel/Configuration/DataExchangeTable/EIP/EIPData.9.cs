@@ -159,14 +159,13 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 else
                 {
                     //沒有連線路徑時，給預設值
-                    this.OutputInstance = connectionPathForInputInstance;
-                    // On failure the output instance takes the first ref value left by the
-                    // input-instance call.
+                    this.OutputInstance = 0;
+                    // On failure the output instance takes the default value 0.
                     this.EIPTableViewFactory.IsEnableOutputInstance = false;
                 }
 
-                // Same pattern for the configuration instance, using the values left by the two
-                // earlier calls when this call fails.
+                // Same pattern for the configuration instance, using the default value 0 when this
+                // call fails.
                 if (eds.ConnectionPath(SlaveEdsName, connPathList.ToArray(), Pointer.Instance, ref connectionPathForInputInstance, ref connectionPathForOutputInstance, ref connectionPathForConfigureInstance))
                 {
                     ValueRange valueRange = new ValueRange(connectionPathForConfigureInstance, connectionPathForOutputInstance);
@@ -182,7 +181,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 else
                 {
                     //沒有連線路徑時，給預設值
-                    this.ConfigureInstance = connectionPathForInputInstance;
+                    this.ConfigureInstance = 0;
                     this.EIPTableViewFactory.IsEnableConfigureInstance = false;
                 }
 
@@ -273,9 +272,9 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                     List<ParamInfo> cfgData;
                     eds.GetConnectionConfigureData(SlaveEdsName, selectConnKey, out cfgData);
 
-                    // An empty configuration list from the description hides the configuration
-                    // section.
-                    if (cfgData?.Count == 0)
+                    // A missing or empty configuration list from the description hides the
+                    // configuration section.
+                    if (cfgData == null || cfgData.Count == 0)
                     {
                         this.EIPTableViewFactory.IsDisplayConfigure = false;
                     }
