@@ -227,6 +227,25 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 }
             }
 
+            // Each slave's produced worksheet is released too, not only the most recently seen one.
+            foreach (var kv in _producedVarWorkSheetDict)
+            {
+                if (kv.Value?.VariableWorkSheet == null)
+                {
+                    continue;
+                }
+
+                foreach (var item in kv.Value.VariableWorkSheet)
+                {
+                    item.VariableNameChanged -= Variable_ProducedTag_VariableNameChanged;
+                }
+
+                if (_producedVarCollectionChangedDict.TryGetValue(kv.Key, out NotifyCollectionChangedEventHandler slaveEh))
+                {
+                    kv.Value.VariableWorkSheet.CollectionChanged -= slaveEh;
+                }
+            }
+
             if (DataList != null)
             {
                 // Table內的Device狀態事件
@@ -331,6 +350,8 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
                         this.producedVarWorkSheet.VariableWorkSheet.CollectionChanged += _producedVarCollectionChangedDict[e.Key];
                     }
+
+                    _producedVarWorkSheetDict[e.Key] = this.producedVarWorkSheet;
 
                     foreach (var item in this.producedVarWorkSheet.VariableWorkSheet)
                     {
@@ -511,13 +532,13 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
         private void GlobalVarManagerDic_OnDictionaryRemoveEvent(object sender, CustomDictionary<string, GlobalVarManager>.DictChangedEventArgs<string, GlobalVarManager> e)
         {
-            if (this.producedVarWorkSheet?.VariableWorkSheet != null
+            if (_producedVarWorkSheetDict.TryGetValue(e.Key, out GlobalVarWorkSheet sheet) && sheet?.VariableWorkSheet != null
                 && _producedVarCollectionChangedDict.TryGetValue(e.Key, out NotifyCollectionChangedEventHandler eh))
             {
-                // The handler is detached from the stored produced worksheet only, and the key is
-                // removed only when that worksheet exists.
-                this.producedVarWorkSheet.VariableWorkSheet.CollectionChanged -= eh;
+                // The handler is detached from the produced worksheet seen for that slave.
+                sheet.VariableWorkSheet.CollectionChanged -= eh;
                 _producedVarCollectionChangedDict.Remove(e.Key);
+                _producedVarWorkSheetDict.Remove(e.Key);
             }
         }
 
@@ -558,10 +579,10 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 if (arrayType.BaseType is DataType.ElementaryType)
                 {
                     var eleType = arrayType.BaseType as DataType.ElementaryType;
-                    // Element count is the upper bound plus one, so only the first dimension
-                    // counts and the lower bound is taken as zero; a declared ARRAY[0..9] gives 10
+                    // Element count is the upper bound minus the lower bound plus one, so only the
+                    // first dimension counts; a declared ARRAY[0..9] gives 10
                     // elements.
-                    int length = arrayType.DimensionList[0].Upper + 1;
+                    int length = arrayType.DimensionList[0].Upper - arrayType.DimensionList[0].Lower + 1;
                     if (eleType.DataType == DataType.ElementaryDataType.BOOL)
                     {
                         // BOOL arrays pack eight bits per byte and round up: 10 elements give 2
@@ -707,6 +728,11 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
         /// worksheet.
         /// </summary>
         private Dictionary<string, NotifyCollectionChangedEventHandler> _producedVarCollectionChangedDict;
+
+        /// <summary>
+        /// Maps a slave device id to the produced worksheet seen for it.
+        /// </summary>
+        private Dictionary<string, GlobalVarWorkSheet> _producedVarWorkSheetDict = new Dictionary<string, GlobalVarWorkSheet>();
         #endregion
     }
 }
