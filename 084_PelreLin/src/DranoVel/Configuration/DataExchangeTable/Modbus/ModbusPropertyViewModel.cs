@@ -721,7 +721,11 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                 {
                     // The set-to-all events fire before the cycle and timeout text is checked
                     // below.
-                    tmpMD.OnCycleSetToAllEvent(Convert.ToUInt32(tmpMD.UpdateCycle));
+                    uint cycle;
+                    if (uint.TryParse(tmpMD.UpdateCycle, out cycle))
+                    {
+                        tmpMD.OnCycleSetToAllEvent(cycle);
+                    }
                 }
 
                 if (tmpMD.IsTimeoutSetToAll)
@@ -734,7 +738,11 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                 ModbusData tmpMDRs485 = this.dataExTblRowInfo as ModbusData;
                 if (tmpMDRs485.IsCycleSetToAll)
                 {
-                    tmpMDRs485.OnCycleSetToAllEvent(Convert.ToUInt32(tmpMDRs485.UpdateCycle));
+                    uint cycle;
+                    if (uint.TryParse(tmpMDRs485.UpdateCycle, out cycle))
+                    {
+                        tmpMDRs485.OnCycleSetToAllEvent(cycle);
+                    }
                 }
 
                 if (tmpMDRs485.IsTimeoutSetToAll)
