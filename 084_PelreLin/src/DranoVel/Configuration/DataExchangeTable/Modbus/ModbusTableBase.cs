@@ -289,12 +289,11 @@ using PelreLin.DranoVel.Communication.CommProcessMgr;
 
                             if (tmpResult)
                             {
-                                // The row index modulo 16 selects the bit. value keeps the masked
-                                // bit in place rather than shifting it down, so row 3 with word
-                                // 0x0008 shows "8", not "1". If the text does not parse, value
-                                // stays 0.
+                                // The row index modulo 16 selects the bit. value is that bit
+                                // shifted down to 0 or 1, so row 3 with word 0x0008 shows "1".
+                                // If the text does not parse, value stays 0.
                                 j = (registerData % 16);
-                                value = tmp & (1 << j);
+                                value = (tmp >> j) & 1;
                             }
 
                             (DataList[registerData] as ICommonData).UpdateMonitorData(value.ToString(), value.ToString());
