@@ -322,9 +322,8 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
             System.Net.IPAddress ipAddress = new System.Net.IPAddress(modBusDataExFwBlk.IPAddress);
             IPAddress = ipAddress.ToString();
             Port = Convert.ToUInt16(modBusDataExFwBlk.Port).ToString();
-            // The firmware sub-connection id is one higher than the row number taken here; an id
-            // of 1 gives row 0.
-            RowNumber = Convert.ToUInt16(modBusDataExFwBlk.Sub_connection_id) - 1;
+            // The firmware sub-connection id is the row number, as SWStructToFWStruct writes it.
+            RowNumber = Convert.ToUInt16(modBusDataExFwBlk.Sub_connection_id);
 
             IsSyncReadWrite =
                 ParsingIsSyncReadWrite(modBusDataExFwBlk.ReadFuncCode);
