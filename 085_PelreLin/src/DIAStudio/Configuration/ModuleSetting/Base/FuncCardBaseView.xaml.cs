@@ -72,7 +72,11 @@ namespace PelreLin.DIAStudio.Configuration.ModuleSetting.Base
             // Slot rows are collected in visual tree order, so index 0 is taken as the first slot
             // and index 1 as the second.
             FindVisualChild(FunctionCardListView, ref ListItemlist1);
-            // Assumes at least two realized rows; with fewer, indexing throws.
+            // Needs at least two realized rows; with fewer, there is no slot pair to adjust.
+            if (ListItemlist1.Count < 2)
+            {
+                return;
+            }
             ComboBox cb = Helper.FindChild<ComboBox>(ListItemlist1[0], "cmbList");
             ComboBox func = Helper.FindChild<ComboBox>(ListItemlist1[1], "cmbList");
             if (func == null)
