@@ -267,7 +267,10 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
                             foreach (var index in replaceIndex)
                             {
                                 handler = AddModuleManager.CreateModuleByDDFinfo(productClassCode, productCode, version);
-                                rack.ReplaceModuleBySlotIndex(handler, index);
+                                if (CheckIsReplaceAllowed(rack, handler, index))
+                                {
+                                    rack.ReplaceModuleBySlotIndex(handler, index);
+                                }
                             }
                         }
                     }
@@ -307,8 +310,8 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
         /// <summary>
         /// Returns false for four combinations. On an expansion rack: the replaced module is SCM,
         /// the module at slotIndex is SCM, or the replaced module is DIO. On the main rack: the
-        /// replaced module is SCM and the rack already holds exactly four SCM modules. Any other
-        /// combination returns true.
+        /// replaced module is SCM, the module at slotIndex is not, and the rack already holds exactly
+        /// four SCM modules. Any other combination returns true.
         /// </summary>
         private bool CheckIsReplaceAllowed(IVirtualRack rack, IControllerModuleBase replacedModule, int slotIndex)
         {
@@ -325,7 +328,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
             {
                 isAllow = false;
             }
-            else if (rack.RackType == EnumRackType.VIRTUAL_MAIN && replacedModule.ModuleType == HWProductFunction.SCM && count == 4)
+            else if (rack.RackType == EnumRackType.VIRTUAL_MAIN && replacedModule.ModuleType == HWProductFunction.SCM && nextModule.ModuleType != HWProductFunction.SCM && count == 4)
             {
                 isAllow = false;
             }
