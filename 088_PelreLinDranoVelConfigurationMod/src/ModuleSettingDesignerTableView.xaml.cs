@@ -95,7 +95,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Designer
 
         protected virtual void Dispose(bool disposing)
         {
-            if (!disposedValue)
+            if (!disposedValue && disposing)
             {
                 Close();
 
