@@ -326,7 +326,7 @@ namespace PelreLin.DIAStudio.Configuration.ModuleSetting.Model
             for (int i = cpuIdx - 1; i >= mostLeftModuleIdx; i--)
             {
                 IControllerModuleBase module = rack.ModuleLists[i];
-                if (!module.IsDummyModule)
+                if (!module.IsDummyModule && module.ModuleType != HWProductFunction.CPUNoMC)
                 {
                     //Bit性摘要位置
                     if (module.RegInputAddressLength > 0)
