@@ -410,6 +410,10 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                     currentModuleAmount += tmpNum - 1;//remote just allow one NIO
                 }
             }
+            if ((BeSelectedModule != null) && (BeSelectedModule.ModuleType == HWProductFunction.NIO) && !BeSelectedModule.IsInRemoteRack)
+            {
+                currentModuleAmount--; //exclude the main rack NIO that is being replaced.
+            }
             if (currentModuleAmount >= MAX_NIO_AMOUNT_IN_MAIN_RACK)
             {
                 // Reaching the limit exactly still allows a module that is not an NIO. With a
@@ -583,12 +587,12 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                         if ((module.ModuleType == HWProductFunction.AIO) || (module.ModuleType == HWProductFunction.PIO))
                         {
                             currentModuleAmount++;
-                        }
-                        // The module being replaced is taken out of the count so that a swap in a
-                        // full rack is judged on the resulting total.
-                        if ((BeSelectedModule != null) && (BeSelectedModule == module))
-                        {
-                            currentModuleAmount--;
+                            // The module being replaced is taken out of the count so that a swap in a
+                            // full rack is judged on the resulting total.
+                            if ((BeSelectedModule != null) && (BeSelectedModule == module))
+                            {
+                                currentModuleAmount--;
+                            }
                         }
                     }
                 }
