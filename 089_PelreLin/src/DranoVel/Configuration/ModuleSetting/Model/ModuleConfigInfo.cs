@@ -266,9 +266,9 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                         {
                             functionCardNode.Add(new XAttribute("PartNumber", fc.ModuleName));
                             functionCardNode.Add(new XAttribute("DDFVersion", fc.DDFversion));
-                            // A non-dummy card's comment is written as it is. A null comment here
-                            // throws, because XAttribute does not accept null.
-                            functionCardNode.Add(new XAttribute("Comment", fc.Comment));
+                            // A null comment is written as an empty string, because XAttribute
+                            // does not accept null.
+                            functionCardNode.Add(new XAttribute("Comment", fc.Comment ?? ""));
                         }
                         else
                         {
@@ -671,10 +671,9 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                 {
                     // Runs only for steps after the main device is placed; the series check uses
                     // that device, not the module being added. With an AS100 or DVP series main
-                    // device, Empty modules and EmptySlot dummies get Transparency 0. The
-                    // null-conditional covers only the first test: if the main device is still
-                    // null here, reading ProdSeries for the DVP test throws.
-                    if (mainDeviceModule?.DDF?.Product?.ProdSeries == ProductSeries_AS100 || ProductSeries_DVP.Contains(mainDeviceModule.DDF.Product.ProdSeries))
+                    // device, Empty modules and EmptySlot dummies get Transparency 0. If the main
+                    // device is still null here, both tests are false.
+                    if (mainDeviceModule?.DDF?.Product?.ProdSeries == ProductSeries_AS100 || ProductSeries_DVP.Contains(mainDeviceModule?.DDF?.Product?.ProdSeries))
                     {
                         //Configurator just only support User Manual default behavior.
                         //If DIA-Studio add the feature that can disable the empty slot transparency.
@@ -744,12 +743,12 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                     {
                         for (int i = 0; i < module.CardSlotQuan; i++)
                         {
-                            // Saved cards are matched by list position, not by their Index field.
-                            // Slots beyond the saved list keep their defaults.
-                            if (srcModule.functionCardListNode != null && srcModule.functionCardListNode.functionCardList.Count > 0 && srcModule.functionCardListNode.functionCardList.Count > i)
+                            // Saved cards are matched by their Index field, not by list position.
+                            // Slots with no saved card keep their defaults.
+                            if (srcModule.functionCardListNode != null && srcModule.functionCardListNode.functionCardList.Count > 0)
                             {
-                                CfgModuleFunctionCard srcCard = srcModule.functionCardListNode.functionCardList[i];
-                                if (srcCard.IsDummy == false)
+                                CfgModuleFunctionCard srcCard = srcModule.functionCardListNode.functionCardList.FirstOrDefault(x => x.Index == i);
+                                if (srcCard != null && srcCard.IsDummy == false)
                                 {
                                     FuncCardPortInfo fcInfo = module.FunctionCardManager.GetFCInfoBySlot(i);
                                     // If the saved part number is not in this slot's support list,
@@ -761,7 +760,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                                         fcInstaceCnt.Comment = srcCard?.Comment;
                                     }
                                 }
-                                else if (srcCard.IsDummy == true)
+                                else if (srcCard?.IsDummy == true)
                                 {
                                     FuncCardPortInfo fcInfo = module.FunctionCardManager.GetFCInfoBySlot(i);
                                     IFunctionCardBase fcInstaceCnt = fcInfo.GetNoneItemInSupportList();
