@@ -805,7 +805,6 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                                     {
                                         var maxBeforeRegDict = FindMaxRegisterAddress(rackList, rackidx - 1, 0, null);
                                         var maxSelfRackRegDict = FindMaxRegisterAddress(rackList, rackidx, 0, null);
-                                        break;
                                     }
 
                                     // The colliding module is moved to the cursor, and the false
@@ -926,7 +925,6 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                                     {
                                         var maxBeforeRegDict = FindMaxRegisterAddress(rackList, rackidx - 1, 0, null);
                                         var maxSelfRackRegDict = FindMaxRegisterAddress(rackList, rackidx, 0, null);
-                                        break;
                                     }
 
                                     module.RegOutputAddressStart = IdxRegTypeY;
@@ -3322,7 +3320,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                             }
                             else if (cntTypeD > DMapIniNum)
                             {
-                                module.RegInputAddressStart = cntTypeD;
+                                module.RegOutputAddressStart = cntTypeD;
                             }
                             else
                             {
