@@ -813,7 +813,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
         /// </summary>
         public bool IsAllowToChangeDeviceType()
         {
-            return ((bool)Event_IsAllowToChangeDeviceType?.Invoke() && IsEnableOnLine == false);
+            return (Event_IsAllowToChangeDeviceType?.Invoke() == true && IsEnableOnLine == false);
         }
 
         public event Func<bool> Event_IsAllowToChangeDeviceType;
