@@ -102,7 +102,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                                 value = value.Remove(0, 3);
                                 intvalue = long.Parse(value, System.Globalization.NumberStyles.HexNumber);
                             }
-                            else if(!long.TryParse(value, out intvalue) && (value == string.Empty))
+                            else if(!long.TryParse(value, out intvalue) || (value == string.Empty))
                             {
                                 e.IsValid = false;
                                 e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
