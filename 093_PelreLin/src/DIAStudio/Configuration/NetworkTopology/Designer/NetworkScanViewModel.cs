@@ -501,6 +501,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 if (!isEthernetScanResultSubscribed)
                 {
                     eipScan.OnScanFinished += EipComm_OnScanFinished;
+                    eipScan.OnScanFailed += EipComm_OnScanFailed;
                     isEthernetScanResultSubscribed = true;
                 }
 
@@ -589,6 +590,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 if (eipScanCommgrSetup.HasChanged() && eipScanCommgrSetup.Apply()) // Subscript EIP
                 {
                     eipScanCommgrSetup.EipScan.OnScanFinished += EipComm_OnScanFinished;
+                    eipScanCommgrSetup.EipScan.OnScanFailed += EipComm_OnScanFailed;
                     isEthernetScanResultSubscribed = true;
                 }
             }
@@ -1242,6 +1244,12 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
         protected override void OnDispose()
         {
             base.OnDispose();
+            if (masterEipScan != null)
+            {
+                masterEipScan.OnScanFinished -= EipComm_OnScanFinished;
+                masterEipScan.OnScanFailed -= EipComm_OnScanFailed;
+            }
+
             if (CommgrSettingView != null)
             {
                 var commgrSettingVM = this.CommgrSettingView.DataContext as CommgrEipScanViewModel;
