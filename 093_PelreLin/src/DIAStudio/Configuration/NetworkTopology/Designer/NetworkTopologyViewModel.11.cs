@@ -153,7 +153,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
         private void InitialPortForModbusTcp(NetworkNodeInfo networkNodeInfo, IParametersUnit parameterSetting, Int32 portId)
         {
-            var networkInfo = NetworkDataAPI.GetNetworkInfoList(networkNodeInfo, portId, FieldbusType.EtherNetIP).FirstOrDefault();
+            var networkInfo = NetworkDataAPI.GetNetworkInfoList(networkNodeInfo, portId, FieldbusType.ModbusTcp).FirstOrDefault();
 
             if (networkInfo == null) { return; }
 
@@ -554,13 +554,13 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
         {
             var slaveDevID = identityArrary[0];
             var curPortID = Convert.ToInt32(identityArrary[1]);
-            // Only lines that have a master port and include this device port are affected. The
-            // changed port is passed as the master side, and each device port on those lines,
-            // itself included, as the slave side.
+            // Only lines that have a master port and include this device port are affected. Each
+            // device port on those lines is passed first, as the handler's master side (only real
+            // masters have tables), and the changed port second, as the port whose info is updated.
             var theLines = NetworkLines.Where(item => string.IsNullOrWhiteSpace(item.MasterDevicePort.Key) == false &&
                                                       item.DeviceIndexDictionary.Any(pair => pair.Key == slaveDevID && pair.Value == curPortID));
-            // This pair is built from the changed device and port, and is sent as the master port
-            // in every call below.
+            // This pair is built from the changed device and port, and is sent second in every
+            // call below.
             var masterPortInfo = new KeyValuePair<string, int>(slaveDevID, curPortID);
             foreach (var line in theLines)
             {
