@@ -311,6 +311,8 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             // keyed by the node object, not by its ID.
             var targetNWDevModel = this.NetworkDevices.FirstOrDefault(dev => dev.DeviceId == targetNWDevID);
 
+            if (targetNWDevModel == null) return null;
+
             networkModelMappedGeneralDeviceDic.TryGetValue(targetNWDevModel, out targetDevice);
 
             return targetDevice;
@@ -321,6 +323,8 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             IDevice targetDevice;
 
             var targetNWDevModel = this.NetworkDevices.FirstOrDefault(dev => dev.DeviceId == targetNWDevID);
+
+            if (targetNWDevModel == null) return null;
 
             NetworkModelMappedIDeviceDic.TryGetValue(targetNWDevModel, out targetDevice);
 
