@@ -153,7 +153,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     {
                         // If no CPU was bound, removal does nothing, so a repeated Remove is
                         // harmless.
-                        if (devModel.ControllerModule != null)
+                        if (devModel.ControllerModule != null && ReferenceEquals(devModel.ControllerModule, controllerModule))
                         {
                             // Detach the handler before dropping the reference. Once
                             // ControllerModule is null, the old module can no longer be reached to
