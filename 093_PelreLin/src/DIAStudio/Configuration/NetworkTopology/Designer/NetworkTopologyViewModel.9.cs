@@ -388,7 +388,8 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
                                             if (updateParaInstance.Protocol != null
                                                 && Enum.TryParse(updateParaInstance.Protocol.BufferValueText,
-                                                    out VFDELCommunication result))
+                                                    out VFDELCommunication result)
+                                                && Enum.IsDefined(typeof(VFDELCommunication), result))
                                             {
                                                 // The enum member name is split on '_'. Items 1 to 3
                                                 // are taken as data bits, parity and stop bits, so
