@@ -54,7 +54,8 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             var dev = NetworkDevices.FirstOrDefault(x => x.DeviceId == (e.Source as DiagramContentItem).Uid);
             if (dev != null)
             {
-                this.SyncDeviceInfoToDataExchangeTableEvent?.Invoke(dev.DeviceId, "Comment", dev.Comment);
+                ((DiagramContentItem)e.Source).Dispatcher.BeginInvoke(new Action(() =>
+                    this.SyncDeviceInfoToDataExchangeTableEvent?.Invoke(dev.DeviceId, "Comment", dev.Comment)));
             }
         }
 
@@ -81,8 +82,11 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 {
                     // The master node id comes from RTUMasterRelationDict.
                     var masterNetworkNode = NetworkDevices.FirstOrDefault(dev => dev.DeviceId == RTUMasterRelationDict[CurSelectedDeviceModel.DeviceId]);
-                    var masterDevice = NetworkModelMappedIDeviceDic[masterNetworkNode];
-                    OpenRTUParameterViewEvent?.Invoke(masterDevice, CurSelectedDeviceModel.ControllerModule);
+                    if (masterNetworkNode != null && NetworkModelMappedIDeviceDic.ContainsKey(masterNetworkNode))
+                    {
+                        var masterDevice = NetworkModelMappedIDeviceDic[masterNetworkNode];
+                        OpenRTUParameterViewEvent?.Invoke(masterDevice, CurSelectedDeviceModel.ControllerModule);
+                    }
                 }
             }
             else if (CurSelectedDeviceModel != null &&
@@ -97,6 +101,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             ))
             {
                 // This branch covers drive types whose parameter editor opens as a document panel.
+                if (!NetworkModelMappedIDeviceDic.ContainsKey(CurSelectedDeviceModel)) return;
                 var device = NetworkModelMappedIDeviceDic[CurSelectedDeviceModel];
                 if (device.FunctionNode != null && device.FunctionNode.ContainsKey("ParameterSetting"))
                 {
@@ -278,9 +283,10 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     {
                         otherDevModel.FieldbusConfigInfoModel.CANopenConfigInfos.PlcCommProcMgr = commProcMgr;
 
-                        if (slavePlcCommProcMgr != null)
+                        var otherSlavePlcCommProcMgr = NetworkModelMappedIDeviceDic.ContainsKey(otherDevModel) ? GetCommProcessManagerEvent?.Invoke(NetworkModelMappedIDeviceDic[otherDevModel]) : null;
+                        if (otherSlavePlcCommProcMgr != null)
                         {
-                            otherDevModel.FieldbusConfigInfoModel.CANopenConfigInfos.SlavePlcCommProcMgr = slavePlcCommProcMgr;
+                            otherDevModel.FieldbusConfigInfoModel.CANopenConfigInfos.SlavePlcCommProcMgr = otherSlavePlcCommProcMgr;
                         }
                     }
                 }
