@@ -126,9 +126,19 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                         //Value
                         if (valueString.StartsWith("0x") || valueString.StartsWith("0X"))
                         {
-                            // A hex value that is not valid hex throws here; the catch below logs
-                            // the exception and the entry is not marked invalid.
-                            valueDouble = Convert.ToInt64(valueString.Substring(2), 16);
+                            // A hex value that is not valid hex is marked invalid with the
+                            // wrong-format message.
+                            try
+                            {
+                                valueDouble = Convert.ToInt64(valueString.Substring(2), 16);
+                            }
+                            catch (Exception)
+                            {
+                                e.IsValid = false;
+                                e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
+                                e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("CMS_PAR_EDIT_WRONGFORMAT");
+                                return;
+                            }
                         }
                         else if (!Double.TryParse(valueString, out valueDouble))
                         {
