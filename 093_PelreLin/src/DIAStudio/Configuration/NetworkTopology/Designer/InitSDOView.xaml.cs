@@ -95,8 +95,8 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                             long intvalueMax = 0;
                             long intvalueMin = 0;
                             // This checks for the 16# prefix with a case-sensitive match.
-                            // long.Parse throws on bad hex digits, and the catch below turns that
-                            // into a message box instead of a cell error.
+                            // long.Parse throws on bad hex digits, and the catch below marks the
+                            // cell invalid and shows a message box.
                             if (value.StartsWith("16#"))
                             {
                                 value = value.Remove(0, 3);
@@ -139,6 +139,12 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             }
             catch (Exception exception)
             {
+                if (e != null)
+                {
+                    e.IsValid = false;
+                    e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
+                    e.ErrorContent = exception.Message;
+                }
                 MessageBoxService.Show("Initial SDO Exception :  ", exception.Message);
             }
         }
@@ -262,7 +268,9 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     }
                     else
                     {
-                    return 0;
+                    // A decimal above long.MaxValue, such as the UInt64 maximum, is capped at long.MaxValue.
+                    ulong bigValue;
+                    return ulong.TryParse(defaultValue, out bigValue) ? long.MaxValue : 0;
                     }
                 }
         }

@@ -70,7 +70,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                             value = value.Remove(0, 3);
                             userInput = long.Parse(value, NumberStyles.HexNumber);
                         }
-                        else if (!long.TryParse(value, out userInput) && value == string.Empty)
+                        else if (!long.TryParse(value, out userInput) || value == string.Empty)
                         {
                             e.IsValid = false;
                             e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
@@ -105,6 +105,12 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             }
             catch (Exception ex)
             {//try catch 還是要加，不然會造成執行上的錯誤，不會回傳Exception訊息，實際錯誤無法叫出
+                if (e != null)
+                {
+                    e.IsValid = false;
+                    e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
+                    e.ErrorContent = ex.Message;
+                }
                 MessageBoxService.Show(@"Initial SDO Exception :  ", ex.Message);
             }
         }
@@ -130,7 +136,9 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 }
                 else
                 {
-                    return 0;
+                    // A decimal above long.MaxValue, such as the UInt64 maximum, is capped at long.MaxValue.
+                    ulong bigValue;
+                    return ulong.TryParse(defaultValue, out bigValue) ? long.MaxValue : 0;
                 }
             }
 
@@ -249,8 +257,8 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     break;
 
                 case "Uint64":
-                    // UInt64.MaxValue is larger than long.MaxValue, so TransFormToInt cannot parse
-                    // this max and it becomes 0.
+                    // UInt64.MaxValue is larger than long.MaxValue; TransFormToInt caps it at
+                    // long.MaxValue.
                     max = Convert.ToUInt64(UInt64.MaxValue).ToString();
                     min = Convert.ToUInt64(UInt64.MinValue).ToString();
                     break;
