@@ -91,6 +91,11 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 		/// </summary>
 		private List<string> indexFilter = new List<string>();
 
+		/// <summary>
+		/// Indicates that a request has been sent and its response has not arrived yet.
+		/// </summary>
+		private bool isRequestPending;
+
 		#endregion
 
 		#region Constructors
@@ -118,6 +123,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 			if (this.CANopenConfigInfoModel != null)
 			{
 				this.CANopenConfigInfoModel.PropertyChanged += this.MasterOnLineChanged;
+				this.HasCommAbility = this.CANopenConfigInfoModel.IsMasterOnLine;
 			}
 		}
 
@@ -228,8 +234,8 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 			{
 				SetProperty(() => CANopenConfigInfoModel, value, () =>
 				{
-					// Only clears HasCommAbility. It is set back to true only from the
-					// IsMasterOnLine change.
+					// Only clears HasCommAbility. It is set back to true only from
+					// IsMasterOnLine.
 					if (CANopenConfigInfoModel.PlcCommProcMgr == null)
 					{
 						HasCommAbility = false;
@@ -721,6 +727,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
 			switch (valueType)
 			{
+				case "Int8":
 				case "SByte":
 					if (ishex)
 					{
@@ -777,6 +784,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 					}
 
 					break;
+				case "UInt8":
 				case "Byte":
 					if (ishex)
 					{
@@ -878,13 +886,13 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 		/// </summary>
 		private void ReadParametersExecute()
 		{
-			if (this.CANopenConfigInfoModel.PlcCommProcMgr == null)
+			if (this.CANopenConfigInfoModel.PlcCommProcMgr == null || this.isRequestPending)
 			{
 				return;
 			}
 
 			// The handler is attached once per run and detached at the end, on Stop or on dispose.
-			// A second run started before detaching would attach it twice.
+			// A new run does not start while a response is still pending.
 			this.CANopenConfigInfoModel.PlcCommProcMgr.OnFinishSendSdoParamEvent += this.PlcCommProcMgr_OnSendSingleSdoEvent;
 			this.IsStopBtnEnable = true;
 			// Resets the cursor and the error count before the first request of the run.
@@ -897,7 +905,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 		/// </summary>
 		private void WriteParametersExecute()
 		{
-			if (this.CANopenConfigInfoModel.PlcCommProcMgr == null)
+			if (this.CANopenConfigInfoModel.PlcCommProcMgr == null || this.isRequestPending)
 			{
 				return;
 			}
@@ -1063,6 +1071,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 			if (this.CANopenConfigInfoModel.PlcCommProcMgr != null)
 			{
 				ErrorProcessor.Record("[MonitorViewModel, SendSdo], (Going to send request) Index: " + string.Format("{0:X}", sdo.Index) + ", SubIndex: " + string.Format("{0:X}", sdo.SubIndex) + ", Node ID: " + sdo.NodeId.ToString()); // Add recorder to record current Index
+				this.isRequestPending = true;
 				this.CANopenConfigInfoModel.PlcCommProcMgr.ExeSendParamSDO(ref sdo);
 				// Moves the selection to the parent row of the item being sent.
 				Dispatcher.CurrentDispatcher.Invoke(() =>
@@ -1111,6 +1120,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 				return;
 			}
 
+			this.isRequestPending = false;
 			ServiceCode command = ServiceCode.Read;
 			bool subScript = false;
 			string parameter = string.Empty;
