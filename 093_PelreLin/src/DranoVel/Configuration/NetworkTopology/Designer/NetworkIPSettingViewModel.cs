@@ -233,7 +233,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             // stop the others being written. The result is false if any of the four failed.
             var isSucc = true;
 
-            if (_component.SetIPConfigurationType(SelectedIPConfigTypeItem.Value) == false)
+            if (SelectedIPConfigTypeItem == null || _component.SetIPConfigurationType(SelectedIPConfigTypeItem.Value) == false)
             {
                 isSucc = false;
             }
