@@ -1112,6 +1112,11 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 {
                     foreach (string itemKey in deviceParameterInfo.Protocol.ComboboxItem.Keys)
                     {
+                        if (string.Equals(_latestNwParaValues.CommProtocolValue, itemKey))
+                        {
+                            UpdateNewNwParameter(deviceParameterInfo.Protocol, itemKey);
+                            break;
+                        }
                         var tryParseSucc = TryFromVFDCommProtocolString(itemKey,
                                         out string mode, out string dataBit,
                                         out string party, out string stopBit);
@@ -1967,7 +1972,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     if (deviceParameterInfo.BaudRate != null)
                     {
                         this.BaudRateHeader = deviceParameterInfo.BaudRate.Description;
-                        this.BaudRateItemSources = new ObservableCollection<string>(deviceParameterInfo.BaudRate.ComboboxItem?.Keys);
+                        this.BaudRateItemSources = new ObservableCollection<string>(deviceParameterInfo.BaudRate.ComboboxItem?.Keys ?? Enumerable.Empty<string>());
                         this.SelectedBaudRateItem = deviceParameterInfo.BaudRate.BufferValueText;
                     }
                     else
@@ -1982,7 +1987,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                         NonPLCMODBUSCase = true;
                         this.CommProtocolHeader = deviceParameterInfo.Protocol.Description;
                         this.CommProtocolItemSources = new ObservableCollection<string>
-                                                        (deviceParameterInfo.Protocol.ComboboxItem?.Keys);
+                                                        (deviceParameterInfo.Protocol.ComboboxItem?.Keys ?? Enumerable.Empty<string>());
                         this.SelectedCommProtocolItem = deviceParameterInfo.Protocol.BufferValueText;
                     }
                     else
