@@ -409,9 +409,9 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     }
                 }
 
-                // Rows whose network info is the "-" placeholder are dropped, so devices without a
+                // Rows whose network info is missing or is the "-" placeholder are dropped, so devices without a
                 // station number or IP are never grouped with each other as duplicates.
-                deviceNetworkInfoList.RemoveAll(s => s.NetworkInfo == MINUS.ToString());
+                deviceNetworkInfoList.RemoveAll(s => s.NetworkInfo == null || s.NetworkInfo == MINUS.ToString());
 
                 // Only values held by two or more rows count as duplicates. For example, station
                 // IDs 1, 2, 2 and 3 give one duplicate, "2".
