@@ -161,9 +161,12 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                             this.NetworkTopologyViewModel.GeneratePortsAndUpdatePositions();
                             Dispatcher.BeginInvoke(new Action(() =>
                             {
-                                // Called without an argument, so the zoom factor is set to 0 here.
-                                // Line 312 sets it again from the toolbar value.
-                                this.AdjustZoomFactor();
+                                // The zoom factor is taken from the toolbar value, as a percentage.
+                                var toolBarVM = this.NetworkTopologyViewModel?.NetworkTopologyDesignerToolBarVM as NetworkTopologyDesignerToolBarViewModel;
+                                if (toolBarVM != null)
+                                {
+                                    this.AdjustZoomFactor(toolBarVM.ZoomValue / 100.0);
+                                }
                             }));
                         }
                         else
