@@ -314,9 +314,9 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer {
                     SetScannedInfoToNewDevModel(addScannedDevModel, ref newDevModel);
                 }
 
-                // addScannedDevModel is not passed on, so the dialog shows no scanned-device
-                // header and its Cancel path re-adds the device without scan data.
-                SelectPLCMaster(possibleEIPMaster, newDevModel);
+                // addScannedDevModel is passed on, so the dialog shows the scanned-device
+                // header and its Cancel path re-adds the device with its scan data.
+                SelectPLCMaster(possibleEIPMaster, newDevModel, addScannedDevModel);
             }
             else {
                 MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("NWC_SET_DEVICE_NO_EIP_MASTER"), UIFrameworkManager.LanguageManager.GetString("BOP_INFORMATION"), string.Empty,
