@@ -85,10 +85,10 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                                 //Port 0
                                 SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.TCPIP_FixedIP1, deviceId, 1);
                                 // The port number passed with each parameter is the one stored in
-                                // its map key. The TCP/IP and RS232 entries are bound to fixed
-                                // ports 1, 2 and 3.
-                                SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.TCPIP_FixedIP2, deviceId, 2);
-                                SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.TCPIP_Port1_TCPPort, deviceId, 3);
+                                // its map key. The TCP/IP and RS232 entries are all bound to
+                                // port 1.
+                                SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.TCPIP_FixedIP2, deviceId, 1);
+                                SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.TCPIP_Port1_TCPPort, deviceId, 1);
                                 SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.RS232Utility_FormatMode, deviceId, 1);
                                 SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.RS232Utility_BaudRate, deviceId, 1);
                                 SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.RS232Utility_StopBit, deviceId, 1);
