@@ -57,9 +57,8 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             var exceptList = curCPU.NetworkInfoCollectionDict.Keys.Except(curModuleAllPorts);
             // Only ports the CPU has beyond those its own device description declares count as
             // card ports, so a built-in port whose id matches the card's PortId is never removed
-            // here. If the id is absent, the lookup yields 0 and the ContainsKey check then asks
-            // about port 0 instead.
-            if (exceptList.Any() && curCPU.NetworkInfoCollectionDict.ContainsKey(exceptList.FirstOrDefault(portId => portId == removePortId)))
+            // here. If the id is absent from those extra ports, nothing is removed.
+            if (exceptList.Any() && exceptList.Contains(removePortId) && curCPU.NetworkInfoCollectionDict.ContainsKey(removePortId))
             {
                 // Repeats the same filter to fetch the pair. If no key matches, the pair is the
                 // default one, so the checks above must guarantee a match before this point.
