@@ -673,7 +673,10 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                                                         }
 
                                                         // 更新Text Interface-Preview Port
-                                                        recoverPortListModel_CopyView.SelectedFiedlbusType = deviceMultiTableViewModel.GeneralMultiTableVM.NetworkDeviceListTableVM.CurrentSelectedMODBUSInterfaceTypeForShowNWParaSetting;
+                                                        if (recoverPortListModel_CopyView != null)
+                                                        {
+                                                            recoverPortListModel_CopyView.SelectedFiedlbusType = deviceMultiTableViewModel.GeneralMultiTableVM.NetworkDeviceListTableVM.CurrentSelectedMODBUSInterfaceTypeForShowNWParaSetting;
+                                                        }
 
                                                         // The removed line must not go on to the port-list
                                                         // and line-table sync below.
@@ -1012,12 +1015,14 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                                     if (recoverModel.DeviceDescription.Product.ProdSeries == EnumHelper.GetDescription(EnumData.ASDASeriesName.ASDA2))
                                     {
                                         // The interface change rewrites the port infos and the
-                                        // shape. The port-list row is dereferenced without a null
-                                        // check.
+                                        // shape. The port-list row is updated when it exists.
                                         UpdateASDA2MODBUSInterface(recoverPortInfoCollection, decimalValue, recoverShape);
 
                                         //更改Port List UI
-                                        recoverPortListModel.PortType = EnumHelper.GetDescription(recoverPortInfoCollection.FirstOrDefault()?.InterfaceType);
+                                        if (recoverPortListModel != null)
+                                        {
+                                            recoverPortListModel.PortType = EnumHelper.GetDescription(recoverPortInfoCollection.FirstOrDefault()?.InterfaceType);
+                                        }
 
                                         //移除連線及UI & 撤線
                                         if (recoverConnInfo is not null)
