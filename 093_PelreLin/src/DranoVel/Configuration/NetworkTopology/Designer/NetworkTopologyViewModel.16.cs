@@ -195,10 +195,10 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             {
 
                 // The master's identity is overwritten when its DeviceId differs from the node's
-                // or its name is empty. If network.Master is null the condition is true and the
-                // assignment below throws.
-                if (!object.Equals(masterDevModel.DeviceId, cANopenNetwork.Master?.DeviceId) ||
-                    string.IsNullOrEmpty(cANopenNetwork.Master?.Name))
+                // or its name is empty. If network.Master is null nothing is overwritten.
+                if (cANopenNetwork.Master != null &&
+                    (!object.Equals(masterDevModel.DeviceId, cANopenNetwork.Master?.DeviceId) ||
+                    string.IsNullOrEmpty(cANopenNetwork.Master?.Name)))
                 {
                     cANopenNetwork.Master.DeviceId = masterDevModel.DeviceId;
                     cANopenNetwork.Master.Name = masterDevModel.DeviceName;
@@ -528,10 +528,10 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                                     if (temp_DeviceFunctionCardInfo_HwScanOrUploadCase != null
                                         && temp_DeviceFunctionCardInfo_HwScanOrUploadCase.Count > 0)
                                     {
-                                        // Assumes the pre-scan snapshot has an entry for every
-                                        // slot that now holds a card; the indexer throws if the
-                                        // slot was empty before the scan.
-                                        if (temp_DeviceFunctionCardInfo_HwScanOrUploadCase[index] != tempFuncCardInfo.UserSelectItem?.ModuleName)
+                                        // A slot that was empty before the scan but now holds a
+                                        // card counts as changed.
+                                        if (!temp_DeviceFunctionCardInfo_HwScanOrUploadCase.TryGetValue(index, out string moduleNameBeforeScan)
+                                            || moduleNameBeforeScan != tempFuncCardInfo.UserSelectItem?.ModuleName)
                                         {
                                             // FirstOrDefault on a KeyValuePair sequence yields a
                                             // default pair when nothing matches, so Key is null
