@@ -209,9 +209,8 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
             // Each segment appended ends in a comma, so the last character is cut off. Worked
             // example: "CANopen," becomes "CANopen", and "UpperLevelModbus,Ethernet," becomes
-            // "UpperLevelModbus,Ethernet". If nothing was appended, Length - 1 is -1 and Substring
-            // throws.
-            return connectedPortFieldbusString.ToString().Substring(0, connectedPortFieldbusString.Length - 1);
+            // "UpperLevelModbus,Ethernet". If nothing was appended, an empty string is returned.
+            return connectedPortFieldbusString.Length == 0 ? string.Empty : connectedPortFieldbusString.ToString().Substring(0, connectedPortFieldbusString.Length - 1);
         }
 
         /// <summary>
