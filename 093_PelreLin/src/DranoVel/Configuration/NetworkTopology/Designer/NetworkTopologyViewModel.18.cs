@@ -340,11 +340,9 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                         else
                         {
                             // Reached on a file load, when FirstOpenAfterLoadedFile is false, or
-                            // when creation failed. If creation failed and this condition holds,
-                            // the Contains check below sees a null node. NetworkDevices.Add or
-                            // Insert would then be asked to store null and the method still
-                            // returns true.
-                            if (isLoadFile || !FirstOpenAfterLoadedFile)
+                            // when creation failed. A failed creation skips the block below and
+                            // the method returns false.
+                            if (returnValue && (isLoadFile || !FirstOpenAfterLoadedFile))
                             {
                                 if (!NetworkDevices.Contains(newModuleNetworkNodeInfo))
                                 {
@@ -375,10 +373,10 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                                 return true;
                             }
 
-                            // Reached only when creation succeeded, the call is not a file load
-                            // and FirstOpenAfterLoadedFile is true. That combination already took
-                            // the first branch, so in practice this line is only hit when the
-                            // flags change between the two checks.
+                            // Reached when creation failed, or when creation succeeded, the call
+                            // is not a file load and FirstOpenAfterLoadedFile is true. That second
+                            // combination already took the first branch, so it is only hit when
+                            // the flags change between the two checks.
                             return false;
                         }
                     }
