@@ -149,10 +149,12 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
             var currentFieldbusType = EnumHelper.GetEnumFromDescription<FieldbusType>(currentFieldbus);
 
-            // The interface type is taken from the fieldbus name that remains once any
-            // parenthesised suffix has been removed, and this value is the one passed on to the
-            // line model.
-            currentInterfaceType = GetInterfaceTypeFromFieldbusType(currentFieldbus);
+            // When no parenthesised suffix gave an interface type, it is taken from the fieldbus
+            // name, and this value is the one passed on to the line model.
+            if (currentInterfaceType == InterfaceType.None)
+            {
+                currentInterfaceType = GetInterfaceTypeFromFieldbusType(currentFieldbus);
+            }
 
             // The CANopen master/slave check is skipped for scan-driven connects, whether
             // isConnectByScan is true or false. It runs only when the caller gave no scan flag.
