@@ -228,6 +228,8 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                             portShape.CanAttachConnectorBeginPoint = false;
                             portShape.CanAttachConnectorEndPoint = false;
                         }
+                        if (portShape == null)
+                            return;
                         newLine.BeginItem = portShape;
                         // The end point sits horizontally at the centre of the port shape, which
                         // is offset from the container origin. It sits vertically on the
