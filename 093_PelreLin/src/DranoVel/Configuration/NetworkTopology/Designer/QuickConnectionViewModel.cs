@@ -556,7 +556,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             GetSelectedDevice();
 
             // 檢查不同主站同時連在不同 RS232 Port 的限制
-            if (interfaceType == InterfaceType.Port1)
+            if (interfaceType == InterfaceType.Port1 && currentFieldbus.IndexOf(LEFT_PARENTHESES) > 0)
             {
                 // Runs only for the Port1 interface; it fails when masters plus slaves with a
                 // ticked port reach 3 or more devices.
@@ -600,7 +600,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                         // Coupler masters, or masters missing from NetworkDevices, are checked for
                         // the listed function card on a selected port; a match blocks the connect.
                         // The break leaves only the port loop.
-                        NetworkNodeInfo masterDevice = NetworkDevices.FirstOrDefault(s => s.DeviceId == item.ID);
+                        NetworkNodeInfo masterDevice = NetworkDevices?.FirstOrDefault(s => s.DeviceId == item.ID);
                         if (masterDevice == null || masterDevice.ProductClass == ProductClassCode.FieldbusCoupler)
                         {
                             foreach (QuickConnectionNetworkPort port in item.Ports)
@@ -882,7 +882,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
         {
             // _allFieldbus is still null if AllFieldbus was never read. After it is set to null
             // here, the AllFieldbus getter rebuilds a new list.
-            _allFieldbus.Clear();
+            _allFieldbus?.Clear();
             _allFieldbus = null;
             masterDeviceList.Clear();
             masterDeviceList = null;
