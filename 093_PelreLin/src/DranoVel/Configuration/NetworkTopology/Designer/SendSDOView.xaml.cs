@@ -56,9 +56,15 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             if (value.StartsWith("16#"))
             {
                 value = value.Remove(0, 3);
-                userInput = long.Parse(value, System.Globalization.NumberStyles.HexNumber);
+                if (!long.TryParse(value, System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.CurrentCulture, out userInput))
+                {
+                    e.IsValid = false;
+                    e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
+                    e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("CMS_PAR_EDIT_CANNOTEMPTY");
+                    return;
+                }
             }
-            else if (!long.TryParse(value, out userInput) && value == string.Empty)
+            else if (!long.TryParse(value, out userInput) || value == string.Empty)
             {
                 e.IsValid = false;
                 e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
@@ -172,9 +178,10 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
             if (vm.CANopenConfigInfoModel.CANopenSlaveList.Count != 0)
             {
-                // Convert.ToUInt32 is applied to the raw value, so non-numeric text throws here
-                // rather than giving a validation error.
-                if (!vm.CANopenConfigInfoModel.CANopenSlaveList.Where(x => x.NodeId == Convert.ToUInt32(e.Value)).Any())
+                // Text that does not parse as an unsigned number gives the same validation error
+                // as a node ID with no matching slave.
+                uint nodeId;
+                if (!uint.TryParse(e.Value.ToString(), out nodeId) || !vm.CANopenConfigInfoModel.CANopenSlaveList.Where(x => x.NodeId == nodeId).Any())
                 {
                     e.IsValid = false;
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
