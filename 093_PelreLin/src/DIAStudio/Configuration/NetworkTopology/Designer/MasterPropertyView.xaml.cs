@@ -29,9 +29,10 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 return;
             }
 
-            // The sync cycle is capped at 65535, the UInt16 maximum. Non-numeric text makes
-            // Convert.ToInt32 throw, because there is no catch here.
-            if (Convert.ToInt32(e.Value) > 65535)
+            // The sync cycle is capped at 65535, the UInt16 maximum. Text that is not a valid
+            // integer is rejected as out of range.
+            int syncCycle;
+            if (!Int32.TryParse(e.Value.ToString(), out syncCycle) || syncCycle > 65535)
             {
                 e.IsValid = false;
                 e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
@@ -48,7 +49,8 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             }
 
             // The heartbeat time is capped at 43960.
-            if (Convert.ToInt32(e.Value) > 43960)
+            int heartbeatTime;
+            if (!Int32.TryParse(e.Value.ToString(), out heartbeatTime) || heartbeatTime > 43960)
             {
                 e.IsValid = false;
                 e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;

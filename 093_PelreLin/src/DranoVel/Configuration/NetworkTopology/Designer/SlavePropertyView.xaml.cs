@@ -37,7 +37,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 return;
 
             int producerTimeValue;
-            // Text that is not a valid integer skips every check and is accepted without error.
+            // Text that is not a valid integer is rejected as out of range.
             if (Int32.TryParse(e.Value.ToString(), out producerTimeValue))
             {
                 SlavePropertyViewModel vm = this.DataContext as SlavePropertyViewModel;
@@ -76,6 +76,13 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     }
                 }
             }
+            else
+            {
+                e.IsValid = false;
+                e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
+                e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("CMS_SYNCCYCLE_OVERBOUND");
+                e.Handled = true;
+            }
         }
 
         /// <summary>
@@ -92,11 +99,19 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             int heartbeatValue = 0;
             int consumTimeoutValue = 0;
             Int32.TryParse(vm.HeartbeatProducerTime, out heartbeatValue);
-            // Convert.ToInt32 throws on non-numeric text. An unparsable producer time is treated
+            // Text that is not a valid integer is rejected. An unparsable producer time is treated
             // as 0, which turns off the comparison.
-            consumTimeoutValue = Convert.ToInt32(e.Value);
+            bool isConsumTimeoutOK = Int32.TryParse(e.Value.ToString(), out consumTimeoutValue);
 
-            if (Convert.ToInt32(e.Value) > 65535)
+            if (!isConsumTimeoutOK)
+            {
+                e.IsValid = false;
+                e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
+                e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("CMS_SYNCCYCLE_OVERBOUND");
+                e.Handled = true;
+                return;
+            }
+            else if (consumTimeoutValue > 65535)
             {
                 vm.MasterHeartbeatConsumTimeout = e.Value.ToString();
                 e.IsValid = false;
@@ -148,7 +163,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
         /// <summary>
         /// A heartbeat consumer cell must be at most 65535 and greater than the selected item's
-        /// ProducingTime. When both checks fail, the second message replaces the first.
+        /// ProducingTime. Text that is not a valid integer gets the out-of-range message.
         /// </summary>
         private void GridColumn_Validate(object sender, GridCellValidationEventArgs e)
         {
@@ -158,14 +173,15 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             HeartbeatItem item = (this.DataContext as SlavePropertyViewModel).SelectedHeartbeatItem;
             if (item != null)
             {
-                if (Convert.ToInt32(e.Value) > 65535)
+                int consumerTime;
+                if (!Int32.TryParse(e.Value.ToString(), out consumerTime) || consumerTime > 65535)
                 {
                     e.IsValid = false;
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("CMS_SYNCCYCLE_OVERBOUND");
                     e.Handled = true;
                 }
-                if (Convert.ToInt32(e.Value) <= item.ProducingTime)
+                else if (consumerTime <= item.ProducingTime)
                 {
                     e.IsValid = false;
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
