@@ -37,7 +37,7 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
                         DeviceID = master.Attribute("DeviceID")?.Value,
                         DeviceName = master.Attribute("DeviceName")?.Value,
                         IdentityObject = GetIdentityObject(master.Element("IdentityObject")),
-                        SyncObject = new Project_SyncObject { Period = Convert.ToUInt32(syncObject.Attribute("Peroid").Value, 10) },
+                        SyncObject = new Project_SyncObject { Period = Convert.ToUInt32(syncObject.Attribute("Peroid").Value, 10), CobId = Convert.ToUInt32(syncObject.Attribute("CobId").Value, 10), CobIdOffset = Convert.ToBoolean(syncObject.Attribute("CobIdOffset").Value) },
                         Heartbeat = new Project_Heartbeat
                         {
                             Checked = Convert.ToBoolean(heartbeat.Attribute("Checked").Value),

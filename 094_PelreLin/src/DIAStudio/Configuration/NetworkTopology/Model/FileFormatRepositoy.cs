@@ -1058,7 +1058,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                     if (device != null && nwXml.NetworkNodes.NetworkDeviceCollection.Contains(device))
                     {
                         ////以原本的位置 做刪除後的重新調整 Device Position
-                        for (int i = nwXml.NetworkNodes.NetworkDeviceCollection.IndexOf(device) + 1; i < nwXml.NetworkNodes.NetworkDeviceCollection.Count; i++)
+                        for (int i = nwXml.NetworkNodes.NetworkDeviceCollection.Count - 1; i > nwXml.NetworkNodes.NetworkDeviceCollection.IndexOf(device); i--)
                         {
                             nwXml.NetworkNodes.NetworkDeviceCollection[i].Position = nwXml.NetworkNodes.NetworkDeviceCollection[i - 1].Position;
                         }
@@ -1304,6 +1304,11 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                         foreach (XConnectedDevice devXml in lineXml.ConnectedDeviceCollection)
                         {
                             int portId = Convert.ToInt32(devXml.ConnectedPort);
+                            // If a device appears twice on one line, the first port wins.
+                            if (nwLineModel.DeviceIndexDictionary.ContainsKey(devXml.ConnectedDeviceID))
+                            {
+                                continue;
+                            }
                             if (devXml.ConnectedDeviceID == tarDev.DeviceId)
                             {
                                 // These flags apply only to CANopen lines. Each one tells which
@@ -1576,7 +1581,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                     if (device != null && project_NW.NetworkDeviceList.Contains(device))
                     {
                         ////以原本的位置 做刪除後的重新調整 Device Position
-                        for (int i = project_NW.NetworkDeviceList.IndexOf(device) + 1; i < project_NW.NetworkDeviceList.Count; i++)
+                        for (int i = project_NW.NetworkDeviceList.Count - 1; i > project_NW.NetworkDeviceList.IndexOf(device); i--)
                         {
                             project_NW.NetworkDeviceList[i].Position = project_NW.NetworkDeviceList[i - 1].Position;
                         }
@@ -1672,6 +1677,8 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                 }
                 if (master.SyncObject != null)
                 {
+                    canOpenMaster.SyncCobId.ID = master.SyncObject.CobId;
+                    canOpenMaster.SyncCobId.IsOffset = master.SyncObject.CobIdOffset;
                     canOpenMaster.SyncPeriod = master.SyncObject.Period;
                 }
 
@@ -2093,6 +2100,8 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                 canOpenMaster.IdentityObj.Revision = Convert.ToUInt32(identity.Attribute("Revision").Value, 10);
 
                 XElement syncObject = master.Element("SyncObject");
+                canOpenMaster.SyncCobId.ID = Convert.ToUInt32(syncObject.Attribute("CobId").Value, 10);
+                canOpenMaster.SyncCobId.IsOffset = Convert.ToBoolean(syncObject.Attribute("CobIdOffset").Value);
                 canOpenMaster.SyncPeriod = Convert.ToUInt32(syncObject.Attribute("Peroid").Value, 10);
 
                 XElement hb = master.Element("Heartbeat");
@@ -2525,7 +2534,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                         {
                             foreach (XConnectedDevice devXml in nwlineXml.ConnectedDeviceCollection)
                             {
-                                if (!nwLineModel.DeviceIndexDictionary.ContainsKey(devXml.ConnectedDeviceID))
+                                if (!nwLineModel.DeviceIndexDictionary.ContainsKey(networkNodeInfo.DeviceId))
                                 {
                                     int portId = Convert.ToInt32(devXml.ConnectedPort);
 
