@@ -317,14 +317,14 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
             )
         {
             // ASDA needs the series, and VFD the subseries, to choose how the mode text is parsed.
-            // Every branch dereferences the returned parameters without a null check.
+            // The ASDA and VFD branches dereference the returned parameters without a null check.
             ProductClassCode productClass = device.DeviceDescription.Product.ProductClass;
             if (productClass == ProductClassCode.Plc || productClass == ProductClassCode.Gmc || productClass == ProductClassCode.ASDB)
             {
                 DeviceParameterInfo devParaInfo = GetNWNeedParameter(device, portId, devModel);
                 // GetNWNeedParameter returns null for unsupported GMC/ASDB ports, and CommMode
-                // stays null on ports that do not set it. Either case throws here.
-                return devParaInfo.CommMode.BufferValueText;
+                // stays null on ports that do not set it. Either case yields an empty string.
+                return devParaInfo?.CommMode == null ? string.Empty : devParaInfo.CommMode.BufferValueText;
             }
             else if (productClass == ProductClassCode.Solradex)
             {
