@@ -363,9 +363,19 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
         /// <param name="isReadOnly">IsReadOnly.</param>
         public static void SetCommCardRelatedParameterIsReadOnly(IDevice device, bool isReadOnly)
         {
-            // The returned list is never null. It is empty when there is no parameter unit, so the
-            // null check here never fails.
+            // The list is never null. It holds no usable entry when there is no parameter unit, so
+            // the null check here never fails.
             var commCardRelatedParameterList = GetCommCardRelatedParameter(device);
+            if (NetworkParameterItemHelper.IsVfdVP3000(device) || NetworkParameterItemHelper.IsVfdAFE3000(device))
+            {
+                // VP3000 and AFE3000 keep these settings at their own family addresses.
+                commCardRelatedParameterList = new List<IParameterItem> { GetCommCardSetParameter(device) };
+                commCardRelatedParameterList.Add(NetworkParameterItemHelper.GetNetworkParameter(device, NetworkParameterItemHelper.IsVfdVP3000(device) ?
+                    Configuration.CommonModel.NwRelatedParasAddress.VFD_VP3000_CARD_IP_CONF : Configuration.CommonModel.NwRelatedParasAddress.VFD_AFE3000_CARD_IP_CONF));
+                commCardRelatedParameterList.AddRange(GetCommCardIPADSParameter(device));
+                commCardRelatedParameterList.AddRange(GetCommCardMaskADSParameter(device));
+                commCardRelatedParameterList.AddRange(GetCommCardGWayADSParameter(device));
+            }
             if (commCardRelatedParameterList != null)
             {
                 commCardRelatedParameterList.ForEach(param =>
