@@ -38,7 +38,10 @@ namespace PelreLin.DIAStudio.Collections
             }
             set
             {
+                var oldItem = this.items[index];
                 this.items[index] = value;
+                OnPropertyChanged(IndexerName);
+                OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, oldItem, index));
             }
         }       
 
