@@ -821,8 +821,6 @@ namespace PelreLin.DranoVel.Core.IO
 
                             ValueBuilder.Clear();
 
-                            line = sr.ReadLine();
-                            line = GetPureString(line);
                             isAppendLine = false;
                         }
                         else
@@ -832,7 +830,7 @@ namespace PelreLin.DranoVel.Core.IO
                                 if (IsKeyFormat(line))
                                 {
                                     //イコールで分割してKeyを取る
-                                    var keyvalue = line.Split('=');
+                                    var keyvalue = line.Split(new[] { '=' }, 2);
                                     // The key is the text before the '=', trimmed. The value
                                     // starts after it, with any '$' comment cut off.
                                     Key = keyvalue[0].Trim();
@@ -963,7 +961,7 @@ namespace PelreLin.DranoVel.Core.IO
             int lem = value.Length - 1;
             // The tokenizer below emits text only when it meets a separator, so a value needs a
             // closing ';' for its last field to appear.
-            if (lem > 0 && value[lem] != ';')
+            if (lem >= 0 && value[lem] != ';')
             {
                 value += ";";
             }
