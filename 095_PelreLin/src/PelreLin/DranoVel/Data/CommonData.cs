@@ -165,7 +165,7 @@ namespace PelreLin.DranoVel.Data
             int temp = pInput;
             // Clearing the bit before adding keeps the add from carrying into the next bit:
             // SetBit(5, 1, true) gives 7, and SetBit(7, 1, true) stays 7.
-            temp &= 0xffff - (1 << index);
+            temp &= ~(1 << index);
             if (pOn == true)
             {
                 temp += 1 << index;
