@@ -61,7 +61,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Checker.Checker
                             return addressingResult.SizeUnit == SizeUnit.W && addressingResult.DecimalPlaceValue == string.Empty;
                         else if (etype.DataType == ElementaryDataType.DWORD || etype.DataType == ElementaryDataType.DINT || etype.DataType == ElementaryDataType.UDINT || etype.DataType == ElementaryDataType.REAL || etype.DataType == ElementaryDataType.DATE || etype.DataType == ElementaryDataType.TOD || etype.DataType == ElementaryDataType.DT)//Dword
                             return addressingResult.SizeUnit == SizeUnit.D && addressingResult.DecimalPlaceValue == string.Empty;
-                        else if (etype.DataType == ElementaryDataType.LWORD || etype.DataType == ElementaryDataType.LINT || etype.DataType == ElementaryDataType.ULINT || etype.DataType == ElementaryDataType.LREAL || etype.DataType == ElementaryDataType.STRING)//Lword
+                        else if (etype.DataType == ElementaryDataType.LWORD || etype.DataType == ElementaryDataType.LINT || etype.DataType == ElementaryDataType.ULINT || etype.DataType == ElementaryDataType.LDATE || etype.DataType == ElementaryDataType.WSTRING || etype.DataType == ElementaryDataType.LTOD || etype.DataType == ElementaryDataType.LDT || etype.DataType == ElementaryDataType.LREAL || etype.DataType == ElementaryDataType.STRING)//Lword
                             return addressingResult.SizeUnit == SizeUnit.L && addressingResult.DecimalPlaceValue == string.Empty;
                     }
                 }
