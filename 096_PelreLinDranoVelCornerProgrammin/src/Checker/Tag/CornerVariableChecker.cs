@@ -151,6 +151,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Checker.Tag
         {
             List<ErrorMessage> errorMessages = new List<ErrorMessage>();
             VarWorkSheet varWorkSheet = pou.GetVarWorkSheet();
+            locVariables = new Dictionary<string, string>();
             for (int i = 0; i < varWorkSheet.VariableWorkSheet.Count; i++)
             {
 				Variable variable = varWorkSheet.VariableWorkSheet[i];
@@ -171,6 +172,8 @@ namespace PelreLin.DranoVel.CornerProgramming.Checker.Tag
                 CheckAddressFormatValid(varCheckInfo);
                 CheckInitialValueValid(varCheckInfo);
             }
+            locVariables?.Clear();
+            locVariables = null;
             return errorMessages;
         }
 
