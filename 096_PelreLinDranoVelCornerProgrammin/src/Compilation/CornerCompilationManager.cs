@@ -317,7 +317,10 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
             try
             {
                 var checkErrors = AxisCompilationPreCheck();
-                errors.AddRange(checkErrors);
+                if (checkErrors != null)
+                {
+                    errors.AddRange(checkErrors);
+                }
 
                 // Only items of type Error stop the build. Warnings and infos from the axis
                 // pre-check go to the error list, and compilation continues.
