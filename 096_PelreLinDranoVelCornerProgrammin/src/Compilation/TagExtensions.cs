@@ -293,9 +293,9 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
                     }
                     if (!string.IsNullOrEmpty(pou.Implements))
                     {
-                        // Implements is a comma separated list; names are looked up without
-                        // trimming, so "A, B" searches for " B" and fails with C0044.
-                        var interfaces = pou.Implements.Split(',');
+                        // Implements is a comma separated list; each name is trimmed before
+                        // it is looked up.
+                        var interfaces = pou.Implements.Split(',').Select(x => x.Trim());
                         foreach (var p in interfaces)
                         {
                             if (!IecTypeTable.TryFind(p, out extendType))
