@@ -213,9 +213,8 @@ namespace PelreLin.DranoVel.CornerProgramming.Debugger
                 return false;
             string cpName = null;
             cpName = string.Format(@"upg.cpp:{0}", cplusLineNum);
-            // Dictionary.Add throws ArgumentException if this location is already a key. A
-            // location has to be removed before it can be added again.
-            breakPoints.Add(location, cpName);
+            // Setting by key replaces any entry already stored for this location.
+            breakPoints[location] = cpName;
             // For C++ line 42 the stored value is "upg.cpp:42" and the command is "b upg.cpp:42".
             command = string.Format(@"b {0}", cpName);
             return true;
@@ -788,7 +787,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Debugger
                 // values. The adaptor is told only when the changed task is the selected one.
                 task.RunMode = (RunMode)nStatus;
                 // need get monitor location
-                if (getActivedTask().taskName == task.Name)
+                if (getActivedTask()?.taskName == task.Name)
                 {
                     if (task.RunMode == RunMode.Run)
                     {
@@ -816,6 +815,8 @@ namespace PelreLin.DranoVel.CornerProgramming.Debugger
         private string OnNotifyGetLocationEventHandler()
         {
             ProgramLocation location = null;
+            if (getActivedTask() == null)
+                return "";
             location = GetLocatonByCppNameAndLineNum(getActivedTask().breakCppName, getActivedTask().breakLineNum);
             if (location.SourceName == "")
                 return "";
@@ -829,7 +830,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Debugger
                 return;
             // The selection follows the device's reporting task only while the selected task is
             // not stopped. A stopped task keeps the user's choice.
-            if (TaskManager.SelectedTask.RunMode != RunMode.Stop)
+            if (TaskManager.SelectedTask?.RunMode != RunMode.Stop)
                 TaskManager.TrySelectTask(taskName);
             // The position is pushed only when the reporting task is the selected one. The call
             // may also select the first task if none is selected.
