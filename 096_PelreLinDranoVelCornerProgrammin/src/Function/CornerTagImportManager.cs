@@ -143,7 +143,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Function
         /// </summary>
         BaseInitialValue GetInitialValue(CachedCsvReader csv, int initialValueIndex)
         {
-            string initialValue = csv[initialValueIndex];
+            string initialValue = initialValueIndex != -1 ? csv[initialValueIndex] : string.Empty;
             if (!string.IsNullOrEmpty(initialValue) && initialValue != "N/A")
             {
                 return InitialValueParser.SetInitialValue(initialValue);
