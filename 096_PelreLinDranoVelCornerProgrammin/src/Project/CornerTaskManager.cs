@@ -25,6 +25,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Project
                 if (!ReferenceEquals(selectedTask, value))
                 {
                     selectedTask = value;
+                    PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SelectedTask)));
                     SelectedTaskChanged?.Invoke();
                 }
             }
