@@ -566,8 +566,8 @@ namespace PelreLin.DranoVel.CornerProgramming.Project
                 address = iecAddress.ToUpper();
                 ElementaryDataType ElementaryDataType;
                 // If the type name is not an ElementaryDataType, TryParse leaves the enum's
-                // default value and the result still reports success.
-                Enum.TryParse(typeName, out ElementaryDataType);
+                // default value and the result reports failure.
+                result = Enum.TryParse(typeName, out ElementaryDataType);
                 type = new ElementaryType(ElementaryDataType);
             }
 
