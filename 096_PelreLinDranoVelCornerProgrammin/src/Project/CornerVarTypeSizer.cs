@@ -61,7 +61,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Project
         {
             Offset byteOffset = new Offset(0, 0);
 
-            return GetOffSet(name, memberName);
+            return GetOffSet(type, memberName);
         }
 
         /// <summary>
@@ -245,7 +245,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Project
             {
                 return GetArrayTypeSizeInBytes(arrayType.BaseType as ArrayType) * arraySize;
             }
-            else if (arrayType.BaseType is ElementaryType)
+            else if (arrayType.BaseType is ElementaryType && !(arrayType.BaseType is StringType))
             {
                 return GetElementaryTypeSizeInBytes(arrayType.BaseType as ElementaryType) * arraySize;
             }
