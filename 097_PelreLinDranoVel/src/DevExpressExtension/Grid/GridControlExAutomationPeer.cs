@@ -366,7 +366,8 @@ namespace PelreLin.DranoVel.DevExpressExtension.Grid
             // Matches on data context against this row's object, so the first CheckEdit bound to
             // the row is added as an extra child.
             var checkEdit = DataControl.GetVisualChildren().OfType<DevExpress.Xpf.Editors.CheckEdit>().FirstOrDefault(ce => ce.DataContext == RowData.Row);
-            result.Add(new DevExpress.Xpf.Editors.Automation.CheckEditAutomationPeer(checkEdit));
+            if (checkEdit != null)
+                result.Add(new DevExpress.Xpf.Editors.Automation.CheckEditAutomationPeer(checkEdit));
 
             return result;
         }
