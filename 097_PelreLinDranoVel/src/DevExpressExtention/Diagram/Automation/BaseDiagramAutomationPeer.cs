@@ -85,7 +85,7 @@ namespace PelreLin.DranoVel.DevExpressExtention.Diagram.Automation
         {
             bool succeeded;
             object result = TryGetAutomationPropertyValue(AutomationProperties.LabeledByProperty, out succeeded);
-            return succeeded ? (AutomationPeer)result : base.GetLabeledByCore();
+            return succeeded ? (result is UIElement ? UIElementAutomationPeer.CreatePeerForElement((UIElement)result) : (AutomationPeer)result) : base.GetLabeledByCore();
         }
         protected override string GetClassNameCore()
         {
@@ -141,6 +141,8 @@ namespace PelreLin.DranoVel.DevExpressExtention.Diagram.Automation
             // change to a lamp picture's pixels or size changes its hash, and that picture then
             // maps to null.
             var bytes = ImageSourceToBytes(new PngBitmapEncoder(), imagesource);
+            if (bytes == null)
+                return null;
             var imageHash = BytesToImageHash(bytes);
             switch (imageHash)
             {
