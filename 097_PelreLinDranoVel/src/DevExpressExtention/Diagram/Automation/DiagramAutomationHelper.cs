@@ -213,8 +213,8 @@ namespace PelreLin.DranoVel.DevExpressExtention.Diagram.Automation
             var mode = backEvaluator == null ? BindingMode.OneWay : BindingMode.TwoWay;
             if (!propertyNames.Any())
             {
-                // A pathless binding targets the whole DataContext.
-                element.SetBinding(property, new Binding());
+                // A pathless binding passes the whole DataContext to the evaluator.
+                element.SetBinding(property, new Binding() { Mode = mode, Converter = new CriteriaConverter(evaluator, backEvaluator) });
                 return;
             }
             if (propertyNames.Length == 1)
