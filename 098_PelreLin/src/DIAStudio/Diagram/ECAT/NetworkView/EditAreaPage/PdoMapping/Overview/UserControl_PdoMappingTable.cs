@@ -78,7 +78,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ove
                 }
                 else
                 {
-                    treeList1.ForeColor = AutoColorDefine.FromSkin.CANNOT_EDIT_BACK;
+                    treeList1.ForeColor = Color.Empty;
                 }
 
                 // The edit button also needs at least one PDO to be present. The reset button only
@@ -98,7 +98,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ove
                 }
                 else
                 {
-                    treeList1.ForeColor = AutoColorDefine.FromSkin.CANNOT_EDIT_BACK;
+                    treeList1.ForeColor = Color.Empty;
                 }
 
                 var enabled1 = _device.PdoMapping.TxPdos.Any() && _device.PdoMapping.IsTxPdosEditable;
