@@ -52,14 +52,24 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms
 
         /// <summary>
         /// Runs method only after OK; any exception from it is swallowed and result keeps its
-        /// default. When suppression is on, method is not run at all and result stays default.
+        /// default. When suppression is on, method runs at once without showing the dialog.
         /// </summary>
         public DialogResult AskYesOrNo<T>(Func<T> method, out T result)
         {
             result = default;
 
             if (DoNotShowAgain)
+            {
+                if (method != null)
+                {
+                    try
+                    {
+                        result = method.Invoke();
+                    }
+                    catch { };
+                }
                 return DialogResult.OK;
+            }
 
             var args = new XtraMessageBoxArgs();
             args.Caption = "I/O 映射表變更";
