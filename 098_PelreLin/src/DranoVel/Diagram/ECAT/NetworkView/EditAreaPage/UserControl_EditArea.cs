@@ -578,6 +578,10 @@ public class UserControl_EditArea : XtraUserControl, ISkinChangeable
         if (disposing)
         {
             ParentPanel = default;
+            if (_network.Nodes.FirstOrDefault(x => x.Id == _currentFocus.NodeId) is NodeInfo_ECAT_DeviceBase focusedDevice)
+            {
+                focusedDevice.PropertyChanged -= DeviceNode_PropertyChanged;
+            }
             components?.Dispose();
             // Pages are detached first and then disposed individually, so a page that was removed
             // or hidden is still disposed; null entries such as an absent hot-connect page are
