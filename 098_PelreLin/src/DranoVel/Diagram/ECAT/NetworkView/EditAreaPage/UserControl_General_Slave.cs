@@ -65,6 +65,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage
 			// The focus is stored before the handle check so that Load can replay it. A call made
 			// before the handle exists would otherwise be lost.
 			_currentFocus = buildingBlock;
+			UiState = uiState;
 			if (!IsHandleCreated)
 			{
 				return;
@@ -364,7 +365,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage
 			if (connectTo != null)
 			{
 				// Ports are matched by enum name, because newValue may arrive boxed as an Enum.
-				var linkPort = connectTo.Node.Ports.FirstOrDefault(x => x.Port.ToString().Equals(newValue.ToString()));
+				var linkPort = connectTo.Node.Ports.FirstOrDefault(x => x.Port.ToString().Equals(newValue?.ToString()));
 				if (linkPort != null)
 				{
 					// A port that already links to this node is skipped, so a programmatic
