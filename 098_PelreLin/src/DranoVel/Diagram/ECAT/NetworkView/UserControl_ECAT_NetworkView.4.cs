@@ -198,6 +198,11 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
 
             // Positions matching in both X and Y fit no branch above, so connector stays null
             // here.
+            if (connector == null)
+            {
+                return;
+            }
+
             connector.SetDashConnector(isDashConnection);
 
             diagramControl.Items.Add(connector);
