@@ -505,9 +505,13 @@ namespace Obledex.Diagram.ECAT.NetworkView
                         Process.Start("explorer.exe", argument);
                     }
                 }
-                catch (IOException)
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
                 {
                     MyRestrictMessageBox.ShowDialog(Message.FILE_OPEN_EXCEPTION, Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+                }
+                catch (Exception ex)
+                {
+                    MyRestrictMessageBox.ShowDialog(ex.Message, Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
                 }
                 finally
                 {

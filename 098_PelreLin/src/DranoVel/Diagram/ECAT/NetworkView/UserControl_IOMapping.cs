@@ -102,10 +102,11 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
         {
             this._currentFocus = currentFocus;
 
-            // Before the handle exists only the focus is stored. The Load handler calls
-            // UpdateFocus again with it.
+            // Before the handle exists only the focus and UI state are stored. The Load handler
+            // calls UpdateFocus again with them.
             if (!this.IsHandleCreated)
             {
+                this.UiState = uiState;
                 return;
             }
 
@@ -540,9 +541,13 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                         Process.Start("explorer.exe", argument);
                     }
                 }
-                catch (IOException)
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
                 {
                     CustomUI.MyRestrictMessageBox.ShowDialog(Message.FILE_OPEN_EXCEPTION, Language.Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+                }
+                catch (Exception ex)
+                {
+                    CustomUI.MyRestrictMessageBox.ShowDialog(ex.Message, Language.Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
                 }
                 finally
                 {
