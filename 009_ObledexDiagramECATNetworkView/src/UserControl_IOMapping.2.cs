@@ -133,6 +133,11 @@ namespace Obledex.Diagram.ECAT.NetworkView
                 _nodeInfo.IoMapping.IoMappings.CollectionChanged -= CollectionChanged;
             }
 
+            if (_network != null)
+            {
+                _network.Slaves.CollectionChanged -= CollectionChanged;
+            }
+
             if (IoMappingList != null)
             {
                 foreach (var ioMapping in IoMappingList)

@@ -103,6 +103,9 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
             if (_nodeInfo != null)
                 _nodeInfo.IoMapping.IoMappings.CollectionChanged -= CollectionChanged;
 
+            if (_network != null)
+                _network.Slaves.CollectionChanged -= CollectionChanged;
+
             if (this.IoMappingList != null)
             {
                 foreach (IoMappingInfo x in this.IoMappingList)
@@ -221,7 +224,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                                 // when the same 35-character prefix repeats.
                                 while (_viewModelList.Any((x) => x.Symbol == autoSymbol))
                                 {
-                                    autoSymbol = autoSymbol.Substring(0, symbolMaxLength - symbolLegalLength) + extraCount.ToString().PadLeft(symbolLegalLength, '0');
+                                    autoSymbol = autoSymbol.Substring(0, Math.Min(autoSymbol.Length, symbolMaxLength - symbolLegalLength)) + extraCount.ToString().PadLeft(symbolLegalLength, '0');
                                     extraCount++;
                                     autoSymbol = autoSymbol.TrimEnd('_');
                                 }
@@ -233,7 +236,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                                     // device accepts the symbol.
                                     while (!ecat_device.CheckSymbolLegal(item.Id, autoSymbol).Result)
                                     {
-                                        autoSymbol = autoSymbol.Substring(0, symbolMaxLength - symbolLegalLength) + extraCount.ToString().PadLeft(symbolLegalLength, '0');
+                                        autoSymbol = autoSymbol.Substring(0, Math.Min(autoSymbol.Length, symbolMaxLength - symbolLegalLength)) + extraCount.ToString().PadLeft(symbolLegalLength, '0');
                                         extraCount++;
                                         autoSymbol = autoSymbol.TrimEnd('_');
                                     }
@@ -326,7 +329,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                             {
                                 while (!deviceInfo.CheckSymbolLegal(ioMappingInfo.Id, autoSymbol).Result)
                                 {
-                                    autoSymbol = autoSymbol.Substring(0, symbolMaxLength - symbolLegalLength) + extraCount.ToString().PadLeft(symbolLegalLength, '0');
+                                    autoSymbol = autoSymbol.Substring(0, Math.Min(autoSymbol.Length, symbolMaxLength - symbolLegalLength)) + extraCount.ToString().PadLeft(symbolLegalLength, '0');
                                     extraCount++;
                                     autoSymbol = autoSymbol.TrimEnd('_');
                                 }
