@@ -43,6 +43,11 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.Device
         private readonly char UNDERSCORE = Convert.ToChar(95);
 
         /// <summary>
+        /// The managers that have been created and not yet disposed.
+        /// </summary>
+        private static readonly List<DeviceOperationManager> LiveManagers = new List<DeviceOperationManager>();
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="DeviceOperationManager" /> class
         /// </summary>
         public DeviceOperationManager(IProject project)
@@ -54,8 +59,9 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.Device
             #region Subscribe private event
 
             // Only the first manager subscribes to the shared static paste event, so a paste is
-            // handled by one instance. Dispose removes this instance's handler either way, which
-            // also leaves the event empty for the next manager.
+            // handled by one instance. Dispose removes this instance's handler either way, and
+            // hands an emptied event to a manager that is still alive.
+            LiveManagers.Add(this);
             if (DeviceCommonFunctionManager.RunDevicePasteEvent == null)
             {
                 DeviceCommonFunctionManager.RunDevicePasteEvent += Device_RunDevicePaste;
@@ -667,6 +673,11 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.Device
             if (!this.disposedValue)
             {
                 DeviceCommonFunctionManager.RunDevicePasteEvent -= this.Device_RunDevicePaste;
+                LiveManagers.Remove(this);
+                if (DeviceCommonFunctionManager.RunDevicePasteEvent == null && LiveManagers.Count > 0)
+                {
+                    DeviceCommonFunctionManager.RunDevicePasteEvent += LiveManagers[LiveManagers.Count - 1].Device_RunDevicePaste;
+                }
 
                 this.CurProject = null;
 
