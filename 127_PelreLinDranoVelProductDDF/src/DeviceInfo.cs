@@ -255,9 +255,9 @@ namespace PelreLin.DranoVel.Product.DDF
 
             // 照design的要求，只取最大版本
             string versionList = DeviceNode?.Attribute("VersionList")?.Value;
-            // A missing VersionList throws here. With "1.0|1.2|" the latest version is the empty
-            // last element, while the list keeps only "1.0" and "1.2".
-            if (versionList.Contains('|'))
+            // A missing VersionList leaves no version. With "1.0|1.2|" the latest version is the
+            // empty last element, while the list keeps only "1.0" and "1.2".
+            if (versionList != null && versionList.Contains('|'))
             {
                 string[] versions = versionList.Split('|');
                 this.latestVer = versions.Last();
@@ -269,7 +269,7 @@ namespace PelreLin.DranoVel.Product.DDF
                     }
                 }
             }
-            else
+            else if (versionList != null)
             {
                 this.latestVer = versionList;
                 this.ddfVersions.Add(versionList);
@@ -327,7 +327,7 @@ namespace PelreLin.DranoVel.Product.DDF
 
                 // 照design的要求，只取最大版本
                 string versionList = DeviceNode?.Attribute("VersionList")?.Value;
-                if (versionList.Contains('|'))
+                if (versionList != null && versionList.Contains('|'))
                 {
                     string[] versions = versionList.Split('|');
                     this.latestVer = versions.Last();
@@ -339,7 +339,7 @@ namespace PelreLin.DranoVel.Product.DDF
                         }
                     }
                 }
-                else
+                else if (versionList != null)
                 {
                     this.latestVer = versionList;
                     this.ddfVersions.Add(versionList);

@@ -534,7 +534,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                 this.Versions = DeviceNode?.Attribute("VersionList")?.Value;
                 // "1.00|1.02" gives latest "1.02" and both entries in ddfVersions, with empty
                 // entries skipped. The latest is the last entry as stored, with no re-sorting.
-                if (Versions.Contains('|'))
+                if (Versions != null && Versions.Contains('|'))
                 {
                     string[] versions = this.Versions.Split('|');
                     this.latestVer = versions.Last();
@@ -542,7 +542,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                         if (!string.IsNullOrEmpty(item))
                             ddfVersions.Add(item);
                 }
-                else
+                else if (this.Versions != null)
                 {
                     this.latestVer = this.Versions;
                     this.ddfVersions.Add(this.Versions);
@@ -797,8 +797,8 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
         // This code added to correctly implement the disposable pattern.
         protected virtual void Dispose(bool disposing)
         {
-            // Runs once; later calls do nothing.
-            if (!disposedValue)
+            // Runs once when called from Dispose(); later calls and the finalizer do nothing.
+            if (!disposedValue && disposing)
             {
                 this.PropertyChanged -= DeviceInfo_PropertyChanged;
                 this.EDSParser = null;
@@ -851,7 +851,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
         }
 
         /// <summary>
-        /// The finalizer goes through the same cleanup path as Dispose().
+        /// The finalizer calls Dispose(false), which leaves managed state untouched.
         /// </summary>
         ~DeviceInfo()
         {
