@@ -87,14 +87,17 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
             {
                 // The list is rebuilt whole rather than patched, with repositories before file
                 // managers, the same order the constructor uses.
-                AllFiles?.Clear();
+                var files = AllFiles;
+                if (files == null)
+                    return;
+                files.Clear();
 
                 if (deviceRepositories != null)
                     foreach (var repo in deviceRepositories)
-                        AllFiles.Add(repo.DeviceInfos);
+                        files.Add(repo.DeviceInfos);
                 if (fileManagers != null)
                     foreach (var mgr in fileManagers)
-                        AllFiles.Add(mgr.DeviceInfos);
+                        files.Add(mgr.DeviceInfos);
             }));
         }
 
