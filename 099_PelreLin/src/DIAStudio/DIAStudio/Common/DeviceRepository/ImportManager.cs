@@ -508,7 +508,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                     this.ErrorFileList = new ObservableCollection<FileInfo>();
                 }
 
-                IEnumerable<string> ddfFilePaths = null, edsFilePaths = null, esiFilePaths = null, settingFilePaths = null;
+                IEnumerable<string> ddfFilePaths = Enumerable.Empty<string>(), edsFilePaths = Enumerable.Empty<string>(), esiFilePaths = Enumerable.Empty<string>(), settingFilePaths = Enumerable.Empty<string>();
                 var eipEDS = new ObservableCollection<FileInfo>();
                 var canEDS = new ObservableCollection<FileInfo>();
                 if (this.SelectedFileNameList != null && this.SelectedFileNameList.Count() > 0)
