@@ -148,6 +148,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                     {
                         var subseries = new Subseries(eleSubSeriesNode, true);
                         subseries.Series = this;
+                        subseries.DeviceList?.ForEach(d => d.Series = this);
                         this.SubseriesList.Add(subseries);
                     }
                 }
@@ -188,10 +189,11 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
 
                 if (eleNodeSubSeries?.Count() > 0)
                 {
-                    foreach (XElement eleSubSeriesNode in seriesNode.Elements())
+                    foreach (XElement eleSubSeriesNode in eleNodeSubSeries)
                     {
                         Subseries eds = new Subseries(eleSubSeriesNode, false);
                         eds.Series = this;
+                        eds.DeviceList?.ForEach(d => d.Series = this);
                         this.SubseriesList.Add(eds);
                     }
                 }
