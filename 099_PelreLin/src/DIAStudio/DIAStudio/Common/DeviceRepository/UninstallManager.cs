@@ -385,7 +385,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                         {
                             cate.SeriesList[0].IsSelected = false;
                             cate.SeriesList[0].SubseriesList?.ForEach(x => x.IsSelected = false);
-                            foreach (Subseries sub in cate.SeriesList[0].SubseriesList)
+                            foreach (Subseries sub in cate.SeriesList[0].SubseriesList ?? Enumerable.Empty<Subseries>())
                             {
                                 sub?.DeviceList?.ForEach(x => x.IsSelected = false);
                             }
@@ -396,7 +396,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                             {
                                 cate.SeriesList[i].IsSelected = true;
                                 cate.SeriesList[i].SubseriesList?.ForEach(x => x.IsSelected = true);
-                                foreach (Subseries sub in cate.SeriesList[i].SubseriesList)
+                                foreach (Subseries sub in cate.SeriesList[i].SubseriesList ?? Enumerable.Empty<Subseries>())
                                 {
                                     sub?.DeviceList?.ForEach(x => x.IsSelected = true);
                                 }
