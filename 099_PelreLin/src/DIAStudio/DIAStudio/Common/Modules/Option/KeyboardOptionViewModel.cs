@@ -180,7 +180,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.Modules.Option
         #region Logic
 
         /// <summary>
-        /// A MultiKeyGesture is changed in place, and the temp is set to null once its last gesture
+        /// A MultiKeyGesture is changed on a copy, and the temp is set to null once its last gesture
         /// is gone. A plain gesture is cleared only if it matches. The temp is recorded as edited
         /// even when nothing matched.
         /// </summary>
@@ -190,7 +190,8 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.Modules.Option
             {
                 if (commandTemp.KeyGesture is MultiKeyGesture)
                 {
-                    var commandGesture = commandTemp.KeyGesture as MultiKeyGesture;
+                    var commandGesture = new MultiKeyGesture((commandTemp.KeyGesture as MultiKeyGesture).KeyGestures);
+                    commandTemp.KeyGesture = commandGesture;
                     commandGesture.RemoveKeyGesture(keygesture);
                     if (commandGesture.KeyGestures.Count <= 0)
                     {
@@ -220,8 +221,9 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.Modules.Option
                     var commandGesture = commandTemp.KeyGesture as MultiKeyGesture;
                     if (commandGesture.KeyGestures.FirstOrDefault(item => item.IsHaveKeyGesture(keygesture)) == null)
                     {
-                        commandGesture.KeyGestures.Insert(0, keygesture);
-                        MultiKeyGesture multiKeyGestures = new MultiKeyGesture(commandGesture.KeyGestures);
+                        var keyGestures = new List<KeyGesture>(commandGesture.KeyGestures);
+                        keyGestures.Insert(0, keygesture);
+                        MultiKeyGesture multiKeyGestures = new MultiKeyGesture(keyGestures);
                         commandTemp.KeyGesture = multiKeyGestures;
                     }
                 }
