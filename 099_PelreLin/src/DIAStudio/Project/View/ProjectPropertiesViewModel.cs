@@ -173,7 +173,7 @@ namespace PelreLin.DranoVel.Project.View
             // Only a direct property access such as x => x.ProjectAuthor qualifies; a field, a
             // method call or a nested path yields null and the update is skipped.
             var property = (memberLamda.Body as System.Linq.Expressions.MemberExpression)?.Member as System.Reflection.PropertyInfo;
-            if (property == null)
+            if (property == null || this._project == null)
             {
                 return false;
             }
