@@ -241,6 +241,20 @@ namespace PelreLin.DranoVel.DranoVel.Common.DeviceRepository
             {
                 this.FinishWizard = null;
 
+                if (disposing)
+                {
+                    if (this.importManager != null)
+                    {
+                        this.importManager.PropertyChanged -= ImportManager_PropertyChanged;
+                    }
+
+                    if (this.uninstallManager != null)
+                    {
+                        this.uninstallManager.PropertyChanged -= UninstallManager_PropertyChanged;
+                        this.uninstallManager.RemoveFileFinished -= UninstallManager_RemoveFileFinished;
+                    }
+                }
+
                 this.importManager = null;
                 this.uninstallManager = null;
 
