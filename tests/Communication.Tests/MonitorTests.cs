@@ -100,5 +100,48 @@ namespace Communication.Tests
                 setup.Dispose();
             }
         }
+
+        [Fact]
+        public void Monitor_WritesAndReadsAWordListAcrossD4096Whole()
+        {
+            using (var device = new ModbusTcpDevice())
+            using (var host = new CommgrHost())
+            {
+                var address = "127.0.0.1:" + device.Port;
+                host.AddDriver(new CommgrDriver { DriverName = "Ethernet1", DriverId = 3, DriverType = CommgrDriverType.Ethernet, TimeOutInterval = 400, RetryCount = 1 }, address);
+                var setup = ModbusCommgrSetup.CreateWithHelper(host);
+                var data = setup.SetupData;
+                data.DriverName = "Ethernet1";
+                data.StationNumber = 1;
+                data.CompleteIP = address;
+                setup.SetupData = data;
+                Assert.True(setup.Apply());
+                setup.ModbusComm.Connect();
+                var manager = new VFDCommProcessMgr(new DriveLink(setup));
+                var written = new TaskCompletionSource<ResultStatus>();
+                manager.OnFinishSetWordValueListEvent += (message, status) => written.TrySetResult(status);
+                manager.OnProgressSetWordValueMethod1Event += (progress, count, total) => { }; // as the address upload/download window follows it
+                var read = new TaskCompletionSource<Dictionary<string, WordRegisterEntry>>();
+                manager.OnFinishReadWordValueListEvent += (values, status) => read.TrySetResult(status == ResultStatus.Success ? values : null);
+                manager.StartCommthread();
+
+                // D4090..D4096: the list crosses D4096, where the drive's ED area begins.
+                var range = new DVPRegisterRange { RegisterHead = "D", RegisterNo = 4090, RegisterQuantity = 7, RegisterRangeData = new byte[14] };
+                for (int i = 0; i < 7; i++)
+                    range.RegisterRangeData[2 * i] = (byte)(10 + i);
+                manager.ExeSetWordValueList(new List<DVPRegisterRange> { range });
+                Assert.True(written.Task.Wait(5000));
+                Assert.Equal(ResultStatus.Success, written.Task.Result);
+
+                manager.ExeReadWordValueList(new List<DVPRegisterRange> { new DVPRegisterRange { RegisterHead = "D", RegisterNo = 4090, RegisterQuantity = 16 } });
+                Assert.True(read.Task.Wait(5000));
+                for (int i = 0; i < 7; i++)
+                    Assert.Equal(10 + i, read.Task.Result["D" + (4090 + i)].getIntValue());
+                Assert.Equal(0, read.Task.Result["D4105"].getIntValue());
+
+                manager.StopCommThread();
+                setup.Dispose();
+            }
+        }
     }
 }
