@@ -148,6 +148,25 @@ namespace DataExchange.Tests
             Assert.False(string.IsNullOrEmpty(error));
         }
 
+        /// <summary>An AH slave's remote D register past D65535, or a bit number past any int, is refused as the grid's cell check asks the row.</summary>
+        [Fact]
+        public void ModbusAhSlaveAddressOutOfRange()
+        {
+            var table = ModbusTable(FieldbusType.ModbusTcp);
+            table.AddCommand.Execute(null);
+            var row = (ModbusTcpData)table.SelectRow;
+            var ah = new PelreLin.DIAStudio.Configuration.DataExchangeTable.Modbus.AHSeries();
+            ah.SetSlaveDeviceModbusAddress();
+            row.SelectedReadDataType = "WORD";
+            string register = "D65535", error = null;
+            Assert.True(row.CheckSlaveTextFormat(ah.ReadRemoteRegTableList, RWAttribute.Read, ref register, ref error));
+            register = "D65536";
+            Assert.False(row.CheckSlaveTextFormat(ah.ReadRemoteRegTableList, RWAttribute.Read, ref register, ref error));
+            row.SelectedReadDataType = "BIT";
+            register = "X1.99999999999";
+            Assert.False(row.CheckSlaveTextFormat(ah.ReadRemoteRegTableList, RWAttribute.Read, ref register, ref error));
+        }
+
         /// <summary>The CANopen table takes a row for a slave of the master's CANopen network, as its view initialises it.</summary>
         [Fact]
         public void AddCANopenRow()
