@@ -119,5 +119,27 @@ namespace NetworkTopology.Tests
             Assert.Equal(new[] { master.DeviceId, slave.DeviceId }.OrderBy(id => id), line.DeviceIndexDictionary.Keys.OrderBy(id => id));
             Assert.Contains(slave.ConnectionStatus.Connections, c => c.ID == line.NetworkLineID && c.PortID == 1);
         }
+
+        // The hardware configuration reports a CPU module leaving the rack: a CPU the node is not bound to leaves the
+        // bound one in place.
+        [Fact]
+        public void RemovingAnotherCpuKeepsTheBoundCpu()
+        {
+            var controller = Node("PLC1", Install("0x0D01", "AS332T-A", "RCDevice", "127.0.0.1"));
+            var topology = Topology(controller);
+            var node = topology.NetworkDevices[0];
+            if (!System.UriParser.IsKnownScheme("pack"))
+            {
+                // The modules' images are resources of the application (WPF registers the scheme).
+                System.UriParser.Register(new System.GenericUriParser(System.GenericUriParserOptions.GenericAuthority), "pack", -1);
+            }
+            var bound = new PelreLin.DranoVel.Configuration.CommonModel.Hardware.ControllerModuleBase(DUMMY_MODULE_TYPE.ES_MASTER) { ModuleType = HWProductFunction.CPU };
+            var other = new PelreLin.DranoVel.Configuration.CommonModel.Hardware.ControllerModuleBase(DUMMY_MODULE_TYPE.ES_MASTER) { ModuleType = HWProductFunction.CPU };
+
+            topology.CheckAndUpdateMainRack(node.DeviceId, new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Add, bound), bound, null);
+            topology.CheckAndUpdateMainRack(node.DeviceId, new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Remove, other), other, null);
+
+            Assert.Same(bound, node.ControllerModule);
+        }
     }
 }
