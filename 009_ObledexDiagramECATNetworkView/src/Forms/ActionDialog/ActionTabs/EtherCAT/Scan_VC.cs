@@ -308,8 +308,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.Forms.ActionDialog.ActionTabs.EtherCA
 
                 // The root device hangs off the master's port B. The recursion then attaches its
                 // children, reached through ports B, C and D.
-                AddFromScanInfo(firstScanInfo, Port.B, oldSlaves);
-                bool successScan = ScanInfoIntoEcatNetwork(firstScanInfo, oldSlaves);
+                bool successScan = AddFromScanInfo(firstScanInfo, Port.B, oldSlaves) && ScanInfoIntoEcatNetwork(firstScanInfo, oldSlaves);
                 if (!successScan)
                 {
                     ShowMessage(
@@ -402,17 +401,15 @@ namespace Obledex.Diagram.ECAT.NetworkView.Forms.ActionDialog.ActionTabs.EtherCA
                 success = AddFromScanInfo(IsConnectedDevicePortAScanInfo, Port.B, oldSlaves);
                 if (!success) return false;
 
-                // Only the result of the last recursive call for each port is kept in success, so
-                // a failure deep in the B branch can be overwritten when the C or D branch
-                // succeeds.
-                success = ScanInfoIntoEcatNetwork(IsConnectedDevicePortAScanInfo, oldSlaves);
+                // A failure deep in any branch stops the walk.
+                if (!ScanInfoIntoEcatNetwork(IsConnectedDevicePortAScanInfo, oldSlaves)) return false;
             }
             if (IsConnectedDevicePortBScanInfo != null)
             {
                 success = AddFromScanInfo(IsConnectedDevicePortBScanInfo, Port.C, oldSlaves);
                 if (!success) return false;
 
-                success = ScanInfoIntoEcatNetwork(IsConnectedDevicePortBScanInfo, oldSlaves);
+                if (!ScanInfoIntoEcatNetwork(IsConnectedDevicePortBScanInfo, oldSlaves)) return false;
             }
             if (IsConnectedDevicePortCScanInfo != null)
             {

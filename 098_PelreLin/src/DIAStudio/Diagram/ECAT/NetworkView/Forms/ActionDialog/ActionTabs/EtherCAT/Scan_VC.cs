@@ -261,9 +261,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms.ActionDialog.ActionTa
 
                 // The device whose port A faces the master is placed on the master's port B, and
                 // the walk starts from it.
-                this.AddFromScanInfo(firstMaster, Port.B, oldSlaves);
-
-                if (!this.ScanInfoIntoEcatNetwork(firstMaster, oldSlaves)) {
+                if (!this.AddFromScanInfo(firstMaster, Port.B, oldSlaves) || !this.ScanInfoIntoEcatNetwork(firstMaster, oldSlaves)) {
                     showMessage(SolsaVel.Common.Communication.Language.ErrorOccur, isTopAssistantCaller, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
@@ -310,9 +308,10 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms.ActionDialog.ActionTa
                     return false;
                 }
 
-                // Only the add result stops the walk early. A false result from a deeper branch
-                // can be overwritten by a later branch.
-                result = this.ScanInfoIntoEcatNetwork(measureScanMode_VM1, oldSlaves);
+                // A false result from the add or from a deeper branch stops the walk early.
+                if (!this.ScanInfoIntoEcatNetwork(measureScanMode_VM1, oldSlaves)) {
+                    return false;
+                }
             }
 
             if (measureScanMode_VM2 != null) {
@@ -321,7 +320,9 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms.ActionDialog.ActionTa
                     return false;
                 }
 
-                result = this.ScanInfoIntoEcatNetwork(measureScanMode_VM2, oldSlaves);
+                if (!this.ScanInfoIntoEcatNetwork(measureScanMode_VM2, oldSlaves)) {
+                    return false;
+                }
             }
 
             if (measureScanMode_VM3 != null) {
