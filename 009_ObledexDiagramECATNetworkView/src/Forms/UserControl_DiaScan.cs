@@ -304,7 +304,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.Forms
                 // whose port A points at the master is the head of the chain and the start of the
                 // wiring walk.
                 var firstSlave = this.ScannedDevices.FirstOrDefault(x => x.PortSlave_A == AH_MASTER_SLAVE_ID);
-                bool connectIsCorrect = this.CheckNetworkConnectRule(firstSlave!, ref errorConnectSlaves);
+                bool connectIsCorrect = firstSlave is null || this.CheckNetworkConnectRule(firstSlave, ref errorConnectSlaves);
                 if (!connectIsCorrect)
                 {
                     string infoWrongPortDevice = string.Empty;
@@ -497,9 +497,8 @@ namespace Obledex.Diagram.ECAT.NetworkView.Forms
 
                 // The head device is added on Port1 before the recursive walk, because the walk
                 // only inserts the children of the device it is given.
-                this.AddFromScanInfo(firstSlave, Port.B, oldSlaves);
-
-                var isAddedSlave = this.ScanInfoIntoEcatNetwork(firstSlave, oldSlaves);
+                var isAddedSlave = this.AddFromScanInfo(firstSlave, Port.B, oldSlaves)
+                                   && this.ScanInfoIntoEcatNetwork(firstSlave, oldSlaves);
 
                 if (!isAddedSlave)
                 {
@@ -547,7 +546,10 @@ namespace Obledex.Diagram.ECAT.NetworkView.Forms
                         return false;
                     }
 
-                    isAddedSlave = this.ScanInfoIntoEcatNetwork(connectedSlaveB, oldSlaves);
+                    if (!this.ScanInfoIntoEcatNetwork(connectedSlaveB, oldSlaves))
+                    {
+                        return false;
+                    }
                 }
 
 
@@ -560,7 +562,10 @@ namespace Obledex.Diagram.ECAT.NetworkView.Forms
                         return false;
                     }
 
-                    isAddedSlave = this.ScanInfoIntoEcatNetwork(connectedSlaveC, oldSlaves);
+                    if (!this.ScanInfoIntoEcatNetwork(connectedSlaveC, oldSlaves))
+                    {
+                        return false;
+                    }
                 }
 
                 if (connectedSlaveD is not null)

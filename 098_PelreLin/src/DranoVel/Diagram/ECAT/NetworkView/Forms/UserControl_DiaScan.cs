@@ -245,10 +245,9 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms
             {
                 List<Tuple<Scan_VM, Scan_VM>> errorConnectSlaves = new List<Tuple<Scan_VM, Scan_VM>>();
                 // CheckNetworkConnectRule reads previousScanInfo.SlaveId without a null check, so
-                // this relies on a device on the master being present whenever the list is not
-                // empty.
+                // it is only called when a device on the master is present.
                 Scan_VM startScanInfo = ScannedDevices.FirstOrDefault(x => x.PortSlave_A == AH_MASTER_SLAVE_ID);
-                if (!CheckNetworkConnectRule(startScanInfo, ref errorConnectSlaves))
+                if (startScanInfo != null && !CheckNetworkConnectRule(startScanInfo, ref errorConnectSlaves))
                 {
                     string errorMessage = string.Empty;
                     foreach (Tuple<Scan_VM, Scan_VM> item in errorConnectSlaves)
@@ -425,8 +424,8 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms
                 var oldSlaves = _network.GetAllSlaveConnectedToSpecificPort(_network.MasterNode.PortB, 0); // 暫存掃描前連線 Slave資訊
                 _network.Clear();
                 // 寫入 第一Slave 到 port B
-                AddFromScanInfo(startScanInfo, Port.B, oldSlaves);
-				bool onWork =ScanInfoIntoEcatNetwork(startScanInfo, oldSlaves);
+                bool onWork = AddFromScanInfo(startScanInfo, Port.B, oldSlaves);
+				onWork = onWork && ScanInfoIntoEcatNetwork(startScanInfo, oldSlaves);
 
                 if (!onWork)
                 {
@@ -450,8 +449,8 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms
             }
 
             /// <summary>
-            /// Adds the children on ports B, C and D depth-first. A failed add stops the walk, but
-            /// only the result of the last child subtree is returned.
+            /// Adds the children on ports B, C and D depth-first. A failed add in any subtree
+            /// stops the walk and false is returned.
             /// </summary>
             private bool ScanInfoIntoEcatNetwork(Scan_VM previousScanInfo,List<NodeInfo_ECAT_DeviceBase> oldSlaves)
             {
@@ -469,7 +468,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms
                     {
                         return false;
                     }
-                    isAdd = ScanInfoIntoEcatNetwork(_portB_Slave, oldSlaves);
+                    if (!ScanInfoIntoEcatNetwork(_portB_Slave, oldSlaves)) return false;
 
                 }
                 if (_portC_Slave != null)
@@ -479,7 +478,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms
                     {
                         return false;
                     }
-                    isAdd = ScanInfoIntoEcatNetwork(_portC_Slave, oldSlaves);
+                    if (!ScanInfoIntoEcatNetwork(_portC_Slave, oldSlaves)) return false;
 
                 }
                 if (_portD_Slave != null)
