@@ -117,6 +117,30 @@ namespace Communication.Tests
         }
 
         [Fact]
+        public void Manager_ReportsAMatchingProgramChecksumAsSuccess()
+        {
+            // Firmware 1.05 has no initial value table to compare; the program checksum (0) matches.
+            using (var controller = new CornerController(unitId: 1) { Firmware = 0x0105 })
+            using (var host = new CommgrHost())
+            {
+                var setup = Apply(host, "127.0.0.1:" + controller.Port);
+                setup.ModbusComm.Connect();
+                var manager = new CornerCommProcessMgr(new ControllerLink(setup));
+                var compared = new TaskCompletionSource<Tuple<List<string>, ResultStatus>>();
+                manager.OnFinishCompareChecksumEvent += (codes, status) => compared.TrySetResult(Tuple.Create(codes, status));
+                manager.StartCommthread();
+
+                manager.ExeControllerCompareCheckSum(0u);
+                Assert.True(compared.Task.Wait(5000));
+                Assert.Equal(ResultStatus.Success, compared.Task.Result.Item2);
+                Assert.Empty(compared.Task.Result.Item1);
+
+                manager.StopCommThread();
+                setup.Dispose();
+            }
+        }
+
+        [Fact]
         public void ManagerThatDoesNotAnswer_TheWriteTimesOutAndFails()
         {
             ModbusCommgrSetup setup;
