@@ -1,8 +1,12 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq;
 using System.Windows;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Designer;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.UIFramework;
@@ -91,6 +95,49 @@ namespace NetworkTopology.Tests
             var empty = data.NetworkLines.Single(l => l.NetworkLineID == "NetworkLine_2");
             Assert.Null(empty.FieldbusType);
             Assert.Empty(empty.DeviceIndexDictionary);
+        }
+
+        // The sync COB-ID set for a CANopen master is saved with the topology and comes back when the
+        // project is opened again, and when a saved topology is loaded from its file.
+        [Fact]
+        public void CanopenSyncCobIdIsLoadedBack()
+        {
+            var repository = new FileFormatRepositoy();
+            var master = new CANopenMaster { DeviceId = "Dev_1", Name = "Controller" };
+            master.SyncCobId.ID = 0x90;
+            var xml = repository.AppendCANopenXML(master, new List<CANopenSlave>());
+
+            var projectNw = new Project_CANopenNetwork();
+            Assert.True(new LoadXml_CANopenNetwork(projectNw, xml).LoadCANopenNetwork());
+            repository.LoadCANopen(projectNw, out CANopenMaster opened, out _);
+            repository.LoadCANopenXML(xml, out CANopenMaster loaded, out _);
+
+            Assert.Equal(0x90u, opened.SyncCobId.ID);
+            Assert.Equal(0x90u, loaded.SyncCobId.ID);
+        }
+
+        // The Send SDO tab takes an object's limits from the slave's CANopen EDS, whose lines are plain
+        // key=value pairs without a closing ';'.
+        [Fact]
+        public void SendSdoReadsTheObjectLimitsFromTheEds()
+        {
+            string eds = Path.Combine(Path.GetTempPath(), "sdo_" + System.Guid.NewGuid().ToString("N") + ".eds");
+            File.WriteAllText(eds, "[6040]\r\nParameterName=Controlword\r\nObjectType=0x7\r\nDataType=0x0006\r\nAccessType=rw\r\nLowLimit=0\r\nHighLimit=65535\r\n");
+            try
+            {
+                var network = new CANopenNetwork();
+                network.Slaves.Add(new CANopenSlave { DeviceId = "Dev_2", NodeId = 2, EdsFileName = eds });
+                var node = new NetworkNodeInfo { DeviceId = "Dev_2", DeviceName = "Drive" };
+                var sdo = new SendSDOViewModel(new CANopenConfigInfoModel(node, false, null, network, null, null)) { NodeID = "2" };
+
+                Assert.True(sdo.CheckSDOIndex("16#6040", null));
+                Assert.Equal("0", sdo.Min);
+                Assert.Equal("65535", sdo.Max);
+            }
+            finally
+            {
+                File.Delete(eds);
+            }
         }
     }
 }
