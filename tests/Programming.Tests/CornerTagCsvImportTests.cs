@@ -77,5 +77,31 @@ namespace Programming.Tests
                 if (Directory.Exists(target)) Directory.Delete(target, true);
             }
         }
+
+        // A tag list with names, types and comments but no Initial Value column imports its tags.
+        [Fact]
+        public void CsvWithoutInitialValueColumnImportsItsTags()
+        {
+            var languageManager = new LanguageManager();
+            languageManager.AddResource(new NoTexts());
+            IoC.GetInstance = (type, key) => type == typeof(ILanguageManager) ? languageManager : null;
+            var project = new CornerProgrammingProject(new PouManager(), new DutManager(), new GlobalVarManager(), new TaskManager(), new FbInstanceManager(8), new InterfaceManager(), new CornerProgrammingFactory(), null);
+            project.GlobalVarManager.InitialGlobalVariableWorkSheet("GlobalVariable", GlobalVarSheetType.Default);
+            var sheet = project.GlobalVarManager.GlobalVarWorkSheetList.Single();
+            string path = Path.Combine(Path.GetTempPath(), "corner_tags_" + System.Guid.NewGuid().ToString("N") + ".csv");
+            File.WriteAllText(path, "Identifiers,Type,Comment\r\nSpeed,INT,motor speed\r\n");
+            try
+            {
+                new CornerTagImportManager(project, null).ReadCsvFileToGlobalVariableTable(path, sheet);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+
+            var speed = sheet.VariableWorkSheet.Single();
+            Assert.Equal("Speed", speed.Name);
+            Assert.Equal("motor speed", speed.Comment);
+        }
     }
 }
