@@ -117,5 +117,22 @@ namespace HardwareConfig.Tests
             Assert.True(edit.ExecuteDelete(copy, rack));
             Assert.Equal(4u, rack.CurrentSlotUsage);
         }
+
+        [Fact]
+        public void PastedCopyOfADriveHasAxesOfItsOwn()
+        {
+            var setting = NewConfiguration(out IModule servo);
+            IRack rack = setting.MainRack;
+            IHWAxis first = servo.AxisList[0];
+
+            setting.ModuleEdit.ExecuteCopy(servo);
+            Assert.True(setting.ModuleEdit.ExecutePaste(rack.ModuleList[2], rack));
+            IModule copy = rack.ModuleList[2];
+
+            // The drive keeps its own axes with their codes; the copy gets new ones.
+            Assert.Same(first, servo.AxisList[0]);
+            Assert.Equal(new uint[] { 17, 18, 19, 20 }, servo.AxisList.Select(a => a.PositionCode));
+            Assert.DoesNotContain(first, copy.AxisList);
+        }
     }
 }
