@@ -139,5 +139,14 @@ namespace NetworkTopology.Tests
                 File.Delete(eds);
             }
         }
+
+        // A CANopen node whose description file (named as usual, 22 characters) has no picture of its own
+        // is drawn with the default picture.
+        [Fact]
+        public void CanopenNodeWithoutItsOwnPictureGetsTheDefaultOne()
+        {
+            Assert.Equal(PelreLin.DranoVel.Product.DescriptionFile.EdsManager.GetDefaultImagePath(),
+                EDSManager.GetEdsDevImageByName("DAP_C_31010001000B0102", FieldbusType.CANopen));
+        }
     }
 }
