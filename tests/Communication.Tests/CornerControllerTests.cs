@@ -60,7 +60,7 @@ namespace Communication.Tests
             public VerifyCommgrResultType VerifyCommgrCommunication() => VerifyCommgrResultType.VERIFY_COMM_OK;
         }
 
-        private static ModbusCommgrSetup Apply(CommgrHost host, string address)
+        internal static ModbusCommgrSetup Apply(CommgrHost host, string address)
         {
             host.AddDriver(new CommgrDriver { DriverName = "Ethernet1", DriverId = 3, DriverType = CommgrDriverType.Ethernet, TimeOutInterval = 400, RetryCount = 1 }, address);
             var setup = ModbusCommgrSetup.CreateWithHelper(host);

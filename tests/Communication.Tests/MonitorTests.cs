@@ -107,15 +107,7 @@ namespace Communication.Tests
             using (var device = new ModbusTcpDevice())
             using (var host = new CommgrHost())
             {
-                var address = "127.0.0.1:" + device.Port;
-                host.AddDriver(new CommgrDriver { DriverName = "Ethernet1", DriverId = 3, DriverType = CommgrDriverType.Ethernet, TimeOutInterval = 400, RetryCount = 1 }, address);
-                var setup = ModbusCommgrSetup.CreateWithHelper(host);
-                var data = setup.SetupData;
-                data.DriverName = "Ethernet1";
-                data.StationNumber = 1;
-                data.CompleteIP = address;
-                setup.SetupData = data;
-                Assert.True(setup.Apply());
+                var setup = CornerControllerTests.Apply(host, "127.0.0.1:" + device.Port);
                 setup.ModbusComm.Connect();
                 var manager = new VFDCommProcessMgr(new DriveLink(setup));
                 var written = new TaskCompletionSource<ResultStatus>();
