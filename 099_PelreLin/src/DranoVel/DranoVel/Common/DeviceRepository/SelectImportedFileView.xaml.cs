@@ -80,7 +80,10 @@ namespace PelreLin.DranoVel.DranoVel.Common.DeviceRepository
             }
 
             // Disposing the view also disposes its view model.
-            ViewModel.Dispose();
+            if (disposing)
+            {
+                ViewModel.Dispose();
+            }
             this._isDisposed = true;
         }
 
@@ -300,6 +303,13 @@ namespace PelreLin.DranoVel.DranoVel.Common.DeviceRepository
             {
                 _selectFolderCancellationTokenSource = new CancellationTokenSource();
                 await _importManager?.SelectDeviceDescriptionFileFolderAsync(_selectFolderCancellationTokenSource.Token);
+            }
+            catch (OperationCanceledException)
+            {
+            }
+            catch (Exception ex)
+            {
+                LogService.Error("Unhandled exception.", ex);
             }
             finally
             {
