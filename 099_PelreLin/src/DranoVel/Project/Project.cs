@@ -294,7 +294,7 @@ namespace PelreLin.DranoVel.Project
             // Attributes are reset first so read-only folders can be removed.
             foreach (var old_Folder in System.IO.Directory.GetDirectories(Directory).ToList())
             {
-                if (old_Folder.Contains("ParameterBackupRestore") || old_Folder.Contains("UserDataTemp_ASDASoft") || old_Folder.Contains("SCM"))
+                if (old_Folder.Contains("ParameterBackupRestore") || old_Folder.Contains("UserDataTemp_ASDASoft") || old_Folder.Contains("DiaTag") || old_Folder.Contains("SCM"))
                 {
                     continue;
                 }
@@ -873,6 +873,8 @@ namespace PelreLin.DranoVel.Project
                     this.ParserDeviceXml(xmlDevice);
                 }
             }
+
+            this.IsModified = false;
         }
 
         public virtual void ParserDeviceXml(XElement xmlDevice)
