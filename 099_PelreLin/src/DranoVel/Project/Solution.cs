@@ -261,6 +261,10 @@ namespace PelreLin.DranoVel.Project
         public static ISolution Create(string fullPath)
         {
             Solution solution = new Solution(fullPath, Guid.NewGuid());
+            if (!System.IO.File.Exists(fullPath))
+            {
+                solution.ChangePath(fullPath);
+            }
             if (!System.IO.Directory.Exists(solution.Directory))
             {
                 System.IO.Directory.CreateDirectory(solution.Directory);
@@ -549,6 +553,10 @@ namespace PelreLin.DranoVel.Project
                 case NotifyCollectionChangedAction.Reset:
                 {
                     // Reset supplies no OldItems, so the current contents are walked instead.
+                    if (this._currentProject != null && !this._projects.Contains(this._currentProject))
+                    {
+                        this.CurrentProject = this._projects.FirstOrDefault<IProject>();
+                    }
                     this._projects.Apply<IProject>(new Action<IProject>(this.OnItemRemoved));
                     this._projects.Apply<IProject>(new Action<IProject>(this.OnItemAdded));
                     break;
