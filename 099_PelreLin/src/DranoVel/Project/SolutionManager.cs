@@ -57,7 +57,10 @@ namespace PelreLin.DranoVel.Project
                         this.CloseSolution();
                     }
                     this.solution = value;
-                    this.OnSetSolution(this.solution);
+                    if (this.solution != null)
+                    {
+                        this.OnSetSolution(this.solution);
+                    }
                 }
             }
         }
