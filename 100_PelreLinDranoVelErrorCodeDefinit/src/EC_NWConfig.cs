@@ -221,7 +221,7 @@ namespace PelreLin.DranoVel.ErrorCodeDefinition
         [Description("0300.0098")]
         public const string NWC_DATAEX_MODBUS_ONLINE_MSG_GATEWAY_PATH_UNAVAILABLE = "0300.0098";
         [Description("0300.0099")]
-        public const string NWC_DATAEX_MODBUS_ONLINE_MSG_GATEWAY_TARGET_DEVICE_FAILED_TO_RESPOND = "0300.99";
+        public const string NWC_DATAEX_MODBUS_ONLINE_MSG_GATEWAY_TARGET_DEVICE_FAILED_TO_RESPOND = "0300.0099";
         #endregion
 
         #region modbus tcp
@@ -252,7 +252,7 @@ namespace PelreLin.DranoVel.ErrorCodeDefinition
             // including differently padded forms such as "0300.1".
             string strKey = string.Empty;
             // Only the type of this instance is inspected. The instance itself is never read.
-            EC_CommonComm tmpEC = new EC_CommonComm();
+            EC_NWConfig tmpEC = new EC_NWConfig();
 
             // GetMembers with no flags returns public members only. The filter keeps those
             // carrying DescriptionAttribute directly, since inherit is false, so undecorated
