@@ -54,7 +54,8 @@ namespace PelreLin.DranoVel.ErrorCodeDefinition
 
 
         /// <summary>
-        /// Returns true only when both text fragments are found in the stack trace. In that case
+        /// Returns true only when the message fragment is found in the exception message and the
+        /// frame fragment is found in the stack trace. In that case
         /// the event is raised, and true is returned even when no handler is subscribed. Any other
         /// exception returns false and raises nothing.
         /// </summary>
@@ -64,7 +65,7 @@ namespace PelreLin.DranoVel.ErrorCodeDefinition
             // The match is done on text, so both fragments must appear exactly as written,
             // including case.
             var stacks = e.StackTrace.ToString();
-            if (stacks.Contains("Object reference not set to an instance of an object") && stacks.Contains("DevExpress.Xpf.Core.WindowArrangerBase.UpdateParentLocation"))
+            if (e.Message.Contains("Object reference not set to an instance of an object") && stacks.Contains("DevExpress.Xpf.Core.WindowArrangerBase.UpdateParentLocation"))
             {
                 // The null-conditional invoke avoids an exception when no one has subscribed, for
                 // example after DetachProject.
