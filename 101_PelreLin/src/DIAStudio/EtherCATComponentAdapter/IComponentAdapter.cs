@@ -695,6 +695,7 @@ namespace PelreLin.DranoVel.EtherCATComponentAdapter
         USINT = 8,
         [Description("UINT")]
         UINT = 16,
+        [Description("UDINT")]
         UINT24 = 24,
         [Description("UDINT")]
         UDINT = 32,
