@@ -228,7 +228,7 @@ namespace PelreLin.DranoVel.EtherCATComponentAdapter
         {
             if (!disposedValue)
             {
-                if (disposing)
+                if (disposing && _eventManager != null)
                 {
                     _eventManager.OnPdoEntryChanged -= PdoChange;
                     _eventManager.OnDeviceInfoChanged -= DeviceInfoChanged;
