@@ -25,8 +25,8 @@ namespace PelreLin.DranoVel.EtherCATComponentAdapter
 		public string MessageArg_FunctionName { get; set; } = string.Empty;
 
 		/// <summary>
-		/// Only None, Info and Error are mapped; any other ComponentErrorListItemType makes the
-		/// indexer in ShowDetailMessageLog throw KeyNotFoundException, while ShowMessageLog checks
+		/// Only None, Info and Error are mapped; any other ComponentErrorListItemType (Warning) is shown
+		/// as Warning by ShowDetailMessageLog, while ShowMessageLog checks
 		/// ContainsKey and silently drops it.
 		/// </summary>
 		private IReadOnlyDictionary<ComponentErrorListItemType, ErrorListItemType>
@@ -48,12 +48,15 @@ namespace PelreLin.DranoVel.EtherCATComponentAdapter
 		}
 
 		/// <summary>
-		/// Adds one item to the C compiler error list and brings that list into view; throws if the
-		/// item type has no entry in _errorTypeMap.
+		/// Adds one item to the C compiler error list and brings that list into view; an item type
+		/// with no entry in _errorTypeMap is shown as Warning.
 		/// </summary>
 		public void ShowDetailMessageLog(ShowEtherCATDetailMessageArgs messageArgs)
 		{
 			IErrorListItem errorListItem;
+			ErrorListItemType itemType = _errorTypeMap.TryGetValue(messageArgs.ItemType, out ErrorListItemType mappedType)
+				? mappedType
+				: ErrorListItemType.Warning;
 
 			// Only EtherCAT logs carry function name, device name and the OpenEtherCATView
 			// callback, so double-clicking them opens the view; other sources get no navigation
@@ -62,7 +65,7 @@ namespace PelreLin.DranoVel.EtherCATComponentAdapter
 			{
 				errorListItem = new ErrorListItem(
 					ErrorListType.CCompiler,
-					this._errorTypeMap[messageArgs.ItemType],
+					itemType,
 					messageArgs.Description,
 					MessageArg_FunctionName,
 					MessageArg_DeviceName,
@@ -76,7 +79,7 @@ namespace PelreLin.DranoVel.EtherCATComponentAdapter
 			{
 				errorListItem = new ErrorListItem(
 					ErrorListType.CCompiler,
-					this._errorTypeMap[messageArgs.ItemType],
+					itemType,
 					messageArgs.Description,
 					null,
 					null,
