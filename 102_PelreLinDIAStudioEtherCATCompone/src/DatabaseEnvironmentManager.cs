@@ -88,22 +88,29 @@ namespace PelreLin.DIAStudio.EtherCATComponentAdapter.Database
                 if (IsInitializationComplete)
                     return;
 
-                // The copy must come before the reload so the reload reads the fresh files.
-                if (IsDataUpdateRequired())
-                    CopyDescriptionFile();
+                try
+                {
+                    // The copy must come before the reload so the reload reads the fresh files.
+                    if (IsDataUpdateRequired())
+                        CopyDescriptionFile();
 
-                DiaReader.ReloadDb();
+                    DiaReader.ReloadDb();
 
-                // Set only after the reload returns. If the copy or the reload throws, the flag
-                // stays false and a later InitializeDatabase call tries again.
-                IsInitializationComplete = true;
+                    // Set only after the reload returns. If the copy or the reload throws, the flag
+                    // stays false and a later InitializeDatabase call tries again.
+                    IsInitializationComplete = true;
+                }
+                catch (Exception ex)
+                {
+                    PelreLin.DranoVel.IO.LogService.Error(ex.Message);
+                }
             }
         }
 
         public static void OverrideProjectDataPath(string path)
         {
             ProjectInfoInitParameters.OverrideProjectDataPath(path);
-            ProjectInfoInitParameters.OverrideDatabaseVersion(Project.ProjectInfo.DATABASE_PATH);
+            ProjectInfoInitParameters.OverrideDatabaseVersion(Project.ProjectInfo.DATABASE_VERSION);
         }
 
 
