@@ -172,9 +172,9 @@ namespace PelreLin.DIAStudio.Programming.Compilation
                     strPos2 = line.IndexOf("0x");
                     if (strPos2 >= 0)
                     {
-                        // The text from the 'x' of "0x" up to the next space is taken as the hex
+                        // The text after "0x" up to the next space is taken as the hex
                         // size. Any parse failure adds 0 instead of stopping the scan.
-                        strTemp = line.Substring(strPos2 + 1, line.Length - strPos2 - 1);
+                        strTemp = line.Substring(strPos2 + 2, line.Length - strPos2 - 2);
                         strTemp = strTemp.Substring(0, strTemp.IndexOf(" "));
                         try
                         {
@@ -194,15 +194,15 @@ namespace PelreLin.DIAStudio.Programming.Compilation
                     {
                         // This skips past the first "0x" field (the address) so that the second
                         // "0x" field, the section size, is the one parsed.
-                        strTemp = line.Substring(strPos2 + 9, line.Length - strPos2 - 9);
+                        strTemp = line.Substring(strPos2 + 10, line.Length - strPos2 - 10);
                         strTemp = strTemp.Trim();
                         strPos2 = strTemp.IndexOf("0x");
                         if (strPos2 >= 0)
                         {
-                            // The length covers the text from the 'x' through the character before
+                            // The length covers the text from the "0x" through the character before
                             // the first space of the trimmed text. A value that cannot be parsed
                             // counts as 0.
-                            strTemp = strTemp.Substring(strPos2 + 1, strTemp.IndexOf(" ") - strPos2);
+                            strTemp = strTemp.Substring(strPos2, strTemp.IndexOf(" ") - strPos2);
                             try
                             {
                                 variableCount = Convert.ToInt32(strTemp, 16);
@@ -220,12 +220,12 @@ namespace PelreLin.DIAStudio.Programming.Compilation
                     strPos2 = line.IndexOf("0x");
                     if ((line.Contains(@".rdata ")) && (strPos2 >= 0))
                     {
-                        strTemp = line.Substring(strPos2 + 9, line.Length - strPos2 - 9);
+                        strTemp = line.Substring(strPos2 + 10, line.Length - strPos2 - 10);
                         strTemp = strTemp.Trim();
                         strPos2 = strTemp.IndexOf("0x");
                         if (strPos2 >= 0)
                         {
-                            strTemp = strTemp.Substring(strPos2 + 1, strTemp.IndexOf(" ") - strPos2);
+                            strTemp = strTemp.Substring(strPos2, strTemp.IndexOf(" ") - strPos2);
                             try
                             {
                                 variableCount = Convert.ToInt32(strTemp, 16);
@@ -243,12 +243,12 @@ namespace PelreLin.DIAStudio.Programming.Compilation
                     strPos2 = line.IndexOf("0x");
                     if ((line.Contains(@".bss ")) && (strPos2 >= 0))
                     {
-                        strTemp = line.Substring(strPos2 + 9, line.Length - strPos2 - 9);
+                        strTemp = line.Substring(strPos2 + 10, line.Length - strPos2 - 10);
                         strTemp = strTemp.Trim();
                         strPos2 = strTemp.IndexOf("0x");
                         if (strPos2 >= 0)
                         {
-                            strTemp = strTemp.Substring(strPos2 + 1, strTemp.IndexOf(" ") - strPos2);
+                            strTemp = strTemp.Substring(strPos2, strTemp.IndexOf(" ") - strPos2);
                             try
                             {
                                 variableCount = Convert.ToInt32(strTemp, 16);
