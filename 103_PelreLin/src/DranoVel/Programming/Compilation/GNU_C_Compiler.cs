@@ -1729,9 +1729,9 @@ namespace PelreLin.DranoVel.Programming.Compilation
                             {
                                 lineNo -= 5;
                             }
-                            else if (PouList_CResource != null && PouList_CResource.Count > 0)
+                            else if (C_ResourceFileNameList != null && C_ResourceFileNameList.Count > 0)
                             {
-                                lineNo -= 6;
+                                lineNo -= 5 + C_ResourceFileNameList.Count(name => name.Contains(".h"));
                             }
                             else 
                             {
