@@ -30,6 +30,7 @@ namespace PelreLin.DranoVel.IntelliSense.CustomControl
         bool isDefaultSelection;    // SelectionChanged event時設為true 避免SelectionChanged造成Confirm行為 (如IntelliSense window自動出現)
         bool isKeySelection;
         bool isScrollMouseDown;
+        bool isClickConfirmed;      // 同一次點擊中SelectionChanged已Confirm時設為true
 
         public event Action<string> VariableSelected;
         public event Action NoItemSelected;
@@ -267,12 +268,24 @@ namespace PelreLin.DranoVel.IntelliSense.CustomControl
                 else
                 {
                     OnConfirm();
+                    isClickConfirmed = true;
                 }
             }
         }
 
+        protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
+        {
+            isClickConfirmed = false;
+            base.OnPreviewMouseLeftButtonDown(e);
+        }
+
         private void ListBox_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
+            if (isClickConfirmed)
+            {
+                isClickConfirmed = false;
+                return;
+            }
             ConditionalConfirm();
         }
 
