@@ -186,7 +186,6 @@ namespace PelreLin.DranoVel.IntelliSense.CustomControl
                 listBox.HorizontalAlignment   = HorizontalAlignment.Left;
                 listBox.VerticalAlignment     = VerticalAlignment.Top;
                 listBox.Visibility            = Visibility.Collapsed;
-                listBox.MouseDoubleClick      += ListBox_MouseDoubleClick;
                 listBox.KeyDown               += ListBox_KeyDown;
                 // TextChanged is hooked only here, so a text box outside a Canvas never refilters
                 // as the user types.
@@ -268,15 +267,12 @@ namespace PelreLin.DranoVel.IntelliSense.CustomControl
                     return;
                 }
 
-                // Keys typed while the list has focus are sent back to the text box. The Key name
-                // is lowercased and appended, so Key.A adds "a", and setting Text refilters
-                // through TextChanged.
+                // Keys typed while the list has focus are sent back to the text box. Focus moves
+                // before the character arrives, so the typed character lands in the text box and
+                // refilters through TextChanged.
                 this.Focus();
-                Text += Convert.ToString(e.Key)
-                    .ToLower();
-                // Moves the caret to the end so the next key continues after the appended text.
+                // Moves the caret to the end so the typed character goes after the existing text.
                 this.CaretIndex = Text.Length;
-                e.Handled = true;
             }
         }
 
@@ -301,7 +297,13 @@ namespace PelreLin.DranoVel.IntelliSense.CustomControl
 
         private void ListBox_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            OnConfirm();
+            // Only the first press of a click on an item confirms; presses on the scrollbar or
+            // the later presses of a double-click do not.
+            if (e.ClickCount == 1 &&
+                ItemsControl.ContainerFromElement(listBox, e.OriginalSource as DependencyObject) is ListBoxItem)
+            {
+                OnConfirm();
+            }
         }
 
         #endregion
