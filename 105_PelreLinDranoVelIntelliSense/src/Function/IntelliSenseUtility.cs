@@ -76,6 +76,11 @@ namespace PelreLin.DranoVel.IntelliSense.Function
 
             RoutedEventHandlerInfo[] array = (RoutedEventHandlerInfo[])method.Invoke(eventHanlders, new object[] { routedEvent });
 
+            if (array == null)
+            {
+                return;
+            }
+
             foreach (RoutedEventHandlerInfo d in array)
             {
                 element.RemoveHandler(routedEvent, d.Handler);
