@@ -414,7 +414,7 @@ namespace PelreLin.DranoVel.IntelliSense.Module
 
         private bool TryGetMatchedItemsInEnums(string prefix, IEnumerable<BaseType> types, ref List<ICompletionData> matchedItems)
         {
-            if (types.OfType<ElementaryType>().Any(x => CanShowEnumValue(x)))
+            if (dutManager != null && types.OfType<ElementaryType>().Any(x => CanShowEnumValue(x)))
             {
                 var enumValues = dutManager.DataTypeList
                     .Where(x => x.BaseType is EnumType)
@@ -1859,7 +1859,7 @@ namespace PelreLin.DranoVel.IntelliSense.Module
                 }
                 else if (filterType is DerivedType)
                 {
-                    if (HasMatchedTypeInDerived(srcType, filterType))
+                    if (HasMatchedTypeInDerived(arrayMemberType, filterType))
                     {
                         return true;
                     }
