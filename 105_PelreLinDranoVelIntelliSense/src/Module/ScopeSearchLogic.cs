@@ -33,8 +33,8 @@ namespace PelreLin.DranoVel.IntelliSense.Module
         private readonly string fakeEnumVariableName = "FakeEnumVariable";
         public ScopeSearchLogic(IntelliSenseFunction intelliSenseFunction, Guid pouId)
         {
-            // Without an IntelliSense function every manager stays null. The lookups that check
-            // for null then find nothing, but TryGetEnumAsVar reads dutManager without a check.
+            // Without an IntelliSense function every manager stays null. The lookups check
+            // for null and then find nothing.
             if (intelliSenseFunction != null)
             {
                 this.CanShowFbMember = intelliSenseFunction.CanShowFbMember;
@@ -1007,7 +1007,7 @@ namespace PelreLin.DranoVel.IntelliSense.Module
         private bool TryGetEnumAsVar(string varName, out Variable variable)
         {
             variable = null;
-            if (this.dutManager.IsEnumDefined(varName))
+            if (this.dutManager?.IsEnumDefined(varName) == true)
             {
                 // The placeholder uses the enumeration name as its derived type, so
                 // TryGetValuesInEnum can look the type up again from the variable.
