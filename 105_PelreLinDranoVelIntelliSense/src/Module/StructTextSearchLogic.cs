@@ -219,6 +219,7 @@ namespace PelreLin.DranoVel.IntelliSense.Module
             List<ICompletionData> matchedItems = new List<ICompletionData>();
             if (varName.Split('.').Count() == 1) //for one layer only
             {
+                isOneLayerSearchText = true;
                 // When the index list does not parse, varName keeps its brackets and is searched
                 // as typed.
                 if (TryGetArrayVarName(savedSearchText, out tempArrayName))
