@@ -168,6 +168,8 @@ namespace PelreLin.DranoVel.IntelliSense.VariableTrie
             this.currentPou = currentPou;
             if (currentPou != null)
             {
+                currentPouGuid = currentPou.GlobalId;
+                currentPouName = currentPou.Name;
                 if (currentTrie == null)
                 {
                     currentTrie = new VariableTrie(currentPou.PouInterface.GetVarWorkSheet());
