@@ -137,7 +137,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
                     // current node from VOUT to VIN. It may also rewrite the following node, and
                     // that change is seen when the loop reaches it.
                     MacroBlockChecker(rootLinkElement.Elements(), ldNodeElement, index);
-                    ldObjects = ParsingLDNode(ldNodeElement);
+                    ldObjects = ParsingLDNode(ldNodeElement).ToList();
                 }
                 catch(ConvertErrorException ex)
                 {
@@ -210,8 +210,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
         /// <summary>
         /// Fixes up variable-macro direction around a function block by rewriting TYPE in the
         /// source XML. A VIN directly after a FUNC becomes VOUT. A VOUT directly before a FUNC
-        /// becomes VIN. The element at currentIndex + 1 must exist whenever the current node is
-        /// FUNC or VOUT.
+        /// becomes VIN. Nothing is rewritten when the current node is the last one.
         /// </summary>
         private void MacroBlockChecker(IEnumerable<XElement> Elements,  XElement currentElement, int currentIndex)
         {
@@ -219,7 +218,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
 
             if(Enum.TryParse(currentElement.Element("TYPE").Value, out nodeTypeValue))
             {
-                if(nodeTypeValue == LDNodeType.FUNC)
+                if(nodeTypeValue == LDNodeType.FUNC && currentIndex + 1 < Elements.Count())
                 {
                     LDNodeType nextNodeTypeValue;
                     // If the next TYPE fails to parse, the result is ROOT, the default value, so
@@ -230,7 +229,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
                         Elements.ElementAt(currentIndex + 1).Element("TYPE").Value = LDNodeType.VOUT.ToString();
                     }
                 }
-                else if(nodeTypeValue == LDNodeType.VOUT)
+                else if(nodeTypeValue == LDNodeType.VOUT && currentIndex + 1 < Elements.Count())
                 {
                     LDNodeType nextNodeTypeValue;
                     Enum.TryParse(Elements.ElementAt(currentIndex + 1).Element("TYPE").Value, out nextNodeTypeValue);
