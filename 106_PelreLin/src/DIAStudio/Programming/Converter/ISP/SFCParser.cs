@@ -23,6 +23,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
             // columns and 3 rows, items[0..2] fill column 1 and items[3..5] fill column 0.
             for (int tempColumn = maxColumn - 1; tempColumn >= 0; tempColumn--)
             {
+                PreviousItem = null;
                 for (int tempRow = 0; tempRow < maxRow; tempRow++)
                 {
                     // VerticalLine cells are kept in the grid for layout but are never linked.
@@ -34,7 +35,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
                     {
                         // The first real item of each column takes its input straight from the
                         // parent divergence.
-                        if (tempRow == 0)
+                        if (PreviousItem == null)
                         {
                             PreviousItem = macroItmeArray[tempColumn, tempRow];
 
