@@ -1091,6 +1091,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
             this.backgroundWorker = new BackgroundWorker();
             this.backgroundWorker.DoWork += this.DoTransfer;
             this.backgroundWorker.ProgressChanged += this.ProgressBar_ProgressChanged;
+            this.backgroundWorker.RunWorkerCompleted += this.BackgroundWorker_RunWorkerCompleted;
         }
 
         /// <summary>
@@ -1123,6 +1124,35 @@ namespace PelreLin.DranoVel.IspProgramming.Address
            
         }
 
+        /// <summary>
+        /// Restores the idle state when the transfer preparation ends with an exception.
+        /// </summary>
+        private void BackgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (e.Error == null)
+            {
+                return;
+            }
+
+            this.ProgressString = UIFrameworkManager.LanguageManager.GetString("PRG_AddressEditTransferFailed");
+            this.IsProcessing = false;
+            Application.Current.Dispatcher.BeginInvoke(new Action(() => { CommandManager.InvalidateRequerySuggested(); }));
+            if (this.UndoActionManager.RecordingTransaction != null)
+            {
+                this.UndoActionManager.CommitTransaction();
+            }
+
+            this.communicationProcessMgr.OnFinishWordMonitorRegisterMethod1Event -= this.ShowWordRegisterData;
+            this.communicationProcessMgr.OnProgressWordMonitorRegisterMethod1Event -= this.OnProgressSetWordValueMethod1Event;
+            this.communicationProcessMgr.OnFinishBitMonitorRegisterMethod1Event -= this.ShowBitRegisterData;
+            this.communicationProcessMgr.OnProgressBitMonitorRegisterMethod1Event -= this.OnProgressBitMonitorRegisterMethod1Event;
+            this.communicationProcessMgr.OnFinishSetBitValueMethod1Event -= this.FinishSetBitValueEvent;
+            this.communicationProcessMgr.OnProgressSetBitValueMethod1Event -= this.OnProgressSetBitValueMethod1Event;
+            this.communicationProcessMgr.OnFinishSetWordValueMethod1Event -= this.FinishSetWordValueEvent;
+            this.communicationProcessMgr.OnProgressSetWordValueMethod1Event -= this.OnProgressSetWordValueMethod1Event;
+            MessageBoxService.Show(e.Error.Message, UIFrameworkManager.LanguageManager.GetString("BOP_Error"), MessageBoxImage.Error);
+        }
+
         public void UnregisterAllEvent()
         {
             // A read still recording when the screen closes is committed, so its changes stay
@@ -1134,6 +1164,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
 
             this.backgroundWorker.DoWork -= this.DoTransfer;
             this.backgroundWorker.ProgressChanged -= this.ProgressBar_ProgressChanged;
+            this.backgroundWorker.RunWorkerCompleted -= this.BackgroundWorker_RunWorkerCompleted;
             // CancelAsync throws InvalidOperationException unless WorkerSupportsCancellation is
             // true, so the flag is set first.
             this.backgroundWorker.WorkerSupportsCancellation = true;

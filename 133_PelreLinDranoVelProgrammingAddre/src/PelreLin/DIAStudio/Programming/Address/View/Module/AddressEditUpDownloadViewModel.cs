@@ -322,8 +322,8 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
                         {
                             // The current cell text is converted and sent along with the register
                             // name. Convert.ToInt16 throws if the text is not a number that fits
-                            // in 16 bits, and that exception stops the worker before the request
-                            // goes out.
+                            // in 16 bits; the worker then ends before the request goes out and the
+                            // completed handler restores the idle state.
                             registerDataInfo.setRegisterValueInt(Convert.ToInt16(addressEdit.ActualValue));
                         }
                         else if (displayBit == EditDisplayBit.INT32)
@@ -728,6 +728,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             this.backgroundWorker = new BackgroundWorker();
             this.backgroundWorker.DoWork += this.DoTransfer;
             this.backgroundWorker.ProgressChanged += this.ProgressBar_ProgressChanged;
+            this.backgroundWorker.RunWorkerCompleted += this.BackgroundWorker_RunWorkerCompleted;
         }
         #region Private Method
         /// <summary>
@@ -767,6 +768,32 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             this.ProgressValue = e.ProgressPercentage;
         }
         /// <summary>
+        /// Restores the idle state when the transfer preparation ends with an exception.
+        /// </summary>
+        private void BackgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (e.Error == null)
+            {
+                return;
+            }
+            this.IsProcessing = false;
+            if (this.UndoActionManager.RecordingTransaction != null)
+            {
+                this.UndoActionManager.CommitTransaction();
+            }
+            this.communicationProcessMgr.OnFinishWordMonitorRegisterMethod1Event -= this.ShowWordRegisterData;
+            this.communicationProcessMgr.OnProgressWordMonitorRegisterMethod1Event -=
+                this.OnProgressSetWordValueMethod1Event;
+            this.communicationProcessMgr.OnFinishBitMonitorRegisterMethod1Event -= this.ShowBitRegisterData;
+            this.communicationProcessMgr.OnProgressBitMonitorRegisterMethod1Event -=
+                this.OnProgressBitMonitorRegisterMethod1Event;
+            this.communicationProcessMgr.OnFinishSetBitValueMethod1Event -= this.FinishSetBitValueEvent;
+            this.communicationProcessMgr.OnProgressSetBitValueMethod1Event -= this.OnProgressSetBitValueMethod1Event;
+            this.communicationProcessMgr.OnFinishSetWordValueMethod1Event -= this.FinishSetWordValueEvent;
+            this.communicationProcessMgr.OnProgressSetWordValueMethod1Event -= this.OnProgressSetWordValueMethod1Event;
+            MessageBoxService.Show(e.Error.Message, UIFrameworkManager.LanguageManager.GetString(@"BOP_Error"), MessageBoxImage.Hand);
+        }
+        /// <summary>
         /// Called when the dialog closes. It commits any pending read transaction first so that
         /// partial read results stay undoable, then stops the worker and all communication, and
         /// detaches every handler, since a transfer can still be in progress at that point.
@@ -779,6 +806,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             }
             this.backgroundWorker.DoWork -= this.DoTransfer;
             this.backgroundWorker.ProgressChanged -= this.ProgressBar_ProgressChanged;
+            this.backgroundWorker.RunWorkerCompleted -= this.BackgroundWorker_RunWorkerCompleted;
             // Cancellation must be enabled before CancelAsync, or BackgroundWorker throws
             // InvalidOperationException.
             this.backgroundWorker.WorkerSupportsCancellation = true;
