@@ -89,7 +89,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
 
         private bool IsUsingBitsAggregateAddressing(string addressString)
         {
-            Match aggregationResult = Regex.Match(addressString, @"^[kK][1-8]");
+            Match aggregationResult = Regex.Match(addressString, @"^[kK][1-8][a-zA-Z]");
             return aggregationResult.Success;
         }
 
