@@ -474,12 +474,11 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
         /// <summary>
         /// Fields are split on every comma with no quote handling, so a quoted field that holds a
         /// comma moves the later columns. Example: "VAR,a,,INT" with index 3 gives "INT". An index
-        /// of -1 fails the Length test only when the record is null. A real record then throws when
-        /// Split(',')[-1] is used.
+        /// of -1, or a null record, gives an empty string.
         /// </summary>
         private string GetRecordField(string record, int index)
         {
-            if (index < record?.Split(',')?.Length)
+            if (index >= 0 && index < record?.Split(',')?.Length)
             {
                 return record?.Split(',')[index];
             }
