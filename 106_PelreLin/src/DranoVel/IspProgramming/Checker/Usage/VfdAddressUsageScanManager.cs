@@ -71,6 +71,12 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Usage
             base.AddAddressUsageFromTextWorkSheet(pou, scanUsageEventArgs);
             base.TryUpdateValidAddreesInScanUsage(scanUsageEventArgs, LocalVarWorkSheet);
 
+            //掃描POU中Array的Usage資訊
+            var scanZRST = new ScanZRST(ProgrammingProject, pou);
+            // This scan writes into the scratch dictionary, so its entries are retargeted to
+            // FullInstancePath together with the graphic and text usages.
+            scanZRST.ScanAddressUsingInfoData(pou.CodeLanguage, scanUsageEventArgs.UsingInfoListDic, pou.GlobalId, AddressManager);
+
             // Each list is retargeted to this instance's path before it is added, so instance
             // usages are kept apart from the plain FB POU usages scanned earlier.
             foreach (var entry in scanUsageEventArgs.UsingInfoListDic)
@@ -80,12 +86,6 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Usage
                 //再把修改好的結果添加進Args中
                 args.AddNewUsageList(entry.Key, entry.Value, FullInstancePath);
             }
-
-            //掃描POU中Array的Usage資訊
-            var scanZRST = new ScanZRST(ProgrammingProject, pou);
-            // This scan writes straight into args.UsingInfoListDic, not through the scratch
-            // dictionary, so its entries keep their own SourceName instead of FullInstancePath.
-            scanZRST.ScanAddressUsingInfoData(pou.CodeLanguage, args.UsingInfoListDic, pou.GlobalId, AddressManager);
 
             //及時清除scanUsageEventArgs釋放動控記憶體
             scanUsageEventArgs = null;
