@@ -223,6 +223,7 @@ namespace PelreLin.DranoVel.IspProgramming.Function
                         {
                             // For a duplicate address, the last pasted comment wins.
                             value.Comment = dataCmt;
+                            value.ExistIntRegInCsv = true;
                         }
                         else
                         {
@@ -240,8 +241,8 @@ namespace PelreLin.DranoVel.IspProgramming.Function
                         // 使用形如”%MX1.0”的地址格式印出註記
                         AddressComment parentValue = null;
                         // If a bit address arrives before its parent, a placeholder parent is
-                        // created with an empty comment. ExistIntRegInCsv stays false on it, so it
-                        // never overwrites an existing parent comment later.
+                        // created with an empty comment. ExistIntRegInCsv stays false on it unless
+                        // the parent line is pasted later, so it never overwrites an existing parent comment otherwise.
                         if (!result.TryGetValue(addressing.Location + addressing.Length, out parentValue))
                         {
                             pasteComment = new AddressComment
