@@ -7,6 +7,7 @@ using PelreLin.DranoVel.Tag.InitialValue;
 using PelreLin.DranoVel.Tag.Type;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -80,6 +81,10 @@ namespace PelreLin.DranoVel.IspProgramming.InitialValue
 		{
 			BaseType dataType = (variable.DataType as ArrayType).BaseType;
 			ElementaryType elementaryType = dataType as ElementaryType;
+			if (elementaryType == null)
+			{
+				return;
+			}
 			// Arrays are split by element type; an array of any other size is dropped without
 			// error.
 			if (elementaryType.DataType == ElementaryDataType.BOOL)
@@ -160,9 +165,9 @@ namespace PelreLin.DranoVel.IspProgramming.InitialValue
 					{
 						RegisterName = variable.Address
 					};
-					// Convert.ToInt16 throws on text that is not a number or is outside
-					// -32768..32767.
-					registerDataInfo.setRegisterValueInt(Convert.ToInt16(variable.InitialValue.ToString()));
+					// ToRegister16 throws on text that is not a number or is outside
+					// -32768..65535; values above 32767 keep their 16-bit pattern.
+					registerDataInfo.setRegisterValueInt(InitialValueData.ToRegister16(variable.InitialValue.ToString()));
 					this.registerSymbolRegInfoList.Add(registerDataInfo);
 				}
 				else
@@ -175,7 +180,7 @@ namespace PelreLin.DranoVel.IspProgramming.InitialValue
 						{
 							RegisterName = strs.ElementAt<string>(i)
 						};
-						registerDataInfo1.setRegisterValueInt(Convert.ToInt16(arrayValue.ArrayValueList[i].ToString()));
+						registerDataInfo1.setRegisterValueInt(InitialValueData.ToRegister16(arrayValue.ArrayValueList[i].ToString()));
 						this.registerSymbolRegInfoList.Add(registerDataInfo1);
 					}
 				}
@@ -192,7 +197,7 @@ namespace PelreLin.DranoVel.IspProgramming.InitialValue
 					// integers.
 					if ((variable32Bit.DataType as ElementaryType).DataType == ElementaryDataType.REAL)
 					{
-						registerDataInfo2.setRegisterValueReal(Convert.ToSingle(variable32Bit.InitialValue.ToString()));
+						registerDataInfo2.setRegisterValueReal(Convert.ToSingle(variable32Bit.InitialValue.ToString(), CultureInfo.InvariantCulture));
 					}
 					else
 					{
@@ -213,7 +218,7 @@ namespace PelreLin.DranoVel.IspProgramming.InitialValue
 						};
 						if (elementaryType.DataType == ElementaryDataType.REAL)
 						{
-							registerDataInfo3.setRegisterValueReal(Convert.ToSingle(initialValue.ArrayValueList[j].ToString()));
+							registerDataInfo3.setRegisterValueReal(Convert.ToSingle(initialValue.ArrayValueList[j].ToString(), CultureInfo.InvariantCulture));
 						}
 						else
 						{
@@ -422,6 +427,16 @@ namespace PelreLin.DranoVel.IspProgramming.InitialValue
 				return 0;
 			}
 			return 1;
+		}
+
+		private static short ToRegister16(string text)
+		{
+			int value = Convert.ToInt32(text);
+			if (value < short.MinValue || value > ushort.MaxValue)
+			{
+				throw new OverflowException();
+			}
+			return unchecked((short)value);
 		}
 
 		private void CreateNonRetainTableByte()

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Runtime.InteropServices;
@@ -450,7 +451,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem.InitialValue
                             if (dataType.DataType == ElementaryDataType.REAL)
                             {
                                 float fRegisterValue;
-                                if (float.TryParse(inputData, out fRegisterValue))
+                                if (float.TryParse(inputData, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out fRegisterValue))
                                 {
                                     arrayRegisterSymbol.setRegisterValueReal(fRegisterValue);
                                 }
@@ -519,7 +520,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem.InitialValue
                         if (tempType.DataType == ElementaryDataType.REAL)
                         {
                             float fRegisterValue;
-                            if (float.TryParse(inputData, out fRegisterValue))
+                            if (float.TryParse(inputData, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out fRegisterValue))
                             {
                                 registerSymbol.setRegisterValueReal(fRegisterValue);
                             }
@@ -628,8 +629,11 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem.InitialValue
         {
             ArrayType array = (variable.DataType as ArrayType);
 
-            // An array is grouped by its base type, so the base type must be an ElementaryType
-            // here.
+            // An array is grouped by its base type; arrays of other base types are not written.
+            if (!(array.BaseType is ElementaryType))
+            {
+                return;
+            }
             if ((array.BaseType as ElementaryType).DataType == ElementaryDataType.BOOL)
             {
                 variableBoolList.Add(variable);
