@@ -10,6 +10,7 @@ using System;
 using PelreLin.DranoVel.Tag.InitialValue;
 using PelreLin.DranoVel.UIFramework;
 using System.Linq;
+using System.Globalization;
 using PelreLin.DranoVel.IspProgramming.Project;
 using POU = PelreLin.DranoVel.Programming.Project.Type.POU;
 using ResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
@@ -166,10 +167,10 @@ namespace PelreLin.DranoVel.IspProgramming.InitialValue
                         {
                             RegisterDataInfo registerDataInfo = new RegisterDataInfo();
                             registerDataInfo.RegisterName = arrayMemberAddress.ElementAt(i);
-                            // Convert.ToInt16 takes only decimal text within -32768 to 32767.
-                            // Anything outside that range throws OverflowException, and a
-                            // non-number throws FormatException.
-                            registerDataInfo.setRegisterValueInt(Convert.ToInt16(arrayValue.ArrayValueList[i].ToString()));
+                            // The text is read as a 32-bit integer and its low 16 bits are kept,
+                            // so signed and unsigned 16-bit values both fit. A non-number throws
+                            // FormatException.
+                            registerDataInfo.setRegisterValueInt(unchecked((short)Convert.ToInt32(arrayValue.ArrayValueList[i].ToString())));
                             registerWordList.Add(registerDataInfo);
                         }
                     }
@@ -177,7 +178,7 @@ namespace PelreLin.DranoVel.IspProgramming.InitialValue
                     {
                         RegisterDataInfo registerDataInfo = new RegisterDataInfo();
                         registerDataInfo.RegisterName = variable.Address;
-                        registerDataInfo.setRegisterValueInt(Convert.ToInt16(variable.InitialValue.ToString()));
+                        registerDataInfo.setRegisterValueInt(unchecked((short)Convert.ToInt32(variable.InitialValue.ToString())));
                         registerWordList.Add(registerDataInfo);
                     }
                 }
@@ -192,8 +193,7 @@ namespace PelreLin.DranoVel.IspProgramming.InitialValue
                     {
                         ArrayValue arrayValue = variable.InitialValue as ArrayValue;
                         IEnumerable<string> arrayMemberAddress = varAddressManager.GetAllArrayVarMemberAddress(variable);
-                        // The array's base type is assumed to be elementary. If it is not,
-                        // elementaryType is null and the REAL test below throws.
+                        // AddArrayTypeToList takes only arrays of an elementary base type.
                         BaseType baseType = (variable.DataType as ArrayType).BaseType;
                         ElementaryType elementaryType = baseType as ElementaryType;
                         for (int i = 0; i < arrayValue.ArrayValueList.Count; i++)
@@ -205,9 +205,9 @@ namespace PelreLin.DranoVel.IspProgramming.InitialValue
                             // 2147483647 throw.
                             if (elementaryType.DataType == ElementaryDataType.REAL)
                             {
-                                // Convert.ToSingle parses using the current culture, so a decimal
-                                // separator other than a dot changes what the text means.
-                                registerDataInfo.setRegisterValueReal(Convert.ToSingle(arrayValue.ArrayValueList[i].ToString()));
+                                // Convert.ToSingle parses using the invariant culture, so the
+                                // decimal separator is always a dot.
+                                registerDataInfo.setRegisterValueReal(Convert.ToSingle(arrayValue.ArrayValueList[i].ToString(), CultureInfo.InvariantCulture));
                             }
                             else
                             {
@@ -224,7 +224,7 @@ namespace PelreLin.DranoVel.IspProgramming.InitialValue
                         ElementaryType elementaryType = variable.DataType as ElementaryType;
                         if (elementaryType.DataType == ElementaryDataType.REAL)
                         {
-                            registerDataInfo.setRegisterValueReal(Convert.ToSingle(variable.InitialValue.ToString()));
+                            registerDataInfo.setRegisterValueReal(Convert.ToSingle(variable.InitialValue.ToString(), CultureInfo.InvariantCulture));
                         }
                         else
                         {
@@ -329,9 +329,12 @@ namespace PelreLin.DranoVel.IspProgramming.InitialValue
         private void AddArrayTypeToList(Variable variable)
         {
             ArrayType type = variable.DataType as ArrayType;
-            // This assumes the base type is elementary. An array of a derived type makes child
-            // null and the next line throws.
+            // Arrays whose base type is not elementary are not downloaded.
             ElementaryType child = type.BaseType as ElementaryType;
+            if (child == null)
+            {
+                return;
+            }
             if (child.DataType == ElementaryDataType.BOOL)
             {
                 variableBoolList.Add(variable);

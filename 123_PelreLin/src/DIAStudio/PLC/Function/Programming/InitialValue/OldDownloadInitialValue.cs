@@ -12,6 +12,7 @@ using PelreLin.DIAStudio.Tag.Type;
 using PelreLin.DranoVel.Tag.Type;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Threading;
@@ -269,8 +270,11 @@ namespace PelreLin.DranoVel.Plc.Function.Programming.InitialValue
                                 PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo registerDataInfo = new PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo();
                                 registerDataInfo.RegisterName = addressList.ElementAt(i);
                                 short outputShort;
+                                ushort outputUShort;
                                 if (short.TryParse(CheckFor16bitsInitialValueString(value.ArrayValueList[i].ToString()), out outputShort))
                                 { registerDataInfo.setRegisterValueInt(outputShort); }
+                                else if (ushort.TryParse(CheckFor16bitsInitialValueString(value.ArrayValueList[i].ToString()), out outputUShort))
+                                { registerDataInfo.setRegisterValueUInt(outputUShort); }
                                 else
                                 { registerDataInfo.setRegisterValueInt((short)0); }
                                 registerList.Add(registerDataInfo);
@@ -284,8 +288,11 @@ namespace PelreLin.DranoVel.Plc.Function.Programming.InitialValue
                             PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo registerDataInfo = new PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo();
                             registerDataInfo.RegisterName = variable.Address;
                             short outputShort;
+                            ushort outputUShort;
                             if (short.TryParse(CheckFor16bitsInitialValueString(variable.InitialValue.ToString()), out outputShort))
                             { registerDataInfo.setRegisterValueInt(outputShort); }
+                            else if (ushort.TryParse(CheckFor16bitsInitialValueString(variable.InitialValue.ToString()), out outputUShort))
+                            { registerDataInfo.setRegisterValueUInt(outputUShort); }
                             else
                             { registerDataInfo.setRegisterValueInt((short)0); }
                             registerList.Add(registerDataInfo);
@@ -312,13 +319,12 @@ namespace PelreLin.DranoVel.Plc.Function.Programming.InitialValue
                                 PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo registerDataInfo = new PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo();
                                 registerDataInfo.RegisterName = addressList.ElementAt(i);
                                 string outputString = CheckFor32bitsInitialValueString(value.ArrayValueList[i].ToString());
-                                // float.TryParse uses the current culture. In a culture that uses
-                                // a decimal comma, "1.5" parses differently or fails and falls
-                                // back to 0.
+                                // float.TryParse uses the invariant culture, so the decimal
+                                // separator is always a dot.
                                 if (arrayBaseType.DataType == ElementaryDataType.REAL)
                                 {
                                     float outputFloat;
-                                    if (float.TryParse(outputString, out outputFloat))
+                                    if (float.TryParse(outputString, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out outputFloat))
                                     { registerDataInfo.setRegisterValueReal(outputFloat); }
                                     else
                                     { registerDataInfo.setRegisterValueReal(0); }
@@ -347,7 +353,7 @@ namespace PelreLin.DranoVel.Plc.Function.Programming.InitialValue
                             if (type.DataType == ElementaryDataType.REAL)
                             {
                                 float outputFloat;
-                                if (float.TryParse(outputString, out outputFloat))
+                                if (float.TryParse(outputString, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out outputFloat))
                                 { registerDataInfo.setRegisterValueReal(outputFloat); }
                                 else
                                 { registerDataInfo.setRegisterValueReal(0); }
@@ -472,8 +478,9 @@ namespace PelreLin.DranoVel.Plc.Function.Programming.InitialValue
         void AddArrayTypeToList(PelreLin.DranoVel.Tag.Variable variable)
         {
             ArrayType variableType = (variable.DataType as ArrayType);
-            // The cast assumes the array base type is elementary. An array of derived types would
-            // throw a NullReferenceException here.
+            // Arrays whose base type is not elementary are not written.
+            if (!(variableType.BaseType is ElementaryType))
+            { return; }
             if ((variableType.BaseType as ElementaryType).DataType == ElementaryDataType.BOOL)
             { variableBoolList.Add(variable); }
             else
