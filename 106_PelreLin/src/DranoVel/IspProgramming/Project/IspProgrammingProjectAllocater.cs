@@ -53,8 +53,7 @@ namespace PelreLin.DranoVel.IspProgramming.Project
 			byte[] bytes = BitConverter.GetBytes(now.Year);
 			if (BitConverter.IsLittleEndian)
 			{
-				// After the reversal the year's high bytes sit at 0 and 1, so bytes[0] and
-				// bytes[1] hold zero for any year below 65536, not the low half of the year.
+				// After the reversal the year's low half sits at 2 and 3, high byte first.
 				Array.Reverse(bytes);
 			}
 			// Each field takes the low byte of a little-endian int, which holds the whole value
@@ -65,8 +64,8 @@ namespace PelreLin.DranoVel.IspProgramming.Project
 			numArray[3] = BitConverter.GetBytes(day)[0];
 			numArray[4] = BitConverter.GetBytes(month)[0];
 			numArray[5] = BitConverter.GetBytes(num)[0];
-			numArray[6] = bytes[0];
-			numArray[7] = bytes[1];
+			numArray[6] = bytes[2];
+			numArray[7] = bytes[3];
 			return numArray;
 		}
 
