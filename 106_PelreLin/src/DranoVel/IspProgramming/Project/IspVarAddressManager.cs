@@ -1513,7 +1513,7 @@ namespace PelreLin.DranoVel.IspProgramming.Project
                 LayerVarTokenInfo layerVarInfo = VarTokenParser.GetLayerVariableInfo(varName);
                 var isSuccess = TryGetMultiLayerVarAddressWithLocalVarWorkSheet(localVarWorkSheet, layerVarInfo, out tempAddress, out type, IsEditorMode);
 
-                if (!isSuccess)
+                if (!isSuccess && localVarWorkSheet != null)
                 {
                     // This fallback prefixes the sheet name and so needs a non-null
                     // localVarWorkSheet.
@@ -1522,7 +1522,10 @@ namespace PelreLin.DranoVel.IspProgramming.Project
 
                 // Addresses are returned upper-cased and cached in that form.
                 address = tempAddress.ToUpper();
-                AddCatche_TryGetVarAddressInLocalAndGlobalScope(localVarWorkSheet, varName, address, type, IsEditorMode, isSuccess);
+                if (localVarWorkSheet != null)
+                {
+                    AddCatche_TryGetVarAddressInLocalAndGlobalScope(localVarWorkSheet, varName, address, type, IsEditorMode, isSuccess);
+                }
                 return isSuccess;
             }
             VarTokenInfo variableInfo = VarTokenParser.GetVariableInfo(varName);
