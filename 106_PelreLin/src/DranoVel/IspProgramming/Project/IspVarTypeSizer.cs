@@ -352,15 +352,18 @@ namespace PelreLin.DranoVel.IspProgramming.Project
                     case ElementaryDataType.BOOL: wordPerTag = 1; break;
                     case ElementaryDataType.WORD:
                     case ElementaryDataType.INT:
+                    case ElementaryDataType.UINT:
                     case ElementaryDataType.TIME:
                     case ElementaryDataType.TOD:
                         wordPerTag = 2; break;
                     case ElementaryDataType.DWORD:
                     case ElementaryDataType.DINT:
+                    case ElementaryDataType.UDINT:
                     case ElementaryDataType.REAL:
                         wordPerTag = 4; break;
                     case ElementaryDataType.LWORD:
                     case ElementaryDataType.LINT:
+                    case ElementaryDataType.ULINT:
                     case ElementaryDataType.LREAL:
                         wordPerTag = 8; break;
                     default: break;
