@@ -338,8 +338,8 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
         #region Process Tasks
 
         /// <summary>
-        /// Gathers key=value lines into attributes of a TaskItem start tag. The tag is emitted only
-        /// when the first T_PName line arrives, so attributes must come before any T_PName. Each
+        /// Gathers key=value lines into attributes of a TaskItem start tag. The tag is emitted when
+        /// the first T_PName line arrives, or at the end if none does, so attributes must come before any T_PName. Each
         /// T_PName becomes a child element.
         /// </summary>
         private void PreProcessTask(List<string> strList, TextReader reader)
@@ -373,6 +373,11 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
                     taskTotalProxy.Append("\" ");
                 }
                 currentStr = reader.ReadLine();
+            }
+            if (!firstRun)
+            {
+                taskTotalProxy.Append(">");
+                strList.Add(taskTotalProxy.ToString());
             }
             strList.Add("</TaskItem>");
         }
@@ -528,7 +533,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
         #region Comment
         /// <summary>
         /// Precondition: the caller has already read "(*". This method consumes everything up to
-        /// and including "*)". Body lines are not escaped. The tags are joined onto the first and
+        /// and including "*)". Body lines are escaped. The tags are joined onto the first and
         /// last lines, so a one-line comment "x" becomes "&lt;Comment&gt;x&lt;/Comment&gt;".
         /// </summary>
         private void PreProcessComment(List<string> strList, TextReader reader)
@@ -539,7 +544,9 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
             List<string> commentLines = new List<string>();
             while (lineStr != "*)")
             {
-                commentLines.Add(lineStr);
+                string resultStr;
+                TryEscapeSpecialOperator(lineStr, out resultStr);
+                commentLines.Add(resultStr);
                 lineStr = reader.ReadLine();
             }
 
@@ -632,7 +639,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
         #region SFC_NODE
 
         /// <summary>
-        /// Attribute lines run until either the node end or an action-list marker. Which one
+        /// Attribute lines run until the node end, a comment or an action-list marker. Which one
         /// stopped the loop decides whether the node gets children or closes itself with "/&gt;".
         /// </summary>
         private void PreProcessSFCNode(List<string> strList, TextReader reader)
@@ -640,7 +647,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
             StringBuilder nodeTotalProxy = new StringBuilder();
             nodeTotalProxy.Append("<SFC_NODE ");
             string currentStr = reader.ReadLine();
-            while ((currentStr != ("[END_SFC_NODE]"))&&(currentStr!="[SFC_NODE_ACT_LIST]"))
+            while ((currentStr != ("[END_SFC_NODE]"))&&(currentStr!="[SFC_NODE_ACT_LIST]")&&(currentStr!="(*"))
             {
                 var arr = currentStr.Split('=');
                 nodeTotalProxy.Append(arr[0]);
@@ -686,8 +693,11 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
             {
                 if (currentStr == ("(*"))
                 {
+                    nodeTotalProxy.Append(">");
+                    strList.Add(nodeTotalProxy.ToString());
                     PreProcessComment(strList, reader);
                     strList.Add("</SFC_NODE>");
+                    reader.ReadLine();
                 }
                 else
                 {
@@ -884,7 +894,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
 
             builder.Append(">");
             strList.Add(builder.ToString());
-            while (currentStr != ("[MONITOR_END]"))
+            while (currentStr != null && currentStr != ("[MONITOR_END]"))
             {
                 if (currentStr == ("<DEV_ITEM>"))
                 {
@@ -926,6 +936,10 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
                     builder.Append("/>");
                     strList.Add(builder.ToString());
                     // Reads past "</DEV_ITEM>" to the next item or the table end.
+                    currentStr = reader.ReadLine();
+                }
+                else
+                {
                     currentStr = reader.ReadLine();
                 }
             }
