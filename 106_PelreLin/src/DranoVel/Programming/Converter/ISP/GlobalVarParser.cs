@@ -193,9 +193,9 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
             KeyValuePair<string, List<Variable>> keyValuePair = new KeyValuePair<string, List<Variable>>(item.Key, variables);
             for (int i = 0; i < item.Value.Count; i += 8)
             {
-                // This stops only when offset 2 falls past the end; offsets 3 and 5 can still
-                // overrun on a short final block.
-                if (i + 2 > item.Value.Count)
+                // This stops when offset 5 falls past the end, so a short final block is
+                // skipped.
+                if (i + 5 >= item.Value.Count)
                 {
                     break;
                 }
