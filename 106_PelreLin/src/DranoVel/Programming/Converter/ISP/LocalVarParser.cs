@@ -134,8 +134,8 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
                 int rightComment = varList.IndexOf("*)", i);
 
                 string S = string.Empty;
-                // IndexOf returns -1 when a token is missing, so this check and the jump at the
-                // end of the loop both depend on every block having its closing brace.
+                // IndexOf returns -1 when a token is missing, so this check depends on every
+                // block being well formed.
                 if (leftComment - leftCurly == 2)
                 {
                     S = varList[leftCurly + 1];
@@ -177,7 +177,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
 
                         string initialValue = argSet.ElementAt(3);
                         initialValue = initialValue.GetIECStringLiteral();
-                        if (datatype is StringType)    // Issue: #0129417, String Type 的 initialValue 發生轉換，加上外層的 Double Quote
+                        if (datatype is StringType && !String.IsNullOrEmpty(initialValue) && initialValue != "N/A")    // Issue: #0129417, String Type 的 initialValue 發生轉換，加上外層的 Double Quote
                         {
                             // For string types the literal is wrapped in double quotes again after
                             // GetIECStringLiteral, so the initial value parser sees a quoted IEC
@@ -219,7 +219,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
 
                         string initialValue = argSet.ElementAt(2);
                         initialValue = initialValue.GetIECStringLiteral();
-                        if (datatype is StringType)    // Issue: #0129417, String Type 的 initialValue 發生轉換，加上外層的 Double Quote
+                        if (datatype is StringType && !String.IsNullOrEmpty(initialValue) && initialValue != "N/A")    // Issue: #0129417, String Type 的 initialValue 發生轉換，加上外層的 Double Quote
                         {
                             initialValue = "\"" + initialValue + "\"";
                         }
@@ -256,9 +256,9 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
                     }
                     #endregion
                 }
-                // Jumps past the current closing brace; if none is left, rightCurly is -1 and i
-                // restarts at 0, so the list has to stay well formed for the loop to end.
-                i = rightCurly + 1;
+                // Jumps past the current closing brace; if none is left, rightCurly is -1 and the
+                // loop ends.
+                i = rightCurly < 0 ? varList.Count : rightCurly + 1;
             }
         }
 
