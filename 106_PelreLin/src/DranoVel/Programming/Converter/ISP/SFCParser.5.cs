@@ -35,7 +35,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
                             RowCount = (currentItem as dynamic).Macro.RowCount,
                         }
                     };
-                    CreateConvergence(currentItem, simDivergence.GlobalId);
+                    CreateConvergence(simDivergence, simDivergence.GlobalId);
                     return simDivergence;
                 }
             }
@@ -54,7 +54,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
                         RowCount = (currentItem as dynamic).Macro.RowCount,
                     }
                 };
-                CreateConvergence(currentItem, selDivergence.GlobalId);
+                CreateConvergence(selDivergence, selDivergence.GlobalId);
                 return selDivergence;
             }
         }
