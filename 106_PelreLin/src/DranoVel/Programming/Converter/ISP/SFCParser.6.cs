@@ -45,11 +45,12 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
         /// <param name="parentItem"></param>
         private void SetMacroInnerLinkState(ISFCObject current, ISFCObject parentItem)
         {
-            // A divergence takes its incoming link directly from the parent, even when the parent
-            // is another divergence.
+            // A divergence takes its incoming link from the parent, or from the parent's paired
+            // convergence when the parent is another divergence.
             if (current is SelectionDivergence || current is SimultaneousDivergence)
             {
-                ((dynamic)current).ConnectionIn = new ConnectionPointIn() { GlobalId = ((IBaseGraphObject)parentItem).GlobalId, Expression = ((IBaseGraphObject)parentItem).LocalId.ToString() };
+                object source = (parentItem is SelectionDivergence || parentItem is SimultaneousDivergence) ? (object)ConvergenceList[((IBaseGraphObject)parentItem).GlobalId] : parentItem;
+                ((dynamic)current).ConnectionIn = new ConnectionPointIn() { GlobalId = ((IBaseGraphObject)source).GlobalId, Expression = ((IBaseGraphObject)source).LocalId.ToString() };
             }
             else if (parentItem is SelectionDivergence || parentItem is SimultaneousDivergence)
             {
