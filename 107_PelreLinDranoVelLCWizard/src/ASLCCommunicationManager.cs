@@ -177,13 +177,18 @@ namespace PelreLin.DranoVel.LCWizard
 
                                 #region Swap bytes
                                 // On a little-endian host the whole value is reversed, because the
-                                // module sends big-endian. UPointPosition instead reverses each
+                                // module sends big-endian, and Int and UInt then exchange their two
+                                // 16-bit words as Download does. UPointPosition instead reverses each
                                 // 2-byte word in place and keeps the word order, e.g. 12 34 56 78
                                 // becomes 34 12 78 56 rather than 78 56 34 12. This per-word swap
                                 // also runs on a big-endian host.
                                 if (BitConverter.IsLittleEndian && paramItem.FieldType != FieldType.UPointPosition) // SwapBytes
                                 {
                                     Array.Reverse(tmpFecthedByteData); // Original processing
+                                    if (paramItem.ParameterType == ParameterType.Int || paramItem.ParameterType == ParameterType.UInt)
+                                    {
+                                        tmpFecthedByteData = tmpFecthedByteData.Skip(2).Concat(tmpFecthedByteData.Take(2)).ToArray();
+                                    }
                                 }
                                 else if (paramItem.FieldType == FieldType.UPointPosition)
                                 {
@@ -236,12 +241,11 @@ namespace PelreLin.DranoVel.LCWizard
                                         while (subParam != null)
                                         {
                                             BitArray arrBit = new BitArray(tmpFecthedByteData);
-                                            BitArray arrResult = new BitArray(tmpFecthedByteData.Length);
+                                            BitArray arrResult = new BitArray(tmpFecthedByteData.Length * 8);
 
 
-                                            // arrResult has as many bits as the value has bytes (2
-                                            // or 4), so a sub-field Size must not exceed that
-                                            // count.
+                                            // arrResult has as many bits as the value (16 or 32),
+                                            // so a sub-field Size must not exceed that count.
                                             for (int i = 0; i < subParam.Size; i++)
                                             {
                                                 arrResult[i] = arrBit[i + parameterFieldPos];
