@@ -232,7 +232,7 @@ namespace PelreLin.DranoVel.LCWizard
                 this.MonitorItem.ResetLamp();
 
                 // message box
-                string msg = lcCommDataInfoList?.FirstOrDefault().CommMsg + "\n" + UIFrameworkManager.LanguageManager.GetString("HWC_MODULE_LC_WIZARD_ONLINE_FAIL");
+                string msg = lcCommDataInfoList?.FirstOrDefault()?.CommMsg + "\n" + UIFrameworkManager.LanguageManager.GetString("HWC_MODULE_LC_WIZARD_ONLINE_FAIL");
                 MessageBoxService.Show(msg, UIFrameworkManager.LanguageManager.GetString("BOP_Error"), string.Empty,
                      MessageBoxButton.OK, MessageBoxImage.Hand, MessageBoxResult.OK, ButtonType.OK);
 
