@@ -83,7 +83,6 @@ namespace PelreLin.DranoVel.LCWizard.GUI {
             }
 
             CalibrationWizardUserControlView = new WizardUserControlView(WizardPageViewList);
-            CalibrationWizardUserControlView.AddWizardPages(WizardPageViewList);
 
             // View에 생성된 Wizard의 DataContext는 자동으로 ViewModel이 만들어진다.
             CalibrationWizardControlViewModel = CalibrationWizardUserControlView.DataContext as WizardControlViewViewModel;
