@@ -326,9 +326,9 @@ namespace PelreLin.DranoVel.LCWizard.GUI
                             {
                                 ILCParameterGroup lCChild = lCParameterGroup.ChildrenGroup[i];
                                 lCChild.Name = UIFrameworkManager.LanguageManager.GetString("BOP_Monitor");
-                                MonitorView monitorView = new MonitorView(monitorItem);
-                                monitorView.SetSize(childElementWidth, childElementHeight);
-                                lCChild.View = monitorView;
+                                MonitorView = new MonitorView(monitorItem);
+                                MonitorView.SetSize(childElementWidth, childElementHeight);
+                                lCChild.View = MonitorView;
                             }
                         }
                     }
@@ -543,7 +543,7 @@ namespace PelreLin.DranoVel.LCWizard.GUI
         /// <param name="isOnline"></param>
         private void OnlineStatusChanged(bool isOnline)
         {
-            RaisePropertyChanged("isOnline");
+            RaisePropertyChanged("IsOnline");
 
             // Going offline clears both weights, so stale readings are never shown next to an
             // offline lamp.
