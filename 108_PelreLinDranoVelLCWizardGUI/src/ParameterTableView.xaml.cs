@@ -414,10 +414,10 @@ namespace PelreLin.DranoVel.LCWizard.GUI
                                                     VersionSplits[1] += "0";
                                                 }
                                             }
-                                            // The two parts are always joined with '.', whatever
-                                            // the culture's separator is. With 3 decimals, "5.1"
+                                            // The two parts are joined with the culture's
+                                            // separator. With 3 decimals, "5.1"
                                             // becomes "5.100".
-                                            string value = VersionSplits[0] + "." + VersionSplits[1];
+                                            string value = VersionSplits[0] + decimalSeparator + VersionSplits[1];
                                             item.BufferValueText = value;
                                         }
                                         else
@@ -429,7 +429,7 @@ namespace PelreLin.DranoVel.LCWizard.GUI
                                             {
                                                 append += "0";
                                             }
-                                            string value = VersionSplits[0] + "." + append;
+                                            string value = VersionSplits[0] + decimalSeparator + append;
                                             item.BufferValueText = value;
                                         }
                                     }
@@ -488,7 +488,7 @@ namespace PelreLin.DranoVel.LCWizard.GUI
                     int ScientificNumber = -1;
                     string str = string.Empty;
 
-                    if (item.BufferValueText.Contains("E+"))
+                    if (item.BufferValueText.Contains("E+") && splitColumnERowCount >= 0)
                     {
                         // The exponent is parsed from the text after 'E', so a string like "+10"
                         // gives 10.
@@ -506,7 +506,7 @@ namespace PelreLin.DranoVel.LCWizard.GUI
                         // When the exponent goes beyond the fraction digits, zeros are appended.
                         // For "1.234568E+10" the loop runs for i = 0..3, giving "1234568" + "0000"
                         // = "12345680000".
-                        if (splitColumnPointRowCount >= 0 && ScientificNumber > (splitColumnERowCount - splitColumnPointRowCount))
+                        if (splitColumnPointRowCount >= 0 && ScientificNumber >= (splitColumnERowCount - splitColumnPointRowCount))
                         {
                             for (int i = 0; i <= ScientificNumber - (splitColumnERowCount - splitColumnPointRowCount); i++)
                             {
