@@ -225,7 +225,6 @@ namespace PelreLin.DranoVel.LCWizard
                 // false or no byte arrays arrived. A null IsSucsessful alone does not count as
                 // failure, because the nullable comparison is false for null.
                 this.lcResource.IsOnline = false;
-                this.lcResource.OnlineStatusChangedEvent?.Invoke(false);
                 // A null match flag leaves IsControllerConnected as it was.
                 this.CheckandRefreshCtrllerConnectedStatus(lcCommDataInfoList?.FirstOrDefault()?.IsControllerMatched);
                 // Lamps are cleared so a dropped link does not leave the last status showing.
@@ -1064,7 +1063,6 @@ namespace PelreLin.DranoVel.LCWizard
             if (success)
             {
                 this.lcResource.IsOnline = isOnline;
-                this.lcResource.OnlineStatusChangedEvent?.Invoke(isOnline);
 
                 if (isOnline)
                 {

@@ -22,7 +22,22 @@ namespace PelreLin.DranoVel.LCWizard.Interface
         public Action<bool> OnlineStatusChangedEvent { get; set; }
         public bool IsControllerConnected { get; set; }
        
-        public bool IsOnline { get; set; }
+        private bool isOnline;
+        public bool IsOnline
+        {
+            get
+            {
+                return this.isOnline;
+            }
+            set
+            {
+                if (this.isOnline != value)
+                {
+                    this.isOnline = value;
+                    this.OnlineStatusChangedEvent?.Invoke(value);
+                }
+            }
+        }
 
         #region ILCWizardResource Implement
         public ILCModuleInfo LCModuleInfo
