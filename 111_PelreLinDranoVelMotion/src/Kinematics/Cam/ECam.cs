@@ -29,6 +29,7 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
             this.table = table;
             this.table.CollectionChanged += this.Table_CollectionChanged;
             this.InitCurveDatas();
+            this.InitExistingItems();
         }
 
         public ECam(IEnumerable<Point> table, CurveType type = CurveType.ECAM_POLYNOMIAL_3)
@@ -36,6 +37,7 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
             this.table = new ObservableCollection<ECamData>(ECam.ConvertPointToECamData(table, type));
             this.table.CollectionChanged += this.Table_CollectionChanged;
             this.InitCurveDatas();
+            this.InitExistingItems();
         }
 
         public ObservableCollection<ECamData> Table
@@ -90,7 +92,7 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
             for (int j = 0; j < length; j++)
             {
                 double num = masterAxis + (double)j * (masterAxis2 - masterAxis) / (double)(length - 1);
-                int num2 = ECam.FindIndexInTwoItemMasterAxis(tableCopy, num);
+                int num2 = Math.Min(ECam.FindIndexInTwoItemMasterAxis(tableCopy, num), curveList.Count - 1);
                 // Samples that fall in no segment are dropped, so the result can hold fewer than
                 // length items.
                 if (num2 >= 0)
@@ -171,6 +173,19 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
             {
                 this.supportCurve.Add(new CurveData(curveTypeTemp, (int index) => CreateCurve(index)));
             }
+        }
+
+        private void InitExistingItems()
+        {
+            for (int i = 0; i < this.table.Count; i++)
+            {
+                this.table[i].PropertyChanged += new WeakEventHandler<PropertyChangedEventArgs>(this.ECamData_PropertyChanged).Handler;
+                this.table[i].CurveSetting.PropertyChanged += new WeakEventHandler<PropertyChangedEventArgs>(this.CurveSetting_PropertyChanged).Handler;
+                this.RefreshCurveOfECamData(i);
+            }
+            ECamData lastItem = this.table.LastOrDefault<ECamData>();
+            this.RefreshLastEditProperties(null, lastItem);
+            this.lastECamDataTemp = lastItem;
         }
 
         public List<ICurve> CreateCurve()
@@ -477,6 +492,14 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
             // starts. Both curves are rebuilt. With fewer than two points no segment exists, so no
             // curve is assigned. Curves are rebuilt first because the edit flags and connect
             // values below are read from them.
+            if (index < 0)
+            {
+                if (this.Table.Count == 0)
+                {
+                    return;
+                }
+                index = 0;
+            }
             if (this.Table.Count > 1)
             {
                 if (index > 0)
