@@ -214,6 +214,10 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
             eCamSequences[PointsType.Velocity].Clear();
             eCamSequences[PointsType.Acceleration].Clear();
             eCamSequences[PointsType.Jerk].Clear();
+            if (points == null)
+            {
+                return;
+            }
             eCamSequences[PointsType.Axis].Append(points[PointsType.Axis]);
             eCamSequences[PointsType.Velocity].Append(points[PointsType.Velocity]);
             eCamSequences[PointsType.Acceleration].Append(points[PointsType.Acceleration]);
@@ -353,6 +357,7 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
         /// </summary>
         private void Table_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            IECam cam = ECam;
             if (e.Action == NotifyCollectionChangedAction.Add)
             {
                 int index = e.NewStartingIndex;
@@ -365,7 +370,10 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
                         // alive.
                         tableItem.PropertyChanged += new WeakEventHandler<PropertyChangedEventArgs>((o, inArgs) =>
                         {
-                            tableItem_PropertyChanged(o, inArgs);
+                            if (object.Equals(ECam, cam))
+                            {
+                                tableItem_PropertyChanged(o, inArgs);
+                            }
                         }).Handler;
                         RefreshCurve(tableItem);
                     }
@@ -381,7 +389,7 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
                     if (tableItem != null)
                     {
                         tableItem.PropertyChanged -= tableItem_PropertyChanged;
-                        RefreshCurve(ECam.Table[index]);
+                        RefreshCurve(index >= 0 ? ECam.Table[index] : null);
                     }
                     index--;
                 }
@@ -395,7 +403,7 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
                     if (tableItem != null)
                     {
                         tableItem.PropertyChanged -= tableItem_PropertyChanged;
-                        RefreshCurve(ECam.Table[index]);
+                        RefreshCurve(index >= 0 ? ECam.Table[index] : null);
                     }
                     index--;
                 }
@@ -407,7 +415,10 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
                     {
                         tableItem.PropertyChanged += new WeakEventHandler<PropertyChangedEventArgs>((o, inArgs) =>
                         {
-                            tableItem_PropertyChanged(o, inArgs);
+                            if (object.Equals(ECam, cam))
+                            {
+                                tableItem_PropertyChanged(o, inArgs);
+                            }
                         }).Handler;
                         RefreshCurve(tableItem);
                     }
@@ -420,7 +431,7 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
         #region Private Methods
 
         /// <summary>
-        /// The old table and its rows are detached first, so edits to them no longer redraw this
+        /// Once another cam is set, edits to the old table and its rows no longer redraw this
         /// view. The new cam is drawn before it is wired up, so its current table shows at once.
         /// The Equals check stops the same instance from being subscribed twice. A non-null cam
         /// must have a non-null Table.
@@ -443,13 +454,19 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
                 InitialECamCurve();
                 newECam.Table.CollectionChanged += new WeakEventHandler<NotifyCollectionChangedEventArgs>((o, inArgs) =>
                 {
-                    Table_CollectionChanged(o, inArgs);
+                    if (object.Equals(ECam, newECam))
+                    {
+                        Table_CollectionChanged(o, inArgs);
+                    }
                 }).Handler;
                 foreach (ECamData item in newECam.Table)
                 {
                     item.PropertyChanged += new WeakEventHandler<PropertyChangedEventArgs>((o, inArgs) =>
                     {
-                        tableItem_PropertyChanged(o, inArgs);
+                        if (object.Equals(ECam, newECam))
+                        {
+                            tableItem_PropertyChanged(o, inArgs);
+                        }
                     }).Handler;
                 }
             }
