@@ -35,7 +35,7 @@ namespace PelreLin.DranoVel.Motion.Axes
         }
 
         /// <summary>
-        /// Releases only the manager subscriptions and the reference to the manager.
+        /// Releases the manager and worksheet subscriptions and the reference to the manager.
         /// </summary>
         public void Dispose()
         {
@@ -44,6 +44,9 @@ namespace PelreLin.DranoVel.Motion.Axes
                 motionOptionManager.PropertyInstanceChanged -= MotionOptionManager_PropertyInstanceChanged;
                 motionOptionManager.ControlAxesList.CollectionChanged -= ControlAxesList_CollectionChanged;
             }
+
+            if (axesVarWorkSheet != null)
+                axesVarWorkSheet.PropertyChanged -= AxesVarWorkSheet_PropertyChanged;
 
             motionOptionManager = null;
         }
