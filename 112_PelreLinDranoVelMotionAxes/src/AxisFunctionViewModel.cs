@@ -56,7 +56,7 @@ namespace PelreLin.DranoVel.Motion.Axes
         /// </summary>
         protected override void OnDispose()
         {
-            if (this.currentAxesVarWorkSheet != null && this.currentAxesVarWorkSheet != null)
+            if (this.currentAxesVarWorkSheet != null && this.currentAxesVarWorkSheet.VariableWorkSheet != null)
             {
                 this.currentAxesVarWorkSheet.VariableWorkSheet.CollectionChanged -= AxisParametersCollectionChanged;
             }
