@@ -57,8 +57,8 @@ namespace PelreLin.DranoVel.Motion.Project.BaseProject
                     if (sortedIDs.Count > 0)
                     {
                         uint temp = 1;
-                        // The keys come out in ascending order, so the first key that differs from
-                        // the counter marks a gap. For example, IDs {1, 2, 4} give 3 and IDs {1,
+                        // The keys come out in ascending order, so the first key above the
+                        // counter marks a gap. For example, IDs {1, 2, 4} give 3 and IDs {1,
                         // 2, 3} give 4.
                         foreach (KeyValuePair<uint, IAxisVar> tmp in sortedIDs)
                         {
@@ -66,7 +66,7 @@ namespace PelreLin.DranoVel.Motion.Project.BaseProject
                             {
                                 temp++;
                             }
-                            else
+                            else if (tmp.Key > temp)
                             {
                                 uiAxisID = temp; // This is an available id
                                 break;

@@ -690,7 +690,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.AxisSetting
                             {
                                 ++periviousID;
                             }
-                            else
+                            else if (existedID.Key > periviousID)
                             {
                                 nextAxisID = periviousID;
                                 break;
