@@ -110,10 +110,14 @@ namespace PelreLin.DranoVel.Motion.Project.BaseReader
                 // reads names from the element, not from these local variables.
                 varTableNode.SetAttributeValue(Name, newName);
 
-                // Each direct child must carry a Name attribute; a child without one makes
-                // Attribute(Name) null and throws before anything is imported.
+                // A direct child without a Name attribute (such as documentation) is left as it is
+                // and not renamed.
                 foreach (XElement node in varTableNode.Elements())
                 {
+                    if (node.Attribute(Name) == null)
+                    {
+                        continue;
+                    }
                     // Names are checked against the manager as it is before this paste, so two
                     // children with the same name in one pasted worksheet are not checked against
                     // each other here.
