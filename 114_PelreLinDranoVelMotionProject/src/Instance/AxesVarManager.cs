@@ -516,6 +516,8 @@ namespace PelreLin.DranoVel.Motion.Project.Instance
                         foreach (Variable addItem in item.VariableWorkSheet)
                         {
                             axesVarWorkSheetDictionary.Add(addItem.Name, addItem);
+                            addItem.VariableNameChanged += AddVariableNameToDictionary;
+                            addItem.VariableNameChanged += RemoveOldVariableNameInDictionary;
                         }
                         item.VariableWorkSheet.CollectionChanged += AxesVarWorkSheetVariableAddOrRemove_CollectionChanged;
                         item.ProjectModified += ProjectModifiedEventHandler;
@@ -537,6 +539,8 @@ namespace PelreLin.DranoVel.Motion.Project.Instance
                         foreach (Variable removeItem in item.VariableWorkSheet)
                         {
                             axesVarWorkSheetDictionary.Remove(removeItem.Name);
+                            removeItem.VariableNameChanged -= AddVariableNameToDictionary;
+                            removeItem.VariableNameChanged -= RemoveOldVariableNameInDictionary;
                         }
                         item.VariableWorkSheet.CollectionChanged -= AxesVarWorkSheetVariableAddOrRemove_CollectionChanged;
                         item.ProjectModified -= ProjectModifiedEventHandler;
