@@ -139,10 +139,14 @@ namespace PelreLin.DranoVel.Motion.Project.UI.Menu
             };
             ContextMenuCommands.Add(check_Encoder);
             // All three type items must exist before this call, because each OnCheck method
-            // touches every item's glyph. The first supported type wins in the order RealAxis,
-            // Virtual, Encoder, and that type is also written into the worksheet's AxesType. With
+            // touches every item's glyph. A saved type the device supports is kept; otherwise the
+            // first supported type wins in the order RealAxis, Virtual, Encoder, and that type is
+            // also written into the worksheet's AxesType. With
             // an empty support list nothing is ticked and the worksheet is left as it is.
-            this.RefreshAxisTypeCheckState(axesTypeSupportList);
+            if (axesTypeSupportList.Contains(this.axisVarWorkSheet.AxesType))
+                this.RefreshAxisTypeCheckState(this.axisVarWorkSheet);
+            else
+                this.RefreshAxisTypeCheckState(axesTypeSupportList);
             ContextMenuCommands.Add(new CommandViewModel { IsSeparator = true });
 
             ICommand cmd = DelegateCommandFactory.Create(this.OnToggleAxisUsingState, this.CanSupportAxisUsing);
@@ -152,7 +156,7 @@ namespace PelreLin.DranoVel.Motion.Project.UI.Menu
 
             {
                 Key = "MOT_EnableAxis",
-                Glyph = new BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Platform/BOP_Tick.ico")),
+                Glyph = axisVarWorkSheet.AxisUsingState == AxisUsingState.NotUsed ? null : new BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Platform/BOP_Tick.ico")),
 
            };
             ContextMenuCommands.Add(enableAxis);
