@@ -231,9 +231,16 @@ namespace PelreLin.DranoVel.Motion.Project.UI.Module.AxesVar
                         }
                     }
 
-                    // This empties AxesVarWorkSheetList and disposes every entry in it, not only
-                    // the current sheet.
-                    CleanAxesVariableViewModels();
+                    // This detaches the list handlers; the sheets in AxesVarWorkSheetList stay
+                    // in the list and are not disposed.
+                    if (AxesVarWorkSheetList != null)
+                    {
+                        AxesVarWorkSheetList.CollectionChanged -= AxesVariables_CollectionChanged;
+                        foreach (var axisVar in AxesVarWorkSheetList)
+                        {
+                            axisVar.PropertyChanged -= AxisVariableModel_PropertyChanged;
+                        }
+                    }
                     this.currentAxesVarWorkSheet = value;
                     this.RaisePropertyChanged(() => (AxesVariableTableIsEnabled));
 
@@ -243,7 +250,7 @@ namespace PelreLin.DranoVel.Motion.Project.UI.Module.AxesVar
                         if (this.currentAxesVarWorkSheet.AxesParameterWorkSheet != null)
                         {
                             // Subscribes on each switch to a sheet that has a parameter sheet;
-                            // CleanAxesVariableViewModels removes it again first, so it is never
+                            // it is removed again first above, so it is never
                             // attached twice.
                             this.AxesVarWorkSheetList.CollectionChanged += AxesVariables_CollectionChanged;
                             CreateAllAxisParameters();
