@@ -242,11 +242,14 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
             this.DeviceInfoObject = new DeviceInfoObject();
             this.deviceInfoObject.DeviceOperationHolder = this.DeviceOperationHolder;
             this.DeviceInfoObject.ID = this.ID;
-            // Reads quamevikDdf.Product, which the parameterless constructor never assigns, so that
-            // path depends on quamevikDdf being set by other means.
-            this.deviceInfoObject.ProductType = this.quamevikDdf.Product.ProdType;
-            this.deviceInfoObject.ProductSeries = this.quamevikDdf.Product.ProdSeries;
-            this.deviceInfoObject.ProductSubseries = this.quamevikDdf.Product.ProdSubseries;
+            // Reads quamevikDdf.Product only when it is set; the parameterless constructor never
+            // assigns it, so that path leaves the product fields unset.
+            if (this.quamevikDdf != null)
+            {
+                this.deviceInfoObject.ProductType = this.quamevikDdf.Product.ProdType;
+                this.deviceInfoObject.ProductSeries = this.quamevikDdf.Product.ProdSeries;
+                this.deviceInfoObject.ProductSubseries = this.quamevikDdf.Product.ProdSubseries;
+            }
             // Keeps DeviceInfoObject's Name and ID in step with later renames or ID changes on the
             // device.
             base.DataChanged += this.DeviceDataChanged;  
