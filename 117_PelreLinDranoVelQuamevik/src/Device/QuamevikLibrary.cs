@@ -181,7 +181,7 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
             }
 
             Process p = new Process();
-            p.StartInfo.FileName = "iexplore.exe";
+            p.StartInfo.FileName = "explorer.exe";
             p.StartInfo.Arguments = "\"" + imagepath + "\"";
             p.Start();
         }

@@ -174,7 +174,7 @@ namespace PelreLin.DranoVel.Vfd.Device
 
             var process = new Process()
             {
-                StartInfo = { FileName = @"iexplore.exe", Arguments = dir }
+                StartInfo = { FileName = @"explorer.exe", Arguments = dir }
             };
             process.Start();
         }

@@ -191,7 +191,7 @@ namespace PelreLin.DranoVel.PLC
             Process process = new Process()
             {
                 StartInfo = {
-                   FileName = "iexplore.exe",    // 開啟網路 Explorer
+                   FileName = "explorer.exe",    // 開啟檔案總管
                    Arguments = "\"" + path + "\""
                }
             };

@@ -168,7 +168,7 @@ namespace PelreLin.DranoVel.PLC
             }
 
             Process proc = new Process();
-            proc.StartInfo.FileName = "iexplore.exe";
+            proc.StartInfo.FileName = "explorer.exe";
             // The path is quoted so a folder with spaces reaches the process as one argument.
             proc.StartInfo.Arguments = "\"" + fp + "\"";
             proc.Start();
