@@ -118,9 +118,13 @@ namespace PelreLin.DranoVel.Quamevik.Function.Communication.Upload
             }
 
             string filePath = uploadFileTempPath + $@"\{UPLOAD_FILE_NAME}";
-            // An upload.7z left by an earlier upload is overwritten, but files unpacked earlier
-            // are not removed here.
+            // An upload.7z left by an earlier upload is overwritten, and the Content folder
+            // unpacked earlier is removed here.
             File.WriteAllBytes(filePath, datas);
+            string contentPath = uploadFileTempPath + @"\Content";
+            if (Directory.Exists(contentPath)) {
+                Directory.Delete(contentPath, true);
+            }
 
             // Unpacks into the same folder that holds the archive.
             Result = DeCompresseZipFile(filePath, uploadFileTempPath);
