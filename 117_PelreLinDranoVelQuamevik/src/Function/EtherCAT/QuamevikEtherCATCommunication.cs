@@ -318,9 +318,9 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
             SpinWait.SpinUntil(() => isFinish, SCANNING_TIMEOUT_INTERVAL);
             // Waits for msgTask so the result list is complete before the summary check.
             msgTask?.Wait();
-            // All() is true for an empty list. The success message is therefore also added when no
-            // per-parameter result was recorded.
-            if (parameterCommunicationResultList.All(item => item.CommuncationResult == CommuncationResult.Success))
+            // The success message is added only when at least one per-parameter result was
+            // recorded and all of them succeeded.
+            if (parameterCommunicationResultList.Count > 0 && parameterCommunicationResultList.All(item => item.CommuncationResult == CommuncationResult.Success))
             {
                 string message = string.Format(UIFrameworkManager.LanguageManager.GetString("ETHERCAT_MSG_UPLOAD_VALUE_OF_COE_OBJECT_DICTIONARY_SUCCESS"), stationAddress);
                 UIFrameworkManager.ErrorListManager.AddItem(
@@ -484,8 +484,8 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
             SpinWait.SpinUntil(() => isFinish, SCANNING_TIMEOUT_INTERVAL);
             // Waits for msgTask so the result list is complete before the summary check.
             msgTask?.Wait();
-            // As with reads, an empty result list counts as all succeeded.
-            if (parameterCommunicationResultList.All(item => item.CommuncationResult == CommuncationResult.Success))
+            // As with reads, an empty result list does not count as all succeeded.
+            if (parameterCommunicationResultList.Count > 0 && parameterCommunicationResultList.All(item => item.CommuncationResult == CommuncationResult.Success))
             {
                 string message = string.Format(UIFrameworkManager.LanguageManager.GetString("ETHERCAT_MSG_DOWNLOAD_VALUE_OF_COE_OBJECT_DICTIONARY_SUCCESS"), stationAddress);
                 UIFrameworkManager.ErrorListManager.AddItem(
