@@ -40,7 +40,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
 				{
 					_basicUIProvider = new EtherCATUIProvider(_openEtherCATView)
 					{
-						MessageArg_DeviceName = _quamevikDeviceInfo.DeviceName,
+						MessageArg_DeviceName = _quamevikDeviceInfo?.DeviceName,
 						MessageArg_FunctionName = "EtherCAT"
 					};
 				}
