@@ -41,18 +41,20 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
 
 		/// <summary>
 		/// Runs the request and then the upload, each blocking until done; success is judged only
-		/// by the result file existing afterwards, so a stale file from an earlier scan also
-		/// counts.
+		/// by the result file existing afterwards, and any result file from an earlier scan is
+		/// removed before the request.
 		/// </summary>
 		public bool GetScanResult(QuamevikDownloadManager downloadManager, QuamevikUploadManager uploadManager, out string pathAndName)
 		{
 			pathAndName = string.Empty;
-			RequestScanningResult(downloadManager);
-			GetScanningResult(uploadManager);
 			// Adds a separator only when missing, so "C:\\x" and "C:\\x\\" both give
 			// "C:\\x\\ScanProcessResult.xml".
 			pathAndName = (TargetPath.EndsWith("\\") ? TargetPath : TargetPath + "\\");
 			pathAndName = pathAndName + FileName;
+			if (File.Exists(pathAndName))
+				File.Delete(pathAndName);
+			RequestScanningResult(downloadManager);
+			GetScanningResult(uploadManager);
 			// 扫描结果获取成功判断条件: 文件存在
 			return File.Exists(pathAndName);
 		}
