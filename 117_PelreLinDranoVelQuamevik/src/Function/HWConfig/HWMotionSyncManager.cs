@@ -57,9 +57,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig
                         {
                             if (addModule.IsSupportAxis)
                             {
-                                // MainRack is passed even when the change came from the extension
-                                // rack, so only main-rack position codes are refreshed here.
-                                AddAxisSetting(moduleSetting.MainRack, addModule);
+                                AddAxisSetting(addModule);
                             }
                         }
                     }
@@ -72,7 +70,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig
                         {
                             if (removeMoudle.IsSupportAxis)
                             {
-                                RemoveAxisSetting(moduleSetting.MainRack, removeMoudle);
+                                RemoveAxisSetting(removeMoudle);
                             }
                         }
                     }
@@ -86,11 +84,13 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig
         /// <summary>
         /// 增新HW內的Axis間步設定Axis
         /// </summary>
-        private void AddAxisSetting(IRack rack, IModule addModule)
+        private void AddAxisSetting(IModule addModule)
         {
             // Position codes of the axes already listed are refreshed before the new axes are
-            // added, because inserting a module can shift the codes of the others.
-            UpdatePositionCode(rack);
+            // added, because inserting a module can shift the codes of the others; extension-rack
+            // codes follow the main rack's, so both racks are refreshed.
+            UpdatePositionCode(moduleSetting.MainRack);
+            UpdatePositionCode(moduleSetting.ExtensionRack);
             foreach (IHWAxis item in addModule.AxisList)
             {
                 AxisSettingResource.Axes.Add(new PelreLin.DranoVel.Motion.Definition.Axis(item.VarName,
@@ -122,11 +122,12 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig
         /// <summary>
         /// 刪除Motion Resource的Axis
         /// </summary>
-        private void RemoveAxisSetting(IRack rack, IModule removeModule)
+        private void RemoveAxisSetting(IModule removeModule)
         {
             // Codes are refreshed before the removal; an axis that is in the list but no longer in
             // the rack simply finds no match.
-            UpdatePositionCode(rack);
+            UpdatePositionCode(moduleSetting.MainRack);
+            UpdatePositionCode(moduleSetting.ExtensionRack);
             foreach (IHWAxis removeAxis in removeModule.AxisList)
             {
                 IAxis axis = AxisSettingResource.Axes.FirstOrDefault(x => x.AxisDisplayName == removeAxis.VarName);
