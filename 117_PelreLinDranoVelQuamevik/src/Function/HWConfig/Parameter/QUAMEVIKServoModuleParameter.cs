@@ -321,11 +321,13 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                     {
                         long tempIntValue = 0;
                         // The first two characters are dropped as the prefix, so "0x1F" becomes
-                        // 31. Only a lowercase 'x' leads here. long.Parse throws FormatException
-                        // on non-hex characters after the prefix, and this setter does not catch
-                        // it.
-                        tempIntValue = long.Parse(value.Substring(2, value.Length - 2), System.Globalization.NumberStyles.HexNumber);
-                        value = this.Configure.ConvertToString(tempIntValue);
+                        // 31. Only a lowercase 'x' leads here. If the text after the prefix is
+                        // not hex, the text stays as typed and verification reports it.
+                        if (value.Length > 2 &&
+                            long.TryParse(value.Substring(2, value.Length - 2), System.Globalization.NumberStyles.HexNumber, System.Globalization.NumberFormatInfo.CurrentInfo, out tempIntValue))
+                        {
+                            value = this.Configure.ConvertToString(tempIntValue);
+                        }
 
                     }
 
@@ -1593,10 +1595,11 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
             {
                 Boolean isInComboboxItem = false;
 
-                defText = this.BufferValueText;
+                defText = bufferValueText;
 
                 // The entry must be a ComboboxItem key. A null dictionary counts as no match.
                 if (this.ComboboxItem != null &&
+                    defText != null &&
                     this.ComboboxItem.ContainsKey(defText))
                 {
                     isInComboboxItem = true;
