@@ -439,15 +439,14 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                         }
                         else
                         {
-                            // A non-password string becomes the Base64 text of the raw bytes, zero
-                            // padding included.
-                            string original = Convert.ToBase64String(value);
+                            // The bytes are read as ASCII text, with the zero padding removed.
+                            string original = System.Text.Encoding.ASCII.GetString(value).Replace("\0", string.Empty);
 
                             if (this.Configure.IsFieldTypePassword)
                             {
-                                // Decoding the Base64 text just built gives back the same bytes as
-                                // value. They are read as UTF-8, and the zero characters from the
-                                // fixed-size padding are removed. An empty array gives empty text.
+                                // A password is stored as Base64 text, which is decoded here. The
+                                // decoded bytes are read as UTF-8, and any zero characters are
+                                // removed. An empty array gives empty text.
                                 byte[] data = Convert.FromBase64String(original);
                                 string decodedString = string.Empty;
 
@@ -489,10 +488,10 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                                 this.BufferValue = BitConverter.ToUInt32(this.byteArrayValue, 0);
                                 break;
                             case ParameterType.Float:
-                                this.BufferValue = (long)BitConverter.ToDouble(this.byteArrayValue, 0);
+                                this.BufferValue = BitConverter.ToSingle(this.byteArrayValue, 0);
                                 break;
                             case ParameterType.Double:
-                                this.BufferValue = (long)BitConverter.ToDouble(this.byteArrayValue, 0);
+                                this.BufferValue = BitConverter.ToDouble(this.byteArrayValue, 0);
                                 break;
                             default:
                                 break;
@@ -1334,13 +1333,15 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                         {
                             // A wrong format is any of these: a separator in a field that takes no
                             // decimals, the separator alone, a minus sign when neither limit text
-                            // has one, or "-" alone or at the end, such as "5-".
+                            // has one, "-" alone or at the end, such as "5-", or text that does
+                            // not parse as a number.
                             if (!ParametersUnitLib.IsDecimalsNumber(this) && buffer.Contains(currencyDecimalSpara) && !ParametersUnitLib.IsPrecisionDecimalsNumber(this) ||
                                 buffer.ToString() == currencyDecimalSpara ||
                                 (MinimumText.Contains("-") == false &&
                                  MaximumText.Contains("-") == false &&
                                  buffer.Contains("-")) ||
-                                (buffer.ToString() == "-" || (buffer.Contains('-') && buffer.IndexOf('-') == buffer.Length - 1)))
+                                (buffer.ToString() == "-" || (buffer.Contains('-') && buffer.IndexOf('-') == buffer.Length - 1)) ||
+                                !double.TryParse(buffer, out valueResult))
                             {
                                 this.BufferValueTextVerifyErrorMessage = UIFrameworkManager.LanguageManager.GetString("CMS_PAR_EDIT_WRONGFORMAT");
                                 this.IsBufferValueTextFormatErrorOrOutOfRange = true;
@@ -1390,9 +1391,16 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                 else if (buffer.Length >= 2 && maximum.Length >= 2 && minimum.Length >= 2)
                 {
                     // The first two characters are taken as the prefix and the rest is parsed as
-                    // hexadecimal. Example: "0x001A" gives 26. A non-hex remainder makes
-                    // long.Parse throw FormatException.
-                    bufferValue = long.Parse(buffer.Substring(2, buffer.Length - 2), NumberStyles.HexNumber);
+                    // hexadecimal. Example: "0x001A" gives 26. A non-hex remainder is reported
+                    // as a wrong format.
+                    long hexValue;
+                    if (!long.TryParse(buffer.Substring(2, buffer.Length - 2), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out hexValue))
+                    {
+                        this.BufferValueTextVerifyErrorMessage = UIFrameworkManager.LanguageManager.GetString("CMS_PAR_EDIT_WRONGFORMAT");
+                        this.IsBufferValueTextFormatErrorOrOutOfRange = true;
+                    }
+
+                    bufferValue = hexValue;
                     maximumValue = long.Parse(maximum.Substring(2, maximum.Length - 2), NumberStyles.HexNumber);
                     minimumValue = long.Parse(minimum.Substring(2, minimum.Length - 2), NumberStyles.HexNumber);
 
