@@ -199,6 +199,9 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                 {
                     ParametersUnitLib.WriteErrorLogMessage(true, true, "[ParameterSetting]", "The input resource is null");
                 }
+
+                this.QuamevikResource = resource;
+                this.quamevikResource = resource as IQuamevikParameterSettingResource;
             }
             catch (Exception e)
             {
