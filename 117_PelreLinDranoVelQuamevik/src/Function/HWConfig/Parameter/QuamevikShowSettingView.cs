@@ -77,19 +77,29 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                     || paraItem.FieldType == Product.DescriptionFile.FieldType.HexASCII)
                 {
                     double valueLength = Convert.ToDouble(value.Length);
-                    // Unlike the numeric branch below, this branch has no try/catch, so a limit
-                    // text that does not convert to a number throws out of the handler.
-                    double maxValue = Convert.ToDouble(max);
-                    double minValue = Convert.ToDouble(min);
+                    // As in the numeric branch below, a limit text that does not convert to a
+                    // number marks the input invalid with the generic message.
+                    try
+                    {
+                        double maxValue = Convert.ToDouble(max);
+                        double minValue = Convert.ToDouble(min);
 
-                    string message = ValidateService.CheckValueRange(valueLength, maxValue, minValue);
+                        string message = ValidateService.CheckValueRange(valueLength, maxValue, minValue);
 
-                    if (!string.IsNullOrEmpty(message))
+                        if (!string.IsNullOrEmpty(message))
+                        {
+                            vm.IsAnyInvalid = true;
+                            e.IsValid = false;
+                            e.ErrorType = ErrorType.Critical;
+                            e.ErrorContent = message;
+                        }
+                    }
+                    catch (Exception)
                     {
                         vm.IsAnyInvalid = true;
                         e.IsValid = false;
                         e.ErrorType = ErrorType.Critical;
-                        e.ErrorContent = message;
+                        e.ErrorContent = "The input value is invalid, please check it.";
                     }
                 }
                 else if (paraItem.FieldType == Product.DescriptionFile.FieldType.FileLocation
