@@ -132,7 +132,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
         public ObservableCollection<int> DeviceNumberList
         {
             get { return deviceNumberList; }
-            private set { deviceNumberList = value; }
+            private set { base.SetProperty(ref deviceNumberList, value, () => this.DeviceNumberList); }
         }
         private ObservableCollection<int> deviceNumberList;
 
@@ -315,7 +315,8 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                 // "5" get the range message.
                 if (!int.TryParse(param1st_BufferValueText, out startAddress) || !int.TryParse(param2nd_BufferValueText, out endAddress))
                 {
-                    this.IsAnyInvalid = true;
+                    MessageBoxService.Show("The input value is invalid, please check it.", "Input Invalid", "", MessageBoxButton.OK, MessageBoxImage.Hand);
+                    return;
                 }
                 else if (startAddress > endAddress)
                 {
@@ -360,7 +361,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                 {
                     Param1st.BufferValueText = this.selectedDeviceName + this.selectedDeviceNumber;
 
-                    if (this.isEnableBitNumber && this.selectedBitNumber != string.Empty)
+                    if (this.isEnableBitNumber && !string.IsNullOrEmpty(this.selectedBitNumber))
                     {
                         // Example: "D" + "100" + "." + "3" gives "D100.3". The empty first entry
                         // of the bit list means no bit, which gives "D100".
@@ -611,7 +612,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
         /// </summary>
         private void InitDeviceNumberComboBox()
         {
-            // This is a fresh list each time the device name changes. The setter raises no change
+            // This is a fresh list each time the device name changes. The setter raises a change
             // notification.
             DeviceNumberList = new ObservableCollection<int>();
 
@@ -651,7 +652,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
             // or null before the first build, stays.
             if (selectedUnit != null && selectedUnit.CanDot)
             {
-                bitNumberList = new ObservableCollection<string>();
+                base.SetProperty(ref bitNumberList, new ObservableCollection<string>(), () => this.BitNumberList);
 
                 // The empty entry stands for "no bit", so real bits start at index 1. With
                 // DotRange 0..15, bit "3" has index 4.
@@ -662,7 +663,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                 }
             }
 
-            if(!string.IsNullOrEmpty(regBitPost))
+            if(!string.IsNullOrEmpty(regBitPost) && bitNumberList != null)
             {
                 SelectedBitNumberIndex = bitNumberList.IndexOf(regBitPost);
             }
