@@ -142,7 +142,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig
 									break;
 								case TypeByCornerVariable.陣列變數:
 									{
-										if (cornerContent.VariableList.Item3[i] > 0)
+										if (cornerContent.VariableList.Item3[i] > 0 && module.BuildInAxisVarNames != null)
 										{
 											for (int j = 0; j < cornerContent.VariableList.Item3[i]; j++)
 											{
