@@ -66,7 +66,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig
             {
                 if (globalVarManager.TryGetFirstVarWorkSheetByType(GlobalVarSheetType.HwConfig, out var globalVarWorkSheet))
                 {
-                    if (globalVarManager.TryGetVariableByName(newName, out var globalVar))
+                    if (newName != oldName && globalVarManager.TryGetVariableByName(newName, out var globalVar))
                     {
                         globalVar.Name = globalVarManager.GetVaildGlobalVarNameWithoutDuplicate(newName);
                     };
