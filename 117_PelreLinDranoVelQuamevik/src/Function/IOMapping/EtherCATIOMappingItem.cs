@@ -865,7 +865,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
                     this.DataType = dataType;
 
                     // CAL IEC Datatype Bit Length.
-                    this.iecTypeBitLength = iecDataTypeBitLength * result;
+                    this.iecTypeBitLength = iecDataTypeBitLength * this.arrayCount;
                 }
 
                 isTryParse = true;
