@@ -412,8 +412,8 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
                    
                     byteBeginNum = channelSn / 8;
                     // Inclusive byte range covered by the entry. Example: "%IW2" with bit length
-                    // 16 gives bit 32, so the range is bytes 4 to 5, since (32 + 16) / 8 - 1 = 5.
-                    byteEndNum = ((channelSn + bitLength) / 8) - 1;
+                    // 16 gives bit 32, so the range is bytes 4 to 5, since (32 + 16 - 1) / 8 = 5.
+                    byteEndNum = (channelSn + bitLength - 1) / 8;
                     canTransfer = true;
                 }
             }
