@@ -164,7 +164,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
                         // brackets. For example, "Speed" at "%QW2" shows "Speed[%QW2]", while
                         // "Speed" at "D100" shows "Speed[]". A null or empty address also gives
                         // "Speed[]".
-                        if (!string.IsNullOrEmpty(address) && address.Substring(0, 2) != "%I" && address.Substring(0, 2) != "%Q" && address.Substring(0, 2) != "%M")
+                        if (!string.IsNullOrEmpty(address) && !address.StartsWith("%I", StringComparison.Ordinal) && !address.StartsWith("%Q", StringComparison.Ordinal) && !address.StartsWith("%M", StringComparison.Ordinal))
                         {
                             showName = variable.Name + "[]";
                         }
