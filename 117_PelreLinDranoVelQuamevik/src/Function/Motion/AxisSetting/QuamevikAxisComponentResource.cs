@@ -725,15 +725,19 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.AxisSetting
                     {
                         string positionCode = res.EtherCAT.GetPositionCode(serDev.IdentifierName);
                         // With no EtherCAT position code, a hardware axis whose AxisDisplayName
-                        // equals the device's IdentifierName must exist, and its PositionCode is
-                        // used.
+                        // equals the device's IdentifierName is looked up, and its PositionCode is
+                        // used when found.
                         if (string.IsNullOrEmpty(positionCode))
                         {
                             var convertSerialDevice = servoeDevice
                                 .SingleOrDefault(r => r.GuidCode == targetGuid);
 
-                            code = (ushort)hWAxes
-                                .SingleOrDefault(r => r.AxisDisplayName == convertSerialDevice.IdentifierName).PositionCode;
+                            var hwAxis = hWAxes
+                                .SingleOrDefault(r => r.AxisDisplayName == convertSerialDevice.IdentifierName);
+                            if (hwAxis != null)
+                            {
+                                code = (ushort)hwAxis.PositionCode;
+                            }
                         }
                         else
                         {
