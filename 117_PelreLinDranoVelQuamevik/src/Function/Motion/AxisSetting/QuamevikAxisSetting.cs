@@ -179,16 +179,18 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.AxisSetting
                     throw new Exception("The axis component has an exception error.");
                 }
 
+                if (motionDevice == null)
+                {
+                    return GetMotionDevice();
+                }
+
                 int i = 0;
                 foreach (XmlElement deviceNode in deviceNodeList)
                 {
-                    // Positional match: the Nth "Device" element updates the Nth sub-device built
-                    // by GetMotionDevice, so this depends on that method having run first and on
-                    // the XML keeping the same device order and count. A device with no
-                    // "Parameter" elements got no sub-device there, so a later device would land
-                    // on the wrong index.
-                    var axisDevice = motionDevice.SubDevices[i++];
-
+                    // Positional match: the Nth "Device" element that has parameters updates the
+                    // Nth sub-device built by GetMotionDevice, so this depends on the XML keeping
+                    // the same device order and count. A device with no "Parameter" elements got
+                    // no sub-device there, so it is skipped here as well.
                     XmlNodeList parameterSetNodeList = deviceNode.GetElementsByTagName("ParameterSet");
                     if (parameterSetNodeList == null || parameterSetNodeList.Count != 1)
                     {
@@ -199,6 +201,8 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.AxisSetting
                     int j = 0;
                     if (parameterNodeList != null && parameterNodeList.Count > 0)
                     {
+                        var axisDevice = motionDevice.SubDevices[i++];
+
                         foreach (XmlNode pNode in parameterNodeList)
                         {
                             if (pNode is XmlElement)
