@@ -1037,6 +1037,11 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.Ecam
             EcamVariableType variableType = GetEcamVariableType();
             if (dimensionCount > 0 && variableType != EcamVariableType.Unknown)
             {
+                if (this.tableVariable == null)
+                {
+                    return this.AddEcamTableVariable();
+                }
+
                 // The dimension passed here comes from the current compile format, so switching
                 // formats changes both the element type and the element count.
                 bIsAddVariable = ecamVarManager.ChangeVariableType(this.tableVariable, variableType, dimensionCount);
