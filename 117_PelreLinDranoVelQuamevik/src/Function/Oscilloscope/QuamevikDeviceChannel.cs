@@ -505,8 +505,8 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
 			var a_description    = description.Value;
 			var a_dataType       = (ChannelDataType) Enum.Parse(typeof(ChannelDataType), dataType.Value);
 			var a_captureLength  = Convert.ToInt32(captureLength.Value);
-			var a_valueType      = valueType?.Value;
-			var a_plcVarName     = plcVarName?.Value;
+			var a_valueType      = valueType?.Value ?? string.Empty;
+			var a_plcVarName     = plcVarName?.Value ?? string.Empty;
 			// Convert.ToInt32 turns a null string into 0, so a missing PlcVarAddress loads as 0.
 			var a_plcVarAddress  = Convert.ToInt32(plcVarAddress?.Value);
 			var a_quamevikDeivceDataType = (QuamevikDeviceDataType) Enum.Parse(typeof(QuamevikDeviceDataType), quamevikDeivceDataType.Value);
