@@ -701,6 +701,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
             {
                 if (captureDataThread.IsAlive)
                 {
+                    IsCapturing = false;
                     captureDataThread.Join();
                     captureDataThread = null;
                 }
@@ -1009,8 +1010,14 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
 
         protected void OnShowOscilloscopeView()
         {
-            // A fresh XY chart and view are built on every call, and the previous XY view is
-            // disposed first.
+            // While both views are shown, the main view is only activated. Otherwise a fresh XY
+            // chart and view are built, and the previous XY view is disposed first.
+            var shownModel = oscilloscopeView?.DataContext as QuamevikOscilloscopeViewModel;
+            if (shownModel != null && xYView != null && UIFrameworkManager.LayoutManager.Layouts.Contains(shownModel))
+            {
+                shownModel.IsActive = true;
+                return;
+            }
             xYChartModel = null;
             xYChartModel = new XYChart(new XyOscilloscope(XYCHART_NAME, XY_CHART_YAXIS_NUMBER, false),
                                                     SEQUENCE_CAPACITY);
@@ -2500,9 +2507,8 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
 
                 XAttribute ChannelGroupName = source.Attribute("ChannelGroupName");
                 // This local shadows the channelGroup field for the rest of the method. Later uses
-                // of channelGroup, including the bound check before SourceSequence and the
-                // LoadChannelSetting call, refer to the group read from the file. A missing
-                // ChannelGroupName throws here and is reported below.
+                // of channelGroup, including the LoadChannelSetting call, refer to the group read
+                // from the file. A missing ChannelGroupName throws here and is reported below.
                 var channelGroup = channelGroupManager.GetChannelGroup(ChannelGroupName.Value);
                 //動態定義新的Channel數目，於OnShowOscilloscopeView更新channel
                 LoadChannelGroup(channelGroup);
@@ -2537,9 +2543,13 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
                         //Set Channel Sequences
                         if (i < channelGroup.ChannelNumber)
                         {
-                            // Binds on the local group from the file, not on the current group
-                            // field.
+                            // Binds on the local group from the file, which LoadChannelSetting
+                            // reads below, and on the current group field.
                             channelGroup.GetDeviceChannel(i).SourceSequence = deviceSequences[i];
+                        }
+                        if (i < this.channelGroup.ChannelNumber)
+                        {
+                            this.channelGroup.GetDeviceChannel(i).SourceSequence = deviceSequences[i];
                         }
 
                         // Each old sequence is disposed only after both the display channel and
