@@ -347,6 +347,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
             {
                 Application.Current.Dispatcher.BeginInvoke((Action)(() =>
                 {
+                    if (null == canvasControl || null == vm) return;
                     OnYDiminishChanged(dataList);
                 }));
             }
