@@ -49,8 +49,8 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
             double resultValue = 8000;
             if (double.TryParse(strValue, out resultValue))
             {
-                // The result is a double, not an int, e.g. "0.5K" gives 500.0.
-                return resultValue * 1000;
+                // The result is rounded to an int, e.g. "0.5K" gives 500.
+                return (int)Math.Round(resultValue * 1000);
             }
             else
             {
