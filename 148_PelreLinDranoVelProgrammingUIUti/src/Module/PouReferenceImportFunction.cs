@@ -184,8 +184,8 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
                 }
             }
 
-            // Duplicates bound for these sheets are added one by one to the existing project
-            // sheet. Other sheets are copied whole further down.
+            // Unless skip was chosen, duplicates bound for these sheets are added one by one to
+            // the existing project sheet. Other sheets are copied whole further down.
             if (varWorkSheet.Name.Equals("EIP_Produced_Tag_Table") ||
                 varWorkSheet.Name.Equals("EIP_Consumed_Tag_Table") ||
                 varWorkSheet.Name.Equals("OPC UA_Tag_Table") ||
@@ -193,6 +193,9 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
                 varWorkSheet.Name.Equals("C_Tag_Table")) {
                 var targetWorksheet = programmingProject.GlobalVarManager.GlobalVarWorkSheetList.Where(workSheet => workSheet.Name.Equals(varWorkSheet.Name)).ElementAt(0);
                 foreach (var variable in duplicatedVarList) {
+                    if (radioEnum == WarningDuplicatedNameEnum.None) {
+                        break;
+                    }
                     if (targetWorksheet.Name.Equals("EIP_Produced_Tag_Table") ||
                         targetWorksheet.Name.Equals("EIP_Consumed_Tag_Table") ||
                         targetWorksheet.Name.Equals("OPC UA_Tag_Table")) {

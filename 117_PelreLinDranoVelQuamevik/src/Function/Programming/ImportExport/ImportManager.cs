@@ -1262,6 +1262,10 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.ImportExport
 
                 foreach (Variable var in duplicatedVarList)
                 {
+                    if (this.radioEnum != WarningDuplicatedNameEnum.Rename && this.radioEnum != WarningDuplicatedNameEnum.Replace)
+                    {
+                        break;
+                    }
                     if (existingWorkSheet.Name.Equals("EIP_Produced_Tag_Table") || existingWorkSheet.Name.Equals("EIP_Consumed_Tag_Table"))
                     {
                         if (var.VariableQualifiers.Contains(VarQualifier.RETAIN))
