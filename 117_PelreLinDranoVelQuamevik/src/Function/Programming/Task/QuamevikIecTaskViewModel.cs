@@ -222,7 +222,11 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Task
                                 {
                                     if (iecTask.WatchDog != null)
                                     {
-                                        WatchDogSelectItem = watchdogDataList.ElementAt<WatchDog>(GetWatchdogIndex(iecTask.WatchDog));
+                                        int storedWatchdogIndex = GetWatchdogIndex(iecTask.WatchDog);
+                                        if (storedWatchdogIndex != -1)
+                                        {
+                                            WatchDogSelectItem = watchdogDataList.ElementAt<WatchDog>(storedWatchdogIndex);
+                                        }
                                     }
                                     else
                                     {
@@ -243,9 +247,9 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Task
                     {
                         if (UndoActionManager != null && !IsExecuteUndoRedo)
                         {
-                            // If the old index lies beyond the list, the new index is used in its
-                            // place.
-                            if ((IntervalItemSource as ObservableCollection<Interval>).Count < oldintervalSelectIndex)
+                            // If the old index lies beyond the list, or nothing was selected, the
+                            // new index is used in its place.
+                            if (oldintervalSelectIndex < 0 || (IntervalItemSource as ObservableCollection<Interval>).Count <= oldintervalSelectIndex)
                             {
                                 oldintervalSelectIndex = IntervalSelectIndex;
                             }
@@ -258,7 +262,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Task
                         {
                             if (Type.ToString() != Enum.GetName(typeof(TaskMode), TaskMode.Motion))
                             {
-                                if ((IntervalItemSource as ObservableCollection<Interval>).Count < oldintervalSelectIndex)
+                                if ((IntervalItemSource as ObservableCollection<Interval>).Count <= oldintervalSelectIndex)
                                 {
                                     oldintervalSelectIndex = IntervalSelectIndex;
                                 }
@@ -794,7 +798,10 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Task
                         // The Motion period is taken from the first task's period list at the same
                         // index.
                         var firstinterval = (ItemData.IecTaskViewModelList.First() as QuamevikIecTaskViewModel).IntervalItemSource as ObservableCollection<Interval>;
-                        ItemData.MotionTaskPeriod = firstinterval.ElementAt(IntervalSelectIndex);
+                        if (firstinterval != null)
+                        {
+                            ItemData.MotionTaskPeriod = firstinterval.ElementAt(IntervalSelectIndex);
+                        }
                         IntervalSelectItem = query.First()?.PeriodList.ElementAt(IntervalSelectIndex);
                     }
                     else if (type == Enum.GetName(typeof(TaskMode), TaskMode.MotionMonitoring))
