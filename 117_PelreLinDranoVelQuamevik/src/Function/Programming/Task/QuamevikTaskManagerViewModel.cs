@@ -369,13 +369,16 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Task
                            where stu.Type == SelectType
                            select stu;
 
-            if (TaskType.Count() > 0 && TaskType.First().CyclicTask != null)
+            foreach (QuamevikTypeViewModel TypeItem in this.itemData.TaskTypeCollection)
             {
-                // Only the priority counts of the selected type are cleared here, but all
-                // type-level counts were cleared above.
-                foreach (QuamevikPriorityViewModel UsageCountItem in TaskType.First()?.CyclicTask)
+                // The priority counts of every type are cleared here, as the type-level counts
+                // were cleared above.
+                if (TypeItem.CyclicTask != null)
                 {
-                    UsageCountItem.ClearUsageCount();
+                    foreach (QuamevikPriorityViewModel UsageCountItem in TypeItem.CyclicTask)
+                    {
+                        UsageCountItem.ClearUsageCount();
+                    }
                 }
             }
 
