@@ -83,14 +83,21 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Task
 
                 QuamevikVariableUsageView.DataContext = QuamevikVariableUsageViewModel;
                 // Need refresh QuamevikVariableUsageView when compileFinish.
-                cornerCompilationManager.CompileFinishEvent += Compiler_CompileFinish;
+                // Subscribed through a weak reference so that this panel view model can be collected.
+                var weakSelf = new System.WeakReference<QuamevikTaskPanelViewModel>(this);
+                cornerCompilationManager.CompileFinishEvent += () =>
+                {
+                    if (weakSelf.TryGetTarget(out var self))
+                    {
+                        self.Compiler_CompileFinish();
+                    }
+                };
             }
         }
 
         /// <summary>
         /// Assumes QuamevikVariableUsageView is still set and holds a QuamevikVariableUsageViewModel; the
-        /// handler is subscribed strongly, so it also keeps this panel view model alive as long as
-        /// the compilation manager.
+        /// handler is reached through a weak reference, so it does not keep this panel view model alive.
         /// </summary>
         void Compiler_CompileFinish()
         {
