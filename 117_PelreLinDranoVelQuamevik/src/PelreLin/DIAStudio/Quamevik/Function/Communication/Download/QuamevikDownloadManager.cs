@@ -206,6 +206,7 @@ namespace PelreLin.DIAStudio.Quamevik.Function.Communication.Download
                             quamevikDownloadItem.IsWrongStatus = true;
                             quamevikDownloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_CONTROLLER_IS_RUNNING");
                             SetDownloadItemStatus(DownloadStatus.Failure);
+                            OnFinishDownload?.Invoke(this, DownloadStatus.Failure);
                             return;
                         }
                     }
@@ -215,6 +216,7 @@ namespace PelreLin.DIAStudio.Quamevik.Function.Communication.Download
                     ErrorDump.WriteErrorLogMessage(true, true, ERROR_TITLE_NAME, "Read device status fail");
                     quamevikDownloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_DEVICE_COMMUNICATION_FAIL");
                     SetDownloadItemStatus(DownloadStatus.Failure);
+                    OnFinishDownload?.Invoke(this, DownloadStatus.Failure);
                     return;
                 }
 
@@ -264,20 +266,7 @@ namespace PelreLin.DIAStudio.Quamevik.Function.Communication.Download
                     return;
                 }
                 //Step5: Download to device
-                using (var mutex = new System.Threading.Mutex(false, mutextName))
-                {
-                    try
-                    {
-                        if (mutex.WaitOne())
-                        {
-                            DownloadProject(accessCodeByte, OnFinishDownload);
-                        }
-                    }
-                    finally
-                    {
-                        mutex.ReleaseMutex();
-                    }
-                }
+                DownloadProject(accessCodeByte, OnFinishDownload);
             }
             else
             {
@@ -326,7 +315,7 @@ namespace PelreLin.DIAStudio.Quamevik.Function.Communication.Download
             }
 
             //Step1: 清空temp資料夾
-            if (!PrepareDownloadFolder())
+            if (!ClearDownloadFolder() || !PrepareDownloadFolder())
             {
                 return false;
             }
@@ -359,9 +348,9 @@ namespace PelreLin.DIAStudio.Quamevik.Function.Communication.Download
             }
 
             //Step5: Download to device
-            DownloadFunctions(accessCodeByte);
+            bool isDownload = DownloadFunctions(accessCodeByte);
             //Step6: Release AccessCode
-            return ReleaseAccessCode(accessCodeByte);
+            return ReleaseAccessCode(accessCodeByte) && isDownload;
         }
 
         /// <summary>
@@ -398,21 +387,34 @@ namespace PelreLin.DIAStudio.Quamevik.Function.Communication.Download
             // has started.
             Thread thread = new Thread(() =>
             {
+                var mutex = new System.Threading.Mutex(false, mutextName);
+                mutex.WaitOne();
                 // This is reset per transfer so progress callbacks are accepted again after a
                 // previous download finished.
                 downloadFinish = false;
                 // Only the files under Content\bin go into the compact binary. Other Content files
                 // are not part of this transfer.
-                var files = Directory.GetFiles(Path.Combine(ContentPath, "bin")).ToList();
-                byte[] downloadBuffer = compiler.GenerateCompactDownloadBin(files);
-                File.WriteAllBytes(Path.Combine(DownloadFileTempPath, "compact.bin"), downloadBuffer);
+                byte[] downloadBuffer = null;
+                try
+                {
+                    var files = Directory.GetFiles(Path.Combine(ContentPath, "bin")).ToList();
+                    downloadBuffer = compiler.GenerateCompactDownloadBin(files);
+                    File.WriteAllBytes(Path.Combine(DownloadFileTempPath, "compact.bin"), downloadBuffer);
+                }
+                catch (Exception ex)
+                {
+                    ErrorDump.WriteErrorLogMessage(true, true, ERROR_TITLE_NAME, "Generate download bin fail", ex);
+                    downloadBuffer = null;
+                }
                 bool isSuccess = false;
                 string errorCodeDefinition = string.Empty;
-                isSuccess = resource.Communication.DownloadFile(accessCode, downloadBuffer, out errorCodeDefinition, OnDownloadingProgress);
+                isSuccess = downloadBuffer != null && resource.Communication.DownloadFile(accessCode, downloadBuffer, out errorCodeDefinition, OnDownloadingProgress);
                 // The access code is released after the transfer whether it succeeded or failed.
                 // The temp folder is cleared after that, which also removes compact.bin.
                 ReleaseAccessCode(accessCode);
                 ClearDownloadFolder();
+                mutex.ReleaseMutex();
+                mutex.Dispose();
 
                 var downloadResult = isSuccess ? DownloadStatus.Success : DownloadStatus.Failure;
 
