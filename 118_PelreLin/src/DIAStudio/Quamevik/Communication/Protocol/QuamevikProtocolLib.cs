@@ -237,10 +237,10 @@ namespace PelreLin.DIAStudio.Quamevik.Communication.Protocol
                         return false;
 
                     stationNumber = responseBuffer[responseOffset];
-                    // BitConverter reads in host order, which differs from the big-endian Unpack
-                    // helpers used elsewhere. This read also needs offset + 6 within the buffer,
+                    // The status word is read big-endian, like the Unpack helpers used
+                    // elsewhere. This read also needs offset + 6 within the buffer,
                     // which the length check above (at least 7) guarantees.
-                    operationStatus = (OperationStatusType)Enum.ToObject(typeof(OperationStatusType), System.BitConverter.ToUInt16(responseBuffer, responseOffset + 5));
+                    operationStatus = (OperationStatusType)Enum.ToObject(typeof(OperationStatusType), UnpackUShortValue(responseBuffer, responseOffset + 5));
                     return true;
 
                 case AH_PROTOCOL_EXCEPTION_FUNCTION_CODE:
