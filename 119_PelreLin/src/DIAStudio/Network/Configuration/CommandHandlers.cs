@@ -26,9 +26,10 @@ namespace PelreLin.DranoVel.Network.Configuration
             // topology branch. Run does not check Key for null, and only Update guards against it.
             if (this.networkTreeNode.Key.ToLower().Contains("topology"))
             {
-                // When no sibling has the connected key, nodes is null and the foreach below
-                // throws.
+                // When no sibling has the connected key, nodes is null and nothing is
+                // uploaded.
                 var nodes = this.networkTreeNode.ParentNode.Nodes.FirstOrDefault(node => (((IKeyword)node).Key == "NetworkConfiguration_Connected"))?.Nodes;
+                if (nodes != null)
                 foreach (NetworkTreeNode node in nodes)
                 {
                     foreach (NetworkTreeNode nn in node.Nodes)
@@ -76,9 +77,10 @@ namespace PelreLin.DranoVel.Network.Configuration
         {
             if (this.networkTreeNode.Key.ToLower().Contains("topology"))
             {
-                // A missing "NetworkConfiguration_Connected" sibling leaves nodes null, and the
-                // loop then throws.
+                // A missing "NetworkConfiguration_Connected" sibling leaves nodes null, and
+                // nothing is downloaded.
                 var nodes = this.networkTreeNode.ParentNode.Nodes.FirstOrDefault(node => (((IKeyword)node).Key == "NetworkConfiguration_Connected"))?.Nodes;
+                if (nodes != null)
                 foreach (NetworkTreeNode node in nodes)
                 {
                     foreach (NetworkTreeNode nn in node.Nodes)
@@ -123,8 +125,9 @@ namespace PelreLin.DranoVel.Network.Configuration
         {
             if (this.networkTreeNode.Key.ToLower().Contains("topology"))
             {
-                // A missing connected sibling leaves this null, and the loop then throws.
+                // A missing connected sibling leaves this null, and nothing is done.
                 var nodes = this.networkTreeNode.ParentNode.Nodes.FirstOrDefault(node => (((IKeyword)node).Key == "NetworkConfiguration_Connected"))?.Nodes;
+                if (nodes != null)
                 foreach (NetworkTreeNode node in nodes)
                 {
                     foreach (NetworkTreeNode nn in node.Nodes)
@@ -168,8 +171,9 @@ namespace PelreLin.DranoVel.Network.Configuration
         {
             if (this.networkTreeNode.Key.ToLower().Contains("topology"))
             {
-                // A missing connected sibling leaves this null, and the loop then throws.
+                // A missing connected sibling leaves this null, and nothing is done.
                 var nodes = this.networkTreeNode.ParentNode.Nodes.FirstOrDefault(node => (((IKeyword)node).Key == "NetworkConfiguration_Connected"))?.Nodes;
+                if (nodes != null)
                 foreach (NetworkTreeNode node in nodes)
                 {
                     foreach (NetworkTreeNode nn in node.Nodes)
