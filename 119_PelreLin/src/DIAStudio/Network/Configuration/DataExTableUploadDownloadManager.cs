@@ -449,7 +449,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                 }
             }
 
-            if (counter >= 30 || mappedDevice.IsAllDataExDataFormatCorrect == false)
+            if (mappedDevice == null || counter >= 30 || mappedDevice.IsAllDataExDataFormatCorrect == false)
             {
                 isTimeOut = true;
             }
@@ -482,7 +482,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                 {
                     // Empty messages are skipped and each remaining one is followed by ", ". For
                     // example, "A" and "B" become "A, B, " between the two fixed texts.
-                    var errorMsg = results.SelectMany(x => x.Value).Where(x => !string.IsNullOrEmpty(x)).Select(x => x + ", ").ToList();
+                    var errorMsg = results.SelectMany(x => x.Value ?? new List<string>()).Where(x => !string.IsNullOrEmpty(x)).Select(x => x + ", ").ToList();
                     var errorMsg1 = string.Concat(errorMsg);
                     msg = Language.NWC_DATAEX_MSG_FAILURE_FIELDBUS + errorMsg1 + Language.NWC_DATAEX_MSG_PLEASE_CHECK;
                 }
