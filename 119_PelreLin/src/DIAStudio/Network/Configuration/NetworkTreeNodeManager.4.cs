@@ -81,12 +81,13 @@ namespace PelreLin.DranoVel.Network.Configuration
             {
                 SyncDeleteUnconnectedEDSDeviceFromTree(device.ID.ToString());
                 SyncDeleteRightSideSCMDevice(device);
-                // Removal from the topology only runs when the topology layout is registered or a
-                // view already exists.
-                if (UIFrameworkManager.LayoutManager.Layouts.Any(layout => layout.Key == NWCONFIG_TOPOLOGY_KEY) || NetworkTopologyView != null)
+                // Removal from the topology only runs when a topology view already exists.
+                if (NetworkTopologyView != null)
                 {
                     var networkDevices = NetworkTopologyView.NetworkTopologyViewModel.NetworkDevices;
                     var curNetworkNode = networkDevices.FirstOrDefault(model => string.Equals(model.DeviceId, device.ID.ToString()));
+                    if (curNetworkNode != null)
+                    {
                     // Parameter setting events are unsubscribed before the node is removed so the
                     // model stops raising them into a deleted device.
                     NetworkTopologyView.NetworkTopologyViewModel.UnSubscribeParaSettingEvents(curNetworkNode);
@@ -106,6 +107,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                     {
                         NetworkTopologyView.NetworkTopologyViewModel.UpdateConnectorPositionOfVerticalLines();
                         NetworkTopologyView.NetworkTopologyViewModel.GenerateIntervalShapes();
+                    }
                     }
                 }
                 // The manager keeps its own device list; its data exchange table events are
