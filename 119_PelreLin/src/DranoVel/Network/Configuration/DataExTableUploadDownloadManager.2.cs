@@ -133,8 +133,8 @@ namespace PelreLin.DranoVel.Network.Configuration
                     foreach (DataExTableInfo dataExTable in item.Value.OrderBy(x => x.DataExInfo.MasterPortNumber))
                     {
                         // Version 2 Modbus TCP data only gets its master and slave index
-                        // rewritten. The continue skips the version 1 handling below, so this
-                        // table is never added to the download list.
+                        // rewritten and is added to the download list as it is. The continue
+                        // skips the version 1 handling below.
                         var data_v2 = dataExTable.DataExInfo as DataExTableInfo.ModbusTCPInfo_V2;
                         if (data_v2 != null)
                         {
@@ -147,6 +147,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                                 byte slavePortIndex = data.GetSlavePortIndex(data.MasterSlavePort);
                                 data.MasterSlavePort = data.SetMasterAndSlaveIndex(Plc_PortIdMap.MasterPortIdToIndex(masterPortId, item.Key), slavePortIndex);
                             }
+                            dataExTableDownlaodInfoList.Add(dataExTable);
                             continue;
                         }
                         var data_v1 = dataExTable.DataExInfo as DataExTableInfo.ModbusTCPInfo;
