@@ -45,8 +45,8 @@ namespace PelreLin.DranoVel.Network.Configuration
                 //ModbusTCP
                 var modbusTcpInfo = dataExTableInfoList.FirstOrDefault(x => x.Fieldbus == DataExTableInfo.FieldbusType.ModbusTcp);
                 // FirstOrDefault returns null when no ModbusTCP table came back, so this pattern
-                // test is reached only when the table is present.
-                if (modbusTcpInfo.DataExInfo is DataExTableInfo.ModbusTCPInfo modbusTCP)
+                // test then fails and the split is skipped.
+                if (modbusTcpInfo?.DataExInfo is DataExTableInfo.ModbusTCPInfo modbusTCP)
                 {
                     Dictionary<int, List<DataExTableInfo.ModbusTCPInfo.Data>> tcpDataExInfoList = new Dictionary<int, List<DataExTableInfo.ModbusTCPInfo.Data>>();
                     foreach (var dataExInfo in modbusTCP.DataList)
@@ -83,7 +83,7 @@ namespace PelreLin.DranoVel.Network.Configuration
 
                 //EIP
                 var eipInfo = dataExTableInfoList.FirstOrDefault(x => x.Fieldbus == DataExTableInfo.FieldbusType.EtherNetIP);
-                if (eipInfo.DataExInfo is DataExTableInfo.EIPInfo eip)
+                if (eipInfo?.DataExInfo is DataExTableInfo.EIPInfo eip)
                 {
                     Dictionary<int, List<DataExTableInfo.EIPInfo.ASData>> eipDataExInfoList = new Dictionary<int, List<DataExTableInfo.EIPInfo.ASData>>();
                     // The original EIP table is replaced only when it has a data list. Without one
@@ -200,7 +200,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                 {
                     // SkipWhile drops only the leading devices whose id matches this PLC. The
                     // prompt appears if any device remains after that.
-                    if (networkTreeNodeManager.NetworkTopologyView.NetworkTopologyViewModel.NetworkDevices.SkipWhile(dev => dev.DeviceId == upDownInfo.ProjectDevice.ID.ToString()).Count() > 0)
+                    if (networkTreeNodeManager.NetworkTopologyView != null && networkTreeNodeManager.NetworkTopologyView.NetworkTopologyViewModel.NetworkDevices.SkipWhile(dev => dev.DeviceId == upDownInfo.ProjectDevice.ID.ToString()).Count() > 0)
                     {
                         string key = UIFrameworkManager.LanguageManager.GetString("BOP_Warning");
                         // If the user answers No, recovery does not run and isSkipRecovery stays
