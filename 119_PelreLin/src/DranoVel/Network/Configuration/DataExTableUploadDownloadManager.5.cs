@@ -220,10 +220,14 @@ namespace PelreLin.DranoVel.Network.Configuration
                         }
                     }
                 }
+                catch (OperationCanceledException)
+                {
+                    throw;
+                }
                 catch (Exception)
                 {
-                    // Any exception in the CANopen branch, including a cancellation from the
-                    // await, is reported as a data format error rather than rethrown.
+                    // Any other exception in the CANopen branch is reported as a data format
+                    // error rather than rethrown.
                     this.ErrorListManager.AddItem(ErrorListType.Errors,
                                                   ErrorListItemType.Error,
                                                   "CANopen " + Language.NWC_DATAEX_MSG_DATA_EXCHANGE_TABLE_DATA_TRANSFORM_FORMAT_ERROR,
