@@ -148,9 +148,9 @@ namespace PelreLin.DranoVel.Network.Configuration
                         }
                         catch (Exception)
                         {
-                            // The device name is read from curDeviceNetworkNodeInfo, which is null
-                            // when the tables came only from coupled controller modules.
-                            this.ErrorListManager.AddItem(UIFramework.Modules.ErrorList.ErrorListType.Table, UIFramework.Modules.ErrorList.ErrorListItemType.Exception, Language.NWC_DATAEX_MSG_DATA_EXCHANGE_TABLE_DATA_TRANSFORM_FORMAT_ERROR, Language.NWC_DataExTable, curDeviceNetworkNodeInfo.DeviceName, string.Empty, null, null, null, null);
+                            // curDeviceNetworkNodeInfo is null when the tables came only from
+                            // coupled controller modules; the device's own name is used then.
+                            this.ErrorListManager.AddItem(UIFramework.Modules.ErrorList.ErrorListType.Table, UIFramework.Modules.ErrorList.ErrorListItemType.Exception, Language.NWC_DATAEX_MSG_DATA_EXCHANGE_TABLE_DATA_TRANSFORM_FORMAT_ERROR, Language.NWC_DataExTable, curDeviceNetworkNodeInfo?.DeviceName ?? curDevice.Name, string.Empty, null, null, null, null);
                             UIFrameworkManager.ErrorListManager.ShowLayout(UIFramework.Modules.ErrorList.ErrorListType.Table);
                         }
                         finally
@@ -211,7 +211,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                             // The CANopen error uses the same message as the common table error,
                             // prefixed with "CANopen" so the two can be told apart in the error
                             // list.
-                            this.ErrorListManager.AddItem(UIFramework.Modules.ErrorList.ErrorListType.Table, UIFramework.Modules.ErrorList.ErrorListItemType.Exception, "CANopen " + Language.NWC_DATAEX_MSG_DATA_EXCHANGE_TABLE_DATA_TRANSFORM_FORMAT_ERROR, Language.NWC_DataExTable, curDeviceNetworkNodeInfo.DeviceName, string.Empty, null, null, null, null);
+                            this.ErrorListManager.AddItem(UIFramework.Modules.ErrorList.ErrorListType.Table, UIFramework.Modules.ErrorList.ErrorListItemType.Exception, "CANopen " + Language.NWC_DATAEX_MSG_DATA_EXCHANGE_TABLE_DATA_TRANSFORM_FORMAT_ERROR, Language.NWC_DataExTable, curDeviceNetworkNodeInfo?.DeviceName ?? curDevice.Name, string.Empty, null, null, null, null);
                             UIFrameworkManager.ErrorListManager.ShowLayout(UIFramework.Modules.ErrorList.ErrorListType.Table);
                         }
                     }
