@@ -42,7 +42,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                 // Payloads that are not ProdListToolBoxItem, or carry no DragDrop action, do
                 // nothing because of the null-conditional invoke.
                 var _toolboxItem = e.Data.GetData("ToolBoxItem") as ToolBoxItem;
-                (_toolboxItem as ProdListToolBoxItem).DragDrop?.Invoke();
+                (_toolboxItem as ProdListToolBoxItem)?.DragDrop?.Invoke();
             }
         }
     }
