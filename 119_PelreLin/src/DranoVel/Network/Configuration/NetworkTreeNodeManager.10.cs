@@ -230,10 +230,14 @@ namespace PelreLin.DranoVel.Network.Configuration
                         string overwriteDevInfoStr = string.Empty;
                         string overwriteTopologyInfoStr;
 
+                        if (nwLineModel == null)
+                        {
+                            continue;
+                        }
+
                         // This loop runs when the line is known through the data-exchange
                         // instance, the created-view map or the line model itself, but it reads
-                        // nwLineModel directly, so the first two cases rely on the line model also
-                        // being found.
+                        // nwLineModel directly, so an entry without a line model is skipped.
                         foreach (var slavePair in nwLineModel.DeviceIndexDictionary)
                         {
                             // For a CPU upload the master is the CPU itself. Otherwise it is the
@@ -453,9 +457,9 @@ namespace PelreLin.DranoVel.Network.Configuration
                             else
                             {
                                 // An unmatched slave is kept when it is an RTU or when it still
-                                // has connections. Only a slave left with no connection is queued
-                                // for deletion.
-                                if (NetworkDataAPI.IsCurrentNetworkNodeInfoRTU(slaveModel) || slaveModel.ConnectionStatus.Connections.Count > 0)
+                                // has connections besides this line. Only a slave with no other
+                                // connection is queued for deletion.
+                                if (NetworkDataAPI.IsCurrentNetworkNodeInfoRTU(slaveModel) || slaveModel.ConnectionStatus.Connections.Any(conn => conn.ID != nwLineModel.NetworkLineID))
                                 {
                                     continue;
                                 }
@@ -666,6 +670,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                                             // NetworkDevices. This relies on each add appending to
                                             // the end of that list.
                                             needToRecoverSlave = this.NetworkTopologyView.NetworkTopologyViewModel.NetworkDevices.LastOrDefault();
+                                            needToRecoverSlave.IsAddByUploadRecovered = true;
                                         }
                                     }
                                     else
@@ -695,6 +700,7 @@ namespace PelreLin.DranoVel.Network.Configuration
 
                                             AddDeviceTriggerEvent?.Invoke(null, new ProductListEventArgs(toolBoxItem));
                                             needToRecoverSlave = this.NetworkTopologyView.NetworkTopologyViewModel.NetworkDevices.LastOrDefault();
+                                            needToRecoverSlave.IsAddByUploadRecovered = true;
                                         }
 
                                         if (this.NetworkTopologyView.NetworkTopologyViewModel.NetworkModelMappedIDeviceDic
@@ -714,13 +720,10 @@ namespace PelreLin.DranoVel.Network.Configuration
 
                                                 if (plcDevice == null)
                                                 {
-                                                    // When no project device matches the PLC's id, the
-                                                    // whole recovery method returns at this point. That
-                                                    // skips the remaining pairs, the flag reset and the
-                                                    // LoadingDecoratorManager.Stop call.
-                                                    return;
+                                                    // When no project device matches the PLC's id, no
+                                                    // card or operating mode is set for it.
                                                 }
-                                                if (plcDevice is AS)
+                                                else if (plcDevice is AS)
                                                 {
                                                     HardwareConfiguration hwConfig = deviceDescription.FunctionNode["HWCONFIG"] as HardwareConfiguration;
                                                     bool isSuccess = false;
@@ -845,9 +848,9 @@ namespace PelreLin.DranoVel.Network.Configuration
 
                                     if (plcDevice == null)
                                     {
-                                        return;
+                                        // No card or operating mode is set for it.
                                     }
-                                    if (plcDevice is AS)
+                                    else if (plcDevice is AS)
                                     {
                                         HardwareConfiguration hwConfig = deviceDescription.FunctionNode["HWCONFIG"] as HardwareConfiguration;
                                         bool isSuccess = false;
