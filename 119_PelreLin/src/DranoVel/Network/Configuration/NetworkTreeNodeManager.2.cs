@@ -415,11 +415,12 @@ namespace PelreLin.DranoVel.Network.Configuration
                         if (networkInfo.ControllerModule != null && networkInfo.ControllerModule.IsDVPEN02SLModule && fieldbusType == FieldbusType.EtherNetIPScanner)
                         {
                             slaves.Add(networkInfo);
+                            continue;
                         }
 
                         // Every device outside that case is added here, including the master
-                        // itself. A DVPEN02SL on EtherNetIP has already been added once above, so
-                        // it ends up in the list twice.
+                        // itself. A DVPEN02SL on EtherNetIP has already been added once above and
+                        // skips this add.
                         slaves.Add(networkInfo);
                     }
                 }
