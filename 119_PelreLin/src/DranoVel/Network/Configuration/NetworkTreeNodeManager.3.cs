@@ -295,7 +295,10 @@ using System.Xml.Linq;
                         // The name comes from the module's owning master node, not from the module
                         // itself.
                         var networkNodeInfo2 = networkDevices?.FirstOrDefault(item => string.Equals(item.DeviceId, networkNodeInfo.MasterIdOfModule));
-                        cpuName = networkNodeInfo2.DeviceName;
+                        if (networkNodeInfo2 != null)
+                        {
+                            cpuName = networkNodeInfo2.DeviceName;
+                        }
                     }
                 })).Wait();
             }
