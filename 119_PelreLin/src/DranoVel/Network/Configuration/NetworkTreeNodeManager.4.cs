@@ -229,9 +229,9 @@ namespace PelreLin.DranoVel.Network.Configuration
                             tableViewModel.IsTheSameConfigSettingFromDevice(commProcessManager);
 
                         // behindModuleDevices is only null when the topology view gives no device
-                        // list. Then no child key can have been collected, but this call still
-                        // runs without a null check.
-                        var parentDeviceInfo = behindModuleDevices.FirstOrDefault(x =>
+                        // list. Then no child key can have been collected, and the lookup
+                        // gives null.
+                        var parentDeviceInfo = behindModuleDevices?.FirstOrDefault(x =>
                                 string.Equals(x.DeviceId, dataExchangeKey.Item1));
                         // A key owned by a module behind the controller is reported with that
                         // module's slot index. A key owned by the controller itself is reported
