@@ -320,9 +320,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT
 
             this.Slaves.AddRange(list);
 
-            // pre is still the original previous node only when slaveCount is 1; otherwise it is
-            // the last device inserted by the loop.
-            if(pre is NodeInfo_ECAT_DeviceBase preDeviceBase && preDeviceBase.Group != null)
+            // outPreNode is always the original previous node, whatever the loop did to pre.
+            if(outPreNode is NodeInfo_ECAT_DeviceBase preDeviceBase && preDeviceBase.Group != null)
             {
                 list.ForEach(x => x.Group = Group.GetGroupMember(preDeviceBase.Group.GroupName));
             }
@@ -417,7 +416,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                 return MyResult.Failure(Message_EtherCAT.ErrorHotConnectMemberCount);
             }
             var groupMemberWillBeAdded = allSlave.Take((int)count).ToList();
-            if (groupMemberWillBeAdded.Any(x => x.Group != null))
+            if (groupMemberWillBeAdded.Any(x => x.Group != null && x.Group.GroupName != groupMaster.Group.GroupName))
             {
                 return MyResult.Failure(Message_EtherCAT.ErrorAddGroupWithExistGroup);
             }
@@ -515,7 +514,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
             {
                 return MyResult.Failure(Message_EtherCAT.ErrorCanNotFindTheSlave);
             }
-            if (groupMaster.PortA == null && groupMaster.PortA.ConnectTo == null)
+            if (groupMaster.PortA == null || groupMaster.PortA.ConnectTo == null)
             {
                 return MyResult.Failure(Message_EtherCAT.ErrorCanNotFindTheSlave + ":" + groupMaster.Group.GroupName);
             }
