@@ -51,11 +51,13 @@ public partial class Network : NetworkBase
                            && toRemove.DependingSlot.Value == cmd.DependingSlot.Value;
                 }).Any())
             {
-                // This removal ignores the slot, so every Edit/Add/JustCopyProject slot entry with
-                // the same index and subindex is kept in the project, even one bound to another
-                // slot; only unmatched ones are removed below.
+                // This removal also matches the slot, so only Edit/Add/JustCopyProject slot entries
+                // with the same index, subindex and slot are kept in the project; unmatched ones
+                // are removed below.
                 initCommandInSlots.RemoveAll(toRemove
-                    => toRemove.Index == cmd.Index && toRemove.SubIndex == cmd.SubIndex);
+                    => toRemove.Index == cmd.Index && toRemove.SubIndex == cmd.SubIndex
+                       && toRemove.DependingSlot.HasValue && cmd.DependingSlot.HasValue
+                       && toRemove.DependingSlot.Value == cmd.DependingSlot.Value);
                 moduleDefaultInitCommands.Remove(cmd);
             }
 
