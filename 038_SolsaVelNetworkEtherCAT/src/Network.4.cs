@@ -516,6 +516,15 @@ namespace SolsaVel.Network.EtherCAT
                 return MyResult.Failure(Message_EtherCAT.ErrorPhysicsDifferent);
             }
 
+            // The target must not be the moving node itself or one of its downstream devices.
+            if (node.Id == movingNode.Id
+                || movingNode.Ports.Where(p => p.Port != Port.A && p.ConnectTo != null)
+                    .SelectMany(p => this.GetAllSlaveConnectedToSpecificPort(p))
+                    .Any(x => x.Id == node.Id))
+            {
+                return MyResult.Failure(Message_EtherCAT.ErrorCannotConnectPortHaveConnectedDevice);
+            }
+
             // With forReal false this only validates and changes nothing, so callers can test a
             // drop before doing it.
             if (!forReal)

@@ -334,6 +334,14 @@ namespace PelreLin.DranoVel.Network.EtherCAT
             {
                 return MyResult.Failure(Message_EtherCAT.ErrorPhysicsDifferent);
             }
+            // The target must not be the moving node itself or one of its downstream devices.
+            if (attachToNode.Id == movingNode.Id
+                || movingNode.Ports.Where(p => p.Port != Port.A && p.ConnectTo != null)
+                    .SelectMany(p => this.GetAllSlaveConnectedToSpecificPort(p))
+                    .Any(x => x.Id == attachToNode.Id))
+            {
+                return MyResult.Failure(Message_EtherCAT.ErrorCannotConnectPortHaveConnectedDevice);
+            }
             if (!forReal)
             {
                 return MyResult.OK();
