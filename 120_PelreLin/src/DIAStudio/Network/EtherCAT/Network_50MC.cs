@@ -253,6 +253,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                      // 5 with byteSize 4 gives 8, while an address already on a multiple stays as
                      // it is.
                      address = address % byteSize == 0 ? address : ((address / byteSize) + 1) * byteSize;    // 處理 Word/Byte alignment
+                     tagName = @"AR" + address + (bit == 0 ? @".0" : string.Empty);
 
                      // The tag records the aligned start of the item, taken before its size is
                      // added.
