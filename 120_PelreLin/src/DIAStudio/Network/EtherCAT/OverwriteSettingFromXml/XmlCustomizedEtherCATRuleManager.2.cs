@@ -331,9 +331,10 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
                     else
                     {
 
-                        // Its result is not combined into result, so this comparison never changes
-                        // the return value or the message.
+                        // Its result is combined into result, so a mismatch fails the check and
+                        // adds the message.
                         CompareInitCmdsNonReadonly(slave, slaveInitCmds, moduleSetting.OverwriteInitCmds.InitCmds, slot.Index, slave.Slots, slot, out bool isCompareSucceeds);
+                        result &= isCompareSucceeds;
                     }
                 }
             }
