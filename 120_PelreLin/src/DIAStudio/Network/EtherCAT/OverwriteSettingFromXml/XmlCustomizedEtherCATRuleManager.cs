@@ -253,6 +253,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
 
             IEsiDevice info = device.DeviceInfo.EsiDevice;
             var revisionResult = r.ReturnValue.GetSettingOfNearestPreviousRevision(info.RevisionNo);
+            if (!revisionResult) return;
 
             IDeviceCustomizedSetting restrictionDevice = revisionResult.ReturnValue;
             if (restrictionDevice.OverwriteInitCmds.UseOriginalSettingOfEsi) return;
