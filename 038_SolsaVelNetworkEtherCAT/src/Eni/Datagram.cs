@@ -139,7 +139,7 @@ namespace SolsaVel.Network.EtherCAT.Eni
             {
                 payloadLen += _dcSystemTimeBytelen;
             }
-            if (IsFrameFull(AlstatusBytelen * 8, true))
+            if (IsFrameFull(payloadLen * 8, true))
             {
                 FrameNew();
             }

@@ -407,7 +407,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
                 payloadLen += _dcSystemTimeBytelen;
             }
 
-            if (IsFrameFull(EcPdiDefaults.AlstatusBytelen * 8, true))
+            if (IsFrameFull(payloadLen * 8, true))
             {
                 FrameNew();
             }
