@@ -217,7 +217,7 @@ namespace SolsaVel.Network.EtherCAT
             else
             {
                 var previousDevice = removeSlave.PortA.ConnectTo.Node;
-                var availablePreviousOutputPorts = previousDevice.Ports.Where(x => x.Input && x.ConnectTo == null);
+                var availablePreviousOutputPorts = previousDevice.Ports.Where(x => !x.Input && (x.ConnectTo == null || x.ConnectTo.Node == removeSlave)).ToList();
                 var canReconnectedPorts = new Dictionary<PortEtherCAT, PortEtherCAT>();
                 foreach (var availablePreviousOutputPort in availablePreviousOutputPorts)
                 {

@@ -92,7 +92,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
 
             var removeSlaveMaster = removeSlave.PortA.ConnectTo.Node;
 
-            var availablePreviousPorts = removeSlaveMaster.Ports.Where(port => !port.Input && port.ConnectTo == null);
+            var availablePreviousPorts = removeSlaveMaster.Ports.Where(port => !port.Input && (port.ConnectTo == null || port.ConnectTo.Node == removeSlave)).ToList();
             var canReconnectedPorts = new Dictionary<PortEtherCAT, PortEtherCAT>();
             foreach (var availablePreviousOutputPort in availablePreviousPorts)
             {
@@ -119,8 +119,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT
             {
                 return MyResult.OK();
             }
-            // The link from the upstream node is cut first, so the freed port is not offered as a
-            // reconnection target and the removed device is not left referenced.
+            // The link from the upstream node is cut first, so the removed device is not left
+            // referenced; the freed port may then be reused as a reconnection target.
             removeSlaveMaster.Ports.FirstOrDefault(portEtherCAT => portEtherCAT.ConnectTo != null && portEtherCAT.ConnectTo.Node == removeSlave).ConnectTo = null;
             foreach (var portPair in canReconnectedPorts)
             {
@@ -452,9 +452,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT
             }
             iniUtility.WriteString("IOMappingInfo", "Edited", "1");
             iniUtility.WriteString("IOMappingInfo", "UnitNameAry", unitNames);
-            // IOMappingCount is the base address computed by the append step, not the number of
-            // sections written.
-            iniUtility.WriteString("IOMappingInfo", "IOMappingCount", baseAddress.ToString());
+            // IOMappingCount is the number of tag sections written.
+            iniUtility.WriteString("IOMappingInfo", "IOMappingCount", appendTagsResult.ReturnValue.Count().ToString());
             iniUtility.WriteInteger("IOMappingInfo", "MasterCycleTime", (int)MasterNode.SyncCycleTime);
             iniUtility.SaveToFile(encoding: System.Text.Encoding.Default);
 
