@@ -577,9 +577,9 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                 // range.
                 if (numRes.ReturnValue.IdIntevals.Any(x => x.StartValue == 1))
                 {
-                    // A negative Max means no limit. The test uses <=, so with Max = 3 a fourth
-                    // device is still accepted, when the list already holds 3.
-                    if (numRes.ReturnValue.Max < 0 || deltaAxesDevice.Count <= numRes.ReturnValue.Max)
+                    // A negative Max means no limit. The test uses <, so with Max = 3 a fourth
+                    // device is refused, when the list already holds 3.
+                    if (numRes.ReturnValue.Max < 0 || deltaAxesDevice.Count < numRes.ReturnValue.Max)
                     {
                         deltaAxesDevice.Add(device);
                         continue;
