@@ -17,8 +17,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
         #region 限制檢查
         /// <summary>
         /// Returns false when a rule fails and adds one message per failure to messages.
-        /// NoRestriction, GroupBy None, and the undefined-group early exit all return true, and any
-        /// failure already recorded is ignored.
+        /// NoRestriction and GroupBy None return true, and any failure already recorded is ignored.
+        /// The undefined-group early exit keeps the result found so far.
         /// </summary>
         private bool CheckCountAndAddressRange(List<string> messages, Network network, IRestriction restriction)
         {
@@ -42,8 +42,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
             {
                 var forUndefinedGroup = restriction.NumberRestriction.NumberRestrictionForDeviceNotInDefinedGroup;
                 // When devices outside defined groups are allowed and that group has no limit,
-                // every later check is skipped, including the minimum-count result found above.
-                if (forUndefinedGroup.NoConstraint || forUndefinedGroup.Max < 0) return true;
+                // every later check is skipped, but the minimum-count result found above is kept.
+                if (forUndefinedGroup.NoConstraint || forUndefinedGroup.Max < 0) return result;
             }
 
             if (countRestriction.Max >= 0 && slavesCount > countRestriction.Max)
