@@ -248,7 +248,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
                     Restriction,
                     slave) && flag;
             }
-
+            if (messages.Count > 0)
+                Log.Error(string.Join(Environment.NewLine, messages));
         }
 
         public bool TryGetGroupNameByEsiDevice(IEsiDevice esiDevice, out string groupName)
