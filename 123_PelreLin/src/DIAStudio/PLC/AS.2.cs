@@ -175,8 +175,8 @@ namespace PelreLin.DranoVel.PLC
                 var tmpErrorMsgList = gnuCcompiler.ErrorMsgList;
                 var tmpAllocatedVarAddress = gnuCcompiler.AllocatedVarAddress;
 
-                // Initialization() replaces the compiler's lists, so the references taken just
-                // above are the only handles left on the earlier lists that the steps below fill.
+                // Initialization() clears the compiler's lists in place, so the references taken
+                // just above still reach the lists that the steps below fill.
                 gnuCcompiler.Initialization(); // clear all relevant temp vars; 
 
                 int exchangeAreaAddStart = 0, exchangeAreaAddEnd = 0, exchangeAreaSize = 0;
@@ -220,8 +220,8 @@ namespace PelreLin.DranoVel.PLC
                         //Create .c & .h file
                         var tmpGlobalVarList = GetCGlobalVarList();
                         IEnumerable<string> resourceFilePaths = null;
-                        if (isCompileSucess)
-                            SaveAsCResourceFiles(gnuCcompiler.C_SourceFilePath, out resourceFilePaths, ref tmpErrorMsgList);
+                        if (isCompileSucess && !SaveAsCResourceFiles(gnuCcompiler.C_SourceFilePath, out resourceFilePaths, ref tmpErrorMsgList) && !Directory.Exists(gnuCcompiler.C_SourceFilePath))
+                            isCompileSucess = false;
                         if (isCompileSucess && !gnuCcompiler.CreateCFiles(tmpGlobalVarList, ref tmpErrorMsgList))
                             isCompileSucess = false;
 
@@ -252,7 +252,7 @@ namespace PelreLin.DranoVel.PLC
                 GNU_C_DataExchangeDeviceUsage = gnuCcompiler.GNU_C_GetDataExchangeDeviceUsage(Default_MemAllocate_Address, exchangeAreaAddStart, exchangeAreaAddEnd);
                 // Going over the limit adds an error but does not turn isCompileSucess false, so
                 // the pre-build can still return true with this error in the list.
-                if (GNU_C_DataExchangeDeviceUsage > gnuCcompiler.Address_Exchange_Size)
+                if (GNU_C_DataExchangeDeviceUsage > exchangeAreaSize)
                 {
                     ErrorMessage message = new ErrorMessage();
                     message.ItemType = ErrorListItemType.Error;
