@@ -190,8 +190,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
 
         /// <summary>
         /// Each comment kind whose flag is not true, including a null flag, is removed from the
-        /// XML. Global variables lose every documentation element; local variables lose only the
-        /// first one in each block.
+        /// XML. Global and local variables lose every documentation element.
         /// </summary>
         private void RemoveXmlByDownloadProgOption(XElement projectElement, DownloadProgOption option)
         {
@@ -227,7 +226,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
 
                 foreach (var item in projectElement.Descendants("localVars"))
                 {
-                    var varDoc = item.Descendants("documentation").FirstOrDefault();
+                    var varDoc = item.Descendants("documentation");
                     var varSubCmt = item.Descendants("subCmt");
                     varDoc?.Remove();
                     varSubCmt?.Remove();
