@@ -1889,10 +1889,15 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 GlobalVarWorkSheet tempGlobalVarWorkSheet = this.programmingProjectFunction.ProgrammingProject.GlobalVarManager.GlobalVarWorkSheetList.Where(
                                                                 workSheet => workSheet.Name.Equals(varWorkSheet.Name)).ElementAt(0);
 
-                // Only the duplicates are merged into the existing special or first sheet here.
+                // Unless Skip was chosen, only the duplicates are merged into the existing special
+                // or first sheet here.
                 // The non-clashing variables were already added by CheckVariableInWorkSheet.
                 foreach (Variable variable in duplicatedVarList)
                 {
+                    if (this.radioEnum == WarningDuplicatedNameEnum.None)
+                    {
+                        break;
+                    }
                     if (tempGlobalVarWorkSheet.Name.Equals("EIP_Produced_Tag_Table")
                         || tempGlobalVarWorkSheet.Name.Equals("EIP_Consumed_Tag_Table")
                         || tempGlobalVarWorkSheet.Name.Equals("OPC UA_Tag_Table"))
