@@ -305,6 +305,10 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                     PhysicalModule phyicalModuleIstance = RTUGroup.RTUModuleList[i];
 
                     IControllerModuleBase ModuleIstance = ConvRemoteRackPhysicalModuleToModule(phyicalModuleIstance, fieldBusType);
+                    if (ModuleIstance == null)
+                    {
+                        continue;
+                    }
 
                     ModulelList.Add(ModuleIstance);
                 }
