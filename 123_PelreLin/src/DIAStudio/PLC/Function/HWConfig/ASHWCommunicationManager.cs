@@ -220,7 +220,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                     // Modbus remote racks are reached through the controller's own
                                     // process manager. They are numbered from 1 after the wizard's
                                     // zero-based RackNo, so wizard rack 2 becomes rack 3.
-                                    modelRackNo = lcCommDataInfo.RackNo + 1;
+                                    modelRackNo = lcItemCommDataInfo.RackNo + 1;
 
                                     var lcDeviceInfo = new LCModuleDataInfo(serialNumber, serialNumAddress, fwVerAddress, modelRackNo, modelSlotNo);
                                     lcDeviceInfo.SetBlockerInfo((ushort)lcItemCommDataInfo.BlockerFlagInfo.Key, (int)lcItemCommDataInfo.BlockerFlagInfo.Value);
