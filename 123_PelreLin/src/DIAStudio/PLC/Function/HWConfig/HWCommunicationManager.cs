@@ -263,14 +263,14 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 		public bool IsOnlineCheckPassLabelName()
 		{
 			int i = 0;
+			IsOnlineCheckRlt_LabelName = false;
 			IsOnlineCheckRlt_LabelName_Finished = false;
 			// Subscribes before starting the check so that a finish event raised during the call
 			// is still caught.
 			CommunicationProcessMgr.OnFinishLabelNameCheckEvent += CommunicationProcessMgr_OnFinishLabelNameCheckEvent;
 			CommunicationProcessMgr.ExeControllerLabelNameCheck();
 			// Blocks the calling thread for at most 10 rounds of up to 1000 ms each. If no finish
-			// event arrives in that time, the method returns whatever the last completed check
-			// stored, which is false before any check has finished.
+			// event arrives in that time, the method returns false.
 			for (; !IsOnlineCheckRlt_LabelName_Finished && i < 10; i++)
 			{
 				SpinWait.SpinUntil(() => IsOnlineCheckRlt_LabelName_Finished, 1000);
@@ -495,7 +495,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 					//Code 1.47, Plc Digital Out not support any more;
 					//Disable temporarily.
 					string searchParam = string.Format("Param-{0}", ParameterGroup.DigChOutput);
-					if ((paraIns as Function.Parameter.PlcParameterSetting).GetParameterById(searchParam, false) != null)
+					if ((paraIns as Function.Parameter.PlcParameterSetting)?.GetParameterById(searchParam, false) != null)
 					{
 					}
 				}
@@ -644,13 +644,13 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 					//Code 1.47, Plc Digital Out not support any more;
 					//Disable temporarily.
 					string searchParam = string.Format("Param-{0}", ParameterGroup.DigChOutput);
-					if ((paraIns as Function.Parameter.PlcParameterSetting).GetParameterById(searchParam, false) != null)
+					if ((paraIns as Function.Parameter.PlcParameterSetting)?.GetParameterById(searchParam, false) != null)
 					{
 					}
 				}
 				else if (srcModule.ModuleType == HWProductFunction.PLC)
 				{
-					if (srcModule.FCCardBaseList[0] != null)
+					if (srcModule.FCCardBaseList?.Count > 0 && srcModule.FCCardBaseList[0] != null)
 					{
 						var fc = srcModule.FCCardBaseList[0];
 						physicalModule.ConfigData.buffer1_D_StartNo = (ushort)(fc.RegInputAddressStart);
