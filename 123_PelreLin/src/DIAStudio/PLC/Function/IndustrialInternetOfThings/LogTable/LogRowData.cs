@@ -327,14 +327,14 @@ namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable
                 case PelreLin.DranoVel.ProjectFile.Latest.RegisterType.HoldingRegister:
                     // Holding registers allow addresses 0..29999; the address goes back to the
                     // default 0.
-                    RegisterAddress.ChangeValueRule(0, 0, 29999);
-                    RegisterAddress.SetDefaultValueToValue();
+                    RegisterAddress?.ChangeValueRule(0, 0, 29999);
+                    RegisterAddress?.SetDefaultValueToValue();
                     DataType = PelreLin.DranoVel.ProjectFile.Latest.Format.Signed_16b_abcd.ToString();
                     break;
                 case PelreLin.DranoVel.ProjectFile.Latest.RegisterType.Flag:
                     // Flags allow addresses 0..8191 and only the Flag data type.
-                    RegisterAddress.ChangeValueRule(0, 0, 8191);
-                    RegisterAddress.SetDefaultValueToValue();
+                    RegisterAddress?.ChangeValueRule(0, 0, 8191);
+                    RegisterAddress?.SetDefaultValueToValue();
                     DataType = PelreLin.DranoVel.ProjectFile.Latest.Format.Flag.ToString();
                     break;
             }
@@ -412,8 +412,8 @@ namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable
         {
             // Text shown as a range hint, for example "Max:29999 Min:0 Default:0" for a holding
             // register address.
-            DeciamalRange = $"Max:{DecimalPlaces.MaximumValue} Min:{DecimalPlaces.MinimumValue} Default:{DecimalPlaces.DefaultValue}";
-            RegisterRange = $"Max:{RegisterAddress.MaximumValue} Min:{RegisterAddress.MinimumValue} Default:{RegisterAddress.DefaultValue}";
+            DeciamalRange = $"Max:{DecimalPlaces?.MaximumValue} Min:{DecimalPlaces?.MinimumValue} Default:{DecimalPlaces?.DefaultValue}";
+            RegisterRange = $"Max:{RegisterAddress?.MaximumValue} Min:{RegisterAddress?.MinimumValue} Default:{RegisterAddress?.DefaultValue}";
         }
 
         private string ConvertToExcelColumn(int number)
