@@ -43,9 +43,9 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 
         private void pwEditCustom_Validate(object sender, DevExpress.Xpf.Editors.ValidationEventArgs e)
         {
-            // If no password parameter followed the account entry, passwordParam is null and a
-            // non-empty entry throws a NullReferenceException.
-            if (!(e.Value is null) && CheckTextValidation(e.Value.ToString(), passwordParam, out string result))
+            // If no password parameter followed the account entry, passwordParam is null and the
+            // entry is not checked.
+            if (!(e.Value is null) && !(passwordParam is null) && CheckTextValidation(e.Value.ToString(), passwordParam, out string result))
             {
                 e.IsValid = false;
                 e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
