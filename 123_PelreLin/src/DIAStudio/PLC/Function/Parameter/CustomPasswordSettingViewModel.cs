@@ -348,7 +348,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             }
 
             var length = Convert.ToDouble(input.Length);
-            var min = Convert.ToDouble(parameterItem.MinimumText);
+            var min = Convert.ToDouble(parameterItem?.MinimumText);
             result = ValidateService.CheckValueRange(length, maxLength, min);
 
             var ans = System.Text.RegularExpressions.Regex.IsMatch(input, pattern);
