@@ -482,7 +482,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 
         /// <summary>
         /// Lower/upper bound check, with A as the lower bound and B as the upper bound. Rule 1
-        /// needs A strictly greater than B. For example, A=10 with B=10 fails and A=11 with B=10
+        /// needs A strictly less than B. For example, A=10 with B=10 fails and A=10 with B=11
         /// passes. The values must parse as int, so decimal text is reported as invalid input.
         /// </summary>
         public string TwoSpecialBufferValueTextVerify_DVP02DA_E2(string parameterId_A, string value_A, string parameterId_B, string value_B, out string ruleMessage, out string infoMessage, out string parameterA_MinMaxMessage, out string parameterB_MinMaxMessage)
@@ -511,9 +511,9 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 
             if (int.TryParse(value_A, out parValue_A) && int.TryParse(value_B, out parValue_B))
             {
-                // The rule text shown to the user reads "lower < upper", but the code rejects
-                // exactly the case where A <= B.
-                if (parValue_A <= parValue_B)
+                // The rule text shown to the user reads "lower < upper", and the code rejects
+                // exactly the case where A >= B.
+                if (parValue_A >= parValue_B)
                 {
                     errorMessages = (LanguageManager.GetString("PRG_DEBUG_CONDITION") + "1 " + LanguageManager.GetString("BOP_NOT_MATCH") + "\n");
                 }
