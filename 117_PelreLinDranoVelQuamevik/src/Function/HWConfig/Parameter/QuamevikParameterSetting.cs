@@ -399,7 +399,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 						groupNameList.Add(groupDownloadItem.Name);
 						var groupParamList =
 						from paramList in this.totalParameter
-						where paramList.Key.Contains(groupDownloadItem.Name)
+						where paramList.Key.Split('\\')[0] == groupDownloadItem.Name
 						select new List<IParameterItem>(paramList.Value);
 
 						List<IParameterItem> totalGroupParamList = new List<IParameterItem>();

@@ -145,7 +145,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                 groupDownloadItem.SetStatus(DownloadStatus.ReadyForDownload);
                                 communicationSettingParamGroupList.Add(currentPlcParameterGroup);
 
-                                var even = totalParameter.Where(paramListe => paramListe.Key.Contains(groupDownloadItem.Name)).Select(paramListe => new List<IParameterItem>(paramListe.Value));
+                                var even = totalParameter.Where(paramListe => paramListe.Key.Split('\\')[0] == groupDownloadItem.Name).Select(paramListe => new List<IParameterItem>(paramListe.Value));
                                 List<IParameterItem> value = new List<IParameterItem>();
                                 foreach (var temp in even)
                                 {
@@ -173,7 +173,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                 groupDownloadItem.DeviceStatusAfterDownload = DeviceStatusAfterDownload.None;
                                 groupDownloadItem.SetStatus(DownloadStatus.ReadyForDownload);
                                 tempGroup.Add(groupDownloadItem.Name);
-                                var even = totalParameter.Where(paramListe => paramListe.Key.Contains(groupDownloadItem.Name)).Select(paramListe => new List<IParameterItem>(paramListe.Value));
+                                var even = totalParameter.Where(paramListe => paramListe.Key.Split('\\')[0] == groupDownloadItem.Name).Select(paramListe => new List<IParameterItem>(paramListe.Value));
                                 List<IParameterItem> value = new List<IParameterItem>();
                                 foreach (var temp in even)
                                 {
