@@ -150,9 +150,12 @@ namespace PelreLin.DranoVel.IspProgramming.InitialValue
 				this.variable16BitsList.Add(variable);
 				return;
 			}
-			// Anything not BOOL and not 2 bytes is treated as 32-bit, unlike the array path, which
-			// checks for 4.
-			this.variable32BitsList.Add(variable);
+			// Anything else not BOOL of at most 4 bytes is treated as 32-bit; larger types are not
+			// written. The array path checks for exactly 4.
+			if (this.ispVarTypeSizer.GetTypeSizeInBytes(variable.DataType) <= 4)
+			{
+				this.variable32BitsList.Add(variable);
+			}
 		}
 
 		private void AddRegisterSymbolRegInfoList()

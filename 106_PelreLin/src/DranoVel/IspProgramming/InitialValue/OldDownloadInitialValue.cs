@@ -313,13 +313,13 @@ namespace PelreLin.DranoVel.IspProgramming.InitialValue
             }
             else
             {
-                // Any non-BOOL elementary type whose size is not 2 bytes goes to the 32-bit list,
-                // including sizes other than 4.
+                // Any other non-BOOL elementary type of at most 4 bytes goes to the 32-bit list;
+                // larger types are not written.
                 if (ispVarTypeSizer.GetTypeSizeInBytes(variable.DataType) == 2)
                 {
                     variable16BitsList.Add(variable);
                 }
-                else
+                else if (ispVarTypeSizer.GetTypeSizeInBytes(variable.DataType) <= 4)
                 {
                     variable32BitsList.Add(variable);
                 }

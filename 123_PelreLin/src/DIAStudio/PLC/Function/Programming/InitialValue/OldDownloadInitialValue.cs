@@ -461,14 +461,14 @@ namespace PelreLin.DranoVel.Plc.Function.Programming.InitialValue
             { variableBoolList.Add(variable); }
             else
             {
-                // Every non-BOOL elementary type that is not 2 bytes goes to the 32-bit list,
-                // whatever its size. Arrays, by contrast, are placed only when their base type is
-                // exactly 2 or 4 bytes.
+                // Every other non-BOOL elementary type of at most 4 bytes goes to the 32-bit list;
+                // larger types are not written. Arrays, by contrast, are placed only when their
+                // base type is exactly 2 or 4 bytes.
                 if (ispVarTypeSizer.GetTypeSizeInBytes(variable.DataType) == 2)
                 {
                     variable16BitsList.Add(variable);
                 }
-                else
+                else if (ispVarTypeSizer.GetTypeSizeInBytes(variable.DataType) <= 4)
                 {
                     variable32BitsList.Add(variable);
                 }

@@ -597,8 +597,8 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem.InitialValue
         /// <param name="variable"></param>
         private void AddElementaryTypeToList(Variable variable)
         {
-            // BOOL goes to the coil list. Any other elementary type whose size is not exactly 2
-            // bytes, including strings, goes to the 32-bit list.
+            // BOOL goes to the coil list. Strings and any other elementary type of 4 bytes or
+            // less that is not exactly 2 bytes go to the 32-bit list; larger types are not written.
             if ((variable.DataType as ElementaryType).DataType == ElementaryDataType.BOOL)
             {
                 variableBoolList.Add(variable);
@@ -606,14 +606,14 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem.InitialValue
             }
             else
             {
-                // The sizer decides the group, so a type that reports 1 or 8 bytes is also handled
-                // by the 32-bit path.
+                // The sizer decides the group, so a type that reports 1 byte is also handled by
+                // the 32-bit path.
                 if (ispVarTypeSizer.GetTypeSizeInBytes(variable.DataType) == 2)
                 {
                     variable16BitsList.Add(variable);
                     return;
                 }
-                else
+                else if (ispVarTypeSizer.GetTypeSizeInBytes(variable.DataType) <= 4 || variable.DataType is StringType)
                 {
                     variable32BitsList.Add(variable);
                     return;
