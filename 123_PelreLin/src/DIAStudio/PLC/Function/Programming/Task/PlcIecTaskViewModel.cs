@@ -94,11 +94,15 @@ namespace PelreLin.DranoVel.Plc.Function.Programming.Task
                 {
                     valTime = value;
 
-                    FindParameter();
+                    if (iecTask.Priority.Equals("601") || iecTask.Priority.Equals("602") ||
+                        iecTask.Priority.Equals("603") || iecTask.Priority.Equals("604"))
+                    {
+                        FindParameter();
 
-                    // The parameter is written before the equality check, so it is updated even
-                    // when the task time already matches.
-                    SetParameterToParameterSetting(value);
+                        // The parameter is written before the equality check, so it is updated even
+                        // when the task time already matches.
+                        SetParameterToParameterSetting(value);
+                    }
                 }
                 
                 // Undo is recorded and change is raised only when the value differs; this also
