@@ -34,15 +34,20 @@ namespace PelreLin.DranoVel.Plc.Function.Programming.Task
                     viewModel.ReloadTaskLocalization += programmingFunction.TaskFileReader.ReloadTaskXMLByCulture;
                     viewModel.AddPOUInstance += OnPopUpAddPOUInstanceView;
                     viewModel.DeviceInfoObject = programmingFunction.DeviceInfoObject;
-                    // These subscriptions are removed in OnDispose; a view dropped on Closed
-                    // without dispose keeps them attached.
+                    // These subscriptions are removed in OnDispose or when the view model is
+                    // closed.
                     viewModel.DeviceInfoObject.PropertyChanged += viewModel.DeviceInfoObject_PropertyChanged;
                     programmingFunction.ProgrammingProject.PouManager.GetProgramPouList().CollectionChanged += viewModel.POUCollectionChanged;
                     viewModel.Key = "PRG_TaskManager";
                     viewModel.GetToolTip = getNodeLayerName;
                     // Clearing the cached view on close makes the next access build a new view
                     // model.
-                    viewModel.Closed += (s, e) => { taskManagerView = null; };
+                    viewModel.Closed += (s, e) =>
+                    {
+                        viewModel.DeviceInfoObject.PropertyChanged -= viewModel.DeviceInfoObject_PropertyChanged;
+                        programmingFunction.ProgrammingProject.PouManager.GetProgramPouList().CollectionChanged -= viewModel.POUCollectionChanged;
+                        taskManagerView = null;
+                    };
                     
                     foreach (var iecTaskViewModel in viewModel.IecTaskViewModelList)
                     {

@@ -108,9 +108,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
                     this.taskManagerView = new TaskManagerView();
                     var taskManagerViewModel = new TaskManagerViewModel(programmingFunction.ProgrammingProject.TaskManager, programmingFunction.TaskOptionManager);
                     this.taskManagerView.DataContext = taskManagerViewModel;
-                    // The handlers below are attached only when the view is built; they are never
-                    // detached in the code shown here, so each rebuild adds another subscription
-                    // on the shared device and program-list objects.
+                    // The handlers below are attached only when the view is built; the ones on the
+                    // shared device and program-list objects are detached when the view closes.
                     taskManagerViewModel.ReloadTaskLocalization += programmingFunction.TaskFileReader.ReloadTaskXMLByCulture;
                     taskManagerViewModel.AddPOUInstance += OnPopUpAddPOUInstanceView;
                     taskManagerViewModel.DeviceInfoObject = programmingFunction.DeviceInfoObject;
@@ -120,7 +119,12 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
                     taskManagerViewModel.GetToolTip = getNodeLayerName; 
                     // When the panel closes, the cache is cleared so the next request builds a new
                     // view instead of reusing a closed one.
-                    taskManagerViewModel.Closed += (s, e) => { this.taskManagerView = null; };
+                    taskManagerViewModel.Closed += (s, e) =>
+                    {
+                        programmingFunction.DeviceInfoObject.PropertyChanged -= taskManagerViewModel.DeviceInfoObject_PropertyChanged;
+                        programmingFunction.ProgrammingProject.PouManager.GetProgramPouList().CollectionChanged -= taskManagerViewModel.POUCollectionChanged;
+                        this.taskManagerView = null;
+                    };
                 }
                 var taskManagerViewModel1 = (taskManagerView.DataContext as TaskManagerViewModel);
                 // Editing is locked while the device is online; this is rechecked on every access
