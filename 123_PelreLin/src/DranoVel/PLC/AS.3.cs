@@ -420,13 +420,20 @@ namespace PelreLin.DranoVel.PLC
                             {
                                 plcOnlineChecker.deviceIsOnlineCheckPass_Programing = true;
                             }
+                            else
+                            {
+                                plcOnlineChecker.deviceIsInconsistentProgramData_Programing = true;
+                            }
                         }
                         else
                         {
                             plcOnlineChecker.deviceIsNotCompile_Programing = true;
                         }
                     }
-                    plcOnlineChecker.deviceIsInconsistentProgramData_Programing = true;
+                    else
+                    {
+                        plcOnlineChecker.deviceIsInconsistentProgramData_Programing = true;
+                    }
                 }
                 else
                 {

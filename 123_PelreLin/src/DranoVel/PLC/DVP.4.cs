@@ -552,16 +552,20 @@ namespace PelreLin.DranoVel.PLC
                             {
                                 plcOnlineChecker.deviceIsOnlineCheckPass_Programing = true;
                             }
+                            else
+                            {
+                                plcOnlineChecker.deviceIsInconsistentProgramData_Programing = true;
+                            }
                         }
                         else
                         {
                             plcOnlineChecker.deviceIsNotCompile_Programing = true;
                         }
                     }
-                    // This flag is set whenever the device check passes, even when the PLC id
-                    // check or the checksum compare failed, so the inconsistent-program item never
-                    // blocks the all-pass result on its own.
-                    plcOnlineChecker.deviceIsInconsistentProgramData_Programing = true;
+                    else
+                    {
+                        plcOnlineChecker.deviceIsInconsistentProgramData_Programing = true;
+                    }
 
                     if (this is DVP_ES3 dvpEs3)
                     {
