@@ -399,8 +399,12 @@ namespace PelreLin.DranoVel.PLC
                     => treeNodeItem.DisplayName.Equals(PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("CMS_Commission")))).IsExpanded = false;
 
                 this.LoadAddressFunction(fullPath);
-                // This overload never loads EtherCAT, even for AS300 series devices.
+                // EtherCAT is loaded only for AS300 series devices, after the hardware configuration.
                 this.LoadHardwareConfig();
+                if (this.IsAs300Series())
+                {
+                    this.LoadEtherCAT(fullPath);
+                }
             }
             catch (Exception e)
             {
