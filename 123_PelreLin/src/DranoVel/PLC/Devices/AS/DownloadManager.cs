@@ -561,6 +561,10 @@ namespace PelreLin.DranoVel.Plc.Devices.AS {
                                 _eCamDownloadItem.SetStatus(DownloadStatus.Failure);
                             }
                         }
+                        else if(_eCamDownloadItem.IsSelected == true) {
+                            _eCamDownloadItem.Description = Resources.CMS_SystemErrorInfo_NotSupport;
+                            _eCamDownloadItem.SetStatus(DownloadStatus.Failure);
+                        }
 
                         // The same id and password are used for both the axis and the eCam
                         // download.
