@@ -754,6 +754,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
             addressDictionary.Add(TRAddressInfo.Location, TRAddressInfo);
             addressDictionary.Add(CRAddressInfo.Location, CRAddressInfo);
             addressDictionary.Add(HCRAddressInfo.Location, HCRAddressInfo);
+            addressDictionary.Add(TQAddressInfo.Location, TQAddressInfo);
             addressDictionary.Add(EAddressInfo.Location, EAddressInfo);
             addressDictionary.Add(NAddressInfo.Location, NAddressInfo);
             addressDictionary.Add(FRAddressInfo.Location, FRAddressInfo);
