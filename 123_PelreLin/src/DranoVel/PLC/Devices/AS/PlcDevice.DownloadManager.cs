@@ -590,7 +590,8 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
 
                 // passCount is the number of configuration children in NotMatch. If all of them
                 // are NotMatch, the parent is NotMatch; if only some are, it is HaveOtherChecks;
-                // if none are, it is ForceDownload. For example, with 3 children and 1 NotMatch
+                // if none are, it is ForceDownload when connected with no capture running, and
+                // otherwise it stays Disabled. For example, with 3 children and 1 NotMatch
                 // the parent becomes HaveOtherChecks. With no children at all, 0 equals 0, so the
                 // parent becomes NotMatch.
                 if (passCount == _configurationDownloadItem.ChildItemCount)
@@ -601,7 +602,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 {
                     _configurationDownloadItem.CheckStatus = CheckStatus.HaveOtherChecks;
                 }
-                else
+                else if (communication.IsConnected && !dataTracer.IsCapturing && !dataLogger.IsCapturing)
                 {
                     _configurationDownloadItem.CheckStatus = CheckStatus.Success;
                 }
