@@ -705,8 +705,15 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             var tcs = new TaskCompletionSource<ResultStatus>();
             void finished(UploadResult result, ResultStatus status)
             {
-                UploadProgramEventHandler(result, status);
-                tcs.TrySetResult(status);
+                try
+                {
+                    UploadProgramEventHandler(result, status);
+                    tcs.TrySetResult(status);
+                }
+                catch (Exception e)
+                {
+                    tcs.TrySetException(e);
+                }
             }
 
             this.communicationProcessMgr.OnProgressUploadProgramByteCodeEvent += byteCodeUploaded;
@@ -1316,8 +1323,15 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             var tcs = new TaskCompletionSource<ResultStatus>();
             void finished(UploadResult result, ResultStatus status)
             {
-                OnFinishUploadPositionTableEvent(result, status);
-                tcs.TrySetResult(status);
+                try
+                {
+                    OnFinishUploadPositionTableEvent(result, status);
+                    tcs.TrySetResult(status);
+                }
+                catch (Exception e)
+                {
+                    tcs.TrySetException(e);
+                }
             }
 
             this.communicationProcessMgr.OnProgressPositionTableUploadEvent += uploaded;
