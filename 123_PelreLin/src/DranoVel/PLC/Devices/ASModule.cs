@@ -273,7 +273,7 @@ namespace PelreLin.DranoVel.Plc.Devices
                     if (UIModuleInstane.IsSupportExtenCard &&
                     UIModuleInstane.FunctionCardManager != null && functionCardPortInfo.UserSelectItem.ModuleName == "AS-FEN02")
                     {
-                        scmCommunicationInstance = ScmCommunication.CreateWithDdf("192.168.1.3", functionCardPortInfo.UserSelectItem.DDF as DeviceDescription);
+                        scmCommunicationInstance = ScmCommunication.CreateWithDdf(Parameter_GetIP_From_AS_SCM_RTU_with_FEN02(), functionCardPortInfo.UserSelectItem.DDF as DeviceDescription);
                     }
                 }
             }
