@@ -11,10 +11,10 @@ using PelreLin.DranoVel.Programming.Utility.Language;
 namespace PelreLin.DranoVel.Plc.Devices.DVP.Options
 {
     /// <summary>
-    /// Exported under the DvpPouOptionManager contract as a shared part, so the container hands out
+    /// Exported under the DvpLibPouOptionManager contract as a shared part, so the container hands out
     /// one instance; the lists it fills are static and shared by every instance of this class.
     /// </summary>
-    [Export(typeof(DvpPouOptionManager))]
+    [Export(typeof(DvpLibPouOptionManager))]
     [PartCreationPolicy(CreationPolicy.Shared)]
     public class DvpLibPouOptionManager : IPouOptionManager
     {
