@@ -656,9 +656,12 @@ namespace PelreLin.DranoVel.PLC.Devices
             this.DeviceInfoObject.BreakPointCollection = new PelreLin.DranoVel.Programming.UI.Utility.Module.BreakPointCollection(this.DeviceInfoObject);
             this.deviceInfoObject.DeviceOperationHolder = DeviceOperationHolder;
             this.DeviceInfoObject.ID = this.ID;
-            this.deviceInfoObject.ProductType = this.DDF.Product.ProdType;
-            this.deviceInfoObject.ProductSeries = this.DDF.Product.ProdSeries;
-            this.deviceInfoObject.ProductSubseries = this.DDF.Product.ProdSubseries;
+            if (this.DDF != null)
+            {
+                this.deviceInfoObject.ProductType = this.DDF.Product.ProdType;
+                this.deviceInfoObject.ProductSeries = this.DDF.Product.ProdSeries;
+                this.deviceInfoObject.ProductSubseries = this.DDF.Product.ProdSubseries;
+            }
             base.DataChanged += new DeviceEventHandler(DeviceDataChanged);
             this.plcResource = new PlcResource(this);
 
