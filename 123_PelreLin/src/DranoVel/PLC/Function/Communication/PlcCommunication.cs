@@ -1061,6 +1061,8 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
                 {
                     if (!isScanRunning)
                         break;
+                    ethOneResult = new List<EipNode>();
+                    ethTwoResult = new List<EipNode>();
                     // Each port is scanned twice, and the node lists from both attempts are
                     // merged.
                     var retryCount = 2;
