@@ -71,6 +71,19 @@ namespace Programming.Tests
         }
 
         [Fact]
+        public void AnUnknownMemberWithoutALocalSheetIsNotFound()
+        {
+            var addresses = new IspAhAddressManager(new AsAddressOptionManager());
+            var project = new ProgrammingProject(new PouManager(), new DutManager(), new GlobalVarManager(), new TaskManager(), new FbInstanceManager(8), new InterfaceManager(), null, null);
+            project.TagTypeSizer = new IspVarTypeSizer();
+            project.AddressManager = addresses;
+            var varAddresses = new IspVarAddressManager(project, addresses, new IspVarTypeSizer());
+
+            // As the axis resources ask for a global name: no local sheet.
+            Assert.False(varAddresses.TryGetVarAddressInLocalAndGlobalScope(null, "Axis1.Position", out _, out _));
+        }
+
+        [Fact]
         public void CompiledUsageFillsTheResourceRows()
         {
             var addresses = new IspAhAddressManager(new AsAddressOptionManager());

@@ -38,13 +38,34 @@ namespace Programming.Tests
             Assert.Equal(five.Skip(32), Image("5").Skip(32));
         }
 
-        private static byte[] Image(string speed)
+        [Fact]
+        public void RealInitialValueKeepsItsDecimalPointInACommaCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                string text = Encoding.ASCII.GetString(Image("5", new Variable("Ratio", new ElementaryType(ElementaryDataType.REAL), VarScope.VAR_GLOBAL) { Address = "D200", InitialValue = new SimpleValue { Value = "1.5" } }));
+                // 1.5 as an IEEE single is 0x3FC00000, low word first; read as 15 it would be 0x41700000.
+                Assert.Contains("D200,2,0x0000,0x3FC0;", text);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        private static byte[] Image(string speed, params Variable[] more)
         {
             var project = new ProgrammingProject(new PouManager(), new DutManager(), new GlobalVarManager(), new TaskManager(), new FbInstanceManager(8), new InterfaceManager(), null, null);
             project.GlobalVarManager.InitialGlobalVariableWorkSheet("GlobalVariable", GlobalVarSheetType.Default);
             var sheet = project.GlobalVarManager.GlobalVarWorkSheetList.Single();
             sheet.AddVariable(new Variable("Speed", new ElementaryType(ElementaryDataType.INT), VarScope.VAR_GLOBAL) { Address = "D100", InitialValue = new SimpleValue { Value = speed } });
             sheet.AddVariable(new Variable("Run", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR_GLOBAL) { Address = "M0", InitialValue = new SimpleValue { Value = "TRUE" } });
+            foreach (var variable in more)
+            {
+                sheet.AddVariable(variable);
+            }
             var manager = new CornerCommProcessMgr(new Link());
             return new NewDownloadInitialValue(new Sizer(), project, manager, null).GenerateDownloadInitialValueByteArray();
         }

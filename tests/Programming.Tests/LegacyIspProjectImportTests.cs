@@ -80,6 +80,17 @@ namespace Programming.Tests
         }
 
         [Fact]
+        public void ATaskWithoutProgramsDoesNotStopTheImport()
+        {
+            var factory = new IspProgrammingFactory { VarTypeParser = new PelreLin.DranoVel.Tag.Parser.VarTypeParser() };
+            var project = new ProgrammingProject(new PouManager(), new DutManager(), new GlobalVarManager(), new TaskManager(), new FbInstanceManager(8), new InterfaceManager(), factory, null);
+
+            new ISPProjectConverter().StartConverting("[TASK_S]\r\nT_Name=Cyclic\r\n[TASK_E]\r\n" + PouText, project, null, null, null, null, null, null, null, null);
+
+            Assert.Equal("Zähler", project.PouManager.GetFbPouList().Single().Name);
+        }
+
+        [Fact]
         public void OnePouIsImportedFromItsElement()
         {
             var root = XElement.Parse(string.Join("\n", new FilePreprocessor().GetPreProcessedStringListFromString(PouText)));
