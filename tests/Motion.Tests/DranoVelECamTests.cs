@@ -44,5 +44,20 @@ namespace Motion.Tests
             Assert.Equal(120, cam.Table[1].Curve.GetY(180), 6);
             Assert.Equal(60, cam.Table[0].Curve.GetY(90), 6);
         }
+
+        // Removing the first point makes the next point the start of the cam.
+        [Fact]
+        public void RemovingTheFirstPointKeepsTheRestOfTheCam()
+        {
+            var cam = new ECam();
+            cam.Table.Add(new ECamData(0, 0, CurveType.ECAM_STRAIGHT_LINE));
+            cam.Table.Add(new ECamData(180, 90, CurveType.ECAM_STRAIGHT_LINE));
+            cam.Table.Add(new ECamData(360, 0, CurveType.ECAM_STRAIGHT_LINE));
+
+            cam.Table.RemoveAt(0);
+
+            Assert.Equal(2, cam.Table.Count);
+            Assert.Equal(45, cam.Table[0].Curve.GetY(270), 6);
+        }
     }
 }
