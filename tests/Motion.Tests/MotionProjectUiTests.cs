@@ -48,6 +48,32 @@ public class MotionProjectUiTests
         Assert.NotEqual(string.Empty, second["NewItemName"]);
     }
 
+    [Fact]
+    public void ShowingAnotherSheetKeepsEverySheetOfTheProject()
+    {
+        var project = new MotionProject(new AxesVarManager(), new MotionFactory());
+        new AddAxesVarWorkSheetViewModel(project, new KeyWordManager(), 1).ConfirmCommand.Execute(null);
+        new AddAxesVarWorkSheetViewModel(project, new KeyWordManager(), 2).ConfirmCommand.Execute(null);
+        var sheets = project.AxesVarManager.AxesVarWorkSheetList;
+        var list = new AxesVarListViewModel { AxesVarManager = project.AxesVarManager };
+
+        list.CurrentAxesVarWorkSheet = sheets[0];
+        list.CurrentAxesVarWorkSheet = sheets[1];
+
+        Assert.Equal(2, sheets.Count);
+        Assert.Equal(new[] { 1u, 2u }, new[] { sheets[0].AxesID, sheets[1].AxesID });
+    }
+
+    [Fact]
+    public void TheNextAxisNumberSkipsAnEtherCatAxisAtZero()
+    {
+        var project = new MotionProject(new AxesVarManager(), new MotionFactory());
+        project.AxesVarManager.AddAxesVarWorkSheet(new MotionFactory().GetEtherCATAxis("EcatAxis", PelreLin.DranoVel.Motion.Definition.AxesType.RealAxis, "1"));
+        new AddAxesVarWorkSheetViewModel(project, new KeyWordManager(), 1).ConfirmCommand.Execute(null);
+
+        Assert.Equal(2u, MotionFactory.GetLogicAsixID(project.AxesVarManager.AxesVarWorkSheetList));
+    }
+
     private class NoTexts : PelreLin.DranoVel.UIFramework.Globalization.ILanguageResource
     {
         public System.Globalization.CultureInfo CurrentCulture { get; set; } = new System.Globalization.CultureInfo("en-US");
