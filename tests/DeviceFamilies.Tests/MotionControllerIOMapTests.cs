@@ -1,6 +1,9 @@
 using PelreLin.DranoVel.CornerProgramming.Address;
 using PelreLin.DranoVel.EtherCATComponentAdapter;
 using PelreLin.DranoVel.EtherCATComponentAdapter.Model;
+using PelreLin.DranoVel.Programming.Project.Instance;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Quamevik.Function.HWConfig;
 using PelreLin.DranoVel.Quamevik.Function.IOMapping;
 using Xunit;
 
@@ -55,6 +58,20 @@ namespace DeviceFamilies.Tests
             var digital = new EtherCATIOMappingItem(slave, Entry("Inputs", 4, 16, "UINT", PdoMappingType.TxPdo));
             addresses.SetPdoIOMapItemAddress(digital);
             Assert.Equal("%IW0", digital.Address);
+        }
+
+        [Fact]
+        public void AHardwareVariableRenamedToItsOwnNameKeepsIt()
+        {
+            var variables = new GlobalVarManager();
+            variables.InitialGlobalVariableWorkSheet("HW", GlobalVarSheetType.HwConfig);
+            var names = new VarNameAllocate(variables);
+            var axis = names.GetVarName("PLC1_BuildInAxis_1", "DL_QUAMEVIK.PhysicalLocalAxisDriver", GlobalVarSheetType.HwConfig);
+
+            // A loaded project renames each built-in axis variable to the name the sheet already holds.
+            Assert.Equal("PLC1_BuildInAxis_1", names.RenameVarName("PLC1_BuildInAxis_1", "PLC1_BuildInAxis_1"));
+            Assert.True(variables.TryGetVariableByName("PLC1_BuildInAxis_1", out var found));
+            Assert.Same(axis, found);
         }
     }
 }
