@@ -73,5 +73,17 @@ namespace DeviceFamilies.Tests
             Assert.True(variables.TryGetVariableByName("PLC1_BuildInAxis_1", out var found));
             Assert.Same(axis, found);
         }
+
+        [Fact]
+        public void TwoEntriesShorterThanAByteOnTheSameByteClash()
+        {
+            var addresses = new IOMapAddressManager(null, new CornerAddressAllocator("I"), new CornerAddressAllocator("Q"));
+            var slave = new EtherCATIOMappingItem("slave-1", "Drive1");
+            var first = new EtherCATIOMappingItem(slave, Entry("Low", 1, 4, "USINT", PdoMappingType.TxPdo));
+            var second = new EtherCATIOMappingItem(slave, Entry("High", 2, 4, "USINT", PdoMappingType.TxPdo));
+            addresses.SetPdoIOMapItemAddress(first);
+
+            Assert.False(addresses.IsAddressInVacancy(second, first.Address, "4", addresses.GetOccupiedAddressIOMappingItemList(IOMappingType.EtherCAT)));
+        }
     }
 }

@@ -47,5 +47,18 @@ namespace DeviceFamilies.Tests
             Assert.False(setup.SearchTypeUsageCount(nameof(TaskMode.Cyclic)));
             Assert.Equal("Cyclic_3", setup.ItemData.GetDefaultName(nameof(TaskMode.Cyclic)));
         }
+
+        [Fact]
+        public void AMotionTaskWhoseWatchdogIsNoMultipleOfItsPeriodLoads()
+        {
+            var taskManager = new TaskManager();
+            taskManager.AddTask(new IecTask("Master", TaskMode.MASTER));
+            taskManager.AddTask(new IecTask("Motion", TaskMode.Motion) { Interval = new Interval { Time = 2, TimeUnit = "ms" }, WatchDog = new WatchDog { Time = 3, TimeUnit = "ms" } });
+
+            var setup = new QuamevikTaskManagerViewModel(taskManager, new QuamevikTaskOptionManager());
+            setup.Initial();
+
+            Assert.Equal(new[] { "Master", "Motion" }, setup.IecTaskViewModelList.Select(t => t.Name));
+        }
     }
 }
