@@ -243,6 +243,10 @@ namespace SolsaVel.Network.EtherCAT
 
             #region Step 3: 取得所有的Node
             ConnectTo connectToParentPort = nodeInfo.PortA.ConnectTo;
+            if (connectToParentPort == null)
+            {
+                return MyResult<IEnumerable<NodeInfo_ECAT_DeviceBase>>.Failure(Message_EtherCAT.ErrorCannotEditNonFixGroup);
+            }
             PortEtherCAT connectTo = connectToParentPort.Node.Ports.FirstOrDefault(x => x.Port == connectToParentPort.Port);
             // The walk stops at the next group master, so members of other groups are not offered.
             return MyResult<IEnumerable<NodeInfo_ECAT_DeviceBase>>.OK(GetAllSlaveConnectedToSpecificPortUntilGroupMaster(connectTo, 0));

@@ -70,11 +70,10 @@ namespace PelreLin.DranoVel.Network.EtherCAT
         }
         private bool RemoveNonFixGroupIfNeedUsersAgree(List<NodeInfo_ECAT_DeviceBase> beRemovedList)
         {
-            // Sorting on the master flag puts non-master devices first, so the first entry is a
-            // master only when every device in the list is a master.
-            beRemovedList = beRemovedList.OrderBy(x => x.Group.IsGroupMaster).ToList();
-            // The dialog is shown only when every device being removed is a group master; a mixed
-            // list of master and members is removed without asking.
+            // Sorting on the master flag puts master devices first, so the first entry is a
+            // master whenever any device in the list is a master.
+            beRemovedList = beRemovedList.OrderByDescending(x => x.Group.IsGroupMaster).ToList();
+            // The dialog is shown whenever a group master is among the devices being removed.
             if (beRemovedList[0].Group.IsGroupMaster)
             {
                 var beRemovedGroupCount = beRemovedList.Count;
@@ -165,9 +164,12 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                 return MyResult<IEnumerable<NodeInfo_ECAT_DeviceBase>>.Failure(Message_EtherCAT.ErrorOnlyWorkWithMiiInput);
             }
 
-            // The input port of an MII device is assumed to be connected; an unconnected port
-            // fails on the next line.
+            // An MII device whose input port is unconnected belongs to a non-fixed group.
             var parentPort = member.PortA.ConnectTo;
+            if (parentPort == null)
+            {
+                return MyResult<IEnumerable<NodeInfo_ECAT_DeviceBase>>.Failure(Message_EtherCAT.ErrorCannotEditNonFixGroup);
+            }
             // The port is looked up again on the parent node so the search starts from the
             // parent's own port object rather than the copy held in ConnectTo.
             var parentPortReal = parentPort.Node.Ports.FirstOrDefault(x => x.Port == parentPort.Port);
