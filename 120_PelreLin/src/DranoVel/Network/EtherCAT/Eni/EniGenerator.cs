@@ -576,8 +576,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
             var lastModified = DiaReader.GetLastWriteTime();
             DateTime esiCacheLastModifyTime;
 
-            // The helper reads the last access time, not the last write time.
-            // File.GetLastAccessTime returns a 1601 placeholder for a missing file rather than
+            // The helper reads the last write time of the cache file.
+            // File.GetLastWriteTime returns a 1601 placeholder for a missing file rather than
             // throwing, so a missing cache normally lands here, compares as older, and triggers a
             // rebuild.
             if (GetESICacheLastModifyTime(esiCacheFilePath, out esiCacheLastModifyTime))
@@ -1531,7 +1531,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
         {
             try
             {
-                dateTime = File.GetLastAccessTime(esiCacheFilePath);
+                dateTime = File.GetLastWriteTime(esiCacheFilePath);
 
                 return true;
             }
