@@ -192,6 +192,11 @@ namespace PelreLin.DranoVel.Network.EtherCAT
 
                         lastConnectCANopenSlaveNodes.Add(currentNode);
                     }
+                    else
+                    {
+                        results.Add(createSlaveResult.ErrorMessage);
+                        return false;
+                    }
                 }
             }
             // Nodes are added to Slaves only after every slave has converted. An early return
