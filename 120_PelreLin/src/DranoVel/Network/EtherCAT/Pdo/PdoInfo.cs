@@ -181,7 +181,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
                 _pdoEntries.Add(newEntry);
             }
 
-            WhatHappenToPdo.GetPdoEntriesAdded(MappingType, this, new List<PdoEntryInfo>(1) { newEntry });
+            OnPdoInfoChanged(
+                WhatHappenToPdo.GetPdoEntriesAdded(MappingType, this, new List<PdoEntryInfo>(1) { newEntry }));
         }
 
         public void UpdateEntriesByReference(PdoInfo reference)
@@ -407,6 +408,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
             {
                 // Each pass takes the head of the remaining original entries, so entries skipped
                 // here are never matched later.
+                if (originPdoEntries.Any(x => x.EqualIndexAndSubindex(newEntry)) == false)
+                    continue;
                 while (originPdoEntries.Any())
                 {
                     var originEntry = originPdoEntries.FirstOrDefault();
