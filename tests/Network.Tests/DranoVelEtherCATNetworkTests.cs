@@ -74,6 +74,26 @@ namespace Network.Tests
         private Network_50MC NewNetwork(Guid id, Guid masterId) =>
             Network_50MC.GenerateNetwork_15MC(master, id, masterId, null, _ => (folder, "station"), IoMappingResetMessageBoxDefault.Instance);
 
+        private int Install(string esi, uint productCode)
+        {
+            var path = Path.Combine(folder, "slave.xml");
+            File.WriteAllText(path, esi);
+            Assert.True(DiaReader.ImportDescriptionFromFilePath(FileTypeCode.ESI, path).Result);
+            return DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.ESI, new EsiDevice { VendorId = 0x1DE, ProductCode = productCode, RevisionNo = 0x10001 }).ReturnValue;
+        }
+
+        [Fact]
+        public void SlaveCannotBeMovedBehindItsOwnDownstreamSlave()
+        {
+            var deviceId = Install(Esi, 0x300);
+            var network = NewNetwork(Guid.NewGuid(), Guid.NewGuid());
+            var first = network.InsertSlave(network.MasterNode.Id, deviceId, Port.B);
+            var second = network.InsertSlave(first.ReturnValue, deviceId, Port.B);
+            Assert.True(second.Result, second.ErrorMessage);
+
+            Assert.False(network.ReconnectNodeToAvailablePort(first.ReturnValue, second.ReturnValue, Port.B, false).Result);
+        }
+
         [Fact]
         public void SlavesFromEsiAreSavedAndLoadedBackAndOneWithoutEsiIsNamed()
         {
