@@ -95,6 +95,25 @@ namespace Network.Tests
         }
 
         [Fact]
+        public void TagOfAnAlignedDoubleWordNamesItsOwnAddress()
+        {
+            var esi = Esi.Replace("#x300", "#x302").Replace("</RxPdo>",
+                "<Entry><Index>#x7000</Index><SubIndex>2</SubIndex><BitLen>32</BitLen><Name>DO32</Name><DataType>UDINT</DataType></Entry></RxPdo>");
+            var network = NewNetwork(Guid.NewGuid(), Guid.NewGuid());
+            var slave = network.InsertSlave(network.MasterNode.Id, Install(esi, 0x302), Port.B);
+            Assert.True(slave.Result, slave.ErrorMessage);
+            var mappings = network.Slaves.Single().IoMapping.IoMappings;
+            Assert.Equal(2, mappings.Count);
+            mappings[0].Symbol = "Word";
+            mappings[1].Symbol = "DoubleWord";
+
+            var tags = network.GenerateEcatTagInfosBySecName();
+
+            Assert.True(tags.Result, tags.ErrorMessage);
+            Assert.Equal(new[] { "AR0", "AR2" }, tags.ReturnValue.Values.Select(x => x.Address));
+        }
+
+        [Fact]
         public void SlavesFromEsiAreSavedAndLoadedBackAndOneWithoutEsiIsNamed()
         {
             var path = Path.Combine(folder, "ioslave.xml");
