@@ -210,6 +210,20 @@ namespace Network.Tests
         }
 
         [Fact]
+        public void RemovingAMiddleSlaveKeepsTheSlaveBehindIt()
+        {
+            var (network, first, second) = BuildTwoSlaves();
+            var deviceId = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.ESI, new EsiDevice { VendorId = 0x1DD, ProductCode = 0x200, RevisionNo = 0x10001 });
+            var third = network.InsertSlave(second, deviceId.ReturnValue, Port.B);
+            Assert.True(third.Result, third.ErrorMessage);
+
+            Assert.True(network.RemoveSlave(second, true).Result);
+
+            Assert.Equal(new[] { first, third.ReturnValue }, network.Slaves.Select(x => x.Id));
+            Assert.Equal(third.ReturnValue, network.Slaves.Single(x => x.Id == first).PortB.ConnectTo.Node.Id);
+        }
+
+        [Fact]
         public void SlaveWithoutDescriptionIsRefused()
         {
             var network = NewNetwork(Guid.NewGuid(), Guid.NewGuid());
