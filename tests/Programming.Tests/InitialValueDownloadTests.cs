@@ -39,6 +39,16 @@ namespace Programming.Tests
         }
 
         [Fact]
+        public void AnEightByteValueIsNotSentAsA32BitValue()
+        {
+            var ratio = new Variable("Ratio", new ElementaryType(ElementaryDataType.LREAL), VarScope.VAR_GLOBAL) { Address = "D200", InitialValue = new SimpleValue { Value = "1.5" } };
+
+            string text = Encoding.ASCII.GetString(Image("5", ratio));
+            Assert.Contains("D100,1,0x0005;", text);
+            Assert.DoesNotContain("D200", text);
+        }
+
+        [Fact]
         public void RealInitialValueKeepsItsDecimalPointInACommaCulture()
         {
             var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
@@ -70,14 +80,14 @@ namespace Programming.Tests
             return new NewDownloadInitialValue(new Sizer(), project, manager, null).GenerateDownloadInitialValueByteArray();
         }
 
-        /// <summary>Sizes of the elementary types on the controller (INT 2 bytes, DINT/REAL 4).</summary>
+        /// <summary>Sizes of the elementary types on the controller (INT 2 bytes, DINT/REAL 4, LREAL 8).</summary>
         private class Sizer : ITagTypeSizer
         {
             public ProgrammingProject ProgrammingProject { get; set; }
             public int GetTypeSizeInBytes(BaseType baseType)
             {
                 var t = (baseType as ElementaryType).DataType;
-                return t == ElementaryDataType.INT || t == ElementaryDataType.WORD || t == ElementaryDataType.UINT ? 2 : 4;
+                return t == ElementaryDataType.INT || t == ElementaryDataType.WORD || t == ElementaryDataType.UINT ? 2 : t == ElementaryDataType.LREAL ? 8 : 4;
             }
             public int GetTypeSizeInBytes(string name, BaseType baseType) => GetTypeSizeInBytes(baseType);
             public int GetTypeSizeInWords(BaseType baseType) => (GetTypeSizeInBytes(baseType) + 1) / 2;
