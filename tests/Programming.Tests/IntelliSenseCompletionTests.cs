@@ -79,5 +79,24 @@ namespace Programming.Tests
             Assert.Equal(CompletionDataType.Function, function.Type);
             Assert.Equal(new[] { "Value" }, function.Inputs);
         }
+
+        // The ladder/CFC operand list (IspGraphicLanguageSearchLogic) for an operand of an
+        // enumeration type offers an array whose element structure holds a member of that type.
+        [Fact]
+        public void AnOperandListOffersAnArrayOfStructuresHoldingTheEnumType()
+        {
+            var (project, main) = MakeProject();
+            var station = new DataType("Station", new StructType());
+            ((StructType)station.BaseType).StructBody.Add(new Variable("State", new DerivedType("Mode"), VarScope.VAR));
+            project.DutManager.AddDataType(new DataType("Mode", new EnumType()));
+            project.DutManager.AddDataType(station);
+            var lines = new ArrayType(new List<Dimension> { new Dimension(0, 2) }, new DerivedType("Station"));
+            main.PouInterface.GetVarWorkSheet().AddVariable(new Variable("Lines", lines, VarScope.VAR));
+            var logic = new IspGraphicLanguageSearchLogic(new IntelliSenseFunction(project, null), main.GlobalId);
+
+            var items = new List<ICompletionData>();
+            Assert.True(logic.TryGetMatchedItems("li", new BaseType[] { new DerivedType("Mode") }, ref items));
+            Assert.StartsWith("Lines", items.Single().Text);
+        }
     }
 }
