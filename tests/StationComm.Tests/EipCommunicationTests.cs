@@ -104,6 +104,7 @@ namespace StationComm.Tests
             using (new EipDevice { VendorId = 799, DeviceType = 12, ProductCode = 10, ProductName = "Valve" })
             {
                 var path = Path.Combine(Path.GetTempPath(), "EipCommunicationTests", Guid.NewGuid().ToString("N") + ".eds");
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
                 File.WriteAllText(path, DriveEds.Replace("ProdCode = 9;", "ProdCode = 10;").Replace("0xC6, 1, \"Mode\", \"\", \"\", 0, 3, 1", "0xC1, 1, \"Open\", \"\", \"\", 0, 1, 0"));
                 Assert.True(DiaReader.ImportDescriptionFromFilePath(FileTypeCode.EDS, path).Result);
                 var valve = new EtherNetIP(DiaReader.GetDiaDeviceIdByEipIdentity(799, 12, 10, 1, 2).ReturnValue);
