@@ -142,7 +142,7 @@ namespace StationComm.Tests
                 {
                     RunFromTheRibbon(program, "Scan");
                     Assert.Equal(2, Modules());
-                    Assert.Equal(1, InTheProjectPane("AS16AM10N"));
+                    program.WaitIdle(() => InTheProjectPane("AS16AM10N") == 1); // the Project pane is redrawn a moment after the action ends
                     program.AddFromProductList("AS16AM10N"); // after the view's redraw, a module added and deleted is drawn and taken away once
                     Assert.Equal(3, program.Drawn<Obledex.Diagram.AS.DeviceView.DiagramContainer_Module_As>().Count);
                     var added = program.Do(() => ((NodeInfoBase)node.NodeInfoShell).GetRackInfoList().First().GetModuleBaseList().Last());
@@ -155,7 +155,7 @@ namespace StationComm.Tests
                     controller.Written.Racks[1].Modules.Add(Module(0x6201, 16)); // another engineer's download
                     RunFromTheRibbon(program, "Upload");
                     Assert.Equal(3, Modules());
-                    Assert.Equal(2, InTheProjectPane("AS16AM10N"));
+                    program.WaitIdle(() => InTheProjectPane("AS16AM10N") == 2);
                     RunFromTheRibbon(program, "Scan"); // goes through with the CPU's label that the upload read back
                     Assert.Equal(2, Modules());
                     manager.Dispose();
