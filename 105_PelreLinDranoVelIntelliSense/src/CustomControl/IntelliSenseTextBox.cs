@@ -276,11 +276,6 @@ namespace PelreLin.DranoVel.IntelliSense.CustomControl
             }
         }
 
-        protected void ListBox_MouseDoubleClick(object sender, MouseButtonEventArgs e)
-        {
-            OnConfirm();
-        }
-
         private bool TryGetSearchLogic(SearchLogicType type, out ISearchLogic<ICompletionData> instance)
         {
             instance = null;
