@@ -233,14 +233,7 @@ namespace PelreLin.DranoVel.Motion.Project.UI.Module.AxesVar
 
                     // This detaches the list handlers; the sheets in AxesVarWorkSheetList stay
                     // in the list and are not disposed.
-                    if (AxesVarWorkSheetList != null)
-                    {
-                        AxesVarWorkSheetList.CollectionChanged -= AxesVariables_CollectionChanged;
-                        foreach (var axisVar in AxesVarWorkSheetList)
-                        {
-                            axisVar.PropertyChanged -= AxisVariableModel_PropertyChanged;
-                        }
-                    }
+                    DetachAxesVariableViewModels();
                     this.currentAxesVarWorkSheet = value;
                     this.RaisePropertyChanged(() => (AxesVariableTableIsEnabled));
 
@@ -366,7 +359,7 @@ namespace PelreLin.DranoVel.Motion.Project.UI.Module.AxesVar
             return commandHandler;
         }
 
-        private void CleanAxesVariableViewModels()
+        private void DetachAxesVariableViewModels()
         {
             if (AxesVarWorkSheetList != null)
             {
@@ -375,10 +368,7 @@ namespace PelreLin.DranoVel.Motion.Project.UI.Module.AxesVar
                 foreach (var axisVar in AxesVarWorkSheetList)
                 {
                     axisVar.PropertyChanged -= AxisVariableModel_PropertyChanged;
-                    axisVar.Dispose();
                 }
-
-                AxesVarWorkSheetList.Clear();
             }
         }
         private void CreateAllAxisParameters()
