@@ -159,7 +159,16 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
                 _downloadItem.ResultStatus = Product.Function.ResultStatus.Processing;
                 _downloadItem.SetStatus(Product.Function.DownloadStatus.Downloading);
             });
-            this.PrepareDownloadData();
+            if (!this.PrepareDownloadData().Result)
+            {
+                DispatcherExtension.SafeInvoke(System.Windows.Application.Current.Dispatcher, () =>
+                {
+                    _downloadItem.ProgressStatus = Product.Function.ProgressStatus.Completed;
+                    _downloadItem.ResultStatus = Product.Function.ResultStatus.Failure;
+                    _downloadItem.SetStatus(Product.Function.DownloadStatus.Failure);
+                });
+                return;
+            }
             // Each call adds a fresh subscription, and the handler removes it after one
             // completion.
             this.PlcResource.Communication.ProcessManager.OnFinishDownloadECATProjectEvent += OnFinishDownloadECATProjectEvent;
@@ -180,7 +189,13 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
             downloadItem.ProgressStatus = Product.Function.ProgressStatus.Running;
             downloadItem.ResultStatus = Product.Function.ResultStatus.None;
             downloadItem.SetStatus(Product.Function.DownloadStatus.Downloading);
-            this.PrepareDownloadData();
+            if (!this.PrepareDownloadData().Result)
+            {
+                downloadItem.ProgressStatus = Product.Function.ProgressStatus.Completed;
+                downloadItem.ResultStatus = Product.Function.ResultStatus.Failure;
+                downloadItem.SetStatus(Product.Function.DownloadStatus.Failure);
+                return;
+            }
             var tcs = new System.Threading.Tasks.TaskCompletionSource<bool>();
             // Cancellation completes the wait with false. It does not stop the device operation.
             var onCancelled = cancellationToken.Register(() => tcs.TrySetResult(false));
@@ -433,8 +448,7 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
             this.PlcResource.Communication.ProcessManager.OnFinishECATOnlineCompare += OnFinishECATOnlineCompare;
             this.PlcResource.Communication.ProcessManager.ExeECATOnlineCompare(_eCATProject);
             // This blocks the calling thread for up to 10000 ms (10 s) while the completion
-            // handler runs elsewhere. If no completion arrives in time, the returned value is
-            // still the OK(true) set at the start of the method.
+            // handler runs elsewhere. If no completion arrives in time, a failure is returned.
             System.Threading.SpinWait.SpinUntil(() =>
             {
                 return this._onlineComparePassFinished;
@@ -442,6 +456,8 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
             // This removes the handler if the wait timed out. On completion, the handler has
             // already removed itself.
             this.PlcResource.Communication.ProcessManager.OnFinishECATOnlineCompare -= OnFinishECATOnlineCompare;
+            if (!this._onlineComparePassFinished)
+                this._onlineComparePass = Common.Utility.MyResult<bool>.Failure("");
             return this._onlineComparePass;
         }
 
