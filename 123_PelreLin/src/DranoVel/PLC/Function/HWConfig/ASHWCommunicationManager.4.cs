@@ -140,6 +140,8 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 			}
 			catch (Exception)
 			{
+				_pauseEvent?.Set();
+				_pauseEvent = null;
 			}
 		}
 
