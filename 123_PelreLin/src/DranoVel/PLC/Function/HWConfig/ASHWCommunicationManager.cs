@@ -173,6 +173,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             // Cleared before the check starts so the wait loop below only ends on the finish event
             // of this request.
             _isOnlineCheckRltHWArrangementFinished = false;
+            _isOnlineCheckRltHWArrangement = false;
             IOModuleDataInfo ioModuleDataInfo = ConvVirtualRackListToProtocolFormat(ModuleSettingManager.VirtualRackList);
             if (ioModuleDataInfo != null)
             {
@@ -182,15 +183,14 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                     CommunicationProcessMgr_OnFinishHwOnlineCheckEvent;
                 CommunicationProcessMgr.ExeControllerHwOnlineCheck(ioModuleDataInfo);
                 // Waits at most ten one-second rounds, about ten seconds in all, for the finish
-                // event. On timeout the result is whatever the finish handler last stored, so a
-                // stale value from an earlier check may be returned.
+                // event. On timeout the result stays false, as it was cleared before the check.
                 for (; (!_isOnlineCheckRltHWArrangementFinished) && (ReTryCounter < 10); ReTryCounter++)
                     SpinWait.SpinUntil(() => _isOnlineCheckRltHWArrangementFinished, 1000);
                 CommunicationProcessMgr.OnFinishHwOnlineCheckEvent -=
                     CommunicationProcessMgr_OnFinishHwOnlineCheckEvent;
             }
-            // When the rack list cannot be converted, no check is sent and the previous stored
-            // result is returned and recorded.
+            // When the rack list cannot be converted, no check is sent and false is returned and
+            // recorded.
             result = _isOnlineCheckRltHWArrangement;
             ModuleSettingManager.IsConsistentHWArrangement_OnlineCheck = result;
             return result;
