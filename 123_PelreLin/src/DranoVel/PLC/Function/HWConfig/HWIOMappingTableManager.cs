@@ -125,11 +125,11 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             if (source != null)
             {
                 var fElList = source.Descendants(Node_Name_RegisterUnit).Where(
-                    el => !string.IsNullOrEmpty(el.Attribute(Attr_Name_VarSheet).Value));
+                    el => !string.IsNullOrEmpty(el.Attribute(Attr_Name_VarSheet)?.Value));
                 var fElList1 = fElList.Where(
-                    el => !string.IsNullOrEmpty(el.Attribute(Attr_Name_Variable).Value));
+                    el => !string.IsNullOrEmpty(el.Attribute(Attr_Name_Variable)?.Value));
                 var fElList2 = source.Descendants(Node_Name_RegisterUnit).Where(
-                    el => !string.IsNullOrEmpty(el.Attribute(Attr_Name_Comment).Value));
+                    el => !string.IsNullOrEmpty(el.Attribute(Attr_Name_Comment)?.Value));
                 foreach (var mapTableModel in _ioMappingTableModelDict.Values)
                 {
                     mapTableModel.TransferDeviceXmlToIOMappingTableInfo(
