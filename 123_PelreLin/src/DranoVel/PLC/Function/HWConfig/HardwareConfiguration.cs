@@ -726,6 +726,16 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                         return;
                     }
 
+                    // The DUT is shared by all modules with the same max item count, so it stays
+                    // while another main-rack module still uses it.
+                    if (moduleSettingManager.VirtualRackList.MainRack.ModuleLists.Any(m =>
+                        m != null && m.ID != module.ID && m.DDF?.Communication?.Ports != null &&
+                        m.DDF.Communication.Ports.OfType<PortModel>().Any(p => p.PortItems != null &&
+                        p.PortItems.OfType<PortItemModel>().Any(pi => pi.DEStructVer == 2 && pi.DEMaxItem == dataExchangeMaxItem))))
+                    {
+                        return;
+                    }
+
                     var modbusTcpDut = project.DutManager.DataTypeList.FirstOrDefault(x => x.Name == "Modbus_TCP_DXC_State_" + dataExchangeMaxItem.ToString());
 
                     if (modbusTcpDut == null)
