@@ -585,10 +585,14 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         private async void VarComboBoxEdit_Validate( object sender, ValidationEventArgs e )
         {
             // ValidateOnTextInput is set in XAML, so this also runs on each typed character, not
-            // only when the value is committed.
+            // only when the value is committed. A new variable is added only once the name is
+            // committed (a picked value, Enter, focus loss or DoValidate), not while it is typed.
             switch (e.UpdateSource)
             {
                 case UpdateEditorSource.ValueChanging:
+                case UpdateEditorSource.EnterKeyPressed:
+                case UpdateEditorSource.LostFocus:
+                case UpdateEditorSource.DoValidate:
                 case UpdateEditorSource.TextInput:
                     // The row is taken from the editor's own tree element, not from
                     // SelectedRegister. Rows without a sheet are neither validated nor marked
@@ -620,6 +624,11 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                 else if (dataInfo.VariableNameList.Contains( varName ))
                                 {
                                     //變數已存在
+                                    e.IsValid = true;
+                                }
+                                else if (e.UpdateSource == UpdateEditorSource.TextInput)
+                                {
+                                    //輸入中，待值確定後再新增變數
                                     e.IsValid = true;
                                 }
                                 else if (this.ViewModel.CanVarBeAdded( dataInfo, varName ))
