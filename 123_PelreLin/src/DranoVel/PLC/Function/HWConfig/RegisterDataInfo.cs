@@ -280,10 +280,10 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                 // fills its word, so the end word is 0 + 2 - 1 = 1.
                                 var newWord = Length % _bitOfLength_RegXY > 0 ? WordAddressNumber + (Length / _bitOfLength_RegXY) : WordAddressNumber + Length / _bitOfLength_RegXY - 1;
                                 // For Length = 20 the end bit is 4 - 1 = 3, which gives
-                                // "X0.0-X1.3". When the remainder minus one is not above zero, the
+                                // "X0.0-X1.3". When the remainder is zero, the
                                 // end bit becomes the last bit of the word (15 for a 16-bit word).
-                                // A remainder of exactly 1 falls into that branch as well.
-                                var newBit = Length % _bitOfLength_RegXY - 1 > 0 ? Length % _bitOfLength_RegXY - 1 : _bitOfLength_RegXY - 1;
+                                // A remainder of exactly 1 gives end bit 0.
+                                var newBit = Length % _bitOfLength_RegXY > 0 ? Length % _bitOfLength_RegXY - 1 : _bitOfLength_RegXY - 1;
                                 // The new address holds a '-', so the AllocatedAddress setter sets
                                 // CanBeForced to false for this range.
                                 AllocatedAddress = RegisterType.ToString() + WordAddressNumber.ToString() + ".0-" + RegisterType.ToString() + newWord.ToString() + "."
