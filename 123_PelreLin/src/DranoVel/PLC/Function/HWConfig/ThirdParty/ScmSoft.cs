@@ -283,13 +283,14 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig.ThirdParty
             {
                 string uniqueID = string.Empty;
                 string syncID = string.Empty;
-                int index = 0;
-                do
+                foreach (var line in File.ReadAllLines(iniParser.Path))
                 {
                     // Sections are named "SLOT1" plus a zero-based index: SLOT10, SLOT11, and so
-                    // on. Reading stops at the first section missing either key, so entries after
-                    // a gap are not read.
-                    var slotSection = $"{"SLOT"}1{index++}";
+                    // on. Every such section in the file is read, so gaps between slots are
+                    // skipped.
+                    var trimmed = line.Trim();
+                    if (!trimmed.StartsWith("[SLOT1") || !trimmed.EndsWith("]")) continue;
+                    var slotSection = trimmed.Substring(1, trimmed.Length - 2);
                     uniqueID = iniParser.ReadIniFile(slotSection, "UNIQE_ID", string.Empty);
                     syncID = iniParser.ReadIniFile(slotSection, "SYNCH_ID", string.Empty);
 
@@ -302,14 +303,13 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig.ThirdParty
                         }
                     }
                 }
-                while (!string.IsNullOrEmpty(uniqueID) && !string.IsNullOrEmpty(syncID));
             }
         }
 
         private void GenerateModuleInfoINI(IControllerModuleBase module)
         {
-            // Uses module.Index - 1 so the section names match the zero-based scan in
-            // ReadINIModuleSyncID.
+            // Uses module.Index - 1, the zero-based index of the SLOT1 sections that
+            // ReadINIModuleSyncID reads.
             var sectionName = $"{"SLOT"}1{module.Index - 1}";
 
             // Takes the QIPCode characters from position 9 onward and writes them as a hex
