@@ -95,7 +95,11 @@ namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable
             if (isLast)
             {
                 // After deleting the last row, focus goes to the new last row's ID - 1, which
-                // treats IDs as 1-based list positions. Last() throws if the list is now empty.
+                // treats IDs as 1-based list positions. An empty list leaves nothing to focus.
+                if (ViewModel.LogRowDataList.Count == 0)
+                {
+                    return;
+                }
                 focusRowNumber = ViewModel.LogRowDataList.Last().ID - 1;
             }
             else
