@@ -800,9 +800,12 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 return false;
             }
 
-            // This channel is removed without being disposed.
+            // This channel is removed and disposed.
+            PlcDeviceChannel removeItem = this.deviceChannels[index];
             this.deviceChannels[index].PropertyChanged -= this.DeviceChannelPropertyChanged;
+            this.deviceChannels[index].ConditionSatisfied -= this.OnConditionSatisfied;
             this.deviceChannels.RemoveAt(index);
+            removeItem.Dispose();
             return true;
         }
         
