@@ -483,10 +483,15 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 }
                 channelGroups.Add(channelGroup.Name, channelGroup);
             }
+            if (defaultPlcChannelGroups.ContainsKey(oscilloscopeInformation.Id))
+            {
+                defaultPlcChannelGroups[oscilloscopeInformation.Id].Add(oscilloscopeInformation.Firmware, channelGroups);
+                return;
+            }
             Dictionary<string, Dictionary<string, PlcChannelGroup>> firmwareChannelGroups = new Dictionary<string, Dictionary<string, PlcChannelGroup>>();
             firmwareChannelGroups.Add(oscilloscopeInformation.Firmware, channelGroups);
-            // Add throws if the id is already cached under another firmware, because only the
-            // firmware level is missing in that case.
+            // An id already cached under another firmware gains only the firmware level above,
+            // because only that level is missing in that case.
             defaultPlcChannelGroups.Add(oscilloscopeInformation.Id, firmwareChannelGroups);
         }
 
