@@ -2667,7 +2667,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             // the channel just added.
             for (int index = 0; index < deviceSequences.Count(); index++)
             {
-                if (!inUseNames.Contains(deviceSequences[index].Name))//first sequence not in use
+                if (result != null && !inUseNames.Contains(deviceSequences[index].Name))//first sequence not in use
                 {
                     result.SourceSequence = deviceSequences[index];
                     break;
