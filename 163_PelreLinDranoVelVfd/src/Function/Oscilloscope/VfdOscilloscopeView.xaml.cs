@@ -232,9 +232,14 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
         private void Button_Click(object sender, RoutedEventArgs e)
         {
             ValueCheckerView v = new ValueCheckerView();
-            // Needs at least one selected row. The first selected row handle is used as a position
-            // in DeviceChannels, so grid rows must be in the same order as that list.
-            var selectedViewModel = this.vm.ChannelGroup.DeviceChannels.ElementAt(this.gridControl.GetSelectedRowHandles()[0]);
+            // With no row selected nothing is opened. The first selected row handle is used as a
+            // position in DeviceChannels, so grid rows must be in the same order as that list.
+            var selectedRowHandles = this.gridControl.GetSelectedRowHandles();
+            if (selectedRowHandles == null || selectedRowHandles.Length == 0)
+            {
+                return;
+            }
+            var selectedViewModel = this.vm.ChannelGroup.DeviceChannels.ElementAt(selectedRowHandles[0]);
             v.ValueChecker = (IValueChecker)selectedViewModel.ValueChecker;
             Window win = WindowService.CreateWindow(UIFrameworkManager.LanguageManager.GetString("BOP_MENU_STOP") + " " + UIFrameworkManager.LanguageManager.GetString("PRG_DEBUG_CONDITION"), v);
             win.Width = 300;

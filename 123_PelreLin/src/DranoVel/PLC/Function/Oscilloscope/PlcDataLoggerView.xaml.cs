@@ -192,9 +192,14 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         private void Button_Click(object sender, RoutedEventArgs e)
         {
             ValueCheckerView view = new ValueCheckerView();
-            // The first selected row handle is used as an index into the current group's channels,
-            // so at least one row must be selected.
-            view.ValueChecker = vm.ChannelGroup.DeviceChannels.ElementAt(this.gridControl.GetSelectedRowHandles()[0]).ValueChecker;
+            // The first selected row handle is used as an index into the current group's channels;
+            // with no row selected nothing is opened.
+            var selectedRowHandles = this.gridControl.GetSelectedRowHandles();
+            if (selectedRowHandles == null || selectedRowHandles.Length == 0)
+            {
+                return;
+            }
+            view.ValueChecker = vm.ChannelGroup.DeviceChannels.ElementAt(selectedRowHandles[0]).ValueChecker;
             var window = WindowService.CreateWindow("ValueChecker", view);
             window.Width = 300;
             window.Height = 300;
@@ -683,8 +688,8 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             {
                 try
                 {
-                    // Only a parsed value outside 1..20, or a null value, is marked invalid. Parse
-                    // exceptions are swallowed and leave the value as it was judged before.
+                    // A value outside 1..20, one that does not parse, or a null value is marked
+                    // invalid.
                     int recordTime = Int32.Parse(e.Value.ToString());
                     if (recordTime > 20 || recordTime < 1)
                     {
@@ -696,6 +701,10 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 }
                 catch (Exception)
                 {
+                    e.IsValid = false;
+                    e.ErrorType = ErrorType.Critical;
+                    e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("BOP_FILL_IN_LIMIT_0_20");
+                    e.Handled = true;
                 }
             }
             else

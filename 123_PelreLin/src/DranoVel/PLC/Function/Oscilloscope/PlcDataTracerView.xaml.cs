@@ -211,7 +211,13 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
 
             // Needs at least one selected row. The first selected row handle is used as the
             // position in ChannelGroup.DeviceChannels.
-            view.ValueChecker = vm.ChannelGroup.DeviceChannels.ElementAt(gridControl.GetSelectedRowHandles()[0]).ValueChecker;
+            var selectedRowHandles = gridControl.GetSelectedRowHandles();
+            if (selectedRowHandles == null || selectedRowHandles.Length == 0)
+            {
+                return;
+            }
+
+            view.ValueChecker = vm.ChannelGroup.DeviceChannels.ElementAt(selectedRowHandles[0]).ValueChecker;
 
             Window window = WindowService.CreateWindow("ValueChecker", view);
 
@@ -737,7 +743,10 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 }
                 catch (Exception)
                 {
-
+                    e.IsValid = false;
+                    e.ErrorType = ErrorType.Critical;
+                    e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("BOP_FILL_IN_LIMIT_0_20");
+                    e.Handled = true;
                 }
             }
             else
