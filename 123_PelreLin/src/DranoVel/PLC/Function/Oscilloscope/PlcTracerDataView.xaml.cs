@@ -42,11 +42,18 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         {
             InitializeComponent();
             //Language
-            UIFrameworkManager.LanguageManager.LanguageChanged += LanguageManger_LanguageChanged;
+            Loaded += (s, args) =>
+            {
+                UIFrameworkManager.LanguageManager.LanguageChanged -= LanguageManger_LanguageChanged;
+                UIFrameworkManager.LanguageManager.LanguageChanged += LanguageManger_LanguageChanged;
+                // A language change while the view was unloaded is taken up here.
+                LanguageManger_LanguageChanged(this, EventArgs.Empty);
+            };
+            Unloaded += (s, args) => UIFrameworkManager.LanguageManager.LanguageChanged -= LanguageManger_LanguageChanged;
         }
         /// <summary>
-        /// The language event is a static subscription that keeps this view alive, so this
-        /// finalizer only runs once that handler is no longer referenced.
+        /// The static language event holds this view only between Loaded and Unloaded, so this
+        /// finalizer runs once the view is unloaded and no longer referenced.
         /// </summary>
         ~PlcTracerDataView()
         {
@@ -237,8 +244,8 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 {
                     try
                     {
-                        // int.Parse throws on non-numeric or decimal text; that failure is shown
-                        // in a message box rather than marking the field invalid.
+                        // int.Parse throws on non-numeric or decimal text; that failure marks the
+                        // field invalid and is also shown in a message box.
                         int str = int.Parse(e.Value.ToString());
                         // Both bounds are inclusive: with a range of 1 to 100, the values 1 and
                         // 100 pass and 0 or 101 fail.
@@ -254,6 +261,10 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                     }
                     catch (Exception ex)
                     {
+                        e.IsValid = false;
+                        e.ErrorType = DXErrorProvider.ErrorType.Critical;
+                        e.ErrorContent = "Please fill in the number between " + TracerData.MinSamplingPeriod.ToString() + "~" + TracerData.MaxSamplingPeriod.ToString();
+                        e.Handled = true;
                         var content = ex.ToString();
                         var title = UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning");
                         MessageBoxService.Show(content, title, "", MessageBoxButton.OK, MessageBoxImage.Exclamation, ButtonType.OK);
@@ -285,6 +296,10 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                     }
                     catch (Exception ex)
                     {
+                        e.IsValid = false;
+                        e.ErrorType = DXErrorProvider.ErrorType.Critical;
+                        e.ErrorContent = "Please fill in the number between " + TracerData.MinTriggerPosition.ToString() + "~" + TracerData.MaxTriggerPosition.ToString();
+                        e.Handled = true;
                         var content = ex.ToString();
                         var title = UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning");
                         MessageBoxService.Show(content, title, "", MessageBoxButton.OK, MessageBoxImage.Exclamation, ButtonType.OK);
