@@ -57,12 +57,14 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
 
 		public void ThreadJob()
 		{
+			var pause = this.pauseEvent;
+			var shutdown = this.shutdownEvent;
 			while (shouldRun)
 			{
 				// Blocks while paused; Stop sets this event too so a paused thread can wake up and
 				// see the shutdown signal.
-				this.pauseEvent.WaitOne(Timeout.Infinite);
-				if (this.shutdownEvent.WaitOne(0))
+				pause.WaitOne(Timeout.Infinite);
+				if (shutdown.WaitOne(0))
 				{
 					break;
 				}
@@ -79,8 +81,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
 
 		public void Start()
 		{
-			// Set before the IsAlive check so a Start that follows Stop keeps the running thread
-			// going if the join has not finished yet.
+			// On a worker that is already running, Start only sets this flag again and creates no
+			// second thread.
 			this.shouldRun = true;
 			if (this.IsAlive)
 			{
@@ -117,20 +119,21 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
 		public void Stop()
 		{
 			this.shouldRun = false;
-			// The join runs on a pool task so Stop returns at once; IsAlive stays true until the
-			// current pass ends.
+			if (!this.IsAlive)
+			{
+				return;
+			}
+			var stoppingThread = this.thread;
+			this.shutdownEvent.Set();
+			this.pauseEvent.Set();
+			this.IsAlive = false;
+			this.IsPause = false;
+			// The join runs on a pool task so Stop returns at once; the current pass still ends
+			// on the old thread.
 			Task.Factory.StartNew(() =>
 			{
-				if (!this.IsAlive)
-				{
-					return;
-				}
-				this.shutdownEvent.Set();
-				this.pauseEvent.Set();
-				this.thread.Join();
-				this.thread = null;
-				this.IsAlive = false;
-				this.IsPause = false;
+				stoppingThread.Join();
+				Interlocked.CompareExchange(ref this.thread, null, stoppingThread);
 			});
 
 		}

@@ -38,15 +38,17 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
 
         public void ThreadJob()
         {
+            var pause = pauseEvent;
+            var shutdown = shutdownEvent;
             while (shouldRun)
             {
                 // Blocks while paused. Stop sets this event too, so a paused thread wakes up and
                 // can leave.
-                pauseEvent.WaitOne(Timeout.Infinite);
+                pause.WaitOne(Timeout.Infinite);
 
                 // Checked after the pause wait, so a stop issued while paused ends the loop before
                 // the actions run again.
-                if (shutdownEvent.WaitOne(0))
+                if (shutdown.WaitOne(0))
                 {
                     break;
                 }
@@ -109,22 +111,23 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         public void Stop()
         {
             shouldRun = false;
+            if (!IsAlive) {
+                return;
+            }
+
+            var stoppingThread = thread;
+            // Shutdown is signaled before pause is released, so the woken thread sees it and
+            // exits.
+            shutdownEvent.Set();
+            pauseEvent.Set();
+            IsAlive = false;
+            IsPause = false;
             // The join runs on a task, so Stop returns without waiting for the current round of
             // actions to finish.
             Task.Factory.StartNew(() =>
             {
-                if (!IsAlive) {
-                    return;
-                }
-
-                // Shutdown is signaled before pause is released, so the woken thread sees it and
-                // exits.
-                shutdownEvent.Set();
-                pauseEvent.Set();
-                thread.Join();
-                thread = null;
-                IsAlive = false;
-                IsPause = false;
+                stoppingThread.Join();
+                Interlocked.CompareExchange(ref thread, null, stoppingThread);
             });
         }
     }
