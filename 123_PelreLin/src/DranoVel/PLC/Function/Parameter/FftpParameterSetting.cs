@@ -204,8 +204,8 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             this._uploadItem = uploadItem as UploadItem;
 
             // The status is reset on the UI thread because the item is bound to the UI. The
-            // process manager events are then attached and never detached by this synchronous
-            // path, so each call adds one more subscription.
+            // process manager events are then attached, and the finish handler detaches them
+            // again.
             System.Windows.Application.Current.Dispatcher.SafeInvoke(
                     new Action(() =>
                     {
@@ -998,6 +998,10 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 
         public void OnFinishUploadFftpSettingEvent(string messageKey, CommResultStatus resultStatus)
         {
+            var processManager = this.PlcResource.Communication.ProcessManager;
+            processManager.OnFinishUploadFftpSettingEvent -= OnFinishUploadFftpSettingEvent;
+            processManager.OnProgressFftpSettingEvent -= OnProgressUploadFftpSettingEvent;
+            processManager.OnRetryProgressFftpSettingEvent -= OnRetryProgressUploadFftpSettingEvent;
 
             if (resultStatus != CommResultStatus.Success)
             {
@@ -1041,6 +1045,10 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 
         private void OnFinishDownloadFftpSettingEvent(string messageKey, CommResultStatus resultStatus)
         {
+            var processManager = this.PlcResource.Communication.ProcessManager;
+            processManager.OnFinishDownloadFftpSettingEvent -= OnFinishDownloadFftpSettingEvent;
+            processManager.OnProgressFftpSettingEvent -= OnProgressDownloadFftpSettingEvent;
+            processManager.OnRetryProgressFftpSettingEvent -= OnRetryProgressDownloadFftpSettingEvent;
             // Formats the card version as five digits and splits them 1-2-2 behind a leading "0".
             // For example, 10203 becomes "01.02.03". Values over 99999 cannot occur for a ushort
             // above 65535, so the first digit is at most 6.
