@@ -391,10 +391,9 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                         parameter.comboboxItem.Add(ItemKey, ItemValue);
                                         parameter.comboboxItemWithGrpNo.Add((ItemKey, ItemValue, ItemGrpNo));
 
-                                        // ItemValue and Default are both typed as object here, so
-                                        // == compares references, not numbers; two separately
-                                        // boxed equal values do not match. A default that never
-                                        // matches falls through to the first-item fallback below.
+                                        // ItemValue and Default are both Double, so == compares
+                                        // numbers. A default that never matches falls through to
+                                        // the first-item fallback below.
                                         if (!foundDefaultValue && ItemValue == parameter.Default) //第一次遇到 ==DefaultValue 時
                                         {
                                             if (parameter.IsFieldTypeRegisterComboBox) //暫存器下拉式選單
@@ -425,21 +424,27 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                 }
                                 parameter.MinimumText = "-";
                                 parameter.MaximumText = "-";
-                                // With no matching item the first key is shown. That key is always
-                                // resolved as a register device name, even for plain combo boxes,
-                                // so it needs a register unit to exist for it.
+                                // With no matching item the first key is shown. For register combo
+                                // boxes that key is resolved as a register device name, so it
+                                // needs a register unit to exist for it.
                                 if (!foundDefaultValue && parameter.comboboxItem.Count > 0)  //No match (ItemKey-ItemValue pairs in ddf file)-> display the first ItemKey-ItemValue pair
                                 {
                                     var p_DeveiceNameKey = parameter.comboboxItem.Keys.First();
-
-                                    RegisterUnit _RegisterUnit = parameter.GetRegisterUnitByDeviceName(p_DeveiceNameKey);//用 registerListUnit.CompareTo 後回傳此值
-
-                                    string p_DeviceName = _RegisterUnit.DeviceName + _RegisterUnit.DeviceStart.ToString();
-                                    if (_RegisterUnit.CanDot)
+                                    if (!parameter.IsFieldTypeRegisterComboBox)
                                     {
-                                        p_DeviceName = p_DeviceName + '.' + _RegisterUnit.DotRange.LowerBound.ToString();
+                                        parameter.DefaultValueText = p_DeveiceNameKey;
                                     }
-                                    parameter.DefaultValueText = p_DeviceName;//EX: "M222" or displayName in RegisterListUnit
+                                    else
+                                    {
+                                        RegisterUnit _RegisterUnit = parameter.GetRegisterUnitByDeviceName(p_DeveiceNameKey);//用 registerListUnit.CompareTo 後回傳此值
+
+                                        string p_DeviceName = _RegisterUnit.DeviceName + _RegisterUnit.DeviceStart.ToString();
+                                        if (_RegisterUnit.CanDot)
+                                        {
+                                            p_DeviceName = p_DeviceName + '.' + _RegisterUnit.DotRange.LowerBound.ToString();
+                                        }
+                                        parameter.DefaultValueText = p_DeviceName;//EX: "M222" or displayName in RegisterListUnit
+                                    }
                                 }
                             }
                         }
@@ -456,9 +461,8 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                 string ItemKey = string.Empty;
                                 ItemKey = (new EnumToMultiLanguage<PlcTimeZone>(timeZone)).Description;
                                 parameter.comboboxItem.Add(ItemKey, valueOffset);
-                                // valueOffset is boxed to a new object for this comparison, so
-                                // with an object-typed Default the == is a reference test and only
-                                // the first-item fallback below sets the shown default.
+                                // valueOffset and Default are both Double, so the zone whose
+                                // position equals Default is the one shown.
                                 if (!foundDefaultValue && valueOffset == parameter.Default)
                                 {
                                     parameter.DefaultValueText = ItemKey;
