@@ -290,7 +290,8 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
         public virtual Boolean IsReadOnly
         {
             // Compares by equality, not as a bit mask. An attribute that combines flags, such as
-            // READONLY | HIDE (5), does not count as read-only here.
+            // READONLY | HIDE (5), does not count as read-only here. READWRITE (2) counts as
+            // read-only, as in the TC and servo configurations, and is left out of downloads.
             get { return FieldAttribute == PlcConfigurationBase.READONLY || FieldAttribute == PlcConfigurationBase.READWRITE; }
         }
 
@@ -587,7 +588,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                     List<RegisterUnit> processRegList = new List<RegisterUnit>();
                     // Absolute register kinds map to Outgoing register units, and the other
                     // register kinds to Incoming. Any other field type leaves the list empty.
-                    if (this.FieldType == FieldType.RegisterTypeAbsoluteComboBox || this.FieldType == FieldType.RegisterStateTypeAbsoluteComboBox)
+                    if (this.FieldType == FieldType.RegisterTypeAbsoluteComboBox || this.FieldType == FieldType.RegisterStateTypeAbsoluteComboBox || this.FieldType == FieldType.RegisterTypeOffAbsoluteComboBox)
                     {
                         processRegList = RegisterList.Where(x => x.Type == PelreLin.DranoVel.Product.DDF.Parser.Type.Outgoing).ToList();
                     }
