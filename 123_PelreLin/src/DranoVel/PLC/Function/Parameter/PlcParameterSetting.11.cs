@@ -133,11 +133,9 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                                     break;
                                             }
                                             parameter.BufferValueText = parameter.ValueText;
-                                            i += parameter.Size;
-                                            // Text records carry no address after the value:
-                                            // continue skips the shared i += 2 below, so the next
-                                            // address is read from the bytes just before the new
-                                            // i.
+                                            i += parameter.Size + 2;
+                                            // continue skips the shared code below, so the next
+                                            // record's address is skipped here as well.
                                             continue;
                                         }
                                         else
