@@ -36,6 +36,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 				foreach (KeyValuePair<ModuleLocation, PlcParameterSetting> keyValuePair in ModuleParameterList)
 				{
 					PlcParameterSetting plcParameterSetting = (PlcParameterSetting)keyValuePair.Value;
+					HashSet<string> committedGroups = new HashSet<string>();
 					foreach (IParameterItem iparameterItem in plcParameterSetting.GetAllParameters(plcParameterSetting))
 					{
 						PlcParameter? plcParameter = (PlcParameter)iparameterItem;
@@ -50,6 +51,10 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 								{
 									'.'
 								});
+								if (!committedGroups.Add(array[0]))
+								{
+									continue;
+								}
 								plcParameter = (plcParameterSetting.GetParameterById(array[0], false) as PlcParameter);
 								int num = 0;
 								for (PlcParameter? plcParameter2 = (plcParameterSetting.GetParameterById(plcParameter.Id + "." + num.ToString(), false) as PlcParameter); plcParameter2 != null; plcParameter2 = (plcParameterSetting.GetParameterById(plcParameter.Id + "." + num.ToString(), false) as PlcParameter))
