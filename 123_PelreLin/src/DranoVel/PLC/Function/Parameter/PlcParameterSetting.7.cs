@@ -425,7 +425,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             {
                 XElement deviceDescriptionDetail = PlcResource.ReadParameterData();
                 var associationGroupNodes = deviceDescriptionDetail?.Element("Association")?.Descendants("AssociationGroup");
-                if (deviceDescriptionDetail != null && associationGroupNodes.Any())
+                if (deviceDescriptionDetail != null && associationGroupNodes != null && associationGroupNodes.Any())
                 {
                     ParserDdfAssociationGroupNodesXml(associationGroupNodes);
                 }
@@ -601,7 +601,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 {
                     XElement deviceDescriptionDetail = PlcResource.ReadParameterData();
                     var associationGroupNodes = deviceDescriptionDetail?.Element("Association")?.Descendants("AssociationGroup");
-                    if (deviceDescriptionDetail != null && associationGroupNodes.Any())
+                    if (deviceDescriptionDetail != null && associationGroupNodes != null && associationGroupNodes.Any())
                     {
                         ParserDdfAssociationGroupNodesXml(associationGroupNodes);
                     }
