@@ -161,9 +161,8 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             // ParameterSetting
             string userRangeData = string.Empty;
             XElement document = PlcResource.ReadParameterData();
-            // document.Element is called before document is checked for null, so a null result
-            // from ReadParameterData throws here; the later null check does not protect this call.
-            XElement element = document.Element(PARAM_NAME);
+            // A null result from ReadParameterData leaves element null, so the check below skips it.
+            XElement element = document?.Element(PARAM_NAME);
             if (document != null && element != null)
             {
                 // Only the ParamNo attribute of the first descendant of the ParamRW element is
@@ -380,12 +379,11 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                     switch (param.ParameterType)
                                     {
                                         case ParameterType.INT8:
-                                            // BitConverter.ToChar reads two bytes, so an INT8
-                                            // parameter with Size 1 gives a one-byte slice and
-                                            // throws here. When two bytes are present, only the
-                                            // low byte of the char is kept.
-                                            param.Value = (byte)BitConverter.ToChar(tmpByte, 0);
-                                            param.BufferValue = (byte)BitConverter.ToChar(tmpByte, 0);
+                                            // BitConverter.ToChar reads two bytes, so a one-byte
+                                            // slice is read directly. When two bytes are present,
+                                            // only the low byte of the char is kept.
+                                            param.Value = tmpByte.Length == 1 ? tmpByte[0] : (byte)BitConverter.ToChar(tmpByte, 0);
+                                            param.BufferValue = tmpByte.Length == 1 ? tmpByte[0] : (byte)BitConverter.ToChar(tmpByte, 0);
                                             break;
                                         case ParameterType.Int16:
                                             param.Value = Convert.ToInt16(BitConverter.ToInt16(tmpByte, 0));
@@ -464,10 +462,15 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                         return tempX.CompareTo(tempY);
                     });
 
-                    // Here ParameterData is not checked for null, unlike the overload with no
-                    // arguments. The offset still begins at 0 even when startParamIdx is greater
+                    // As in the overload with no arguments, a null ParameterData ends decoding.
+                    // The offset still begins at 0 even when startParamIdx is greater
                     // than 0, so the parameter at startParamIdx is read from the start of the raw
                     // buffer.
+                    if (CPUModule.ParameterData == null)
+                    {
+                        return;
+                    }
+
                     byte[] readData = CPUModule.ParameterData.Raw;
                     var offset = 0;
                     var n = 0;
@@ -531,8 +534,8 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                     switch (param.ParameterType)
                                     {
                                         case ParameterType.INT8:
-                                            param.Value = (byte)BitConverter.ToChar(tmpByte, 0);
-                                            param.BufferValue = (byte)BitConverter.ToChar(tmpByte, 0);
+                                            param.Value = tmpByte.Length == 1 ? tmpByte[0] : (byte)BitConverter.ToChar(tmpByte, 0);
+                                            param.BufferValue = tmpByte.Length == 1 ? tmpByte[0] : (byte)BitConverter.ToChar(tmpByte, 0);
                                             break;
                                         case ParameterType.Int16:
                                             param.Value = Convert.ToInt16(BitConverter.ToInt16(tmpByte, 0));
