@@ -86,7 +86,8 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                         Owner = Window.GetWindow(Application.Current.MainWindow)
                     };
                     // The download runs from Confirmed while the modal dialog is shown, so the
-                    // lock is held until ShowDialog returns after the window closes.
+                    // lock is held until ShowDialog returns and any download started there completes.
+                    System.Threading.Tasks.Task downloadTask = null;
                     vm.Confirmed += async (s, e) =>
                     {
                         window.Close();
@@ -100,7 +101,8 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                         }
                         else
                         {
-                            await parametersetting.DVPModuleDownloadAsync();
+                            downloadTask = parametersetting.DVPModuleDownloadAsync();
+                            await downloadTask;
                         }
                         // The view model is disposed after either button, and the captured
                         // references are cleared so the closed window releases them.
@@ -117,6 +119,10 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                     };
                     window.ShowIcon = false;
                     window.ShowDialog();
+                    if (downloadTask != null)
+                    {
+                        await downloadTask;
+                    }
                 }
                 else
                 {
