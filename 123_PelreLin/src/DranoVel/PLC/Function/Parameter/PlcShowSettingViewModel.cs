@@ -222,6 +222,10 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                     selectedDeviceName = value;                                 
                     InitDeviceNumberComboBox();
                     InitBitNumberComboBox();
+                    this.RaisePropertyChanged(() => DeviceNumberList);
+                    this.RaisePropertyChanged(() => SelectedDeviceNumberIndex);
+                    this.RaisePropertyChanged(() => BitNumberList);
+                    this.RaisePropertyChanged(() => SelectedBitNumberIndex);
 
                     // All three refreshes go through GetSelectedRegisterInfo, which reads
                     // SelectedDeviceNameIndex. That index has to be updated before this setter
@@ -476,9 +480,9 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 }
                 else
                 {
-                    // IsAnyInvalid is only ever set in this class, never cleared. Once it is true,
-                    // every later check fails until other code resets it.
-                    IsAnyInvalid = true;
+                    // Text that is not a number blocks OK only while it stays in the field.
+                    TwoParamErrorMessage = UIFrameworkManager.LanguageManager.GetString("BOP_ERROR_INVALID_INPUT");
+                    return false;
                 }
              
             }
