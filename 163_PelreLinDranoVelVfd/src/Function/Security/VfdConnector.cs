@@ -49,15 +49,15 @@ namespace PelreLin.DranoVel.Vfd.Function.Security
 
         public void CheckPassword(string password, int retryCount = -1)
         {
-            if (plcPassword == null)
+            if (plcPassword == null || PLCsysData == null)
                 return;
 
             if (VfdCommunication.IsEthernetInterface && VfdCommunication.CheckEthernetConnected() == false)
                 return;
 
             // PLCsysData is null until controller information has been received, so calling this
-            // earlier throws. PasswdLock 0 means no password is set, so this sets one; otherwise
-            // the password is used to remove it.
+            // earlier does nothing. PasswdLock 0 means no password is set, so this sets one;
+            // otherwise the password is used to remove it.
             if (PLCsysData.PasswdLock == 0) //no setting
             {
                 // A negative retryCount means no attempt limit; RetryTime -1 stands for "no count"
@@ -83,7 +83,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Security
 
         public bool CheckPlcID(string id)
         {
-            if(plcID == null)
+            if(plcID == null || PLCsysData == null)
                 return false;
 
             if (VfdCommunication.IsEthernetInterface && VfdCommunication.CheckEthernetConnected() == false)

@@ -69,7 +69,7 @@ namespace PelreLin.DranoVel.Plc.Function.Security
             // password, and with any other value it cancels the password. A negative retryCount
             // disables retry limiting and stores -1. Zero or more enables it with that count.
             // Nothing happens unless plcPassword is assigned.
-            if (plcPassword != null)
+            if (plcPassword != null && PLCsysData != null)
             {
                 if (PLCsysData.PasswdLock == (byte)0)
                 {
@@ -97,7 +97,7 @@ namespace PelreLin.DranoVel.Plc.Function.Security
         /// <returns></returns>
         public bool CheckPlcID(string id)
         {
-            if (plcID != null)
+            if (plcID != null && PLCsysData != null)
             {
                 // With ID lock 1 this cancels the ID, and with any other value it sets it. The
                 // method returns true in every case.
