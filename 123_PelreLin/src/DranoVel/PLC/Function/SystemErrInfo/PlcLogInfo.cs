@@ -33,7 +33,7 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
         public PlcLogInfo(IPlcResource deviceResource)
         {
             this.deviceResource = deviceResource;
-            // Subscribed for the lifetime of the process manager; Dispose does not remove these
+            // Subscribed until Dispose, which removes these
             // handlers.
             deviceResource.Communication.ProcessManager.OnFinishLogReadEvent += new Action<LogType, string, List<LogInformation>, ResultStatus>(OnFinishGetControllerLogInformation);
             deviceResource.Communication.ProcessManager.OnFinishLogClearEvent += new Action<LogType, string, ResultStatus>(OnFinishLogClear);
@@ -254,12 +254,17 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
         }
 
         /// <summary>
-        /// Only sets the flag; it releases nothing and unsubscribes nothing.
+        /// Sets the flag and, when disposing, unsubscribes the process manager handlers.
         /// </summary>
         public virtual void Dispose(bool disposing)
         {
             if (!disposedValue)
             {
+                if (disposing)
+                {
+                    deviceResource.Communication.ProcessManager.OnFinishLogReadEvent -= new Action<LogType, string, List<LogInformation>, ResultStatus>(OnFinishGetControllerLogInformation);
+                    deviceResource.Communication.ProcessManager.OnFinishLogClearEvent -= new Action<LogType, string, ResultStatus>(OnFinishLogClear);
+                }
                 disposedValue = true;
             }
         }
