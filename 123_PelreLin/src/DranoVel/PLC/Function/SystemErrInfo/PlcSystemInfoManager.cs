@@ -387,7 +387,9 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
         /// </summary>
         private void CheckConnectionAndUpdateUI(RefreshType refreshType)
         {
-            systemErrorPanelVM.IsLoadingDecoratorVisible = true; //開啟WaitingForm
+            SystemErrorPanelViewModel vm = systemErrorPanelVM;
+            if (vm == null) { return; }
+            vm.IsLoadingDecoratorVisible = true; //開啟WaitingForm
             VerifyCommgrResultType verfyResult = deviceResource.Communication.ProcessManager.VerifyCommgrCommunication();
 
             /*通訊失敗時,UI線程會關閉導致Timer無法dispose,需確認畫面是否為空,進行UI更新*/
@@ -400,13 +402,13 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
                     plcLogInfo?.GetPLCInfo(true);
 
                     //通訊正常,通訊是否正常管理器關閉 IsDeviceCommunicationFail 為 false,
-                    systemErrorPanelVM.ShowCommunicationMessage(true, refreshType, deviceResource.DeviceName);
+                    vm.ShowCommunicationMessage(true, refreshType, deviceResource.DeviceName);
                 } //通訊異常,跳出通訊異常訊息
                 else
                 {
-                    systemErrorPanelVM.ShowCommunicationMessage(false, refreshType, deviceResource.DeviceName, CommunicationFailMessage(verfyResult));
+                    vm.ShowCommunicationMessage(false, refreshType, deviceResource.DeviceName, CommunicationFailMessage(verfyResult));
                 }
-                systemErrorPanelVM.IsLoadingDecoratorVisible = false; //關閉WaitingForm
+                vm.IsLoadingDecoratorVisible = false; //關閉WaitingForm
             }
         }
 

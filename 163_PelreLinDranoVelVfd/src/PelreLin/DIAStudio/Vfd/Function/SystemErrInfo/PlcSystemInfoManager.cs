@@ -552,8 +552,14 @@ namespace PelreLin.DIAStudio.Vfd.Function.SystemErrInfo
         {
             // The loading overlay is shown before the check and hidden only while the view still
             // exists. If the panel closes meanwhile, Closed has already hidden it and nulled the
-            // view model.
-            this._systemErrorPanelVM.IsLoadingDecoratorVisible = true;
+            // field, so the view model taken here is used.
+            SystemErrorPanelViewModel vm = this._systemErrorPanelVM;
+            if (vm == null)
+            {
+                this.IsRefreshing = false;
+                return;
+            }
+            vm.IsLoadingDecoratorVisible = true;
             VerifyCommgrResultType ConnStatus = this._processManager != null ? this._processManager.VerifyCommgrCommunication() : VerifyCommgrResultType.Comm_Setup_Error;
 
             // _mainView is set to null by the Closed handler, so a panel closed while the check
@@ -568,14 +574,14 @@ namespace PelreLin.DIAStudio.Vfd.Function.SystemErrInfo
                     this._plcLogInfo?.GetPLCInfo(isConnect: true);
 
                     // 元件更新，狀態為成功
-                    this._systemErrorPanelVM.ShowCommunicationMessage(isSuccess: true, refreshType: refreshType, deviceName: this.DeviceResource.DeviceName);
+                    vm.ShowCommunicationMessage(isSuccess: true, refreshType: refreshType, deviceName: this.DeviceResource.DeviceName);
                 }
                 else
                 {
-                    this._systemErrorPanelVM.ShowCommunicationMessage(isSuccess: false, refreshType: refreshType, deviceName: this.DeviceResource.DeviceName, message: CommunicationFailMessage(ConnStatus));
+                    vm.ShowCommunicationMessage(isSuccess: false, refreshType: refreshType, deviceName: this.DeviceResource.DeviceName, message: CommunicationFailMessage(ConnStatus));
                 }
 
-                this._systemErrorPanelVM.IsLoadingDecoratorVisible = false;
+                vm.IsLoadingDecoratorVisible = false;
             }
 
             // Cleared even when the panel was closed, so a later refresh is not blocked.
