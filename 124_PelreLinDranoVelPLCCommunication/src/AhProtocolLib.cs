@@ -59,7 +59,7 @@ namespace PelreLin.DranoVel.PLC.Communication.Protocol
                         dataLength = (responseBuffer[responseOffset + 3] << 8) + responseBuffer[responseOffset + 4];
                         // Only an even length passes, because the data is swapped in 2-byte pairs
                         // below.
-                        if (dataLength % 2 != 0 || responseBuffer.Length - responseOffset < dataLength + 3)
+                        if (dataLength % 2 != 0 || responseBuffer.Length - responseOffset < dataLength + 5)
                         {
                             dataLength = 0;
                             return false;
@@ -68,9 +68,9 @@ namespace PelreLin.DranoVel.PLC.Communication.Protocol
                         for (int i = 0; i < dataLength; i += 2)
                         {
                             // Each pair is copied with its two bytes swapped, taking source bytes
-                            // at offset+4+i and offset+3+i.
-                            resultData[i] = responseBuffer[responseOffset + 4 + i];
-                            resultData[i + 1] = responseBuffer[responseOffset + 3 + i];
+                            // at offset+6+i and offset+5+i.
+                            resultData[i] = responseBuffer[responseOffset + 6 + i];
+                            resultData[i + 1] = responseBuffer[responseOffset + 5 + i];
                         }
                         return true;
                     }
