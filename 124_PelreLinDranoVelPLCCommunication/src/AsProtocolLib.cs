@@ -71,17 +71,17 @@ namespace PelreLin.DranoVel.PLC.Communication.Protocol
             {
                 case FUNCTION_CODE_PREFIX:
                     stationNumber = responseBuffer[responseOffset];
-                    // BitConverter reads in host order here, unlike the high-byte-first length the
+                    // The length is read high byte first, matching the length the
                     // encoder writes.
-                    dataLength = BitConverter.ToUInt16(responseBuffer, responseOffset + 3);
-                    // The data must fit in the buffer after the first 4 bytes from responseOffset.
-                    if (responseBuffer.Length - responseOffset - 4 < dataLength)
+                    dataLength = (ushort)((responseBuffer[responseOffset + 3] << 8) | responseBuffer[responseOffset + 4]);
+                    // The data must fit in the buffer after the first 5 bytes from responseOffset.
+                    if (responseBuffer.Length - responseOffset - 5 < dataLength)
                     {
                         dataLength = 0;
                         return false;
                     }
                     resultData = new byte[dataLength];
-                    Array.Copy(responseBuffer, responseOffset + 4, resultData, 0, dataLength);
+                    Array.Copy(responseBuffer, responseOffset + 5, resultData, 0, dataLength);
                     return true;
                 case EXCEPTION_CODE_PREFIX:
                     exceptionCode = (ushort)BitConverter.ToInt16(responseBuffer, responseOffset + 3);
