@@ -105,13 +105,14 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
 
         /// <summary>
         /// Empty input passes; otherwise the value must lie in 1..65535. Text that is not a number
-        /// makes Convert.ToInt32 throw.
+        /// is rejected as well.
         /// </summary>
         private void TextEdit_Validate(object sender, ValidationEventArgs e)
         {
             if (e.Value !=null && e.Value.ToString() != string.Empty)
             {
-                if (Convert.ToInt32(e.Value.ToString()) < 1 || Convert.ToInt32(e.Value.ToString()) > 65535)
+                int value;
+                if (!int.TryParse(e.Value.ToString(), out value) || value < 1 || value > 65535)
                 {
                     e.IsValid = false;
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
