@@ -122,14 +122,20 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
                 else
                 {
                     double num;
-                    // When the text does not parse as a double, all slots stay null and no source
-                    // value is set; for example "12.5" writes 12.5 to the position, but "abc"
+                    // When the text does not parse as a double, all slots are Binding.DoNothing and no
+                    // source value is set; for example "12.5" writes 12.5 to the position, but "abc"
                     // writes nothing.
                     if (double.TryParse(value.ToString(), out num))
                     {
                         tmp[0] = double.Parse(value.ToString());
                         tmp[1] = this.positionStr;
                         tmp[2] = this.mode;
+                    }
+                    else
+                    {
+                        tmp[0] = Binding.DoNothing;
+                        tmp[1] = Binding.DoNothing;
+                        tmp[2] = Binding.DoNothing;
                     }
                 }
             }
