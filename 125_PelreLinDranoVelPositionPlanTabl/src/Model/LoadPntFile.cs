@@ -78,8 +78,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
 
         /// <summary>
         /// Parses lines that are already loaded. The managers stay null here, so a value that is
-        /// neither a number nor empty reaches IsDWORDType or IsWORDType and fails on the null
-        /// varAddressManager.
+        /// neither a number nor empty is not resolved as a register and is kept as written.
         /// </summary>
         public LoadPntFile(List<string> fileName)
         {
@@ -512,7 +511,8 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
         {
             // Resolves an address string to a declared variable. It counts only a plain D word
             // (such as "D100", with no bit suffix like "D100.3") declared as DWORD or DINT.
-            if (varAddressManager.TryGetVariableByAddress(globalVarManager, inputString, addressManager, out register))
+            register = null;
+            if (varAddressManager != null && varAddressManager.TryGetVariableByAddress(globalVarManager, inputString, addressManager, out register))
             {
                 //若為D暫存器，且宣告為DWORD\DINT
                 if (register.Address != string.Empty)
@@ -537,7 +537,8 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
         private bool IsWORDType(string inputString, out Variable register)
         {
             // Same rule as IsDWORDType, but for D registers declared as WORD or INT.
-            if (varAddressManager.TryGetVariableByAddress(globalVarManager, inputString, addressManager, out register))
+            register = null;
+            if (varAddressManager != null && varAddressManager.TryGetVariableByAddress(globalVarManager, inputString, addressManager, out register))
             {
                 //若為D暫存器，且宣告為WORD\INT
                 if (register.Address != string.Empty)
@@ -585,7 +586,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
 
                 // Opens with ReadWrite sharing so a file still held open by another process can be
                 // read. The (int) cast limits files to 2 GB.
-                using (FileStream fs = new FileStream(inputFileName, System.IO.FileMode.Open, System.IO.FileAccess.ReadWrite, System.IO.FileShare.ReadWrite))
+                using (FileStream fs = new FileStream(inputFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
                 {
                     BinaryReader br = new BinaryReader(fs);
                     long numBytes = fs.Length;
