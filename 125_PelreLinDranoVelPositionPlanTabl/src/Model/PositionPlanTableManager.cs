@@ -683,7 +683,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
 
                             if (AxisUnitItem.AxisDefineList[(int)singleAxis.AxisNum].IsEnable)
                             {
-                                singleAxis.GoalPosition = BitConverter.ToInt32(tempByte32Array, 0) * AxisUnitItem.AxisDefineList[(int)singleAxis.AxisNum].UserInputVal / AxisUnitItem.AxisDefineList[(int)singleAxis.AxisNum].PLCActPulseNum;
+                                singleAxis.GoalPosition = (double)BitConverter.ToInt32(tempByte32Array, 0) * AxisUnitItem.AxisDefineList[(int)singleAxis.AxisNum].UserInputVal / AxisUnitItem.AxisDefineList[(int)singleAxis.AxisNum].PLCActPulseNum;
                             }
                             else
                             {
@@ -865,7 +865,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
 
                             if (AxisUnitItem.AxisDefineList[(int)singleAxisMuti.AxisNum].IsEnable)
                             {
-                                singleAxisMuti.GoalPosition = BitConverter.ToInt32(tempByte32Array, 0) * AxisUnitItem.AxisDefineList[(int)singleAxisMuti.AxisNum].UserInputVal / AxisUnitItem.AxisDefineList[(int)singleAxisMuti.AxisNum].PLCActPulseNum;
+                                singleAxisMuti.GoalPosition = (double)BitConverter.ToInt32(tempByte32Array, 0) * AxisUnitItem.AxisDefineList[(int)singleAxisMuti.AxisNum].UserInputVal / AxisUnitItem.AxisDefineList[(int)singleAxisMuti.AxisNum].PLCActPulseNum;
                             }
                             else
                             {
@@ -1032,7 +1032,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
 
                             if (AxisUnitItem.AxisDefineList[(int)doubleAxisX.AxisNum].IsEnable)
                             {
-                                doubleAxisX.GoalPosition = BitConverter.ToInt32(tempByte32Array, 0) * AxisUnitItem.AxisDefineList[(int)doubleAxisX.AxisNum].UserInputVal / AxisUnitItem.AxisDefineList[(int)doubleAxisX.AxisNum].PLCActPulseNum;
+                                doubleAxisX.GoalPosition = (double)BitConverter.ToInt32(tempByte32Array, 0) * AxisUnitItem.AxisDefineList[(int)doubleAxisX.AxisNum].UserInputVal / AxisUnitItem.AxisDefineList[(int)doubleAxisX.AxisNum].PLCActPulseNum;
                             }
                             else
                             {
@@ -1183,7 +1183,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
 
                             if (AxisUnitItem.AxisDefineList[(int)doubleAxisY.AxisNum].IsEnable)
                             {
-                                doubleAxisY.GoalPosition = BitConverter.ToInt32(tempByte32Array, 0) * AxisUnitItem.AxisDefineList[(int)doubleAxisY.AxisNum].UserInputVal / AxisUnitItem.AxisDefineList[(int)doubleAxisY.AxisNum].PLCActPulseNum;
+                                doubleAxisY.GoalPosition = (double)BitConverter.ToInt32(tempByte32Array, 0) * AxisUnitItem.AxisDefineList[(int)doubleAxisY.AxisNum].UserInputVal / AxisUnitItem.AxisDefineList[(int)doubleAxisY.AxisNum].PLCActPulseNum;
                             }
                             else
                             {
@@ -1311,7 +1311,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
 
                             if (AxisUnitItem.AxisDefineList[(int)doubleAxisCircleX.AxisNum].IsEnable)
                             {
-                                doubleAxisCircleX.GoalPosition = BitConverter.ToInt32(tempByte32Array, 0) * AxisUnitItem.AxisDefineList[(int)doubleAxisCircleX.AxisNum].UserInputVal / AxisUnitItem.AxisDefineList[(int)doubleAxisCircleX.AxisNum].PLCActPulseNum;
+                                doubleAxisCircleX.GoalPosition = (double)BitConverter.ToInt32(tempByte32Array, 0) * AxisUnitItem.AxisDefineList[(int)doubleAxisCircleX.AxisNum].UserInputVal / AxisUnitItem.AxisDefineList[(int)doubleAxisCircleX.AxisNum].PLCActPulseNum;
                             }
                             else
                             {
@@ -1453,7 +1453,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
 
                             if (AxisUnitItem.AxisDefineList[(int)doubleAxisCircleY.AxisNum].IsEnable)
                             {
-                                doubleAxisCircleY.GoalPosition = BitConverter.ToInt32(tempByte32Array, 0) * AxisUnitItem.AxisDefineList[(int)doubleAxisCircleY.AxisNum].UserInputVal / AxisUnitItem.AxisDefineList[(int)doubleAxisCircleY.AxisNum].PLCActPulseNum;
+                                doubleAxisCircleY.GoalPosition = (double)BitConverter.ToInt32(tempByte32Array, 0) * AxisUnitItem.AxisDefineList[(int)doubleAxisCircleY.AxisNum].UserInputVal / AxisUnitItem.AxisDefineList[(int)doubleAxisCircleY.AxisNum].PLCActPulseNum;
                             }
                             else
                             {
@@ -3498,7 +3498,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
         {
             if (e.Action == NotifyCollectionChangedAction.Add || e.Action == NotifyCollectionChangedAction.Replace)
             {
-                foreach (DoubleAxisCircle item in sender as ObservableCollection<DoubleAxisCircle>)
+                foreach (DoubleAxisCircle item in e.NewItems)
                 {
                     item.PropertyChanged += this.DoubleAxisCircle_PropertyChanged;
                     string convertValue = string.Empty;
@@ -3514,7 +3514,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
         private string GetCompleteFlag(byte[] byte16Array)
         {
             int intflag = BitConverter.ToUInt16(byte16Array, 0);
-            if (intflag > M_DEV_BEGIN_ADDR && intflag < I_DEV_BEGIN_ADDR)
+            if (intflag >= M_DEV_BEGIN_ADDR && intflag < I_DEV_BEGIN_ADDR)
             {
                 return "M" + (intflag - M_DEV_BEGIN_ADDR).ToString();
             }
@@ -3572,7 +3572,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
         {
             if (e.Action == NotifyCollectionChangedAction.Add || e.Action == NotifyCollectionChangedAction.Replace)
             {
-                foreach (DoubleAxis item in sender as ObservableCollection<DoubleAxis>)
+                foreach (DoubleAxis item in e.NewItems)
                 {
                     item.PropertyChanged += this.DoubleAxis_PropertyChanged;
                     string convertValue = string.Empty;
@@ -3630,7 +3630,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
         {
             if (e.Action == NotifyCollectionChangedAction.Add || e.Action == NotifyCollectionChangedAction.Replace)
             {
-                foreach (SingleAxisMutiProcess item in sender as ObservableCollection<SingleAxisMutiProcess>)
+                foreach (SingleAxisMutiProcess item in e.NewItems)
                 {
                     item.PropertyChanged += this.SingleAxisMuti_PropertyChanged;
                     string convertValue = string.Empty;                    
@@ -3674,7 +3674,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
         {
             if (e.Action == NotifyCollectionChangedAction.Add || e.Action == NotifyCollectionChangedAction.Replace)
             {
-                foreach (SingleAxis item in sender as ObservableCollection<SingleAxis>)
+                foreach (SingleAxis item in e.NewItems)
                 {
                     item.PropertyChanged += this.SingleAxis_PropertyChanged;
                     string convertValue = string.Empty;
