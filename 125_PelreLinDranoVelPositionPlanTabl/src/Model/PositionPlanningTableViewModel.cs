@@ -734,7 +734,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
         {
             // The && chain short-circuits, so once one list fails, the later lists are not
             // checked.
-            if (SingleAxisCheckVaribleExist() && DoubleAxisListCheckVaribleExist() && DoubleAxisListCheckVaribleExist() && DoubleAxisCircleListCheckVaribleExist())
+            if (SingleAxisCheckVaribleExist() && SingleAxisMutiProcessCheckVaribleExist() && DoubleAxisListCheckVaribleExist() && DoubleAxisCircleListCheckVaribleExist())
                 return true;
             else
                 return false;
@@ -865,7 +865,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
                 {
                     if (PositionPlanTableChecker.IsObjectSymbolDeviceIllegal(item.GoalPositionString, GlobalVarManager, AddressManager))
                         pass = false;
-                    if (PositionPlanTableChecker.IsObjectSymbolDeviceIllegal(item.TangentialVelocityStringSimValue, GlobalVarManager, AddressManager))
+                    if (PositionPlanTableChecker.IsObjectSymbolDeviceIllegal(item.TangentialVelocityString, GlobalVarManager, AddressManager))
                         pass = false;
                 }
                 else if (item.AddressModeChoies == AddressMode.AbsolutePositionAddress_Velocity_ACC_DEC_Time || item.AddressModeChoies == AddressMode.RelativePositionAddress_Velocity_ACC_DEC_Time)
