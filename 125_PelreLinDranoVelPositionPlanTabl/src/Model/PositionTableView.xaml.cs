@@ -238,22 +238,24 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
                   int goalVel;
                   if (int.TryParse(e.Value.ToString(), out goalVel))
                   {
-                    // The row is written before the range check, so a rejected velocity is still
-                    // stored on the row while the editor shows the error.
-                    row.GoalVelocity = goalVel;
-                    if (PositionPlanTableChecker.IsObjVelIllegal(row.GoalVelocity))
+                    // The row is written only after the range checks pass.
+                    if (PositionPlanTableChecker.IsObjVelIllegal(goalVel))
                     {
                       e.IsValid = false;
                       e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                       e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("MOT_PT_ERROR_OUT_OF_OBJVEL_RANGE");
                       e.Handled = true;
                     }
-                    else if (row.GoalVelocity < row.InitialVelocity)
+                    else if (goalVel < row.InitialVelocity)
                     {
                       e.IsValid = false;
                       e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                       e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("MOT_PT_ERROR_STOPVEL_IS_OVER_OBJVEL");
                       e.Handled = true;
+                    }
+                    else
+                    {
+                      row.GoalVelocity = goalVel;
                     }
                   }
                   else
@@ -267,7 +269,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
                 break;
               case "SingleAxis_InitialVelocity":
                 // Both branches parse the initial velocity with int.Parse; non-numeric text
-                // throws, and the catch below leaves the cell valid. Only the non-speed modes also
+                // throws, and the catch below marks the cell invalid. Only the non-speed modes also
                 // require the initial velocity not to exceed the goal velocity.
                 if ((row.AddressModeChoies == AddressMode.AbsolutePositionAddress_Speed) ||
                     (row.AddressModeChoies == AddressMode.RelativePositionAddress_Speed) ||
@@ -375,19 +377,22 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
                 }
                 break;
               case "SingleAxis_CompleteFlag":
-                // The flag is stored on the row before it is validated against the address
-                // manager, so an illegal flag stays on the row while the error is shown.
-                row.CompleteFlag = e.Value.ToString();
-                if (PositionPlanTableChecker.IsFinishFlagIllegal(row.CompleteFlag, vm.AddressManager))
+                // The flag is stored on the row only after it is validated against the address
+                // manager.
+                if (PositionPlanTableChecker.IsFinishFlagIllegal(e.Value.ToString(), vm.AddressManager))
                 {
                   e.IsValid = false;
                   e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                   e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("MOT_PT_ERROR_EXEFLAG_IS_ILLEGAL");
                   e.Handled = true;
                 }
+                else
+                {
+                  row.CompleteFlag = e.Value.ToString();
+                }
                 break;
               case "SingleAxis_NextStep":
-                // int.Parse throws on non-numeric text, and the catch then leaves the cell valid.
+                // int.Parse throws on non-numeric text, and the catch then marks the cell invalid.
                 // The parsed number is checked again as a string.
                 row.NextStep = int.Parse(e.Value.ToString());
                 if (PositionPlanTableChecker.IsNextNoIllegal(row.NextStep.ToString()))
@@ -401,6 +406,20 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
             }
           }
 
+        }
+        catch (FormatException)
+        {
+          e.IsValid = false;
+          e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
+          e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("CMS_MONITORTABLE_INPUT_IS_INVALID");
+          e.Handled = true;
+        }
+        catch (OverflowException)
+        {
+          e.IsValid = false;
+          e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
+          e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("CMS_MONITORTABLE_INPUT_IS_INVALID");
+          e.Handled = true;
         }
         catch (Exception)
         { }
@@ -522,13 +541,16 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
                 {
                   // There is no initial-velocity column in this mode, so only the range of the
                   // goal velocity is checked.
-                  row.GoalVelocity = goalVel;
-                  if (PositionPlanTableChecker.IsObjVelIllegal(row.GoalVelocity))
+                  if (PositionPlanTableChecker.IsObjVelIllegal(goalVel))
                   {
                     e.IsValid = false;
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("MOT_PT_ERROR_OUT_OF_OBJVEL_RANGE");
                     e.Handled = true;
+                  }
+                  else
+                  {
+                    row.GoalVelocity = goalVel;
                   }
                 }
                 else
@@ -720,13 +742,16 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
                 int goalVel;
                 if (int.TryParse(e.Value.ToString(), out goalVel))
                 {
-                  row.GoalVelocity = goalVel;
-                  if (PositionPlanTableChecker.IsObjVelIllegal(row.GoalVelocity))
+                  if (PositionPlanTableChecker.IsObjVelIllegal(goalVel))
                   {
                     e.IsValid = false;
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("MOT_PT_ERROR_OUT_OF_OBJVEL_RANGE");
                     e.Handled = true;
+                  }
+                  else
+                  {
+                    row.GoalVelocity = goalVel;
                   }
                 }
                 else
@@ -908,13 +933,16 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
                 {
                   // The tangential velocity reuses the goal-velocity range check but reports its
                   // own message.
-                  row.TangentialVelocity = goalVel;
-                  if (PositionPlanTableChecker.IsObjVelIllegal(row.TangentialVelocity))
+                  if (PositionPlanTableChecker.IsObjVelIllegal(goalVel))
                   {
                     e.IsValid = false;
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("MOT_PT_ERROR_TANGENTIAL_SPEED_OUT_OF_RANGE");
                     e.Handled = true;
+                  }
+                  else
+                  {
+                    row.TangentialVelocity = goalVel;
                   }
                 }
                 else
