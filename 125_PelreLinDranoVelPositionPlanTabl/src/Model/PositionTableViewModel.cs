@@ -413,12 +413,13 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
             UniformId();
             this.productAxisNum = productAxisNum;
             SingleAxisList.CollectionChanged += SingleAxisList_CollectionChanged;
-            // Rows already loaded get only AxisNumChange here, and PropertyChanged is attached by
-            // the collection handlers on Add. Each loaded row locks its axis so the axis settings
-            // show it as in use.
+            // Rows already loaded get AxisNumChange and PropertyChanged here, and rows added later
+            // are wired by the collection handlers on Add. Each loaded row locks its axis so the
+            // axis settings show it as in use.
             foreach (var item in SingleAxisList)
             {
                 item.AxisNumChange += SingleAxis_AxisNumChange;
+                item.PropertyChanged += SingleAxis_PropertyChanged;
                 AxisLock(item.AxisNum);
             }
 
@@ -426,6 +427,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
             foreach (var item in SingleAxisMutiList)
             {
                 item.AxisNumChange += SingleAxisMuti_AxisNumChange;
+                item.PropertyChanged += SingleAxisMuti_PropertyChanged;
                 AxisLock(item.AxisNum);
             }
 
@@ -433,6 +435,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
             foreach (var item in DoubleAxisList)
             {
                 item.AxisNumChange += DoubleAxis_AxisNumChange;
+                item.PropertyChanged += DoubleAxis_PropertyChanged;
                 AxisLock(item.AxisNum);
             }
 
@@ -440,6 +443,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
             foreach (var item in DoubleAxisCircleList)
             {
                 item.AxisNumChange += DoubleAxisCircle_AxisNumChange;
+                item.PropertyChanged += DoubleAxisCircle_PropertyChanged;
                 AxisLock(item.AxisNum);
             }
 
@@ -1127,7 +1131,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
                                 delItem = i;
                             }
                         }
-                        if (delItem > 0)
+                        if (delItem > 1)
                         {
                             //删除上移后，变换选中对象
                             DelListItem = DoubleAxisList[delItem - 2];
@@ -1146,7 +1150,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
                                 delItem = i;
                             }
                         }
-                        if (delItem > 0)
+                        if (delItem > 1)
                         {
                             //删除上移后，变换选中对象
                             DelListItem = DoubleAxisCircleList[delItem - 2];
