@@ -1289,7 +1289,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
                 // Store the end position and end speed. The next step on this axis starts from
                 // this speed.
                 AxisBeginPosX[(int)tItem.AxisNum] = objPulseNo;
-                AxisBeginPosY[(int)tItem.AxisNum] = objFrequency;
+                AxisBeginPosY[(int)tItem.AxisNum] = drawSection.Count > 0 ? (int)Math.Abs(drawSection.GetVector(drawSection.Count - 1).Y) : objFrequency;
 
                 if ((tItemAfterAction == ActionEnd.Jump_To_Single_Axis)
                     || (tItemAfterAction == ActionEnd.Continue && tItemNextStep == "0"))
@@ -1471,7 +1471,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
                         accDecTime, isContinuous, drawSection);
 
                     AxisBeginPosX[(int)tItem.AxisNum] = objPulseNo;
-                    AxisBeginPosY[(int)tItem.AxisNum] = objFrequency;
+                    AxisBeginPosY[(int)tItem.AxisNum] = drawSection.Count > 0 ? (int)Math.Abs(drawSection.GetVector(drawSection.Count - 1).Y) : objFrequency;
                 }
 
                 ActionEnd tItemAfterAction1 = tItem.AfterAction;
@@ -1683,6 +1683,23 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
                 // Two-axis chains never continue into single-axis or multi-axis steps.
                 if (isSingleAxis || isSingleAxisMuti)
                 {
+                    return;
+                }
+
+                if (IsViewAll && isDoubleAxisCircle)
+                {
+                    DoubleAxisCircle nextCircle1 = P_OWMgr.PositionItem.DoubleAxisCircleList[itemIndex];
+                    DoubleAxisCircle nextCircle2 = P_OWMgr.PositionItem.DoubleAxisCircleList[itemIndex + 1];
+                    if ((tItem.AxisNum == nextCircle1.AxisNum) && (nextItem.AxisNum == nextCircle2.AxisNum))
+                    {
+                        DoubleAxisCircleItemPointsByRecursive(itemIndex);
+                    }
+                    else
+                    {
+                        BeginPosX = 0;
+                        BeginPosY = 0;
+                    }
+
                     return;
                 }
 
@@ -1988,6 +2005,23 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
 
                 if (isSingleAxis || isSingleAxisMuti)
                 {
+                    return;
+                }
+
+                if (IsViewAll && isDoubleAxis && !isDoubleAxisCircle)
+                {
+                    DoubleAxis nextLine1 = P_OWMgr.PositionItem.DoubleAxisList[itemIndex];
+                    DoubleAxis nextLine2 = P_OWMgr.PositionItem.DoubleAxisList[itemIndex + 1];
+                    if ((tItem.AxisNum == nextLine1.AxisNum) && (nextItem.AxisNum == nextLine2.AxisNum))
+                    {
+                        DoubleAxisItemPointsByRecursive(itemIndex);
+                    }
+                    else
+                    {
+                        BeginPosX = 0;
+                        BeginPosY = 0;
+                    }
+
                     return;
                 }
 
