@@ -238,9 +238,10 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
             this.DataContext = viewModel;
 
             FrameworkElement element = canvas as FrameworkElement;
-            // The canvas is added on every Loaded event, so a control that is reloaded adds the
-            // same element again.
-            grid.Children.Add(element);
+            // The canvas is added only while it has no parent, so a control that is reloaded
+            // keeps the one element.
+            if (element.Parent == null)
+                grid.Children.Add(element);
         }
 
         private void Position_Validate(object sender, GridCellValidationEventArgs e)
@@ -261,6 +262,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
                         e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                         e.ErrorContent  = UIFrameworkManager.LanguageManager.GetString("MOT_PT_ERROR_OUT_OF_OBJPOS_RANGE");
                         e.Handled = true;
+                        return;
                     }
                 }
                 else
@@ -271,10 +273,11 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
                         e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                         e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("MOT_PT_ERROR_OUT_OF_OBJPOS_RANGE");
                         e.Handled = true;
+                        return;
                     }
                 }
-                // A range failure above does not return. The owner checks below still run and may
-                // replace ErrorContent with their own message.
+                // A range failure above returns at once, so the owner checks below do not run
+                // and the range message is kept.
                 if (row.Owner.Equals("GoalVelocityString") == true)
                 {
                     // The goal velocity may not be below the row's initial velocity. Equal values
