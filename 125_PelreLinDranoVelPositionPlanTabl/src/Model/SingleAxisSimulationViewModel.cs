@@ -213,7 +213,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
                             // The previous channel is reset only when it differs from the newly
                             // selected one. Selecting the same ID twice therefore keeps it
                             // highlighted.
-                            if(selectList.First() != unSelectList.First())
+                            if(selectList.FirstOrDefault() != unSelectList.First())
                             {
                                 item.LineThickness = 1;
                                 // IsSelected is set to true and then false, so listeners get a
@@ -1464,12 +1464,13 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
 
         private void AxisSimulationItemList_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // On every add or replace, every row in the list is hooked again, not only the new
-            // one.
+            // On every add or replace, every row in the list is unhooked and hooked again, so each
+            // row keeps a single handler.
             if (e.Action == NotifyCollectionChangedAction.Add || e.Action == NotifyCollectionChangedAction.Replace)
             {
                 foreach (AxisSimulationModel item in (sender as ObservableCollection<AxisSimulationModel>))
                 {
+                    item.PropertyChanged -= AxisSimulationModel_PropertyChanged;
                     item.PropertyChanged += AxisSimulationModel_PropertyChanged;
                 }
             }
