@@ -11,14 +11,16 @@ namespace PelreLin.DranoVel.Product.Commands
     {
         IDevice device;
         bool canExcute;
+        Func<bool> canExcutePredicate;
 
         /// <summary>
-        /// The predicate is called exactly once, here. Later changes in its result never reach
-        /// Update.
+        /// The predicate is called here and again on each Update, so later changes in its result
+        /// reach Update.
         /// </summary>
         public OfflineCommandHandler(IDevice device, Func<bool> canExcute)
         {
             this.device = device;
+            this.canExcutePredicate = canExcute;
             this.canExcute = canExcute();
         }
 
@@ -28,10 +30,11 @@ namespace PelreLin.DranoVel.Product.Commands
         }
 
         /// <summary>
-        /// Reports the value captured at construction, not a fresh call of the predicate.
+        /// Reports the result of a fresh call of the predicate.
         /// </summary>
         public void Update(CommandViewModel command)
         {
+            this.canExcute = this.canExcutePredicate();
             command.IsEnabled = this.canExcute;
         }
     }
