@@ -21,21 +21,29 @@ namespace PelreLin.DranoVel.Product.Device
         // add device
         public static void AddDevice(IDevice device)
         {
-            List<IDevice> myAllDevice = GetAllDeviceList();
-            // The same instance is never added twice, so its DataChanged handler is attached at
-            // most once.
-            if (device != null && myAllDevice.IndexOf(device) < 0)
+            List<IDevice> myAllDevice = allDevice;
+            bool added = false;
+            lock (lockKey)
             {
-                // A duplicate name only writes a log entry; the device is still added under that
-                // name.
-                if (IsExistDeviceName(device.Name))
+                // The same instance is never added twice, so its DataChanged handler is attached at
+                // most once.
+                if (device != null && myAllDevice.IndexOf(device) < 0)
                 {
-                    WriteToLog(UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_DEVICE_SAMEDEVICENAME"));
+                    // A duplicate name only writes a log entry; the device is still added under that
+                    // name.
+                    if (IsExistDeviceName(device.Name))
+                    {
+                        WriteToLog(UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_DEVICE_SAMEDEVICENAME"));
+                    }
+                    myAllDevice.Add(device);
+                    // Changes raised by the device are passed on through DevicesChanged until
+                    // RemoveDevice or ClearAllDevice detaches this handler.
+                    device.DataChanged += Device_DataChanged;
+                    added = true;
                 }
-                myAllDevice.Add(device);
-                // Changes raised by the device are passed on through DevicesChanged until
-                // RemoveDevice detaches this handler.
-                device.DataChanged += Device_DataChanged;
+            }
+            if (added)
+            {
                 DevicesChanged?.Invoke(device, new DeviceEventArgs
                 {
                     SourceId = SourceId.Device
@@ -46,11 +54,19 @@ namespace PelreLin.DranoVel.Product.Device
         // remove device
         public static void RemoveDevice(IDevice device)
         {
-            List<IDevice> myAllDevice = GetAllDeviceList();
-            if (device != null && myAllDevice.IndexOf(device) >= 0)
+            List<IDevice> myAllDevice = allDevice;
+            bool removed = false;
+            lock (lockKey)
             {
-                myAllDevice.Remove(device);
-                device.DataChanged -= Device_DataChanged;
+                if (device != null && myAllDevice.IndexOf(device) >= 0)
+                {
+                    myAllDevice.Remove(device);
+                    device.DataChanged -= Device_DataChanged;
+                    removed = true;
+                }
+            }
+            if (removed)
+            {
                 DevicesChanged?.Invoke(device, new DeviceEventArgs()
                 {
                     SourceId = SourceId.Device
@@ -106,19 +122,27 @@ namespace PelreLin.DranoVel.Product.Device
         // clear all device
         public static void ClearAllDevice()
         {
-            var devices =GetAllDeviceList();
-            // Unlike RemoveDevice, this does not detach DataChanged handlers or raise
-            // DevicesChanged.
-            devices.Clear();
+            lock (lockKey)
+            {
+                var devices = allDevice;
+                // Unlike RemoveDevice, this does not raise DevicesChanged.
+                foreach (IDevice device in devices)
+                {
+                    if (device != null)
+                    {
+                        device.DataChanged -= Device_DataChanged;
+                    }
+                }
+                devices.Clear();
+            }
         }
 
         private static List<IDevice> GetAllDeviceList()
         {
-            // The lock only guards fetching the reference; callers read and change the list after
-            // it is released.
+            // Returns a copy taken under the lock, so callers can read it while the list changes.
             lock (lockKey)
             {
-                return allDevice;
+                return new List<IDevice>(allDevice);
             }
         }
 
