@@ -102,12 +102,13 @@ namespace PelreLin.DranoVel.Product.Device.General
         #region Read Online Data
 
         /// <summary>
-        /// Loops on the monitor thread until isMonitor is cleared. One cycle runs about every 800
+        /// Loops on the monitor thread until isMonitor is cleared or a newer monitor thread replaces
+        /// this one. One cycle runs about every 800
         /// ms, plus the time the reads take.
         /// </summary>
         private void ReadOnlineStatus()
         {
-            while (isMonitor)
+            while (isMonitor && Volatile.Read(ref monitorThread) == Thread.CurrentThread)
             {
                 //--Read Status
                 var deviceStatus = DeviceStatus.STOP;
