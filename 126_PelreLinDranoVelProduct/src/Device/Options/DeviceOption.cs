@@ -101,11 +101,12 @@ namespace PelreLin.DranoVel.Product.Device.Options
                 }).ToList();
             }
             // The match is on ProdSeries and is exact and case-sensitive. A DVP device whose
-            // series was rewritten to "DVP-E" or "DVP-S" above no longer equals "DVP", so it is
-            // dropped here when both flags are set.
+            // series was rewritten to "DVP-E" or "DVP-S" above is still treated as "DVP" here
+            // when both flags are set.
             if (isOnlySupportSeries)
             {
-                devices = devices.Where(d => SupportSeries.Contains(d.ProdSeries)).ToList();
+                devices = devices.Where(d => SupportSeries.Contains(d.ProdSeries) ||
+                                             (isLibraryProject && (d.ProdSeries == "DVP-E" || d.ProdSeries == "DVP-S"))).ToList();
             }
             return devices;
         }
