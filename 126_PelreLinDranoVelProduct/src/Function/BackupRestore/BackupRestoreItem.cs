@@ -160,7 +160,7 @@ namespace PelreLin.DranoVel.Product.Function.BackupRestore
                         // match it.
                         this.IsSelected = true;
                     }
-                    else if (count == 0)
+                    else if (count == 0 && !this.ChildItems.Exists(n => n != null && n.IsSelected == null))
                     {
                         this.IsSelected = false;
                     }
