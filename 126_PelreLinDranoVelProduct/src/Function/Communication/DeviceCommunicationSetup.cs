@@ -299,7 +299,7 @@ namespace PelreLin.DranoVel.Product.Function.Communication
                 }
             }
 
-            if (Spec.HasSerialPort)
+            if (Spec.HasSerialPort && SerialPortSetup != null)
             {
                 XElement serialPortElement = new XElement(SerialPortSetup.GetType().Name);
                 if (SerialPortSetup.AppendXml(serialPortElement))
@@ -349,7 +349,7 @@ namespace PelreLin.DranoVel.Product.Function.Communication
                 }
             }
 
-            if (Spec.HasSerialPort)
+            if (Spec.HasSerialPort && SerialPortSetup != null)
             {
                 XElement serialPortElement = source.Element(SerialPortSetup.GetType().Name);
                 if (serialPortElement != null)
@@ -373,7 +373,7 @@ namespace PelreLin.DranoVel.Product.Function.Communication
             {
                 projectCommunication.Ethernet = EthernetSetup.GetLatestProjectModbusEthernet();
             }
-            if (Spec.HasSerialPort)
+            if (Spec.HasSerialPort && SerialPortSetup != null)
             {
                 projectCommunication.SerialPort = SerialPortSetup.GetLatestProjectModbusSerialPort();
             }
@@ -398,7 +398,7 @@ namespace PelreLin.DranoVel.Product.Function.Communication
             {
                 EthernetSetup.Load(projectCommunication.Ethernet);
             }
-            if (Spec.HasSerialPort)
+            if (Spec.HasSerialPort && SerialPortSetup != null)
             {
                 SerialPortSetup.Load(projectCommunication.SerialPort);
             }
