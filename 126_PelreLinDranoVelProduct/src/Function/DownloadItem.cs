@@ -1288,7 +1288,11 @@ namespace PelreLin.DranoVel.Product.Function
         /// <param name="items">The items.</param>
         public virtual void SetChildItems(IEnumerable<DownloadItem> items)
         {
-            this.childItems.AddRange(items);
+            foreach (DownloadItem item in items)
+            {
+                item.PropertyChanged += this.Item_PropertyChanged;
+                this.childItems.Add(item);
+            }
         }
 
         /// <summary>

@@ -50,7 +50,10 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
             foreach (var node in Settings)
             {
                 if (node.Node?.UploadItem != null)
+                {
                     uploadItem.SetChildItem(node.Node.UploadItem);
+                    node.Node.UploadItem.ParentNode = uploadItem;
+                }
             }
             return uploadItem;
         }
@@ -67,7 +70,10 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
             foreach (var node in Settings)
             {
                 if (node.Node?.DownloadItem != null)
+                {
                     downloadItem.SetChildItems(new[] { node.Node.DownloadItem });
+                    node.Node.DownloadItem.ParentNode = downloadItem;
+                }
             }
             return downloadItem;
         }

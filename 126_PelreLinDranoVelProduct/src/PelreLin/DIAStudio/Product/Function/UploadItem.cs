@@ -706,9 +706,13 @@ namespace PelreLin.DranoVel.Product.Function
 
         public virtual void SetChildItems(IEnumerable<UploadItem> items)
         {
-            // Items added here are not subscribed, so their IsSelected and Progress changes do not
-            // update this node.
-            childItems.AddRange(items);
+            // Items added here are subscribed as in SetChildItem, so their IsSelected and Progress
+            // changes update this node.
+            foreach (UploadItem item in items)
+            {
+                item.PropertyChanged += Item_PropertyChanged;
+                childItems.Add(item);
+            }
         }
 
         #endregion
