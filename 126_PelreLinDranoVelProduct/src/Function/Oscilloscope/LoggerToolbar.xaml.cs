@@ -18,7 +18,7 @@ namespace PelreLin.DranoVel.Product.Function.Oscilloscope
                   DependencyProperty.Register("LoggerSettingCommand", typeof(ICommand), typeof(LoggerToolbar), new FrameworkPropertyMetadata(null));
 
         public static readonly DependencyProperty IsRecordingEnabledProperty =
-                  DependencyProperty.Register("IsRecordingEnabled", typeof(bool), typeof(LoggerToolbar), new FrameworkPropertyMetadata(null));
+                  DependencyProperty.Register("IsRecordingEnabled", typeof(bool), typeof(LoggerToolbar), new FrameworkPropertyMetadata(false));
 
         /// <summary>
         /// Bindings and styles reach the value through GetValue and SetValue directly, so this

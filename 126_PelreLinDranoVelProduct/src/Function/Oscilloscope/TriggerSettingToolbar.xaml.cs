@@ -17,7 +17,7 @@ namespace PelreLin.DranoVel.Product.Function.Oscilloscope
                   DependencyProperty.Register("TriggerSettingCommand", typeof(ICommand), typeof(TriggerSettingToolbar), new FrameworkPropertyMetadata(null));
 
         public static readonly DependencyProperty IsTriggerRecordingEnabledProperty =
-                  DependencyProperty.Register("IsTriggerRecordingEnabled", typeof(bool), typeof(TriggerSettingToolbar), new FrameworkPropertyMetadata(null));
+                  DependencyProperty.Register("IsTriggerRecordingEnabled", typeof(bool), typeof(TriggerSettingToolbar), new FrameworkPropertyMetadata(false));
 
         /// <summary>
         /// WPF sets this through SetValue when binding, so logic added to this wrapper would be
