@@ -34,8 +34,8 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
         private CompareView compareView;
 
         /// <summary>
-        /// Holds one entry per import. Compare reads this list by position, pairing the nth file
-        /// compare item with the nth entry, and OnOK clears it once a comparison has run.
+        /// Holds one entry per file compare item. Compare reads this list by position, pairing the
+        /// nth file compare item with the nth entry, and OnOK clears it once a comparison has run.
         /// </summary>
         private List<IParametersUnit> fileParameterUnit = new List<IParametersUnit>();
 
@@ -435,11 +435,13 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                 {
                     String openFilePath = String.Empty;
 
-                    // The returned unit is appended before the path is checked, so the list grows
-                    // by one on every import attempt that gets this far.
-                    fileParameterUnit.Add(this.parametersUnit.ImportCompareParameters(out openFilePath));
-                    if (fileParameterUnit != null && openFilePath != String.Empty)
+                    // The returned unit is appended only when it exists and a path was chosen, so
+                    // the list grows by one for each file compare item added.
+                    IParametersUnit importedUnit = this.parametersUnit.ImportCompareParameters(out openFilePath);
+                    if (importedUnit != null && openFilePath != String.Empty)
                     {
+                        fileParameterUnit.Add(importedUnit);
+
                         OnAddFileCompareItem(openFilePath);
 
                         UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Info, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_IMPORTSUCCESSFUL"), ""));
@@ -518,9 +520,14 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                 // comparison succeeded.
                 RaiseCanceled();
 
-                // Clears the imported units so the next comparison starts matching file items from
-                // the first import again.
+                // Clears the imported units and their file compare items so the next comparison
+                // starts matching file items from the first import again.
                 fileParameterUnit.Clear();
+
+                foreach (CompareItemBase fileItem in this.CompareItems.Where(m => m != null && m.Device == CompareItemBase.COMPAREITEM_FILE).ToList())
+                {
+                    this.CompareItems.Remove(fileItem);
+                }
             }
             catch (Exception ex)
             {
@@ -837,6 +844,8 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
 
                     if (compareResaultKey != null && compareResaultKey.Count > 0 && compareResaultValue != null && compareResaultValue.Count > 0)
                     {
+                        compareTableResault.Clear();
+
                         foreach (KeyValuePair<CompareItemBase, List<IParameterItem>> itemKeyValue in compareResaultValue)
                         {
                             ObservableCollection<IParameterItem> tmpParameterItems = new ObservableCollection<IParameterItem>();
