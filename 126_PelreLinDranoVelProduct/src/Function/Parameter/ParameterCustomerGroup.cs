@@ -484,9 +484,9 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
             {
                 var paraNodes = source?.Descendants("Param");
 
-                // If source is null, paraNodes is null and this loop throws. The empty catch
-                // swallows it without logging. Any failure also silently skips every remaining
-                // Param node, while nodes added before it stay in the group.
+                // If source is null, paraNodes is null and this loop throws. The catch logs it.
+                // Any failure also skips every remaining Param node, while nodes added before it
+                // stay in the group.
                 foreach (var paraNode in paraNodes)
                 {
                     if (paraNode.Attribute("Address") != null)
@@ -515,8 +515,9 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ParametersUnitLib.WriteErrorLogMessage(true, true, "[ParameterSetting]", string.Empty, ex);
             }
         }
 
