@@ -689,7 +689,11 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                         else
                         {
                             // 計算是否輸入值範圍
-                            currentValue = Convert.ToDouble(valueText);
+                            if (!double.TryParse(valueText, out currentValue))
+                            {
+                                this.BufferValueTextVerifyErrorMessage = UIFrameworkManager.LanguageManager.GetString("CMS_PAR_EDIT_WRONGFORMAT");
+                                this.IsBufferValueTextFormatErrorOrOutOfRange = true;
+                            }
                             maximumValue = Convert.ToDouble(maximumText);
                             minimumValue = Convert.ToDouble(minimumText);
 
@@ -742,7 +746,13 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                             this.MinimumText.Length >= 2)
                         {
                             // (HexByteWord必須轉換為Double!!!)
-                            currentValue = Int64.Parse(valueText.Substring(2, valueText.Length - 2), System.Globalization.NumberStyles.HexNumber);
+                            if (!Int64.TryParse(valueText.Substring(2, valueText.Length - 2), System.Globalization.NumberStyles.HexNumber, null, out long parsedHexValue))
+                            {
+                                this.BufferValueTextVerifyErrorMessage = UIFrameworkManager.LanguageManager.GetString("CMS_PAR_EDIT_WRONGFORMAT");
+                                this.IsBufferValueTextFormatErrorOrOutOfRange = true;
+                            }
+
+                            currentValue = parsedHexValue;
                             // These parses skip the first two characters of each text as the
                             // prefix and read the rest as hex, e.g. "0x00FF" gives 255. If any of
                             // the three texts is shorter than 2, nothing is parsed and zeros reach
@@ -817,7 +827,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                 bool isCheckComboboxItems = false; 
 
                 // 取得Selected Value
-                valueText = this.BufferValueText;
+                valueText = inValueText;
 
                 if (this.ComboboxItem is not null && this.ComboboxItem.ContainsKey(valueText))
                 {

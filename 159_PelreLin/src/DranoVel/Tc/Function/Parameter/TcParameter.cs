@@ -1246,7 +1246,11 @@ public override void BufferValueTextVerify(string bufferValueText)
                         }
                         else
                         {
-                            dblCurValue = Convert.ToDouble(valueText);
+                            if (!double.TryParse(valueText, out dblCurValue))
+                            {
+                                this.BufferValueTextVerifyErrorMessage = UIFrameworkManager.LanguageManager.GetString("CMS_PAR_EDIT_WRONGFORMAT");
+                                this.IsBufferValueTextFormatErrorOrOutOfRange = true;
+                            }
                             dblMaxValue = Convert.ToDouble(maxValueText);
                             dblMinValue = Convert.ToDouble(minValueText);
                         }
@@ -1291,7 +1295,13 @@ public override void BufferValueTextVerify(string bufferValueText)
                 {
                     // Hex texts are assumed to start with a two-character prefix such as "0x".
                     // Example: "0x00FF" gives 255.
-                    dblCurValue = long.Parse(valueText.Substring(2, valueText.Length - 2), NumberStyles.HexNumber);
+                    if (!long.TryParse(valueText.Substring(2, valueText.Length - 2), NumberStyles.HexNumber, null, out long parsedHexValue))
+                    {
+                        this.BufferValueTextVerifyErrorMessage = UIFrameworkManager.LanguageManager.GetString("CMS_PAR_EDIT_WRONGFORMAT");
+                        this.IsBufferValueTextFormatErrorOrOutOfRange = true;
+                    }
+
+                    dblCurValue = parsedHexValue;
                     dblMaxValue = long.Parse(maxValueText.Substring(2, maxValueText.Length - 2), NumberStyles.HexNumber);
                     dblMinValue = long.Parse(minValueText.Substring(2, minValueText.Length - 2), NumberStyles.HexNumber);
 
