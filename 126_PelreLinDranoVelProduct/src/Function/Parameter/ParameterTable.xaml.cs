@@ -911,7 +911,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                         }
                         else if (e.Property == Control.ForegroundProperty && e.Column.Header.ToString() == UIFrameworkManager.LanguageManager.GetString(@"CMS_PAR_DEFAULTVALUE") && !parameter.IsNotEqualToDefaultValue)
                         {
-                            e.Result = SystemColors.WindowTextColor;
+                            e.Result = SystemColors.WindowTextBrush;
                             e.Handled = true;
                         }
                         if (e.Property == TextElement.BackgroundProperty && e.Column.Header.ToString() == UIFrameworkManager.LanguageManager.GetString(@"CMS_PAR_DEFAULTVALUE") && parameter.IsNotEqualToDefaultValue)
@@ -925,7 +925,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                         }
                         else if (e.Property == TextElement.BackgroundProperty && e.Column.Header.ToString() == UIFrameworkManager.LanguageManager.GetString(@"CMS_PAR_DEFAULTVALUE") && !parameter.IsNotEqualToDefaultValue)
                         {
-                            e.Result = SystemColors.WindowFrameColor;
+                            e.Result = SystemColors.WindowBrush;
                             e.Handled = true;
                         }
                     }

@@ -231,7 +231,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                                 (e.Column.Header.ToString() == UIFrameworkManager.LanguageManager.GetString("NWC_EIP_PARAM_DEFAULT")) &&
                                 !rowItem.IsNotEqualToDefaultValue)
                         {
-                            e.Result = SystemColors.WindowTextColor;
+                            e.Result = SystemColors.WindowTextBrush;
                             e.Handled = true;
                         }
 
@@ -248,7 +248,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                                  (e.Column.Header.ToString() == UIFrameworkManager.LanguageManager.GetString("NWC_EIP_PARAM_DEFAULT")) &&
                                  !rowItem.IsNotEqualToDefaultValue)
                         {
-                            e.Result = SystemColors.WindowFrameColor;
+                            e.Result = SystemColors.WindowBrush;
                             e.Handled = true;
                         }
                     }
