@@ -1451,8 +1451,8 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                                     // Column visibility comes from the group's first item;
                                     // customer groups keep both the name and address columns
                                     // hidden.
-                                    isNameColumnVisible = parameterList.FirstOrDefault().IsNameVisible;
-                                    isAddressColumnVisible = parameterList.FirstOrDefault().IsAddressVisible;
+                                    isNameColumnVisible = parameterList.FirstOrDefault()?.IsNameVisible ?? false;
+                                    isAddressColumnVisible = parameterList.FirstOrDefault()?.IsAddressVisible ?? false;
                                 }
                                 else if (null != _parametersUnit.GetCustomerGroupbyName(group)) {
                                     parameterList = _parametersUnit.GetCustomerGroupbyName(group).Parameters.ToList();
@@ -1505,7 +1505,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
 
                         // The first link's document collects every other link's pages, so all
                         // groups print as one job.
-                        links[0].CreateDocument(false);
+                        links.FirstOrDefault()?.CreateDocument(false);
 
                         for (int i = 1; i < loopIndex; i++) {
                             int tempIndex = i;
@@ -1521,7 +1521,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                         });
 
                         //print frame
-                        Print(links[0], LayoutHelper.GetRoot(ParameterView.ParameterTable) as Window);
+                        Print(links.FirstOrDefault(), LayoutHelper.GetRoot(ParameterView.ParameterTable) as Window);
                     }
                     else {
                         ParametersUnitLib.WriteErrorLogMessage(true, true, "[ParameterSetting]", "parametersUnit is null");
@@ -2156,8 +2156,8 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
         #region Event Registration Behaviors
 
         /// <summary>
-        /// UploadDownloadTriggered is detached before it is attached, so repeated calls leave one
-        /// handler per item. Items with a null entry are skipped.
+        /// PropertyChanged and UploadDownloadTriggered are detached before they are attached, so
+        /// repeated calls leave one handler of each per item. Items with a null entry are skipped.
         /// </summary>
         private void RegisterParameterItemsEvent()
         {
@@ -2165,6 +2165,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                 if (null != _parametersUnit && 0 < _parametersUnit.GetAllParameters(_parametersUnit).Count) {
                     foreach (var item in _parametersUnit.GetAllParameters(_parametersUnit)) {
                         if (null != item) {
+                            item.PropertyChanged -= Item_PropertyChanged;
                             item.PropertyChanged += Item_PropertyChanged;
                             item.UploadDownloadTriggered -= ParameterItem_UploadDownloadTrigger;
                             item.UploadDownloadTriggered += ParameterItem_UploadDownloadTrigger;
