@@ -340,7 +340,7 @@ namespace PelreLin.DranoVel.LCWizard.Function
                         // SrcValueText2, judged by CheckValueRange returning no error message. NEG
                         // is its inverse. The other conditions compare only against SrcValueText1.
                         case AssociationCondition.Between:
-                            if (string.IsNullOrEmpty(ValidateService.CheckValueRange(currentValue, srcValue1, srcValue2)))
+                            if (string.IsNullOrEmpty(ValidateService.CheckValueRange(currentValue, srcValue2, srcValue1)))
                             {
                                 canUpdate = true;
                             }
@@ -352,7 +352,7 @@ namespace PelreLin.DranoVel.LCWizard.Function
 
                         case AssociationCondition.NotBetween:
 
-                            if (!string.IsNullOrEmpty(ValidateService.CheckValueRange(currentValue, srcValue1, srcValue2)))
+                            if (!string.IsNullOrEmpty(ValidateService.CheckValueRange(currentValue, srcValue2, srcValue1)))
                             {
                                 canUpdate = true;
                             }

@@ -554,13 +554,13 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                                     kvpParameter.Key,
                                     groups);
 
-                            // A key with no matching group makes group null, and the exception
-                            // ends the whole listing through the catch.
-                            if (!group.IsHiddenParameterGroup)
+                            // A key with no matching group makes group null, and that key is
+                            // skipped.
+                            if (null != group && !group.IsHiddenParameterGroup)
                             {
                                 groupIdList.Add(group.Id);
                             }
-                            else if (group.IsHiddenParameterGroup && enableHiddenParameter != false)
+                            else if (null != group && group.IsHiddenParameterGroup && enableHiddenParameter != false)
                             {
                                 groupIdList.Add(group.Id);
                             }
@@ -2180,11 +2180,11 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                             // CheckValueRange returns an empty string when the value is in range.
                             // The arguments are (value, first bound, second bound), in the same
                             // order VerifyValueTextToTarget passes (value, maximum, minimum). Here
-                            // SrcValueText1 takes the maximum slot.
+                            // SrcValueText2 takes the maximum slot.
                             if (string.IsNullOrEmpty(ValidateService.CheckValueRange(
                                 doubleBufferValue,
-                                doubleSrcValueText1,
-                                doubleSrcValueText2)))
+                                doubleSrcValueText2,
+                                doubleSrcValueText1)))
                             {
                                 doesSatisfyCondition = true;
                             }
@@ -2195,7 +2195,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                             break;
                         //=範圍外
                         case AssociationCondition.NotBetween:
-                            // For Outer the bounds are passed in the opposite order to Inner
+                            // For Outer the bounds are passed in the same order as Inner
                             // (SrcValueText2 first), and the condition holds when CheckValueRange
                             // reports a message.
                             if (!string.IsNullOrEmpty(ValidateService.CheckValueRange(doubleBufferValue,
