@@ -178,7 +178,7 @@ namespace PelreLin.DranoVel.Product.Function.SystemErrorInfo
                     this.errorCode = value;
                     if (this.errorCheckFixDic.TryGetValue(this.errorCode, out List<AlarmMethodDescribe> errorFixList))
                     {
-                        this.ErrorNameList = new List<ErrorDescribe>();
+                        var errorNameList = new List<ErrorDescribe>();
 
                         foreach (var error in errorFixList)
                         {
@@ -187,8 +187,10 @@ namespace PelreLin.DranoVel.Product.Function.SystemErrorInfo
                                 ProductType = error.ProductType,
                                 ErrorName = error.ErrorDescribe == string.Empty ? UIFrameworkManager.LanguageManager.GetString("CMS_SystemErrorInfo_DEVELOPING") : error.ErrorDescribe,
                             };
-                            this.ErrorNameList.Add(errorDescribe);
+                            errorNameList.Add(errorDescribe);
                         }
+
+                        this.ErrorNameList = errorNameList;
 
                         // Setting this runs GetErrorHandleDescribe, which reads errorCode, so
                         // errorCode must already hold the new code at this point.
