@@ -107,7 +107,12 @@ namespace PelreLin.DranoVel.Product.Function
         public CheckStatus CheckStatus
         {
             get => GetProperty(() => CheckStatus);
-            set => SetProperty(() => CheckStatus, value);
+            set
+            {
+                SetProperty(() => CheckStatus, value);
+                RaisePropertyChanged("Check");
+                RaiseProgressTextChanged();
+            }
         }
 
         /// <summary>
@@ -208,9 +213,9 @@ namespace PelreLin.DranoVel.Product.Function
                 Name = name;
             }
 
-            Description = description;
             IsSupportPassword = isSupportPassword;
             Initial();
+            Description = description;
 
             // Subscribed after Initial, so the initial IsSelected and status assignments do not
             // start any cascade.
