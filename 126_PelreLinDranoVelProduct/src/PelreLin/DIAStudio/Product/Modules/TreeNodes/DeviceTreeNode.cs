@@ -61,6 +61,7 @@ namespace PelreLin.DranoVel.Product.Modules.TreeNodes
         public IDevice Device => this.device;
 
         private bool isCut;
+        private bool isCopySucceeded;
         private bool isShowDeleteMessage;
         private bool isDelete;
         private bool enablePaste;
@@ -257,6 +258,7 @@ namespace PelreLin.DranoVel.Product.Modules.TreeNodes
             try
             {
                 
+                isCopySucceeded = false;
                 XElement deviceXElement = AppendDeviceXml();
                 if (deviceXElement != null)
                 {
@@ -266,6 +268,7 @@ namespace PelreLin.DranoVel.Product.Modules.TreeNodes
                     DataObject data = new DataObject();
                     data.SetData("Device", deviceXElement.ToString(SaveOptions.None));
                     Clipboard.SetDataObject(data);
+                    isCopySucceeded = true;
                 }
                 else
                 {
@@ -311,8 +314,11 @@ namespace PelreLin.DranoVel.Product.Modules.TreeNodes
                     // never reset, so later copies from this node are marked as cuts too.
                     isCut = true;
                     Copy();
-                    // The device is copied before it is removed; if Copy fails silently the node
-                    // is still deleted.
+                    // The device is copied before it is removed; if Copy fails the node is kept.
+                    if (!isCopySucceeded)
+                    {
+                        return;
+                    }
                     DeleteDeviceNode?.Invoke(Device);
                     base.Delete();
                 }
