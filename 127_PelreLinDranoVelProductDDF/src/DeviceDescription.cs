@@ -112,9 +112,9 @@ namespace PelreLin.DranoVel.Product.DDF
             Parameter = DdfManager.TryGetDdfSection(QIPCode, CurrentVersion, DdfSection.Parameter, out data) ? data as ParameterModel : null;
             Communication = DdfManager.TryGetDdfSection(QIPCode, CurrentVersion, DdfSection.Communication, out data) ? data as CommunicationModel : null;
             Exception = DdfManager.TryGetDdfSection(QIPCode, CurrentVersion, DdfSection.Exception, out data) ? data as ExceptionModel : null;
-            // This call runs even when the Exception section lookup failed, so a missing section
-            // throws here and the UserDefine section is never loaded.
-            Exception.SetDeviceInfo(deivce);
+            // This call is skipped when the Exception section lookup failed, so the UserDefine
+            // section is still loaded.
+            Exception?.SetDeviceInfo(deivce);
             UserDefine = DdfManager.TryGetDdfSection(QIPCode, CurrentVersion, DdfSection.UserDefine, out data) ? data as UserDefineModel : null;
         }
 
