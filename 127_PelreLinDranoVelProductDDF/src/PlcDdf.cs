@@ -21,6 +21,7 @@ namespace PelreLin.DranoVel.Product.DDF
         /// <param name="path">DDF file路徑</param>
         public PlcDdf(string path) : base(path)
         {
+            UserDefine = new UserDefinePlcModel(base.UserDefine.UserDefineXElement, CurrentVersion);
         }
 
         /// <summary>
@@ -31,8 +32,7 @@ namespace PelreLin.DranoVel.Product.DDF
         /// <param name="version">ddf 版本號</param>
         public PlcDdf(string path, string version) : base(path, version)
         {
-            // Only the two-argument constructor builds the PLC model, so the one-argument
-            // constructor leaves it null. A missing base section throws here.
+            // Both constructors build the PLC model. A missing base section throws here.
             UserDefine = new UserDefinePlcModel(base.UserDefine.UserDefineXElement, CurrentVersion);
         }
     }
