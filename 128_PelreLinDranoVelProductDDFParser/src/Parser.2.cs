@@ -187,6 +187,10 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
                 if (outside != null)
                 {
                     var templine = outside.Split('|');
+                    if (templine.Length == 2)
+                    {
+                        groupnone.ParamNo = Convert.ToInt32(templine[0]).ToString();
+                    }
                     int counter = 0;
                     int counterno1 = 0;
                     int strnum = int.MinValue;
@@ -222,6 +226,10 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
                             if (i == 0)
                             {
                                 groupnone.ParamNo = groupnone.ParamNo + grp_Num1.ToString() + "|";
+                                if (i + 1 == templine.Length - 2)
+                                {
+                                    groupnone.ParamNo = groupnone.ParamNo + grp_Num2.ToString();
+                                }
                             }
                             else
                             {
@@ -850,7 +858,12 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
 
             // Copies UserDefine, so the returned IIOT node belongs to the copy and not to the
             // shared file.
-            XElement XMLUserDefine = new XElement(xmlDDF.Elements(DDFDefine.USER_DEFINE)?.FirstOrDefault());
+            XElement userDefineSource = xmlDDF.Elements(DDFDefine.USER_DEFINE)?.FirstOrDefault();
+            if (userDefineSource == null)
+            {
+                return false;
+            }
+            XElement XMLUserDefine = new XElement(userDefineSource);
             if (XMLUserDefine.Elements().Any(s => s.Name == DDFDefine.PLC))
             {
                 XMLUserDefine = XMLUserDefine.Element(DDFDefine.PLC);
