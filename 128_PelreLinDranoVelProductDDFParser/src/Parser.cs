@@ -307,7 +307,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
 
                         // Only children whose names contain the version tag are merge candidates.
                         // A missing FirmwareVersion attribute gives a null key, which sorts first.
-                        elementVersion = ori.Elements().Where(el => el.Name.ToString().Contains(DDFDefine.VERSION)).Select(el => new { el, num_version = el.Attribute(DDFDefine.FIRMWARE_VERSION)?.Value }).OrderBy(pair => pair.num_version).Select(pair => pair.el);
+                        elementVersion = ori.Elements().Where(el => el.Name.ToString().Contains(DDFDefine.VERSION)).Select(el => new { el, num_version = el.Attribute(DDFDefine.FIRMWARE_VERSION)?.Value }).OrderBy(pair => pair.num_version, Comparer<string>.Create(CompareVersion)).Select(pair => pair.el);
                     }
                 }
                 else
@@ -316,11 +316,11 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
                     // and sort them by FirmwareVersion. A missing attribute throws and returns
                     // ERROR_RC.
                     versionXml = new XElement(nodeName, new XElement(xmlDDF.Element(nodeName).Element(DDFDefine.ORIGINAL_VERSION)));
-                    elementVersion = xmlDDF.Element(nodeName).Elements().Select(el => new { el, num_version = el.Attribute(DDFDefine.FIRMWARE_VERSION).Value }).OrderBy(pair => pair.num_version).Select(pair => pair.el);
+                    elementVersion = xmlDDF.Element(nodeName).Elements().Select(el => new { el, num_version = el.Attribute(DDFDefine.FIRMWARE_VERSION).Value }).OrderBy(pair => pair.num_version, Comparer<string>.Create(CompareVersion)).Select(pair => pair.el);
                 }
 
                 // Picks the index of the version entry to build up to. Entries are sorted by
-                // FirmwareVersion as ordinal strings, so "1.10" sorts before "1.9". An exact match
+                // FirmwareVersion part by part, numerically, so "1.9" sorts before "1.10". An exact match
                 // stops the search. Each lower entry moves the index forward. The first higher
                 // entry steps back one. Example: entries 1.0, 1.2, 1.4 and a request for 1.3 give
                 // who = 1 (1.2).
@@ -329,12 +329,12 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
                 for (int i = 0; i < elementVersion.Count(); i++)
                 {
                     string eleVersion = elementVersion.ElementAt(i).Attribute(DDFDefine.FIRMWARE_VERSION).Value;
-                    if (String.Compare(eleVersion, version) == 0)
+                    if (CompareVersion(eleVersion, version) == 0)
                     {
                         who = i;
                         break;
                     }
-                    else if (String.Compare(eleVersion, version) < 0)
+                    else if (CompareVersion(eleVersion, version) < 0)
                     {
                         who = i;
                     }
@@ -468,9 +468,10 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
                                     //把不存在的結構從anchor後面補上去
                                     for (int fill = anchor; fill < xpathENodeName.Count(); fill++)
                                     {
-                                        XElement newElement = new XElement(xpathENodeName[anchor]);
+                                        XElement newElement = new XElement(xpathENodeName[fill]);
                                         versionXml.XPathSelectElement(xpathE).Add(newElement);
                                         versionXml.XPathSelectElement(xpathE).Elements().OrderBy(x => x.Name);
+                                        xpathE = xpathE + "//" + xpathENodeName[fill];
                                     }
                                     //把該填進去
                                     versionXml.XPathSelectElement(strE).Add(item);
@@ -507,6 +508,28 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
                 versionXml = null;
                 return ERROR_RC;
             }
+        }
+
+        private static int CompareVersion(string a, string b)
+        {
+            if (a == null || b == null)
+            {
+                return a == null ? (b == null ? 0 : -1) : 1;
+            }
+            string[] pa = a.Split('.');
+            string[] pb = b.Split('.');
+            for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
+            {
+                string sa = i < pa.Length ? pa[i] : "";
+                string sb = i < pb.Length ? pb[i] : "";
+                long na, nb;
+                int c = (long.TryParse(sa, out na) && long.TryParse(sb, out nb)) ? na.CompareTo(nb) : String.CompareOrdinal(sa, sb);
+                if (c != 0)
+                {
+                    return c;
+                }
+            }
+            return 0;
         }
 
         /// <summary>

@@ -355,10 +355,10 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                         vers.Add(item.Value);
                     }
                 }
-                // Duplicates are dropped before sorting. The sort is by string, not by number, so
-                // "1.10" sorts before "1.9" and "1.9" becomes the latest.
+                // Duplicates are dropped before sorting. The sort is numeric part by part, so
+                // "1.9" sorts before "1.10" and "1.10" becomes the latest.
                 vers = vers.Distinct().ToList();
-                vers = vers.OrderBy(x => x).ToList();
+                vers = vers.OrderBy(x => string.Join(".", x.Split('.').Select(p => p.PadLeft(10, '0')))).ToList();
                 // With getVersionInfo set, at least one matching FWVer must exist; Last() throws
                 // on an empty list.
                 latestVer = vers.Last();

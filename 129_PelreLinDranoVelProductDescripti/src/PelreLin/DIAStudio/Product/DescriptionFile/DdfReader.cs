@@ -407,9 +407,9 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
                     verList.Add(elemVersion.Attribute("FWVer").Value);
                 }
             }
-            // Duplicates across sections are removed. The sort is by string comparison, not
-            // numeric: "1.10" sorts before "1.9". GetVersionKey's step back relies on this order.
-            return verList.Distinct().OrderBy(o => o).ToList();
+            // Duplicates across sections are removed. The sort is numeric part by part: "1.9"
+            // sorts before "1.10". GetVersionKey's step back relies on this order.
+            return verList.Distinct().OrderBy(o => string.Join(".", o.Split('.').Select(p => p.PadLeft(10, '0')))).ToList();
         }
 
         /// <summary>
