@@ -86,10 +86,10 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
                         return new RegisterDataModel.DataModel(AccessCode.INPUTREGISTERS, DataLength.WORD, AccessType.READONLY, strB, strE, decB, decE);
                     }
 
-                // Holding registers are mapped as READONLY here, the same as input registers.
+                // Holding registers are mapped as READWRITE here, the same as coils.
                 case AccessCode.HOLDINGREGISTERS:
                     {
-                        return new RegisterDataModel.DataModel(AccessCode.HOLDINGREGISTERS, DataLength.WORD, AccessType.READONLY, strB, strE, decB, decE);
+                        return new RegisterDataModel.DataModel(AccessCode.HOLDINGREGISTERS, DataLength.WORD, AccessType.READWRITE, strB, strE, decB, decE);
                     }
 
                 // Any code outside 0, 1, 3 and 4, including 2, gives an all-INVALID model with -1
