@@ -434,8 +434,8 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
                 lNumber = Convert.ToUInt64(address, numBase);
             }
 
-            deviceAddrStart = registerUnit.DeviceStart;
-            deviceAddrEnd = registerUnit.DeviceStart;
+            deviceAddrStart = canDot ? registerUnit.DeviceStart * (ulong)registerUnit.DotRange.Length : registerUnit.DeviceStart;
+            deviceAddrEnd = deviceAddrStart;
 
             // For IEC dot devices, AddressLength counts bytes, so each block spans length * 8
             // linear dot numbers.
@@ -598,8 +598,8 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
                                 // adjust number and dot symbol
                                 if (registerUnit.InputBase == InputBase.OCTAL)
                                 {
-                                    // userAddr is octet
-                                    userAddrStr = Convert.ToString((long)(Convert.ToUInt64(userAddr.ToString(), 8) + offset), 8);
+                                    // the device start is octet, the block lengths are counts
+                                    userAddrStr = Convert.ToString((long)(Convert.ToUInt64(registerUnit.AddressInfoList[0].DeviceStart.ToString(), 8) + (userAddr - registerUnit.AddressInfoList[0].DeviceStart) + offset), 8);
                                 }
                                 else
                                 {
