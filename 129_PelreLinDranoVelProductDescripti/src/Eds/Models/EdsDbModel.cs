@@ -44,7 +44,7 @@ namespace PelreLin.DranoVel.Product.DescriptionFile.Eds.Models
         {
             const string dateTimeFormat = "yyyy-MM-dd";
             if (DateTime.TryParseExact(elemProdCatalog.Attribute("CreateDateTime")?.Value, dateTimeFormat,
-                CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out DateTime result))
+                CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out DateTime result))
             {
                 CreateDateTime = result;
             }
