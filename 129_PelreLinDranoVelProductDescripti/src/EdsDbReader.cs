@@ -142,9 +142,9 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
                         var elemProdClasses = elemCategory.Elements("ProdClass");
                         foreach (var elemProdClass in elemProdClasses)
                         {
-                            // The product class is linked to the vendor's UniqueId, not the
-                            // category's, so the category is not its parent in the model.
-                            var prodClass = new ProdClassModel(model, prodVendor.UniqueId);
+                            // The product class is linked to the category's UniqueId, so the
+                            // category is its parent in the model.
+                            var prodClass = new ProdClassModel(model, category.UniqueId);
                             prodClass.SetValue(elemProdClass);
 
                             var elemEdss = elemProdClass.Elements("Eds");
