@@ -211,9 +211,18 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
             {
                 DdfFileModel ddfFile = result.ReturnValue;
                 DdfReader ddfReader = new DdfReader();
-                // Version lookup failures inside GetDdfOfTargetVersion are not caught here. They
-                // propagate out of this method instead of becoming a Failure result.
-                return MyResult<DdfModel>.OK(ddfReader.GetDdfOfTargetVersion(ddfFile, version));
+                // Version lookup failures inside GetDdfOfTargetVersion are caught here and
+                // returned as a Failure result.
+                try
+                {
+                    return MyResult<DdfModel>.OK(ddfReader.GetDdfOfTargetVersion(ddfFile, version));
+                }
+                catch (Exception ex)
+                {
+                    string errmsg = "[DdfReader][TryReadDdf] Fail to get DDF of version: " + version;
+                    LogService.Error(errmsg, ex);
+                    return MyResult<DdfModel>.Failure(errmsg + ": " + ex.Message);
+                }
             }
             else
             {
@@ -561,10 +570,11 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
                 // If no Version element has this FWVer, index is -1, so Take(0) applies nothing
                 // and OrigVersion is returned unchanged.
                 int index = element.Elements("Version").ToList().FindIndex(x => x.Attribute("FWVer").Value == version);
+                origVersion = new XElement(origVersion);
                 foreach (var neededVersion in element.Elements("Version").Take(index + 1))
                 {
-                    // The merge writes into the OrigVersion element itself. The element returned
-                    // is that same node, which carries the merged content.
+                    // The merge writes into a copy of the OrigVersion element. The element
+                    // returned is that copy, which carries the merged content.
                     GetUnionContent(origVersion, neededVersion);
                 }
             }
