@@ -244,7 +244,7 @@ namespace PelreLin.DranoVel.Product.FileManager
                     // Prefix tests ignore case, and each length check runs before Substring so
                     // short product names do not throw. The SOLRADEX-/ASDA- test must stay ahead of the
                     // PLC branch, because that branch's "AS" prefix would also match these names.
-                    if ((this.values[2]?.Length >= 4 && this.values[2].ToUpper().Substring(0, 4) == "SOLRADEX-") || (this.values[2]?.Length >= 5 && this.values[2].ToUpper().Substring(0, 5) == "ASDA-"))
+                    if ((this.values[2]?.Length >= 9 && this.values[2].ToUpper().Substring(0, 9) == "SOLRADEX-") || (this.values[2]?.Length >= 5 && this.values[2].ToUpper().Substring(0, 5) == "ASDA-"))
                     {
                         ProductSubseriesName = "SOLRADEX";
                     }
@@ -313,7 +313,7 @@ namespace PelreLin.DranoVel.Product.FileManager
                         // and stops the whole name.
                         if (itemValue.Length > 2 && itemValue.ToLower().Substring(0, 2) == "0x")
                         {
-                            string tp = itemValue.Replace("0x", string.Empty).PadLeft(8, '0');
+                            string tp = itemValue.Substring(2).PadLeft(8, '0');
                             // Hex text longer than 8 digits keeps only its last 8, so
                             // "0x123456789" becomes "23456789".
                             if (tp.Length > 8)
@@ -364,13 +364,13 @@ namespace PelreLin.DranoVel.Product.FileManager
 
                 // The DeviceInfo values are used only when the object-dictionary value is null. An
                 // empty string is kept as it is.
-                this.VendorID = nameValues[0]?.Trim() ?? canopenValues[0]?.Trim();//厂商ID
-                this.DeviceType = nameValues[1]?.Trim();//设备类型
-                this.ProductCode = nameValues[2]?.Trim() ?? canopenValues[1]?.Trim();//料号
-                this.Revision = nameValues[3]?.Trim() ?? canopenValues[2]?.Trim();//修正版本
+                this.VendorID = nameValues.ElementAtOrDefault(0)?.Trim() ?? canopenValues.ElementAtOrDefault(0)?.Trim();//厂商ID
+                this.DeviceType = nameValues.ElementAtOrDefault(1)?.Trim();//设备类型
+                this.ProductCode = nameValues.ElementAtOrDefault(2)?.Trim() ?? canopenValues.ElementAtOrDefault(1)?.Trim();//料号
+                this.Revision = nameValues.ElementAtOrDefault(3)?.Trim() ?? canopenValues.ElementAtOrDefault(2)?.Trim();//修正版本
 
                 //读取应用程序路径下的图片文件路径
-                string imageName = this.FileName.ToUpper().Contains(".EDS") ? this.FileName.ToUpper().Replace(".EDS", string.Empty) : FileName;
+                string imageName = (this.FileName ?? string.Empty).ToUpper().Contains(".EDS") ? this.FileName.ToUpper().Replace(".EDS", string.Empty) : (FileName ?? string.Empty);
                 // Removing ".EDS" also uppercases the name, so "abc.eds" is looked up as
                 // "ABC.png". Names without ".EDS" keep their case.
                 ExternalImagePath_FrontView = EdsManager.GetCANImagePath(imageName + ".png", false, true);

@@ -192,9 +192,9 @@ namespace PelreLin.DranoVel.Product.FileManager
                         if (item.ToLower().Contains("0x"))
                         {
                             // Hex values are padded to four digits and cut to the last four, e.g.
-                            // "0x1" gives "0001" and "0x12345" gives "2345". Only lowercase "0x"
-                            // is stripped, so "0X" is left in the text.
-                            var text = item.Replace("0x", string.Empty).PadLeft(4, '0');
+                            // "0x1" gives "0001" and "0x12345" gives "2345". The "0x" is stripped
+                            // in either case, so "0X1" also gives "0001".
+                            var text = item.Substring(item.ToLower().IndexOf("0x") + 2).PadLeft(4, '0');
                             if (text.Length > 4)
                             {
                                 text = text.Substring(text.Length - 4);

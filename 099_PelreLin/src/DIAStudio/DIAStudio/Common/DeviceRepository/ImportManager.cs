@@ -662,7 +662,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                                     {
                                         // Example: "0x1DD" becomes "000001DD". A value with more
                                         // than 8 hex digits keeps its last 8.
-                                        venValue = temps.Replace("0x", "").PadLeft(8, '0');
+                                        venValue = temps.Substring(2).PadLeft(8, '0');
                                         if (venValue.Length > 8)
                                         {
                                             venValue = venValue.Substring(venValue.Length - 8);
@@ -803,7 +803,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                                             {
                                                 if (CatCode.ToLower().Contains("0x"))
                                                 {
-                                                    string FinCatCode = CatCode.Replace("0x", "").PadLeft(4, '0');
+                                                    string FinCatCode = CatCode.Substring(CatCode.ToLower().IndexOf("0x") + 2).PadLeft(4, '0');
                                                     if (FinCatCode.Length > 4)
                                                     {
                                                         FinCatCode = FinCatCode.Substring(FinCatCode.Length - 4);
