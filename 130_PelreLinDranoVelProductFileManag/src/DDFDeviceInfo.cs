@@ -62,9 +62,8 @@ namespace PelreLin.DranoVel.Product.FileManager
                 this.ProductSubseriesName = product.ProdSubseries;
                 this.ProductSubseries = EnumParser.ParseProductSubseries(this.ProductSubseriesName);
                 this.Name = product.ProdType;
-                // Only the time of day is kept, so two files built on different days can show the
-                // same value.
-                this.ModificationDate = fileInfo.BuilderDescr_ModDateTime.ToString("HH:mm:ss");
+                // Both the date and the time of day are kept.
+                this.ModificationDate = fileInfo.BuilderDescr_ModDateTime.ToString("yyyy-MM-dd HH:mm:ss");
                 this.Revision = fileInfo.DDFContentVer;
                 this.ProductCode = product.ProdCode;
 
