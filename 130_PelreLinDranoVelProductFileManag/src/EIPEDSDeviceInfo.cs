@@ -87,8 +87,8 @@ namespace PelreLin.DranoVel.Product.FileManager
             // Only backslash is treated as a separator, so a path using forward slashes yields the
             // whole path as the outer name.
             OuterFileName = filePath.Split('\\').LastOrDefault();
-            // Any readable Device Classification entry marks the file supported, not just an
-            // EtherNetIP one; the EtherNetIP match only ends the loop early.
+            // Only an EtherNetIP Device Classification entry marks the file supported; the match
+            // also ends the loop early.
             edsParser.ReadSection(filePath, "Device Classification", ref deviceClassificationList);
             if (deviceClassificationList != null)
             {
@@ -107,7 +107,7 @@ namespace PelreLin.DranoVel.Product.FileManager
                             break;
                         }
 
-                        IsSupportedFile = true;
+                        IsSupportedFile = false;
                     }
                 }
             }
