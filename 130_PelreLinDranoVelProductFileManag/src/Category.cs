@@ -119,9 +119,10 @@ namespace PelreLin.DranoVel.Product.FileManager
         /// </summary>
         private void Category_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(IsSelected))
+            if (e.PropertyName == nameof(IsSelected) && this.IsSelected != null)
             {
-                // Pushes the category's value down to every series, including null.
+                // Pushes the category's value down to every series. Null only marks a mixed set
+                // of series, so it is not pushed down.
                 SetSeriesIsSelected(this.SeriesList, this.IsSelected);
             }
         }

@@ -9,7 +9,7 @@ namespace PelreLin.DranoVel.Product.FileManager
 {
     /// <summary>
     /// Tree level above Subseries and below Category; selecting it pushes the value down to every
-    /// subseries and updates its category when all series agree.
+    /// subseries and updates its category: checked or unchecked when all series agree, else mixed.
     /// </summary>
     public class Series : ViewModelBase
     {
@@ -122,6 +122,10 @@ namespace PelreLin.DranoVel.Product.FileManager
                     {
                         this.Category.IsSelected = false;
                     }
+                }
+                else if (this.Category.IsSelected != null)
+                {
+                    this.Category.IsSelected = null;
                 }
             }
         }
