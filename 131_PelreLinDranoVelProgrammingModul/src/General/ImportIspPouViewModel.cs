@@ -96,9 +96,8 @@ namespace PelreLin.DranoVel.Programming.Modules.General
                             if (i < contentPaths.Length - 1)
                             {
                                 Node folderNode;
-                                // The search covers the whole subtree below parent, not just its
-                                // direct children. A same-named node deeper down, or parent
-                                // itself, can therefore be returned as the folder.
+                                // The search covers only the direct folder children of parent,
+                                // so a same-named node elsewhere is never returned as the folder.
                                 if (isNodeExist(parent, contentPaths[i], out folderNode) == false)
                                 {
                                     parent = CreateFolderNode(parent, contentPaths[i]);
@@ -197,7 +196,16 @@ namespace PelreLin.DranoVel.Programming.Modules.General
         /// </summary>
         private bool isNodeExist(Node parent, string name, out Node findNode)
         {
-            return isSearchChild(parent, name, out findNode);
+            findNode = null;
+            foreach (var node in parent.ChildNodes)
+            {
+                if (node.DisplayName == name && node.ItemType == typeof(FolderTreeNode))
+                {
+                    findNode = node;
+                    return true;
+                }
+            }
+            return false;
         }
 
         /// <summary>
