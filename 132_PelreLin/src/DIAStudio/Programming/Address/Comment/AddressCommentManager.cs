@@ -940,15 +940,16 @@ namespace PelreLin.DIAStudio.Programming.Address.Comment
                         }
                     }
                     // Child entries are moved from each parent's DictAddressCmnt into ChildAddress
-                    // in ascending index order. They are added without a duplicate check, so a
-                    // child already present in ChildAddress is added again.
+                    // in ascending index order. A child whose name is already present in
+                    // ChildAddress is not added again.
                     for (int j = 0; j < list.AddressCommentList.Count; j++)
                     {
                         if (list.AddressCommentList[j].DictAddressCmnt.Count > 0)
                         {
                             for (int k = 0; k <= list.AddressCommentList[j].MaxIndex; k++)
                             {
-                                if (list.AddressCommentList[j].DictAddressCmnt.ContainsKey(k))
+                                if (list.AddressCommentList[j].DictAddressCmnt.ContainsKey(k) &&
+                                    !list.AddressCommentList[j].ChildAddress.Any(c => c.AddressName == list.AddressCommentList[j].DictAddressCmnt[k].AddressName))
                                 {
                                     list.AddressCommentList[j].ChildAddress.Add(list.AddressCommentList[j].DictAddressCmnt[k]);
                                 }
