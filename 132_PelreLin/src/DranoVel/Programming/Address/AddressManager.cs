@@ -475,7 +475,7 @@ namespace PelreLin.DranoVel.Programming.Address
             // Reverse of the octal split: word 1, bit 15 gives 1*16+15 = 31, written as octal
             // "37". An empty DecimalPlaceValue converts to 0.
             atPos = Convert.ToInt32(address.Length);
-            int decimalPlaceValue = Convert.ToInt32(address.DecimalPlaceValue);
+            int decimalPlaceValue = string.IsNullOrEmpty(address.DecimalPlaceValue) ? 0 : Convert.ToInt32(address.DecimalPlaceValue);
             int decimalAddress = atPos * 16 + decimalPlaceValue;
 
             return address.Location + Convert.ToString(decimalAddress, 8) + subStr;
