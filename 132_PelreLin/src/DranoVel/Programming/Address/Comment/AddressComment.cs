@@ -407,7 +407,12 @@ namespace PelreLin.DranoVel.Programming.Address.Comment
                         // Going through the Comment setter can record an undo action and raise
                         // ProjectModified when an undo manager is set.
                         oldComment.Comment = dictFinalItem[i].Comment;
-                        oldComment.ChildAddress = dictFinalItem[i].ChildAddress;
+                        oldComment.ChildAddress = new ObservableCollection<AddressComment>();
+                        foreach (AddressComment child in dictFinalItem[i].ChildAddress)
+                        {
+                            child.UndoActionManager = oldComment.UndoActionManager;
+                            oldComment.ChildAddress.Add(child);
+                        }
                     }     
                 }
             }
