@@ -26,14 +26,20 @@ namespace PelreLin.DranoVel.Programming.Address
 
         /// <summary>
         /// Only the leading '%' is checked; a string that passes is parsed without further
-        /// validation, so parse errors throw instead of returning false.
+        /// validation, and parse errors return false.
         /// </summary>
         public override bool ValidateAddressFormatInTag(string addressString, out Addressing address)
         {
             address = null;
             if (IsIecAddressing(addressString))
             {
-                address = GetFromIecAddressing(addressString);
+                try
+                {
+                    address = GetFromIecAddressing(addressString);
+                }
+                catch (FormatException) { return false; }
+                catch (ArgumentException) { return false; }
+                catch (OverflowException) { return false; }
                 return true;
             }
             return false;
