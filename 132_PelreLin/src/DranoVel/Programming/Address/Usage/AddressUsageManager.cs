@@ -57,6 +57,7 @@ namespace PelreLin.DranoVel.Programming.Address.Usage
         /// Set only by RunAsyncTask. ScanAllUsageInfo aborts it before a new scan starts.
         /// </summary>
         private Thread CurrentThread;
+        private volatile int scanGeneration;
 
         public AddressUsageManager(AddressManager addressManager)
         {
@@ -90,14 +91,15 @@ namespace PelreLin.DranoVel.Programming.Address.Usage
             // The flag is reset first, so the loops started below run to the end unless
             // ClearAllUsage is called again.
             IsStopScanAllUsageInfo = false;
+            this.scanGeneration++;
 
             lock (usingInfoListDic)
             {
                 if (CurrentThread != null && isRunTask == true)
                 {
                     CurrentThread.Abort();
-                    this.isRunTask = false;
                 }
+                this.isRunTask = false;
             }
 
             lock (usingInfoListDic)
@@ -294,6 +296,7 @@ namespace PelreLin.DranoVel.Programming.Address.Usage
         private void RunAsyncTask(List<AddressUsingInfo> usingInfoList)
         {
             int count = 0;
+            int generation = this.scanGeneration;
             var action = new Action(() =>
             {
                 foreach (var addressUsingInfo in usingInfoList)
@@ -307,7 +310,10 @@ namespace PelreLin.DranoVel.Programming.Address.Usage
                         {
                             Application.Current.Dispatcher.Invoke(new Action(() =>
                             {
-                                this.ClassifyAddressUsingInfo(addressUsingInfo, tempAddressing);
+                                if (generation == this.scanGeneration)
+                                {
+                                    this.ClassifyAddressUsingInfo(addressUsingInfo, tempAddressing);
+                                }
                             }));
 
                             // count goes up once per using info, so the 5 ms pause falls on every
@@ -322,12 +328,12 @@ namespace PelreLin.DranoVel.Programming.Address.Usage
                         {
                             Trace.WriteLine(address.ToString() + " is a wrong address!!");
                         }
-                        if (this.IsStopScanAllUsageInfo == true)
+                        if (this.IsStopScanAllUsageInfo == true || generation != this.scanGeneration)
                         {
                             break;
                         }
                     }
-                    if (this.IsStopScanAllUsageInfo == true)
+                    if (this.IsStopScanAllUsageInfo == true || generation != this.scanGeneration)
                     {
                         break;
                     }
@@ -368,7 +374,14 @@ namespace PelreLin.DranoVel.Programming.Address.Usage
                 foreach (var item in usingInfo.RangeList)
                 {
                     this.addressManager.ValidateAddressFormat(item, out tempAddressing);
-                    tempAddressingList.Add(tempAddressing);
+                    if (tempAddressing != null)
+                    {
+                        tempAddressingList.Add(tempAddressing);
+                    }
+                    else
+                    {
+                        Trace.WriteLine(item.ToString() + " is a wrong address!!");
+                    }
                 }
 
                 // Each pass takes the area of the first remaining item and removes all of its
