@@ -55,8 +55,8 @@ namespace PelreLin.DranoVel.Programming.Address.Usage
 
         /// <summary>
         /// If the stored entry came from the same instance path, it is replaced. Otherwise the list
-        /// is appended, so two instances under one Guid keep both sets. First() throws if the
-        /// stored list is empty.
+        /// is appended, so two instances under one Guid keep both sets. An empty stored list is
+        /// appended to.
         /// </summary>
         public void AddNewUsageList(Guid parentGUID, List<AddressUsingInfo> usageList, string FullInstancePath)
         {
@@ -65,7 +65,7 @@ namespace PelreLin.DranoVel.Programming.Address.Usage
             {
                 if (UsingInfoListDic.ContainsKey(parentGUID))
                 {
-                    var sourceName = UsingInfoListDic[parentGUID].First().Location.SourceName;
+                    var sourceName = UsingInfoListDic[parentGUID].FirstOrDefault()?.Location.SourceName;
                     if (sourceName == FullInstancePath)
                     {
                         RemoveValueByKey(parentGUID);
