@@ -86,8 +86,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Function
             }
 
             // The edit panel's DataContext is detached before Close so that the view no longer
-            // holds the view model while it closes, and the field is cleared here because this
-            // panel's Closed handler does not clear it.
+            // holds the view model while it closes, and the field is also cleared here.
             if (addressEditView != null)
             {
                 if (addressEditView.DataContext != null)
@@ -254,12 +253,11 @@ namespace PelreLin.DranoVel.Programming.Address.View.Function
                     {
                         return getAddressEditNodeLayerName?.Invoke();
                     };
-                    // This handler clears registerUsageView, not addressEditView, so closing the
-                    // edit panel makes the next usage access build a new usage panel, and
-                    // addressEditView keeps its value until CloseAllView resets it.
+                    // This handler clears addressEditView, so closing the edit panel makes the
+                    // next edit access build a new edit panel.
                     addressEditViewModel.Closed += (s, e) =>
                     {
-                        registerUsageView = null;
+                        addressEditView = null;
                     };
                 }
 
