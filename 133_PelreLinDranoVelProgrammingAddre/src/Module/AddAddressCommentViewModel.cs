@@ -32,6 +32,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             private set
             {
                 this.addressLengthList = value;
+                this.RaisePropertyChanged(nameof(this.AddressLengthList));
             }
         }
 
@@ -210,6 +211,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             if (tempAddressInfo.CanDot)
             {
                 this.addressDecimalList = new ObservableCollection<string>();
+                this.RaisePropertyChanged(nameof(this.AddressDecimalList));
                 // The leading empty entry lets the user choose no decimal part.
                 this.addressDecimalList.Add(string.Empty);
 
@@ -433,7 +435,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
                 // EndUpdateVisual.
                 this.UndoActionManager.RecordAction(new BeginUpdateUndoableAction(this));
 
-                if (this.GetSelectedAddressInfo().CanDot && this.selectedDecimal != string.Empty)
+                if (this.GetSelectedAddressInfo().CanDot && !string.IsNullOrEmpty(this.selectedDecimal))
                 {
                     trueCommentList = this.GenerateCommentListWithDecimalPoint(); //generate AddressComment list 
 
