@@ -516,7 +516,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             this.SelectedItem = null;
 
             // Rows are matched by Location + Length. When no row matches, curAddress is null, and
-            // a decimal-place lookup would then throw.
+            // no row is selected.
             AddressComment curAddress = addressCommentList.FirstOrDefault(x => x.AddressName == addressing.Location + addressing.Length);
             
             AddressComment targetAddress;
@@ -525,7 +525,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             {
                 // A child row is named parent + "." + DecimalPlaceValue; with location "D", length
                 // "100" and decimal value "5", the target is "D100.5".
-                targetAddress = curAddress.ChildAddress.FirstOrDefault(y => y.AddressName == addressing.Location + addressing.Length + "." + addressing.DecimalPlaceValue);                
+                targetAddress = curAddress?.ChildAddress.FirstOrDefault(y => y.AddressName == addressing.Location + addressing.Length + "." + addressing.DecimalPlaceValue);                
             }
             else
             {
