@@ -754,7 +754,11 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
 
         public void MoveCurrentItem(string key, object currentItem)
         {
-            var temp = this.AddressCommentGridViewModelList.First(x => x.AddressInfo.Location == key);
+            var temp = this.AddressCommentGridViewModelList.FirstOrDefault(x => x.AddressInfo.Location == key);
+            if (temp == null)
+            {
+                return;
+            }
             // The item is moved right away, but the page selection changes only once the
             // dispatcher runs the queued action.
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
