@@ -35,6 +35,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
                     // On rejection the editor is reset to the row's current lower bound, so the
                     // cell keeps its previous valid value.
                     this.tableView.ActiveEditor.EditValue = tempRange.LowerBound;
+                    e.IsValid = false;
                 }
                 else
                 {
@@ -65,6 +66,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
                     MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_ERROR_INCORRECT_RANGE"),
                         UIFrameworkManager.LanguageManager.GetString("BOP_Error"), MessageBoxImage.Error);
                     this.tableView.ActiveEditor.EditValue = tempRange.UpperBound;
+                    e.IsValid = false;
                 }
                 else
                 {
