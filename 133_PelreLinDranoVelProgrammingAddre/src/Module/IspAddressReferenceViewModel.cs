@@ -100,7 +100,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
                     if (arrayType.BaseType is DerivedType)
                     {
                         DerivedType derivedType = arrayType.BaseType as DerivedType;
-                        if (project.IsStructDefined(derivedType.Name) || project.IsUnionDefined(derivedType.Name))
+                        if (project != null && (project.IsStructDefined(derivedType.Name) || project.IsUnionDefined(derivedType.Name)))
                         {
                             return addressManager.AddressLocationList;
                         }
@@ -130,7 +130,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             }
             private set
             {
-                this.addressLengthList = value;
+                SetProperty(ref this.addressLengthList, value, () => AddressLengthList);
             }
         }
         public ObservableCollection<string> AddressDecimalList
@@ -252,7 +252,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             AddressInfo addressInfo = GetSelectedAddressInfo();
             if (addressInfo.CanDot)
             {
-                this.addressDecimalList = new ObservableCollection<string>();
+                SetProperty(ref this.addressDecimalList, new ObservableCollection<string>(), () => AddressDecimalList);
                 // Only the first dot range is used. Any further entries in DotRangeCollection are
                 // ignored.
                 for (int i = addressInfo.DotRangeCollection[0].LowerBound; i <= addressInfo.DotRangeCollection[0].UpperBound; i++)
@@ -262,7 +262,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             }
             else
             {
-                this.addressDecimalList = new ObservableCollection<string>();
+                SetProperty(ref this.addressDecimalList, new ObservableCollection<string>(), () => AddressDecimalList);
                 // Areas without a dot still get a single "0" entry, so the list is never empty.
                 this.addressDecimalList.Add("0");
             }
