@@ -144,20 +144,21 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
                 addressManager.TryGetAddressInfo(LocationComboBox.SelectedItemValue.ToString(), out addressInfo);
 
                 int count = Convert.ToInt32(e.Value);
-                // A count above 100 is rejected without changing countIsValid, so the OK button
-                // keeps its previous state.
+                // A count above 100 is rejected, clears countIsValid and disables the OK button.
                 if (count > 100)
                 {
                     e.IsValid = false;
+                    countIsValid = false;
                     e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                     e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("PRG_AddressCommentCountBelow100");
+                    SetOKButtonIsEnabled();
                     return;
                 }
                 else if (addressInfo.CanDot)
                 {
                     // An empty bit number means whole addresses are referenced, so the word range
                     // is checked instead of the bit range.
-                    if (DecimalCombobox.SelectedItemValue.ToString() == string.Empty)
+                    if (Convert.ToString(DecimalCombobox.SelectedItemValue) == string.Empty)
                     {
                         long length = Convert.ToInt64(LengthCombobox.SelectedItemValue);
                         // The last referenced address is the LengthCombobox value plus count minus
