@@ -114,7 +114,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
         public ObservableCollection<int> AddressLengthList
         {
             get => addressLengthList;
-            private set => addressLengthList = value;
+            private set => SetProperty(ref this.addressLengthList, value, () => AddressLengthList);
         }
 
         public ObservableCollection<string> AddressDecimalList
@@ -242,7 +242,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             AddressInfo addressInfo = GetSelectedAddressInfo();
             if (addressInfo.CanDot)
             {
-                addressDecimalList = new ObservableCollection<string>();
+                SetProperty(ref this.addressDecimalList, new ObservableCollection<string>(), () => AddressDecimalList);
 
                 for (int i = addressInfo.DotRangeCollection[0].LowerBound; i <= addressInfo.DotRangeCollection[0].UpperBound; i++)
                 {
@@ -251,7 +251,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             }
             else
             {
-                addressDecimalList = new ObservableCollection<string>();
+                SetProperty(ref this.addressDecimalList, new ObservableCollection<string>(), () => AddressDecimalList);
                 addressDecimalList.Add("0");
             }
         }
