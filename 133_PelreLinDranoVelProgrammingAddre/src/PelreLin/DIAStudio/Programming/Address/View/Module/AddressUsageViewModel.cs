@@ -625,29 +625,23 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
 
                 double tempValue;
                 // A purely numeric entry is taken relative to the current tab. For example, "100"
-                // on the tab with location "D" becomes "D100". This relies on a tab being
-                // selected.
+                // on the tab with location "D" becomes "D100". With no tab selected the entry is
+                // left as it is.
                 if (double.TryParse(tempUpperStr, out tempValue))
                 {
                     AddressUsageGridViewModel tempGridViewModel = GetCurrentSelectedViewModel();
 
-                    AddressInfo tempAddressInfo = (tempGridViewModel.AddressInfo);
-                    tempUpperStr = tempAddressInfo.Location + tempUpperStr;
+                    if (tempGridViewModel != null)
+                    {
+                        AddressInfo tempAddressInfo = (tempGridViewModel.AddressInfo);
+                        tempUpperStr = tempAddressInfo.Location + tempUpperStr;
+                    }
                 }
                 //1024 modify
                 if (AddressUsageGridViewModelList.SingleOrDefault(x => x.AddressInfo.Location == targetRegister) != null)
                 {
 
                     this.SelectedIndex = AddressUsageGridViewModelList.IndexOf(this.AddressUsageGridViewModelList.SingleOrDefault(x => x.AddressInfo.Location == targetRegister));
-
-                    if (targetRegister == "X")
-                    {
-                        this.SelectedIndex = 1;
-                    }
-                    else
-                    {
-                        this.SelectedIndex = 0;
-                    }
                 }
 
                 //所有情况都先切换下拉菜单
