@@ -503,17 +503,17 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                 return;
 
             var strValue = e.Value.ToString();
-            // Empty text and text that is not a number are left valid here; only a parsed number
-            // outside 0..12 marks the entry invalid.
+            // Empty text and text that is not a number are left valid here; only a number that is
+            // not a whole number from 0 to 12 marks the entry invalid.
             if (!string.IsNullOrEmpty(e.Value.ToString()) && IsDecimal(strValue))
             {
-                // Convert.ToInt32 throws on a value such as "2.5" that passed the decimal check,
-                // so a fractional entry does not reach the range test; only whole numbers are
-                // compared against 0..12.
-                int value = Convert.ToInt32(strValue);
+                // A value such as "2.5" that passed the decimal check, or one too large for an
+                // int, is not parsed and is marked invalid; only whole numbers are compared
+                // against 0..12.
+                int value;
                 // Both ends are inclusive: 0 and 12 are accepted, -1 and 13 are rejected with the
                 // localized out-of-range message plus the " (0~12)" hint.
-                if (value > 12 || value < 0)
+                if (!int.TryParse(strValue, out value) || value > 12 || value < 0)
                 {
                     e.IsValid = false;
                     e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("CMS_MONITORTABLE_OUT_OF_RANGE") + " (0~12)";

@@ -354,15 +354,15 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             string value = e.Value.ToString();
             if (!string.IsNullOrEmpty(e.Value.ToString()))
             {
-                // The check uses decimal parsing, but Convert.ToInt32 then needs an integer
-                // string: "2.5" passes the parse and throws here; "1e3" fails the parse and is
-                // reported invalid.
+                // The check uses decimal parsing; a value such as "2.5" that passes it but is not
+                // a whole number, or is too large for an int, is rejected with the range text;
+                // "1e3" fails the parse and is reported invalid.
                 if (isDecimal(value))
                 {
-                    int temp = Convert.ToInt32(value);
+                    int temp;
                     // Accepted range is 0 to 12 inclusive; 13 or -1 are rejected with the range
                     // text appended.
-                    if (temp > 12 || temp < 0)
+                    if (!int.TryParse(value, out temp) || temp > 12 || temp < 0)
                     {
                         e.IsValid = false;
                         e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("CMS_MONITORTABLE_OUT_OF_RANGE") + " (0~12)";
