@@ -615,7 +615,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                             if (string.IsNullOrEmpty(enumValue))
                                 moniRect.Content = value;
                             else
-                                moniRect.Content = enumValue + "(2#" + value + ")";
+                                moniRect.Content = enumValue + "(8#" + value + ")";
                         }
                         else
                         {
@@ -624,7 +624,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                     }
                     else
                     {
-                        // Values that are not enumerations get the 16# or 2# prefix only in these
+                        // Values that are not enumerations get the 16# or 8# prefix only in these
                         // two formats. All other formats show the plain value.
                         if (moniRect.Valueformat.Equals(DisplayFormat.Hexadecimal))
                         {
@@ -632,7 +632,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                         }
                         else if (moniRect.Valueformat.Equals(DisplayFormat.OCT))
                         {
-                            moniRect.Content = "2#" + value;
+                            moniRect.Content = "8#" + value;
                         }
                         else
                         {
