@@ -342,7 +342,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                             };
                         }
                     }
-                    else if (returnInfo != null)
+                    else if (returnInfo != null && !string.IsNullOrEmpty(returnInfo.RealDev))
                     {
                         string unmodifiedBody = analysisResult.UnmodifiedBody;
                         // Dev is only set when the address passes the user key-in check. RealDev
