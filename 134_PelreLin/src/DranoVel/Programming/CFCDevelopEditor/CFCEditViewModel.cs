@@ -54,9 +54,12 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
             $"{blockInfo.GraphPosition.Y})";
 
 
-            // This reads the bookmarkParent field directly, while the guard above used
-            // BookMarkParent with a null check, so a null parent throws here before the
-            // null-conditional add below is reached.
+            // This reads the bookmarkParent field directly. With no parent node there is
+            // nothing to add to, so the block is skipped.
+            if (bookmarkParent == null)
+            {
+                return;
+            }
             var newBookmarkItem = new BookMarkItem((object)bookmarkParent.ContentId, lineInfo, topologyId, action)
             {
                 ContentId = fbGraphic.OrderObjectGlobalId
