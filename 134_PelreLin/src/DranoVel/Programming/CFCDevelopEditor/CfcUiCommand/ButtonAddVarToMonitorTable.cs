@@ -46,7 +46,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
                         if (inVar.ConnectionList.Count == 1)
                         {
                             var blockVar = inVar.ConnectionList[0] as SolsaVel.Programming.CFC.GraphicObject.BlockVariable;
-                            var block = blockVar.ParentBlock;
+                            var block = blockVar?.ParentBlock;
                             // A placeholder expression on a pin of a named instance is replaced by
                             // the qualified member, e.g. instance "Fb1" and parameter "IN" give
                             // "Fb1.IN".
@@ -67,7 +67,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
                             if (outVar.ConnectionList.Count == 1)
                             {
                                 var blockVar = outVar.ConnectionList[0] as SolsaVel.Programming.CFC.GraphicObject.BlockVariable;
-                                var block = blockVar.ParentBlock;
+                                var block = blockVar?.ParentBlock;
                                 if (block != null && block.IsEnableInstanceName &&
                                     outVar.Expression == "..."
                                 )
