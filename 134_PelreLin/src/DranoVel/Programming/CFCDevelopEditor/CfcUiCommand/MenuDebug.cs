@@ -45,10 +45,10 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
                 // hidden.
                 var selectedElement = vModel.CfcContainer.GraphicControl?.Designer.SelectedElement;
                 // The submenu appears only for a selected function-block graphic on an online
-                // device outside online editing. DeviceInfoObject is dereferenced without a null
-                // check, so it must exist once an element is selected.
+                // device outside online editing. Without a DeviceInfoObject the submenu is hidden.
                 if (selectedElement == null ||
                     !(selectedElement is Obledex.GraphicEngine.CFC.UiComponent.CAVFBGraphic) ||
+                    vModel.DeviceInfoObject == null ||
                     !vModel.DeviceInfoObject.IsOnline ||
                     vModel.DeviceInfoObject.IsOnlineEditMode)
                     return false;
