@@ -139,9 +139,13 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.Utils
                         enc.Frames.Add(wmi.BitmapFrame.Create((wm.Imaging.BitmapSource)imageSource));
                         enc.Save(outStream);
                         outStream.Flush();
+                        outStream.Position = 0;
                         // Image.FromStream requires its stream to stay open for the life of the
-                        // image, but this stream is disposed on return.
-                        return Image.FromStream(outStream);
+                        // image, so a copy independent of this stream is returned.
+                        using (Image streamImage = Image.FromStream(outStream))
+                        {
+                            return new System.Drawing.Bitmap(streamImage);
+                        }
                     }
                 }
             }
