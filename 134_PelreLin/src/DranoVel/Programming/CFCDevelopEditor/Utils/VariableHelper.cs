@@ -60,6 +60,9 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.Utils
                         // compared with the bounds of b.
                         if (this.IsLastElementArrayFormat(tempExpression, out string varDim))
                         {
+                            // Indexes that were not integers in the expression are left out of the
+                            // bounds check.
+                            varDim = this.MaskReplacedIndex(expression, varDim);
                             // A wrong dimension count or an index outside the declared bounds
                             // rejects the whole expression.
                             if (this.CheckArrayIndex(varDim, variable))
@@ -167,6 +170,34 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.Utils
 
             varDim = lastExpression.Substring(leftIndex + 1, rightIndex - leftIndex - 1);
             return true;
+        }
+
+        /// <summary>
+        /// Blanks the entries of varDim that came from non-integer indexes in the expression.
+        /// </summary>
+        private string MaskReplacedIndex(string expression, string varDim)
+        {
+            if (!this.IsLastElementArrayFormat(ReplaceExpressionArrayIndexToReplaceNumber(expression, 1), out string otherDim))
+            {
+                return varDim;
+            }
+
+            string[] dims = varDim.Split(',');
+            string[] others = otherDim.Split(',');
+            if (dims.Length != others.Length)
+            {
+                return varDim;
+            }
+
+            for (int i = 0; i < dims.Length; i++)
+            {
+                if (dims[i] != others[i])
+                {
+                    dims[i] = string.Empty;
+                }
+            }
+
+            return string.Join(",", dims);
         }
 
         /// <summary>
@@ -310,7 +341,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.Utils
             bracketPair.RemoveAt(0);
 
             // 陣列中一定要有值
-            if (startIndex + 1 <= endIndex)
+            if (startIndex + 1 < endIndex)
             {
                 int count = endIndex - startIndex - 1;
                 string[] valStrSet = input.Substring(startIndex + 1, count).Split(',');
