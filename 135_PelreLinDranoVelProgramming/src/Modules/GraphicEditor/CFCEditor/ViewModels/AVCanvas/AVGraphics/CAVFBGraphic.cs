@@ -663,14 +663,14 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
                 foreach (Comment comment in e.OldItems)
                 {
                     // The comment graphic is found by GlobalId; the undo step recorded for a
-                    // removal uses CAVUndoAddItem, the same type used for an addition.
+                    // removal uses CAVUndoRemoveItem.
                     CAVGraphic graphic = (from x in this.GetSubGraphics()
                                           where x.Guid == comment.GlobalId
                                           select x).FirstOrDefault();
                     RemoveGraphic(graphic);
 
                     if (canvas != null && canvas.GetUndoList().IsAllowedToAddUndo())
-                        canvas.GetUndoList().AddUndo(new CAVUndoAddItem<Comment>(this.block.CommentList, comment));
+                        canvas.GetUndoList().AddUndo(new CAVUndoRemoveItem<Comment>(this.block.CommentList, comment));
                 }
             }
         }
@@ -747,7 +747,8 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
                         }
                         foreach (CAVGraphic graphicEx in m_pSubgraphics)
                         {
-                            if (graphicEx is CAVPinGraphic)
+                            // Input pins are moved up by DeletePinGraphic below.
+                            if (graphicEx is CAVPinGraphic && graphicEx.GetType() != typeof(CAVInBlockPinGraphic))
                             {
                                 graphicEx.OffsetFrame(0, -16);
                             }
