@@ -567,7 +567,7 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
             PointF[] points = { point };
             m.TransformPoints(points);
 
-            return GetOriginRect().Contains(point);
+            return GetOriginRect().Contains(points[0]);
         }
         #endregion
 
@@ -868,8 +868,8 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
             int subGraphicsIndex = 0;
             while (canvas.GetNextGraphicIter(ref parentGraphics, ref subGraphicsIndex))
             {
-                // For a type other than 0, the whole body is skipped, so the pin filters below
-                // never run and the result is null.
+                // Top-level graphics are candidates only for type 0. The pin filters below
+                // apply to their children.
                 if (type == 0)
                 {
                     point = new PointF(parentGraphics[subGraphicsIndex].GetFrame().Width / 2, parentGraphics[subGraphicsIndex].GetFrame().Height / 2);
@@ -910,6 +910,7 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
                             min = distance;
                         }
                     }
+                }
 
                     foreach (var subGraphics in parentGraphics[subGraphicsIndex].GetSubGraphics())
                     {
@@ -999,7 +1000,6 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
                             }
                         }
                     }
-                }
             }
 
             return theobject;
