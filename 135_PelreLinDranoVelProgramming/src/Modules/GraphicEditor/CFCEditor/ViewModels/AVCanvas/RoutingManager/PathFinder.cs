@@ -243,7 +243,7 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
                                 adjGrid.Gcost = 0;
                                 ansLines.Add(endPoint);
                                 m_DotPoint.X = -999999;
-                                while (adjGrid.x != beginPoint.X || adjGrid.y != beginPoint.Y)
+                                while ((adjGrid.x != beginPoint.X || adjGrid.y != beginPoint.Y) && m_DotPoint.X == -999999)
                                 {
                                     // Gcost is used here as a marker: only the end grid and the
                                     // search seeds have Gcost 0, so those cells are not stamped as
@@ -268,10 +268,10 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
                                         m_DotPoint.X = (int)adjGrid.x;
                                         m_DotPoint.Y = (int)adjGrid.y;
                                     }
-                                    // A point is added only where the direction changes or at the
-                                    // start, so ansLines holds corners from end to start, not
-                                    // every cell.
-                                    if (adjGrid.direction != newDirection || (adjGrid.x == beginPoint.X && adjGrid.y == beginPoint.Y))
+                                    // A point is added only where the direction changes, at the
+                                    // start or at the seed cell where the backtrack stops, so
+                                    // ansLines holds corners from end to start, not every cell.
+                                    if (adjGrid.direction != newDirection || (adjGrid.x == beginPoint.X && adjGrid.y == beginPoint.Y) || adjGrid.Gcost == 0)
                                     {
                                         ansLines.Add(new Point((int)adjGrid.x, (int)adjGrid.y));
                                     }
