@@ -420,11 +420,13 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
                             // upper-cased before comparing.
                             if ((type & 1) != 0)
                             {
-                                bEqual = title.Contains(str);
+                                nFindPosition = title.IndexOf(str, StringComparison.Ordinal);
+                                bEqual = nFindPosition >= 0;
                             }
                             else
                             {
-                                bEqual = title.ToUpper().Contains(str.ToUpper());
+                                nFindPosition = title.ToUpper().IndexOf(str.ToUpper(), StringComparison.Ordinal);
+                                bEqual = nFindPosition >= 0;
                             }
                             // Without bit 2 the title must be as long as the search text, so a
                             // contained match counts only when it is the whole title.
@@ -497,8 +499,8 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
                 m_pCanvas.AddSelectedGraphic(pNearest);
                 if (str != "")
                 {
-                    // nIndex is always 0 here, so the edit box selection starts at the first
-                    // character of the title.
+                    // nIndex is the match position, so the edit box selection starts at the
+                    // matched text within the title.
                     BoxGraphicShowEditBox(pNearest, nIndex, str.Length);
                 }
                 return true;
@@ -506,12 +508,16 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
             else
             {
                 // With an empty search and nothing found past the start, the selection is cleared
-                // and the search repeats from the origin, wrapping to the first box; this call
-                // still reports false.
+                // and, unless this search already started from the origin, it repeats from the
+                // origin, wrapping to the first box; this call still reports false.
                 if (str == "")
                 {
+                    bool bWrap = m_pCanvas.GetSelectedGraphics().Count != 0 || (type & FIND_DOWN) != 0;
                     m_pCanvas.ClearSelectedGraphics();
-                    FindNextGraphic();
+                    if (bWrap)
+                    {
+                        FindNextGraphic();
+                    }
                     return false;
                 }
             }
