@@ -48,6 +48,11 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
 
             point.X -= canvasForm.HorizontalScroll.Value;
             point.Y -= canvasForm.VerticalScroll.Value;
+
+            Size size = GetGrayOffset(true);
+
+            point.X += size.Width;
+            point.Y += size.Height;
         }
 
         /// <summary>
