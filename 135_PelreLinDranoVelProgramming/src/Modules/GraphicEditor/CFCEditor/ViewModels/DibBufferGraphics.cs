@@ -8,7 +8,7 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
     /// <summary>
     /// Off-screen 24-bit DIB section bound to a memory DC, with a GDI+ Graphics drawing into it.
     /// </summary>
-    class DibBufferGraphics
+    class DibBufferGraphics : IDisposable
     {
         private IntPtr hMemDC;
         private IntPtr hMemBmp;
@@ -109,12 +109,12 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
 
         public void Resize(int width, int height)
         {
-            // The Graphics is disposed first because it wraps hMemDC. Only then are the bitmap and
-            // the DC deleted.
+            // The Graphics is disposed first because it wraps hMemDC. Only then are the DC and
+            // the bitmap deleted.
             m_pGraphics.Dispose();
             m_pGraphics = null;
-            DeleteObject(hMemBmp);
             DeleteDC(hMemDC);
+            DeleteObject(hMemBmp);
 
             IntPtr bit;
             m_header.biWidth = width;
@@ -148,6 +148,36 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
             get
             {
                 return m_pGraphics;
+            }
+        }
+
+        public void Dispose()
+        {
+            if (m_pGraphics != null)
+            {
+                m_pGraphics.Dispose();
+                m_pGraphics = null;
+            }
+            ReleaseGdi();
+            GC.SuppressFinalize(this);
+        }
+
+        ~DibBufferGraphics()
+        {
+            ReleaseGdi();
+        }
+
+        private void ReleaseGdi()
+        {
+            if (hMemDC != IntPtr.Zero)
+            {
+                DeleteDC(hMemDC);
+                hMemDC = IntPtr.Zero;
+            }
+            if (hMemBmp != IntPtr.Zero)
+            {
+                DeleteObject(hMemBmp);
+                hMemBmp = IntPtr.Zero;
             }
         }
     }
