@@ -190,18 +190,17 @@ namespace PelreLin.DranoVel.Programming.Checker.Tag
             {
                 if (tempDataType.BaseType is StructType)
                 {
-                    return CheckStructType(tempDataType.BaseType as StructType, initValue as StructValue);
+                    return initValue is StructValue && CheckStructType(tempDataType.BaseType as StructType, initValue as StructValue);
                 }
                 else if (tempDataType.BaseType is UnionType)
                 {
-                    return CheckUnionType(tempDataType.BaseType as UnionType, initValue as StructValue);
+                    return initValue is StructValue && CheckUnionType(tempDataType.BaseType as UnionType, initValue as StructValue);
                 }
                 else if (tempDataType.BaseType is EnumType)
                 {
-                    // A value of the wrong shape becomes null through the as-casts. The struct and
-                    // union checks then accept it, while the enum check accepts it only through
-                    // its empty-value branch.
-                    return CheckEnumType(derivedTypeName, tempDataType.BaseType as EnumType, initValue as SimpleValue);
+                    // A value of the wrong shape is rejected before the struct, union or enum
+                    // check is reached.
+                    return initValue is SimpleValue && CheckEnumType(derivedTypeName, tempDataType.BaseType as EnumType, initValue as SimpleValue);
                 }
             }
 
@@ -333,8 +332,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Tag
 
         private bool CheckEnumType(string derivedTypeName, EnumType enumType, SimpleValue initValue)
         {
-            // A null value, including a non-simple value that became null through the cast, is
-            // treated as empty and accepted.
+            // A null or empty value is treated as empty and accepted.
             if (string.IsNullOrEmpty(initValue?.Value))
             {
                 return true;
