@@ -249,7 +249,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Usage
                         if (!string.IsNullOrEmpty(item.Value[index].UsingObjectKey))
                         {
                             {
-                                if (item.Value[index].UsingObjectKey.StartsWith("/") || item.Value[index].UsingObjectKey.StartsWith("D/") || item.Value[index].UsingObjectKey.StartsWith("BMOV") || item.Value[index].UsingObjectKey.StartsWith("DBMOV") || item.Value[index].UsingObjectKey.StartsWith("BK") || item.Value[index].UsingObjectKey.StartsWith("DBK"))
+                                if (AddressManager != null && (item.Value[index].UsingObjectKey.StartsWith("/") || item.Value[index].UsingObjectKey.StartsWith("D/") || item.Value[index].UsingObjectKey.StartsWith("BMOV") || item.Value[index].UsingObjectKey.StartsWith("DBMOV") || item.Value[index].UsingObjectKey.StartsWith("BK") || item.Value[index].UsingObjectKey.StartsWith("DBK")))
                                 {
                                     for (int index2 = 0; index2 < item.Value[index].RangeList.Count; index2++)
                                     {
