@@ -124,10 +124,9 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
                 Array.Reverse(year);
             }
 
-            // Bytes 6 and 7 are assigned to themselves and stay zero; the reversed year is never
-            // copied into them.
-            bDateTime[6] = bDateTime[6];
-            bDateTime[7] = bDateTime[7];
+            // Bytes 6 and 7 take the low two bytes of the big-endian year.
+            bDateTime[6] = year[2];
+            bDateTime[7] = year[3];
             return bDateTime;
         }
 

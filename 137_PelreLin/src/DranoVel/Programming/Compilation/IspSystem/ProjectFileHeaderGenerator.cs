@@ -193,7 +193,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
             {
                 Array.Reverse(yearBytes);
             }
-            Array.Copy(yearBytes, 0, dateTime, 6, 2);
+            Array.Copy(yearBytes, 2, dateTime, 6, 2);
 
             return dateTime;
         }
