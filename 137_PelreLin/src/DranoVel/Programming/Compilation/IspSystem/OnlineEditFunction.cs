@@ -536,6 +536,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
                     }
                 }
             }
+            if (pou == null || bpou == null) return;
             //reset worksheet
             if (actionsName != string.Empty)
             {
@@ -831,8 +832,8 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
                     if (!directory.Exists)
                     {
                         LogService.Warn($"[OnlineEditFunction][SendOnlineChangedCodeToDevice] Create directory: {projDownloadTempDiectory} is not exist");
-                        // This return and the ones in the catch block leave the loading overlay
-                        // running, because only the isError path and later paths stop it.
+                        // This return and the one after saving leave the loading overlay
+                        // running, because only the isError path, the catch block and later paths stop it.
                         return;
                     }
 
@@ -881,6 +882,15 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
                 catch (Exception e)
                 {
                     LogService.Error($"[OnlineEditFunction][SendOnlineChangedCodeToDevice] Exception occurs", e);
+                    UIFrameworkManager.LoadingDecoratorManager.Stop(null);
+                    MessageBoxService.Show(
+                        language.GetString("PRG_OnlineEdit_ChangeFail"),
+                        language.GetString("EPT_INFO"),
+                        "",
+                        MessageBoxButton.OK,
+                        MessageBoxImage.Hand,
+                        ButtonType.OK
+                        );
                     return;
                 }
             }
