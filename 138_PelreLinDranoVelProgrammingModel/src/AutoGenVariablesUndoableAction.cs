@@ -24,6 +24,10 @@ namespace PelreLin.DranoVel.Programming.Model
         /// </summary>
         List<string> pinReferenceNames = new List<string>();
         List<string> varNames = new List<string>();
+        /// <summary>
+        /// The area blocks processed by the last generate run, or null if the single block was used.
+        /// </summary>
+        List<ObjectBase> processedAreaBlocks;
 
         /// <summary>
         /// The IsSelectArea argument is not stored. Whether to use the selection is decided from
@@ -40,13 +44,16 @@ namespace PelreLin.DranoVel.Programming.Model
         protected override void ExecuteCore()
         {
             NetworkCanvasData networkCanvas = mainGraphicCanvas.FindNetworkByUUID(networkID) as NetworkCanvasData;
+            processedAreaBlocks = null;
             // A non-empty area selection takes precedence over the single block ID given at
             // construction.
             if (networkCanvas.SelectedAreaBlocks != null && networkCanvas.SelectedAreaBlocks.Count > 0)
             {
                 List<string> selectedBlockVarNames = new List<string>();
+                processedAreaBlocks = new List<ObjectBase>();
                 foreach (ObjectBase obj in networkCanvas.SelectedAreaBlocks)
                 {
+                    processedAreaBlocks.Add(obj);
                     // Branch and continuous containers are walked recursively. Plain blocks are
                     // passed to the handler directly.
                     if (obj is BlockBranchData || obj is BlockContinuousData)
@@ -110,15 +117,15 @@ namespace PelreLin.DranoVel.Programming.Model
         }
 
         /// <summary>
-        /// Undo reads the selection from the network again. It relies on the selection still
-        /// matching the one used when generating.
+        /// Undo acts on the area blocks recorded when generating, or on the single block if no
+        /// area selection was used.
         /// </summary>
         protected override void UnExecuteCore()
         {
             NetworkCanvasData networkCanvas = mainGraphicCanvas.FindNetworkByUUID(networkID) as NetworkCanvasData;
-            if (networkCanvas.SelectedAreaBlocks != null && networkCanvas.SelectedAreaBlocks.Count > 0)
+            if (processedAreaBlocks != null)
             {
-                foreach (ObjectBase obj in networkCanvas.SelectedAreaBlocks)
+                foreach (ObjectBase obj in processedAreaBlocks)
                 {
                     if (obj is BlockBranchData || obj is BlockContinuousData)
                         searchBlockPart_UnGenVariables(obj);
