@@ -498,7 +498,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
             // A nested block with no normal part returns temp as 0, which counts as no value here
             // and does not lower the minimum.
-            if (minPoint.Y == 0 || minPoint.Y > temp)
+            if (temp != 0 && (minPoint.Y == 0 || minPoint.Y > temp))
               minPoint.Y = temp;
           break;
         }
