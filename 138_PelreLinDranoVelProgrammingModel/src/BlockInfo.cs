@@ -131,8 +131,13 @@ namespace PelreLin.DranoVel.Programming.Model
         /// <param name="src"></param>
         public BlockInfo(BlockInfo src)
         {
-            // NameSpace, OwnerName, IsOutputQ, Value, IsMethod, EN, ENO, IsHideEneno and
-            // LibraryInfo are not copied here, so the copy keeps their field defaults.
+            // Value, IsMethod, IsHideEneno and LibraryInfo are not copied here, so the copy
+            // keeps their field defaults.
+            NameSpace = src.NameSpace;
+            OwnerName = src.OwnerName;
+            IsOutputQ = src.IsOutputQ;
+            EN = src.EN;
+            ENO = src.ENO;
             Name = src.Name;
             VarName = src.VarName;
             Number = src.Number;
@@ -528,8 +533,9 @@ namespace PelreLin.DranoVel.Programming.Model
         /// <param name="src"></param>
         public BlockParameter(BlockParameter src)
         {
-            // VarInst, DataType and VariableClass are not copied, so the copy starts with them
-            // null or default.
+            VarInst = src.VarInst;
+            DataType = src.DataType;
+            VariableClass = src.VariableClass;
             Name = src.Name;
             Value = src.Value;
             // The accept lists are shared by reference, so changing one copy's list changes the
