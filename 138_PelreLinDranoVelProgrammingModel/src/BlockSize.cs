@@ -149,8 +149,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 // marker, so the configured default is not loaded after that.
                 if (ActiveInlineStEditorSize.Width != value.Width || ActiveInlineStEditorSize.Height != value.Height)
                 {
-                    ActiveInlineStEditorSize.Width = value.Width;
-                    ActiveInlineStEditorSize.Height = value.Height;
+                    ActiveInlineStEditorSize = new Size(value.Width, value.Height);
                 }   
             }
         }
@@ -169,8 +168,7 @@ namespace PelreLin.DranoVel.Programming.Model
             {
                 if (TempActiveInlineStEditorSize.Width != value.Width || TempActiveInlineStEditorSize.Height != value.Height)
                 {
-                    TempActiveInlineStEditorSize.Width = value.Width;
-                    TempActiveInlineStEditorSize.Height = value.Height;
+                    TempActiveInlineStEditorSize = new Size(value.Width, value.Height);
                 }
             }
         }
