@@ -27,7 +27,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
                 return type
                     .GetProperties(BindingFlags.Public | BindingFlags.NonPublic |BindingFlags.Instance)
-                    .Where(prop => prop.CanRead && prop.CanWrite)
+                    .Where(prop => prop.CanRead && prop.CanWrite && prop.GetIndexParameters().Length == 0)
                     .Select(prop => new { prop, getExpr = Expression.Property(source, prop) })
                     .Select(b => new { b, setExpr = Expression.Call(target, b.prop.GetSetMethod(true), b.getExpr) })
                     .Select(b => Expression.Lambda<Action<T, T>>(b.setExpr, source, target).Compile())
