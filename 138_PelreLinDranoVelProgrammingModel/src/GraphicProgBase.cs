@@ -440,7 +440,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 {
                     nextIndexNetwork = networks.ElementAt(i);
                     networks.Insert(i, newNetwork);
-                    sequenceNumber = i;
+                    sequenceNumber = i + 1;
                 }
                 else if (posFlag == INSERT_DIRECTION.INSERT_END)
                 {
