@@ -822,7 +822,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
 			// When the function-block trigger tool is unavailable, a new trigger block is kept but
 			// marked invalid.
-			if (!eventObject.OnIsToolExisted(LDToolPattern.LD_TOOL_BLOCK_FB_TRIGGER)
+			if (newblock != null && !eventObject.OnIsToolExisted(LDToolPattern.LD_TOOL_BLOCK_FB_TRIGGER)
 				&& (newblock as BlockCanvasData).TriggerType(newblock) != TRIGGER_TYPE.TRIGGER_NONE)
 			{
 				BlockCanvasData.SetBlockValidState(newblock as BlockCanvasData, false);

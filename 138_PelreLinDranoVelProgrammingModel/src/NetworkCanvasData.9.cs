@@ -492,7 +492,7 @@ namespace PelreLin.DranoVel.Programming.Model
             // This runs after every path, including a failed validation. When the trigger tool is
             // unavailable, any trigger with a non-zero type is marked invalid but is still
             // returned.
-            if (eventObject.OnIsToolExisted(LDToolPattern.LD_TOOL_R_C_D_R_S)== false && (newBlock as BlockCanvasData).TriggerType(newBlock) != 0)
+            if (newBlock != null && eventObject.OnIsToolExisted(LDToolPattern.LD_TOOL_R_C_D_R_S)== false && (newBlock as BlockCanvasData).TriggerType(newBlock) != 0)
             {
                 BlockCanvasData.SetBlockValidState(newBlock as BlockCanvasData, false);
             }
@@ -540,7 +540,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
             // The same tool check as AddTrigger. Trigger FBs with a non-zero trigger type are
             // marked invalid when the tool is absent.
-            if (eventObject.OnIsToolExisted(LDToolPattern.LD_TOOL_R_C_D_R_S)== false && (newBlock as BlockCanvasData).TriggerType(newBlock) != 0)
+            if (newBlock != null && eventObject.OnIsToolExisted(LDToolPattern.LD_TOOL_R_C_D_R_S)== false && (newBlock as BlockCanvasData).TriggerType(newBlock) != 0)
             {
                 BlockCanvasData.SetBlockValidState(newBlock as BlockCanvasData, false);
             }
