@@ -280,11 +280,11 @@ namespace PelreLin.DranoVel.Programming.Model
                     DescObjID = descObjID,
                     DestHitType = destHitType
                 };
-                var action = new DeleteVerticalLineUndoableAction(this, networkID, param);
+                var action = new AddVerticalLineUndoableAction(this, networkID, param);
 
                 UndoableActionManager.RecordAction(action);
 
-                return action.IsRemove;
+                return !action.IsNoRecord;
             }
 
             return AddVerticalLine(networkID, srcObjID, srcHitType, descObjID, destHitType);
