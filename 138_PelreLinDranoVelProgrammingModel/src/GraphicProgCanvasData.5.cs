@@ -437,7 +437,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
             if (objTxt != null || isCInstanceNextEdit)
             {
-                nextObjID = objTxt.ID;
+                nextObjID = objTxt?.ID ?? 0;
                 return true;
             }
 
