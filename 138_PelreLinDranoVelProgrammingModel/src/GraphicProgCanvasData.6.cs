@@ -74,9 +74,8 @@ namespace PelreLin.DranoVel.Programming.Model
                     TextHAlignment = objText.HorizontalAlignment,
                     AcceptVarTypeList = objText.AcceptVarTypeList
                 };
-                // The editor update is raised with the ID of the network passed in, not with the
-                // ID of the network that was moved to.
-                eventObject.OnUpdateActiveEditorHandler(network.ID, activeEditorParameter);
+                // The editor update is raised with the ID of the network that was moved to.
+                eventObject.OnUpdateActiveEditorHandler(nextNetwork.ID, activeEditorParameter);
                 isMove = true;
             }
             return isMove;
