@@ -6,8 +6,8 @@ namespace PelreLin.DranoVel.Programming.Model
     {
         public bool bSel;
 
-        public List<Part> merge;
-        public List<Part> branch;
+        public List<Part> merge = new List<Part>();
+        public List<Part> branch = new List<Part>();
 
         public Joint()
         {
