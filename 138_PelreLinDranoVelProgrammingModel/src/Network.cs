@@ -328,7 +328,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 }
                 else
                 {
-                    if (part == next.merge[0])
+                    if (next != null && part == next.merge[0])
                     {
                         js.Add(next);
                         DeletePartInBlock(localblock, next, js);
