@@ -160,11 +160,11 @@ namespace PelreLin.DranoVel.Programming.Model
                         objs.AddRange(branch.GetBranchObjs());
                         break;
                     case BLOCK_TYPE.BLOCK_NORMAL:
-                        // Only normal blocks that hold a coil whose IsReadOnly is false are
-                        // collected. The lifted ! keeps a missing coil as null, and ?? turns that
-                        // into false. So a normal block with no coil, or with a read-only coil, is
+                        // Normal blocks are collected unless they hold a read-only coil. A missing
+                        // coil gives null, and ?? turns that into false before the negation. So a
+                        // normal block with no coil is collected, and one with a read-only coil is
                         // left out of the delete set.
-                        if (!((block as BlockCanvasData).FindBlockPart(OBJECT_TYPE.COIL, HIT_TYPE.NONE) as ObjCoil)?.IsReadOnly??false)
+                        if (!((((block as BlockCanvasData).FindBlockPart(OBJECT_TYPE.COIL, HIT_TYPE.NONE) as ObjCoil)?.IsReadOnly) ?? false))
                         {
                             objs.AddRange(block.GetBlockObjs());
                         }
