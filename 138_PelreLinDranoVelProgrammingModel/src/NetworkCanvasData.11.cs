@@ -686,9 +686,10 @@ namespace PelreLin.DranoVel.Programming.Model
                                 isFunctionExist = eventObject.OnTryGetFunctionPouParametersByNameHandler(name, ref fbInputs, ref fbOutputs, out isHaveMethodOutput);
                                 if (!isFunctionExist)
                                 {
-                                    // Here the method lookup uses the bare block name, without the
-                                    // owner prefix that UpdateFunctionBlocksInfo adds.
-                                    isFbMethodExist = eventObject.OnTryGetFbMethodParametersByNameHandler(name, ref fbInputs, ref fbOutputs, out isHaveMethodOutput);
+                                    // An unqualified method name is prefixed with its owner, as
+                                    // UpdateFunctionBlocksInfo does.
+                                    string fbMethodName = name.Contains(".") ? name : root.OwnerName() + "." + name;
+                                    isFbMethodExist = eventObject.OnTryGetFbMethodParametersByNameHandler(fbMethodName, ref fbInputs, ref fbOutputs, out isHaveMethodOutput);
                                 }
                             }
                             if (isFbExist || isFunctionExist || isFbMethodExist)

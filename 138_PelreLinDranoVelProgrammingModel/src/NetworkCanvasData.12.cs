@@ -317,8 +317,8 @@ namespace PelreLin.DranoVel.Programming.Model
 
         /// <summary>
         /// Recursive form of the function and function-block refresh for nested parts. Here, an
-        /// unresolved block is always marked invalid, and the method lookup uses the block name
-        /// exactly as written.
+        /// unresolved block is always marked invalid, and an unqualified method name is prefixed
+        /// with its owner, as at the top level.
         /// </summary>
         private int UpdateFunctionBlocksInfo(BlockBase block)
         {
@@ -360,7 +360,13 @@ namespace PelreLin.DranoVel.Programming.Model
 
                                     if (!IsFunctionPou)
                                     {
-                                        IsMethodPou = eventObject.OnTryGetFbMethodParametersByNameHandler(fBlk.BlockName(),
+                                        string methodName = fBlk.BlockName();
+                                        if (!methodName.Contains("."))
+                                        {
+                                            methodName = fBlk.OwnerName() + "." + methodName;
+                                        }
+
+                                        IsMethodPou = eventObject.OnTryGetFbMethodParametersByNameHandler(methodName,
                                                                                                        ref basePrmList, ref outPrmList,
                                                                                                        out bSelfDefined);
 
