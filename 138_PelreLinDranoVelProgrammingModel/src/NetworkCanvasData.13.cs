@@ -869,8 +869,8 @@ namespace PelreLin.DranoVel.Programming.Model
             if ((srcBlock.BlockType == BLOCK_TYPE.BLOCK_BRANCH) || (destBlock.BlockType == BLOCK_TYPE.BLOCK_BRANCH))
             {
                 BlockBase backBlock = srcBlock;
-                // When both are branches, srcBlock wins. The search below then looks for srcBlock
-                // among its own parents, which a tree never contains, so null is returned.
+                // When both are branches, srcBlock wins. The search below then looks for the
+                // branch among the parents of the other block.
                 if (srcBlock.BlockType == BLOCK_TYPE.BLOCK_BRANCH)
                 {
                     backBlock = srcBlock;
@@ -885,7 +885,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 {
                     // GetBlockParentByLayer returns null once the root is passed. Unlike the other
                     // loop, this one keeps going until the layer limit.
-                    BlockBase tmpBLOCK = GetBlockParentByLayer(srcBlock, layer);
+                    BlockBase tmpBLOCK = GetBlockParentByLayer(backBlock == srcBlock ? destBlock : srcBlock, layer);
                     if (tmpBLOCK == backBlock)
                     {
                         commonParent = tmpBLOCK;
