@@ -213,7 +213,10 @@ namespace PelreLin.DranoVel.Programming.Model
 					objOnlineObjBase.OnIsMonitorableAddressEvent -= OnIsMonitorableAddressHandler;
 					// Uses the symbol part captured from an earlier case, so this relies on the
 					// symbol coming before the online value in BlockParts.
-					objectSymbolBase.OnSyncSymbolAndAddressEvent -= objOnlineValue.OnSyncSymbolAndAddressHandler;
+					if (objectSymbolBase != null)
+					{
+						objectSymbolBase.OnSyncSymbolAndAddressEvent -= objOnlineValue.OnSyncSymbolAndAddressHandler;
+					}
 					continue;
 				}
 				case OBJECT_TYPE.INFO_ADDRESS:
@@ -230,7 +233,7 @@ namespace PelreLin.DranoVel.Programming.Model
 						objAddressInfo.OnGetSymbolModeEvent -= OnGetSymbolModeHandler;
 						objAddressInfo.OnTryGetVarInGlobalEvent -= OnTryGetVarInGlobalHandler;
 						objAddressInfo.OnTryGetVarInLocalEvent -= OnTryGetVarInLocalHandler;
-						if (objAddressInfo != null)
+						if (objAddressInfo != null && objectSymbolBase != null)
 						{
 							// Like the online value above, this uses the symbol part captured from
 							// an earlier case.
