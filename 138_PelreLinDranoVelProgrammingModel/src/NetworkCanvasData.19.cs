@@ -324,9 +324,6 @@ namespace PelreLin.DranoVel.Programming.Model
                             {
                                 isInsert = InsertBlocksInBranchBottom(posBlockBlock as BlockBranchData, insertBlocks);
                             }
-                            // This replaces the helper's result, so any index within range reports
-                            // success.
-                            isInsert = true;
                         }
                     }
                 }
@@ -345,9 +342,9 @@ namespace PelreLin.DranoVel.Programming.Model
         {
             bool isInsert = false;
 
-            // Only a single normal block is treated as a branch insertion. Several blocks, or a
-            // branch, fall through to the general paths.
-            if (insertBlocks.Count == 1 && (insertBlocks[0] as BlockBase).BlockType == BLOCK_TYPE.BLOCK_NORMAL)
+            // Only a single normal block that does not target an element is treated as a branch
+            // insertion. Several blocks, or a branch, fall through to the general paths.
+            if (insertBlocks.Count == 1 && (insertBlocks[0] as BlockBase).BlockType == BLOCK_TYPE.BLOCK_NORMAL && FindBlockByUUID(currBlockID) == null)
             {
                 IObject findInsertParent = FindBranchBlockByUUID(currBlockID);
                 if (findInsertParent == null)
@@ -792,6 +789,7 @@ namespace PelreLin.DranoVel.Programming.Model
                     if (combineBlocks.Count == 1)
                     {
                         var createBranchBlock = CreateBranchBlock(combineBlocks[0] as BlockBase, (insertBlocks[0] as BlockBranchData).BlockParts, direction, isCloseBranch);
+                        createBranchBlock.Parent = orgParent;
                         // The whole tail from currBlockIdx is removed and replaced by the single
                         // new branch. With 4 blocks and idx 1, 3 entries become 1.
                         blockList.RemoveRange(currBlockIdx, blockList.Count - currBlockIdx);
@@ -813,6 +811,8 @@ namespace PelreLin.DranoVel.Programming.Model
                     {
                         var createContinuousBlock = CreateContinuousBlock(insertBlocks);
                         var createBranchBlock = CreateBranchBlock(combineBlocks[0] as BlockBase, new List<ObjectBase>() { createContinuousBlock }, direction, isCloseBranch);
+                        createContinuousBlock.Parent = createBranchBlock;
+                        createBranchBlock.Parent = orgParent;
                         blockList.RemoveRange(currBlockIdx, blockList.Count - currBlockIdx);
                         blockList.Insert(currBlockIdx, createBranchBlock);
                     }
