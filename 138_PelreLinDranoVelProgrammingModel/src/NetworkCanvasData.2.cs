@@ -434,8 +434,8 @@ namespace PelreLin.DranoVel.Programming.Model
 
                     // When the start object is a block name editor, the cut point moves two
                     // entries further so the entries after it stay in the upward search. This
-                    // assumes FindObjectIndex found the object; an index of -1 would throw here.
-                    if (virtualBlockList[thisFindIndex] is ObjBlockNameEditor)
+                    // is skipped when FindObjectIndex did not find the object.
+                    if (thisFindIndex >= 0 && virtualBlockList[thisFindIndex] is ObjBlockNameEditor)
                     {
                         thisFindIndex += 2;
                     }
@@ -446,20 +446,19 @@ namespace PelreLin.DranoVel.Programming.Model
                     findObjs.AddRange(virtualBlockList);
 
                     // Up search walks backwards from the last kept object. endFindBlockIndex is
-                    // Count, then set to 0, so index 0 itself is never visited because the loop
-                    // requires findBlockIndex > endFindBlockIndex.
+                    // Count, then set to 0, so index 0 is the last object visited.
                     findBlockIndex = findObjs.Count - 1;
                     endFindBlockIndex = findBlockIndex + 1;
                     if (endFindBlockIndex >= findObjs.Count)
                         endFindBlockIndex = 0;
                 }
 
-                if (findBlockIndex > endFindBlockIndex)
+                if (findBlockIndex >= endFindBlockIndex)
                 {
                     findResult = FindNext(findObjs[findBlockIndex], info, index, startObjectID, ref isFirstFound, contentMode);
 
                     if (info.SearchDirection != SearchDirection.Current)
-                        findBlockIndex -= 1;
+                        findBlockIndex = findBlockIndex > 0 ? findBlockIndex - 1 : -2;
 
                     if (!findResult)
                         findResult = FindNext(info, index, startObjectID, ref isFirstFound, contentMode);
@@ -565,13 +564,13 @@ namespace PelreLin.DranoVel.Programming.Model
                         endFindBlockIndex = 0;
                 }
 
-                if (findBlockIndex > endFindBlockIndex)
+                if (findBlockIndex >= endFindBlockIndex)
                 {
                     bool shouldBreak = false;
                     findResult = Replace(findObjs[findBlockIndex], info, index, contentMode, ref shouldBreak);
 
                     if (!shouldBreak)
-                        findBlockIndex -= 1;
+                        findBlockIndex = findBlockIndex > 0 ? findBlockIndex - 1 : -2;
 
                     if (!findResult)
                         findResult = Replace(info, index, ref startObjectID, contentMode);
