@@ -223,6 +223,10 @@ namespace PelreLin.DranoVel.Programming.Model
                     //插入方塊右側
                     blockList.InsertRange(branchBlockIndex, insertBlocks);
                 }
+                foreach (var item in insertBlocks)
+                {
+                    (item as BlockBase).Parent = parentOfBranchBlock;
+                }
 
                 isSucceeded = true;
             }
@@ -353,7 +357,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 {
                     //串聯在支流流程塊後端
                     if (currBranchBlock.Parent == null ||
-                        (currBranchBlock.Parent != null && currBranchBlock.Parent.Parent.BlockType == BLOCK_TYPE.BLOCK_BRANCH && 
+                        (currBranchBlock.Parent != null && currBranchBlock.Parent.Parent?.BlockType == BLOCK_TYPE.BLOCK_BRANCH && 
                         (currBranchBlock.Parent.Parent as BlockBranchData).IsExistCloseBranch == false))
                     {
                         //變成支流內部方塊＋支流外部方塊
@@ -368,7 +372,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 {
                     //串聯在支流流程塊後端
                     if (currBranchBlock.Parent == null ||
-                        (currBranchBlock.Parent != null && currBranchBlock.Parent.Parent.BlockType == BLOCK_TYPE.BLOCK_BRANCH &&
+                        (currBranchBlock.Parent != null && currBranchBlock.Parent.Parent?.BlockType == BLOCK_TYPE.BLOCK_BRANCH &&
                         (currBranchBlock.Parent.Parent as BlockBranchData).IsExistCloseBranch == false))
                     {
                         //變成支流內部方塊＋支流外部方塊
@@ -466,7 +470,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 {
                     //串聯在支流流程塊後端
                     if (currBranchBlock.Parent == null ||
-                        (currBranchBlock.Parent != null && currBranchBlock.Parent.Parent.BlockType == BLOCK_TYPE.BLOCK_BRANCH &&
+                        (currBranchBlock.Parent != null && currBranchBlock.Parent.Parent?.BlockType == BLOCK_TYPE.BLOCK_BRANCH &&
                         (currBranchBlock.Parent.Parent as BlockBranchData).IsExistCloseBranch == false))
                     {
                         //變成支流內部方塊＋支流外部方塊
@@ -481,7 +485,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 {
                     //串聯在支流流程塊後端
                     if (currBranchBlock.Parent == null ||
-                        (currBranchBlock.Parent != null && currBranchBlock.Parent.Parent.BlockType == BLOCK_TYPE.BLOCK_BRANCH &&
+                        (currBranchBlock.Parent != null && currBranchBlock.Parent.Parent?.BlockType == BLOCK_TYPE.BLOCK_BRANCH &&
                         (currBranchBlock.Parent.Parent as BlockBranchData).IsExistCloseBranch == false))
                     {
                         //變成支流內部方塊＋支流外部方塊
