@@ -553,10 +553,14 @@ namespace PelreLin.DranoVel.Programming.Model
                                     if (insertDirect == INSERT_DIRECTION.INSERT_RI_DIRECT || Utilities.GetDirection(currHitType, true) == INSERT_DIRECTION.INSERT_IN_DIRECT)
                                     {
                                         (nextBlock as BlockBase).BlockParts.Add(block);
+                                        block.Parent = nextBlock as BlockBase;
+                                        isInsertBlock = true;
                                     }
                                     else if (Utilities.GetDirection(currHitType, true) == INSERT_DIRECTION.INSERT_DN_DIRECT)
                                     {
                                         (nextBlock as BlockBase).BlockParts.Insert(0, block);
+                                        block.Parent = nextBlock as BlockBase;
+                                        isInsertBlock = true;
                                     }
                                     break;
                                 case BLOCK_TYPE.BLOCK_CONTINUOUS:
