@@ -572,10 +572,10 @@ namespace PelreLin.DranoVel.Product.DDF
                     // DeviceErrorCodes.
                     if (!Enum.TryParse(devices?.FirstOrDefault()?.Attribute(NodeAttrName.Prodclass)?.Value, true, out prodCls))
                         prodCls = ProductClassCode.Unknown;
-                    // Formats the enum's byte value as four upper-case hex digits. A value of 26
-                    // gives "001A". Unknown parses to its own byte value here but is excluded by
-                    // the check below.
-                    string productClass = ((byte)prodCls).ToString("X4");
+                    // Formats the enum's byte value as four decimal digits, as DDFManager reads it.
+                    // A value of 26 gives "0026". Unknown parses to its own byte value here but is
+                    // excluded by the check below.
+                    string productClass = ((byte)prodCls).ToString("D4");
                     string productCode = devices?.FirstOrDefault()?.Attribute(NodeAttrName.Prodcode)?.Value?.Trim();
                     string version = devices?.FirstOrDefault()?.Attribute(NodeAttrName.Latestver)?.Value?.Trim();
                     XElement errCodeXml = null;
@@ -621,7 +621,7 @@ namespace PelreLin.DranoVel.Product.DDF
                     ProductClassCode prodCls;
                     if (!Enum.TryParse(devices?.FirstOrDefault()?.Attribute(NodeAttrName.Prodclass)?.Value, true, out prodCls))
                         prodCls = ProductClassCode.Unknown;
-                    string productClass = ((byte)prodCls).ToString("X4");
+                    string productClass = ((byte)prodCls).ToString("D4");
                     string productCode = devices?.FirstOrDefault()?.Attribute(NodeAttrName.Prodcode)?.Value?.Trim();
                     string version = devices?.FirstOrDefault()?.Attribute(NodeAttrName.Latestver)?.Value?.Trim();
                     XElement errCodeXml = null;
@@ -746,7 +746,7 @@ namespace PelreLin.DranoVel.Product.DDF
                     ProductClassCode prodCls;
                     if (!Enum.TryParse(el.Attribute(NodeAttrName.Prodclass).Value, true, out prodCls))
                         prodCls = ProductClassCode.Unknown;
-                    string productClass = ((byte)prodCls).ToString("X4");
+                    string productClass = ((byte)prodCls).ToString("D4");
                     string productCode = el.Attribute(NodeAttrName.Prodcode).Value.Trim();
                     string version = el.Attribute(NodeAttrName.Latestver).Value.Trim();
 
