@@ -52,5 +52,17 @@ namespace Plc.Tests
             Assert.Same(reopenedButton, loadedTable.FindRow("X0.0").Variable);
             Assert.Null(loadedTable.FindRow("Y0.0-Y0.15").Variable);
         }
+
+        [Fact]
+        public void ABitArrayOneBitPastAWord_EndsAtBitZeroOfTheNextWord()
+        {
+            var (plc, _) = ControllerWithVariable();
+            // A 17-bit input item of a module as the table makes its row (IOMappingTableModel), on 16-bit words.
+            var row = new PelreLin.DranoVel.Plc.Function.HWConfig.RegisterDataInfo(OnlineAs.ResourceOf(plc).GlobalVariableManager, null,
+                PelreLin.DranoVel.Configuration.CommonModel.EnumData.RegisterType.X, 16) { WordAddressNumber = 0, AllocatedAddress = "X0.0" };
+            row.Length = 17;
+            row.Type = "ARRAY[0..16] OF BOOL";
+            Assert.Equal("X0.0-X1.0", row.AllocatedAddress);
+        }
     }
 }
