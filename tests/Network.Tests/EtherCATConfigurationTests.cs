@@ -180,6 +180,40 @@ namespace Network.Tests
             }
         }
 
+        [Fact]
+        public void ADownloadWhoseFilesTheBuilderCannotMake_FailsAndLeavesTheControllerAsItWas()
+        {
+            var plc = NewControllerWithTwoSlaves();
+            using (var controller = new DeviceSim.AsPlcController(unitId: 1) { State = 1 })
+            using (var host = new DeviceSim.CommgrHost())
+            {
+                Connect(plc, host, controller);
+                // The installed ESI folder holds a file of another device only: the builder answers "ERR |".
+                var esiFolder = EsiReader.GetEsiDeviceFolderPath(Device).ReturnValue;
+                var aside = Path.Combine(folder, "aside");
+                Directory.Move(esiFolder, aside);
+                try
+                {
+                    Directory.CreateDirectory(esiFolder);
+                    File.WriteAllText(Path.Combine(esiFolder, "dislave.xml"), Esi.Replace("#x500", "#x501"));
+                    var download = plc.PlcEtherCAT.DownloadItem;
+                    Assert.True(plc.PlcEtherCAT.DownloadToDeviceAsync(download).Wait(30000));
+
+                    Assert.Equal(PelreLin.DranoVel.Product.Function.ResultStatus.Failure, download.ResultStatus);
+                    Assert.Contains("ERR |", download.Description);
+                    // Nothing went to the controller: it still runs and holds no project.
+                    Assert.Equal(1, controller.State);
+                    Assert.Empty(controller.Program(0x0402));
+                }
+                finally
+                {
+                    Directory.Delete(esiFolder, true);
+                    Directory.Move(aside, esiFolder);
+                }
+                ((PlcCommunication)plc.Communication).Disconnect();
+            }
+        }
+
         /// <summary>The controller's communication set to the communication manager's Ethernet driver to the
         /// controller stand-in, applied and connected, as a saved project brings it (tests/Plc.Tests' OnlineAs).</summary>
         private static void Connect(AS plc, DeviceSim.CommgrHost host, DeviceSim.AsPlcController controller)
