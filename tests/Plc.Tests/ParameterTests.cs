@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Xml.Linq;
 using PelreLin.DranoVel.Plc.Function.Parameter;
+using PelreLin.DranoVel.Product.DDF.Parser;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using Xunit;
 
@@ -20,6 +23,23 @@ namespace Plc.Tests
             reopened.ParameterSetting.LoadProjectStructure(saved);
 
             Assert.Equal(500, ((PlcParameter)reopened.ParameterSetting.GetParameterById("Param-100", false)).BufferValue);
+        }
+
+        [Fact]
+        public void ComboBoxWhoseDefaultIsNoItem_ShowsItsFirstItem()
+        {
+            AsPlc.NewController();
+            // A plain combo box of the description file (Field 21) whose default value is none of its items.
+            var source = XElement.Parse(@"<Group Id=""9"" Name=""Port"">
+  <Param DdfId=""602"" Description=""Port"" FieldType=""21"" Type=""u16"" Default=""5"">
+    <ComboboxItem Key=""PC-USB"" Value=""0"" ItemGrpNo=""0"" />
+    <ComboboxItem Key=""TP-485"" Value=""1"" ItemGrpNo=""0"" />
+  </Param>
+</Group>");
+            var group = new PlcParameterGroup("0x0C01", AsPlc.Version, source, new List<RegisterUnit>(), new Dictionary<int, List<int>>());
+
+            var port = (PlcParameter)Assert.Single(group.Parameters);
+            Assert.Equal("PC-USB", port.Configure.DefaultValueText);
         }
     }
 }
