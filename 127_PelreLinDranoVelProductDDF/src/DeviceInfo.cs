@@ -255,12 +255,12 @@ namespace PelreLin.DranoVel.Product.DDF
 
             // 照design的要求，只取最大版本
             string versionList = DeviceNode?.Attribute("VersionList")?.Value;
-            // A missing VersionList leaves no version. With "1.0|1.2|" the latest version is the
-            // empty last element, while the list keeps only "1.0" and "1.2".
+            // A missing VersionList leaves no version. With "1.0|1.2|" or "1.2|1.0" the latest
+            // version is "1.2", and the list keeps only "1.0" and "1.2".
             if (versionList != null && versionList.Contains('|'))
             {
                 string[] versions = versionList.Split('|');
-                this.latestVer = versions.Last();
+                this.latestVer = GetMaxVersion(versions);
                 foreach (string item in versions)
                 {
                     if (!string.IsNullOrEmpty(item))
@@ -283,9 +283,8 @@ namespace PelreLin.DranoVel.Product.DDF
         public DeviceInfo(XElement DeviceNode, ProductNodeType nodeType, string mainCateName, string mainCateValue)
         {
             this.ddfVersions = new List<string>();
-            // Throws when the Device has no NodeType attribute, even though later lookups guard
-            // against null.
-            ProductNodeType localNodeType = Enum.TryParse(DeviceNode.Attribute(NodeAttrName.Nodetype).Value, true, out localNodeType) ? localNodeType : ProductNodeType.None;
+            // A Device without a NodeType attribute counts as None.
+            ProductNodeType localNodeType = Enum.TryParse(DeviceNode?.Attribute(NodeAttrName.Nodetype)?.Value, true, out localNodeType) ? localNodeType : ProductNodeType.None;
 
             // A device that fails the filter keeps every field at its default, ProductType
             // included, and callers discard it for that reason.
@@ -330,7 +329,7 @@ namespace PelreLin.DranoVel.Product.DDF
                 if (versionList != null && versionList.Contains('|'))
                 {
                     string[] versions = versionList.Split('|');
-                    this.latestVer = versions.Last();
+                    this.latestVer = GetMaxVersion(versions);
                     foreach (string item in versions)
                     {
                         if (!string.IsNullOrEmpty(item))
@@ -345,6 +344,18 @@ namespace PelreLin.DranoVel.Product.DDF
                     this.ddfVersions.Add(versionList);
                 }
             }
+        }
+
+        /// <summary>
+        /// The largest of the non-empty versions, compared as version numbers where they parse
+        /// ("1.9|1.10" gives "1.10"); empty when there is none.
+        /// </summary>
+        private static string GetMaxVersion(IEnumerable<string> versions)
+        {
+            return versions.Where(v => !string.IsNullOrEmpty(v))
+                .OrderBy(v => Version.TryParse(v, out Version parsed) ? parsed : null)
+                .ThenBy(v => v, StringComparer.Ordinal)
+                .LastOrDefault() ?? string.Empty;
         }
 
         /// <summary>
