@@ -122,6 +122,44 @@ public class PositionPlanTableTests : IDisposable
         Assert.Equal(500, table.AxisUnitItem.Axis2Define.PLCActPulseNum);
     }
 
+    [Fact]
+    public void UploadedTableKeepsAFractionalPositionAndTheFlagM0()
+    {
+        var table = NewManager();
+        var axis1 = table.AxisUnitItem.Axis1Define;
+        axis1.UserInputVal = 10;
+        axis1.PLCActPulseNum = 1000;
+        axis1.IsEnable = true;
+        table.PositionItem.AxisList.Add(new SingleAxis
+        {
+            ItemNumber = 1, AxisNum = Axis.Axis1, AddressModeChoies = AddressMode.AbsolutePosition,
+            GoalPosition = 12.5, GoalVelocity = 5000, InitialVelocity = 100, AccelerationTime = 200,
+            DecelerationTime = 300, AfterAction = ActionEnd.Continue, CompleteFlag = "M0", NextStep = 0
+        });
+
+        // 12.5 units at 1000 pulses per 10 units go down as 1250 pulses; the flag M0 as 10000.
+        var uploaded = NewManager();
+        uploaded.DecodeForUpload(table.EncodeForDownload());
+
+        var back = Assert.Single(uploaded.PositionItem.AxisList);
+        Assert.Equal(12.5, back.GoalPosition);
+        Assert.Equal("M0", back.CompleteFlag);
+    }
+
+    [Fact]
+    public void LegacyLinesNamingRegistersAreKeptAsWritten()
+    {
+        var old = new LoadPntFile(new System.Collections.Generic.List<string>
+        {
+            "<Orientation_Table>", "<Orientation_Item>", "IsUsed=1", "IDStr=T1", "AxisID=1", "AddressMode=2",
+            "ObjPosition=D100", "ObjVelocity=D102", "AccTime=D104", "</Orientation_Item>", "</Orientation_Table>"
+        });
+
+        Assert.Equal("D100", old.positionItem[0].ObjPositionString);
+        Assert.Equal("D102", old.positionItem[0].ObjVelocityString);
+        Assert.Equal("D104", old.positionItem[0].AccelerationTimeString);
+    }
+
     /// <summary>A controller without device addresses: the tests' tables name no devices.</summary>
     private class NoAddresses : AddressManager
     {
