@@ -1150,6 +1150,10 @@ namespace PelreLin.DranoVel.IspProgramming.Address
             this.communicationProcessMgr.OnProgressSetBitValueMethod1Event -= this.OnProgressSetBitValueMethod1Event;
             this.communicationProcessMgr.OnFinishSetWordValueMethod1Event -= this.FinishSetWordValueEvent;
             this.communicationProcessMgr.OnProgressSetWordValueMethod1Event -= this.OnProgressSetWordValueMethod1Event;
+            this.communicationProcessMgr.OnFinishReadFileRegisterEvent -= this.ReadFileRegFinish;
+            this.communicationProcessMgr.OnProgressReadFileRegisterEvent -= this.OnProgressFileRegisterReadingEvent;
+            this.communicationProcessMgr.OnFinishWriteFileRegisterEvent -= this.WriteFileRegFinish;
+            this.communicationProcessMgr.OnProgressWriteFileRegisterEvent -= this.OnProgressFileRegisterWritingEvent;
             MessageBoxService.Show(e.Error.Message, UIFrameworkManager.LanguageManager.GetString("BOP_Error"), MessageBoxImage.Error);
         }
 

@@ -215,9 +215,10 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
         }
         private bool CanTransferExecute()
         {
-            // IsProcessing is set by the worker and cleared by whichever finish handler runs, or
-            // by the connection error branch. It is a plain property, so this gate is only
-            // re-evaluated when the command system queries it again.
+            // IsProcessing is set by the worker and cleared by whichever finish handler runs, by
+            // the connection error branch, or when the worker ends with an error. It is a plain
+            // property, so this gate is only re-evaluated when the command system queries it
+            // again.
             return !this.IsProcessing;
         }
         /// <summary>
@@ -374,12 +375,22 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             this.communicationProcessMgr.OnFinishReadFileRegisterEvent += this.ReadFileRegFinish;
             this.communicationProcessMgr.OnProgressReadFileRegisterEvent += this.OnProgressFileRegisterReadingEvent;
             // File registers are handled as a single block taken from the first range only; any
-            // other ranges in the list are ignored. If that range is disabled, no request is sent,
-            // so no finish event arrives and IsProcessing stays true.
+            // other ranges in the list are ignored. If that range is disabled, no request is sent
+            // and the transfer is ended here.
             EditRange fileregisgerRange = this.RangeList[0];
             if (fileregisgerRange.IsEnabled)
             {
                 communicationProcessMgr.ExeControllerReadFileRegister(fileregisgerRange.LowerBound, fileregisgerRange.UpperBound);
+            }
+            else
+            {
+                this.IsProcessing = false;
+                if (this.UndoActionManager.RecordingTransaction != null)
+                {
+                    this.UndoActionManager.CommitTransaction();
+                }
+                this.communicationProcessMgr.OnFinishReadFileRegisterEvent -= this.ReadFileRegFinish;
+                this.communicationProcessMgr.OnProgressReadFileRegisterEvent -= this.OnProgressFileRegisterReadingEvent;
             }
         }
 
@@ -669,14 +680,15 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             EditRange fileregisgerRange = this.RangeList[0];
             if (fileregisgerRange.IsEnabled)
             {
-                // The start and end positions are taken straight from the range. Each value is
-                // packed as a 2-byte word at offset 2*i in ValueBuf.
+                // The start and end positions are taken straight from the range, both inclusive.
+                // Register i is packed as a 2-byte word at offset 2*i in ValueBuf, which the
+                // process manager reads by absolute address.
                 sendfile.FileRegister_StartPos = fileregisgerRange.LowerBound;
                 sendfile.FileRegister_EndPos = fileregisgerRange.UpperBound;
-                for (int i = 0; i < fileregisgerRange.UpperBound - fileregisgerRange.LowerBound; i++)
+                for (int i = fileregisgerRange.LowerBound; i <= fileregisgerRange.UpperBound; i++)
                 {
                     byte[] temp;
-                    Conversion.TrySingedDecimalToByteArray(this.sourceCollection.AddressEditList[i + this.RangeList[0].LowerBound].ActualValue, BitSize.W, out temp);
+                    Conversion.TrySingedDecimalToByteArray(this.sourceCollection.AddressEditList[i].ActualValue, BitSize.W, out temp);
                     sendfile.ValueBuf[2 * i] = temp[0];
                     sendfile.ValueBuf[2 * i + 1] = temp[1];
                 }
@@ -791,6 +803,10 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             this.communicationProcessMgr.OnProgressSetBitValueMethod1Event -= this.OnProgressSetBitValueMethod1Event;
             this.communicationProcessMgr.OnFinishSetWordValueMethod1Event -= this.FinishSetWordValueEvent;
             this.communicationProcessMgr.OnProgressSetWordValueMethod1Event -= this.OnProgressSetWordValueMethod1Event;
+            this.communicationProcessMgr.OnFinishReadFileRegisterEvent -= this.ReadFileRegFinish;
+            this.communicationProcessMgr.OnProgressReadFileRegisterEvent -= this.OnProgressFileRegisterReadingEvent;
+            this.communicationProcessMgr.OnFinishWriteFileRegisterEvent -= this.WriteFileRegFinish;
+            this.communicationProcessMgr.OnProgressWriteFileRegisterEvent -= this.OnProgressFileRegisterWritingEvent;
             MessageBoxService.Show(e.Error.Message, UIFrameworkManager.LanguageManager.GetString(@"BOP_Error"), MessageBoxImage.Hand);
         }
         /// <summary>
