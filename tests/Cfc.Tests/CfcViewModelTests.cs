@@ -109,6 +109,44 @@ namespace Cfc.Tests
             Assert.Same(Graphic<CAVFBGraphic>(canvas, and), source.GetSuperGraphic());
         }
 
+        [Fact]
+        public void SwitchingEnOnAndOffPutsThePinsBackInTheirRows()
+        {
+            var (vm, sheet, canvas) = NewDocument();
+            vm.InsertADD.Execute(null);
+            var and = Graphic<CAVFBGraphic>(canvas, sheet.CfcBlockList.Single());
+            var rows = and.GetSubGraphics().OfType<CAVPinGraphic>().Select(p => p.GetFrame().Y).ToList();
+
+            // as the kernel's EN command does for the selected block
+            and.SetEnableEn(true);
+            Assert.True(and.IsEnableEn);
+            and.SetEnableEn(false);
+
+            Assert.False(and.IsEnableEn);
+            Assert.Equal(rows, and.GetSubGraphics().OfType<CAVPinGraphic>().Select(p => p.GetFrame().Y));
+        }
+
+        [Fact]
+        public void UndoBringsBackADeletedBlockComment()
+        {
+            var (vm, sheet, canvas) = NewDocument();
+            vm.InsertADD.Execute(null);
+            Block and = sheet.CfcBlockList.Single();
+            canvas.ClearSelectedGraphics();
+            canvas.AddSelectedGraphic(Graphic<CAVFBGraphic>(canvas, and));
+            vm.InsertComment.Execute(null);
+            var comment = Assert.Single(and.CommentList);
+
+            canvas.ClearSelectedGraphics();
+            canvas.AddSelectedGraphic(Graphic<CAVFBGraphic>(canvas, and).GetSubGraphics().OfType<CAVObjectCommentGraphic>().Single());
+            vm.DeleteCommand.Execute(null);
+            Assert.Empty(and.CommentList);
+
+            vm.UndoCommand.Execute(null);
+            Assert.Same(comment, Assert.Single(and.CommentList));
+            Assert.Single(Graphic<CAVFBGraphic>(canvas, and).GetSubGraphics().OfType<CAVObjectCommentGraphic>());
+        }
+
         private class CommandList : ICommandManager
         {
             public IEnumerable<CommandViewModel> Commands => Enumerable.Empty<CommandViewModel>();
