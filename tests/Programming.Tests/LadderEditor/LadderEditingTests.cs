@@ -115,6 +115,23 @@ namespace Programming.Tests.LadderEditor
         }
 
         [Fact]
+        public void CopiedContact_PastedRightOfAContact_StandsBesideIt()
+        {
+            var canvas = NewCanvas();
+            var rung = AddRung(canvas);
+            var x0 = canvas.InsertSeriesSwitchUseUndoRedo(rung, CONTACT_TYPE.ST_OPEN, rung.ID, HIT_TYPE.HT_NETWORK_HIT, "X0");
+            // The clipboard's blocks, as the ladder canvas takes them from its scratch network.
+            var scratch = AddRung(canvas);
+            canvas.InsertSeriesSwitchUseUndoRedo(scratch, CONTACT_TYPE.ST_OPEN, scratch.ID, HIT_TYPE.HT_NETWORK_HIT, "X1");
+            scratch.UpdateBlocksID();
+            var copied = scratch.TakeBlockObjs();
+
+            // As the paste action does: the copied blocks go right of the contact that has focus.
+            Assert.True(canvas.PasteBlocks(rung, x0.ID, INSERT_DIRECTION.MOVE_RIGHT, copied));
+            Assert.Equal(new[] { "ObjContact", "ObjContact" }, Parts(rung));
+        }
+
+        [Fact]
         public void CoilLeftOfAContact_IsRefused_ByTheLadderEditingRules()
         {
             // Left of a contact only inputs stand (contacts, blocks); coils go to the rung's tail.
