@@ -347,14 +347,13 @@ namespace PelreLin.DranoVel.Product.DDF
         }
 
         /// <summary>
-        /// The largest of the non-empty versions, compared as version numbers where they parse
-        /// ("1.9|1.10" gives "1.10"); empty when there is none.
+        /// The largest of the non-empty versions, compared part by part ("1.9|1.10" gives
+        /// "1.10"); empty when there is none.
         /// </summary>
         private static string GetMaxVersion(IEnumerable<string> versions)
         {
             return versions.Where(v => !string.IsNullOrEmpty(v))
-                .OrderBy(v => Version.TryParse(v, out Version parsed) ? parsed : null)
-                .ThenBy(v => v, StringComparer.Ordinal)
+                .OrderBy(v => v, Comparer<string>.Create(PelreLin.DranoVel.Product.DescriptionFile.TypeHelper.CompareVersion))
                 .LastOrDefault() ?? string.Empty;
         }
 

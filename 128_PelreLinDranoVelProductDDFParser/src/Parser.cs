@@ -307,7 +307,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
 
                         // Only children whose names contain the version tag are merge candidates.
                         // A missing FirmwareVersion attribute gives a null key, which sorts first.
-                        elementVersion = ori.Elements().Where(el => el.Name.ToString().Contains(DDFDefine.VERSION)).Select(el => new { el, num_version = el.Attribute(DDFDefine.FIRMWARE_VERSION)?.Value }).OrderBy(pair => pair.num_version, Comparer<string>.Create(CompareVersion)).Select(pair => pair.el);
+                        elementVersion = ori.Elements().Where(el => el.Name.ToString().Contains(DDFDefine.VERSION)).Select(el => new { el, num_version = el.Attribute(DDFDefine.FIRMWARE_VERSION)?.Value }).OrderBy(pair => pair.num_version, Comparer<string>.Create(TypeHelper.CompareVersion)).Select(pair => pair.el);
                     }
                 }
                 else
@@ -316,7 +316,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
                     // and sort them by FirmwareVersion. A missing attribute throws and returns
                     // ERROR_RC.
                     versionXml = new XElement(nodeName, new XElement(xmlDDF.Element(nodeName).Element(DDFDefine.ORIGINAL_VERSION)));
-                    elementVersion = xmlDDF.Element(nodeName).Elements().Select(el => new { el, num_version = el.Attribute(DDFDefine.FIRMWARE_VERSION).Value }).OrderBy(pair => pair.num_version, Comparer<string>.Create(CompareVersion)).Select(pair => pair.el);
+                    elementVersion = xmlDDF.Element(nodeName).Elements().Select(el => new { el, num_version = el.Attribute(DDFDefine.FIRMWARE_VERSION).Value }).OrderBy(pair => pair.num_version, Comparer<string>.Create(TypeHelper.CompareVersion)).Select(pair => pair.el);
                 }
 
                 // Picks the index of the version entry to build up to. Entries are sorted by
@@ -329,12 +329,12 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
                 for (int i = 0; i < elementVersion.Count(); i++)
                 {
                     string eleVersion = elementVersion.ElementAt(i).Attribute(DDFDefine.FIRMWARE_VERSION).Value;
-                    if (CompareVersion(eleVersion, version) == 0)
+                    if (TypeHelper.CompareVersion(eleVersion, version) == 0)
                     {
                         who = i;
                         break;
                     }
-                    else if (CompareVersion(eleVersion, version) < 0)
+                    else if (TypeHelper.CompareVersion(eleVersion, version) < 0)
                     {
                         who = i;
                     }
@@ -508,28 +508,6 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
                 versionXml = null;
                 return ERROR_RC;
             }
-        }
-
-        private static int CompareVersion(string a, string b)
-        {
-            if (a == null || b == null)
-            {
-                return a == null ? (b == null ? 0 : -1) : 1;
-            }
-            string[] pa = a.Split('.');
-            string[] pb = b.Split('.');
-            for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
-            {
-                string sa = i < pa.Length ? pa[i] : "";
-                string sb = i < pb.Length ? pb[i] : "";
-                long na, nb;
-                int c = (long.TryParse(sa, out na) && long.TryParse(sb, out nb)) ? na.CompareTo(nb) : String.CompareOrdinal(sa, sb);
-                if (c != 0)
-                {
-                    return c;
-                }
-            }
-            return 0;
         }
 
         /// <summary>

@@ -202,5 +202,32 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
             }
             return unknown;
         }
+
+        /// <summary>
+        /// Compares firmware versions part by part, numerically where both parts are numbers
+        /// ("1.9" before "1.10"), else ordinally; a missing part sorts first, and null before any
+        /// version.
+        /// </summary>
+        public static int CompareVersion(string a, string b)
+        {
+            if (a == null || b == null)
+            {
+                return a == null ? (b == null ? 0 : -1) : 1;
+            }
+            string[] pa = a.Split('.');
+            string[] pb = b.Split('.');
+            for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
+            {
+                string sa = i < pa.Length ? pa[i] : "";
+                string sb = i < pb.Length ? pb[i] : "";
+                long na, nb;
+                int c = (long.TryParse(sa, out na) && long.TryParse(sb, out nb)) ? na.CompareTo(nb) : String.CompareOrdinal(sa, sb);
+                if (c != 0)
+                {
+                    return c;
+                }
+            }
+            return 0;
+        }
     }
 }

@@ -358,7 +358,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                 // Duplicates are dropped before sorting. The sort is numeric part by part, so
                 // "1.9" sorts before "1.10" and "1.10" becomes the latest.
                 vers = vers.Distinct().ToList();
-                vers = vers.OrderBy(x => string.Join(".", x.Split('.').Select(p => p.PadLeft(10, '0')))).ToList();
+                vers = vers.OrderBy(x => x, Comparer<string>.Create(PelreLin.DranoVel.Product.DescriptionFile.TypeHelper.CompareVersion)).ToList();
                 // With getVersionInfo set, at least one matching FWVer must exist; Last() throws
                 // on an empty list.
                 latestVer = vers.Last();

@@ -418,7 +418,7 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
             }
             // Duplicates across sections are removed. The sort is numeric part by part: "1.9"
             // sorts before "1.10". GetVersionKey's step back relies on this order.
-            return verList.Distinct().OrderBy(o => string.Join(".", o.Split('.').Select(p => p.PadLeft(10, '0')))).ToList();
+            return verList.Distinct().OrderBy(o => o, Comparer<string>.Create(TypeHelper.CompareVersion)).ToList();
         }
 
         /// <summary>
