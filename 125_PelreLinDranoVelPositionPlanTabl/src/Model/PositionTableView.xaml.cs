@@ -407,14 +407,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
           }
 
         }
-        catch (FormatException)
-        {
-          e.IsValid = false;
-          e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
-          e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("CMS_MONITORTABLE_INPUT_IS_INVALID");
-          e.Handled = true;
-        }
-        catch (OverflowException)
+        catch (Exception ex) when (ex is FormatException || ex is OverflowException)
         {
           e.IsValid = false;
           e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
