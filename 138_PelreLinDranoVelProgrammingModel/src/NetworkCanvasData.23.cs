@@ -109,20 +109,19 @@ namespace PelreLin.DranoVel.Programming.Model
                         {
                             findObj = blockData;
 
-                            // Here the type comes from the container being searched, not from the
-                            // matched child. InlineBlockIndex is therefore written on the parent
-                            // when the parent is a COMMUNICATION_OBJ_INSERT block.
-                            OBJECT_TYPE objType = block.ObjectType;
+                            // Here the type comes from the matched child. InlineBlockIndex is
+                            // written on the child when it is a COMMUNICATION_OBJ_INSERT block.
+                            OBJECT_TYPE objType = blockData.ObjectType;
 
-                            if (block is BlockCanvasData)
+                            if (blockData is BlockCanvasData)
                             {
-                                objType = (block as BlockCanvasData).ObjectType;
+                                objType = (blockData as BlockCanvasData).ObjectType;
                             }
 
                             if (objType == OBJECT_TYPE.COMMUNICATION_OBJ_INSERT)
                             {
                                 inlineBlockIndex = inlineBlockIndex + 1;
-                                (block as BlockCanvasData).InlineBlockIndex = inlineBlockIndex;
+                                (blockData as BlockCanvasData).InlineBlockIndex = inlineBlockIndex;
                             }
 
                             return findObj;
