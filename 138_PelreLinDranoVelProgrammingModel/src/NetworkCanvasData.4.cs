@@ -567,14 +567,15 @@ namespace PelreLin.DranoVel.Programming.Model
 			{
 				if (startIdx <= i && i <= endIdx)
 				{
-					// A continuous block at this level is skipped, and only its branch-contained
-					// parts are reached through recursion.
+					// Branch and continuous blocks at this level have their parts reached
+					// through recursion.
 					switch (b.BlockType)
 					{
 						case BLOCK_TYPE.BLOCK_NORMAL:
 							deleteIDs.Add(b.ID);
 							break;
 						case BLOCK_TYPE.BLOCK_BRANCH:
+						case BLOCK_TYPE.BLOCK_CONTINUOUS:
 							DeleteGroupBlock(b, ref deleteIDs);
 							break;
 					}
@@ -910,7 +911,7 @@ namespace PelreLin.DranoVel.Programming.Model
 						BlockBranchData branchBlock = FindBranchBlockByUUID((_nextObj as ObjHitRect).ID) as BlockBranchData;
 						if (branchBlock != null)
 						{
-							IObject linePart = branchBlock.FindBranchObject(_nextObj.ObjectType, (_nextObj as ObjHitRect).HitType); // 對應的branchLine
+							IObject linePart = branchBlock.FindBranchObject(OBJECT_TYPE.OBJ_BRANCH, (_nextObj as ObjHitRect).HitType); // 對應的branchLine
 							OnObjHitSelectHandler(linePart, null);
 							res = true;
 						}
