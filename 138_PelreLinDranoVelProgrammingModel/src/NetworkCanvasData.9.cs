@@ -45,7 +45,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 AddObjType = OBJECT_TYPE.OT_INLINE_BLOCK,
                 networkID = ID,
                 Api = api,
-                CurrHitObjID = currHitBlockid,
+                CurrHitObjID = hitBlockId,
                 CurrHitType = ht,
                 InstructionType = INSTRUCTION_TYPE.INSTR_INLINE_BLOCK,
                 InlineBlockType = INLINE_BLOCK_TYPE.ST,
@@ -901,7 +901,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 {
                     var type = Utilities.GetHitType((currBlock as BlockCanvasData).ObjectType, direction);
                     newBlock = AddFBBlock(api, blockID, currBlock.ID, type);
-                    parentBlock = newBlock.Parent;
+                    parentBlock = newBlock != null ? newBlock.Parent : null;
                 }
                 else
                 {
