@@ -221,7 +221,7 @@ namespace PelreLin.DranoVel.Programming.Model
                                     {
                                         foundResult.ProgramLocation.SourceName = sourceName;
                                         foundResult.ProgramLocation.MemberName = memberName;
-                                        foundResult.ProgrammingViewManagerType = ProgrammingViewManagerType.Function;
+                                        foundResult.ProgrammingViewManagerType = programType;
                                     }
 
                                     this.results.AddRange(foundFoxInlineResults);
