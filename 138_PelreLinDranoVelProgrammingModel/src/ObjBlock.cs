@@ -361,10 +361,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 // The highlight covers only the body and not the stubs. It reuses one Rect field
                 // and returns a copy of it.
                 Rect blockArea = blockBodyArea;
-                rect.X = blockArea.X;
-                rect.Y = blockArea.Y;
-                rect.Width = blockArea.Width;
-                rect.Height = blockArea.Height;
+                rect = new Rect(blockArea.X, blockArea.Y, blockArea.Width, blockArea.Height);
                 return rect;
             }
         }
@@ -1504,7 +1501,7 @@ namespace PelreLin.DranoVel.Programming.Model
         {
             double parameterLineY = 0;
             double inoutDescHeight = InoutDescSize.Height;
-            if (SymbolMode == SYMBOL_MODE.SM_SYMBOL)
+            if (SymbolMode == SYMBOL_MODE.SM_SYMBOL && !IsDataTypeSelectable)
             {
                 if (IsShowVarComment && IsShowRegisterComment)
                 {
@@ -1521,7 +1518,7 @@ namespace PelreLin.DranoVel.Programming.Model
             }
             else
             {
-                if (IsShowVarComment || IsShowRegisterComment)
+                if (!IsDataTypeSelectable && (IsShowVarComment || IsShowRegisterComment))
                 {
                     parameterLineY = baseLineY + (inoutDescHeight * (paraIndex * 2 + 2));
                 }
