@@ -285,12 +285,12 @@ namespace PelreLin.DranoVel.Programming.Model
         {
             get
             {
-                if (this.selectedBrush == null)
+                if (this.hitBrush == null)
                 {
-                    this.selectedBrush = ColorPattern.SolidBrushLightYellow;
+                    this.hitBrush = ColorPattern.SolidBrushLightYellow;
                 }
 
-                return this.selectedBrush;
+                return this.hitBrush;
             }
         }
         #endregion - HitBrush - 
