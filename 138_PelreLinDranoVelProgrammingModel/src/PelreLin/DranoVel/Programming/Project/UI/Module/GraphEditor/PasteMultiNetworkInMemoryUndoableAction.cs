@@ -30,12 +30,13 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 pasteNetworks = tempPasteNetworks;
                 NetworkCanvasData curNetwork = mainGraphicCanvas.FindNetworkByIndex(mainGraphicCanvas.CurrentNetworkIndex) as NetworkCanvasData;
                 double networkY = curNetwork.Y;
+                int insertIdx = targetNetworkIdx;
 
                 // Pasting below moves the insert index past the current rung and starts at its
                 // bottom edge; pasting above takes over its top edge.
                 if (insertDirection == INSERT_DIRECTION.INSERT_LOWER)
                 {
-                    targetNetworkIdx++;
+                    insertIdx++;
                     networkY = curNetwork.Y + curNetwork.Height;
                 }
                 else
@@ -43,7 +44,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     networkY = curNetwork.Y;
                 }
 
-                mainGraphicCanvas.InsertNetworks(pasteNetworks, targetNetworkIdx, insertDirection);
+                mainGraphicCanvas.InsertNetworks(pasteNetworks, insertIdx, insertDirection);
                 // Assumes a non-empty paste list; an empty list fails on this index.
                 NetworkCanvasData firstNetwork = pasteNetworks[0];
                 NetworkCanvasData lastNetwork = pasteNetworks[pasteNetworks.Count - 1];
@@ -111,9 +112,12 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     mainGraphicCanvas.DeleteNetwork(pasteNetworks[i], true);
                 }
 
-                mainGraphicCanvas.GraphicLayoutCalculator.UpdateRemainingYPosition(mainGraphicCanvas, nextNetwork.ID, increaseOrDecreaseY, 0);
+                if (nextNetwork != null)
+                {
+                    mainGraphicCanvas.GraphicLayoutCalculator.UpdateRemainingYPosition(mainGraphicCanvas, nextNetwork.ID, increaseOrDecreaseY, 0);
 
-                mainGraphicCanvas.SelectNetworkByUUID(nextNetwork.ID, true);
+                    mainGraphicCanvas.SelectNetworkByUUID(nextNetwork.ID, true);
+                }
                 mainGraphicCanvas.OnUpdateWhenContentChangedEvent();
                 mainGraphicCanvas.OnContentModifiedByOperation();
 
