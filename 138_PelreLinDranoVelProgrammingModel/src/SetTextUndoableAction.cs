@@ -114,11 +114,10 @@ namespace PelreLin.DranoVel.Programming.Model
 			// its editor is closed.
 			CheckIsLabelObj(item);
 
-			// The layout is only recomputed when the height actually differs, because that is what
-			// moves later content.
+			// The size and layout are only updated when the width or the height actually differs.
 			if (item.ObjectType == OBJECT_TYPE.OT_COMMENT_PANEL
 				&& newSize != Size.Empty
-				&& item.Height != newSize.Height)
+				&& (item.Width != newSize.Width || item.Height != newSize.Height))
 			{
 				item.Width = newSize.Width;
 				item.Height = newSize.Height;
@@ -164,7 +163,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
 			if (item.ObjectType == OBJECT_TYPE.OT_COMMENT_PANEL
 				&& orgSize != Size.Empty
-				&& item.Height != orgSize.Height)
+				&& (item.Width != orgSize.Width || item.Height != orgSize.Height))
 			{
 				item.Width = orgSize.Width;
 				item.Height = orgSize.Height;
