@@ -129,10 +129,10 @@ namespace PelreLin.DranoVel.Programming.Model
                             // The step pushed to redo is the later snapshot, not the one just
                             // applied. The applied snapshot becomes the new
                             // LastRedoModifyOperation, so the next redo restores the state before
-                            // this undo. If no after-snapshot was ever taken, a null is pushed
+                            // this undo. If no after-snapshot was ever taken, nothing is pushed
                             // here.
                             UndoRedoOperation redoOp = LastRedoModifyOperation;
-                            RedoOperations.Add(redoOp);
+                            if (redoOp != null) RedoOperations.Add(redoOp);
                             LastRedoModifyOperation = lastOp;
                         }
                         
@@ -152,7 +152,7 @@ namespace PelreLin.DranoVel.Programming.Model
                             UndoOperations.Remove(lastOp);
 
                             UndoRedoOperation redoOp = LastRedoModifyOperation; ;
-                            RedoOperations.Add(redoOp);
+                            if (redoOp != null) RedoOperations.Add(redoOp);
                             LastRedoModifyOperation = lastOp;
                         }
 
