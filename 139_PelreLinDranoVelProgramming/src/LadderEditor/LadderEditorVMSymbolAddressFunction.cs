@@ -119,7 +119,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
         {
             get
             {
-                return (getLadderCanvasView() as LadderCanvasView).DataContext as LadderCanvasVM;
+                return (getLadderCanvasView() as LadderCanvasView)?.DataContext as LadderCanvasVM;
             }
         }
 
