@@ -55,11 +55,12 @@ namespace PelreLin.DranoVel.Programming.Model
                 default:
                     base.OnPreviewKeyDown(e);
                     break;
-                // Enter raises OnValueChangedEvent with no null check, so a handler must be
-                // attached before the box can take focus. The key is marked handled so the base
-                // editor does not also act on it.
+                // Enter raises OnValueChangedEvent when a handler is attached. The key is marked
+                // handled so the base editor does not also act on it.
                 case Key.Return:
-                    OnValueChangedEvent(this, this.EditValue.ToString());
+                    ValueChangedHandler handler = OnValueChangedEvent;
+                    if (handler != null)
+                        handler(this, this.EditValue.ToString());
 
                     e.Handled = true;
                     break;
