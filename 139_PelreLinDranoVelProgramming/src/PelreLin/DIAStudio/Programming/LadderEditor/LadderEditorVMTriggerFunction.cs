@@ -383,9 +383,14 @@ namespace PelreLin.DranoVel.Programming.LadderEditor {
                 return;
             }
 
-            // A toolbar click always dispatches as a plain UI_BUTTON hit, even when the focus is
-            // on the network area.
-            OnTriggerOption(HIT_TYPE.UI_BUTTON);
+            // A toolbar click dispatches as a UI_BUTTON_NETWORK hit when the focus is on the
+            // network area only, and as a plain UI_BUTTON hit otherwise.
+            if (IsFocusOnNetworkOnly()) {
+                OnTriggerOption(HIT_TYPE.UI_BUTTON_NETWORK);
+            }
+            else {
+                OnTriggerOption(HIT_TYPE.UI_BUTTON);
+            }
         }
 
         /// <summary>
