@@ -39,10 +39,10 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
         public void RefreshMonitorList(double x, double y, double endX, double endY)
         {
-            // This hands raw, unscaled coordinates to RefreshVisibleDeviceList and then calls
-            // UpdateMonitorList, which divides by ZoomValue. The two calls therefore see different
-            // units unless the zoom is 1.
-            GraphicCanvasData.RefreshVisibleDeviceList(x, y, endX, endY);
+            // This hands coordinates divided by ZoomValue to RefreshVisibleDeviceList and then calls
+            // UpdateMonitorList, which divides by ZoomValue. The two calls therefore see the same
+            // canvas units at any zoom.
+            GraphicCanvasData.RefreshVisibleDeviceList(x / ZoomValue, y / ZoomValue, endX / ZoomValue, endY / ZoomValue);
             this.UpdateMonitorList(x, y, endX, endY);
         }
 
@@ -154,11 +154,10 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             BlockCanvasData selBlock = (this.GraphicCanvasData?.FindNetworkByUUID(activeShape.NetworkID) as NetworkCanvasData)?.FindBlockByUUID(activeShape.ID) as BlockCanvasData;
             if(selBlock != null)
             {
-                // The result of this call is discarded. The instance name comes from
-                // activeShape.ReferenceName instead.
-                selBlock?.FindBlockPart(OBJECT_TYPE.FBINSTANCE_NAME_INSTANCE, HIT_TYPE.INNER_TEXT);
+                // The instance name comes from the block's instance text.
+                ObjBlockInstEditor firstPart = selBlock?.FindBlockPart(OBJECT_TYPE.FBINSTANCE_NAME_INSTANCE, HIT_TYPE.INNER_TEXT) as ObjBlockInstEditor;
                 ObjBlock fb = selBlock?.FindBlockShapePart() as ObjBlock;
-                OnTraceIntoFBInstancebyPathHandler(string.Empty, fb?.BlockName, activeShape.ReferenceName);
+                OnTraceIntoFBInstancebyPathHandler(string.Empty, fb?.BlockName, firstPart?.Text);
                 
             }
         }
