@@ -363,13 +363,13 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
         /// <summary>
         /// Splits on single spaces and joins each token with a trailing space, so "LD M0.0" becomes
-        /// "LD M0.0 ". Only the first empty token is removed.
+        /// "LD M0.0 ". Empty tokens are removed.
         /// </summary>
         private string NormalizeKeyinString(string keyin, bool needNormalizeAddress = false)
         {
             var normalizedString = string.Empty;
             var items = keyin.Split(' ').ToList();
-            items.Remove(string.Empty);
+            items.RemoveAll(s => s == string.Empty);
             foreach (var item in items)
             {
                 var normalizedItem = item;
@@ -756,6 +756,10 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             if (OnGetOnlineModeEvent != null && OnGetOnlineModeEvent() == ProgrammingDef.ONLINE_MODE.MONITOR_MODIFY)
             {
+                if (IsExistNotDefinedSymbol(parseString))
+                {
+                    return;
+                }
                 // The instruction name is sent upper-cased, while the tokens keep the case that
                 // was typed.
                 AddInstruction?.Invoke(this, Instruction.ToUpper(), type, block, isOrBlock, parseString, instanceName, codeLanguage);
