@@ -151,7 +151,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 // Ctrl-click is ignored while an undoable action is executing, so selection does
                 // not change in the middle of an undo or redo step. In that case isHandled stays
                 // false and the click falls through to the shift or plain-click handling below.
-                if (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl))
+                if (obj != null && (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl)))
                 {
                     if (undoavleActionManager.ActionIsExecuting == false)
                     {
@@ -183,7 +183,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 // Shift range selection is suppressed when the caller passes
                 // canSelectNetworkContinuously false; then a plain single selection follows
                 // instead.
-                if (isHandled == false && canSelectNetworkContinuously)
+                if (isHandled == false && canSelectNetworkContinuously && obj != null)
                 {
                     if (Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift))
                     {
@@ -199,8 +199,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 if (isHandled == false)
                 {
                     GraphicCanvasData.UnSelectAllNetworks();
-                    // Guards against a null object by selecting ID 0. The shift branch above and
-                    // the monitor branch below read obj.ID without such a guard.
+                    // Guards against a null object by selecting ID 0. The ctrl and shift branches
+                    // above and the monitor branch below skip obj.ID when it is null.
                     var tempID = obj == null ? 0 : obj.ID;
                     GraphicCanvasData.SelectNetworkByUUID(tempID, true);
                 }
@@ -208,7 +208,10 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             else if (OnlineMode == ONLINE_MODE.MODE_MONITOR || OnlineMode == ONLINE_MODE.DEBUG_NETWORK || OnlineMode == ONLINE_MODE.DEBUG_BLOCK)
             {
                 // 点击网络进行dropdown
-                GraphicCanvasData.NetworkHit(obj.ID);
+                if (obj != null)
+                {
+                    GraphicCanvasData.NetworkHit(obj.ID);
+                }
             }
             if (isUserOperation == false)
             {
