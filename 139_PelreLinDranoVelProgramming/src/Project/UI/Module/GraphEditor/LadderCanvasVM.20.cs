@@ -460,11 +460,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                             else
                             {
                                 // When the removed item was at the end, OldStartingIndex is past
-                                // the new Count, and the last remaining item is used as the stop
-                                // point instead. Example: [a IN, b OUT, c IN] with c removed at
-                                // index 2 leaves Count 2, so lastVariable is b and the loop counts
-                                // a, giving 1.
-                                lastVariable = e.OldStartingIndex >= (sender as ObservableCollection<Variable>).Count ? (sender as ObservableCollection<Variable>).ElementAt((sender as ObservableCollection<Variable>).Count - 1) :
+                                // the new Count, and no stop point is used, so the whole group is
+                                // counted. Example: [a IN, b OUT, c IN] with c removed at
+                                // index 2 leaves Count 2, so lastVariable is null and the loop counts
+                                // a and b, giving 2.
+                                lastVariable = e.OldStartingIndex >= (sender as ObservableCollection<Variable>).Count ? null :
                                 (sender as ObservableCollection<Variable>).ElementAt(e.OldStartingIndex);
 
                                 pouManager.UpdateFunctionBlockPinData(pouName, isInOrOutScope, e.Action, getPinIndex(variable, lastVariable, sender as ObservableCollection<Variable>));
