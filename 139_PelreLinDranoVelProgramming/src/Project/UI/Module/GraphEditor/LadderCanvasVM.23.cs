@@ -194,14 +194,14 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 // character. For example, text length 10 gives SelectionStart 9.
                 if(info.SearchDirection == SearchDirection.Down)
                 {
-                    (inlineSTView.DataContext as STViewModel).TextEditorView.SelectionStart = (inlineSTView.DataContext as STViewModel).TextEditorView.Text.Length -1;
+                    (inlineSTView.DataContext as STViewModel).TextEditorView.SelectionStart = Math.Max(0, (inlineSTView.DataContext as STViewModel).TextEditorView.Text.Length -1);
                 }
             }
             else if (CurrentObjInlineTextID == obj.ID && info.SearchDirection == SearchDirection.Down 
                 && !(inlineSTView.DataContext as STViewModel).InlineSTFindNext
                 && (inlineSTView.DataContext as STViewModel).TextEditorView.SelectionStart == 0)
             {
-                (inlineSTView.DataContext as STViewModel).TextEditorView.SelectionStart = (inlineSTView.DataContext as STViewModel).TextEditorView.Text.Length - 1;
+                (inlineSTView.DataContext as STViewModel).TextEditorView.SelectionStart = Math.Max(0, (inlineSTView.DataContext as STViewModel).TextEditorView.Text.Length - 1);
             }
 
             var result = (inlineSTView.DataContext as STViewModel).FindNext(info);
