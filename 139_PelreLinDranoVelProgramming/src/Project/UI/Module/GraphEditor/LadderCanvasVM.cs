@@ -378,6 +378,10 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     HideActiveAreaSelection();
                     ShowInvalidErrorMessge();
                 }
+                else if (areaSelectionInsertionType != BLOCK_TYPE.BLOCK_EMPTY && GraphicCanvasData.InsertInlineBlockUseUndoRedo(activeNetworkCanvas, inlineBlock, targetBlockIndex, insertAt, instr) != null)
+                {
+                    isSuccessInsert = true;
+                }
             }
             else
             {
