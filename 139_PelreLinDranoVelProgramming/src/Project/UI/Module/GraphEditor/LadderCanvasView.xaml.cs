@@ -891,10 +891,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             var count = canvasUIElements.Count();
 
-            // nw carries across iterations. Only connector, branch, parallel, shunt and space
-            // items set it, and every later item is unbound against the last network found that
-            // way. Items queued before the first such item are skipped. Contacts, coils and blocks
-            // always take the network of a preceding connector-type item.
+            // nw carries across iterations. Each item that reports a parent network sets it, so
+            // it is unbound against its own network; an item without one uses the last network
+            // found.
             INetwork nw = null;
 
             foreach (var child in canvasUIElements)
@@ -912,6 +911,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                    || obj.ObjectType == OBJECT_TYPE.OBJ_BR_END
                    || obj.ObjectType == OBJECT_TYPE.OBJ_BR_START
                    || obj.ObjectType == OBJECT_TYPE.OBJ_SPACE_ENTITY)
+                    nw = (obj as IObjectParent).ParentNetwork;
+
+                if ((obj as IObjectParent)?.ParentNetwork != null)
                     nw = (obj as IObjectParent).ParentNetwork;
 
                 if (nw != null)
@@ -1251,8 +1253,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         {
             // A zero size falls back to 720×210. The dialog goes below the active editor, two
             // editor heights down from its top. If 1.5 times the width would pass the primary
-            // screen's right edge less a scrollbar width, X becomes point.X plus the viewport
-            // width minus 1.5 times the width. If twice the height would pass the bottom, the
+            // screen's right edge less a scrollbar width, X becomes the viewport width minus 1.5
+            // times the width. If twice the height would pass the bottom, the
             // dialog moves up by twice its height. Without a view model it returns (0, 0).
             Point pos = new Point();
             if (dialogWidth == 0)
@@ -1279,7 +1281,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 }
                 else
                 {
-                    pos.X = point.X + objScroll.ViewportWidth - dialogWidth * 1.5;
+                    pos.X = objScroll.ViewportWidth - dialogWidth * 1.5;
                 }
 
                 if (point.Y + posY + dialogHeight * 2 < (System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Bottom - BlockSize.SCROLLBAR_WIDTH))
