@@ -91,8 +91,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // growing on the previous result.
             size.Width = 0;
             size.Height = 0;
-            Size renderSize = Size.Empty;
-            Size calculateSize = Size.Empty;
+            Size renderSize = new Size(0, 0);
+            Size calculateSize = new Size(0, 0);
             foreach (var renderingData in renderingDatas)
             {
                 switch (renderingData.Key)
