@@ -187,7 +187,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     canvasVM.HideActiveInlineEditor();
                 }
                 //function block
-                else if (viewModel.IsOnActiveEditorMode() && canvasVM.ActiveShape.ObjectType == OBJECT_TYPE.FUNCTIONBLOCK && canvasVM!=null && canvasVM.InlineSTView?.Visibility == System.Windows.Visibility.Visible)
+                else if (viewModel.IsOnActiveEditorMode() && canvasVM!=null && canvasVM.ActiveShape.ObjectType == OBJECT_TYPE.FUNCTIONBLOCK && canvasVM.InlineSTView?.Visibility == System.Windows.Visibility.Visible)
                 {
                     //Default action.
                     base.OnPreviewKeyDown(e);
@@ -205,7 +205,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                             if ((!viewModel.IsDirectionKey(e)) || !viewModel.IsReadOnlyMode())
                             {
                                 //try open st edit for function block
-                                if (e.Key == Key.Return && canvasVM.ActiveShape.ObjectType == OBJECT_TYPE.FUNCTIONBLOCK && canvasVM.InlineSTView.Visibility == System.Windows.Visibility.Hidden)
+                                if (e.Key == Key.Return && canvasVM != null && canvasVM.ActiveShape.ObjectType == OBJECT_TYPE.FUNCTIONBLOCK && canvasVM.InlineSTView.Visibility == System.Windows.Visibility.Hidden)
                                 {
                                     //Process ladder arrow key.
                                     viewModel.OnExecuteLadderDirectionKey(e);
