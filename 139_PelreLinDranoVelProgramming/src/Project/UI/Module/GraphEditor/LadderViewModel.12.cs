@@ -327,10 +327,12 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             var varTableViewModel = (this.VariableTableView as UserControl)?.DataContext as VariableTableViewModel;
             if (varTableViewModel != null)
                 varTableResult = varTableViewModel.ReplaceAll(info);
-            // AddRange throws on a null collection, so both view models must be present and must
-            // return non-null results here.
-            result.AddRange(varTableResult);
-            result.AddRange(ladderResult);
+            // AddRange throws on a null collection, so a missing view model or a null result is
+            // skipped here.
+            if (varTableResult != null)
+                result.AddRange(varTableResult);
+            if (ladderResult != null)
+                result.AddRange(ladderResult);
             UIFrameworkManager.LoadingDecoratorManager.Stop(null);
             return result;
         }
