@@ -645,8 +645,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             }
             this.GraphicLangTryGetFbPouByNameEvent = null;
             this.GraphicLangTryGetCompareCommandByInstructionEvent = null;
-            ((LibraryManager)this.Project.LibraryManager).CollectionChanged -= this.LibraryCollectionChanged;
-            ((LibraryManager)this.Project.LibraryManager).DataModified -= this.RefreshLibFbUsageHandler;
+            if (this.Project != null)
+            {
+                ((LibraryManager)this.Project.LibraryManager).CollectionChanged -= this.LibraryCollectionChanged;
+                ((LibraryManager)this.Project.LibraryManager).DataModified -= this.RefreshLibFbUsageHandler;
+            }
             // The visibility handler and the find-all-reference handler are detached before the
             // inline ST view model is disposed.
             UserControl inlineSTControl = this.InlineSTView as UserControl;
@@ -779,7 +782,10 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 InstructionUIUtility.OnIsMonitorableAddressEvent -= this.OnGraphicLangIsMonitorableAddressHandler;
             }
 
-            this.globalVarWorkSheetList.CollectionChanged -= ((addSymbolView as UserControl).DataContext as AddSymbolViewModel).GlobalVarWorkSheetList_CollectionChanged;
+            if ((addSymbolView as UserControl)?.DataContext is AddSymbolViewModel addSymbolViewModel)
+            {
+                this.globalVarWorkSheetList.CollectionChanged -= addSymbolViewModel.GlobalVarWorkSheetList_CollectionChanged;
+            }
             DisposeKeyinInstructionDialog();
 		}
 		#endregion Overriden Method
