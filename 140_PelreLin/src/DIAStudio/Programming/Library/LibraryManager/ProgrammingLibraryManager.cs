@@ -341,9 +341,10 @@ namespace PelreLin.DranoVel.Programming.Library.LibraryManager
             bool isFind = false;
             foreach (IDIATreeNodeItem item in node.Nodes)
             {
-                if (item.Nodes.Count() > 0)
+                if (item.Nodes.Count() > 0 && this.SearchSubNodeTree(fbName, item, ref findedItem))
                 {
-                    isFind = this.SearchSubNodeTree(fbName, item, ref findedItem);
+                    isFind = true;
+                    break;
                 }
 
                 if (item is FolderItem)
