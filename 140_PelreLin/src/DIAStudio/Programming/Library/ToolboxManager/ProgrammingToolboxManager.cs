@@ -288,6 +288,10 @@ namespace PelreLin.DranoVel.Programming.Library.ToolboxManager
 
             var webBrowser = new WebBrowser();//https://stackoverflow.com/questions/3202115/getting-charset-from-c-sharp-stream-reader
             webBrowser.Url = new Uri(htmlName);
+            while (webBrowser.ReadyState != WebBrowserReadyState.Complete)
+            {
+                Application.DoEvents();
+            }
             var sourceStream = webBrowser.DocumentStream;
             StreamReader streamReader;
             // The charset declared in the page picks the decoding. Without one, Encoding.Default
@@ -305,6 +309,7 @@ namespace PelreLin.DranoVel.Programming.Library.ToolboxManager
             // before.
             sourceStream.Position = 0;
             string txt = streamReader.ReadToEnd();
+            webBrowser.Dispose();
 
             return parseApiHtmlDescrition(txt);
         }
