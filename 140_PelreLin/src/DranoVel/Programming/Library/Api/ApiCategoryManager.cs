@@ -7,8 +7,8 @@ using System.Text.RegularExpressions;
 namespace PelreLin.DranoVel.Programming.Library.Api
 {
     /// <summary>
-    /// Process-wide singleton of instruction lists read from text files under the working
-    /// directory.
+    /// Process-wide singleton of instruction lists read from text files under the program
+    /// folder.
     /// </summary>
     public  class ApiCategoryManager
     {
@@ -141,9 +141,8 @@ namespace PelreLin.DranoVel.Programming.Library.Api
         {
             StringBuilder fileNameStr = new StringBuilder();
             StringBuilder pulseApiBuilder = new StringBuilder();
-            // Paths are joined to the working directory, not the program folder, so a different
-            // start folder silently yields empty lists.
-            string currentDirectory = System.IO.Directory.GetCurrentDirectory();
+            // Paths are joined to the program folder, so the start folder does not matter.
+            string currentDirectory = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/');
             string fileName = "";
             try
             {
@@ -183,7 +182,7 @@ namespace PelreLin.DranoVel.Programming.Library.Api
         private void ReadFbOnlyApiFile()
         {
             StringBuilder fileNameStr = new StringBuilder();
-            string currentDirectory = System.IO.Directory.GetCurrentDirectory();
+            string currentDirectory = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/');
             string fileName = "";
             try
             {
