@@ -350,6 +350,7 @@ namespace PelreLin.DranoVel.Programming.Library.Api
         {
             string[] inputType = null;
             string[] outputType = null;
+            bool isEnEno = true;
             string cmpApiName = string.Empty;
 
             // 若為別名，轉成真名
@@ -367,7 +368,7 @@ namespace PelreLin.DranoVel.Programming.Library.Api
                 // The name is HTML-decoded before comparing, so "&lt;" matches an API named "<".
                 if (name == System.Net.WebUtility.HtmlDecode(ApiName))
                 {
-                    IsEnEno = api.EnEno;
+                    isEnEno = api.EnEno;
                     int n = api.InputVariableList.Count;
                     if (n != 0)
                     {
@@ -394,8 +395,8 @@ namespace PelreLin.DranoVel.Programming.Library.Api
                     }
                 }
             }
-            // Always reports true, overwriting the value read from the API above.
-            IsEnEno = true;
+            // Reports the value read from the matched API, or true when none matched.
+            IsEnEno = isEnEno;
             InputType = inputType;
             OutputType = outputType;
         }
