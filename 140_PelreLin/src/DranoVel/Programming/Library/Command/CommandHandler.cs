@@ -72,14 +72,14 @@ namespace PelreLin.DranoVel.Programming.Library.Command
         /// </summary>
         public void Run(CommandViewModel command)
         {
+            exportList.Clear();
             foreach (PLCLibraryItem node in library.Nodes)
             {
                 exportList.Add(node);
                 SearchChildNode(node);
             }
 
-            // exportList is never cleared between runs, so a second Run on the same handler
-            // exports every node twice.
+            // exportList is cleared at the start of each run, so every node is exported once.
             deviceLibraryUtility.EmportOperation(exportList);
         }
 
