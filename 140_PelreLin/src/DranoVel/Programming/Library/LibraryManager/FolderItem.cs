@@ -105,8 +105,8 @@ namespace PelreLin.DranoVel.Programming.Library.LibraryManager
         /// <param name="e"></param>
         protected override void OnNodeChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // Children are subscribed on Add and released on Remove; child folders are not
-            // subscribed here, so double-clicks inside a nested folder stop at that folder.
+            // Children are subscribed on Add and released on Remove; child folders are
+            // subscribed too, so double-clicks inside a nested folder reach this folder.
             if (e.Action == NotifyCollectionChangedAction.Add)
             {
                 foreach (object t in e.NewItems)
@@ -118,6 +118,10 @@ namespace PelreLin.DranoVel.Programming.Library.LibraryManager
                     if (t as PLCLibraryItem != null)
                     {
                         (t as PLCLibraryItem).DoubleClickEvent += this.OnItemDoubleClick;
+                    }
+                    if (t as FolderItem != null)
+                    {
+                        (t as FolderItem).DoubleClickEvent += this.OnItemDoubleClick;
                     }
                 }
             }
@@ -135,6 +139,10 @@ namespace PelreLin.DranoVel.Programming.Library.LibraryManager
                         if (t as PLCLibraryItem != null)
                         {
                             (t as PLCLibraryItem).DoubleClickEvent -= this.OnItemDoubleClick;
+                        }
+                        if (t as FolderItem != null)
+                        {
+                            (t as FolderItem).DoubleClickEvent -= this.OnItemDoubleClick;
                         }
                     }
                 }
