@@ -602,7 +602,7 @@ namespace PelreLin.DranoVel.Programming.Library.LibraryManager
             // Walks up from the element under the pointer to its TreeViewItem. Its Header holds
             // the bound node.
             TreeViewItem dataContext = (e.OriginalSource as UIElement).GetDependencyObjectParent<TreeViewItem>();
-            if (dataContext.Header is IDIATreeNodeItem)
+            if (dataContext != null && dataContext.Header is IDIATreeNodeItem)
             {
                 IDIATreeNodeItem dataitem = (IDIATreeNodeItem)dataContext.Header;
                 foreach (string strFormat in e.Data.GetFormats())

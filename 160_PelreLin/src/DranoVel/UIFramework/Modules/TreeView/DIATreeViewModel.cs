@@ -162,7 +162,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.TreeView
 			// Starts as None, so any failed check refuses the drop.
 			e.Effects = DragDropEffects.None;
 			var treeViewItem = (e.OriginalSource as UIElement).GetDependencyObjectParent<TreeViewItem>(); //发出拖动作的treeview实例
-			if (treeViewItem.Header is T)
+			if (treeViewItem != null && treeViewItem.Header is T)
 			{
 				var targetItem = (T)treeViewItem.Header;
 
