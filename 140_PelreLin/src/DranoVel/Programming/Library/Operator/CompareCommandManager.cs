@@ -175,7 +175,7 @@ namespace PelreLin.DranoVel.Programming.Library.Operator {
             "INV","=","<","<=",">",">=",
             "<>","D=","D>","D<","D<=",
             "D>=","D<>","B","DB","/B","/DB",
-            "$=","$<>",
+            "$=","$<>","$>","$<","$<=","$>=",
             "F=","F>","F<","F<=","F>=","F<>",
             "DF=","DF>","DF<","DF<=","DF>=","DF<>",
             "NED","PED",
