@@ -272,7 +272,7 @@ namespace PelreLin.DranoVel.Programming.LibraryDeveloper.Base
         }
 
         /// <summary>
-        /// XAttribute rejects null values, so only Company, Author and Comment fall back to empty.
+        /// XAttribute rejects null values, so null string properties fall back to empty.
         /// Booleans are written as "true" or "false", which ParseXml reads back.
         /// </summary>
         public virtual XElement GenerateXml()
@@ -281,14 +281,14 @@ namespace PelreLin.DranoVel.Programming.LibraryDeveloper.Base
             result.Add(new XAttribute("name", Name));
             result.Add(new XAttribute("company", Company != null ? Company : string.Empty));
             result.Add(new XAttribute("author", Author != null ? Author : string.Empty));
-            result.Add(new XAttribute("nameSpace", NameSpace));
-            result.Add(new XAttribute("series", Series));
+            result.Add(new XAttribute("nameSpace", NameSpace != null ? NameSpace : string.Empty));
+            result.Add(new XAttribute("series", Series != null ? Series : string.Empty));
             result.Add(new XAttribute("canNotUninstall", CanNotUninstall));
-            result.Add(new XAttribute("version", Version));
-            result.Add(new XAttribute("title", Title));
+            result.Add(new XAttribute("version", Version != null ? Version : string.Empty));
+            result.Add(new XAttribute("title", Title != null ? Title : string.Empty));
             result.Add(new XAttribute("comment", Comment != null ? Comment : string.Empty));
-            result.Add(new XAttribute("filePath", FilePath));
-            result.Add(new XAttribute("placeHolder", PlaceHolder));
+            result.Add(new XAttribute("filePath", FilePath != null ? FilePath : string.Empty));
+            result.Add(new XAttribute("placeHolder", PlaceHolder != null ? PlaceHolder : string.Empty));
             result.Add(new XAttribute("isCompiled", IsCompiled));
             result.Add(new XAttribute("id", Id));
 

@@ -241,20 +241,19 @@ namespace PelreLin.DranoVel.Programming.LibraryDeveloper.Base
         public XElement GenerateXml()
         {
             var information = new XElement("information");
-            // Company, Author and Comment write an empty string when null. The other string
-            // properties are passed through unchanged.
+            // XAttribute rejects null values, so null string properties write an empty string.
             information.Add(new XAttribute("company" , Company != null ? Company : string.Empty));
             information.Add(new XAttribute("author" , Author != null ? Author : string.Empty));
             information.Add(new XAttribute("nameSpace" , (NameSpace)));
-            information.Add(new XAttribute("version" , (Version)));
-            information.Add(new XAttribute("title" , (Title)));
+            information.Add(new XAttribute("version" , Version != null ? Version : string.Empty));
+            information.Add(new XAttribute("title" , Title != null ? Title : string.Empty));
             information.Add(new XAttribute("comment" , Comment != null ? Comment : string.Empty));
-            information.Add(new XAttribute("placeHolder" , (PlaceHolder)));
+            information.Add(new XAttribute("placeHolder" , PlaceHolder != null ? PlaceHolder : string.Empty));
             information.Add(new XAttribute("isCompiled" , IsCompiled));
             information.Add(new XAttribute("isDefault" , IsDefault));
-            information.Add(new XAttribute("series" , Series));
+            information.Add(new XAttribute("series" , Series != null ? Series : string.Empty));
             information.Add(new XAttribute("canNotUninstall", CanNotUninstall));
-            information.Add(new XAttribute("filePath" , FilePath));
+            information.Add(new XAttribute("filePath" , FilePath != null ? FilePath : string.Empty));
             return information;
         }
     }
