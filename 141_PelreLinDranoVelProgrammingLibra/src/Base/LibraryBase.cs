@@ -129,7 +129,7 @@ namespace PelreLin.DranoVel.Programming.LibraryDeveloper.Base
         public void RemoveNode(ILibraryItem node)
         {
             nodes.Remove(node);
-            node.Parent = this;
+            node.Parent = null;
         }
 
         /// <summary>
