@@ -60,9 +60,19 @@ namespace PelreLin.DranoVel.Programming.LibraryDeveloper.Base
 
         ILibraryObject ILibraryRepository.InstallLibrary(string stPath, bool bOverwrite)
         {
-            // Whatever the loader returns, including null, is added as is; bOverwrite is not
-            // consulted and duplicates are not checked.
+            // A null from the loader is not added; with bOverwrite, entries with the same
+            // file path are replaced by the newly loaded library.
             var lib = this.libraryLoader.LoadLibrary(stPath);
+            if (lib == null)
+                return null;
+            if (bOverwrite)
+            {
+                for (int i = this.libraries.Count - 1; i >= 0; i--)
+                {
+                    if (string.Equals(this.libraries[i]?.FilePath, lib.FilePath))
+                        this.libraries.RemoveAt(i);
+                }
+            }
             this.libraries.Add(lib);
             return lib;
         }
