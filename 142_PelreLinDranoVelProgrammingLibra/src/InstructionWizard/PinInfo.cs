@@ -576,10 +576,11 @@ namespace PelreLin.DranoVel.Programming.LibraryUI.InstructionWizard
         public PinInfo DeepCopy()
         {
             // The copy shares the address manager and the same SupportTypes and BaseTypes
-            // instances. Value is set after construction so that it replaces the value the
-            // constructor chose.
+            // instances. Nibble and Value are set after construction so that they replace the
+            // values the constructor chose.
             return new PinInfo(this.addressManager, this.Name, this.InputType, this.SupportTypes, this.Bit32, this.VarType, this.BaseTypes, this.Comment, this.VarClass)
             {
+                Nibble = this.Nibble,
                 Value = this.Value,
             };
         }
