@@ -123,8 +123,7 @@ namespace PelreLin.DranoVel.Programming.Modules.Document
                     this.VisibleList.Clear();
 
                     // When the clamped end is not a valid handle (the end of the list is in view),
-                    // the else branch walks up to VisibleRowCount and uses the index itself as the
-                    // handle.
+                    // the else branch walks up to VisibleRowCount instead.
                     if (this.gridControl.IsValidRowHandle(lastVisibleRowHandle))
                     {
                         for (int i = firstVisibleRowHandle; i < lastVisibleRowHandle; i++)
@@ -139,7 +138,7 @@ namespace PelreLin.DranoVel.Programming.Modules.Document
                     {
                         for (int i = firstVisibleRowHandle; i < this.gridControl.VisibleRowCount; i++)
                         {
-                            MonitorItem rowData = this.gridControl.GetRow(i) as MonitorItem;
+                            MonitorItem rowData = this.gridControl.GetRow(this.gridControl.GetRowHandleByVisibleIndex(i)) as MonitorItem;
                             this.VisibleList.Add(rowData);
                         }
                     }
@@ -791,11 +790,14 @@ namespace PelreLin.DranoVel.Programming.Modules.Document
         private void gridControl_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             // On the Set Value column with no editor open, keys go to the add-row logic, and the
-            // grid does not open an editor for them.
+            // grid does not open an editor for letters and digits.
             if (this.gridControl.CurrentColumn.Name == "SetValue" && this.treeListView.ActiveEditor == null)
             {
                 this.gridControl_KeyDown(sender, e);
-                e.Handled = true;
+                if ((e.Key >= Key.A && e.Key <= Key.Z) || (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9) || (e.Key >= Key.D0 && e.Key <= Key.D9))
+                {
+                    e.Handled = true;
+                }
             }
 
             if (e.KeyboardDevice.Modifiers == ModifierKeys.Control && e.Key == Key.V)
