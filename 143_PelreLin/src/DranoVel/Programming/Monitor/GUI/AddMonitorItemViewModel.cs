@@ -2083,6 +2083,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                 {
                     if (addressInfo != null && addressInfo.GetRangeCollection != null)
                     {
+                        isShield = false;
                         foreach (Range myRange in addressInfo.GetRangeCollection)
                         {
                             // An invalid index is stepped over only while it lies strictly inside
@@ -2367,6 +2368,8 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
             // leaf is only collected.
             if (node.Children.Count != 0)
             {
+                TempCheckBoxList.Clear();
+                CheckBoxItemList.Clear();
                 DisplayCheckBoxList(node, sourceName);
                 CheckBoxItemList.ForEach(x => x.IsSelected = true);
                 AddVarToChoicesItemList(Name);
@@ -2377,6 +2380,8 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
             }
             else
             {
+                TempCheckBoxList.Clear();
+                CheckBoxItemList.Clear();
                 DisplayCheckBoxList(node, sourceName);
                 CheckBoxItemList.ForEach(x => x.IsSelected = true);
                 AddVarToChoicesItemList(Name);
