@@ -810,6 +810,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
             }
 
             Addressing? address = null;
+            string inputAddress = item.Address;
 
             AddressManager?.ValidateAddressFormat(item.Address, out address);
 
@@ -824,7 +825,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                 {
                     if (addressInfo.UserAvailable == false)
                     {
-                        item.Address = string.Empty;
+                        inputAddress = string.Empty;
                     }
                 }
             }
@@ -849,7 +850,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
             addMonitorItemViewModel.AddressManager = AddressManager;
             addMonitorItemViewModel.VarAddressManager = VarAddressManager;
 
-            addMonitorItemViewModel.InputRegister += item.Address;
+            addMonitorItemViewModel.InputRegister += inputAddress;
             addMonitorItemViewModel.AddMonitorTableItem += p =>
             {
                 // IsEditMode is set only when the dialog confirms, so that OnMonitorTable treats
