@@ -497,8 +497,9 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
             foreach (var monitorTable in monitorFunction.MonitorTableManager.MonitorTableList)
             {
                 // A match is any item whose "Source.Name" path equals the variable's path or
-                // merely contains it. Items under the variable, such as "PLC_PRG.fb1.x" for
-                // variable "fb1" in sheet "PLC_PRG", are collected too.
+                // starts with it followed by a dot or an index. Items under the variable, such as
+                // "PLC_PRG.fb1.x" for variable "fb1" in sheet "PLC_PRG", or array elements such as
+                // "PLC_PRG.arr[1]", are collected too.
                 var sameItems = monitorTable.MonitorItemList.Where(x => {
                     string monitorItemSource = x.Source + "." + x.Name;
                     string variableName = "";
@@ -517,7 +518,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                     {
                         return true;
                     }
-                    else if (monitorItemSource.Contains(variableName))
+                    else if (monitorItemSource.StartsWith(variableName + ".") || monitorItemSource.StartsWith(variableName + "["))
                     {
                         return true;
                     }
@@ -626,7 +627,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                         UpdateChildMonitorItemName(x, variable);
                     else
                     {
-                        x.Name = x.Name.Replace(variable.OldName, variable.Name);
+                        x.Name = ReplaceSourceWithNewName(x.Name, variable);
                         x.Source = ReplaceSourceWithNewName(x.Source, variable);
                     }
                 });
@@ -640,18 +641,18 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
             {
                 monitorItem.ChildTable.ForEach(x => UpdateChildMonitorItemName(x, variable));
                 // Children are renamed first, then the parent's own name and source.
-                monitorItem.Name = monitorItem.Name.Replace(variable.OldName, variable.Name);
+                monitorItem.Name = ReplaceSourceWithNewName(monitorItem.Name, variable);
                 monitorItem.Source = ReplaceSourceWithNewName(monitorItem.Source, variable);
             }
             else
             {
-                monitorItem.Name = monitorItem.Name.Replace(variable.OldName, variable.Name);
+                monitorItem.Name = ReplaceSourceWithNewName(monitorItem.Name, variable);
                 monitorItem.Source = ReplaceSourceWithNewName(monitorItem.Source, variable);
             }
         }
 
         /// <summary>
-        /// Each dot-separated segment has every occurrence of the old name replaced. For example,
+        /// Each dot-separated segment that is the old name, or the old name followed by an index, is replaced. For example,
         /// "PLC_PRG.motor1" renamed motor1→pump1 gives "PLC_PRG.pump1".
         /// </summary>
         private string ReplaceSourceWithNewName(string source, Variable variable)
@@ -659,9 +660,13 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
             var sourcePathList = source.Split('.').ToList();
             List<string> newSourcePathList = new List<string>();
             sourcePathList.ForEach(x => {
-                if (x.Contains(variable.OldName))
+                if (x == variable.OldName)
                 {
-                    x = x.Replace(variable.OldName, variable.Name);
+                    x = variable.Name;
+                }
+                else if (x.StartsWith(variable.OldName + "["))
+                {
+                    x = variable.Name + x.Substring(variable.OldName.Length);
                 }
                 newSourcePathList.Add(x);
             });
@@ -784,8 +789,8 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                 monitorItems.ForEach(x =>
                 {
                     var monitorTable = x.MonitorTable;
-                    // Each matched item is removed from the table it was found in, including items
-                    // that only matched by containing the variable's path.
+                    // Each matched item is removed from the table it was found in, including the
+                    // items under the variable.
                     if (monitorTable != null && monitorTable.MonitorItemList?.Any() == true)
                     {
                         monitorTable.MonitorItemList.Remove(x);
