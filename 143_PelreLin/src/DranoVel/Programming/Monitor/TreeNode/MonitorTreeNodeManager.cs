@@ -148,6 +148,13 @@ namespace PelreLin.DranoVel.Programming.Monitor.TreeNode
                 {
                     var monitorTable = (MonitorTable)item;
 
+                    // Without a mother node the table's node, if any, is still in the pending list.
+                    if (monitorMotherNode == null)
+                    {
+                        tempMonitorTableTreeNode?.RemoveAll(x => x.MonitorTable == monitorTable);
+                        continue;
+                    }
+
                     // Nodes are matched by the table's GlobalId.
                     var delNode = monitorMotherNode.GetFirstOrDefaultNode(monitorTable.GlobalId);
 
