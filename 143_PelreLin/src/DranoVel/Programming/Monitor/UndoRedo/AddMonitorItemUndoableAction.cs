@@ -188,7 +188,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.UndoRedo
                     return;
                 }
 
-                if (this.vm.MonitorTable.Count + this.addTable.Count <= MONITORITEMMAX)
+                if (this.vm.MonitorTable.Count - 1 + this.addTable.Count <= MONITORITEMMAX)
                 {
                     foreach (MonitorItem item in this.addTable)
                     {
@@ -211,7 +211,10 @@ namespace PelreLin.DranoVel.Programming.Monitor.UndoRedo
                         this.vm.MonitorTable.Remove(this.selectedRow);
                     }
                     else
+                    {
+                        this.selectRowIndex = -1;
                         return;
+                    }
                 }
             }
             else
