@@ -144,10 +144,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.UndoRedo
                                 // have changed its index.
                                 int vtIndex = this.vm.MonitorTable.IndexOf(this.NextDeviceList.ElementAt(i));
 
-                                if (!this.deleteList[i].IsEditing)
-                                {
-                                    this.vm.MonitorTable.Insert(vtIndex, this.deleteList[i]);
-                                }
+                                this.vm.MonitorTable.Insert(vtIndex, this.deleteList[i]);
                             }
                             else
                             {
@@ -161,7 +158,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.UndoRedo
             {
                 if (this.ActiveEditor is TextEditBase)
                 {
-                    (this.ActiveEditor as TextEditBase).Delete();
+                    (this.ActiveEditor as TextEditBase).Undo();
                 }
             }
         }
