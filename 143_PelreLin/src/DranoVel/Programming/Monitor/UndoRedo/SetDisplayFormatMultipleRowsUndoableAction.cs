@@ -105,7 +105,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.UndoRedo
 
                 monitorItem.DisplayFormatIndex = disIndex;
                 // The index and the object are set together so the two stay in step.
-                monitorItem.DisplayFormatObject = monitorItem.DisplayFormatList.ToList()[disIndex];
+                monitorItem.DisplayFormatObject = monitorItem.DisplayFormatList.ToList().ElementAtOrDefault(disIndex);
             }
         }
         #endregion
