@@ -196,10 +196,9 @@ namespace PelreLin.DranoVel.Programming.Project.Function.Opcua
 
         private void AllocateTagName(Variable var)
         {
-            // A name longer than 41 bytes in the default code page would spill into the following
-            // fields or the next record.
+            // A name longer than 41 bytes in the default code page is cut to fit the name field.
             byte[] tmp = Encoding.Default.GetBytes(var.Name);
-            Array.Copy(tmp, 0, codeDataBuf.CodeData, startPt + (int)DATA.TAG_NAME, tmp.Length);
+            Array.Copy(tmp, 0, codeDataBuf.CodeData, startPt + (int)DATA.TAG_NAME, Math.Min(tmp.Length, (int)DATA.TAG_RESERVE - (int)DATA.TAG_NAME));
         }
 
         private void AllocateDataSize(Variable var)

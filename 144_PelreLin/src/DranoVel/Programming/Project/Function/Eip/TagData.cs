@@ -240,14 +240,13 @@ namespace PelreLin.DranoVel.Programming.Project.Function.Eip
 
         /// <summary>
         /// Name bytes are copied from the record start in the system ANSI code page, with no
-        /// terminator and no length limit. A name longer than 42 bytes overwrites the fields that
-        /// follow, and one past the end of the buffer throws.
+        /// terminator. A name longer than 41 bytes is cut to fit the name field.
         /// </summary>
         private void AllocateTagName(Variable var)
         {
             // Variable Name
             byte[] temp = Encoding.Default.GetBytes(var.Name);
-            Array.Copy(temp, 0, this.codeDataBuf.CodeData, this.startPt, temp.Length);
+            Array.Copy(temp, 0, this.codeDataBuf.CodeData, this.startPt, Math.Min(temp.Length, 41));
         }
 
         /// <summary>
