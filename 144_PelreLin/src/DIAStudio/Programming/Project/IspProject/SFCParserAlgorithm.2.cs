@@ -120,9 +120,8 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                 // there are no connections it stays 0.
                 BreakItem breakItem = new BreakItem() { BreakIndex = index, Convergence = marcoItem, MacroBlock = macroBlock };
 
-                // PendingTable.Add throws if marcoItem is already a key. Only the later branches
-                // check ContainsKey before adding.
-                PendingTable.Add(marcoItem, breakItem);
+                // Setting the entry replaces any break item already queued for marcoItem.
+                PendingTable[marcoItem] = breakItem;
             }
             else if (IsNullGUID)
             {
@@ -133,7 +132,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
 
                 BreakItem breakItem = new BreakItem() { BreakIndex = index, Convergence = marcoItem, MacroBlock = macroBlock };
 
-                PendingTable.Add(marcoItem, breakItem);
+                PendingTable[marcoItem] = breakItem;
 
                 // A null branch marks the whole block invalid, unlike a break, which only leaves
                 // it unfinished.

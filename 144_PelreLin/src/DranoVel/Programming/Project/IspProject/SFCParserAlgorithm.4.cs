@@ -86,7 +86,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                 breakItem.BreakIndex = breakIndex;
                 breakItem.Convergence = marcoItem;
                 breakItem.MacroBlock = currentMacroBlock;
-                PendingTable.Add(marcoItem, breakItem);
+                PendingTable[marcoItem] = breakItem;
             }
             #region Integrate Context
             //假如是並行分支 / 重疊分支 加入最短分支後再將所有資料加入 否則直接加入主要分支

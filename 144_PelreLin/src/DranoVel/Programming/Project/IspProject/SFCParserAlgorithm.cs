@@ -36,7 +36,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                     {
                         ColumnData remainData = new ColumnData();
                         remainData.AddColumnDataRange(columnData.GetColumnData().ToArray(), CodeBody);
-                        this.RemainTable.Add(item, remainData);
+                        this.RemainTable[item] = remainData;
                     }
                     else
                     {
