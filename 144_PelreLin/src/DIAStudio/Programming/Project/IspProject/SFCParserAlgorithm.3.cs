@@ -167,6 +167,10 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                                 newColumnDataBuffer.Add(NewLastItem, new List<ColumnData>() { column });
                             }
                         }
+                        else
+                        {
+                            SearchEndProcess(column, NewLastItem);
+                        }
                         itemData = NewLastItem;
                     }
                     else
@@ -227,7 +231,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                     itemData = new BreakPoint();
                 }
             }
-            else
+            else if (newColumnDataBuffer.Count == 1)
             {
                 // Only one group remains, so its columns form the content of the caller's block.
                 MacroBlock.ColumnContent.AddRange(newColumnDataBuffer.First().Value);
