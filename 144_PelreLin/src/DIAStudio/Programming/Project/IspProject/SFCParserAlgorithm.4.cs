@@ -106,13 +106,14 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                         // For column items, a column is taken only if it lies strictly between the
                         // block's first and last columns horizontally. Its positions are
                         // recalculated first so the comparison uses current values.
+                        int BlockColumnCount = macroBlock.columnContent.Count;
                         for (int index = 0; index < MatchBuffer.Count; index++)
                         {
                             MatchBuffer[index].ReStartCalculatePosition();
                             double MacroBlock_FirstPositionX = MatchBuffer[index].FirstPositionX;
                             double MacroBlock_LastPositionX = MatchBuffer[index].LastPositionX;
 
-                            if (macroBlock.columnContent.First().FirstPositionX < MacroBlock_FirstPositionX && macroBlock.columnContent.Last().LastPositionX > MacroBlock_LastPositionX)
+                            if (macroBlock.columnContent.First().FirstPositionX < MacroBlock_FirstPositionX && macroBlock.columnContent[BlockColumnCount - 1].LastPositionX > MacroBlock_LastPositionX)
                             {
                                 macroBlock.columnContent.Add(MatchBuffer[index]);
                             }
