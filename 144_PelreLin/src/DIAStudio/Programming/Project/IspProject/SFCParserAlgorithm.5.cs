@@ -201,8 +201,9 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
             ColumnData tempColumn = this.DoubleCheckMacroType();
             if(tempColumn != null)
             {
-                last = tempColumn.LastItem;
-                first = tempColumn.LastItem;
+                ISFCObject single = GetLastItem(tempColumn.GetColumnData());
+                last = GetMarcoType(single, true);
+                first = GetMarcoType(single, false);
             }
 
             try
@@ -316,9 +317,8 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
         private ISFCObject GetFirstItem(List<ISFCObject> list)
         {
             ISFCObject first = null;
-            // Reverses the caller's list in place, so the ColumnData content order is flipped
-            // every time this runs. Calling it twice restores the original order.
-            list.Reverse();
+            // Searches a reversed copy, so the caller's list keeps its order.
+            list = list.AsEnumerable().Reverse().ToList();
             foreach (var item in list)
             {
                 if (!(item is VerticalLine) && !(item is EmptyObject))
@@ -536,8 +536,8 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
         public void RemoveColumnData(int index)
         {
             this.content.RemoveAt(index);
-            // Throws when the removal empties the column.
-            this.lastItem = content.Last();
+            // Clears the last item when the removal empties the column.
+            this.lastItem = content.LastOrDefault();
             this.CalculatePositionX();
         }
 
