@@ -569,15 +569,20 @@ namespace PelreLin.DranoVel.Programming.Project.Translation.LD
                 return text;
             }
 
+            // A \b is only added at an end of the input that is a word character, since \b never
+            // matches beside a non-word character such as '(' when its neighbour is also non-word.
+            string startBoundary = Regex.IsMatch(input, "^\\w") ? "\\b" : "";
+            string endBoundary = Regex.IsMatch(input, "\\w\\z") ? "\\b" : "";
+
             // Text ending in "\n" gets no trailing \b, because \b cannot match after a newline
             // when the next character is not a word character. text.Last() throws on empty input.
             if (text.Last() == '\n')
             {
-                return "\\b" + text;
+                return startBoundary + text;
             }
             else
             {
-                return "\\b" + text + "\\b";
+                return startBoundary + text + endBoundary;
             }
         }
 
@@ -694,7 +699,11 @@ namespace PelreLin.DranoVel.Programming.Project.Translation.LD
 
             // 找出具適合的POU宣告(IEC)
             typePou = FindPou(blockTypeName, new LdObjectWithNet(block, GetCurrentNetworkIdx()));
-            // typePou is not null-checked here, unlike in BlockAction.
+            if (typePou == null)
+            {
+                //找不到Pou 暫時不產生程式碼
+                return;
+            }
             switch (typePou.PouType)
             {
                 case PouType.FUNCTION:
