@@ -318,7 +318,8 @@ namespace PelreLin.DranoVel.Programming.Project.BaseProject
                     // leaf columns account for every child of that divergence. Otherwise that
                     // divergence is returned and handled by the caller. Example: a divergence with
                     // 3 children but only 2 leaf columns stops here.
-                    if (relateTable[CurrentDataItem].Count() == ConnectInCounter)
+                    if (CurrentDataItem != null && relateTable.ContainsKey(CurrentDataItem) &&
+                        relateTable[CurrentDataItem].Count() == ConnectInCounter)
                     {
                         GetColumninData(((dynamic)CurrentDataItem).ConnectionIn.GlobalId, columnData, IsLastColumn, ref layerCount, out CurrentDataItem);
 
@@ -391,13 +392,16 @@ namespace PelreLin.DranoVel.Programming.Project.BaseProject
                 //getColumnData Done
 
                 // 此處可以紀錄那些 Column 來自同一個 Parallel object
-                if (!columnDataBuffer.ContainsKey(lastItem))
+                if (lastItem != null)
                 {
-                    columnDataBuffer.Add(lastItem, new List<ColumnData>() { columnData });
-                }
-                else
-                {
-                    columnDataBuffer[lastItem].Add(columnData);
+                    if (!columnDataBuffer.ContainsKey(lastItem))
+                    {
+                        columnDataBuffer.Add(lastItem, new List<ColumnData>() { columnData });
+                    }
+                    else
+                    {
+                        columnDataBuffer[lastItem].Add(columnData);
+                    }
                 }
 
                 if (lastItem is SimultaneousDivergence)
@@ -418,7 +422,7 @@ namespace PelreLin.DranoVel.Programming.Project.BaseProject
                     AddErrorInfo(marcoItem);
                 }
             }
-            else
+            else if (columnDataBuffer.Count == 1)
             {
                 // 單樹狀結構之單純閉合 select or parallel convergence 就不用往內層做結構化了
                 macroBlock.ColumnContent.AddRange(columnDataBuffer.First().Value);
