@@ -182,10 +182,11 @@ namespace PelreLin.DranoVel.Programming.Project.BaseProject.Type
         public bool TryOpenProgramEditor(string pouName)
         {
             POU pou;
-            // This returns false even when the editor event is raised.
+            // This returns true once the editor event is raised.
             if (TryGetCResourceByName(pouName, out pou))
             {
                 OpenProgramEditorEvent?.Invoke(pou);
+                return true;
             }
 
             return false;
