@@ -156,7 +156,7 @@ namespace PelreLin.DranoVel.Programming.Project.BaseReader
 
             // The same local is reused for the connection id. If this parse fails, TryParse sets
             // it to Guid.Empty, so a bad connection value never inherits the global id.
-            Guid.TryParse(outVariableElement.Attribute(@"test").Value, out globalId);
+            Guid.TryParse(outVariableElement.Attribute(@"test")?.Value, out globalId);
             // ConnectObject holds the parsed connection GUID, or Guid.Empty when the text does not
             // parse.
             outVariable.ConnectObject = globalId;
@@ -190,7 +190,7 @@ namespace PelreLin.DranoVel.Programming.Project.BaseReader
 
             // The global id local is reused here; a failed parse resets it to Guid.Empty, so the
             // global id never leaks into ConnectObject.
-            Guid.TryParse(blockInVariableElement.Attribute(@"test").Value, out globalId);
+            Guid.TryParse(blockInVariableElement.Attribute(@"test")?.Value, out globalId);
             blockInVariable.ConnectObject = globalId;
 
             this.commonObjectReader.ReadCommentListElement(blockInVariable.CommentList, blockInVariableElement);
@@ -220,7 +220,7 @@ namespace PelreLin.DranoVel.Programming.Project.BaseReader
 
             // Same reuse of the local as for input pins; an unparsable connection value gives
             // Guid.Empty.
-            Guid.TryParse(blockInOutVariableElement.Attribute(@"test").Value, out globalId);
+            Guid.TryParse(blockInOutVariableElement.Attribute(@"test")?.Value, out globalId);
             blockInOutVariable.ConnectObject = globalId;
 
             this.commonObjectReader.ReadCommentListElement(blockInOutVariable.CommentList, blockInOutVariableElement);
