@@ -103,9 +103,9 @@ namespace PelreLin.DranoVel.Programming.Project.BaseReader
                     // The network is wrapped in a temporary root so that ReadInnerXml returns the
                     // network element's own markup.
                     XElement root = new XElement("Root");
-                    root.Add(child);
                     //macro 不固定accepted值，因此改成多判斷式
                     macroBlockChecker(child);
+                    root.Add(child);
                     XmlReader reader = root.CreateReader();
                     reader.MoveToContent();
                     string result = reader.ReadInnerXml();
@@ -140,7 +140,7 @@ namespace PelreLin.DranoVel.Programming.Project.BaseReader
         /// <param name="child"></param>
         void macroBlockChecker(XElement child)
         {
-            var list = child.Elements(PLCopenXMLTag.OutLink).Elements();
+            var list = child.Elements(PLCopenXMLTag.OutLink).Elements().ToList();
             XElement perv = null;
             foreach (var item in list)
             {
