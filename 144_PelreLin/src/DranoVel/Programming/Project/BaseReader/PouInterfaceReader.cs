@@ -42,9 +42,9 @@ namespace PelreLin.DranoVel.Programming.Project.BaseReader
         private void ReadLocalVarWorkSheet(Type.POU pou, XElement interfaceNode)
         {
             // Every child other than the return type and documentation is taken as a variable
-            // section, and only its first variable element is read; a section with no variable
-            // element passes null to the variable reader.
-            var varElements = interfaceNode.Elements().Where(varElement => varElement.Name != Xml.PLCopenXMLTag.ReturnType && varElement.Name != Xml.PLCopenXMLTag.Documentation).Select(varElement => varElement.Element(Xml.PLCopenXMLTag.Variable));
+            // section, and each of its variable elements is read; a section with no variable
+            // element adds nothing.
+            var varElements = interfaceNode.Elements().Where(varElement => varElement.Name != Xml.PLCopenXMLTag.ReturnType && varElement.Name != Xml.PLCopenXMLTag.Documentation).SelectMany(varElement => varElement.Elements(Xml.PLCopenXMLTag.Variable));
             foreach (var element in varElements)
             {
                 var variable = variableReader.ReadVariable(element);
