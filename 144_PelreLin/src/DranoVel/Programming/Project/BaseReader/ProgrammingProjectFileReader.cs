@@ -275,6 +275,7 @@ namespace PelreLin.DranoVel.Programming.Project.BaseReader
             catch (ReadErrorException err)
             {
                 Console.WriteLine(err.Message);
+                throw;
             }
         }
 
