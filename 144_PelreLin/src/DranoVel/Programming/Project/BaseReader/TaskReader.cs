@@ -142,7 +142,7 @@ namespace PelreLin.DranoVel.Programming.Project.BaseReader
         {
             TaskEvent result = new TaskEvent()
             {
-                Name = eventNode.Attribute(PLCopenXMLTag.Single)?.Value,
+                Name = eventNode.Attribute(PLCopenXMLTag.Name)?.Value,
                 Single = eventNode.Attribute(PLCopenXMLTag.Single).Value
             };
             return result;
