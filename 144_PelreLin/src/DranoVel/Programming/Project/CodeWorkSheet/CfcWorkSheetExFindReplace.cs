@@ -78,6 +78,10 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
             ProgrammingViewManagerType viewManagerType = DataSourceUtility.GetDataSourceProgrammingViewManagerType(worksheet.DataSource);
 
             Regex regex = StringMatch.GetRegEx(info, true);
+            if (regex == null)
+            {
+                return results;
+            }
             List<IBaseGraphObject> baseGraphObjects = null;
             // direct
             if (info.SearchDirection.Equals(SearchDirection.Down))
