@@ -496,6 +496,7 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
 
         private bool FindEqual(TransitionGraphObject o, string oldName)
         {
+            if (o.Condition == null) return false;
             VarTokenParser mVarTokenParserInTransitionSheet = new VarTokenParser();
             LayerVarTokenInfo tokenInfo = mVarTokenParserInTransitionSheet.GetLayerVariableInfo(o.Condition.Reference);
 
@@ -707,9 +708,8 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
             }
             else if (sfcObject is TransitionGraphObject)
             {
-                // Condition is dereferenced without a null check, unlike the other scans in this
-                // class.
-                if ((sfcObject as TransitionGraphObject).Condition.Reference != null
+                // Condition may be null, as the other scans in this class also allow.
+                if ((sfcObject as TransitionGraphObject).Condition?.Reference != null
                  && searchItem.IsMatch((sfcObject as TransitionGraphObject).Condition.Reference))
                 {
                     findResultInfo = new ProgrammingFindResultInfo(displayName, (sfcObject as TransitionGraphObject).Condition.Reference, null, null);
