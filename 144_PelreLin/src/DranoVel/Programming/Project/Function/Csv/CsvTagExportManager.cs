@@ -114,8 +114,8 @@ namespace PelreLin.DranoVel.Programming.Project.Function.Csv
         }
 
         /// <summary>
-        /// Unlike the single-sheet overload, this one does not escape any field, and it takes the
-        /// retain flag from VariableQualifiers rather than IsRetain.
+        /// Unlike the single-sheet overload, this one takes the retain flag from
+        /// VariableQualifiers rather than IsRetain.
         /// </summary>
         public bool ToCsvFile(List<VarWorkSheet> varWorkSheetList, string filePath)
         {
@@ -151,13 +151,13 @@ namespace PelreLin.DranoVel.Programming.Project.Function.Csv
 
                     csvSb.Append(",");
 
-                    csvSb.Append(var.DataType.ToString());
+                    csvSb.Append(this.PreProcessEscape(var.DataType.ToString()));
                     csvSb.Append(",");
 
-                    csvSb.Append(var.InitialValue.ToString());
+                    csvSb.Append(this.PreProcessEscape(var.InitialValue.ToString()));
                     csvSb.Append(",");
 
-                    csvSb.Append(var.Comment);
+                    csvSb.Append(this.PreProcessEscape(var.Comment));
 
                     csvSb.AppendLine();
                 }
