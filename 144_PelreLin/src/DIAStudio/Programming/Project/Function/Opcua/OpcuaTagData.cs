@@ -58,8 +58,8 @@ namespace PelreLin.DranoVel.Programming.Project.Function.Opcua
         private int dataTypeID;
         private int arrayLen;
         /// <summary>
-        /// Write offset of the current record; it starts right after the header and is never reset,
-        /// so each instance builds one table only.
+        /// Write offset of the current record; it starts right after the header and is set back
+        /// there at the start of each build.
         /// </summary>
         private int startPt = (int)Header.TAGDATA_END;
 
@@ -83,6 +83,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function.Opcua
             if (opcuaVarList == null) return;
 
             InitialHeader(opcuaVarList);
+            startPt = tagFormat.ConsumedDataBufBegAddr;
             AllocateTagByte(opcuaVarList, startPt);
             AllocateHeader();
         }

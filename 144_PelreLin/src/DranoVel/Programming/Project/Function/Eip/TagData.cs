@@ -25,7 +25,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function.Eip
         private int arrayLen;
         /// <summary>
         /// Write cursor for the current 64-byte record. It starts just past the 32-byte header and
-        /// is never reset, so one instance builds only one correct table.
+        /// is set back there at the start of each build.
         /// </summary>
         private int startPt = 32;
 
@@ -56,6 +56,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function.Eip
             // The buffer must be sized and allocated before any record or header field is written
             // into it.
             this.InitialHeader(consumedVarList, producedVarList);
+            this.startPt = this.tagFormat.ConsumedDataBufBegAddr;
 
             this.AllocateTagByte(consumedVarList, this.startPt);
             // Consumed records go first, so the produced records begin where the cursor stops, at
