@@ -297,7 +297,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function.Notify
                 }
             }
             //删除工程和删除pou时，通知UI层删除页面
-            else if (e.Action == NotifyCollectionChangedAction.Reset)
+            else if (e.Action == NotifyCollectionChangedAction.Reset && e.OldItems != null)
             {
                 // For a Reset raised by the standard ObservableCollection, OldItems is null, so
                 // this loop only runs when the list raises Reset with the removed POUs supplied in
