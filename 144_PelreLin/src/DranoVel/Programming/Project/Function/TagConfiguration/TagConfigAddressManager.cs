@@ -350,11 +350,12 @@ namespace PelreLin.DranoVel.Programming.Project.Function.TagConfiguration
                     givenBit = Convert.ToInt32(matchCollection[1].Value);
                 }
 
+                offset.BitOffset += givenBit;
                 Offset adjustedOffset = AdjustOffset(offset);
                 // Words carried from the bit offset are added to the byte through the adjusted
                 // offset.
                 byteAddress += adjustedOffset.ByteOffsetInWordSize;
-                givenBit += adjustedOffset.BitOffset;
+                givenBit = adjustedOffset.BitOffset;
 
                 address = deviceCode + Convert.ToString(byteAddress) + "." + Convert.ToString(givenBit);
                 return address;
