@@ -2118,7 +2118,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function.UpdateDevice
             // This reverses the grouping. Converted children are copied back into the collection
             // and failed ones are deleted. Unchanged ones are left in the group, which is removed
             // below in either branch.
-            foreach (var item in decimalAddressElement.Elements("Address"))
+            foreach (var item in decimalAddressElement.Elements("Address").ToArray())
             {
                 var addressAttr = item.Attribute("Name");
                 string newAddress;
@@ -2498,7 +2498,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function.UpdateDevice
                                         this.AddNewErrorTipAttribute(ur, errorTip);
                                     }
                                     ur.Attribute(PLCopenXMLTag.TypeName).Value = t1;
-                                    if (t6 != string.Empty)
+                                    if (!string.IsNullOrEmpty(t6))
                                     {
                                         ur.Element(PLCopenXMLTag.API).Attribute(PLCopenXMLTag.Number).Value = t2;
                                     }
@@ -2611,7 +2611,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function.UpdateDevice
 
                                     this.AddNewErrorTipAttribute(ur, errorTip);
 
-                                    if (t6 != string.Empty)
+                                    if (!string.IsNullOrEmpty(t6))
                                     {
                                         ur.Element(PLCopenXMLTag.API).Attribute(PLCopenXMLTag.Number).Value = t2;
                                     }
@@ -2681,12 +2681,12 @@ namespace PelreLin.DranoVel.Programming.Project.Function.UpdateDevice
                                     {
                                         // The tag is written directly, outside
                                         // AddNewErrorTipAttribute, and SetValue replaces any
-                                        // earlier tag value.
+                                        // earlier tag value in every segment.
                                         var in_cvtAttr = ur_in.Attribute("convertedUnSupportedAPIName");
                                         
                                         if(in_cvtAttr != null)
                                         {
-                                            in_cvtAttr.SetValue(nameAttr);
+                                            in_cvtAttr.SetValue(string.Join("#@%#", in_cvtAttr.Value.Split(new string[] { "#@%#" }, StringSplitOptions.None).Select(s => nameAttr)));
                                         }
                                         else
                                         {
@@ -2704,7 +2704,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function.UpdateDevice
 
                                         if (out_cvtAttr != null)
                                         {
-                                            out_cvtAttr.SetValue(nameAttr);
+                                            out_cvtAttr.SetValue(string.Join("#@%#", out_cvtAttr.Value.Split(new string[] { "#@%#" }, StringSplitOptions.None).Select(s => nameAttr)));
                                         }
                                         else
                                         {
