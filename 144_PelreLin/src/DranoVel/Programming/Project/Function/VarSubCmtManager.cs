@@ -514,7 +514,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function
         /// <returns></returns>
         private bool TryGetVarSubCmtByVarName(LocalVarWorkSheet localVarWorkSheet, Variable var, string varName, out string subCmt, bool onlyFindDutSubCmt = false)
         {
-            string memName = null;
+            string memName = varName.Split('.').LastOrDefault();
             subCmt = string.Empty;
             string currSubCmt = string.Empty;
             // monitorList且有temp時直接統一用temp做預處理
@@ -953,6 +953,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function
             TryMatchingPairs(inStr, out List<TokenPos> pairs);
 
             List<DistributeData> distList = new List<DistributeData>();
+            int coveredEnd = -1;
             if (matchedCollection.Count > 0)
             {
                 foreach (Match match in matchedCollection)
@@ -975,8 +976,9 @@ namespace PelreLin.DranoVel.Programming.Project.Function
 
                         // The count is the text between '[' or ',' and '('. A count too large for
                         // int fails TryParse and that group is left as it is.
-                        if (int.TryParse(RtnSubTextExclPos(inStr, matchedIndex, openIndex), out int dist))
+                        if (matchedIndex > coveredEnd && int.TryParse(RtnSubTextExclPos(inStr, matchedIndex, openIndex), out int dist))
                         {
+                            coveredEnd = closeIndex;
                             string ouputStr = string.Join(",", Enumerable.Repeat(actionStr, dist));
                             // Position skips the leading '[' or ',' so it stays in place.
                             // RemoveLength covers the count and the whole parenthesised group.
