@@ -311,7 +311,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function
                     }
                     else
                     {
-                        validVar += split + var;
+                        validVar += var + split;
                     }
                 }
             }
