@@ -105,6 +105,9 @@ namespace PelreLin.DranoVel.Programming.Project.GraphObject.FBD
             // The activation flag is copied, so a copy of a deactivated block is deactivated as
             // well.
             this.isActivate = copy.isActivate;
+            this.EN = copy.EN;
+            this.ENO = copy.ENO;
+            this.OwnerName = copy.OwnerName;
 
             // Each pin list is deep-copied item by item, so editing the copy's pins leaves the
             // source's pins unchanged.
@@ -122,8 +125,18 @@ namespace PelreLin.DranoVel.Programming.Project.GraphObject.FBD
             this.commentList = new ObservableCollection<Comment>(cLst);
 
             // Handlers are hooked only after the collections are filled. The copied pins and
-            // comments raise no Add event here, so this block does not set their parent or owner.
+            // comments raise no Add event here, so their parent and owner are set directly.
             this.RegisterEvent();
+
+            foreach (BlockVariable var in listIn.Cast<BlockVariable>().Concat(listInOut).Concat(listOut))
+            {
+                var.ParentBlock = this;
+            }
+
+            foreach (Comment comment in cLst)
+            {
+                comment.Owner = this;
+            }
         }
 
         /// <summary>
