@@ -108,6 +108,9 @@ namespace PelreLin.DranoVel.Programming.Project.GraphObject.FBD
             var inOutVariableElement = new XElement(PLCopenXMLTag.InOutVariable);
             // Append the base object info
             AppendBaseGraphObjectXmlInfo(inOutVariableElement);
+            if (executionOrderId != 0)
+                inOutVariableElement.Add(new XAttribute("executionOrderId",
+                    Convert.ToString(executionOrderId)));
             //modifiers
             inOutVariableElement.Add(new XAttribute(PLCopenXMLTag.NegatedIn,
                 Convert.ToString(negatedIn).ToLower()));
