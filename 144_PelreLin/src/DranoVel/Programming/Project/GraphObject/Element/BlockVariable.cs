@@ -41,9 +41,10 @@ namespace PelreLin.DranoVel.Programming.Project.GraphObject.Element
             }
             // Copies each comment, then puts the copies into a new collection.
             List<Comment> list = copy.commentList.Select(comment => comment.DeepCopy()).ToList();
+            list.ForEach(comment => comment.Owner = this);
             commentList = new ObservableCollection<Common.Comment>(list);
             // The handler is attached only after the collection is filled, so the copied comments
-            // keep whatever owner their DeepCopy gave them.
+            // get this copy as owner above.
             CommentList.CollectionChanged += CommentCollectionChanged;
         }
 

@@ -192,8 +192,9 @@ namespace PelreLin.DranoVel.Programming.Project.GraphObject.FBD
                 type = copy.type.DeepCopy();
             // Comments are deep-copied so the two variables never share Comment objects. The
             // handler is attached after the collection is built, so these initial items do not
-            // pass through it.
+            // pass through it and get this copy as Owner here.
             var list = copy.commentList.Select(comment => comment.DeepCopy()).ToList();
+            list.ForEach(comment => comment.Owner = this);
             commentList = new ObservableCollection<Comment>(list);
             // The copy's collection is new, so it needs its own subscription for comments added
             // later to get this copy as Owner.

@@ -114,9 +114,10 @@ namespace PelreLin.DranoVel.Programming.Project.GraphObject.FBD
             {
                 type = copy.type.DeepCopy();
             }
-            // Comments are passed in through the constructor, which raises no Add event, so copied
-            // comments keep whatever Owner they were given by DeepCopy.
+            // Comments are passed in through the constructor, which raises no Add event, so the
+            // copied comments get this copy as Owner here.
             List<Comment> list = copy.commentList.Select(comment => comment.DeepCopy()).ToList();
+            list.ForEach(comment => comment.Owner = this);
             this.commentList = new ObservableCollection<Comment>(list);
             // Subscribed after the collection is filled, so only comments added later are
             // re-owned.

@@ -115,7 +115,8 @@ namespace PelreLin.DranoVel.Programming.Project.GraphObject.FBD
             // source's comments unchanged.
             List<Comment> cLst = copy.commentList.Select(comment => comment.DeepCopy()).ToList();
             // The new collection is filled from the list before the handler is attached. No Add
-            // event fires for these comments, so their owner is left as the deep copy set it.
+            // event fires for these comments, so their owner is set to the copy here.
+            cLst.ForEach(comment => comment.Owner = this);
             this.commentList = new ObservableCollection<Comment>(cLst);
             // Attaching the handler to the new collection makes comments added to the copy later
             // take the copy as their owner.
