@@ -214,9 +214,9 @@ namespace PelreLin.DranoVel.Programming.Project.GraphObject.LD
                             }
                             List<IGraphicLangAddressUsageInfo> registers = GetRegister(item);
                             // Unlike RootLink, a null register list here also takes the
-                            // single-entry path, where AppendRegistersInfo adds nothing but may
-                            // still set the block name.
-                            if (registers == null || registers.Count == 1)
+                            // single-entry path once a macro has made an entry, where
+                            // AppendRegistersInfo adds nothing but may still set the block name.
+                            if (registers == null ? regInfo != null : registers.Count == 1)
                             {
                                 AppendRegistersInfo(item, ref regInfo, blockName);
                                 if (!this.registers.Contains(regInfo))
