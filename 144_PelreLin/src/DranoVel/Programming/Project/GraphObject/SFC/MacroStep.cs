@@ -18,8 +18,7 @@ namespace PelreLin.DranoVel.Programming.Project.GraphObject.SFC
         private ConnectionPointOut connectionOut;
         private ConnectionPointIn connectionIn;
         /// <summary>
-        /// codeBody is never assigned in this class, so CodeBody's getter and setter throw
-        /// NullReferenceException until it is set.
+        /// codeBody is created when CodeBody is first set; until then CodeBody returns null.
         /// </summary>
         private Body codeBody;
 
@@ -81,11 +80,18 @@ namespace PelreLin.DranoVel.Programming.Project.GraphObject.SFC
         {
             get
             {
-                return codeBody.CodeWorkSheet;
+                return codeBody == null ? null : codeBody.CodeWorkSheet;
             }
             set
             {
-                codeBody.CodeWorkSheet = value;
+                if (codeBody == null)
+                {
+                    codeBody = new Body(value);
+                }
+                else
+                {
+                    codeBody.CodeWorkSheet = value;
+                }
             }
         }
 
