@@ -68,6 +68,7 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
             this.TaskEvent = copy.TaskEvent != null ? new TaskEvent(copy.TaskEvent) : null;
             this.Interval = copy.Interval != null ? new Interval(copy.Interval) : null;
             this.WatchDog = copy.WatchDog != null ? new WatchDog(copy.WatchDog) : null;
+            this.Type = copy.Type;
             this.Active = copy.Active;
             this.Redundant = copy.Redundant;
             this.Priority = copy.Priority;
