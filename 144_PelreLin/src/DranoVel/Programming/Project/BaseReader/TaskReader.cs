@@ -4,6 +4,7 @@ using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using System;
 using System.ComponentModel.Composition;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -121,18 +122,18 @@ namespace PelreLin.DranoVel.Programming.Project.BaseReader
         }
 
         /// <summary>
-        /// All five attributes are required. Convert uses the current culture, so "0.5" may fail or
-        /// misparse under a comma-decimal culture.
+        /// All five attributes are required. Numbers are read with the invariant culture, as
+        /// Interval writes them.
         /// </summary>
         private Interval ReadInterval(XElement intervalNode)
         {
             var result = new Interval
             {
-                Time = Convert.ToDouble(intervalNode.Attribute(PLCopenXMLTag.Time).Value),
+                Time = Convert.ToDouble(intervalNode.Attribute(PLCopenXMLTag.Time).Value, CultureInfo.InvariantCulture),
                 TimeUnit = intervalNode.Attribute(PLCopenXMLTag.TimeUnit).Value,
                 DefaultValue = Convert.ToInt32(intervalNode.Attribute(PLCopenXMLTag.DefaultValue).Value),
-                RangeLower = Convert.ToDouble(intervalNode.Attribute(PLCopenXMLTag.Lower).Value),
-                RangeUpper = Convert.ToDouble(intervalNode.Attribute(PLCopenXMLTag.Upper).Value)
+                RangeLower = Convert.ToDouble(intervalNode.Attribute(PLCopenXMLTag.Lower).Value, CultureInfo.InvariantCulture),
+                RangeUpper = Convert.ToDouble(intervalNode.Attribute(PLCopenXMLTag.Upper).Value, CultureInfo.InvariantCulture)
             };
 
             return result;
@@ -156,7 +157,7 @@ namespace PelreLin.DranoVel.Programming.Project.BaseReader
             WatchDog result = new WatchDog
             {
                 Enable = Convert.ToBoolean(watchDogElement.Attribute(PLCopenXMLTag.Enable).Value),
-                Time = Convert.ToDouble(watchDogElement.Attribute(PLCopenXMLTag.Time).Value),
+                Time = Convert.ToDouble(watchDogElement.Attribute(PLCopenXMLTag.Time).Value, CultureInfo.InvariantCulture),
                 TimeUnit = watchDogElement.Attribute(PLCopenXMLTag.TimeUnit).Value,
                 DefaultValue = Convert.ToInt32(watchDogElement.Attribute(PLCopenXMLTag.DefaultValue).Value),
                 RangeLower = Convert.ToInt32(watchDogElement.Attribute(PLCopenXMLTag.Lower).Value),

@@ -9,6 +9,7 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
     using System.Collections.ObjectModel;
     using System.Collections.Specialized;
     using System.ComponentModel;
+    using System.Globalization;
     using System.Linq;
     using System.Xml.Linq;
 
@@ -280,7 +281,7 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
             td.Add(new XAttribute(PLCopenXMLTag.Name, name));
             if (this.interval is not null)
             {
-                td.Add(new XAttribute(PLCopenXMLTag.Interval, Convert.ToString(interval.Time)));
+                td.Add(new XAttribute(PLCopenXMLTag.Interval, Convert.ToString(interval.Time, CultureInfo.InvariantCulture)));
             }
             if (this.taskEvent is not null)
             {
@@ -305,7 +306,7 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
             xePlcTask.Add(new XAttribute(PLCopenXMLTag.Name, name));
             if (this.interval is not null)
             {
-                xePlcTask.Add(new XAttribute(PLCopenXMLTag.Interval, Convert.ToString(interval.Time)));
+                xePlcTask.Add(new XAttribute(PLCopenXMLTag.Interval, Convert.ToString(interval.Time, CultureInfo.InvariantCulture)));
             }
             if (this.taskEvent is not null)
             {

@@ -4,6 +4,7 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
     using PelreLin.DranoVel.UIFramework;
     using PelreLin.DranoVel.UIFramework.Mvvm;
     using System;
+    using System.Globalization;
     using System.Xml.Linq;
     /// <summary>
     /// Cycle interval of a task: time, unit, allowed range and default, with a display text built
@@ -178,15 +179,15 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
         public void AppendXml(XElement source)
         {
             XElement intervalNode = new XElement(PLCopenXMLTag.Interval);
-            // Numbers are written with Convert.ToString, which follows the current culture, so the
-            // decimal separator in the XML can change with the machine's settings.
-            intervalNode.Add(new XAttribute(PLCopenXMLTag.Time, Convert.ToString(this.time)));
+            // Numbers are written with Convert.ToString using the invariant culture, so the
+            // decimal separator in the XML does not change with the machine's settings.
+            intervalNode.Add(new XAttribute(PLCopenXMLTag.Time, Convert.ToString(this.time, CultureInfo.InvariantCulture)));
 
             intervalNode.Add(new XAttribute(PLCopenXMLTag.TimeUnit, this.timeUnit));
 
-            intervalNode.Add(new XAttribute(PLCopenXMLTag.Upper, Convert.ToString(this.rangeUpper)));
-            intervalNode.Add(new XAttribute(PLCopenXMLTag.Lower, Convert.ToString(this.rangeLower)));
-            intervalNode.Add(new XAttribute(PLCopenXMLTag.DefaultValue, Convert.ToString(this.defaultValue)));
+            intervalNode.Add(new XAttribute(PLCopenXMLTag.Upper, Convert.ToString(this.rangeUpper, CultureInfo.InvariantCulture)));
+            intervalNode.Add(new XAttribute(PLCopenXMLTag.Lower, Convert.ToString(this.rangeLower, CultureInfo.InvariantCulture)));
+            intervalNode.Add(new XAttribute(PLCopenXMLTag.DefaultValue, Convert.ToString(this.defaultValue, CultureInfo.InvariantCulture)));
             source.Add(intervalNode);
         }
 
@@ -204,7 +205,7 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
         private string ConvertTimeUnit(double Time,string TimeUnit)
         {
             // Time是整數並轉換
-            if((Time % 1) == 0)
+            if((Time % 1) == 0 || TimeUnit != "ms")
             {
                 return Time.ToString() + " " + TimeUnit;
             }

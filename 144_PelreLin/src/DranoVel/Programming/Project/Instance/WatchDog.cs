@@ -3,6 +3,7 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
     using PelreLin.DranoVel.Programming.Utility.Xml;
     using PelreLin.DranoVel.UIFramework.Mvvm;
     using System;
+    using System.Globalization;
     using System.Xml.Linq;
     /// <summary>
     /// Watchdog settings of a task: enable flag, time, unit, integer range and default, with a
@@ -165,7 +166,7 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
             XElement watchDogNode = new XElement(PLCopenXMLTag.WatchDog);
             // The bool is lowercased so the XML holds "true" or "false".
             watchDogNode.Add(new XAttribute(PLCopenXMLTag.Enable, Convert.ToString(this.enable).ToLower()));
-            watchDogNode.Add(new XAttribute(PLCopenXMLTag.Time, Convert.ToString(this.time)));
+            watchDogNode.Add(new XAttribute(PLCopenXMLTag.Time, Convert.ToString(this.time, CultureInfo.InvariantCulture)));
             watchDogNode.Add(new XAttribute(PLCopenXMLTag.TimeUnit, this.timeUnit));
             watchDogNode.Add(new XAttribute(PLCopenXMLTag.Upper, Convert.ToString(this.rangeUpper)));
             watchDogNode.Add(new XAttribute(PLCopenXMLTag.Lower, Convert.ToString(this.rangeLower)));
