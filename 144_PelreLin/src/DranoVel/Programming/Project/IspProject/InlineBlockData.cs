@@ -103,10 +103,10 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
         {
             string NewText = string.Empty;
             // The base version is called on purpose, because the override below never renames. The
-            // result goes into Variable, not STCode.
+            // result goes into STCode, which is what reaches the output.
             if (base.CheckVariable(dataType, STCode, OldVar, NewVar, out NewText))
             {
-                Variable = NewText;
+                STCode = NewText;
             }
         }
         /// <summary>
