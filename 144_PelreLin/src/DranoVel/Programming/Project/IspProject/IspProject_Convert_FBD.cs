@@ -435,11 +435,11 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
         }
 
         /// <summary>
-        /// Unlike Block, this does not increment longId, so the comment shares the current id
-        /// value.
+        /// Like Block, this increments longId before use, so the comment takes the next free id.
         /// </summary>
         public override void OutPutXml(ref int longId, out ILDObject[] Output, Dictionary<string, int> apiNumberList)
         {
+            longId++;
             Project.GraphObject.Common.Comment result = new Project.GraphObject.Common.Comment(longId);
             result.Content = this.Content;
             Output = new ILDObject[] { result };
