@@ -95,7 +95,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
             if (!removeList.Contains(MajorColumn) && MajorColumn.GetColumnData().Last() is Step)
             {
                 string fromName = (MajorColumn.GetColumnData().Last() as Step).Name;
-                for (int j = 0; j < correctColumn.Count; j++)
+                for (int j = 0; j < correctColumn.Count && !removeList.Contains(MajorColumn); j++)
                 {
                     if (MajorColumn != correctColumn[j] && !removeList.Contains(correctColumn[j]))
                     {
@@ -468,7 +468,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
 
                     }
                 }
-                else //雖然自動分割但是最終此MacroBlock只分裂出一版本情形
+                else if (specialColumnCollection.Count == 1) //雖然自動分割但是最終此MacroBlock只分裂出一版本情形
                 {
                     // With one key only, critical is reset before CheckMacroBlockContent is asked
                     // again about that single group.
