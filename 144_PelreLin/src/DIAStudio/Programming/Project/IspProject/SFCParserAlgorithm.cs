@@ -406,7 +406,8 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                             CompleteSearchTable.Remove(outPutItem);
                             // AutoFix is passed as true here, so this resumed walk never takes the
                             // AutoFix == false paths.
-                            GetColumninData(macroBlock.ConnectionIn.GlobalId, macroBlockcolumnData, -2, ref macroBlockconnectionOutNum, out outPutMacroBlockItem, true, true, false);
+                            if (macroBlock.ConnectionIn != null)
+                                GetColumninData(macroBlock.ConnectionIn.GlobalId, macroBlockcolumnData, -2, ref macroBlockconnectionOutNum, out outPutMacroBlockItem, true, true, false);
                             bool isEnd = SearchEndProcess(macroBlockcolumnData, outPutMacroBlockItem);
 
                         }
@@ -459,7 +460,8 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                 column.AddColumnData(macroBlock, CodeBody);
                 // The block's column resumes from the block's input with 0 in place of the -2 that
                 // GetColumnData uses.
-                GetColumninData(macroBlock.ConnectionIn.GlobalId, column, 0, ref macroBlockconnectionOutNum, out outPutMacroBlockItem, true,true,false);
+                if (macroBlock.ConnectionIn != null)
+                    GetColumninData(macroBlock.ConnectionIn.GlobalId, column, 0, ref macroBlockconnectionOutNum, out outPutMacroBlockItem, true,true,false);
             }
             LastItem = outPutMacroBlockItem;
             return column;

@@ -439,7 +439,8 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
 
                             // The merged block is extended upward from its input connection, so
                             // the new column starts at the block and gains what leads into it.
-                            GetColumninData(MergedMacroBlock.ConnectionIn.GlobalId, modifyColumnData,
+                            if (MergedMacroBlock.ConnectionIn != null)
+                                GetColumninData(MergedMacroBlock.ConnectionIn.GlobalId, modifyColumnData,
                                 0, ref emergencyGun, out isolateColumnTail, true, true, false);
 
                             macro.columnContent.Add(modifyColumnData);

@@ -439,9 +439,12 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                             Value.Remove(item);
                         }
                     }
-                    // The block takes the divergence's own incoming connection, so to the code
-                    // that handles it next, the merged block stands in for the divergence.
-                    macroBlock.ConnectionIn = new GraphObject.Element.ConnectionPointIn { GlobalId = (Key as dynamic).ConnectionIn.GlobalId };
+                    // The block takes the divergence's own incoming connection, if it has one, so
+                    // to the code that handles it next, the merged block stands in for the divergence.
+                    if ((Key as dynamic).ConnectionIn != null)
+                    {
+                        macroBlock.ConnectionIn = new GraphObject.Element.ConnectionPointIn { GlobalId = (Key as dynamic).ConnectionIn.GlobalId };
+                    }
                     macroBlock.ColumnContent.AddRange(Value);
                     CalculateMarcoBlockInfo(macroBlock, false);
                     Result = true;

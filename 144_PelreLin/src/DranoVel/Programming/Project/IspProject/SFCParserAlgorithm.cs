@@ -102,11 +102,12 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                             if (TryMergeColumn(item, trainData, null, out returnMacroBlock))
                             {
                                 int cnt = 0;
-                                ISFCObject obj;
+                                ISFCObject obj = null;
                                 ColumnData trainNextData = new ColumnData();
                                 trainNextData.AddColumnData(returnMacroBlock, this.CodeBody);
                                 CompleteSearchTable.Remove(item);
-                                GetColumninData(returnMacroBlock.ConnectionIn.GlobalId, trainNextData, IsLastColumn, ref cnt, out obj, true, true, IsColumnItem);
+                                if (returnMacroBlock.ConnectionIn != null)
+                                    GetColumninData(returnMacroBlock.ConnectionIn.GlobalId, trainNextData, IsLastColumn, ref cnt, out obj, true, true, IsColumnItem);
                                 columnData.ClearColumnData();
                                 columnData.AddColumnDataRange(trainNextData.GetColumnData(), this.CodeBody);
                                 // From here on the divergence stands for the object where the
