@@ -80,8 +80,9 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
             if (ParallelMergeObj == null)    // 特化命令
             {
                 // This takes only the first group. If the very first branch stopped the loop,
-                // nothing was added to the dictionary and First() throws.
-                currentMacroBlock.ColumnContent.AddRange(currentMergToulObj.First().Value);
+                // nothing was added to the dictionary and no columns are taken.
+                if (currentMergToulObj.Count > 0)
+                    currentMacroBlock.ColumnContent.AddRange(currentMergToulObj.First().Value);
                 BreakItem breakItem = new BreakItem();
                 breakItem.BreakIndex = breakIndex;
                 breakItem.Convergence = marcoItem;
