@@ -74,7 +74,10 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                         }
                         else
                         {
-                            GetColumninData(((dynamic)returnObj).ConnectionIn.GlobalId, columnData, IsLastColumn, ref layerCount, out returnObj, IsMacroColumn, AutoFix, IsColumnItem);
+                            if (!(returnObj is SelectionDivergence && ((returnObj as SelectionDivergence).ConnectionIn == null)))
+                            {
+                                GetColumninData(((dynamic)returnObj).ConnectionIn.GlobalId, columnData, IsLastColumn, ref layerCount, out returnObj, IsMacroColumn, AutoFix, IsColumnItem);
+                            }
                         }
                     }
                     else if (!(returnObj is BreakPoint) || macroBlock.ParserFinished)
