@@ -80,7 +80,7 @@ namespace PelreLin.DranoVel.Programming.Project.Library
             if (mainDoc != null)
             {
                 //文档转换（并非所有PLCopen文档都支持Namespace）
-                if (SupportNamespace)
+                if (SupportNamespace && !string.IsNullOrEmpty(library.NameSpace))
                 {
                     // Derived type names are prefixed only under the first POUs element. First()
                     // throws when the project has no POUs element, so turning on SupportNamespace
@@ -88,8 +88,8 @@ namespace PelreLin.DranoVel.Programming.Project.Library
                     foreach (var derived in mainDoc.Descendants(PLCopenXMLTag.POUs).First().Descendants(PLCopenXMLTag.Derived))
                     {
                         // The prefix is applied to the XML before LoadFileIntoProject parses it,
-                        // so the loaded objects see the qualified names. If NameSpace is empty the
-                        // result starts with a dot, for example "." + "MyFb" gives ".MyFb".
+                        // so the loaded objects see the qualified names. An empty NameSpace leaves
+                        // the names unprefixed.
                         derived.Attribute(PLCopenXMLTag.Name).Value = library.NameSpace + "." + derived.Attribute(PLCopenXMLTag.Name).Value;
                     }
 
@@ -226,7 +226,7 @@ namespace PelreLin.DranoVel.Programming.Project.Library
             if (mainDoc != null)
             {
                 //文档转换（并非所有PLCopen文档都支持Namespace）
-                if (SupportNamespace)
+                if (SupportNamespace && !string.IsNullOrEmpty(currentLib.NameSpace))
                 {
                     foreach (var derived in mainDoc.Descendants(PLCopenXMLTag.POUs).First().Descendants(PLCopenXMLTag.Derived))
                     {
