@@ -934,7 +934,7 @@ namespace PelreLin.DranoVel.Programming.Project
                     return true;
                 }
             }
-            else if (this.fbInstanceManager.TryGetFbInstanceByPath(source, out fbInstance))
+            else if (this.fbInstanceManager != null && this.fbInstanceManager.TryGetFbInstanceByPath(source, out fbInstance))
             {
                 if (fbInstance.LocalVarWorkSheet.TryGetVariableByName(varName, out variable))
                 {
@@ -1013,6 +1013,11 @@ namespace PelreLin.DranoVel.Programming.Project
                 int index = 0;
                 for (int i = 0; i < indexStrs.Count(); i++)
                 {
+                    if (i >= arrayType.DimensionList.Count())
+                    {
+                        variableRangeCheck = false;
+                        break;
+                    }
                     if (int.TryParse(indexStrs[i], out index))
                     {
                         if (index > arrayType.DimensionList[i].Upper || index < arrayType.DimensionList[i].Lower)
