@@ -24,7 +24,7 @@ namespace PelreLin.DranoVel.Programming.Project.Translation.LD
         public static bool HasMethod(this ILDObject objectToCheck, String methodName)
         {
             var type = objectToCheck.GetType();
-            return type.GetMethod(methodName) != null;
+            return Array.Exists(type.GetMethods(), m => m.Name == methodName);
         }
 
         public static String GetAttachedData(this ILDObject ldObj)
