@@ -24,6 +24,7 @@ namespace PelreLin.DranoVel.Programming.Project.Type
 
         private ObservableCollection<SfcAction> actionList = new ObservableCollection<SfcAction>();
         private ObservableCollection<Variable> actionVarList = new ObservableCollection<Variable>();
+        private List<SfcAction> wiredActions = new List<SfcAction>();
 
         /// <summary>
         /// Set by the containing unit and handed to each action as it is added.
@@ -216,33 +217,35 @@ namespace PelreLin.DranoVel.Programming.Project.Type
 
         /// <summary>
         /// Keeps ActionVarList and each action's owner and event wiring in step with ActionList.
-        /// Only Add and Remove are handled, so Replace, Move and Reset (Clear) leave ActionVarList
-        /// and the subscriptions as they were, but still raise ProjectModified.
+        /// Add, Remove, Replace and Reset (Clear) are handled; Move changes nothing here, but
+        /// still raises ProjectModified.
         /// </summary>
         void ActionCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (e.Action == NotifyCollectionChangedAction.Add)
-            {
-                foreach (SfcAction newItem in e.NewItems)
-                {
-                    // The owner is copied when the action is added, so setting Owner later does
-                    // not reach actions already in the list.
-                    newItem.Owner = owner;
-                    newItem.ProjectModified += ProjectModifiedEventHandler;
-                    actionVarList.Add(newItem.ActionVar);
-
-                }
-            }
-            else if (e.Action == NotifyCollectionChangedAction.Remove)
+            if (e.Action == NotifyCollectionChangedAction.Remove || e.Action == NotifyCollectionChangedAction.Replace)
             {
                 foreach (SfcAction removeItem in e.OldItems)
                 {
-                    // Detach in this order before Dispose, so a disposed action no longer points
-                    // at the unit or raises changes through this manager.
-                    removeItem.Owner = null;
-                    removeItem.ProjectModified -= ProjectModifiedEventHandler;
-                    actionVarList.Remove(removeItem.ActionVar);
-                    removeItem.Dispose();
+                    DetachAction(removeItem);
+                }
+            }
+            else if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                foreach (SfcAction removeItem in wiredActions.ToArray())
+                {
+                    DetachAction(removeItem);
+                }
+                foreach (SfcAction newItem in actionList)
+                {
+                    AttachAction(newItem);
+                }
+            }
+
+            if (e.Action == NotifyCollectionChangedAction.Add || e.Action == NotifyCollectionChangedAction.Replace)
+            {
+                foreach (SfcAction newItem in e.NewItems)
+                {
+                    AttachAction(newItem);
                 }
             }
 
@@ -264,6 +267,27 @@ namespace PelreLin.DranoVel.Programming.Project.Type
             {
                 ProjectModified(sender, e);
             }
+        }
+
+        private void AttachAction(SfcAction newItem)
+        {
+            // The owner is copied when the action is added, so setting Owner later does
+            // not reach actions already in the list.
+            newItem.Owner = owner;
+            newItem.ProjectModified += ProjectModifiedEventHandler;
+            actionVarList.Add(newItem.ActionVar);
+            wiredActions.Add(newItem);
+        }
+
+        private void DetachAction(SfcAction removeItem)
+        {
+            // Detach in this order before Dispose, so a disposed action no longer points
+            // at the unit or raises changes through this manager.
+            removeItem.Owner = null;
+            removeItem.ProjectModified -= ProjectModifiedEventHandler;
+            actionVarList.Remove(removeItem.ActionVar);
+            wiredActions.Remove(removeItem);
+            removeItem.Dispose();
         }
 
     }
