@@ -34,6 +34,11 @@ namespace PelreLin.DranoVel.Programming.Project.Type
         private ObservableCollection<Variable> transVarList = new ObservableCollection<Variable>();
 
         /// <summary>
+        /// Transitions currently hooked up by this manager.
+        /// </summary>
+        private List<Transition> attachedTransitions = new List<Transition>();
+
+        /// <summary>
         /// Event of Project dirty
         /// </summary>
         public event EventHandler<ProjectModifiedEventArgs> ProjectModified;
@@ -298,10 +303,9 @@ namespace PelreLin.DranoVel.Programming.Project.Type
         /// <param name="e">The <see cref="NotifyCollectionChangedEventArgs"/> instance containing the event data.</param>
         private void TransCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // Only Add and Remove keep transVarList, Owner and event wiring in step with the
-            // transitions. Replace, Move and Reset fall through to the modified event alone, so
-            // use Add and Remove to change the list.
-            if (e.Action == NotifyCollectionChangedAction.Add)
+            // Add, Remove, Replace and Reset keep transVarList, Owner and event wiring in step with
+            // the transitions. Move falls through to the modified event alone.
+            if (e.Action == NotifyCollectionChangedAction.Add || e.Action == NotifyCollectionChangedAction.Replace)
             {
                 foreach (Transition item in e.NewItems)
                 {
@@ -312,9 +316,11 @@ namespace PelreLin.DranoVel.Programming.Project.Type
                     // transVarList mirrors transitionList: each transition contributes its
                     // TransVar here, so the two lists keep the same order of additions.
                     this.transVarList.Add(item.TransVar);
+                    this.attachedTransitions.Add(item);
                 }
             }
-            else if (e.Action == NotifyCollectionChangedAction.Remove)
+
+            if (e.Action == NotifyCollectionChangedAction.Remove || e.Action == NotifyCollectionChangedAction.Replace)
             {
                 // A removed transition is detached, its variable dropped and the item disposed, so
                 // it must not be reused after it leaves the list.
@@ -323,9 +329,24 @@ namespace PelreLin.DranoVel.Programming.Project.Type
                     item.Owner = null;
                     item.ProjectModified -= this.ProjectModifiedEventHandler;
                     this.transVarList.Remove(item.TransVar);
+                    this.attachedTransitions.Remove(item);
                     // Dispose runs last, after Owner, the event hookup and the variable have been
                     // released, so those steps still see a live item.
                     item.Dispose();
+                }
+            }
+            else if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                foreach (Transition item in this.attachedTransitions.ToArray())
+                {
+                    if (!this.transitionList.Contains(item))
+                    {
+                        item.Owner = null;
+                        item.ProjectModified -= this.ProjectModifiedEventHandler;
+                        this.transVarList.Remove(item.TransVar);
+                        this.attachedTransitions.Remove(item);
+                        item.Dispose();
+                    }
                 }
             }
 
