@@ -304,6 +304,11 @@ namespace PelreLin.DranoVel.IspProgramming.Project.UI
         /// </summary>
         private void CutOperation()
         {
+            if (node.ActiveEditor != null)
+            {
+                (node.ActiveEditor as DevExpress.Xpf.Editors.TextEditBase).Cut();
+                return;
+            }
             CopyOperation();
             DeleteOperation();
         }

@@ -260,6 +260,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
         {
             // Copy must run before delete, since delete removes the table the copy reads. If the
             // user declines the delete, only the copy remains.
+            if (node?.ActiveEditor != null)
+            {
+                (node.ActiveEditor as DevExpress.Xpf.Editors.TextEditBase).Cut();
+                return;
+            }
             CopyOperation();
             DeleteOperation();
         }
