@@ -415,8 +415,9 @@ private DutBuilder dutBuilder;
             }
             // The old pages must be cleared before the write. If the order were reversed, the page
             // just written would be deleted.
+            string strHelpPath = getHelpPath(library, libraryItem);
             deleteAllHtmlFile(Path.GetDirectoryName(library.FilePath) +  "\\LibImages");
-            IO.File.WriteFile(getHelpPath(library,libraryItem), strcontent, IO.File.Encode.UTF8);
+            IO.File.WriteFile(strHelpPath, strcontent, IO.File.Encode.UTF8);
         }
 
         /// <summary>
