@@ -786,10 +786,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager {
 
         protected virtual void EnableNode(GlobalVarWorkSheet worksheet)
         {
-            // Enabling looks for the node by display name among top level nodes only, while
-            // disabling looks it up by GlobalId anywhere in the branch, so a worksheet inside a
-            // folder can be disabled but not enabled here.
-            var node = globalVarMotherNode.Nodes.Where(x => x.DisplayName.Equals(worksheet.Name)).FirstOrDefault();
+            // Enabling and disabling both look the node up by GlobalId anywhere in the branch,
+            // so a worksheet inside a folder is found either way.
+            var node = globalVarMotherNode.GetFirstOrDefaultNode(worksheet.GlobalId);
             if (node != null)
             {
                 node.IsEnabled = true;
