@@ -119,8 +119,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                         //有選取的節點
                         if (selectedTreeNodeItem != null)
                         {
-                            // Both branches add under the selected node, so a selected data type
-                            // or other leaf becomes the parent as well.
+                            // A selected folder takes the new node; otherwise it goes under the
+                            // first ancestor that is not a data type or POU node.
                             if (selectedTreeNodeItem is FolderTreeNode)
                             {
                                 //把點選到的文件夾加入新增選項
@@ -128,7 +128,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                             }
                             else
                             {
-                                selectedTreeNodeItem.Nodes.Add(dutTreeNode);
+                                GetVaildParentNode(selectedTreeNodeItem).Nodes.Add(dutTreeNode);
                             }
                         }
                         else
@@ -164,12 +164,12 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
 
 
         /// <summary>
-        /// Walks up past DutTreeNode parents to the first ancestor that is not a data type node; a
-        /// null parent is returned as is.
+        /// Walks up past DutTreeNode and PouTreeNode parents to the first ancestor that is not a
+        /// leaf node; a null parent is returned as is.
         /// </summary>
         private ITreeNodeItem GetVaildParentNode(ITreeNodeItem parentNode)
         {
-            if (parentNode is DutTreeNode)
+            if (parentNode is DutTreeNode || parentNode is PouTreeNode)
             {
                 return GetVaildParentNode(parentNode.ParentNode);
             }
