@@ -251,6 +251,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
 
         private static void CopyFilesRecursively(string sourcePath, string targetPath)
         {
+            Directory.CreateDirectory(targetPath);
             foreach (var srcPath in Directory.GetDirectories(sourcePath, "*", SearchOption.AllDirectories))
                 Directory.CreateDirectory(srcPath.Replace(sourcePath, targetPath));
 

@@ -54,6 +54,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
         private static void CopyFilesRecursively(string sourcePath, string targetPath)
         {
             //Now Create all of the directories
+            Directory.CreateDirectory(targetPath);
             foreach (string dirPath in Directory.GetDirectories(sourcePath, "*", SearchOption.AllDirectories))
             {
                 // Target paths come from a plain text replace of sourcePath, so a sourcePath that
@@ -80,12 +81,6 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
             // The help folder sits beside the library file, named Help.
             var installPath = System.IO.Path.GetDirectoryName(theCurrentLibrary.FilePath);
             var targetHelpPath = installPath + "\\Help";
-            if (Directory.Exists(targetHelpPath))
-            {
-                // The existing Help folder is deleted before the picker opens, so cancelling or
-                // choosing a folder without Help leaves the library with no help at all.
-                Directory.Delete(targetHelpPath, true);  
-            }
 
             var commonFileOpenPicker = new CommonOpenFileDialog();
             commonFileOpenPicker.IsFolderPicker = true;
@@ -100,6 +95,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
                 }
                 if (Directory.Exists(selectedHelpPath))
                 {
+                    if (Directory.Exists(targetHelpPath))
+                    {
+                        // The existing Help folder is replaced only once a new Help folder is found.
+                        Directory.Delete(targetHelpPath, true);  
+                    }
                     CopyFilesRecursively(selectedHelpPath, targetHelpPath);
                 }
             }
@@ -129,10 +129,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
             {
                 if (lib is ProgrammingLibrary current)
                 {
-                    // Enabling succeeds only if no listed library shares this namespace; because
-                    // the candidate is itself in the list, that check fails whenever the namespace
-                    // matches.
-                    if (!this.LibraryList.Where(item => item.NameSpace.Equals(current.NameSpace)).Any())
+                    // Enabling succeeds only if no other listed library shares this namespace.
+                    if (!this.LibraryList.Where(item => !ReferenceEquals(item, current) && item.NameSpace.Equals(current.NameSpace)).Any())
                     {
                         current.IsEnabled = true;
                         SelectedLibraryObject = current;
