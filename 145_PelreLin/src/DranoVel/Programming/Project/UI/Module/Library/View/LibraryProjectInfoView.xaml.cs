@@ -48,6 +48,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
         {
             LibraryProjectInfoViewModel viewModelBase = this.DataContext as LibraryProjectInfoViewModel;
 
+            if (viewModelBase == null)
+            {
+                return;
+            }
+
             MarkdownUtil.MarkdownPrjInfo prjInfo = new MarkdownUtil.MarkdownPrjInfo
             {
                 strCompany = libInfoCompanyTextBox.Text,
@@ -80,8 +85,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
         }
 
         /// <summary>
-        /// The preview is generated before the view-model check, so a null DataContext will fail
-        /// inside ConvertMarkDownToHelp rather than returning early.
+        /// The preview is generated before the view-model check; with a null DataContext,
+        /// ConvertMarkDownToHelp returns early without generating it.
         /// </summary>
         private void AddMonitorItemView_Loaded(object sender, RoutedEventArgs e)
         {
