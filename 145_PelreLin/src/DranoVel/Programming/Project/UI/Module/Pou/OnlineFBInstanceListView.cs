@@ -20,6 +20,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
 				{
 					// Only the instance name goes to the clipboard, not the other cell values.
 					System.Windows.Clipboard.SetText(instance.Name);
+					e.Handled = true;
 				}
 			}
 		}
