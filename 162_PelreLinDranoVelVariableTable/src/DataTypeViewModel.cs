@@ -662,8 +662,12 @@ namespace PelreLin.DranoVel.VariableTable
                     // which is accepted, while 0..100 in the third dimension gives 10100, which is
                     // rejected.
                     this.arrayCount = (arrayTypeViewModel.DimensionOneUpper - arrayTypeViewModel.DimensionOneLower + 1) *
-                            (arrayTypeViewModel.DimensionTwoUpper - arrayTypeViewModel.DimensionTwoLower + 1) *
+                            (arrayTypeViewModel.DimensionTwoUpper - arrayTypeViewModel.DimensionTwoLower + 1);
+                    if (arrayTypeViewModel.DimensionThreeUpper != null)
+                    {
+                        this.arrayCount = this.arrayCount *
                             (arrayTypeViewModel.DimensionThreeUpper - arrayTypeViewModel.DimensionThreeLower + 1);
+                    }
                     if (this.arrayCount > 10000)
                     {
                         PelreLin.DranoVel.UIFramework.Modules.MessageBox.MessageBoxService.Show(

@@ -294,16 +294,18 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
         private void SetArrayType()
         {
             ArrayTypeViewModel arrayTypeViewModel = (ContentView as ArrayTypeView).DataContext as ArrayTypeViewModel;
-            // The element count is checked only when a second dimension exists. If the third
-            // bounds are null, the nullable product becomes null. Both "> 10000" and "<= 10000"
-            // are then false, so no message appears and nothing is confirmed. Example: [0..99,
+            // The element count is checked only when a second dimension exists. The third
+            // bounds are counted only when a third upper bound is set. Example: [0..99,
             // 0..9, 0..9] gives 100*10*10 = 10000, which is accepted; [0..100, 0..9, 0..9] gives
             // 10100, which is refused.
             if (arrayTypeViewModel.DimensionTwoUpper != null)
             {
                 arrayCount = arrayTypeViewModel.DimensionOneUpper - arrayTypeViewModel.DimensionOneLower + 1;
                 arrayCount = arrayCount * (arrayTypeViewModel.DimensionTwoUpper - arrayTypeViewModel.DimensionTwoLower + 1);
-                arrayCount = arrayCount * (arrayTypeViewModel.DimensionThreeUpper - arrayTypeViewModel.DimensionThreeLower + 1);
+                if (arrayTypeViewModel.DimensionThreeUpper != null)
+                {
+                    arrayCount = arrayCount * (arrayTypeViewModel.DimensionThreeUpper - arrayTypeViewModel.DimensionThreeLower + 1);
+                }
                 if (arrayCount > 10000)
                 {
                     MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_ARRAY_IS_OUT_OF_RANGE"),
