@@ -89,9 +89,14 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Task
 
         private void OnAddPOUInstance()
         {
-            // Throws NullReferenceException if nothing is selected, because the OK command can
+            // Does nothing if nothing is selected, because the OK command can
             // always execute.
-            PouInstance pouInstance = new PouInstance((this.selectedItem as UnassignedPOU).POUBase, parentTask);
+            UnassignedPOU selectedPOU = this.selectedItem as UnassignedPOU;
+            if (selectedPOU == null)
+            {
+                return;
+            }
+            PouInstance pouInstance = new PouInstance(selectedPOU.POUBase, parentTask);
             // The undo step is recorded before the event is raised, so it exists even if a handler
             // fails.
             undoActionManager.RecordAction(new AssignPOUInstanceUndoableAction(pouInstance, taskManagerCurrentItem));
