@@ -139,8 +139,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Task
 
         /// <summary>
         /// All deletions in one command form a single undo transaction. If any selected task type
-        /// cannot be removed, the method returns before CommitTransaction, so nothing recorded so
-        /// far in that transaction is committed.
+        /// cannot be removed, the method commits what was recorded so far and returns.
         /// </summary>
         protected override void DeleteExecute()
         {
@@ -163,6 +162,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Task
                         // node type would throw here.
                         if (!this.itemData.CanRemoveItem((treeNode as QuamevikIecTaskViewModel).Type.ToString()))
                         {
+                            undoActionManager.CommitTransaction();
                             return;
                         }
                         undoActionManager.RecordAction(new DeleteTaskUndoableAction(this, (treeNode as QuamevikIecTaskViewModel).IecTask, treeNode as QuamevikIecTaskViewModel, (treeNode as QuamevikIecTaskViewModel).Type.ToString()));

@@ -503,6 +503,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Task
                                 {
                                     // The first copied task that fails IsVaildAction stops pasting
                                     // the remaining items.
+                                    undoActionManager.CommitTransaction();
                                     return;
                                 }
                             }
@@ -587,6 +588,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Task
             else
             {
                 var iecTaskViewModel = new IecTaskViewModel((IecTaskViewModel)copiedNode);
+                iecTaskViewModel.IecTask.POUInstances.CollectionChanged += new WeakEventHandler<NotifyCollectionChangedEventArgs>(POUInstanceCollectionChanged).Handler;
 
                 IecTaskViewModelList.Add(iecTaskViewModel);
             }
@@ -729,6 +731,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Task
                         // action.
                         if (!(item as IecTaskViewModel).ItemData.CanRemoveItem((item as IecTaskViewModel).Type.ToString()))
                         {
+                            undoActionManager.CommitTransaction();
                             return;
                         }
 
@@ -754,7 +757,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Task
 
         public ICommand CheckCommand => this.checkCommand ??
                                         (this.checkCommand = DelegateCommandFactory.Create(
-                                            this.CheckExecute, this.CanCheckExecute()));
+                                            this.CheckExecute, this.CanCheckExecute));
 
         private void CheckExecute()
         {
@@ -782,7 +785,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Task
 
         public ICommand CheckAllCommand => this.checkAllCommand ??
                                            (this.checkAllCommand = DelegateCommandFactory.Create(
-                                               this.CheckAllExecute, this.CanCheckExecute()));
+                                               this.CheckAllExecute, this.CanCheckExecute));
 
         private void CheckAllExecute()
         {
@@ -800,7 +803,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Task
 
         public ICommand UncheckAllCommand => this.uncheckAllCommand ??
                                             (this.uncheckAllCommand = DelegateCommandFactory.Create(
-                                                this.UncheckAllExecute, this.CanCheckExecute()));
+                                                this.UncheckAllExecute, this.CanCheckExecute));
 
         private void UncheckAllExecute()
         {
