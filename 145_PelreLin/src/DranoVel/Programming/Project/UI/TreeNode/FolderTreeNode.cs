@@ -455,9 +455,16 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
                 }
                 else if (dragItem.Node is DutTreeNode)
                 {
-                    // A data type dropped before or after a folder is added to this folder's data,
-                    // not to the parent's.
-                    this.folder.PouNode.Add((dragItem.Node as DutTreeNode).DutData);
+                    // A data type dropped before or after a folder moves to this folder's parent.
+                    // Its data is added to the parent's data only when that parent is a folder.
+                    if (this.ParentNode.Nodes.IndexOf(dragItem.Node) == -1)
+                    {
+                        if (this.ParentNode is FolderTreeNode)
+                        {
+                            (this.ParentNode as FolderTreeNode).folder.PouNode.Add((dragItem.Node as DutTreeNode).DutData);
+                        }
+                        dragItem.Node.ParentNode = this.ParentNode;
+                    }
                 }
                 else if (dragItem.Node is FolderTreeNode)
                 {
@@ -512,7 +519,14 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
                 }
                 else if (dragItem.Node is DutTreeNode)
                 {
-                    this.folder.PouNode.Add((dragItem.Node as DutTreeNode).DutData);
+                    if (this.ParentNode.Nodes.IndexOf(dragItem.Node) == -1)
+                    {
+                        if (this.ParentNode is FolderTreeNode)
+                        {
+                            (this.ParentNode as FolderTreeNode).folder.PouNode.Add((dragItem.Node as DutTreeNode).DutData);
+                        }
+                        dragItem.Node.ParentNode = this.ParentNode;
+                    }
                 }
                 else if (dragItem.Node is TreeNodeItem)
                 {
