@@ -93,7 +93,21 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
             {
                 foreach (POU programPou in e.NewItems)
                 {
-                    var pouView = new PouTreeNode(programmingProjectFunction, deviceInfoObject, programPou, securityData, programmingProjectFunction.PouTreeNodeManager.libProjectLibrary, CanNotEdit, keyWordManager.IsValidObjectName, programmingProject.CheckIsObjectNameDuplicated, IsAssignedPOU, true, true);
+                    var rootNode = programmingProjectFunction.ProgrammingRootNodeManager as LibProjProgrammingRootNodeManager;
+                    PouTreeNode pouView = null;
+                    bool isMatch = SearchPouTreeNode(rootNode.ProgrammingRootNode.Nodes, programPou.Name, out pouView);
+                    if (isMatch)
+                    {
+                        pouView.PouDataSetting(programPou);
+                        if (pouView.ParentNode is FolderTreeNode)
+                        {
+                            (pouView.ParentNode as FolderTreeNode).AddChild(programPou);
+                        }
+                    }
+                    else
+                    {
+                        pouView = new PouTreeNode(programmingProjectFunction, deviceInfoObject, programPou, securityData, programmingProjectFunction.PouTreeNodeManager.libProjectLibrary, CanNotEdit, keyWordManager.IsValidObjectName, programmingProject.CheckIsObjectNameDuplicated, IsAssignedPOU, true, true);
+                    }
                     var pouViewContextMenuViewModel = new PouNodeMenuViewModel(pouView, deviceInfoObject, programmingProject, projectFileReader,programmingProject.VarSubCmtManager, programmingProjectFunction.PouOptionManager, PouType.PROGRAM);
 
                     pouViewContextMenuViewModel.DeletePou += pouIn => pouManager.GetProgramPouList().Remove(pouIn);
@@ -113,7 +127,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                     {
                         selectedItem = GetVaildParentNode(selectedItem);
                     }
-                    if (selectedItem != null)
+                    if (!isMatch && selectedItem != null)
                     {
                         if (selectedItem is FolderTreeNode)
                         {
@@ -139,13 +153,17 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
             }
             else if (e.Action == NotifyCollectionChangedAction.Remove)
             {
-                // The node to remove is looked up by GlobalId among the siblings of the selected
-                // node. This assumes the removed POU sits beside the current selection.
+                // The node to remove is looked up by name across the programming root and the
+                // Program group.
                 var selectedItem = IoC.Get<ITreeViewManager>().SelectedItem;
+                var rootNode = programmingProjectFunction.ProgrammingRootNodeManager as LibProjProgrammingRootNodeManager;
                 foreach (POU pou in e.OldItems)
                 {
-                    var treeNode = selectedItem.ParentNode.GetFirstOrDefaultNode(pou.GlobalId);
-                    selectedItem.ParentNode.Nodes.Remove(treeNode);
+                    PouTreeNode treeNode = null;
+                    if (SearchPouTreeNode(rootNode.ProgrammingRootNode.Nodes, pou.Name, out treeNode) || SearchPouTreeNode(programNodes.Nodes, pou.Name, out treeNode))
+                    {
+                        treeNode.ParentNode.Nodes.Remove(treeNode);
+                    }
                 }
             }
         }
