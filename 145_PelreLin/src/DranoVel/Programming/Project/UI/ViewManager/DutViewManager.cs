@@ -257,14 +257,13 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
             // Checked before the editor is built and shown, since showing it can change what
             // counts as existing.
             var viewExist = this.CheckIsViewExisted(dut.GlobalId);
-            UserControl view = GetDutEditor(dut);
+            UserControl view = this.GetProgrammingEditor(dut);
             UIFrameworkManager.LayoutManager.AddDocumentPanel(view, true);
 
             RoutedEventHandler loadedAction = (s, e) =>
             {
-                // Either value alone enters the block, yet both are read with Value, so both must
-                // be present.
-                if (offset.HasValue || length.HasValue)
+                // Both are read with Value, so the block is entered only when both are present.
+                if (offset.HasValue && length.HasValue)
                 {
                     var dutViewModel = view.DataContext as DUTViewModel;
                     // Switches to the text view first so a textual editor is available to select
