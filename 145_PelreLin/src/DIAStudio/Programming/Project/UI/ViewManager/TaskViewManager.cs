@@ -153,14 +153,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
             ObservableCollection<UnassignedPOU> unassignedPOUViewModelList = new ObservableCollection<UnassignedPOU>();
             foreach (UnassignedPOU pou in programmingFunction.ProgrammingProject.TaskManager.UnassignedPOUList)
             {
-                // Marks a program assigned if any task holds an instance of it. SingleOrDefault
-                // throws if a task holds two instances of the same program or if more than one
-                // task holds one.
-                if ((from x in programmingFunction.ProgrammingProject.TaskManager.TaskList
-                     where x.POUInstances.Contains((from y in x.POUInstances
-                                                    where y.POUType == pou.POUBase
-                                                    select y).SingleOrDefault())
-                     select x).SingleOrDefault() != null)
+                // Marks a program assigned if any task holds an instance of it.
+                if (programmingFunction.ProgrammingProject.TaskManager.TaskList.Any(x => x.POUInstances.Any(y => y.POUType == pou.POUBase)))
                 {
                     pou.IsAssigned = true;
                 }

@@ -433,13 +433,12 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
             // 取得所有尚未Assign的Unassigned的POU List,並從中選取一個來做Assign
             var unassignedList = new ObservableCollection<UnassignedPOU>();
             // Each unassigned entry is checked again. It is marked assigned if any task already
-            // holds an instance of its POU type. SingleOrDefault throws if more than one task or
-            // instance matches.
+            // holds an instance of its POU type.
             foreach (var pou in this.programmingFunction.ProgrammingProject.TaskManager.UnassignedPOUList)
             {
                 // 重新檢查POU是否已被Assign，校正
-                if (this.programmingFunction.ProgrammingProject.TaskManager.TaskList.SingleOrDefault(
-                    x => x.POUInstances.Contains(x.POUInstances.SingleOrDefault(y => y.POUType == pou.POUBase))) != null)
+                if (this.programmingFunction.ProgrammingProject.TaskManager.TaskList.Any(
+                    x => x.POUInstances.Any(y => y.POUType == pou.POUBase)))
                 {
                     pou.IsAssigned = true;
                 }
