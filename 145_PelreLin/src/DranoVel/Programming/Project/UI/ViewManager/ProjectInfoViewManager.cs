@@ -136,11 +136,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
             foreach (UnassignedPOU pou in this.programmingFunction.ProgrammingProject.TaskManager.UnassignedPOUList)
             {
                 // 在UnassignedPOU裡的POU若存在於Task裡，則設為已指派
-                if (this.programmingFunction.ProgrammingProject.TaskManager.TaskList.SingleOrDefault(x => x.POUInstances.Contains(x.POUInstances.SingleOrDefault(y => y.POUType == pou.POUBase))) != null)
+                if (this.programmingFunction.ProgrammingProject.TaskManager.TaskList.Any(x => x.POUInstances.Any(y => y.POUType == pou.POUBase)))
                 {
                     // A task counts as holding this POU when one of its instances has this POU as
-                    // its type. SingleOrDefault throws if two instances in one task, or two
-                    // matching tasks, are found. Once set, IsAssigned is never cleared here, so
+                    // its type. Any number of matching instances or tasks is accepted.
+                    // Once set, IsAssigned is never cleared here, so
                     // the flag stays set on later calls.
                     pou.IsAssigned = true;
                 }
