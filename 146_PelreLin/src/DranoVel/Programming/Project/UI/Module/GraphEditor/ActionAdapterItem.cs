@@ -233,7 +233,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// <summary>
         /// Shown in place of an empty name; default is "???".
         /// </summary>
-        public string NullText { get => GetProperty(() => nullText); set => SetProperty(() => nullText, value); }
+        public string NullText { get => nullText; set => SetProperty(ref nullText, value, "NullText"); }
         string nullText = "???";
         public Brush NullTextForeground { get; set; } = Brushes.Black;
 
@@ -252,7 +252,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// </summary>
         public bool IsReadOnly { get; set; }
 
-        public bool IsHideAddAction { get => GetProperty(() => isHideAddAction); set => SetProperty(() => isHideAddAction, value); }
+        public bool IsHideAddAction { get => isHideAddAction; set => SetProperty(ref isHideAddAction, value, "IsHideAddAction"); }
         bool isHideAddAction = true;
         #endregion
 
