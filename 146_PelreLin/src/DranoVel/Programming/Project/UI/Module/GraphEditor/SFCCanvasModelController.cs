@@ -528,6 +528,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             {
                 Stream ms = new MemoryStream();
                 myclone.Save(ms);
+                ms.Position = 0;
 
                 System.Windows.DataObject da = new System.Windows.DataObject();
                 da.SetData(SFCCanvasViewModel.SFCCopyFormat, ms);
