@@ -85,6 +85,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
         private void SFCCanvasView_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
+            if (viewModel == null)//正在關閉此畫面，不往下執行
+                return;
             viewModel.CheckHitObject(e);
         }
 
