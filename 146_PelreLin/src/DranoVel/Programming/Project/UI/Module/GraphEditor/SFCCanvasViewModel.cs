@@ -2578,6 +2578,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             VariableOption.PropertyChanged -= VariableOption_PropertyChanged;
             VariableOption = null;
             PropertyChanged -= SFCCanvasViewModel_PropertyChanged;
+            BookMarkParent = null;
 
             if (Pou != null)
             {
@@ -5586,7 +5587,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         {
             // Replace works in two stages. A call with no pending hit only finds and selects the
             // next match. The following call then renames that match.
-            if (isReplaceFirst)
+            if (isReplaceFirst && PreviousInfo != null && isFoundItem?.Name != null)
             {
                 if (string.IsNullOrEmpty(info.ReplaceEditorValue))
                 {
