@@ -24,7 +24,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             var vms = values[0] as ConnectionPointViewModel[];
             var diagram = values[1] as SFCDiagramControl;
             // Outside a left-button drag with a hovered target, all points are shown unfiltered.
-            if (diagram.CurrentConnector == null || Mouse.LeftButton != MouseButtonState.Pressed || diagram.HoveredItem == null)
+            if (diagram == null || diagram.CurrentConnector == null || Mouse.LeftButton != MouseButtonState.Pressed || diagram.HoveredItem == null)
             {
                 return vms;
             }
