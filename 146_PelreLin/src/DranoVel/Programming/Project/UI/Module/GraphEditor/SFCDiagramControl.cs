@@ -113,9 +113,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// </summary>
         public void DeletingSFCItem(SFCRemoveData deleteitem)
         {
-            // removeItem is set only in OnDeletingItems; before any delete it is null and Where
-            // throws.
-            var item = removeItem.Where(i => ((FrameworkElement)i).DataContext.Equals(deleteitem.RemoveItem));
+            // removeItem is set only in OnDeletingItems; before any delete it is null and is
+            // treated as empty.
+            var item = (removeItem ?? Enumerable.Empty<DiagramItem>()).Where(i => ((FrameworkElement)i).DataContext.Equals(deleteitem.RemoveItem));
             if (item.Any() == false)
             {
                 var children = from ii in Items
