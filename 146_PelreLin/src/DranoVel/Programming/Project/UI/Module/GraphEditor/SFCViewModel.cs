@@ -557,9 +557,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 		}
 		private void OnIsVaildAddressCanUseAddressHandler(CheckCanUseAddressEventArgs obj)
 		{
-			// For a force check, a valid address is allowed only at location U, W or M, and any
-			// other location leaves IsCanUse as it was. An address that does not parse is passed
-			// to CanAddressBeForceOnAndOff.
+			// For a force check, a valid address at location U, W or M is allowed, and a valid
+			// address at any other location is passed to CanAddressBeForceOnAndOff. An address
+			// that does not parse is passed to CanAddressBeForceOnAndOff.
 			switch(obj.CheckType)
 			{
 				case CheckAddressType.Force:
@@ -569,6 +569,10 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 						if(addressing.Location == "U" || addressing.Location == "W" || addressing.Location == "M")
 						{
 							obj.IsCanUse = true;
+						}
+						else
+						{
+							obj.IsCanUse = AddressManager.CanAddressBeForceOnAndOff(obj.Address);
 						}
 					}
 					else
