@@ -265,7 +265,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                              try
                              {
                                  LightweightCellEditor editor = elementCell as LightweightCellEditor;
-                                 if (VisualTreeHelper.GetChildrenCount(editor) > 0)
+                                 if (editor != null && VisualTreeHelper.GetChildrenCount(editor) > 0)
                                  {
                                      DependencyObject child = VisualTreeHelper.GetChild(editor, 0);
                                      if (child != null && child is TextEdit)
