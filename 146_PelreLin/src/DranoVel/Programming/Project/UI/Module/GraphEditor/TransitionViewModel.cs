@@ -81,7 +81,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             }
 
             transitionGraphObject.PropertyChanged += TransitionGraphObject_PropertyChanged;
-            conditionObject.PropertyChanged += ConditionObject_PropertyChanged;
+            if (conditionObject != null)
+                conditionObject.PropertyChanged += ConditionObject_PropertyChanged;
             PropertyChanged += TransitionViewModel_PropertyChanged;
             BorderWidth = UIWidth;
             BorderHeight = UIHeight;
