@@ -1046,7 +1046,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
         {
             POU pou;
             // Go To Definition is not offered for the FB that is currently open in this editor.
-            if (this.TryGetCFbPou(varName, out pou) && this.GoToDutDefinitionEvent != null &&
+            if (this.TryGetCFbPou(varName, out pou) && this.GoToPouDefinitionEvent != null &&
                 ((this.PouOrDut as POU)?.Name?.Equals(pou.Name) != true))
             {
                 this.GoToDefinitionEnabled = true;
