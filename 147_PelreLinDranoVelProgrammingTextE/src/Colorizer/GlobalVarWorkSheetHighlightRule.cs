@@ -199,7 +199,8 @@ namespace PelreLin.DranoVel.Programming.TextEditor.Colorizer
                     item.VariableNameChanged -= OnLocalVariableNameChanged;
 
                     // local vars 移除這個Variable，需再重新確認global vars有無此Name Variable，須加入到keywords。
-                    if (globalVarWorkSheet.VariableWorkSheet.Any(x => x.Name.Equals(item.Name)) &&
+                    if (globalVarWorkSheet != null &&
+                        globalVarWorkSheet.VariableWorkSheet.Any(x => x.Name.Equals(item.Name)) &&
                         !Keywords.Contains(item.Name))
                     {
                         Keywords.Add(item.Name);
@@ -243,7 +244,8 @@ namespace PelreLin.DranoVel.Programming.TextEditor.Colorizer
         {
             bool hasWordsChanged = false;
 
-            if (globalVarWorkSheet.VariableWorkSheet.Any(x => x.Name.Equals(e.OldItem)) &&
+            if (globalVarWorkSheet != null &&
+                globalVarWorkSheet.VariableWorkSheet.Any(x => x.Name.Equals(e.OldItem)) &&
                 !Keywords.Contains(e.OldItem))
             {
                 Keywords.Add(e.OldItem);
