@@ -216,7 +216,8 @@ namespace PelreLin.DranoVel.Programming.TextEditor.Colorizer
 
             if (disposing)
             {
-                this.globalVarWorkSheets.CollectionChanged -= GlobalVarWorkSheets_CollectionChanged;
+                if (this.globalVarWorkSheets != null)
+                    this.globalVarWorkSheets.CollectionChanged -= GlobalVarWorkSheets_CollectionChanged;
 
                 foreach (GlobalVarWorkSheetHighlightRule item in this.Collection)
                 {
