@@ -38,7 +38,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.FindReplace
             var doc = rtb.Document.ContentStart;
             rtb.Selection.Select(GetPoint(doc, start), GetPoint(doc, start + length));
             // Scrolls so the top of the selection is in view.
-            rtb.ScrollToVerticalOffset(rtb.Selection.Start.GetCharacterRect(LogicalDirection.Forward).Top); ;
+            rtb.ScrollToVerticalOffset(rtb.VerticalOffset + rtb.Selection.Start.GetCharacterRect(LogicalDirection.Forward).Top); ;
 
             // Highlights the match; the next selection change clears it and unhooks the handler.
             rtb.Selection.ApplyPropertyValue(TextElement.BackgroundProperty, Brushes.Yellow);
