@@ -159,7 +159,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.Folding
             // Lines are 1-based here; the loop runs past endLine while any opener is still
             // unclosed, so a block that starts in range but ends below it still folds, stopping
             // only at the last document line.
-            for (int i = textDocument?.GetLineByOffset(startOffset)?.LineNumber ?? 0, endLine = textDocument?.GetLineByOffset(endOffset)?.LineNumber ?? 0; (startBraceStack.Count > 0 && i < (textDocument?.LineCount ?? 0)) || i <= endLine; i++)
+            for (int i = textDocument?.GetLineByOffset(startOffset)?.LineNumber ?? 0, endLine = textDocument?.GetLineByOffset(endOffset)?.LineNumber ?? 0; (startBraceStack.Count > 0 && i <= (textDocument?.LineCount ?? 0)) || i <= endLine; i++)
             {
                 string lineText = textDocument?.GetText(i);
 
