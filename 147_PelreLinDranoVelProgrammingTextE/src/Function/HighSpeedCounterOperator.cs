@@ -79,6 +79,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.Function
                     if (args != null && args.Length > 1)
                     {
                         Variable getVar = null;
+                        var originalArgs = args.ToArray();
                         // When the first argument names a local or global variable with an
                         // address, the dialog receives that address instead of the name.
                         if (TextEditorVM?.ProgrammingProject?.TryGetVarInLocalAndGlobal(TextEditorVM?.LocalVarWorkSheet as LocalVarWorkSheet, args[0], out Variable varobj) == true)
@@ -98,11 +99,12 @@ namespace PelreLin.DranoVel.Programming.TextEditor.Function
                             }
                         }
 
-                        // The dialog's values are written back even when they came from a resolved
-                        // address or initial value, so the variable name in the code is then
-                        // replaced by that value.
+                        // A dialog value left equal to a resolved address or initial value keeps
+                        // the original variable name in the code.
                         if (ShowHighSpeedCounterDialog(args[0], args[1], out string setParam1, out string setParam2))
                         {
+                            if (setParam1 == args[0]) setParam1 = originalArgs[0];
+                            if (setParam2 == args[1]) setParam2 = originalArgs[1];
                             ReplaceDcntParams(startDcntSnippet, endDcntSnippet, funcInfo, setParam1, setParam2);
                         }
                     }
