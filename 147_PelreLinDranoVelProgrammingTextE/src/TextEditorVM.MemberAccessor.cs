@@ -401,7 +401,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             // matches, so callers must check it.
             if (programmingLibraries != null && programmingLibraries.Any())
             {
-                library = programmingLibraries.FirstOrDefault(x => x.NameSpace.Equals(libraryName, StringComparison.InvariantCultureIgnoreCase));
+                library = programmingLibraries.FirstOrDefault(x => string.Equals(x.NameSpace, libraryName, StringComparison.InvariantCultureIgnoreCase));
                 return true;
             }
 

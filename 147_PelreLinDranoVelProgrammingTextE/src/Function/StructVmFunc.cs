@@ -138,19 +138,21 @@ namespace PelreLin.DranoVel.Programming.TextEditor.Function
                     // StartsWith, which is case- and culture-sensitive, so "lib.fb" finds the
                     // library but not "FB_Run".
                     var lib = libraryManager?.ProgrammingLibraryList?.FirstOrDefault(
-                        x => x.NameSpace.Equals(nameSpace, System.StringComparison.InvariantCultureIgnoreCase))?.Project;
+                        x => string.Equals(x.NameSpace, nameSpace, System.StringComparison.InvariantCultureIgnoreCase))?.Project;
                     if (lib != null)
                     {
                         var fbx = lib.PouManager?.GetFbPouList()?.Where(x => x.Name.StartsWith(derivedTypeName));
                         var dutx = lib.DutManager?.DataTypeList?.Where(x => x.Name.StartsWith(derivedTypeName));
 
                         // For POUs
+                        if (fbx != null)
                         foreach (var item in fbx)
                         {
                             memberCompletionData.Add(new CompletionData(item.Name, item.Comment, CompletionDataType.FbType));
                         }
 
                         // For DataTypes
+                        if (dutx != null)
                         foreach (var item in dutx)
                         {
                             memberCompletionData.Add(new CompletionData(item.Name, item.Comment, CompletionDataType.Type));

@@ -168,7 +168,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.Function
                     var derivedTypeName = subPrefix[1];
                     // The namespace is matched case-insensitively, but the StartsWith filters
                     // below are case-sensitive.
-                    var proj = this.libraryManager?.ProgrammingLibraryList?.FirstOrDefault(x => x.NameSpace.Equals(nameSpace, System.StringComparison.InvariantCultureIgnoreCase))?.Project;
+                    var proj = this.libraryManager?.ProgrammingLibraryList?.FirstOrDefault(x => string.Equals(x.NameSpace, nameSpace, System.StringComparison.InvariantCultureIgnoreCase))?.Project;
                     if (proj != null)
                     {
                         var pous = proj.PouManager?.GetFbPouList()?.Where(x => x.Name.StartsWith(derivedTypeName));
