@@ -173,14 +173,20 @@ namespace PelreLin.DranoVel.Programming.TextEditor.Function
                     {
                         var pous = proj.PouManager?.GetFbPouList()?.Where(x => x.Name.StartsWith(derivedTypeName));
                         var dataTypes = proj.DutManager?.DataTypeList?.Where(x => x.Name.StartsWith(derivedTypeName));
-                        foreach (var item in pous)
+                        if (pous != null)
                         {
-                            unsortedData.Add(new CompletionData(item.Name, item.Comment, CompletionDataType.POUType));
+                            foreach (var item in pous)
+                            {
+                                unsortedData.Add(new CompletionData(item.Name, item.Comment, CompletionDataType.POUType));
+                            }
                         }
 
-                        foreach (var item in dataTypes)
+                        if (dataTypes != null)
                         {
-                            unsortedData.Add(new CompletionData(item.Name, item.Comment, CompletionDataType.VariableTypeExtend));
+                            foreach (var item in dataTypes)
+                            {
+                                unsortedData.Add(new CompletionData(item.Name, item.Comment, CompletionDataType.VariableTypeExtend));
+                            }
                         }
                     }
                 }
