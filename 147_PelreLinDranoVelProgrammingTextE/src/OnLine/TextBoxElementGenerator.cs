@@ -531,6 +531,11 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
 			return Regex.IsMatch(input, pattern);
 		}
 
+		private bool HasValueBox(int offset)
+		{
+			return TryGetFormatCache(offset, out MonitorEnumWrapper wrapper, out string address) && (wrapper != null || IsInteger(address));
+		}
+
 		private DisplayFormat GetDisplayFormat(DisplayFormat format, List<DisplayFormat> formatSuportList)
 		{
 			var undefined = DisplayFormat.None;
@@ -561,10 +566,10 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
 				int relativePos = line.Offset;
 				int lineEnd = line.EndOffset;
 
-				// Takes the first token in list order that starts at or after startOffset and lies
-				// within the current line.
+				// Takes the first token in list order that starts at or after startOffset, lies
+				// within the current line and gets a box.
 				var foundCorrespondingToken = tokenList
-					.Where((x) => x.StToken.StartIndex >= startOffset && (x.StToken.StartIndex >= relativePos && !(x.StToken.StartIndex > lineEnd)))
+					.Where((x) => x.StToken.StartIndex >= startOffset && (x.StToken.StartIndex >= relativePos && !(x.StToken.StartIndex > lineEnd)) && HasValueBox(x.StToken.StartIndex))
 					.FirstOrDefault();
 
 				if (foundCorrespondingToken != null)
