@@ -75,7 +75,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
             {
                 if (formatCache.TryGetValue(addr, out var formatCacheItem) && formatCacheItem != null)
                 {
-                    var stringTypeEnumWrappers = formatCacheItem.Values.Where(x => x.VarBaseType is StringType).ToList();
+                    var stringTypeEnumWrappers = formatCacheItem.Values.Where(x => x != null && x.VarBaseType is StringType).ToList();
                     if (stringTypeEnumWrappers.Any())
                     {
                         var maxIStringTypeLength = 0;
@@ -891,8 +891,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
                     {
                         Dictionary<int, MonitorEnumWrapper> formatCacheItem = this.formatCache[item];
                         // A null entry means no override was saved for this offset, so the cached
-                        // wrapper stays as it is; a null wrapper at an offset that has a saved
-                        // entry throws NullReferenceException.
+                        // wrapper stays as it is; a null wrapper is skipped as well.
                         if (formatCacheItem != null)
                         {
                             if (formatCacheItem.Keys.Any())
@@ -901,7 +900,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
                                 {
                                     if (offsetDisplayFormatDic.ContainsKey(offsetItem))
                                     {
-                                        if (offsetDisplayFormatDic[offsetItem] != null)
+                                        if (offsetDisplayFormatDic[offsetItem] != null && formatCacheItem[offsetItem] != null)
                                         {
                                             // Each saved entry restores the format. The support
                                             // list is only replaced when the bit size changed,
@@ -1210,6 +1209,11 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
                                 return offset + token.StToken.Text.Length;
                             }
                         }
+                    }
+
+                    if (offset < endOfLine)
+                    {
+                        return GetFirstInterestedOffset(offset + 1);
                     }
                 }
             }
