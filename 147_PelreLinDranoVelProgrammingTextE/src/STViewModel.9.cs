@@ -121,9 +121,9 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             var curPOU = this.pouOrDut as POU;
             var curMethod = x as POU;
 
-            // Returns true when the method is a different POU from the one being edited, compared
+            // Returns true when the method is the same POU as the one being edited, compared
             // by GlobalId. Both casts must succeed or this throws.
-            return curMethod.GlobalId != curPOU.GlobalId;
+            return curMethod.GlobalId == curPOU.GlobalId;
         }
 
         ~STViewModel()
