@@ -408,9 +408,8 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                     // IndexOf returning -1 would make Substring throw.
                     fbType = outputText.Substring(0, outputText.IndexOf("("));
                     fbInstance = strFBIName.Replace("{", "").Replace("}", "");
-                    // Cuts at the first '/', not at "//". Any single '/' earlier in the call text
-                    // would truncate the inserted code there.
-                    outputText = outputText.Remove(outputText.IndexOf('/'));
+                    // Cuts at the first "//", where the trailing comment starts.
+                    outputText = outputText.Remove(outputText.IndexOf("//", StringComparison.Ordinal));
                 }
             }
 
