@@ -30,8 +30,8 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                 DiffmarkMargin diffmarkMargin = new DiffmarkMargin();
                 diffmarkMargin.MinWidth = 18;
                 // Inserting at index 1 places the mark margin just after the first existing
-                // margin; it assumes at least one margin is already present.
-                leftMargins.Insert(1, diffmarkMargin);
+                // margin; with no margins present it is inserted at index 0.
+                leftMargins.Insert(leftMargins.Count > 0 ? 1 : 0, diffmarkMargin);
                 diffmarkMargin.SetValue(BackgroundProperty, new BrushConverter().ConvertFromString("#FFE3EBF9"));
             }
             else
