@@ -737,6 +737,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                 return;
             }
 
+            int startOffset = offset.GetValueOrDefault();
             int maxLength = this.TextEditorView.Document.TextLength;
             if ((startOffset < 0) || (startOffset > maxLength)) return;
             if ((length < 0) || (startOffset + length < 0) || (startOffset + length > maxLength)) return;            
