@@ -160,9 +160,8 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                     else
                     {
                         // When nothing more is found, the caret is placed at one end so the next
-                        // search wraps around. For upward searches that is the last character; on
-                        // empty text this offset is -1.
-                        ce.Select(ce.Text.Length - 1, 0);
+                        // search wraps around. For upward searches that is the end of the text.
+                        ce.Select(ce.Text.Length, 0);
                     }
                     ce.ScrollTo(Caret.Line, Caret.Column);
                 }
