@@ -179,6 +179,24 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                                 break;
                             }
                         }
+                        else if (var?.DataType is ArrayType elemArrayType && elemArrayType.BaseType is DerivedType elemType)
+                        {
+                            if (!TryGetVarListInStructType(elemType.Name, out List<Variable> elemVars))
+                            {
+                                break;
+                            }
+
+                            var = elemVars.FirstOrDefault(x => x.Name.EqualsIgnoreCase(varName) && !x.IsHidden);
+                            if (var?.DataType is DerivedType)
+                            {
+                                continue;
+                            }
+
+                            if (!TryGetArrayTypeVariable(varName, elemVars, out var))
+                            {
+                                break;
+                            }
+                        }
                         else if (!(var?.DataType is ArrayType))
                         {
                             break;
