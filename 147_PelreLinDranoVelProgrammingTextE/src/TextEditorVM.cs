@@ -435,6 +435,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
             if (FbOrDut is POU || FbOrDut is DataType)
             {
+                addSymbolForMethod = false;
                 string type = "";
                 // This placeholder stays as the proposed name for data types, because only POUs
                 // get a generated name.
@@ -491,8 +492,8 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             AddSymbolView_DetachEvent();
             Variable fbVar = e.Item as Variable;
 
-            // addSymbolForMethod is set by AddSymbolExecute(object) and is not cleared here. A
-            // later FB confirm still takes the method branch until the flag is reset.
+            // addSymbolForMethod is set by AddSymbolExecute(object) and is not cleared here. It is
+            // reset each time AddSymbolExecute(object) opens the dialog.
             if (addSymbolForMethod)
             {
                 PrintMethodLayoutToTextEditorView(addSymbolTempMethod, fbVar);
@@ -730,8 +731,8 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
         /// <summary>
         /// Writes inputs, then in-outs, then outputs, joined with " , ". In-outs use ":=" and
-        /// outputs use "=&gt;". The separator between groups is added only when the next group has
-        /// entries.
+        /// outputs use "=&gt;". The separator between groups is added only when entries stand on
+        /// both sides of it.
         /// </summary>
         protected string GetFbPouStringTemplate(IEnumerable<Variable> inputVars, IEnumerable<Variable> outputVars, IEnumerable<Variable> inoutVars)
         {
@@ -752,7 +753,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                 }
             }
 
-            if (inoutVars.Any())
+            if (inputVars.Any() && inoutVars.Any())
             {
                 sb.Append(" , ");
             }
@@ -769,7 +770,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                 }
             }
 
-            if (outputVars.Any())
+            if ((inputVars.Any() || inoutVars.Any()) && outputVars.Any())
             {
                 sb.Append(" , ");
             }

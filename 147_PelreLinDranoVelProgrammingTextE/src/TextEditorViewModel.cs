@@ -298,15 +298,15 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                 sb.Append("?");
 
                 // The separator test compares against the last element of the list, so each list
-                // ends without a trailing comma; the comma between lists is added only when the
-                // next list has items.
+                // ends without a trailing comma; the comma between lists is added only when items
+                // stand on both sides of it.
                 if (!item.Equals(inputVars.Last()))
                 {
                     sb.Append(" , ");
                 }
             }
 
-            if (inoutVars.Any())
+            if (inputVars.Any() && inoutVars.Any())
             {
                 sb.Append(" , ");
             }
@@ -323,7 +323,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                 }
             }
 
-            if (outputVars.Any())
+            if ((inputVars.Any() || inoutVars.Any()) && outputVars.Any())
             {
                 sb.Append(" , ");
             }
