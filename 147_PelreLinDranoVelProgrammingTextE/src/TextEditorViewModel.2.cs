@@ -217,10 +217,25 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                             break;
                         }
 
-                        BaseType dataType = current.DataType;
-                        if (!(dataType is DerivedType) && !(dataType is ArrayType))
+                        BaseType dataType = (current.DataType as ArrayType).BaseType;
+                        if (!(dataType is DerivedType) || !TryGetVarListInStructType((dataType as DerivedType).Name, out members))
                         {
                             break;
+                        }
+
+                        current = members.FirstOrDefault(x => x.Name.EqualsIgnoreCase(varName) && !x.IsHidden);
+                        if (!(current?.DataType is DerivedType))
+                        {
+                            if (!TryGetArrayTypeVariable(varName, members, out current))
+                            {
+                                break;
+                            }
+
+                            ArrayType elementArrayType = current.DataType as ArrayType;
+                            if (elementArrayType == null || !(elementArrayType.BaseType is DerivedType) && !(elementArrayType.BaseType is ArrayType))
+                            {
+                                break;
+                            }
                         }
                     }
                 }
