@@ -930,17 +930,17 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                 }
                 else
                 {
-                    // When nothing more is found, the caret moves to the end of the search
+                    // When nothing more is found, the caret moves to the start of the search
                     // direction, so the next search wraps from the top or the bottom.
                     this.isFoundEnd = true;
                     if (info.SearchDirection == SearchDirection.Backward)
                     {
-                        textEditor.Select(0, 0);
+                        // The end of the text, so a backward search covers the whole document.
+                        textEditor.Select(textEditor.Text.Length, 0);
                     }
                     else
                     {
-                        // Max keeps the offset at 0 or more when the document is empty.
-                        textEditor.Select(Math.Max(0, textEditor.Text.Length - 1), 0);
+                        textEditor.Select(0, 0);
                     }
 
                     textEditor.ScrollTo(this.Caret.Line, this.Caret.Column);
