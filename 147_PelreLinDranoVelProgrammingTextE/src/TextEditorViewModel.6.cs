@@ -692,9 +692,9 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
                     // The managers are cached from the project whenever a different project is
                     // assigned.
-                    globalVarManager = programmingProject.GlobalVarManager;
-                    pouManager = programmingProject.PouManager;
-                    bv = programmingProject.DutManager;
+                    globalVarManager = programmingProject?.GlobalVarManager;
+                    pouManager = programmingProject?.PouManager;
+                    bv = programmingProject?.DutManager;
                 }
             }
         }
@@ -780,7 +780,8 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
         public void OnVariableTableViewChanged()
         {
-            this.VariableTableView.GotFocus += View_GotFocus;
+            if (this.VariableTableView != null)
+                this.VariableTableView.GotFocus += View_GotFocus;
         }
 
         protected void View_GotFocus(object sender, RoutedEventArgs e)
