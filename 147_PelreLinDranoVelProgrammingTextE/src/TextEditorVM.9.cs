@@ -273,9 +273,8 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
         /// <summary>
         /// Tells whether inputText, if typed at offset, would fall inside a comment. The text is
-        /// inserted into the real document, one line is highlighted with a new DocumentHighlighter,
-        /// and the text is removed again. Both edits are real, so the document's change events fire
-        /// twice.
+        /// inserted into a copy of the document, one line is highlighted with a new
+        /// DocumentHighlighter, and the text is removed again; the live document is left untouched.
         /// </summary>
         protected bool IsComment(ICSharpCode.AvalonEdit.TextEditor editor, int offset, string inputText)
         {
@@ -284,7 +283,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
             if (editor != null)
             {
-                var textDocument = editor.Document;
+                var textDocument = new TextDocument(editor.Document.Text);
 
                 IHighlightingDefinition textDifinition = editor.SyntaxHighlighting;
                 if (editor.SyntaxHighlighting != null)

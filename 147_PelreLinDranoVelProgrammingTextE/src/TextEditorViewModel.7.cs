@@ -284,11 +284,11 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                int lineNumber = document.GetLineByOffset(offset).LineNumber;
                // The typed text is inserted only long enough to highlight the line, then removed.
                // The line number is taken before the insert, so it still names the line that holds
-               // offset. Both steps change the live document, so its change events fire twice for
-               // one check.
-               document.Insert(offset, inputText);
-               HighlightedLine highlightingLine = new DocumentHighlighter(document, colorful).HighlightLine(lineNumber);
-               document.Remove(offset, inputText.Length);
+               // offset. Both steps work on a separate copy, so the live document is left untouched.
+               TextDocument tempDocument = new TextDocument(document.Text);
+               tempDocument.Insert(offset, inputText);
+               HighlightedLine highlightingLine = new DocumentHighlighter(tempDocument, colorful).HighlightLine(lineNumber);
+               tempDocument.Remove(offset, inputText.Length);
 
                foreach (HighlightedSection section in highlightingLine.Sections)
                {
