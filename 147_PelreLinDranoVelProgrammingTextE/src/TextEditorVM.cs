@@ -573,7 +573,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             {
                 variables = fbPou.PouInterface?.GetVarWorkSheet().VariableWorkSheet;
 
-                return true;
+                return variables != null;
             }
 
             return false;
@@ -587,7 +587,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             {
                 variables = fbPou.PouInterface?.GetVarWorkSheet().VariableWorkSheet;
 
-                return true;
+                return variables != null;
             }
 
             return false;

@@ -212,10 +212,10 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             variables = null;
             if (fbPou != null)
             {
-                // The method returns true whenever the POU exists, even if the variable list is
-                // null because the POU has no interface.
+                // The method returns true only when the POU exists and its variable list is not
+                // null; a POU with no interface yields false.
                 variables = fbPou.PouInterface?.GetVarWorkSheet().VariableWorkSheet;
-                return true;
+                return variables != null;
             }
 
             return false;
