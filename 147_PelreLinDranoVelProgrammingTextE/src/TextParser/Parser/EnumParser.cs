@@ -50,6 +50,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.TextParser.Parser
             DutState state = DutState.TYPE_BEGIN;
             string peekedElementName = "";
             EnumValue tempEnumValue;
+            int initialValue;
 
             List<IParsingItem> tempParsingList = Scanner.Scan(text);
             TokenList = tempParsingList;
@@ -150,13 +151,13 @@ namespace PelreLin.DranoVel.Programming.TextEditor.TextParser.Parser
                         #region INITIAL_VALUE
                         case DutState.INITIAL_VALUE:
                             state = DutState.INVALID;
-                            if (tokenValue == DutPatternFactory.TOK_INITIAL_VALUE)
+                            // Text that is not a decimal Int32, e.g. a value larger than
+                            // 2147483647, leaves the state INVALID.
+                            if ((tokenValue == DutPatternFactory.TOK_INITIAL_VALUE) && int.TryParse(tempParsingItem.Word, out initialValue))
                             {
                                 if (dutInfoTemp.TryGetEnumValueByName(peekedElementName, out tempEnumValue))
                                 {
-                                    // Convert.ToInt32 throws on text that is not a decimal Int32,
-                                    // e.g. a value larger than 2147483647.
-                                    tempEnumValue.ItemValue = System.Convert.ToInt32(tempParsingItem.Word);
+                                    tempEnumValue.ItemValue = initialValue;
                                 }
 
                                 tempParsingItem = ReadOneWord(++index, tempParsingList, out tokenValue);
@@ -231,6 +232,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.TextParser.Parser
             }
 
             // parsing over
+            isValid = isValid && (state == DutState.FINISH);
             if (isValid == true)
             {
                 // BaseType is replaced only on success; on failure the previous one stays while
