@@ -264,16 +264,16 @@ namespace PelreLin.DranoVel.Programming.TextEditor.TextParser.PatternFactory
                 case VarType.BYTE: // BYTE:= 16#FF¡¢2#0001_1010¡¢8#377¡¢100;
                     // One alternative per notation: a fixed count of hex digits, binary in
                     // underscore-separated groups of four, octal, or plain decimal.
-                    initialValuePattern = "\\b((16#([a-fA-F]){2})|(2#[0-1]{4}_[0-1]{4})|(8#([0-7]){3})|\\d+)\\b";
+                    initialValuePattern = "\\b((16#([0-9a-fA-F]){2})|(2#[0-1]{4}_[0-1]{4})|(8#([0-7]){3})|\\d+)\\b";
                     break;
                 case VarType.WORD:
-                    initialValuePattern = "\\b((16#([a-fA-F]){4})|(2#([0-1]{4}_){3}[0-1]{4})|(8#([0-7]){6})|\\d+)\\b";
+                    initialValuePattern = "\\b((16#([0-9a-fA-F]){4})|(2#([0-1]{4}_){3}[0-1]{4})|(8#([0-7]){6})|\\d+)\\b";
                     break;
                 case VarType.DWORD:
-                    initialValuePattern = "\\b((16#([a-fA-F]){8})|(2#([0-1]{4}_){7}[0-1]{4})|(8#([0-7]){11})|\\d+)\\b";
+                    initialValuePattern = "\\b((16#([0-9a-fA-F]){8})|(2#([0-1]{4}_){7}[0-1]{4})|(8#([0-7]){11})|\\d+)\\b";
                     break;
                 case VarType.LWORD:
-                    initialValuePattern = "\\b((16#([a-fA-F]){16})|(2#([0-1]{4}_){15}[0-1]{4})|(8#([0-7]){22})|\\d+)\\b";
+                    initialValuePattern = "\\b((16#([0-9a-fA-F]){16})|(2#([0-1]{4}_){15}[0-1]{4})|(8#([0-7]){22})|\\d+)\\b";
                     break;
                 case VarType.SINT:
                 case VarType.INT:
@@ -426,7 +426,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.TextParser.PatternFactory
         {
             // Names of letters and digits with single underscores; a leading underscore is
             // allowed, a trailing one is not.
-            get { return @"\b_?([a-zA-Z0-9]+_?)*[a-zA-Z0-9]\b"; }
+            get { return @"\b_?[a-zA-Z0-9]+(_[a-zA-Z0-9]+)*\b"; }
         }
 
         /// <summary>
@@ -436,7 +436,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.TextParser.PatternFactory
         {
             // Address prefix, one of the listed letters or HC, followed by digits with an optional
             // dot.
-            get { return "%([XYMDSELTC]|HC)\\d+\\.?\\d+"; }
+            get { return "%([XYMDSELTC]|HC)\\d+(\\.\\d+)?"; }
         }
 
         /// <summary>
