@@ -168,11 +168,11 @@ namespace PelreLin.DranoVel.Programming.TextEditor.TextParser.Scanner
             if (source != null && !(source.Equals(string.Empty)) && source.Contains(tokenBegin))
             {
                 isMasked = true;
-                tokenBeginIndex = source.IndexOf(tokenBegin);
+                tokenBeginIndex = source.IndexOf(tokenBegin, StringComparison.Ordinal);
                 if (tokenBeginIndex >= 0)
                 {
                     // The end token is searched from the begin index, not after it.
-                    tokenEndIndex = source.IndexOf(tokenEnd, tokenBeginIndex);
+                    tokenEndIndex = source.IndexOf(tokenEnd, tokenBeginIndex, StringComparison.Ordinal);
                     if (tokenEndIndex >= 0 && tokenEndIndex >= tokenBeginIndex)
                     {
                         maskLength = tokenEndIndex - tokenBeginIndex + (tokenEnd?.Length ?? 0);
