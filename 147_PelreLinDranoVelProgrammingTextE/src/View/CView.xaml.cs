@@ -206,9 +206,13 @@ namespace PelreLin.DranoVel.Programming.TextEditor.View
 
         private void ZoomValue_Changed(object sender, TextChangedEventArgs e)
         {
-            // Convert.ToInt32 throws on empty or non-integer text, so every keystroke has to leave
-            // a whole number.
-            double changedFontValue = Convert.ToInt32((sender as TextBox).Text.ToString());
+            // Empty or non-integer text is ignored, so the font size changes only when the box
+            // holds a whole number.
+            if (!int.TryParse((sender as TextBox).Text.ToString(), out int parsedFontValue))
+            {
+                return;
+            }
+            double changedFontValue = parsedFontValue;
             ViewModel.TextEditorView.FontSize = changedFontValue;
         }
 
@@ -266,6 +270,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.View
                     if (item != null)
                     {
                         item.Command?.Execute(null);
+                        isInserted = true;
                     }
                 }
 
@@ -431,12 +436,12 @@ namespace PelreLin.DranoVel.Programming.TextEditor.View
             string value = e.Value.ToString();
             if (!string.IsNullOrEmpty(e.Value.ToString()) && isDecimal(value))
             {
-                // isDecimal accepts values such as "1.5", but Convert.ToInt32 on that string
-                // throws a FormatException.
-                int count = Convert.ToInt32(value);
+                // isDecimal accepts values such as "1.5". A fractional value is reported as out of
+                // range.
+                decimal count = decimal.Parse(value);
                 // The allowed range is 0 to 12 inclusive. For example, "12" passes and "13" fails.
                 // Empty or non-numeric text is not rejected here.
-                if (count > 12 || count < 0)
+                if (count > 12 || count < 0 || count != decimal.Truncate(count))
                 {
                     e.IsValid = false;
                     e.ErrorContent = $"{UIFrameworkManager.LanguageManager.GetString("CMS_MONITORTABLE_OUT_OF_RANGE")} (0~12)";
@@ -484,6 +489,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.View
         /// </summary>
         class CustomBarButtonItemLinkControl : BarButtonItemLinkControl
         {
+            private bool isDragHandlerAttached;
             public CustomBarButtonItemLinkControl(BarButtonItemLink link) : base(link)
             {
                 // Handlers are attached through weak wrappers so that link controls created by the
@@ -495,8 +501,9 @@ namespace PelreLin.DranoVel.Programming.TextEditor.View
             {
                 // Drag handlers are attached only when the link sits under a TextEditorVM context.
                 // Toolbars elsewhere keep the default button behaviour.
-                if ((sender as FrameworkElement)?.DataContext is TextEditorVM)
+                if (!isDragHandlerAttached && (sender as FrameworkElement)?.DataContext is TextEditorVM)
                 {
+                    isDragHandlerAttached = true;
                     this.PreviewMouseLeftButtonDown += new WeakEventHandler<MouseButtonEventArgs>(MouseDown_EventHandler).Handler;
                     this.MouseMove += new WeakEventHandler<MouseEventArgs>(MouseMove_EventHandler).Handler;
                 }

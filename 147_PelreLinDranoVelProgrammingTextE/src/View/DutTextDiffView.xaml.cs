@@ -161,6 +161,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.View
 
         private class CustomBarButtonItemLinkControl : DevExpress.Xpf.Bars.BarButtonItemLinkControl
         {
+            private bool isDragHandlerAttached;
             public CustomBarButtonItemLinkControl(DevExpress.Xpf.Bars.BarButtonItemLink link) : base(link)
             {
                 // Weak handlers keep these subscriptions from holding the link control alive.
@@ -170,8 +171,9 @@ namespace PelreLin.DranoVel.Programming.TextEditor.View
             private void CustomBarButtonItemLinkControl_Loaded(object sender, RoutedEventArgs e)
             {
                 // Drag support is wired up only for buttons whose data context is a TextEditorVM.
-                if ((sender as FrameworkElement)?.DataContext is TextEditorVM)
+                if (!isDragHandlerAttached && (sender as FrameworkElement)?.DataContext is TextEditorVM)
                 {
+                    isDragHandlerAttached = true;
                     this.PreviewMouseLeftButtonDown += new WeakEventHandler<MouseButtonEventArgs>(MouseDown_EventHandler).Handler;
                     this.MouseMove += new WeakEventHandler<MouseEventArgs>(MouseMove_EventHandler).Handler;
                 }

@@ -202,6 +202,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
         private void CustomBarButtonItemLinkControl_Loaded(object sender, RoutedEventArgs e)
         {
+            this.PreviewMouseLeftButtonDown -= MouseDown_EventHandler;
+            this.PreviewMouseMove -= MouseMove_EventHandler;
             if (sender is CustomBarButtonItemLinkControl)
             {
                 if ((sender as CustomBarButtonItemLinkControl).DataContext is SFCEditorViewModel)
