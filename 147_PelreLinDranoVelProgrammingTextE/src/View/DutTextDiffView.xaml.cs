@@ -79,7 +79,11 @@ namespace PelreLin.DranoVel.Programming.TextEditor.View
 
         private void ZoomValue_Changed(object sender, TextChangedEventArgs e)
         {
-            double value = Convert.ToInt32((sender as TextBox).Text.ToString());
+            int value;
+            if (!int.TryParse((sender as TextBox).Text, out value))
+            {
+                return;
+            }
             ViewModel.TextEditorView.FontSize = (value);
         }
 
