@@ -23,10 +23,10 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Command
 
             // A list of MultiHotKey lets several separate gestures map to this one command.
             var keys = new List<MultiHotKey>();
-            keys.Add(new MultiHotKey(new[] { new KeyGesture(System.Windows.Input.Key.Subtract, ModifierKeys.Control) }));//您在之类添加多个键盘形式的快捷键
+            keys.Add(new MultiHotKey(new[] { new KeyGesture(System.Windows.Input.Key.Add, ModifierKeys.Control) }));//您在之类添加多个键盘形式的快捷键
             // The keypad key and the main-row key are both bound with Ctrl, so either keyboard
             // position works.
-            keys.Add(new MultiHotKey(new[] { new KeyGesture(System.Windows.Input.Key.OemMinus, ModifierKeys.Control) }));//您在之类添加多个键盘形式的快捷键
+            keys.Add(new MultiHotKey(new[] { new KeyGesture(System.Windows.Input.Key.OemPlus, ModifierKeys.Control) }));//您在之类添加多个键盘形式的快捷键
             KeyGesture = KeyGestureHelper.GetKeyGesure(this, keys);
         }
     }
