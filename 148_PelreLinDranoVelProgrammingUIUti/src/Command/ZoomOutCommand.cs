@@ -22,9 +22,9 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Command
             Glyph = new BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_ZoomOut.ico"));
             // A list of MultiHotKey lets several separate gestures map to this one command.
             var keys = new List<MultiHotKey>();
-            keys.Add(new MultiHotKey(new[] { new KeyGesture(System.Windows.Input.Key.Add, ModifierKeys.Control) }));//您在之类添加多个键盘形式的快捷键
+            keys.Add(new MultiHotKey(new[] { new KeyGesture(System.Windows.Input.Key.Subtract, ModifierKeys.Control) }));//您在之类添加多个键盘形式的快捷键
             // Both the keypad key and the main-row key work with Ctrl.
-            keys.Add(new MultiHotKey(new[] { new KeyGesture(System.Windows.Input.Key.OemPlus, ModifierKeys.Control) }));//您在之类添加多个键盘形式的快捷键
+            keys.Add(new MultiHotKey(new[] { new KeyGesture(System.Windows.Input.Key.OemMinus, ModifierKeys.Control) }));//您在之类添加多个键盘形式的快捷键
             KeyGesture = KeyGestureHelper.GetKeyGesure(this, keys);
         }
     }
