@@ -30,7 +30,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Converter
     {
         System.Reflection.FieldInfo fieldInfo = enumObj.GetType().GetField(enumObj.ToString());
 
-        object[] attribArray = fieldInfo.GetCustomAttributes(false);
+        object[] attribArray = fieldInfo == null ? new object[0] : fieldInfo.GetCustomAttributes(false);
 
         if (attribArray.Length == 0)
         {
@@ -39,7 +39,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Converter
         else
         {
             DescriptionAttribute attrib = attribArray[0] as DescriptionAttribute;
-            return attrib.Description;
+            return attrib != null ? attrib.Description : enumObj.ToString();
         }
     }
 }

@@ -38,8 +38,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
             // name throws.
             ActionQualifier enumObj = (ActionQualifier)Enum.Parse(typeof(ActionQualifier), value.ToString());
 
-            DescriptionAttribute[] attributes = (DescriptionAttribute[])enumObj.GetType().GetField(enumObj.ToString()).GetCustomAttributes(typeof(DescriptionAttribute), false);
-            if (attributes.Length > 0)
+            DescriptionAttribute[] attributes = (DescriptionAttribute[])enumObj.GetType().GetField(enumObj.ToString())?.GetCustomAttributes(typeof(DescriptionAttribute), false);
+            if (attributes?.Length > 0)
             {
                 // The Description text is used as a language key, so the display follows the
                 // current UI language.

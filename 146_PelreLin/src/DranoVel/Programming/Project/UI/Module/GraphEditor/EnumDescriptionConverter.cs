@@ -16,20 +16,19 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
     {
         private string GetEnumDescription(Enum enumObj)
         {
-            // Works only for values that name one defined member; combined flags or undefined
-            // numbers give no field, so fieldInfo is null.
+            // Combined flags or undefined numbers give no field and show their plain text.
             FieldInfo fieldInfo = enumObj.GetType().GetField(enumObj.ToString());
-            object[] attribArray = fieldInfo.GetCustomAttributes(false);
+            object[] attribArray = fieldInfo == null ? new object[0] : fieldInfo.GetCustomAttributes(false);
             if (attribArray.Length == 0)
             {
                 return enumObj.ToString();
             }
             else
             {
-                // Only the first attribute is read; if it is not a DescriptionAttribute, attrib is
-                // null and the next line throws.
+                // Only the first attribute is read; if it is not a DescriptionAttribute, the plain
+                // name is shown.
                 DescriptionAttribute attrib = attribArray[0] as DescriptionAttribute;
-                return UIFrameworkManager.LanguageManager.GetString(attrib.Description);
+                return attrib != null ? UIFrameworkManager.LanguageManager.GetString(attrib.Description) : enumObj.ToString();
             }
         }
         object IValueConverter.Convert(object value, System.Type targetType, object parameter, CultureInfo culture)
