@@ -121,7 +121,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Function
 
                     if (nextBatchDevicePoint > 0)
                     {
-                        offset = batch.DevicePoint;
+                        offset += batch.DevicePoint;
                         // The copy keeps the original registers, so the extra pass continues from
                         // the same start addresses.
                         IBatchInfo nextBatch = batch.DeepCopy();
@@ -203,12 +203,16 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Function
                     {
                         if (addressInfo.IsDeviceDisplayOct)
                         {
-                            // On octal-displayed devices the offset is rewritten in octal digits.
-                            // For example, offset 10 becomes 12, so X0 becomes X12.
-                            offset = offset < 8 ? offset : (offset / 8) * 10 + (offset % 8);
+                            // On octal-displayed devices the start address and offset are added as octal values.
+                            // For example, offset 10 from X0 gives X12.
+                            int octalValue = Convert.ToInt32(length.ToString(), 8) + offset;
+                            length = int.Parse(Convert.ToString(octalValue, 8));
+                        }
+                        else
+                        {
+                            length += offset;
                         }
 
-                        length += offset;
                         addressString = addressing.Location + length.ToString();
                     }
 
