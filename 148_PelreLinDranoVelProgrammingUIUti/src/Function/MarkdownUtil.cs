@@ -639,6 +639,9 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Function
         /// </summary>
         static public string MarkdownGetUnionType(string strName, string strType, string strCmt, ObservableCollection<MarkdownUtil.markdownUnion> Items)
         {
+            if (strCmt == null)
+                strCmt = "";
+
             string strHead;
 
             strHead = string.Format("<H1>{0}({1})</H1><br>Type {0} : {1}<br><H4>Description:</H4><br>", strName, strType);
@@ -654,8 +657,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Function
             Itemstr += "</Table>";
 
             // A null pipeline gives Markdig's default settings, so advanced syntax such as pipe
-            // tables is not recognised in strCmt. Markdig rejects a null text, so strCmt must not
-            // be null here.
+            // tables is not recognised in strCmt.
             return Markdig.Markdown.ToHtml(strHead, (Markdig.MarkdownPipeline)null) +
                         Markdig.Markdown.ToHtml(strCmt, (Markdig.MarkdownPipeline)null) +
                         Markdig.Markdown.ToHtml(Itemstr, (Markdig.MarkdownPipeline)null);
@@ -701,6 +703,9 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Function
         /// </summary>
         static public string MarkdownGetEnumType(string strName, string strType, string strCmt, ObservableCollection<MarkdownUtil.markdownEnum> Items)
         {
+            if (strCmt == null)
+                strCmt = "";
+
             string strHead;
 
             strHead = string.Format("<H1>{0}({1})</H1><br>Type {0} : {1}<br><H4>Description:</H4><br>", strName, strType);
@@ -752,7 +757,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Function
                     // This keeps Markdown in one comment from running into the next row.
                     varItemStr += string.Format("<tr><td align=\"center\">{0}</td><td align=\"center\">{1}</td><td align=\"center\">{2}</td><td align=\"center\">{3}</td><td align=\"center\">{4}</td><td>{5}</td></tr>",
                         varItems[i].strName, varItems[i].strClass, varItems[i].strDataType, varItems[i].strAddr, varItems[i].strInit,
-                        (Markdig.Markdown.ToHtml(varItems[i].strComment, pipeline)));
+                        (Markdig.Markdown.ToHtml(varItems[i].strComment ?? "", pipeline)));
                 }
                 varItemStr += "</Table>";
             }
@@ -828,7 +833,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Function
                     {
                         varItemStr += string.Format("<tr><td align=\"center\">{0}</td><td align=\"center\">{1}</td><td align=\"center\">{2}</td><td align=\"center\">{3}</td><td align=\"center\">{4}</td><td>{5}</td></tr>",
                         varItems[i].strName, varItems[i].strClass, varItems[i].strDataType, varItems[i].strAddr, varItems[i].strInit,
-                            (Markdig.Markdown.ToHtml(varItems[i].strComment, pipeline)));
+                            (Markdig.Markdown.ToHtml(varItems[i].strComment ?? "", pipeline)));
                     }
                 }
                 varItemStr += "</Table>";
@@ -840,11 +845,11 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Function
             if (strCmt == "Instance could be re-used")
                 strMd = "";
             else
-                strMd = strCmt;
+                strMd = strCmt ?? "";
 
 
-            // An empty description leaves out both the Description heading and its body. Any other
-            // text, including null, takes the second branch.
+            // An empty or missing description leaves out both the Description heading and its
+            // body. Any other text takes the second branch.
             return strMd == "" ? Markdig.Markdown.ToHtml(strHead, pipeline) +
                         Markdig.Markdown.ToHtml(strHeadBehind, pipeline) +
                         Markdig.Markdown.ToHtml(varItemStr, pipeline) +
