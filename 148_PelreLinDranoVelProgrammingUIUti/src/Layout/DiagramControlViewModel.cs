@@ -150,9 +150,18 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Layout
             // 2.控件的渲染对象与数据类联动
             if (RenderingViews.ContainsKey(type) == true)
             {
+                var oldViewModel = RenderingViews[type].DataContext as RenderViewModel;
                 RenderingViews.Remove(type);
                 // 由于要更新数据类内容, 因此需要产生新的对象, 用以联动数据对象
                 RenderingViews.Add(type, renderView);
+                var newViewModel = renderView.DataContext as RenderViewModel;
+                if (Items != null && Items.Contains(oldViewModel))
+                {
+                    DoDelItem(oldViewModel);
+                    DoAddItem(newViewModel);
+                    UpdateDiagramsLayout(false);
+                }
+                renderView.UpdatePosition(newViewModel.Position);
                 return addSucceeded;
             }
             else
