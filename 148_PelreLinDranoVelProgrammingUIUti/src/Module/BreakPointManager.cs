@@ -119,7 +119,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
                         // Case-sensitive comparison, so "Dev1" and "dev1" count as different
                         // devices.
                         if (!string.IsNullOrWhiteSpace(deviceInformationName)
-                            && editor.DeviceInfoObject.Name.Equals(deviceInformationName))
+                            && string.Equals(editor.DeviceInfoObject?.Name, deviceInformationName))
                         {
                             openEditors.Add(editor);
                             AttachEditorEvents(editor);
