@@ -77,7 +77,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
                 if (applyToFollowingVarWorkSheetName == true) {
                     SetDuplicatedDutVariableName(programmingProject, dut);
                 }
-                else if (radioEnum != WarningDuplicatedNameEnum.None || applyToFollowingVariableName == false)
+                else
                     OnPopupSetDuplicatedDutVariableNameView(programmingProject, dut);
             }
             else {
@@ -176,10 +176,11 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
             }
             else {
                 // Any other choice is treated as skip: incoming variables that still clash are
-                // removed from the incoming sheet.
-                foreach (var variable in duplicatedVarList) {
+                // removed from the incoming sheet and from the duplicate list.
+                foreach (var variable in duplicatedVarList.ToList()) {
                     if (varWorkSheet.CheckNameDuplicated(variable.Name) == true) {
                         varWorkSheet.RemoveVariable(variable);
+                        duplicatedVarList.Remove(variable);
                     }
                 }
             }
@@ -210,9 +211,15 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
                 }
             }
             else {
-                // An empty incoming sheet is not added. The duplicates are not added separately
-                // here; they reach the project only as part of the copied sheet.
-                if (varWorkSheet.VariableWorkSheet.Count > 0) {
+                // A sheet already in the project receives the duplicates directly. Otherwise an
+                // empty incoming sheet is not added, and the duplicates reach the project only as
+                // part of the copied sheet.
+                if (programmingProject.GlobalVarManager.IsVarWorkSheetExist(varWorkSheet.Name)) {
+                    foreach (var variable in duplicatedVarList) {
+                        varWorkSheet.AddVariable(variable);
+                    }
+                }
+                else if (varWorkSheet.VariableWorkSheet.Count > 0) {
                     var newWorkSheet = varWorkSheet.DeepCopy();
                     programmingProject.GlobalVarManager.AddVarWorkSheet(newWorkSheet);
                 }
