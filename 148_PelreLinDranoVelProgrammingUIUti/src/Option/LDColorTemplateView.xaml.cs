@@ -311,11 +311,11 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Option
         {
             int cnt = canvasUIElements.Count();
             INetwork parentNetwork = null;
-            // parentNetwork carries over from the last matching element, so types outside this
-            // list (COMMENT_STA, RUNGNO_STA, VARI_STA and others) are unbound against the network
-            // of an earlier element in the queue, and are skipped until one has been seen.
+            // parentNetwork is read from each element that reports one, so it is unbound against
+            // its own network; an element without one uses the last network found.
             foreach (IObject io in canvasUIElements)
             {
+                parentNetwork = (io as IObjectParent)?.ParentNetwork ?? parentNetwork;
                 if (io.ObjectType == OBJECT_TYPE.CMD_STA ||
                     io.ObjectType == OBJECT_TYPE.EQU_STA ||
                     io.ObjectType == OBJECT_TYPE.SPEC_FUNCBLOCK_STA ||
