@@ -730,8 +730,15 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Option
         /// </summary>
         public bool IsAllDeviceOffline
         {
-            get => base.GetProperty(() => this.isAllDeviceOffline);
-            set => base.SetProperty(() => this.isAllDeviceOffline, value);
+            get => this.isAllDeviceOffline;
+            set
+            {
+                if (this.isAllDeviceOffline != value)
+                {
+                    this.isAllDeviceOffline = value;
+                    this.RaisePropertyChanged("IsAllDeviceOffline");
+                }
+            }
         }
 
         /// <summary>
