@@ -76,6 +76,8 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Option
         {
             // Assigning here only raises the change notification; the setter ignores the value it
             // is given.
+            if (selectedTextBlock == null)
+                return;
             TextFontFamily = new System.Windows.Media.FontFamily(selectedTextBlock.Text);
         }
         public FontFamily TextFontFamily
