@@ -115,6 +115,18 @@ namespace Programming.Tests.LadderEditor
         }
 
         [Fact]
+        public void TabIntoAFunctionBlock_OpensTheEditorOfItsFirstPin()
+        {
+            var canvas = NewCanvas();
+            var rung = AddRung(canvas);
+            var contact = canvas.InsertSeriesSwitchUseUndoRedo(rung, CONTACT_TYPE.ST_OPEN, rung.ID, HIT_TYPE.HT_NETWORK_HIT, "X0");
+            canvas.InsertBlockUseUndoRedo(rung, new BlockInfo("TON", true, true), contact.ID, HIT_TYPE.NODE, INSTRUCTION_TYPE.INSTR_FUNCTION_BLOCK);
+
+            // As the ladder canvas does on Tab from the contact: the block is highlighted and its pin's editor opens.
+            Assert.True(canvas.MoveToNextBlockEditor(rung, contact.ID, string.Empty));
+        }
+
+        [Fact]
         public void CopiedContact_PastedRightOfAContact_StandsBesideIt()
         {
             var canvas = NewCanvas();
