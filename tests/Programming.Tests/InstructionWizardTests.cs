@@ -40,6 +40,17 @@ namespace Programming.Tests
         }
 
         [Fact]
+        public void TheWizardsCopyOfABitGroupWritesTheSameInstructionBack()
+        {
+            var manager = CreateManager();
+            manager.TryCreateApiInfo("MOV K4M80 D10", out ApiInfo info);
+
+            // The table edits a copy of the entry.
+            Assert.True(info.DeepCopy().TryGetOutput(ProgrammingLanguage.LD, out string ladder));
+            Assert.Equal("MOV K4M80 D10", ladder);
+        }
+
+        [Fact]
         public void ParametersOutsideTheDeviceRangesAreRejected()
         {
             var manager = CreateManager();
