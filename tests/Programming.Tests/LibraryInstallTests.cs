@@ -58,5 +58,18 @@ namespace Programming.Tests
                 Directory.Delete(work, true);
             }
         }
+
+        [Fact]
+        public void AnInstalledLibrarysInformationWithoutPlaceHolderOrFilePathIsWrittenBackIntoTheProject()
+        {
+            // As a compiled library's information element stands: no placeHolder and no filePath.
+            var information = new PelreLin.DranoVel.Programming.LibraryDeveloper.Base.LibraryInformation();
+            information.ParseXml(new XElement("information", new XAttribute("company", "Acme"), new XAttribute("title", "Motor"),
+                new XAttribute("version", "1.0"), new XAttribute("nameSpace", "MOTOR"), new XAttribute("series", "AS")));
+
+            XElement written = information.GenerateXml();
+            Assert.Equal("Motor", written.Attribute("title").Value);
+            Assert.Equal(string.Empty, written.Attribute("placeHolder").Value);
+        }
     }
 }
