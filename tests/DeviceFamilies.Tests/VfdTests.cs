@@ -317,5 +317,25 @@ namespace DeviceFamilies.Tests
                 Assert.Null(drive.Password);
             }
         }
+
+        private class Batch : PelreLin.DranoVel.UIFramework.Modules.SearchResults.IBatchInfo
+        {
+            public string FindRegister { get; set; }
+            public string ReplaceRegister { get; set; }
+            public int DevicePoint { get; set; }
+            public PelreLin.DranoVel.UIFramework.Modules.SearchResults.IBatchInfo DeepCopy() => (Batch)MemberwiseClone();
+        }
+
+        [Fact]
+        public void BatchReplace_PointsMissingInTheInputsAreMadeUpAfterTheGap()
+        {
+            // The C2000's X inputs run X0-X7, X10-X17, ...: X8 and X9 do not exist.
+            var addresses = new PelreLin.DranoVel.IspProgramming.Address.IspDvpAddressManager(new PelreLin.DranoVel.Vfd.Function.Programming.AddressOption.VfdC2000AddressOptionManager());
+            var batch = new Batch { FindRegister = "X7", ReplaceRegister = "X27", DevicePoint = 2 };
+
+            var pairs = new PelreLin.DranoVel.Programming.UI.Utility.Function.BatchReplaceRegisterStrategy(addresses).GetRegisterPairs(new[] { batch });
+
+            Assert.Equal(new[] { "X7>X27", "X10>X30" }, pairs.Select(p => p.Item1 + ">" + p.Item2));
+        }
     }
 }
