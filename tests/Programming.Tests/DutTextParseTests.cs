@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Threading.Tasks;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.TextEditor.TextParser;
 using PelreLin.DranoVel.Tag;
@@ -40,6 +42,33 @@ namespace Programming.Tests
 
             Assert.False(parser.Parse(motor));
             Assert.Empty(((StructType)motor.BaseType).StructBody);
+        }
+
+        [Fact]
+        public void AMemberNameEndingInAnUnderscoreIsRejectedWithoutStallingTheEditor()
+        {
+            var (parser, motor) = MakeParser("TYPE Motor :\nSTRUCT\n  SpeedOfTheLeftConveyorBelt01_ : INT;\nEND_STRUCT\nEND_TYPE");
+
+            var parse = Task.Run(() => parser.Parse(motor));
+            Assert.True(parse.Wait(TimeSpan.FromSeconds(10)));
+            Assert.False(parse.Result);
+        }
+
+        [Fact]
+        public void AnEnumTextThatStopsBeforeEndTypeLeavesTheTypeAsItWas()
+        {
+            var color = MakeEnum("TYPE Color :\n(Red, Green);");
+
+            Assert.False(color.parser.Parse(color.dut));
+            Assert.Empty(((EnumType)color.dut.BaseType).EnumBody);
+        }
+
+        private static (DutParseWrapper parser, DataType dut) MakeEnum(string text)
+        {
+            var dutManager = new DutManager();
+            var color = new DataType("Color", new EnumType()) { CodeSection = text };
+            dutManager.AddDataType(color);
+            return (new DutParseWrapper(dutManager, color, new BaseType[] { new ElementaryType(ElementaryDataType.INT) }), color);
         }
     }
 }
