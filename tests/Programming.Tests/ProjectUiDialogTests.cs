@@ -8,8 +8,9 @@ using Xunit;
 namespace Programming.Tests
 {
     /// <summary>
-    /// The programming tree's POU dialogs (145): the properties dialog renames a POU on OK, and the
-    /// SFC new-action dialog adds an action once and refuses the same name again.
+    /// The programming tree's POU dialogs (145): the properties dialog renames a POU on OK, the
+    /// SFC new-action dialog adds an action once and refuses the same name again, and the task's
+    /// assign dialog assigns nothing on OK while no POU is chosen.
     /// </summary>
     public class ProjectUiDialogTests
     {
@@ -40,6 +41,20 @@ namespace Programming.Tests
 
             Assert.Same(added, sfc.ActionManager.ActionList[0]);
             Assert.False(vm.CanAdd());
+        }
+
+        [Fact]
+        public void AssignDialogOkWithNoPouChosenAssignsNothing()
+        {
+            var vm = new PelreLin.DranoVel.Programming.Project.UI.Module.Task.AddPOUInstanceViewModel(
+                new System.Collections.ObjectModel.ObservableCollection<UnassignedPOU>(), new System.Collections.ObjectModel.ObservableCollection<UnassignedPOU>(),
+                null, new IecTask("Cyclic_0", TaskMode.Cyclic), true, new PelreLin.DranoVel.Undo.UndoableActionManager());
+            PouInstance added = null;
+            vm.AddPOUInstance += p => added = p;
+
+            vm.AddPOUInstanceCommand.Execute(null);
+
+            Assert.Null(added);
         }
 
         private class StFactory : PelreLin.DranoVel.Programming.Project.IProgrammingFactory
