@@ -60,5 +60,27 @@ namespace DeviceFamilies.Tests
 
             Assert.Equal(new[] { "Master", "Motion" }, setup.IecTaskViewModelList.Select(t => t.Name));
         }
+
+        [Fact]
+        public void APouMovedUpInItsTaskMovesItsRowOnce()
+        {
+            var taskManager = new TaskManager();
+            var task = new IecTask("Cyclic_0", TaskMode.Cyclic) { Priority = "1" };
+            taskManager.AddTask(task);
+            foreach (var name in new[] { "Main", "Second" })
+            {
+                var pou = new PelreLin.DranoVel.Programming.Project.Type.POU(name, PelreLin.DranoVel.Programming.Project.Type.PouType.PROGRAM, null, null);
+                taskManager.UnassignedPOUList.Add(new UnassignedPOU(pou, true));
+                task.POUInstances.Add(new PouInstance(pou, task));
+            }
+            var setup = new QuamevikTaskManagerViewModel(taskManager, new QuamevikTaskOptionManager());
+            setup.Initial();
+            var rows = setup.IecTaskViewModelList[0].POUInstanceViewModels;
+
+            setup.UndoActionManager.RecordAction(new PelreLin.DranoVel.Programming.Project.UI.Module.Task.SetNodeIndexUndoableAction(setup, taskManager.TaskList, rows[1], 0));
+
+            Assert.Equal(new[] { "Second", "Main" }, task.POUInstances.Select(p => p.POUType.Name));
+            Assert.Equal(task.POUInstances, rows.Select(r => r.PouInstance));
+        }
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using PelreLin.DranoVel.Programming.Project.Instance;
@@ -10,7 +9,8 @@ using PelreLin.DranoVel.Undo;
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.Task
 {
     /// <summary>
-    /// A task of the task manager tree, with a view model for each POU instance the task runs.
+    /// A task of the task manager tree, with a view model for each POU instance the task runs;
+    /// the task manager view model keeps those rows in step with the task's instances.
     /// </summary>
     public class IecTaskViewModel : ViewModelBase, ITaskExtendObject
     {
@@ -27,7 +27,6 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Task
             TaskOptionManager = taskOptionManager;
             pouInstanceViewModels = new ObservableCollection<PouInstanceViewModel>(
                 iecTask.POUInstances.Select(p => new PouInstanceViewModel(p, this)));
-            iecTask.POUInstances.CollectionChanged += POUInstancesChanged;
         }
 
         /// <summary>
@@ -125,39 +124,6 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Task
                 undoActionManager = value;
                 foreach (var pou in POUInstanceViewModels)
                     pou.UndoActionManager = value;
-            }
-        }
-
-        /// <summary>
-        /// Keeps the instance view models in step with the task's POU instances.
-        /// </summary>
-        private void POUInstancesChanged(object sender, NotifyCollectionChangedEventArgs e)
-        {
-            if (e.Action == NotifyCollectionChangedAction.Move)
-            {
-                POUInstanceViewModels.Move(e.OldStartingIndex, e.NewStartingIndex);
-                return;
-            }
-            if (e.Action == NotifyCollectionChangedAction.Reset)
-                POUInstanceViewModels.Clear();
-            if (e.OldItems != null)
-                foreach (PouInstance old in e.OldItems)
-                {
-                    var vm = POUInstanceViewModels.FirstOrDefault(p => p.PouInstance == old);
-                    if (vm != null)
-                        POUInstanceViewModels.Remove(vm);
-                }
-            if (e.NewItems != null)
-            {
-                int index = e.NewStartingIndex;
-                foreach (PouInstance added in e.NewItems)
-                {
-                    var vm = new PouInstanceViewModel(added, this) { UndoActionManager = undoActionManager };
-                    if (index >= 0 && index <= POUInstanceViewModels.Count)
-                        POUInstanceViewModels.Insert(index++, vm);
-                    else
-                        POUInstanceViewModels.Add(vm);
-                }
             }
         }
     }
