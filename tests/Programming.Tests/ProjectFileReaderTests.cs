@@ -17,6 +17,13 @@ namespace Programming.Tests
     /// </summary>
     public class ProjectFileReaderTests
     {
+        private class NoTexts : PelreLin.DranoVel.UIFramework.Globalization.ILanguageResource
+        {
+            public CultureInfo CurrentCulture { get; set; } = new CultureInfo("en-US");
+            public string BaseName => "Common";
+            public string GetString(string name) => null;
+        }
+
         [Fact]
         public void ReadPouInterface_ReadsEveryVariableOfASection()
         {
@@ -51,7 +58,11 @@ namespace Programming.Tests
         [Fact]
         public void SavedInterval_IsWrittenAndReadTheSameUnderACommaCulture()
         {
-            PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager = new PelreLin.DIAStudio.UIFramework.Globalization.LanguageManager();
+            // The interval's display text is read through the framework's texts; the manager set here serves the later
+            // tests as well, so it has a resource.
+            var languageManager = new PelreLin.DIAStudio.UIFramework.Globalization.LanguageManager();
+            languageManager.AddResource(new NoTexts());
+            PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager = languageManager;
             CultureInfo old = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
             try
