@@ -958,10 +958,10 @@ namespace PelreLin.DranoVel.Programming.UI.Module
                             baseItem.PreviewMouseLeftButtonDown -= new System.Windows.Input.MouseButtonEventHandler(nw.OnHitObjectLeftButtonActionHandler);
                             baseItem.PreviewMouseRightButtonDown -= new System.Windows.Input.MouseButtonEventHandler(nw.OnHitObjectRightButtonActionHandler);
 
-                            // This is a cast with no check. A block shape that is not an online
-                            // object throws on the count check below, unlike the type test used
-                            // when binding.
+                            // A block shape that is not an online object has no monitor callbacks
+                            // to remove, matching the type test used when binding.
                             ShapeOnlineObjBase objBase = baseItem as ShapeOnlineObjBase;
+                            if (objBase == null) break;
 
                             if (objBase.IsDeviceDisplayOctCount > 0)
                             {
