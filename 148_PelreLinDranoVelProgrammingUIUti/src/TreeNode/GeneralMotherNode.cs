@@ -57,9 +57,8 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.TreeNode
             {
                 var node = info.Node;
 
-                // dragAcceptCondition is invoked with no null check, so a node built without it
-                // throws here once anything is dragged over it.
-                if (!dragAcceptCondition.Invoke(node)) result = false;
+                // Without a drag condition the dragged item is not restricted by one.
+                if (dragAcceptCondition != null && !dragAcceptCondition.Invoke(node)) result = false;
 
                 if (node == this) result = false;
 

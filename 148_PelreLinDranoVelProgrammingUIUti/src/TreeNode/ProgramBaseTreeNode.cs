@@ -171,9 +171,8 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.TreeNode
             foreach (var info in dragOverInfo.DragItems)
             {
                 var node = info.Node;
-                // No null check here either; a null dragAcceptCondition throws on the first item
-                // dragged over.
-                if (!dragAcceptCondition.Invoke(node)) result = false;
+                // Without a drag condition the dragged item is not restricted by one.
+                if (dragAcceptCondition != null && !dragAcceptCondition.Invoke(node)) result = false;
 
                 if (node == this) result = false;
 
