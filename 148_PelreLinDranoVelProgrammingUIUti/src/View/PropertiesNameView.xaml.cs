@@ -46,8 +46,9 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.View
                 // handled here.
                 if (Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift))
                 {
-                    (sender as TextBox).Text = (sender as TextBox).Text + "\n";
-                    (sender as TextBox).SelectionStart = (textBox.Text.Length + 1);
+                    int caret = (sender as TextBox).SelectionStart;
+                    (sender as TextBox).SelectedText = "\n";
+                    (sender as TextBox).CaretIndex = caret + 1;
                     // Marking it handled stops the TextBox from also inserting its own line break,
                     // so one Shift+Enter adds exactly one "\n".
                     e.Handled = true;   //使用SHIFT+ENTER不進行任何動作
