@@ -931,15 +931,10 @@ namespace PelreLin.DranoVel.Programming.Utility.Conversion
         /// <returns></returns>
         private static string ULongHexToSystem(string hexValue, int system)
         {
-            // Despite the name, the text is parsed as hex. Each of the 8 little-endian bytes is
-            // converted on its own and the results are joined without padding. For example, 0x0102
-            // gives "10200000..." in base 16, not a positional number.
-            byte[] tempValue = BitConverter.GetBytes(UInt64.Parse(hexValue, System.Globalization.NumberStyles.HexNumber));
-            string resultString = string.Empty;
-            foreach (var item in tempValue)
-            {
-                resultString += Convert.ToString(item, system);
-            }
+            // Despite the name, the text is parsed as an unsigned decimal value and written as a
+            // positional number in the requested base.
+            ulong tempValue = UInt64.Parse(hexValue);
+            string resultString = system == 10 ? tempValue.ToString() : Convert.ToString((long)tempValue, system);
             return resultString;
         }
         /// <summary>
@@ -950,14 +945,10 @@ namespace PelreLin.DranoVel.Programming.Utility.Conversion
         /// <returns></returns>
         private static string ULongDecimalToSystem(string decimalValue, int system)
         {
-            // Negative input is reinterpreted as its 64-bit two's-complement pattern. The bytes
-            // are then written least significant first, each without leading zeros.
-            byte[] tempValue = BitConverter.GetBytes((ulong)Int64.Parse(decimalValue));
-            string resultString = string.Empty;
-            foreach (var item in tempValue)
-            {
-                resultString += Convert.ToString(item, system);
-            }
+            // Negative input is reinterpreted as its 64-bit two's-complement pattern. The value
+            // is then written as a positional number in the requested base.
+            ulong tempValue = (ulong)Int64.Parse(decimalValue);
+            string resultString = system == 10 ? tempValue.ToString() : Convert.ToString((long)tempValue, system);
             return resultString;
         }
         /// <summary>
@@ -1820,9 +1811,8 @@ namespace PelreLin.DranoVel.Programming.Utility.Conversion
         {
             try
             {
-                // This parses with CurrentUICulture, while the display path uses CurrentCulture.
-                // The two can differ in decimal separator.
-                System.Globalization.CultureInfo culture = isIecDecimalPlace ? IecCulture : System.Globalization.CultureInfo.CurrentUICulture;
+                // This parses with CurrentCulture, the same culture the display path uses.
+                System.Globalization.CultureInfo culture = isIecDecimalPlace ? IecCulture : System.Globalization.CultureInfo.CurrentCulture;
 
                 switch (size)
                 {
