@@ -286,10 +286,9 @@ namespace PelreLin.DranoVel.Programming.Utility.Conversion
         PLC_50MC_04S = 3704, 
         PLC_50MC_16S = 3705,
         /// <summary>
-        /// PLC_DVPMCEND has the value 3704, the same as PLC_50MC_04S. At run time the two cannot be
-        /// told apart, and Enum.GetName may return either name.
+        /// PLC_DVPMCEND (3706) is one past the last MC model.
         /// </summary>
-        PLC_DVPMCEND = 3704,
+        PLC_DVPMCEND = 3706,
 
         PLC_ES3 = 3800,
 

@@ -189,10 +189,9 @@ namespace PelreLin.DIAStudio.Programming.UI.Utility.Device
             PLC_50MC_04S,
             PLC_50MC_16S,
             /// <summary>
-            /// PLC_DVPMCEND is set explicitly to 0x0E78, the same value as PLC_50MC_04S (0x0E74 +
-            /// 4), so the two names alias one code.
+            /// PLC_DVPMCEND (0x0E7A) is one past the last MC model.
             /// </summary>
-            PLC_DVPMCEND = 0x0E78,
+            PLC_DVPMCEND = 0x0E7A,
             #region DVP-ES3
             PLC_ES3 = 0x0ED8,
             #endregion
