@@ -167,7 +167,7 @@ namespace PelreLin.DranoVel.Programming.Utility.Conversion
                         blCheck = Conversion.TryByteArrayToASCII(bytes, bitSize, out strValue);
                         displayString = strValue;
                     }
-                    else if (dispFormat == DisplayFormat.ASCII)
+                    else if (dispFormat != DisplayFormat.ASCII)
                     {
                         displayString = value;
                         blCheck = true;
