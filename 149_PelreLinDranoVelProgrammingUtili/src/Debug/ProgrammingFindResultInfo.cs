@@ -96,7 +96,7 @@ namespace PelreLin.DranoVel.Programming.Utility.Debug
 
                 idx1 = item2.TargetPosition.LastIndexOf("(");
                 idx2 = item2.TargetPosition.LastIndexOf(")");
-                strPosition = item2.TargetPosition.Substring(idx1 + 1, idx2 - idx1 - 1).Trim();
+                strPosition = idx1 < idx2 ? item2.TargetPosition.Substring(idx1 + 1, idx2 - idx1 - 1).Trim() : "";
 
                 if (strPosition.Contains(","))
                 {
