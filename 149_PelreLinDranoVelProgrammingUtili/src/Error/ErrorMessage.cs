@@ -184,7 +184,7 @@ namespace PelreLin.DranoVel.Programming.Utility.Error
                     var desc = langManager.GetString(description);
                     if (!string.IsNullOrEmpty(desc))
                     {
-                        description = desc;
+                        return desc;
                     }
                 }
 
