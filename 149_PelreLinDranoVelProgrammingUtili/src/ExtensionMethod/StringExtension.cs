@@ -207,9 +207,8 @@ namespace PelreLin.DranoVel.Programming.Utility.ExtensionMethod
         /// <returns>Converted std string.</returns>
         public static string GetIECStringLiteral(this string input)
         {
-            var patten = @"[$|""]";
-            // Doubles '$' and turns '"' into '$"'. The class also matches '|', which then comes
-            // out as '$"'.
+            var patten = @"[$""]";
+            // Doubles '$' and turns '"' into '$"'.
             return Regex.Replace(input, patten, x => { return x.Value.Equals("$") ? "$$" : "$\""; });
         }
 
