@@ -11,7 +11,7 @@ namespace PelreLin.DranoVel.Programming.Utility.StringPattern
         /// Since . never matches a newline, no block comment spans lines. (.*) is greedy, so "(* a
         /// *) x (* b *)" gives one match covering the whole text.
         /// </summary>
-        public static readonly string CommentRegex = @"(\/\*(.*)\*\/)|(\(\*(.*)\*\))|(\/\/(.*)$)";
+        public static readonly string CommentRegex = @"(?m)(\/\*(.*)\*\/)|(\(\*(.*)\*\))|(\/\/(.*)$)";
 
         /// <summary>
         /// Adds (Index, Length) pairs in match order, left to right. commentLocations is always
