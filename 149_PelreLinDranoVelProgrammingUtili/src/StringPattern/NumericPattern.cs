@@ -87,19 +87,18 @@ namespace PelreLin.DranoVel.Programming.Utility.StringPattern
                         case 3:
                             break;
                         case 1:
-                            // Convert throws OverflowException for values outside the type and
-                            // FormatException for non-numeric text. Neither is caught here, so
-                            // such input ends in an exception rather than false.
-                            bRet = (Convert.ToSByte(input) >= SByte.MinValue) && (Convert.ToSByte(input) <= SByte.MaxValue);
+                            // TryParse returns false for values outside the type and for
+                            // non-numeric text.
+                            bRet = SByte.TryParse(input, out _);
                             break;
                         case 2:
-                            bRet = (Convert.ToInt16(input) >= Int16.MinValue) && (Convert.ToInt16(input) <= Int16.MaxValue);
+                            bRet = Int16.TryParse(input, out _);
                             break;
                         case 4:
-                            bRet = (Convert.ToInt32(input) >= Int32.MinValue) && (Convert.ToInt32(input) <= Int32.MaxValue);
+                            bRet = Int32.TryParse(input, out _);
                             break;
                         case 8:
-                            bRet = (Convert.ToInt64(input) >= Int64.MinValue) && (Convert.ToInt64(input) <= Int64.MaxValue);
+                            bRet = Int64.TryParse(input, out _);
                             break;
                     }
                 }
@@ -110,16 +109,16 @@ namespace PelreLin.DranoVel.Programming.Utility.StringPattern
                         case 3:
                             break;
                         case 1:
-                            bRet = (Convert.ToByte(input) >= Byte.MinValue) && (Convert.ToByte(input) <= Byte.MaxValue);
+                            bRet = Byte.TryParse(input, out _);
                             break;
                         case 2:
-                            bRet = (Convert.ToUInt16(input) >= UInt16.MinValue) && (Convert.ToUInt16(input) <= UInt16.MaxValue);
+                            bRet = UInt16.TryParse(input, out _);
                             break;
                         case 4:
-                            bRet = (Convert.ToUInt32(input) >= UInt32.MinValue) && (Convert.ToUInt32(input) <= UInt32.MaxValue);
+                            bRet = UInt32.TryParse(input, out _);
                             break;
                         case 8:
-                            bRet = (Convert.ToUInt64(input) >= UInt64.MinValue) && (Convert.ToUInt64(input) <= UInt64.MaxValue);
+                            bRet = UInt64.TryParse(input, out _);
                             break;
                     }
                 }
@@ -187,16 +186,16 @@ namespace PelreLin.DranoVel.Programming.Utility.StringPattern
                     case 3:
                         break;
                     case 1:
-                        bRet = (Convert.ToByte(input2) >= Byte.MinValue) && (Convert.ToByte(input2) <= Byte.MaxValue);
+                        bRet = (Convert.ToByte(input2, 8) >= Byte.MinValue) && (Convert.ToByte(input2, 8) <= Byte.MaxValue);
                         break;
                     case 2:
-                        bRet = (Convert.ToUInt16(input2) >= UInt16.MinValue) && (Convert.ToUInt16(input2) <= UInt16.MaxValue);
+                        bRet = (Convert.ToUInt16(input2, 8) >= UInt16.MinValue) && (Convert.ToUInt16(input2, 8) <= UInt16.MaxValue);
                         break;
                     case 4:
-                        bRet = (Convert.ToUInt32(input2) >= UInt32.MinValue) && (Convert.ToUInt32(input2) <= UInt32.MaxValue);
+                        bRet = (Convert.ToUInt32(input2, 8) >= UInt32.MinValue) && (Convert.ToUInt32(input2, 8) <= UInt32.MaxValue);
                         break;
                     case 8:
-                        bRet = (Convert.ToUInt64(input2) >= UInt64.MinValue) && (Convert.ToUInt64(input2) <= UInt64.MaxValue);
+                        bRet = (Convert.ToUInt64(input2, 8) >= UInt64.MinValue) && (Convert.ToUInt64(input2, 8) <= UInt64.MaxValue);
                         break;
                 }
             }
@@ -460,9 +459,8 @@ namespace PelreLin.DranoVel.Programming.Utility.StringPattern
                 case "REAL":
                 case "LREAL":
                     {
-                        // Here the exponent needs an explicit +, unlike RealRegex, which also
-                        // takes - or no sign.
-                        pattern = @"^[+-]?\d+[.]?\d+(e[+]\d+)?$";
+                        // Here the exponent takes +, - or no sign, as RealRegex does.
+                        pattern = @"^[+-]?\d+[.]?\d+(e[+-]?\d+)?$";
                         break;
                     }
                 //Character strings
