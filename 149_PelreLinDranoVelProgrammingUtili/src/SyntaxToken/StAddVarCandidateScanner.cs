@@ -104,9 +104,12 @@ namespace PelreLin.DranoVel.Programming.Utility.SyntaxToken
         /// <param name="context">包含程式碼資訊。</param>
         public override void ExitFunctionDesignator([NotNull] StParser.FunctionDesignatorContext context)
         {
-            // This pops even when EnterFunctionDesignator pushed nothing, which throws
-            // InvalidOperationException on an empty stack.
-            this.apiStack.Pop();
+            // Pops only when EnterFunctionDesignator pushed, that is when at least one identifier exists.
+            StParser.IdentifierContext[] arrIdentifierContext = context.identifier();
+            if (arrIdentifierContext != null && arrIdentifierContext.Any())
+            {
+                this.apiStack.Pop();
+            }
         }
     }
 }
