@@ -71,10 +71,12 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
                 if (_dataLoggerElement.Element(LOGGERDATA) != null)
                 {
                     Project_LoggerData project_LoggerData;
-                    // The result of this call is ignored. If the parse fails, the method logs and
-                    // returns null, and that null then replaces any LoggerData the group read from
-                    // its own element.
-                    LoadLoggerData(_dataLoggerElement, out project_LoggerData);
+                    // If the parse fails, the method logs and returns null, and the load reports
+                    // failure without replacing the LoggerData the group read from its own element.
+                    if (!LoadLoggerData(_dataLoggerElement, out project_LoggerData))
+                    {
+                        return false;
+                    }
 
                     // Find takes the first group whose name matches. When several groups share a
                     // name, for example several unnamed groups that all became "Default_1", only
@@ -207,10 +209,8 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
                         if (conditionChecker != null)
                         {
                             var checker = new Project_ConditionChecker();
-                            // The numeric and flag values come from the ConditionChecker element.
-                            // The two enum attributes below are read from the channel element
-                            // instead, so a value stored only on ConditionChecker is never picked
-                            // up.
+                            // The numeric, flag and enum values all come from the ConditionChecker
+                            // element.
                             checker.IsEnable = Convert.ToBoolean(conditionChecker.Attribute("IsEnable")?.Value);
                             checker.DelayTime = Convert.ToInt32(conditionChecker.Attribute("DelayTime")?.Value);
                             checker.DelayCount = Convert.ToInt32(conditionChecker.Attribute("DelayCount")?.Value);
@@ -219,7 +219,7 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
                             checker.CompareYValue_2 = conditionChecker.Attribute("CompareYValue_2")?.Value;
                             checker.YType = conditionChecker.Attribute("YType")?.Value;
 
-                            string? compareOperatorType = channelElement.Attribute("CompareOperatorType")?.Value;
+                            string? compareOperatorType = conditionChecker.Attribute("CompareOperatorType")?.Value;
                             // Here only a missing attribute is skipped. An empty value reaches
                             // Enum.Parse, which throws, unlike the whitespace checks used for the
                             // channel attributes.
@@ -228,7 +228,7 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
                                 checker.CompareOperatorType = (ValueCheckerOperatorType)Enum.Parse(typeof(ValueCheckerOperatorType), compareOperatorType, true);
                             }
 
-                            string? stopCondCaptureType = channelElement.Attribute("StopCondCaptureType")?.Value;
+                            string? stopCondCaptureType = conditionChecker.Attribute("StopCondCaptureType")?.Value;
                             if (stopCondCaptureType != null)
                             {
                                 checker.StopCondCaptureType = (StopCondCaptureType)Enum.Parse(typeof(StopCondCaptureType), stopCondCaptureType, true);

@@ -200,9 +200,8 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
                         if (conditionChecker != null)
                         {
                             var checker = new Project_ConditionChecker();
-                            // The numbers come from the ConditionChecker element, but the operator
-                            // and stop-capture types below are read from the channel element
-                            // itself.
+                            // The numeric, flag and enum values all come from the ConditionChecker
+                            // element.
                             checker.IsEnable = Convert.ToBoolean(conditionChecker.Attribute("IsEnable")?.Value);
                             checker.DelayTime = Convert.ToInt32(conditionChecker.Attribute("DelayTime")?.Value);
                             checker.DelayCount = Convert.ToInt32(conditionChecker.Attribute("DelayCount")?.Value);
@@ -211,13 +210,13 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
                             checker.CompareYValue_2 = conditionChecker.Attribute("CompareYValue_2")?.Value;
                             checker.YType = conditionChecker.Attribute("YType")?.Value;
 
-                            string? strCompareOperatorType = channelElement.Attribute("CompareOperatorType")?.Value;
+                            string? strCompareOperatorType = conditionChecker.Attribute("CompareOperatorType")?.Value;
                             if (string.IsNullOrWhiteSpace(strCompareOperatorType) == false)
                             {
                                 checker.CompareOperatorType = (ValueCheckerOperatorType)Enum.Parse(typeof(ValueCheckerOperatorType), strCompareOperatorType, true);
                             }
 
-                            string? strStopCond = channelElement.Attribute("StopCondCaptureType")?.Value;
+                            string? strStopCond = conditionChecker.Attribute("StopCondCaptureType")?.Value;
                             if (string.IsNullOrWhiteSpace(strStopCond) == false)
                             {
                                 checker.StopCondCaptureType = (StopCondCaptureType)Enum.Parse(typeof(StopCondCaptureType), strStopCond, true);
