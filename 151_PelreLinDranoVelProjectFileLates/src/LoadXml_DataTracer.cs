@@ -1,6 +1,7 @@
 using PelreLin.DranoVel.IO;
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Xml.Linq;
 
 namespace PelreLin.DranoVel.ProjectFile.Latest
@@ -68,10 +69,12 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
                 if (_dataTracerElement.Element(TRACERDATA) != null)
                 {
                     Project_TracerData project_TracerData;
-                    // The return value is ignored. A failed parse yields null, and that null
-                    // overwrites the TracerData the matched group may have loaded from its own
-                    // element.
-                    LoadTracerData(_dataTracerElement, out project_TracerData);
+                    // A failed parse ends the load with false, so the TracerData the matched group
+                    // may have loaded from its own element is kept.
+                    if (!LoadTracerData(_dataTracerElement, out project_TracerData))
+                    {
+                        return false;
+                    }
 
                     // Only the first group with this name is updated. Duplicate names, including
                     // several defaulted "Default_1" groups, get nothing.
@@ -281,9 +284,8 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
                     project_TracerData.SamplingType = (OscilloscopeSamplingType)Enum.Parse(typeof(OscilloscopeSamplingType), strSamplingType, true);
                 }
                 // SamplingPeriod, CompareValue and SourceValue are read as doubles using the
-                // current culture. A file that writes a decimal point can fail to parse, or be
-                // read differently, under a locale that uses a comma.
-                project_TracerData.SamplingPeriod = Convert.ToDouble(elementLoggerData.Attribute("SamplingPeriod")?.Value);
+                // invariant culture, so a decimal point is read the same under any locale.
+                project_TracerData.SamplingPeriod = Convert.ToDouble(elementLoggerData.Attribute("SamplingPeriod")?.Value, CultureInfo.InvariantCulture);
                 project_TracerData.TriggerPosition = Convert.ToInt32(elementLoggerData.Attribute("TriggerPosition")?.Value);
                 string? compareType = elementLoggerData.Attribute("CompareType")?.Value;
                 if (compareType != null)
@@ -305,8 +307,8 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
                 {
                     project_TracerData.CompareOperatorType = (CompareOperatorType)Enum.Parse(typeof(CompareOperatorType), compareOperatorType, true);
                 }
-                project_TracerData.CompareValue = Convert.ToDouble(elementLoggerData.Attribute("CompareValue")?.Value);
-                project_TracerData.SourceValue = Convert.ToDouble(elementLoggerData.Attribute("SourceValue")?.Value);
+                project_TracerData.CompareValue = Convert.ToDouble(elementLoggerData.Attribute("CompareValue")?.Value, CultureInfo.InvariantCulture);
+                project_TracerData.SourceValue = Convert.ToDouble(elementLoggerData.Attribute("SourceValue")?.Value, CultureInfo.InvariantCulture);
                 project_TracerData.IsSelected = Convert.ToBoolean(elementLoggerData.Attribute("IsSelected")?.Value);
                 string? mainWorkSheetType = elementLoggerData.Attribute("MainWorkSheetType")?.Value;
                 if (mainWorkSheetType != null)

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Xml.Linq;
 using Latest = PelreLin.DranoVel.ProjectFile.Latest;
@@ -125,14 +126,14 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             }
 
             if (Enum.TryParse((string)source.Attribute(nameof(SamplingType)), out OscilloscopeSamplingType samplingType)) result.SamplingType = samplingType;
-            if (double.TryParse((string)source.Attribute(nameof(SamplingPeriod)), out double period)) result.SamplingPeriod = period;
+            if (double.TryParse((string)source.Attribute(nameof(SamplingPeriod)), NumberStyles.Float, CultureInfo.InvariantCulture, out double period)) result.SamplingPeriod = period;
             if (int.TryParse((string)source.Attribute(nameof(TriggerPosition)), out int position)) result.TriggerPosition = position;
             if (Enum.TryParse((string)source.Attribute(nameof(CompareType)), out OscilloscopeCompareType compareType)) result.CompareType = compareType;
             if (Enum.TryParse((string)source.Attribute(nameof(CompareValueType)), out OscilloscopeCompareValueType valueType)) result.CompareValueType = valueType;
             if (Enum.TryParse((string)source.Attribute(nameof(CompareOperatorType)), out Latest.CompareOperatorType operatorType)) result.CompareOperatorType = operatorType;
             if (Enum.TryParse((string)source.Attribute(nameof(CompareBool)), out Latest.BoolStatus compareBool)) result.CompareBool = compareBool;
-            if (double.TryParse((string)source.Attribute(nameof(CompareValue)), out double compareValue)) result.CompareValue = compareValue;
-            if (double.TryParse((string)source.Attribute(nameof(SourceValue)), out double sourceValue)) result.SourceValue = sourceValue;
+            if (double.TryParse((string)source.Attribute(nameof(CompareValue)), NumberStyles.Float, CultureInfo.InvariantCulture, out double compareValue)) result.CompareValue = compareValue;
+            if (double.TryParse((string)source.Attribute(nameof(SourceValue)), NumberStyles.Float, CultureInfo.InvariantCulture, out double sourceValue)) result.SourceValue = sourceValue;
 
             XElement trigger = source.Element(nameof(TriggerVariableItem));
             if (trigger != null)
