@@ -208,14 +208,13 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
             // ./ 代表同一路徑不需要改變, 沒有考慮第一個字元為broot目錄
             for (int idx = 0; idx < skip; idx++)
             {
-                // Each leading ".." has already been applied here, yet Path.Combine below still
-                // receives the full relativePath with its ".." parts. For example, base C:\a\b
-                // with "..\x" gives C:\a here, and GetFullPath then yields C:\x. A null parent,
-                // such as at a drive root, throws.
+                // Each leading ".." is applied here, so Path.Combine below receives only the
+                // remaining parts. For example, base C:\a\b with "..\x" gives C:\a here, and
+                // GetFullPath then yields C:\a\x. A null parent, such as at a drive root, throws.
                 preDirectoryName = System.IO.Directory.GetParent(preDirectoryName).FullName;
             }
 
-            var dstPath = Path.GetFullPath(Path.Combine(preDirectoryName, relativePath));
+            var dstPath = Path.GetFullPath(Path.Combine(preDirectoryName, string.Join(Path.DirectorySeparatorChar.ToString(), dstMasks.Skip(skip))));
             return dstPath;
         }
 
