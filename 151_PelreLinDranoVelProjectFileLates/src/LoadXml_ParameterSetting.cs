@@ -19,8 +19,8 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         private const string FORMAT_VERSION_NODE = "FormatVersion";
 
         /// <summary>
-        /// Kept as a switch label, but formatVersion is rejected as empty before the switch, so
-        /// this case never matches.
+        /// Switch label for files without a FormatVersion attribute; a missing attribute is read
+        /// as this value before the switch.
         /// </summary>
         private const string FORMAT_VERSION_PRE_RELEASE = "";   //去掉version的版本(pre-release)
         private const string FORMAT_VERSION_1001 = "V1.0.01"; 
@@ -38,11 +38,10 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
             // Both lookups use the attribute name "FormatVersion", because
             // nameof(FORMAT_VERSION_NODE) yields the constant's name, not its value.
             var formatVersion = _parameterSettingElement.Attribute(FORMAT_VERSION_NODE) != null ? _parameterSettingElement.Attribute(FORMAT_VERSION_NODE)?.Value : _parameterSettingElement.Attribute(nameof(FORMAT_VERSION_NODE))?.Value;
-            // A missing or empty version is logged and reported as false instead of throwing.
-            if (string.IsNullOrEmpty(formatVersion))
+            // A missing version means the pre-release layout, which had no FormatVersion.
+            if (formatVersion == null)
             {
-                LogService.Error("[ProjectManagement] LoadParameterSettingXml no FormatVersion");
-                return false;
+                formatVersion = FORMAT_VERSION_PRE_RELEASE;
             }
             switch (formatVersion)
             {
