@@ -30,8 +30,8 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
             if (_xmlSolution == null)
             {
                 // Old-format files have no Solution element, so the first SollaNia anywhere in
-                // the document is used; if there is none, a null entry is added.
-                _projectElementCollection.Add(doc.Descendants(PROJECT_NODENAME)?.FirstOrDefault());
+                // the document is used; if there is none, nothing is added.
+                _projectElementCollection.AddRange(doc.Descendants(PROJECT_NODENAME).Take(1));
             }
             else
             {
