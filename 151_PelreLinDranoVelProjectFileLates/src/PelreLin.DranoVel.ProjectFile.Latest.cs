@@ -382,10 +382,13 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
                     cfgModule.Comment = cfgModuleXml.Attribute(_COMMENT).Value;
                     cfgModule.ModuleID = cfgModuleXml.Attribute(_MODULE_ID).Value;
                     ProductFunction moduleType = ProductFunction.Unknown;
-                    // On a failed parse the out value is the zero member, CPU, not Unknown, so an
-                    // unrecognised module type is treated as a CPU and could be picked up as the
-                    // CPU module for parameter loading.
-                    Enum.TryParse<ProductFunction>(cfgModuleXml.Attribute(_MODULE_TYPE).Value, out moduleType);
+                    // On a failed parse the out value is the zero member, CPU, so it is set back
+                    // to Unknown and an unrecognised module type is never taken as the CPU module
+                    // for parameter loading.
+                    if (!Enum.TryParse<ProductFunction>(cfgModuleXml.Attribute(_MODULE_TYPE).Value, out moduleType))
+                    {
+                        moduleType = ProductFunction.Unknown;
+                    }
                     cfgModule.ModuleType = ConvertProductFunctionToHWProductFunction(moduleType);
                     // Power modules carry no register ranges, I/O mapping or function-card
                     // attributes, so those reads are skipped; for every other type those
