@@ -52,7 +52,8 @@ namespace PelreLin.DranoVel.Security.Cryption
             }
             catch (Exception ex)
             {
-                return new byte[0];
+                Console.WriteLine(ex.Message);
+                return null;
             }
         }
 
