@@ -388,9 +388,9 @@ namespace PelreLin.DranoVel.Security.Zip
                     // first character gives "sub", stored under ArchiveName\sub. A file directly
                     // in the folder ends up with "" and lands in ArchiveName itself.
                     string dirInArchive = Path.GetDirectoryName(filename.Replace(entrySelect, ""));
-                    // Assumes each path starts with cfg.Selection followed by a separator, so the
-                    // first character removed here is that separator.
-                    dirInArchive = dirInArchive.Substring(1);
+                    // Any separator left at the start after removing cfg.Selection is removed here,
+                    // whether or not cfg.Selection ends with one.
+                    dirInArchive = dirInArchive.TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
                     string updatedSubDir = Path.Combine(baseArchiveDir, dirInArchive);
                     var itemInfo = new ItemInfo();
                     itemInfo.LocalFileName = filename;
