@@ -9,7 +9,7 @@ namespace PelreLin.DranoVel.Security.UI.Utility
 
         private static Regex GenerateMatchWholeStringRegex(string pattern)
         {
-            return new Regex(pattern + "$");
+            return new Regex("^(?:" + pattern + ")+$");
         }
 
         /// <summary>
