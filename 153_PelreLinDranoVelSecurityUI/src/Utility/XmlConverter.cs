@@ -22,7 +22,7 @@ namespace PelreLin.DranoVel.Security.UI.Utility
                     // declarations off the root element.
                     ns.Add("", "");
                     xmlSerializer.Serialize(streamWriter, obj, ns);
-                    return XElement.Parse(Encoding.ASCII.GetString(memoryStream.ToArray()));
+                    return XElement.Parse(Encoding.UTF8.GetString(memoryStream.ToArray()));
                 }
             }
         }
