@@ -93,7 +93,7 @@ namespace PelreLin.DranoVel.Security.UI.ViewModels
             this.StatusMessage = isConnected ? "SEC_SoftwarePwd_Connect" : "SEC_SoftwarePwd_Disconnect"; 
 
             //connect success
-            this.hasErrorStatus = false;
+            this.HasErrorStatus = false;
         }
 
         /// <summary>
