@@ -11,7 +11,7 @@ namespace PelreLin.DranoVel.Security.UI.ViewModels
     /// <summary>
     /// Program password entry with confirmation, an optional limit on wrong attempts and
     /// IDataErrorInfo validation of Password. StatusMessage stores a resource key and translates it
-    /// on read.
+    /// on read, except for text that Check has already translated.
     /// </summary>
     public class PlcProgramPasswordViewModel : PropertyChangedBase,IDisposable,System.ComponentModel.IDataErrorInfo
     {
@@ -20,6 +20,7 @@ namespace PelreLin.DranoVel.Security.UI.ViewModels
         private bool isConnected = false;
         private string password = string.Empty, passwordValidation = string.Empty;
         private string statusMessage = string.Empty;
+        private bool statusIsText = false;
         private int passwordMaxLength = 16,
                     passwordMinLength = 4;
         private bool isSetting = false;
@@ -74,7 +75,10 @@ namespace PelreLin.DranoVel.Security.UI.ViewModels
                 }
                 else
                 {
-                    this.StatusMessage = strResult;
+                    this.statusMessage = strResult;
+                    this.statusIsText = true;
+                    NotifyOfPropertyChange(() => this.StatusMessage);
+                    OnStatusChanged(StatusMessage);
                     this.HasErrorStatus = true;
                 }
             }
@@ -229,10 +233,11 @@ namespace PelreLin.DranoVel.Security.UI.ViewModels
         {
             get
             {
-                return Lang.GetString(statusMessage);
+                return statusIsText ? statusMessage : Lang.GetString(statusMessage);
             }
             protected set
             {
+                this.statusIsText = false;
                 this.statusMessage = value;
                 NotifyOfPropertyChange(() => this.StatusMessage);
                 OnStatusChanged(StatusMessage);

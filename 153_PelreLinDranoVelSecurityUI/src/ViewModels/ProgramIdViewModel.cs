@@ -10,7 +10,7 @@ namespace PelreLin.DranoVel.Security.UI.ViewModels
 {
     /// <summary>
     /// Program ID entry with confirmation. StatusMessage stores a resource key and hands out its
-    /// translation on every read.
+    /// translation on every read, except for text that Check has already translated.
     /// </summary>
     public class ProgramIdViewModel : PropertyChangedBase, IDisposable
     {
@@ -19,6 +19,7 @@ namespace PelreLin.DranoVel.Security.UI.ViewModels
         private bool isConnected = false;
         private string password = string.Empty, passwordValidation = string.Empty;
         private string statusMessage = string.Empty;
+        private bool statusIsText = false;
         private int passwordMaxLength = 16,
                     passwordMinLength = 4;
         private bool isSetting = false;
@@ -60,7 +61,10 @@ namespace PelreLin.DranoVel.Security.UI.ViewModels
                 }
                 else
                 {
-                    StatusMessage = strResult;
+                    statusMessage = strResult;
+                    statusIsText = true;
+                    NotifyOfPropertyChange(() => this.StatusMessage);
+                    OnStatusChanged(StatusMessage);
                     HasErrorStatus = true;
                 }
             }
@@ -183,10 +187,11 @@ namespace PelreLin.DranoVel.Security.UI.ViewModels
         {
             get
             {
-                return Lang.GetString(statusMessage);
+                return statusIsText ? statusMessage : Lang.GetString(statusMessage);
             }
             set
             {
+                statusIsText = false;
                 statusMessage = value;
 
                 NotifyOfPropertyChange(() => this.StatusMessage);
