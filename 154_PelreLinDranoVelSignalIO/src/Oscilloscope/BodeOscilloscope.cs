@@ -15,7 +15,7 @@ namespace PelreLin.DranoVel.SignalIO.Oscilloscope
     {
         private const double RAD_TO_ANGLE = 180 / Math.PI;
 
-        private bool isActived_Foward;
+        private bool isActived_Foward = true;
 
         private Complex[] inputSignal;
         private Complex[] outputSignal;
@@ -53,7 +53,7 @@ namespace PelreLin.DranoVel.SignalIO.Oscilloscope
                 for (int pointIndex = samplingNumber / 2, i = 0; i < pointIndex; i++)
                 {
                     Complex bodeSlop = outputSignal[i] / inputSignal[i];
-                    magnitudeSequence.Append(new System.Windows.Point(frequencyUnit * i, 6 * Math.Log10(bodeSlop.Magnitude)));
+                    magnitudeSequence.Append(new System.Windows.Point(frequencyUnit * i, 20 * Math.Log10(bodeSlop.Magnitude)));
                     // Complex.Phase is in radians within (-π, π], so the plotted phase lies in
                     // (-180, 180] degrees.
                     phaseSequence.Append(new System.Windows.Point(frequencyUnit * i, bodeSlop.Phase * RAD_TO_ANGLE));
@@ -78,7 +78,7 @@ namespace PelreLin.DranoVel.SignalIO.Oscilloscope
                     Fourier.Inverse(outputSignal);
                 }
                 // Each call flips the direction used by the next call. The first call runs the
-                // inverse branch because the flag starts false.
+                // forward branch because the flag starts true.
                 isActived_Foward = !isActived_Foward;
                 return true;
             }
