@@ -342,8 +342,8 @@ namespace PelreLin.DranoVel.SignalIO.Oscilloscope
             string titleStr = "=\"X axis\"";
             for (int i = 0; i < this.channels.Count; i++)
             {
-                // Header columns are added only for channels with a sequence, but every data row
-                // has a cell per channel, so null channels shift the columns against the header.
+                // Every channel gets a header column; a channel without a sequence is titled NULL,
+                // matching its NULL data cells.
                 if (this.channels[i].Sequence != null)
                 {
                     titleStr = titleStr + ",=\"Y axis: " + this.channels[i].Sequence.Name + "\"";
@@ -351,6 +351,8 @@ namespace PelreLin.DranoVel.SignalIO.Oscilloscope
                     if (referenceSeqXValue == null && this.channels[i].Sequence.Count > 0)
                         referenceSeqXValue = this.channels[i].Sequence;
                 }
+                else
+                    titleStr = titleStr + ",=\"Y axis: NULL\"";
             }
 
             //Create the data rows
@@ -436,6 +438,8 @@ namespace PelreLin.DranoVel.SignalIO.Oscilloscope
                     else
                         yAxisTitleStrRow = yAxisTitleStrRow + ",=\"NULL\"";
                 }
+                else
+                    yAxisTitleStrRow = yAxisTitleStrRow + ",=\"NULL\"";
 }
 
             //xaxis
@@ -451,6 +455,8 @@ namespace PelreLin.DranoVel.SignalIO.Oscilloscope
                     if (referenceSeqXValue == null && this.channels[i].Sequence.Count > 0)
                         referenceSeqXValue = this.channels[i].Sequence;
                 }
+                else
+                    xAxisTitleStrRow = xAxisTitleStrRow + ",=\"" + yAxisSubName + " " + (i + 1).ToString() + "\"";
             }
 
             //Create the data rows
@@ -558,14 +564,17 @@ namespace PelreLin.DranoVel.SignalIO.Oscilloscope
             //定案版的讀檔方式
             XyOscilloscope oscilloscope = new XyOscilloscope(newName, maxChannelNumber);
           
-            // Each parsed channel replaces the default one by position. These channels have no
-            // handlers attached to the scope, and a file with more channel elements than
+            // Each parsed channel replaces the default one by position. These channels get the
+            // scope's handlers attached, and a file with more channel elements than
             // MaxChannelNumber overruns the collection.
             int index = 0;
             // 每每進入迴圈的時候都代表，解析xml channel的節點
             foreach (XElement channelElement in channelElements)
             {
                 XyChannel channel = XyChannel.ParseXml(channelElement, true);
+                channel.SequenceChanged += new EventHandler<SequenceChangedEventArgs>(oscilloscope.OnSequenceChanged);
+                channel.PropertyChanged += new PropertyChangedEventHandler(oscilloscope.OnChannelPropertyChanged);
+                channel.SequencePropertyChanged += new PropertyChangedEventHandler(oscilloscope.OnSequencePropertyChanged);
                 oscilloscope.channels[index] = channel;
                 index++;
             }
