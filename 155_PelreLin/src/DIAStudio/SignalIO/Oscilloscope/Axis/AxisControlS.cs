@@ -158,7 +158,7 @@ namespace PelreLin.DIAStudio.SignalIO.Oscilloscope.Axis
                         last = v;
                         // For an Int32 value the width is truncated to a whole number, e.g. 9.5
                         // becomes 9.
-                        diff = (Int32)this.AxisInstance.VisibleRange.Diff;
+                        diff = (Int32)(double)this.AxisInstance.VisibleRange.Diff;
                     }
                     this.AxisInstance.VisibleRange = new DoubleRange(last - diff, last);
                     break;
