@@ -786,8 +786,8 @@ namespace PelreLin.DranoVel.SignalIO.Oscilloscope
                     diffValue = (double)axis.VisibleRange.Diff;
                     break;
                 case AxisType.DateTime:
-                    var tempDiminshTime = (DateTime)axis.VisibleRange.Diff;
-                    diffValue = tempDiminshTime.Millisecond;
+                    var tempDiminshTime = (TimeSpan)axis.VisibleRange.Diff;
+                    diffValue = tempDiminshTime.TotalMilliseconds;
                     break;
                 case AxisType.TimeSpan:
                     diffValue = ((TimeSpan)axis.VisibleRange.Diff).TotalMilliseconds;
@@ -912,8 +912,8 @@ namespace PelreLin.DranoVel.SignalIO.Oscilloscope
                     diffValue = (double)axis.VisibleRange.Diff;
                     break;
                 case AxisType.DateTime:
-                    var tempDiminshTime = (DateTime)axis.VisibleRange.Diff;
-                    diffValue = tempDiminshTime.Millisecond;
+                    var tempDiminshTime = (TimeSpan)axis.VisibleRange.Diff;
+                    diffValue = tempDiminshTime.TotalMilliseconds;
                     break;
                 case AxisType.TimeSpan:
                     diffValue = ((TimeSpan)axis.VisibleRange.Diff).TotalMilliseconds;
@@ -1415,7 +1415,7 @@ namespace PelreLin.DranoVel.SignalIO.Oscilloscope
                     verLines[0].X1 = middleVal;
                     break;
                 case AxisType.DateTime:
-                    double diminishValue = ((DateTime)axis.VisibleRange.Diff).Millisecond;
+                    double diminishValue = ((TimeSpan)axis.VisibleRange.Diff).TotalMilliseconds;
                     var lowerValue = (DateTime)axis.VisibleRange.Min;
                     var middleTime = lowerValue.AddMilliseconds(diminishValue / 2);
 
@@ -1630,8 +1630,7 @@ namespace PelreLin.DranoVel.SignalIO.Oscilloscope
                     {
                         if (value)
                         {
-                            // The menu is built only once; if a menu is already present, enabling
-                            // returns here.
+                            // If a menu is already present, enabling returns here.
                             if (xyViewS.sciChartSurface.ContextMenu != null)
                                 return;
 
@@ -1660,6 +1659,8 @@ namespace PelreLin.DranoVel.SignalIO.Oscilloscope
                                 return;
 
                             xyViewS.sciChartSurface.ContextMenu.Items.Clear();
+                            xyViewS.sciChartSurface.ContextMenuOpening -= xyViewS.Canvas_ContextMenuOpening;
+                            xyViewS.sciChartSurface.ContextMenu = null;
                         }
                     }
                     break;
@@ -2020,12 +2021,12 @@ namespace PelreLin.DranoVel.SignalIO.Oscilloscope
                         Width = POINTMARKER_WIDTH,
                         Height = POINTMARKER_HEIGHT,
                     };
-                    sciChartSurface.RenderableSeries[i].IsSelected = this.Oscilloscope.GetChannel(i).IsSelected;
+                    sciChartSurface.RenderableSeries[i].IsSelected = oscilloscopeS.Oscilloscope.GetChannel(i).IsSelected;
 
                     //only set selected channel series name
                     if (sciChartSurface.RenderableSeries[i].IsSelected)
                     {
-                        sciChartSurface.RenderableSeries[i].DataSeries.SeriesName = this.Oscilloscope.GetChannel(i).Description;
+                        sciChartSurface.RenderableSeries[i].DataSeries.SeriesName = oscilloscopeS.Oscilloscope.GetChannel(i).Description;
                     }
                 }
 
