@@ -110,7 +110,7 @@ namespace PelreLin.DranoVel.SignalIO.ValueConverter
                     var yAxisc = firstModifier.YAxis.GetCurrentCoordinateCalculator();
 
                     //시리즈 가져오기
-                    if (values[3] != null && values[3] is IRenderableSeries)
+                    if (values[3] != null && values[3] is IRenderableSeries && ((IRenderableSeries)values[3]).DataSeries.XValues.Count > 0)
                     {
                         var renderableSeries = values[3] as IRenderableSeries;
                         var dataSeries = renderableSeries.DataSeries;
@@ -200,7 +200,7 @@ namespace PelreLin.DranoVel.SignalIO.ValueConverter
 
                         }
                         else
-                            resultX = RoundDown(((pointX * yAxisGain / yAxisDivide)), rounddigit);
+                            resultX = RoundDown((double)(decimal)((pointX * yAxisGain / yAxisDivide)), rounddigit);
 
 
                         if (((pointY * xAxisGain / xAxisGain2) % 1) == 0)
@@ -210,7 +210,7 @@ namespace PelreLin.DranoVel.SignalIO.ValueConverter
                         }
 
                         else
-                            resultY = RoundDown(((pointY * xAxisGain / xAxisGain2)), rounddigit);
+                            resultY = RoundDown((double)(decimal)((pointY * xAxisGain / xAxisGain2)), rounddigit);
 
                         // Output shape: "(x,y)(unitY,unitX)", with the first pair scaled by the
                         // Y-axis settings and the second by the X-axis settings.
