@@ -71,7 +71,7 @@ namespace PelreLin.DranoVel.SignalIO.ValueConverter
                 var yAxisc = firstModifier.YAxis.GetCurrentCoordinateCalculator();
 
                 //시리즈 가져오기
-                if (values[3] != null && values[3] is IRenderableSeries)
+                if (values[3] != null && values[3] is IRenderableSeries && (values[3] as IRenderableSeries).DataSeries.XValues.Count > 0)
                 {
                     var renderableSeries = values[3] as IRenderableSeries;
                     var dataSeries = renderableSeries.DataSeries;
