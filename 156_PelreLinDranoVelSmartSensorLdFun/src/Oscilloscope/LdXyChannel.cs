@@ -12,11 +12,13 @@ namespace PelreLin.DranoVel.SmartSensor.Ld.Function.Oscilloscope
     public class LdXyChannel : XyChannel
     {
         /// <summary>
-        /// name and capacity go only to the base constructor, so the Name and Capacity declared in
-        /// this class stay null and 0 until assigned.
+        /// name and capacity go to the base constructor and also set the Name and Capacity declared
+        /// in this class.
         /// </summary>
         public LdXyChannel(string name, int capacity) : base(name, capacity)
         {
+            Name = name;
+            Capacity = capacity;
         }
         #region Public Properties
 
