@@ -900,11 +900,11 @@ namespace PelreLin.DIAStudio.Station
 				foreach (var iterRange in allDeviceRangeExceptIgnore.Where(x => x.DataType.Equals(targetDataType)).OrderBy(x => x.StartValue))
 				{
 					var iterEndValue = iterRange.StartValue + iterRange.WordCountFillSize - 1;
-					// A conflict is reported only when the new start or the new end falls inside
-					// an existing range. A new range that fully covers a smaller existing one is
-					// not caught by this test.
+					// A conflict is reported when the new start or the new end falls inside
+					// an existing range, or when the new range fully covers an existing one.
 					if ((newStartValue >= iterRange.StartValue && newStartValue <= iterEndValue)
-					    || (endPlc >= iterRange.StartValue && endPlc <= iterEndValue))
+					    || (endPlc >= iterRange.StartValue && endPlc <= iterEndValue)
+					    || (newStartValue <= iterRange.StartValue && endPlc >= iterEndValue))
 					{
 						return MyResult.Failure(string.Format(Message.DeviceRangeSettingConflict, firstAvailableValue));
 					}
@@ -1026,9 +1026,8 @@ namespace PelreLin.DIAStudio.Station
 			}
 
 			// This is reached both when a gap was found and when the list ran out. If the cursor
-			// passed maxValue, this unsigned subtraction wraps around to a large number, and the
-			// overflow check below does not fire.
-			var remainSize = maxValue - previousEndValue;
+			// passed maxValue, no space remains.
+			var remainSize = previousEndValue > maxValue ? 0ul : (ulong)maxValue - previousEndValue + 1;
 			if (remainSize < fillsize)
 			{
 				var firstAvailableValue = string.Format(Message.TypeAndRange, dataType, minValue, maxValue);

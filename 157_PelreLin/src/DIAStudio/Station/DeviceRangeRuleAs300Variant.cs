@@ -1610,9 +1610,8 @@ namespace PelreLin.DIAStudio.Station
             }
 
             // The gap search stops at the first hole that is large enough. If none is found,
-            // current ends past the last range. The test end - current < fillsize is unsigned, so
-            // it relies on current not exceeding end.
-            if (end - current < fillsize)
+            // current ends past the last range. end is inclusive; a cursor past end leaves no space.
+            if (current > end || end - current + 1 < fillsize)
             {
                 var ret = string.Format(Message.TypeAndRange, dataType, start, end);
                 return MyResult<uint>.Failure(Message.DeviceRangeOverflow + Environment.NewLine + ret);

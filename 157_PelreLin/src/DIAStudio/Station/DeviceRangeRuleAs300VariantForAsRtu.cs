@@ -1177,10 +1177,9 @@ namespace PelreLin.DIAStudio.Station
                 detectAddress = deviceRange.StartValue + deviceRange.WordCountFillSize;
             }
 
-            // end is inclusive, so the last usable start would be end - fillsize + 1; testing end
-            // - detectAddress < fillsize also refuses a block that would end exactly on end. The
-            // first test keeps the unsigned subtraction from wrapping.
-            if (detectAddress > end || end - detectAddress < fillsize)
+            // end is inclusive, so the last usable start is end - fillsize + 1. The first test
+            // keeps the unsigned subtraction from wrapping.
+            if (detectAddress > end || end - detectAddress + 1 < fillsize)
             {
                 var inDescription =
                     string.Format(Message.TypeAndRange, dataType, start, end);
