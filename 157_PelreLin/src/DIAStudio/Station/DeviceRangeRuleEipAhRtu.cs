@@ -188,12 +188,13 @@ namespace PelreLin.DIAStudio.Station
         }
 
         /// <summary>
-        /// Collects the raw start and count for one data type, with no 16-point scaling, unlike the
-        /// listing overload.
+        /// Collects the start and count for one data type, with X and Y counts scaled from
+        /// 16-point words to points, as in the listing overload.
         /// </summary>
         private List<Section> GetAddressSection(Ini asRtuInfoSectionName, DataType dataType)
         {
             var result = new List<Section>();
+            var unit = (dataType == DataType.X || dataType == DataType.Y) ? 16u : 1u;
 
             foreach (var asRtuInfo in asRtuInfoSectionName.GetAllKeys("EIP_AHRTU_USED_DEVICE"))
             {
@@ -206,11 +207,11 @@ namespace PelreLin.DIAStudio.Station
                         // int.Parse throws if a type field holds an enum name instead of a number.
                         if(int.Parse(asRtuInfoSplits[0]) == (int)dataType)
                         {
-                            result.Add(new Section(uint.Parse(asRtuInfoSplits[1]), uint.Parse(asRtuInfoSplits[2])));
+                            result.Add(new Section(uint.Parse(asRtuInfoSplits[1]), uint.Parse(asRtuInfoSplits[2]) * unit));
                         }
                         if (int.Parse(asRtuInfoSplits[3]) == (int)dataType)
                         {
-                            result.Add(new Section(uint.Parse(asRtuInfoSplits[4]), uint.Parse(asRtuInfoSplits[5])));
+                            result.Add(new Section(uint.Parse(asRtuInfoSplits[4]), uint.Parse(asRtuInfoSplits[5]) * unit));
                         }
                     }
                 }
