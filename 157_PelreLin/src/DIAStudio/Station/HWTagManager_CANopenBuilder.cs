@@ -690,6 +690,10 @@ namespace PelreLin.DIAStudio.Station
             }
             autoSymbol = autoSymbol.TrimEnd('_');
 
+            //開頭為數字或與Register同名時，前面加上底線
+            string rule = string.Empty;
+            if (autoSymbol.Length > 0 && !CheckTagNameRule(autoSymbol, ref rule) && (rule == Message.TagFirstNumberCheck || rule == Message.TagRegisterCheck)) { autoSymbol = "_" + autoSymbol; }
+
             //檢查重複
             CheckSymbolAndAppendIndex();
 
