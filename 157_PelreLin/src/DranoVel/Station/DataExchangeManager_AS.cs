@@ -143,6 +143,7 @@ namespace PelreLin.DranoVel.Station
                             // slave's info sits in whichever table holds the connection's bus.
                             foreach (var moduleBase in network.MasterNode.CommunicationModuleBaseList)
                             {
+                                if (moduleBase.FieldBus.EtherNetIp == null) continue;
                                 var exchangeTable = moduleBase.FieldBus.EtherNetIp.DataExchangeBehavior.DataExchangeTableList.FirstOrDefault(x => x.BusId.Equals(connection.BusId));
                                 if (exchangeTable != null)
                                     exchangeTable.RemoveInfoListByConnectionChanged(connection.BuildingBlock);
@@ -191,8 +192,8 @@ namespace PelreLin.DranoVel.Station
                         else
                         {
                             #region 從每個模組的dataExchangeInfo 排除此主站底下子站模組
-                            // Unlike the remove branch, this one walks all modules and skips those
-                            // without EtherNet/IP.
+                            // Unlike the remove branch, this one walks all modules, not only the
+                            // communication modules, and skips those without EtherNet/IP.
                             foreach (var moduleBase in network.MasterNode.AllModuleBaseList)
                             {
                                 if (moduleBase.FieldBus.EtherNetIp != null)
