@@ -186,9 +186,11 @@ namespace PelreLin.DranoVel.Station
                         {
                             // The first table that fails ends CompileDNP3, which also skips the
                             // data-point check below.
-                            allResult = dt.CheckAllRemoteDeviceRangeLegal();
-                            if (!allResult.Result)
+                            var tableResult = dt.CheckAllRemoteDeviceRangeLegal();
+                            if (!tableResult.Result)
                             {
+                                if (allResult.Result)
+                                    allResult = tableResult;
                                 return;
                             }
                         }
@@ -198,7 +200,9 @@ namespace PelreLin.DranoVel.Station
                 IDnp3DataPoint dataPointBehavior = moduleBase.FieldBus.HardwareConfiguration as IDnp3DataPoint;
                 if (dataPointBehavior != null)
                 {
-                    allResult = dataPointBehavior.CheckAllDataPointRangeLegal(false);
+                    var dataPointResult = dataPointBehavior.CheckAllDataPointRangeLegal(false);
+                    if (allResult.Result)
+                        allResult = dataPointResult;
                 }
             }
 
@@ -218,8 +222,8 @@ namespace PelreLin.DranoVel.Station
                 }
             }
 
-            // Order matters. CompileDNP3 assigns allResult outright, so a DNP3 result replaces the
-            // hardware outcome and its joined messages.
+            // Order matters. CompileDNP3 assigns allResult only while it still holds success, so a
+            // hardware failure and its joined messages are kept.
             CompileHardware();
             CompileNetwork();
             CompileDNP3();
