@@ -216,6 +216,7 @@ namespace PelreLin.DranoVel.Station
             // After this call, each accumulator holds the first free address of its type once the
             // new module is included.
             CalculateDeviceRangeAllTypeAccumulateValue(tmpModuleBaseList, ref accumulateValueX, ref accumulateValueY, ref accumulateValueD);
+            uint accumulateValueDWrite = _deviceRangeRule.START_DEVICERANGE_CPU_TYPE_D_WRITE + GetDeviceRangeWriteSizeTypeD(tmpModuleBaseList);
 
             var start = GetRackIndexByRackId(targetRackId) + 1;
             var rackList = AsMasterNodeInfo.GetRackInfoList().ToList();
@@ -244,12 +245,20 @@ namespace PelreLin.DranoVel.Station
                 }
 
                 CalculateDeviceRangeAllTypeAccumulateValue(rackInfoBelow.GetModuleBaseList(), ref accumulateValueX, ref accumulateValueY, ref accumulateValueD);
+                accumulateValueDWrite += GetDeviceRangeWriteSizeTypeD(rackInfoBelow.GetModuleBaseList());
             }
 
             // The D limit is looked up using the last group's index. Any index other than 0
             // throws, so more than one group always fails here.
             int rackIndex = rackList.Count - 1;
-            return new MyResult<string>(CheckDeviceRangeInRangeByAllType(rackIndex, accumulateValueX, accumulateValueY, accumulateValueD));
+            MyResult checkAllTypeResult = CheckDeviceRangeInRangeByAllType(rackIndex, accumulateValueX, accumulateValueY, accumulateValueD);
+            // D outputs grow from the write start up to the write end, not the read end.
+            if (checkAllTypeResult.Result && accumulateValueDWrite > _deviceRangeRule.END_DEVICERANGE_CPU_TYPE_D_WRITE)
+            {
+                string deviceRangeOverflowString = string.Format(Message.TypeAndRange, DataType.D, _deviceRangeRule.START_DEVICERANGE_CPU_TYPE_D_WRITE, _deviceRangeRule.END_DEVICERANGE_CPU_TYPE_D_WRITE - 1);
+                checkAllTypeResult = MyResult.Failure(Message.DeviceRangeOverflow + Environment.NewLine + deviceRangeOverflowString);
+            }
+            return new MyResult<string>(checkAllTypeResult);
         }
 
         public override MyResult SetCreateModule(ModuleBase createModuleBase)
@@ -397,9 +406,9 @@ namespace PelreLin.DranoVel.Station
             throw new InvalidOperationException("Main group cannot reset value.");
         }
         /// <summary>
-        /// This only counts sizes; start values are not written. D inputs and outputs go into one
-        /// total without the even padding used in the layout, so the result can be lower than the
-        /// space actually taken.
+        /// This only counts sizes; start values are not written. Only D inputs go into the D
+        /// total, padded to an even size as in the layout; D outputs are counted separately
+        /// from the write start.
         /// </summary>
         private void CalculateDeviceRangeAllTypeAccumulateValue(List<ModuleBase> moduleBaseList, ref uint accumulateValueX, ref uint accumulateValueY, ref uint accumulateValueD)
         {
@@ -413,7 +422,7 @@ namespace PelreLin.DranoVel.Station
                         accumulateValueX += tmpDeviceRange.Input.WordCountFillSize;
                         break;
                     case DataType.D:
-                        accumulateValueD += tmpDeviceRange.Input.Size;
+                        accumulateValueD += tmpDeviceRange.Input.Size + tmpDeviceRange.Input.Size % 2;
                         break;
 
                     case DataType.NONE:
@@ -429,7 +438,7 @@ namespace PelreLin.DranoVel.Station
                         accumulateValueY += tmpDeviceRange.Output.WordCountFillSize;
                         break;
                     case DataType.D:
-                        accumulateValueD += tmpDeviceRange.Output.Size;
+                        // D outputs are counted from the write start in GetDeviceRangeWriteSizeTypeD.
                         break;
 
                     case DataType.NONE:
@@ -439,6 +448,19 @@ namespace PelreLin.DranoVel.Station
                         throw new InvalidOperationException();
                 }
             }
+        }
+        private static uint GetDeviceRangeWriteSizeTypeD(List<ModuleBase> moduleBaseList)
+        {
+            uint size = 0;
+            foreach (ModuleBase moduleBase in moduleBaseList)
+            {
+                DeviceRange tmpDeviceRange = moduleBase.FieldBus.HardwareConfiguration.Register.DeviceRange;
+                if (tmpDeviceRange.Output.DataType == DataType.D)
+                {
+                    size += tmpDeviceRange.Output.Size + tmpDeviceRange.Output.Size % 2;
+                }
+            }
+            return size;
         }
         private MyResult CheckDeviceRangeInRangeByAllType(int rackIndex, uint accumulateValueX, uint accumulateValueY, uint accumulateValueD)
         {
