@@ -367,9 +367,9 @@ namespace PelreLin.DranoVel.Station
                 var nodeOperator = _stationBase.GetNodeOperator(guid);
                 if (nodeOperator != null)
                 {
-                    // Returns false as soon as any node reports all its tags empty, and true only
-                    // when no node does.
-                    if (nodeOperator.IsAllTagEmpty())
+                    // Returns false as soon as any node reports a tag that is not empty, and true
+                    // only when every node reports all its tags empty.
+                    if (!nodeOperator.IsAllTagEmpty())
                     {
                         return false;
                     }
@@ -527,6 +527,7 @@ namespace PelreLin.DranoVel.Station
             {
                 result.ErrorMessage = string.Format(Message.TagCommentTooLong, 1000);
                 result.Result = false;
+                return result;
             }
 
             result.Result = true;
@@ -569,6 +570,11 @@ namespace PelreLin.DranoVel.Station
             // 40-character name becomes its first 36 characters plus "0000".
             while (CheckTagNamelegal(guid, autoSymbol).Result == false)
             {
+                string rule = string.Empty;
+                if (!CheckTagNameRule(autoSymbol, ref rule) && (rule == Message.TagFirstNumberCheck || rule == Message.TagRegisterCheck))
+                {
+                    autoSymbol = "_" + autoSymbol;
+                }
                 if (autoSymbol.Length > 36)
                 {
                     // Each pass appends to the already suffixed name: a short name "Abc" becomes
