@@ -614,6 +614,9 @@ namespace PelreLin.DranoVel.Station
         autoSymbol = autoSymbol.Substring(0, 40);
       autoSymbol = autoSymbol.TrimEnd('_');
       int num = 0;
+      string rule = string.Empty;
+      if (autoSymbol.Length > 0 && !this.CheckTagNameRule(autoSymbol, ref rule) && (rule == SolsaVel.Language.Message.TagFirstNumberCheck || rule == SolsaVel.Language.Message.TagRegisterCheck))
+        autoSymbol = "_" + autoSymbol;
       // While the name is still rejected, for example as a duplicate, a zero-padded counter is
       // appended. Names over 36 characters are cut to 36 first so the result stays at 40, for
       // example 36 characters plus "0000". The loop ends only once a legal name is produced.
