@@ -522,12 +522,12 @@ namespace SolsaVel.Station
                 // enumerating it then throws.
                 foreach (var projectDataExchangeTable in projectDataExchangeTableList)
                 {
-                    // A table is added for each project entry and then looked up by PortId, so if
-                    // two entries share a PortId the first matching table is used.
+                    // A table is added for each project entry and then looked up by PortId and
+                    // BusId, so entries that share a port on different buses each get their own.
                     eip.DataExchangeBehavior.AddDataExchangeTable(projectDataExchangeTable.BusId, projectDataExchangeTable.PortId);
                     
                     var dataExchangeTable = eip.DataExchangeBehavior.DataExchangeTableList
-                        .FirstOrDefault(x => x.PortId == projectDataExchangeTable.PortId);
+                        .FirstOrDefault(x => x.PortId == projectDataExchangeTable.PortId && x.BusId == projectDataExchangeTable.BusId);
 
                     dataExchangeTable.AssumeScanTime = projectDataExchangeTable.AssumeScanTime;
 

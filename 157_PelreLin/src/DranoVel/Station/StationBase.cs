@@ -378,10 +378,9 @@ namespace PelreLin.DranoVel.Station
                         foreach (var projectDataExchangeTable in projectMasterNode.ProjectNode.VirtualRackInfoList.FirstOrDefault().ModuleInfoList.FirstOrDefault(x => x.ProjectHardwareConfiguration.IsMainModule).ProjectEtherNetIp.ProjectEipDataExchangeTableList)
                         {
                             eipMasterDevice.DataExchangeBehavior.AddDataExchangeTable(projectDataExchangeTable.BusId, projectDataExchangeTable.PortId);
-                            // This looks up the table just added by its PortId. If the file holds
-                            // two tables with the same PortId, the first one is found and both get
-                            // the second file's AssumeScanTime and entries.
-                            var allModuleParameter = eipMasterDevice.DataExchangeBehavior.DataExchangeTableList.FirstOrDefault(x => x.PortId == projectDataExchangeTable.PortId);
+                            // This looks up the table just added by its PortId and BusId, so tables
+                            // that share a port on different buses each get their own values.
+                            var allModuleParameter = eipMasterDevice.DataExchangeBehavior.DataExchangeTableList.FirstOrDefault(x => x.PortId == projectDataExchangeTable.PortId && x.BusId == projectDataExchangeTable.BusId);
                             allModuleParameter.AssumeScanTime = projectDataExchangeTable.AssumeScanTime;
                             foreach (var dataExchangeInfo in projectDataExchangeTable.DataExchangeInfoList)
                             {
