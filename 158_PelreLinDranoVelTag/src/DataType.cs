@@ -72,6 +72,7 @@ namespace PelreLin.DranoVel.Tag
             this.baseType = other.baseType.DeepCopy();
             this.codeSection = other.codeSection;
             this.comment = other.comment;
+            this.NameSpace = other.NameSpace;
 
             this.IsValid = other.IsValid;
             this.IsSystemDefault = other.IsSystemDefault;
