@@ -83,6 +83,7 @@ namespace PelreLin.DranoVel.Tag.InitialValue
                 BaseInitialValue previousInitialValue = null;
                 string initialValueString = string.Empty;
                 int sameInitialValueCount = 1;
+                int valueIndex = 0;
                 // Consecutive equal elements are merged into an IEC repeat count; for example
                 // values 0,0,0,5 render as "[3(0), 5]".
                 foreach (BaseInitialValue value in this.arrayValue)
@@ -115,10 +116,10 @@ namespace PelreLin.DranoVel.Tag.InitialValue
 
                     previousInitialValue = value;
 
-                    // Last() compares by Equals, which is text based here, so an earlier element
-                    // that equals the last one is also treated as last. Each pass calls Last()
-                    // again, so the loop is quadratic.
-                    if (this.arrayValue.Last() == value)
+                    // The last element is found by its position in the list, so only the final
+                    // pass is treated as last.
+                    valueIndex++;
+                    if (valueIndex == this.arrayValue.Count)
                     {
                         initialValueString = sameInitialValueCount == 1 ? value.ToString()
                                                                         : sameInitialValueCount.ToString() + "(" + value.ToString() + ")";
