@@ -69,8 +69,7 @@ namespace PelreLin.DranoVel.Tag.InitialValue
             foreach (StructMemberValue memberValue in this.structValue)
             {
                 // A member with an empty rendering opens a nested "(" that is closed after the
-                // last member. This relies on the last member having a value; otherwise the
-                // closing parentheses are never added.
+                // last member.
                 if (string.IsNullOrEmpty(memberValue.MemberValue.ToString()))
                 {
                     structInitialString += memberValue.Member + " := (";
@@ -93,7 +92,12 @@ namespace PelreLin.DranoVel.Tag.InitialValue
                 }
             }
            
-            // With no members the result is just "(".
+            // With no members, or an empty last member, the closing parentheses are added here.
+            if (this.structValue.Count == 0 || string.IsNullOrEmpty(this.structValue.Last().MemberValue.ToString()))
+            {
+                structInitialString += new string(')', nullInitialMemberCount + 1);
+            }
+
             return structInitialString;
         }
 
@@ -107,12 +111,8 @@ namespace PelreLin.DranoVel.Tag.InitialValue
 
             foreach (StructMemberValue memberValue in this.structValue)
             {
-                // Each member is wrapped in a value element, and StructMemberValue.AppendXml adds
-                // another value element inside it, so members end up nested two levels deep.
-                XElement valueElement = new XElement(PLCopenXMLTag.Value);
-
-                memberValue.AppendXml(valueElement);
-                structValueElement.Add(valueElement);
+                // StructMemberValue.AppendXml adds the member's value element directly.
+                memberValue.AppendXml(structValueElement);
             }
 
             source.Add(structValueElement);
