@@ -15,6 +15,7 @@ namespace PelreLin.DranoVel.Tag.Parser
         {
             // Null, empty, or non-bracketed input is returned unchanged with false, so callers can
             // keep the raw text.
+            string originalValue = value;
             if (!string.IsNullOrEmpty(value))
             {
                 bool isRemovedLastSemicolon = false;
@@ -33,7 +34,7 @@ namespace PelreLin.DranoVel.Tag.Parser
                     return true;
                 }
             }
-            formatText = value;
+            formatText = originalValue;
             return false;
         }
 
