@@ -271,15 +271,15 @@ namespace PelreLin.DranoVel.Tag.Parser
             }
             else if (stringValue.ElementAt(findStartBracketsIndexes[end] - 1) != ' ' && stringValue.ElementAt(findStartBracketsIndexes[end] - 2) == ' ')
             {
-                result = stringValue.Substring(findStartBracketsIndexes[end] - 1, findEndBracketsIndexes[start - 1] + 1);
+                result = stringValue.Substring(findStartBracketsIndexes[end] - 1, findEndBracketsIndexes[start - 1] - findStartBracketsIndexes[end] + 2);
             }
             else if (stringValue.ElementAt(findStartBracketsIndexes[end] - 1) != ' ' && stringValue.ElementAt(findStartBracketsIndexes[end] - 2) != ' ' && stringValue.ElementAt(findStartBracketsIndexes[end] - 3) == ' ')
             {
-                result = stringValue.Substring(findStartBracketsIndexes[end] - 2, findEndBracketsIndexes[start - 1] + 1);
+                result = stringValue.Substring(findStartBracketsIndexes[end] - 2, findEndBracketsIndexes[start - 1] - findStartBracketsIndexes[end] + 3);
             }
             else if (stringValue.ElementAt(findStartBracketsIndexes[end] - 1) != ' ' && stringValue.ElementAt(findStartBracketsIndexes[end] - 2) != ' ' && stringValue.ElementAt(findStartBracketsIndexes[end] - 3) != ' ')
             {
-                result = stringValue.Substring(findStartBracketsIndexes[end] - 3, findEndBracketsIndexes[start - 1] + 1);
+                result = stringValue.Substring(findStartBracketsIndexes[end] - 3, findEndBracketsIndexes[start - 1] - findStartBracketsIndexes[end] + 4);
             }
             else
             {
@@ -395,13 +395,13 @@ namespace PelreLin.DranoVel.Tag.Parser
                     int index = int.Parse(st.Split(new[] { '(' }).First());
                     if (index > 9)
                     {
-                        st = st.Remove(0, index + 1);
-                        st = st.Remove(st.Length - 1 - (index - 1));
+                        st = st.Remove(0, st.IndexOf('(') + 1);
+                        st = st.Remove(st.Length - 1);
                     }
                     else
                     {
-                        st = st.Remove(0, index);
-                        st = st.Remove(st.Length - index + 1);
+                        st = st.Remove(0, st.IndexOf('(') + 1);
+                        st = st.Remove(st.Length - 1);
                     }
 
                     for (int i = 0; i < index; i++)
@@ -535,7 +535,7 @@ namespace PelreLin.DranoVel.Tag.Parser
         /// </summary>
         private static BaseInitialValue AddArrayValue(string stringValue, BaseInitialValue convertValue, string value)
         {
-            var list = stringValue.Split(',').ToList().Select(x => x.Trim()).ToList();
+            var list = Regex.Split(stringValue, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)").ToList().Select(x => x.Trim()).ToList();
             var arrayStringList = new List<string>();
 
             foreach (var item in list)
@@ -925,6 +925,10 @@ namespace PelreLin.DranoVel.Tag.Parser
             else
             {
                 convertValue = (new ArrayValue());
+                if (string.IsNullOrEmpty(stringValue))
+                {
+                    return convertValue;
+                }
                 // Elements are structs when the inner text is wrapped in '(' and ')', as in
                 // "[(a:=1), (b:=2)]", or when it starts with a count and '(' and holds ":=", as in
                 // "[2(a:=1)]".
