@@ -60,8 +60,9 @@ namespace PelreLin.DranoVel.Tag.Parser
             var memberValueElements = structValueElement.Elements(PLCopenXMLTag.Value);
             foreach (var memberValue in memberValueElements)
             {
-                // Each Value child must have a child element, otherwise First throws.
-                structValue.AddStructMemberValue(ReadStructMemberValue(memberValue.Elements().First()));
+                // Each Value child must have a child element, otherwise First throws. Files saved
+                // before wrap the member's value element in one more value element.
+                structValue.AddStructMemberValue(ReadStructMemberValue(memberValue.Attribute(PLCopenXMLTag.Member) != null ? memberValue : memberValue.Elements().First()));
             }
             return structValue;
         }
