@@ -89,7 +89,7 @@ namespace PelreLin.DranoVel.Tag.Parser
             }
 
             // If type string is an Array.            
-            if (typeString.ToUpper().Contains("ARRAY "))
+            if (typeString.ToUpper().Contains("ARRAY ") || (typeString.ToUpper().Contains("ARRAY[") && !IsVLAry(typeString)))
             {
                 // "ARRAY [1..10] OF INT" carries explicit bounds; otherwise the form "ARRAY [10]
                 // OF INT" is taken as a count.
@@ -292,18 +292,14 @@ namespace PelreLin.DranoVel.Tag.Parser
 
                 // Drops the leading ARRAY token so bounds start at index 0.
                 rangeArrayType.RemoveAt(0);
-                // The first non-integer token marks the start of the element type; all tokens
-                // after it are joined back.
+                // The first non-integer token marks the start of the element type; the element
+                // type itself is taken from the original text after "] OF".
                 var index = rangeArrayType.IndexOf(rangeArrayType.FirstOrDefault(x => !int.TryParse(x, out _)));
 
                 if (index > -1)
                 {
-                    for (int k = index; k < rangeArrayType.Count; k++)
-                    {
-                        // Joining without separators means an element type that contained spaces
-                        // or dots loses them.
-                        otherType += rangeArrayType[k];
-                    }
+                    // The element type keeps its spaces, dots and brackets as written.
+                    otherType = Regex.Match(typeString.Trim(), @"\](\s)*OF(\s)+(.+)$", RegexOptions.IgnoreCase).Groups[3].Value;
 
                     // Integers alternate start, end; a dimension is added after each end, so
                     // 1,3,0,4 gives dimensions 1..3 and 0..4.
