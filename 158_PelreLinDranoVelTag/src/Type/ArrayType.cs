@@ -353,10 +353,9 @@ namespace PelreLin.DranoVel.Tag.Type
             bool result = false;
 			if (obj is ArrayType)
 			{
-                // When the other array's text starts with "REF_TO ", the result is always false,
-                // even when it is compared with itself. As a result, assigning a REF_TO array to
-                // Variable.DataType always counts as a change.
-                if (Regex.Match((obj as ArrayType).ToString(), @"^REF_TO\ ", RegexOptions.IgnoreCase).Success)
+                // When the other array's text starts with "REF_TO " and this array is not a
+                // reference, the result is false.
+                if (!this.IsRefTo && Regex.Match((obj as ArrayType).ToString(), @"^REF_TO\ ", RegexOptions.IgnoreCase).Success)
                 {
                     return false;
                 }
