@@ -117,10 +117,10 @@ namespace PelreLin.DranoVel.Tag.Type
                     result = true;
                 }
 
-                // Any obj whose text starts with "REF_TO " is unequal, so only two non-reference
-                // types with the same data type compare equal. ToString is virtual, so a
+                // An obj whose text starts with "REF_TO " is unequal unless this text starts with
+                // "REF_TO " too, and the reverse. ToString is virtual, so a
                 // subclass's own text is tested here.
-                if (System.Text.RegularExpressions.Regex.Match(obj.ToString(), "^REF_TO\\ ", System.Text.RegularExpressions.RegexOptions.IgnoreCase).Success == true)
+                if (System.Text.RegularExpressions.Regex.Match(obj.ToString(), "^REF_TO\\ ", System.Text.RegularExpressions.RegexOptions.IgnoreCase).Success != System.Text.RegularExpressions.Regex.Match(this.ToString(), "^REF_TO\\ ", System.Text.RegularExpressions.RegexOptions.IgnoreCase).Success)
                 {
                     result = false;
                 }
