@@ -141,9 +141,9 @@ namespace PelreLin.DranoVel.Tag.Type
             {
                 StringType otherStringType = obj as StringType;
 
-                // A string type whose text starts with "REF_TO " never compares equal, which rules
-                // out reference string types.
-                if (System.Text.RegularExpressions.Regex.Match(otherStringType.ToString(), "^REF_TO\\ ", System.Text.RegularExpressions.RegexOptions.IgnoreCase).Success == true)
+                // A string type whose text starts with "REF_TO " never compares equal to a
+                // non-reference string type.
+                if (!this.IsRefTo && System.Text.RegularExpressions.Regex.Match(otherStringType.ToString(), "^REF_TO\\ ", System.Text.RegularExpressions.RegexOptions.IgnoreCase).Success == true)
                 {
                     return false;
                 }
