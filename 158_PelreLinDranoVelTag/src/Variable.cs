@@ -547,9 +547,18 @@ namespace PelreLin.DranoVel.Tag
             {
                 if (this.variableQualifiers != value)
                 {
-                    // Swaps the collection without raising any notification and without moving the
-                    // CollectionChanged subscription made in the constructors.
+                    // Swaps the collection without raising any notification; the CollectionChanged
+                    // subscription moves to the new collection.
+                    if (this.variableQualifiers != null)
+                    {
+                        this.variableQualifiers.CollectionChanged -= this.VarQualifier_CollectionChanged;
+                    }
+
                     this.variableQualifiers = value;
+                    if (this.variableQualifiers != null)
+                    {
+                        this.variableQualifiers.CollectionChanged += this.VarQualifier_CollectionChanged;
+                    }
                 }
             }
         }
