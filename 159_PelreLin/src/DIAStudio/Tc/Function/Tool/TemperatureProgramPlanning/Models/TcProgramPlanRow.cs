@@ -601,11 +601,15 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Models
                     #region Unsunscrib Value
                     // Handlers are removed by fixed position, the same positions they were added
                     // to, so the parameter list must not be reordered while the row is alive.
-                    this.parameterItems[0].PropertyChanged -= this.StepItem_PropertyChanged;
-                    this.parameterItems[1].PropertyChanged -= this.ExectionItem_PropertyChanged;
-                    this.parameterItems[2].PropertyChanged -= this.ContiunPatternItem_PropertyChanged;
+                    if (this.parameterItems != null)
+                    {
+                        this.parameterItems[0].PropertyChanged -= this.StepItem_PropertyChanged;
+                        this.parameterItems[1].PropertyChanged -= this.ExectionItem_PropertyChanged;
+                        this.parameterItems[2].PropertyChanged -= this.ContiunPatternItem_PropertyChanged;
+                    }
                     #endregion
-                    this.parameterItems.Clear();
+                    if (this.parameterItems != null)
+                        this.parameterItems.Clear();
                 }
 
                 disposedValue = true;
@@ -649,9 +653,15 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Models
             }
 
             // First throws when the source pattern is not in PatternSources, for example
-            // PatternStop. In that case isImport stays true.
-            this.ContinuePattern = this.PatternSources.Where(x => x.Value.Equals(updateData.ContinuePattern.Value)).First();
-            this.isImport = false;
+            // PatternStop. In that case isImport is still cleared.
+            try
+            {
+                this.ContinuePattern = this.PatternSources.Where(x => x.Value.Equals(updateData.ContinuePattern.Value)).First();
+            }
+            finally
+            {
+                this.isImport = false;
+            }
         }
 
         private void UpdateTimeFormatForData()
