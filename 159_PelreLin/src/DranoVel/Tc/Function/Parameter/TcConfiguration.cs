@@ -364,7 +364,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
             {
                 // X4 gives at least four hex digits. For example, 1 becomes "0x0001" and 0x1A2B
                 // becomes "0x1A2B". The value is rounded to an int first, so fractions are lost.
-                convertedString = ((int)Math.Round(value)).ToString("X4");
+                convertedString = unchecked((int)(long)Math.Round(value)).ToString("X4");
 
                 if (ParameterType == ParameterType.U16)
                 {
@@ -479,6 +479,18 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
             return floatValue;
         }
 
+        // Description files write decimal values with a point, whatever the user's culture.
+        private double ParseDescriptionFileValue(string valueString)
+        {
+            double dec;
+            if (valueString.ToUpper().IndexOf('X') < 0)
+            {
+                return double.TryParse(valueString, NumberStyles.Number, CultureInfo.InvariantCulture, out dec) ? dec : 0.0;
+            }
+
+            return ParseStringValue(valueString);
+        }
+
         public double ConvertToDouble(long value)
         {
             return Convert.ToDouble(value);
@@ -493,7 +505,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
             if (IsHexType)
             {
                 // The value is rounded to an int before hex formatting.
-                strValue = ((int)Math.Round(value)).ToString("X");
+                strValue = unchecked((int)(long)Math.Round(value)).ToString("X");
                 for (int i = 0; i < (4 - strValue.Length) + i; i++)
                 {
                     strValue = "0" + strValue;
@@ -819,19 +831,26 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                         // The default is parsed once unconditionally. For non-reference string and
                         // password fields, the text form is replaced below by the raw attribute
                         // text.
-                        configuration.Default = configuration.ParseStringValue(urlAttribute.Value);
+                        try
+                        {
+                            configuration.Default = configuration.ParseDescriptionFileValue(urlAttribute.Value);
+                        }
+                        catch (FormatException) when (configuration.IsReferenceParameter)
+                        {
+                            configuration.Default = 0;
+                        }
                         configuration.DefaultValueText = configuration.ConvertToString(configuration.Default);
 
                         #region Reference Parameter
                         // For a reference parameter, the text names another parameter's item, as
                         // in "P00-02.Max". The numeric Default then stays whatever
-                        // ParseStringValue made of that text.
+                        // ParseStringValue made of that text, or 0 if it cannot be read as a number.
                         if (configuration.IsReferenceParameter)
                         {
-                            // This VALUE test is case-sensitive, unlike the MAX, MIN and DEFAULT
-                            // tests. The checks run in the order VALUE, MAX, MIN, DEFAULT, so only
+                            // Like the MAX, MIN and DEFAULT tests, this VALUE test ignores case.
+                            // The checks run in the order VALUE, MAX, MIN, DEFAULT, so only
                             // the first keyword found produces a reference.
-                            if (urlAttribute.Value.Contains(REFPARAMFORMAT_VALUE))
+                            if (urlAttribute.Value.ToUpper().Contains(REFPARAMFORMAT_VALUE))
                             {
                                 if (urlAttribute.Value.ToUpper().Contains(BITPARAM_SPLIT_CHAR) && urlAttribute.Value.Contains(PARAM_SPLIT_CHAR))
                                 {
@@ -882,7 +901,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                             }
                             else
                             {
-                                configuration.Default = configuration.ParseStringValue(urlAttribute.Value);
+                                configuration.Default = configuration.ParseDescriptionFileValue(urlAttribute.Value);
                                 configuration.DefaultValueText = configuration.ConvertToString(configuration.Default);
                             }
                         }
@@ -1005,7 +1024,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                             }
                             else if (urlAttribute.Value != "*")
                             {
-                                configuration.Minimum = configuration.ParseStringValue(urlAttribute.Value);
+                                configuration.Minimum = configuration.ParseDescriptionFileValue(urlAttribute.Value);
                                 configuration.MinimumText = configuration.ConvertToString(configuration.Minimum);
                             }
                         }
@@ -1116,7 +1135,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                             }
                             else if (urlAttribute.Value != "*")
                             {
-                                configuration.Maximum = configuration.ParseStringValue(urlAttribute.Value);
+                                configuration.Maximum = configuration.ParseDescriptionFileValue(urlAttribute.Value);
 
                                 if (configuration.FieldType == FieldType.TextBoxLongSize)
                                     configuration.Maximum = configuration.Size / 2;
@@ -1144,7 +1163,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                             foreach (XElement comboboxItem in descendants)
                             {
                                 string key = comboboxItem.Attribute("Key")?.Value;
-                                double value = configuration.ParseStringValue(comboboxItem.Attribute("Value")?.Value);
+                                double value = configuration.ParseDescriptionFileValue(comboboxItem.Attribute("Value")?.Value);
 
                                 // Without Minimum or Maximum attributes both limits stay 0, so
                                 // only items whose value is 0 are kept.
