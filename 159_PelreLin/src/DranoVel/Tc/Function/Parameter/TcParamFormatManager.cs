@@ -213,6 +213,10 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 {
                                     paramTC.BufferValue = paramTC.Configure.ParseStringValue(parameterNode.BufferValue);
                                 }
+                                else if (paramTC.Configure.IsHexType)
+                                {
+                                    paramTC.BufferValueText = parameterNode.BufferValue;
+                                }
                                 else
                                 {
                                     // A number that fails to parse leaves the current buffer value
