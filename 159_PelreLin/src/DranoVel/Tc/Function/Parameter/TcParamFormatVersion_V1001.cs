@@ -206,6 +206,10 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                                         {
                                                             parameterItem.BufferValueText = bufferValue.Value;
                                                         }
+                                                        else if (parameterItem.Configure.IsHexType)
+                                                        {
+                                                            parameterItem.BufferValueText = bufferValue.Value;
+                                                        }
                                                         else if (parameterItem.Configure.IsFieldTypeComboBox ||
                                                                  parameterItem.Configure.IsFieldTypeIPAddress ||
                                                                  parameterItem.Configure.IsFieldTypeRegisterComboBox ||
