@@ -261,7 +261,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                     Id = GROUP_NAME + "-" + idAtt.Value;
                     // Name and Id are only assigned together, and only when the element has an Id
                     // attribute.
-                    Name = nameAtt.Value;
+                    Name = nameAtt?.Value ?? string.Empty;
                 }
                 IEnumerable<XElement> paramEles = source?.Descendants("Param");
                 int i = 0;
