@@ -576,8 +576,9 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor.Password
         }
 
         /// <summary>
-        /// Rules by priority: level 1 lock leaves items as they are; level 2 makes all read-only
-        /// except control items and the set value; level 3 hides everything but the set value;
+        /// Rules by priority: level 1 lock shows every item and leaves read-only flags as they are;
+        /// level 2 shows every item and makes all read-only except control items and the set
+        /// value; level 3 hides everything but the set value;
         /// default lock hides everything but the set value and makes all read-only. Only one branch
         /// runs.
         /// </summary>
@@ -589,8 +590,15 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor.Password
             {
                 if (this.FirstPasswordItem.IsLevelLock)
                 {
-                    // No item flags are changed for level 1; only the monitor display is
-                    // refreshed.
+                    // Level 1 only makes visible again any item hidden earlier; read-only flags
+                    // are left as they are.
+                    if (this.allMonitorItems?.Count > 0)
+                    {
+                        foreach (TcTemperatureMonitorItem item in this.allMonitorItems)
+                        {
+                            item.IsVisible_PWD = true;
+                        }
+                    }
                     this.temperatureMonitor.TcMonitorManager.OnlineUpdatedMonitorItems(MonitorAreaType.All);
                     return;
                 }
@@ -601,6 +609,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor.Password
                         foreach (TcTemperatureMonitorItem item in this.allMonitorItems)
                         {
                             item.IsReadOnly_PWD = true;
+                            item.IsVisible_PWD = true;
                         }                        
                     }
                     if (controlList?.Count > 0)
@@ -668,6 +677,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor.Password
                     foreach (TcTemperatureMonitorItem item in this.allMonitorItems)
                     {
                         item.IsReadOnly_PWD = false;
+                        item.IsVisible_PWD = true;
                     }
                 }
                 this.temperatureMonitor.TcMonitorManager.OnlineUpdatedMonitorItems(MonitorAreaType.All);
