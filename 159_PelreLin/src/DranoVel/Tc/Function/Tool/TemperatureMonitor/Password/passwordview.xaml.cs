@@ -32,8 +32,8 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor.Password {
                 // The pattern has no start anchor, so it matches whenever the text ends in one or
                 // more hex digits. "12AF" and "zz1A" both match, while "" and "1Az" do not.
                 string legalString = "[A-Fa-f0-9]+$";
-                // Text that fails the pattern is wiped rather than trimmed. The button flag is not
-                // touched on that path and keeps its last value.
+                // Text that fails the pattern is wiped rather than trimmed. The button is disabled
+                // on that path.
                 if(Regex.IsMatch(text, legalString)) {
                     // A value that passes the pattern still has to satisfy the item's own rule
                     // before the button is enabled.
@@ -42,8 +42,10 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor.Password {
                     else
                         passwordVM.FirstPasswordItem.IsEnableSetPasswordSetButton = true;
                 }
-                else
+                else {
+                    passwordVM.FirstPasswordItem.IsEnableSetPasswordSetButton = false;
                     passwordBoxEdit.Text = string.Empty;
+                }
             }
         }
 
@@ -62,8 +64,10 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor.Password {
                     else
                         passwordVM.FirstPasswordItem.IsEnableLevelLockPasswordSetButton = true;
                 }
-                else
+                else {
+                    passwordVM.FirstPasswordItem.IsEnableLevelLockPasswordSetButton = false;
                     passwordBoxEdit.Text = string.Empty;
+                }
             }
         }
 
@@ -82,8 +86,10 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor.Password {
                     else
                         passwordVM.SecondPasswordItem.IsEnableSetPasswordSetButton = true;
                 }
-                else
+                else {
+                    passwordVM.SecondPasswordItem.IsEnableSetPasswordSetButton = false;
                     passwordBoxEdit.Text = string.Empty;
+                }
             }
         }
 
@@ -102,8 +108,10 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor.Password {
                     else
                         passwordVM.SecondPasswordItem.IsEnableLevelLockPasswordSetButton = true;
                 }
-                else
+                else {
+                    passwordVM.SecondPasswordItem.IsEnableLevelLockPasswordSetButton = false;
                     passwordBoxEdit.Text = string.Empty;
+                }
             }
         }
 
@@ -121,8 +129,10 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor.Password {
                     else
                         passwordVM.ThirdPasswordItem.IsEnableSetPasswordSetButton = true;
                 }
-                else
+                else {
+                    passwordVM.ThirdPasswordItem.IsEnableSetPasswordSetButton = false;
                     passwordBoxEdit.Text = string.Empty;
+                }
             }
         }
 
@@ -141,8 +151,10 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor.Password {
                     else
                         passwordVM.ThirdPasswordItem.IsEnableLevelLockPasswordSetButton = true;
                 }
-                else
+                else {
+                    passwordVM.ThirdPasswordItem.IsEnableLevelLockPasswordSetButton = false;
                     passwordBoxEdit.Text = string.Empty;
+                }
             }
         }
     }
