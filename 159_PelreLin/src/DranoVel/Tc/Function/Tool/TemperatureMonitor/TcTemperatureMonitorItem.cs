@@ -330,7 +330,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
             set
             {
                 this.SetProperty(ref this.isVisible_PWD, value, () => this.IsVisible_PWD);
-                this.RaisePropertyChanged(() => this.IsVisible_PWD);
+                this.RaisePropertyChanged(() => this.IsVisible);
             }
         }
 
