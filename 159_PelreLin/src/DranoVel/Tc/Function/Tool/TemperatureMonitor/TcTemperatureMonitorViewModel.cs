@@ -119,16 +119,14 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
             this.temperatureMonitor.PropertyChanged += TemperatureMonitor_PropertyChanged;
 
             // These calls only queue image updates, so the lamp properties stay null until the UI
-            // thread runs them. The run, error, output and tuning lamps start with the off image
-            // even if the device already reports them on. They change only when the monitor raises
-            // a change for that lamp.
+            // thread runs them. The lamps start from the monitor's current values.
             RefreshOnlineStatus();
-            RefreshRunStopStatus(false);
-            RefreshErrorStatus(false);
-            RefreshO1Status(false);
-            RefreshO2Status(false);
-            RefreshAutoTuningLamp(false);
-            // The alarm lamps start from the monitor's current values, unlike the lamps above.
+            RefreshRunStopStatus(this.temperatureMonitor.IsLampOn_Run);
+            RefreshErrorStatus(this.temperatureMonitor.IsLampOn_Err);
+            RefreshO1Status(this.temperatureMonitor.IsLampOn_O1);
+            RefreshO2Status(this.temperatureMonitor.IsLampOn_O2);
+            RefreshAutoTuningLamp(this.temperatureMonitor.IsLampOn_AT);
+            // The alarm lamps also start from the monitor's current values.
             RefreshAlarmLamp(1, this.temperatureMonitor.IsLampOn_Alarm_1);
             RefreshAlarmLamp(2, this.temperatureMonitor.IsLampOn_Alarm_2);
         }
@@ -357,14 +355,20 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
         #region private function
         /// <summary>
         /// Each event refreshes one lamp. Names are compared exactly and the first match returns. A
-        /// change of IsOnline refreshes only the connection lamp, so the other lamps keep their
-        /// images until their own property is reported again.
+        /// change of IsOnline refreshes every lamp from the monitor's current values.
         /// </summary>
         private void TemperatureMonitor_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName.Equals(nameof(this.TemperatureMonitor.IsOnline)))
             {
                 this.RefreshOnlineStatus();
+                this.RefreshRunStopStatus(this.temperatureMonitor.IsLampOn_Run);
+                this.RefreshErrorStatus(this.temperatureMonitor.IsLampOn_Err);
+                this.RefreshO1Status(this.temperatureMonitor.IsLampOn_O1);
+                this.RefreshO2Status(this.temperatureMonitor.IsLampOn_O2);
+                this.RefreshAutoTuningLamp(this.temperatureMonitor.IsLampOn_AT);
+                this.RefreshAlarmLamp(1, this.temperatureMonitor.IsLampOn_Alarm_1);
+                this.RefreshAlarmLamp(2, this.temperatureMonitor.IsLampOn_Alarm_2);
                 return;
             }
             if (e.PropertyName.Equals(nameof(this.TemperatureMonitor.IsLampOn_Run)))
