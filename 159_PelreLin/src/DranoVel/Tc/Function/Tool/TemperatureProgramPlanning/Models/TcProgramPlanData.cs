@@ -95,8 +95,8 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Models
             Format = timeFormat;
         }
         /// <summary>
-        /// Leaves both parameters unset, so setting GoalTemperture with a handler attached, setting
-        /// ExecutionTimeIndex, or disposing this instance would dereference null.
+        /// Leaves both parameters unset, so setting GoalTemperture with a handler attached or setting
+        /// ExecutionTimeIndex would dereference null.
         /// </summary>
         public TcProgramPlanData(XElement source, out bool state)
         {
@@ -314,6 +314,8 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Models
                     // Passes true so the handler may round; IsRound then controls whether
                     // CellToolTip shows its message.
                     var args = TransferTempertureValueEvent(convValue, true);
+                    if (args == null)
+                        return;
                     goalTemperture = args.Value.ToString();
                     isRounding = args.IsRound;
                     RaisePropertyChanged("GoalTemperture");
@@ -338,8 +340,10 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Models
         protected override void OnDispose()
         {
             //解除 PV連結
-            ((INotifyPropertyChanged)TempertureParameter).PropertyChanged -= TempItem_PropertyChanged;
-            ((INotifyPropertyChanged)TimeParameter).PropertyChanged -= TimeItem_PropertyChanged;
+            if (TempertureParameter != null)
+                ((INotifyPropertyChanged)TempertureParameter).PropertyChanged -= TempItem_PropertyChanged;
+            if (TimeParameter != null)
+                ((INotifyPropertyChanged)TimeParameter).PropertyChanged -= TimeItem_PropertyChanged;
             TempertureParameter = null;
             TimeParameter = null;
             base.OnDispose();
