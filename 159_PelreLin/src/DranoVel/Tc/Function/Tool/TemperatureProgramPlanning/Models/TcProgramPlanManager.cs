@@ -136,7 +136,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Models
         /// <summary>
         /// Setting this normally writes the pattern number into the start-pattern parameter and
         /// refreshes the chart. isStartPatternPropertyChanged suppresses that write when the change
-        /// itself came from the parameter or from a file load, which stops a feedback loop.
+        /// itself came from the parameter, which stops a feedback loop.
         /// </summary>
         public EnumToMultiLanguage<Pattern> StartPattern
         {
@@ -933,7 +933,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Models
                         if (!string.IsNullOrEmpty(temp) && System.Enum.TryParse<Pattern>(temp, out startPattern))
                         {
                             //因为需要更新参数
-                            isStartPatternPropertyChanged = true;
+                            isStartPatternPropertyChanged = false;
                             StartPattern = StartPatternSources.Where(x => x.Value.Equals(startPattern)).First();
                             isStartPatternPropertyChanged = false;
                         }
