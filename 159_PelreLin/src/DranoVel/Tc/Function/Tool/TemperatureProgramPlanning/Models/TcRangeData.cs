@@ -48,7 +48,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Models
         {
             int iHour = index / 60;
             int iMin = index % 60;
-            return new DateTime(1, 1, 1, 0, iHour, iMin);
+            return new DateTime(1, 1, 1, iHour, iMin, 0);
         }
     }
 }
