@@ -111,7 +111,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.View
                 else if (e.Column.Name.Contains(STR_EXECUTION_TIME))
                 {
                     // Execution Time
-                    var strValue = e.Value.ToString();
+                    var strValue = e.Value?.ToString();
 
                     string errMessage = string.Empty;
                     if (!Manager.CheckExectionTimeRange(strValue, out errMessage))
