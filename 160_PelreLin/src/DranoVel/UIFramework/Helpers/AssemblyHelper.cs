@@ -55,8 +55,15 @@ namespace PelreLin.DranoVel.UIFramework.Helpers
                 assemblyFilePath = file.FullName;
 
                 // This throws BadImageFormatException for a DLL that is not a managed assembly,
-                // which ends the whole preload.
-                definition = AssemblyName.GetAssemblyName(assemblyFilePath);
+                // which is then skipped.
+                try
+                {
+                    definition = AssemblyName.GetAssemblyName(assemblyFilePath);
+                }
+                catch (BadImageFormatException)
+                {
+                    continue;
+                }
 
                 // The loaded set is read again for every file, so an assembly already pulled in as
                 // a dependency earlier in the loop is skipped. The result lists only assemblies
