@@ -95,6 +95,9 @@ namespace PelreLin.DranoVel.UIFramework.Modules.Bar
             // line are dropped.
             toolBarExs = new ObservableCollection<IToolbarModel>();
             toolBarExs.CollectionChanged += ToolBarExs_CollectionChanged;
+
+            menuBarExs = new ObservableCollection<IMenuBarModel>();
+            menuBarExs.CollectionChanged += MenuBarExs_CollectionChanged;
         }
 
         ~BarManager()
