@@ -245,6 +245,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.ErrorList
                 // Only that stage's collection is cleared; its items remain in the combined
                 // PreCompilerAndCompiler collection.
                 items[type].Clear();
+                RaisePropertyChanged("FilteredItems");
             }
         }
 
@@ -299,6 +300,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.ErrorList
             {
                 var newItems = e.NewItems.OfType<IErrorListItem>();
                 LogItem(newItems);
+                RaisePropertyChanged(() => FilteredItems);
                 // Focuses the newest visible item of the shown stage, or null when no item passes
                 // the filters.
                 FocusItem = FilteredItems.LastOrDefault();
