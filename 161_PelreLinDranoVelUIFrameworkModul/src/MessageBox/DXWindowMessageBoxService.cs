@@ -46,13 +46,9 @@ namespace PelreLin.DranoVel.UIFramework.Modules.MessageBox
             return MessageBoxView.Show(messageBoxText, caption, topic);
         }
 
-        /// <summary>
-        /// With an owner window the topic argument is dropped; only the overload without an owner
-        /// forwards it.
-        /// </summary>
         public System.Windows.MessageBoxResult Show(Window owner, string messageBoxText, string caption, string topic)
         {
-            return MessageBoxView.Show(owner, messageBoxText, caption);
+            return MessageBoxView.Show(owner, messageBoxText, caption, topic);
         }
 
         /// <summary>

@@ -66,7 +66,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.MessageBox
 
         public static MessageBoxResult Show(Window owner, string messageBoxText, string caption, string topic)
         {
-            return messagebox.Show(owner, messageBoxText, caption);
+            return messagebox.Show(owner, messageBoxText, caption, topic);
         }
 
         /// <summary>
