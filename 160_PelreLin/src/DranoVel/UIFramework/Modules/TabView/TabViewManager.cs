@@ -43,7 +43,17 @@ namespace PelreLin.DranoVel.UIFramework.Modules.TabView
             }
             set
             {
+                if (_tabViewModel != null)
+                {
+                    _tabViewModel.PropertyChanged -= TabViewModel_PropertyChanged;
+                    _tabViewModel.SelectedItemChangedEvent -= TabViewModel_SelectedItemChangedEvent;
+                }
                 Set(ref _tabViewModel, value);
+                if (_tabViewModel != null)
+                {
+                    _tabViewModel.PropertyChanged += TabViewModel_PropertyChanged;
+                    _tabViewModel.SelectedItemChangedEvent += TabViewModel_SelectedItemChangedEvent;
+                }
             }
         }
 
