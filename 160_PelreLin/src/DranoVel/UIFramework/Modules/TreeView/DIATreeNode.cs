@@ -366,11 +366,11 @@ namespace PelreLin.DranoVel.UIFramework.Modules.TreeView
 			{
 				ParentNode.RemoveChildItem(this as IDIATreeNodeItem);
 			}
-			if (Nodes.Count() > 0)
+			if (nodes.Count() > 0)
 			{
 				// Iterates over a copy, because each child's Delete removes it from this node's
 				// collection. Children raise Deleted before this node does.
-				foreach (IDIATreeNodeItem child in new List<IDIATreeNodeItem>(Nodes))
+				foreach (IDIATreeNodeItem child in new List<IDIATreeNodeItem>(nodes))
 				{
 					child.Delete();
 				}
