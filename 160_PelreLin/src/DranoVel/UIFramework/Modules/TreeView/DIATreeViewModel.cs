@@ -143,7 +143,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.TreeView
 			if (treeViewItem == null)
 				return false;
 			else
-				return ((T)treeViewItem.Header).AllowDrop;
+				return ((T)treeViewItem.Header).AllowDrop || ((T)treeViewItem.Header).ParentNode == null;
 		}
 
 		public virtual bool CanDrop(DragEventArgs e)
@@ -154,7 +154,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.TreeView
 			if (treeViewItem == null)
 				return false;
 			else
-				return ((T)treeViewItem.Header).AllowDrop;
+				return ((T)treeViewItem.Header).AllowDrop || ((T)treeViewItem.Header).ParentNode == null;
 		}
 
 		public virtual void DoDrag(DragEventArgs e)
@@ -198,7 +198,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.TreeView
 					if (dragFormate.Equals(targetItem.Data_Formate))
 					{
 						var draggedItem = e.Data.GetData(dragFormate);
-						if ((draggedItem is T) && !draggedItem.Equals(targetItem))
+						if ((draggedItem is T) && !draggedItem.Equals(targetItem) && !IsAncestorOf((T)draggedItem, targetItem))
 						{
 							T newItem = (T)draggedItem;
 							// The dragged item must have a parent. It is removed first because
@@ -211,6 +211,16 @@ namespace PelreLin.DranoVel.UIFramework.Modules.TreeView
 				}
 			}
 			e.Handled = true;
+		}
+
+		private bool IsAncestorOf(T item, T target)
+		{
+			for (var p = target.ParentNode; p != null; p = p.ParentNode)
+			{
+				if (p.Equals(item))
+					return true;
+			}
+			return false;
 		}
 		#endregion
 		/// <summary>
