@@ -220,11 +220,11 @@ namespace PelreLin.DranoVel.UIFramework.Modules.TreeView
 
             if (newParentNode?.Nodes.FirstOrDefault(node => node == this) == null)
             {
-                // Collection.Insert throws when idx is greater than Count, so the insert is
-                // skipped in that case.
+                // Collection.Insert throws when idx is greater than Count, so idx is capped to
+                // append at the end in that case.
                 if (newParentNode != null && newParentNode.Nodes.Count < idx)
                 {
-                    return;
+                    idx = newParentNode.Nodes.Count;
                 }
 
                 newParentNode?.Nodes.Insert(idx, this);
@@ -540,6 +540,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.TreeView
         {
             if (isDispose)
             {
+                ParentNode?.Nodes.Remove(this);
                 Dispose();
             }
             this.Delete();
@@ -635,7 +636,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.TreeView
                 {
                     target.Nodes.Add(cloneNode);
 
-                    if (node.Nodes.Count > 0)
+                    if (node.Nodes.Count > 0 && cloneNode.Nodes.Count == 0)
                     {
                         CloneChildren(cloneNode, node);
                     }
@@ -683,6 +684,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.TreeView
         /// The new instance comes from a constructor taking one string, the display name. Value
         /// types, enums and strings are copied. Other writable properties share the same reference,
         /// and null stays null. ContentId is not copied when set, so the clone keeps its own Guid.
+        /// ParentNode is not copied when set, so the clone is not placed under the source's parent.
         /// Exceptions are swallowed: a failure before creation returns null, and a failure after it
         /// returns a partly copied object.
         /// </summary>
@@ -693,7 +695,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.TreeView
             try
             {
                 Type t = opSource.GetType();
-                objTarget = Activator.CreateInstance(t, new object[] { source.DisplayName });
+                objTarget = Activator.CreateInstance(t, BindingFlags.CreateInstance | BindingFlags.Public | BindingFlags.Instance | BindingFlags.OptionalParamBinding, null, new object[] { source.DisplayName }, null);
                 foreach (PropertyInfo item in t.GetProperties(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
                 {
                     if (item.CanWrite)
@@ -711,7 +713,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.TreeView
                             }
                             else
                             {
-                                if (!(string.Compare(item.Name, "ContentId") == 0))
+                                if (!(string.Compare(item.Name, "ContentId") == 0) && !(string.Compare(item.Name, "ParentNode") == 0))
                                 {
                                     item.SetValue(objTarget, objPropertyValue, null);
                                 }
