@@ -106,7 +106,7 @@ namespace PelreLin.DranoVel.VariableTable
                 // A variable may not share the name of the function block that owns the selected
                 // object, compared without case, so "MOTOR" is rejected inside function block
                 // "Motor". The rule applies only when the selected object is that POU's own name.
-                if(ViewModel.SelectedObject?.Equals(ViewModel.GetPOU.Name) ?? false)
+                if(ViewModel.SelectedObject?.Equals(ViewModel.GetPOU?.Name) ?? false)
                    if (ViewModel.GetPOU?.PouType == Programming.Project.Type.PouType.FUNCTION_BLOCK &&
                     ViewModel.GetPOU.Name.Equals(apiName.CheckName, StringComparison.InvariantCultureIgnoreCase))
                 {
@@ -265,7 +265,7 @@ namespace PelreLin.DranoVel.VariableTable
                 e.Handled = true;
                 return;
             }
-            else if (ViewModel.SelectedObject.Equals(ViewModel.GetPOU.Name))
+            else if (ViewModel.SelectedObject?.Equals(ViewModel.GetPOU?.Name) ?? false)
                 if (ViewModel.GetPOU?.PouType == Programming.Project.Type.PouType.FUNCTION_BLOCK &&
                     ViewModel.GetPOU.Name.Equals(e.Value as string, StringComparison.InvariantCultureIgnoreCase))
                 {
@@ -286,7 +286,8 @@ namespace PelreLin.DranoVel.VariableTable
             string inputaddress = e.Value as string;
 
             // The model takes the typed address before validation, so it holds rejected input too.
-            ViewModel.VariableModel.Address = inputaddress;
+            if (ViewModel.VariableModel != null)
+                ViewModel.VariableModel.Address = inputaddress;
 
             // A null or empty address skips every check and is accepted.
             if (inputaddress != null && ViewModel.VariableModel != null && inputaddress != string.Empty)
