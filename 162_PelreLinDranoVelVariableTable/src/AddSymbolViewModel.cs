@@ -763,9 +763,8 @@ namespace PelreLin.DranoVel.VariableTable
                             }
                             else if (string.IsNullOrEmpty(child.DefaultInitialValue))
                             {
-                                // The fallback default is computed from the parent element's type,
-                                // not from the member's own type.
-                                child.DefaultInitialValue = initialValueViewModel.SetDefaultInitialValue(varModel.Variable.DataType);
+                                // The fallback default is computed from the member's own type.
+                                child.DefaultInitialValue = initialValueViewModel.SetDefaultInitialValue(child.Variable.DataType);
                             }
 
                             structValue.AddStructMemberValue(new StructMemberValue(child.Name) { MemberValue = new SimpleValue { Value = child.DefaultInitialValue } });

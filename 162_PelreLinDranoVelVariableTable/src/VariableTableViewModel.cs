@@ -3216,14 +3216,14 @@ namespace PelreLin.DranoVel.VariableTable
                         else
                         {
                             // Enum members take the selected value. Other empty members fall back
-                            // to the dialog's default for the data type of varModel.
+                            // to the dialog's default for their own data type.
                             if (vm.EnumInitialValueList.Count() > 0 && !string.IsNullOrEmpty(vm.SelectedEnumInitialValue))
                             {
                                 vm.DefaultInitialValue = vm.SelectedEnumInitialValue;
                             }
                             else if (string.IsNullOrEmpty(vm.DefaultInitialValue))
                             {
-                                vm.DefaultInitialValue = initialValueViewModel.SetDefaultInitialValue(varModel.Variable.DataType);
+                                vm.DefaultInitialValue = initialValueViewModel.SetDefaultInitialValue(vm.Variable.DataType);
                             }
                             structValue.AddStructMemberValue(new StructMemberValue(vm.Name) { MemberValue = new SimpleValue() { Value = vm.DefaultInitialValue } });
                         }
