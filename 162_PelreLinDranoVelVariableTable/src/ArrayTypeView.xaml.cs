@@ -51,14 +51,14 @@ namespace PelreLin.DranoVel.VariableTable
         {
             // An empty type is an error only when the derived-type radio choice (DutType) is
             // active. With the base-type choice an empty entry passes without further checks.
-            if (string.IsNullOrEmpty(e.Value.ToString()) && ViewModel.RadioEnum == DataTypeRadioEnum.DutType)
+            if (string.IsNullOrEmpty(e.Value?.ToString()) && ViewModel.RadioEnum == DataTypeRadioEnum.DutType)
             {
                 e.IsValid = false;
                 e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
                 e.ErrorContent = UIFrameworkManager.LanguageManager.GetString("PRG_VAR_ERROR_TYPE_IS_INVALID");
                 e.Handled = true;
             }
-            else if (!string.IsNullOrEmpty(e.Value.ToString()))
+            else if (!string.IsNullOrEmpty(e.Value?.ToString()))
             {
                 // Names are matched case-insensitively by upper-casing both sides, so "myfb" and
                 // "MYFB" find the same POU. The query is lazy and is only evaluated by item.Any()
