@@ -242,8 +242,7 @@ namespace PelreLin.DranoVel.VariableTable
         /// Builds the result fresh on every read. A dimension is added only when every earlier one
         /// is valid. For example, [0..9], an empty second pair and [1..2] give a one-dimensional
         /// array, because the third pair is never reached once the second fails. The element type
-        /// follows RadioEnum. The derived branch wraps the DataType property value, not
-        /// SelectedDerivedType.
+        /// follows RadioEnum. The derived branch wraps the SelectedDerivedType value.
         /// </summary>
         public ArrayType ArrayTypeResult
         {
@@ -269,7 +268,7 @@ namespace PelreLin.DranoVel.VariableTable
                 }
                 else
                 {
-                    retArrayType = new ArrayType(dimensionList, new DerivedType(this.dataType));
+                    retArrayType = new ArrayType(dimensionList, new DerivedType(this.derivedType));
                 }
                 retArrayType.IsRefTo = RefToIsChecked;
                 return retArrayType;
