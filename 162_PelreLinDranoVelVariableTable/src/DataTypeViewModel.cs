@@ -666,7 +666,7 @@ namespace PelreLin.DranoVel.VariableTable
                     if (arrayTypeViewModel.DimensionThreeUpper != null)
                     {
                         this.arrayCount = this.arrayCount *
-                            (arrayTypeViewModel.DimensionThreeUpper - arrayTypeViewModel.DimensionThreeLower + 1);
+                            ((arrayTypeViewModel.DimensionThreeUpper - arrayTypeViewModel.DimensionThreeLower + 1) ?? 1);
                     }
                     if (this.arrayCount > 10000)
                     {
@@ -766,6 +766,7 @@ namespace PelreLin.DranoVel.VariableTable
 
         public void OnConfirm()
         {
+            this.arrayCount = 0;
             if (this.ContentView is BaseTypeView)
             {
                 this.SetBaseType();
@@ -785,11 +786,11 @@ namespace PelreLin.DranoVel.VariableTable
 
             // Runs after the Set* call, so the flag is written on the DataType the variable holds
             // once the selection has been applied.
-            if (this.RefToIsChecked)
+            if (this.variable.DataType != null && this.RefToIsChecked)
             {
                 this.variable.DataType.IsRefTo = true;
             }
-            else
+            else if (this.variable.DataType != null)
             {
                 this.variable.DataType.IsRefTo = false;
             }

@@ -304,7 +304,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
                 arrayCount = arrayCount * (arrayTypeViewModel.DimensionTwoUpper - arrayTypeViewModel.DimensionTwoLower + 1);
                 if (arrayTypeViewModel.DimensionThreeUpper != null)
                 {
-                    arrayCount = arrayCount * (arrayTypeViewModel.DimensionThreeUpper - arrayTypeViewModel.DimensionThreeLower + 1);
+                    arrayCount = arrayCount * ((arrayTypeViewModel.DimensionThreeUpper - arrayTypeViewModel.DimensionThreeLower + 1) ?? 1);
                 }
                 if (arrayCount > 10000)
                 {
