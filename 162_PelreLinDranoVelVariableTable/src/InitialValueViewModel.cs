@@ -268,7 +268,10 @@ namespace PelreLin.DranoVel.VariableTable
                         if (item is StructValue)
                         {
                             var structValue = item as StructValue;
-                            this.SetStructValueToNodeList(structValue, this.selectVar.ChildItems.ElementAt(i));
+                            if (i < currentVarChildCount)
+                            {
+                                this.SetStructValueToNodeList(structValue, this.selectVar.ChildItems.ElementAt(i));
+                            }
                         }
                         else
                         {
