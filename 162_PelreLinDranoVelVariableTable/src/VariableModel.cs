@@ -632,17 +632,17 @@ namespace PelreLin.DranoVel.VariableTable
                     }
                 }
 
-                // Reading the address writes the upper-cased text back into the variable.
+                // Reading the address returns the upper-cased text without changing the variable.
                 // System-allocated or non-editable addresses are returned as empty while the
                 // stored value stays.
-                this.variable.Address = this.variable.Address.ToUpper();
-                return this.variable.Address;
+                return this.variable.Address.ToUpper();
             }
             set
             {
                 if (this.variable.Address != value)
                 {
-                    string newAddress = value;
+                    // Stored upper-cased, as the getter shows it, through the undoable action below.
+                    string newAddress = value?.ToUpper();
                     varAddressManager?.CleanVarAddrCache();
                     if (string.IsNullOrEmpty(newAddress))
                     {
@@ -2622,9 +2622,9 @@ namespace PelreLin.DranoVel.VariableTable
             if (isFbPou)
             {
                 POU fb;
-                if (this.variable.DataType is ArrayType)
+                if (node.Variable.DataType is ArrayType)
                 {
-                    if (this.pouManager.TryGetFbPouByName(((this.variable.DataType as ArrayType).BaseType).ToString(), out fb))
+                    if (this.pouManager.TryGetFbPouByName(((node.Variable.DataType as ArrayType).BaseType).ToString(), out fb))
                     {
                         // An FB with no variables gets no child rows.
                         structOrUnionOrFbVariableWorkSheet = fb.PouInterface.GetVarWorkSheet().VariableWorkSheet.Count() > 0 ? fb.PouInterface.GetVarWorkSheet().VariableWorkSheet : null;
@@ -2634,7 +2634,7 @@ namespace PelreLin.DranoVel.VariableTable
                         structOrUnionOrFbVariableWorkSheet = null;
                     }
                 }
-                else if (this.pouManager.TryGetFbPouByName(this.variable.DataType.ToString(), out fb))
+                else if (this.pouManager.TryGetFbPouByName(node.Variable.DataType.ToString(), out fb))
                 {
                     structOrUnionOrFbVariableWorkSheet = fb.PouInterface.GetVarWorkSheet().VariableWorkSheet.Count() > 0 ? fb.PouInterface.GetVarWorkSheet().VariableWorkSheet : null;
                 }
