@@ -255,7 +255,7 @@ namespace PelreLin.DranoVel.VariableTable
             int index = this.ViewModel.Variables.IndexOf(this.ViewModel.SelectRow);
             string name = (string)e.Item;
             this.grid.CurrentColumn = this.grid.Columns.Where(columns => columns.Name == name).FirstOrDefault();
-            this.Gridview.FocusedRowHandle = index;
+            this.Gridview.FocusedRowHandle = ((GridControl)this.grid).GetRowHandleByListIndex(index);
         }
 
         /// <summary>
