@@ -483,6 +483,9 @@ namespace PelreLin.DranoVel.VariableTable
             {
                 if (currentVarWorkSheet != value)
                 {
+                    ProjectNotifyCenter.DutModified -= ProjectNotifyCenter_DutModified;
+                    ProjectNotifyCenter.FbModified -= ProjectNotifyCenter_FbModified;
+                    ProjectNotifyCenter.TypeObjectModified -= ProjectNotifyCenter_TypeObjectModified;
                     ProjectNotifyCenter.DutModified += ProjectNotifyCenter_DutModified;
                     ProjectNotifyCenter.FbModified += ProjectNotifyCenter_FbModified;
                     ProjectNotifyCenter.TypeObjectModified += ProjectNotifyCenter_TypeObjectModified;
@@ -2434,7 +2437,7 @@ namespace PelreLin.DranoVel.VariableTable
                     string usedVar;
                     if (item.Contains("."))
                     {
-                        usedVar = item.Split('.').First();
+                        usedVar = item.Split('.', '[').First();
                         usedVarSet.Add(usedVar);
                     }
                     else if (item.Contains("[") && !item.Contains("."))
@@ -2690,6 +2693,7 @@ namespace PelreLin.DranoVel.VariableTable
                 {
                     if (AddressManager.TryGetAddressInfo(p.Key, out addressInfo))
                     {
+                        validRetainDict[p.Key].Clear();
                         foreach (var r in addressInfo.RangeCollection.Where(x => x.IsRetained))
                         {
                             var lower = r.LowerBound;
@@ -2697,7 +2701,6 @@ namespace PelreLin.DranoVel.VariableTable
 
                             if (validRetainDict.ContainsKey(p.Key))
                             {
-                                validRetainDict[p.Key].Clear();
                                 for (int i = lower; i <= upper; i++)
                                 {
                                     validRetainDict[p.Key].Add(i, false);
@@ -3021,7 +3024,7 @@ namespace PelreLin.DranoVel.VariableTable
             window.WindowStartupLocation = WindowStartupLocation.CenterScreen;
             window.Owner = Window.GetWindow(Application.Current.MainWindow);
 
-            var viewModel = new EcamInitialValueViewModel(selectRow);
+            var viewModel = new EcamInitialValueViewModel(variableModel);
             view.DataContext = viewModel;
             viewModel.Close += (s, e) =>
             {
@@ -3046,7 +3049,7 @@ namespace PelreLin.DranoVel.VariableTable
             window.WindowStartupLocation = WindowStartupLocation.CenterScreen;
             window.Owner = Window.GetWindow(Application.Current.MainWindow);
 
-            var viewModel = new InitialValueViewModel(selectRow);
+            var viewModel = new InitialValueViewModel(variableModel);
             view.DataContext = viewModel;
             viewModel.Confirmed += () =>
             {
