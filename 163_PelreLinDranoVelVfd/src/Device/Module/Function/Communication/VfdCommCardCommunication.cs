@@ -106,12 +106,14 @@ namespace PelreLin.DranoVel.Vfd.Device.Module.Function.Communication
             {
                 // Object 1 holds the class and code together: the first four characters are the
                 // class and the rest the code, e.g. "ABCD12" gives "ABCD" and "0x12".
+                this.EthernetSetup.ModbusComm.Disconnect();
                 var tmp = result[1.ToString()];
                 firmwareVersion = result[2.ToString()];
                 productClass = tmp.Substring(0, 4);
                 productCode = "0x" + tmp.Remove(0, 4);
                 return true;
             }
+            this.EthernetSetup.ModbusComm?.Disconnect();
             return false;
         }
 
