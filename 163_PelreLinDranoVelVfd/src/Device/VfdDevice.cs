@@ -1268,10 +1268,10 @@ namespace PelreLin.DranoVel.Vfd.Device
         {
             get { return GetToolNode<VfdHardwareConfig>("HWCONFIG"); }
             // Assignments, including the null assigned in Dispose, are ignored when the drive
-            // cannot take cards, even if InitialDevice created the object for module setting.
+            // can neither take cards nor do module setting.
             internal set
             {
-                if (!CanInstallCard) { return; }
+                if (!CanInstallCard && !CanDoModuleSettingInHWConfig) { return; }
                 AddToolNode("HWCONFIG", value); vfdToolList["HWCONFIG"] = value as IToolNode;
             }
         }
@@ -1629,8 +1629,7 @@ namespace PelreLin.DranoVel.Vfd.Device
                 try
                 {
                     // The hardware configuration is created when the drive takes cards or does
-                    // module setting. The HardwareConfig setter still keeps it only for
-                    // card-capable drives.
+                    // module setting.
                     if (this.CanInstallCard || this.CanDoModuleSettingInHWConfig)
                     {
                         this.HardwareConfig = new VfdHardwareConfig(this.vfdResource);
@@ -2228,7 +2227,7 @@ namespace PelreLin.DranoVel.Vfd.Device
                 source.Add(new XAttribute("SeriesIdCode", this.seriesIdCode.ToString()));
 
                 //If no FirmwarevesionText is loaded, do not save the attribute.
-                if (this.FirmwareVersionText != string.Empty)
+                if (!string.IsNullOrEmpty(this.FirmwareVersionText))
                     source.Add(new XAttribute("FwVersion", this.FirmwareVersionText));
                 var version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
                 source.Add(new XAttribute("SwVersion", version));
