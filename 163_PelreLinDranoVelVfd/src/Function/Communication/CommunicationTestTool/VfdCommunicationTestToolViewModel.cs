@@ -409,7 +409,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Communication.CommunicationTestTool
             {
                 Base = "D";
                 int decimalValue;
-                int.TryParse(Length, out decimalValue);
+                int.TryParse(Length, System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out decimalValue);
                 Length = decimalValue.ToString();
             }
         }
