@@ -40,7 +40,7 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
             private set
             {
                 moduleDescription = value;
-                RaisePropertyChanged(() => this.moduleDescription);
+                RaisePropertyChanged(() => this.ModuleDescription);
             }
         }
 
