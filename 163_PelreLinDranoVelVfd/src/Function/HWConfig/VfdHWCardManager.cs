@@ -909,11 +909,11 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
                 }
             }
 
-            // isIncomSupport is true when no card was found, so true here means unsupported. When
+            // isIncomSupport is false when no card was found. When
             // a card is found, it holds the result of the apply instead.
             if (null == getCard)
             {
-                isIncomSupport = true;
+                isIncomSupport = false;
                 VfdHWMsg.WriteToLog("Don't find mapping VFD card in the support list. (product class, product code ) = " 
                     + " ( " + productClassCode + ", " + productCode + " ) " + "Version = " + version);
             }
