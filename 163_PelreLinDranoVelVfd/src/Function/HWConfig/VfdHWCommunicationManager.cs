@@ -89,7 +89,7 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
                         // An empty module list counts as success: the card setup falls back to no
                         // card, and the scan reports success.
                         _setBy42B08 = true;
-                        this.cardManager.InitCommunicationDefaultUsingCardToNoneCard();
+                        this.cardManager?.InitCommunicationDefaultUsingCardToNoneCard();
                         resStr = ShowCardCommunicationResultMessage(UIFrameworkManager.LanguageManager.GetString("BOP_SUCCESSFUL"));
                     }
                     else //Read device have extension module
