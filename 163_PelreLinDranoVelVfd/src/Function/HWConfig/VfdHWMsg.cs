@@ -19,6 +19,7 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
         public VfdHWMsg()
         {
             ErrorListManager = UIFrameworkManager.ErrorListManager;
+            initStr();
         }
 
         /// <summary>
