@@ -843,7 +843,10 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
                 DeviceResource.PropertyChanged -= VfdResource_PropertyChanged;
                 DeviceResource.Communication.UnpredictedFailOccurred -= this.CommunicationUnpredictedFailOccurred;
                 UIFrameworkManager.LanguageManager.LanguageChanged -= LanguageChangeUpdate;
-                (DeviceResource.ParameterUnit as VfdParameterSettingBase).PropertyChanged -= VfdParameterSetting_PropertyChanged;
+                if (DeviceResource.ParameterUnit is VfdParameterSettingBase vfdParameterUnit)
+                {
+                    vfdParameterUnit.PropertyChanged -= VfdParameterSetting_PropertyChanged;
+                }
                 if (CardManager != null)
                 {
                     CardManager.Event_CommunicationCardChange -= Method_Event_CommunicationCardChange;
