@@ -21,9 +21,13 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
         public AFEKeypadView()
         {
             InitializeComponent();
-            // The static language manager holds this handler, so the view stays reachable until
-            // the finalizer below can run.
-            PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.LanguageChanged += LanguageManger_LanguageChanged;
+            // The static language manager holds this handler only while the view is loaded.
+            Loaded += (s, args) =>
+            {
+                PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.LanguageChanged -= LanguageManger_LanguageChanged;
+                PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.LanguageChanged += LanguageManger_LanguageChanged;
+            };
+            Unloaded += (s, args) => PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.LanguageChanged -= LanguageManger_LanguageChanged;
         }
 
         ~AFEKeypadView()
