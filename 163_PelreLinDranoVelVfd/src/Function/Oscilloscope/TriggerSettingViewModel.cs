@@ -282,7 +282,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
         /// </summary>
         private bool CanOkExecute()
         {
-            return GetIsChannelRepeated() && !IsPathTooLong(FilePath);
+            return GetIsChannelRepeated() && FilePath != null && !IsPathTooLong(FilePath);
         }
 
         private void OnOk()
@@ -393,8 +393,17 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
         {
             // Only the free space on the drive root is checked, not any quota on the folder
             // itself.
-            DriveInfo driveInfo = new DriveInfo(Path.GetPathRoot(folderPath));
-            return driveInfo.AvailableFreeSpace >= requiredSpace;
+            // A root that is not a drive letter, such as a network share, cannot be checked and is
+            // treated as having enough space.
+            try
+            {
+                DriveInfo driveInfo = new DriveInfo(Path.GetPathRoot(folderPath));
+                return driveInfo.AvailableFreeSpace >= requiredSpace;
+            }
+            catch (ArgumentException)
+            {
+                return true;
+            }
         }
 
         private int maxSamplingPoints;
