@@ -117,10 +117,10 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
             if (sender is not XySequence<TimeSpan, double> sequence) return;
             if (e.SequenceChangedAction != SequenceChangedAction.Append) return;
 
-            // Only the first enabled condition bound to this channel is evaluated. Results are
-            // keyed by channel id, so one channel contributes at most one result per timestamp.
-            var condition = LogicalConditionList.FirstOrDefault(x => x.ChannelId == channelId && x.IsEnable);
-            if (condition == null) return;
+            // Every enabled condition bound to this channel is evaluated. Results are keyed by
+            // condition index, so each condition contributes at most one result per timestamp.
+            var conditions = LogicalConditionList.Where(x => x.ChannelId == channelId && x.IsEnable).ToList();
+            if (conditions.Count == 0) return;
 
             // The lock is taken per sample rather than for the whole batch, so
             // CheckTotalConditionResult can consume entries between samples.
@@ -133,10 +133,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
 
                     // A second sample at the same timestamp and channel overwrites the earlier
                     // result instead of adding one.
-                    if (!_tmpResult[x].ContainsKey(channelId))
-                        _tmpResult[x].Add(channelId, condition.CheckCondition(sequence.GetY(e.ChangeStartIndex + i)));
-                    else
-                        _tmpResult[x][channelId] = condition.CheckCondition(sequence.GetY(e.ChangeStartIndex + i));
+                    foreach (var condition in conditions)
+                        _tmpResult[x][condition.Index] = condition.CheckCondition(sequence.GetY(e.ChangeStartIndex + i));
                 }
         }
 
@@ -182,15 +180,15 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                         bool? totalResult = null;
                         foreach (var condition in LogicalConditionList.Where(y => y.IsEnable))
                             if (totalResult == null)
-                                totalResult = result[condition.ChannelId];
+                                totalResult = result[condition.Index];
                             else
                                 switch (condition.LogicOperator)
                                 {
                                     case ConditionLogicType.And:
-                                        totalResult &= result[condition.ChannelId];
+                                        totalResult &= result[condition.Index];
                                         break;
                                     case ConditionLogicType.Or:
-                                        totalResult |= result[condition.ChannelId];
+                                        totalResult |= result[condition.Index];
                                         break;
                                 }
 
@@ -501,8 +499,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
         /// <summary>
         /// Channels are copied by position for the source's channel count, so this group must hold
         /// at least that many channels. Live readings (NowValue, Max) are zeroed rather than
-        /// copied. Checker settings are copied only when this channel has a checker, and they are
-        /// then read from the source channel's checker.
+        /// copied. Checker settings are copied only when both this channel and the source channel
+        /// have a checker.
         /// </summary>
         private void LoadChannelData(VfdChannelGroup channelGroup)
         {
@@ -528,7 +526,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                 deviceChannels[i].Description = channelGroup.deviceChannels[i].Description;
                 deviceChannels[i].Gain = channelGroup.deviceChannels[i].Gain;
                 deviceChannels[i].SelectedMNTRDefaultItem = channelGroup.deviceChannels[i].SelectedMNTRDefaultItem;
-                if (deviceChannels[i].ValueChecker != null)
+                if (deviceChannels[i].ValueChecker != null && channelGroup.deviceChannels[i].ValueChecker != null)
                 {
                     deviceChannels[i].ValueChecker.CompareOperatorType = channelGroup.deviceChannels[i].ValueChecker.CompareOperatorType;
                     deviceChannels[i].ValueChecker.StopCondCaptureType = channelGroup.deviceChannels[i].ValueChecker.StopCondCaptureType;
@@ -694,9 +692,10 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
         }
 
         /// <summary>
-        /// Uses the lowest n from 1 up to the highest channel Index for which the name "Default" +
-        /// n is unused, otherwise max + 1. For example, Index 1..3 with names Default1, Default3
-        /// and X gives 2. The match is on Name, while the bound comes from Index.
+        /// Uses the lowest n from 1 up to the highest channel Index for which neither the name
+        /// "Default" + n nor the Index n is used, otherwise max + 1. For example, Index 1..3 with
+        /// names Default1, Default3 and X gives 4. The match is on Name and Index, while the bound
+        /// comes from Index.
         /// </summary>
         public VfdDeviceChannel AddChannel()
         {
@@ -708,7 +707,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
 
                 while (index <= max)
                 {
-                    if (!deviceChannels.Exists(x => x.Name == ("Default" + index)))
+                    if (!deviceChannels.Exists(x => x.Name == ("Default" + index) || x.Index == index))
                         break;
                     index++; //next try
                 }
@@ -716,6 +715,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
 
             var channel = new VfdDeviceChannel(index, "Default" + index, VfdDeviceChannel.VfdDeviceDataType.MNTR_Default);
             deviceChannels.Add(channel);
+            channelNumber++;
             channel.PropertyChanged += DeviceChannelPropertyChanged;
 
             // The colour is chosen by the 1-based index, so it is one palette step ahead of the
