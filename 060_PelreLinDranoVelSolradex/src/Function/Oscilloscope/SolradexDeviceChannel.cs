@@ -377,6 +377,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Oscilloscope
                 LineThickness = lineThickness,
                 LineType = lineType,
                 Description = description,
+                ChannelType = channelDataType,
                 MonitorIndex = monitorIndex,
                 CaptureLength = captureLength
             };

@@ -521,6 +521,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
 				LineThickness   = a_thickness,
 				LineType        = a_lineType,
 				Description     = a_description,
+				ChannelType     = a_dataType,
                 CaptureLength   = a_captureLength,
                 ValueType       = a_valueType,
                 PlcVarName      = a_plcVarName,

@@ -620,6 +620,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                 double gain = Convert.ToDouble(gainAttr.Value);
 
                 deviceChannel.Description = description;
+                deviceChannel.ChannelType = (PelreLin.DranoVel.SignalIO.ChannelDataType)channelDataType;
                 deviceChannel.IsEnable = isEnable;
                 deviceChannel.IsShowYAxis = isShowYAxis;
                 deviceChannel.Color = color;
@@ -742,6 +743,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
             deviceChannel.LineThickness = lineThickness;
             deviceChannel.LineType = (PelreLin.DranoVel.SignalIO.LineType)lineType;
             deviceChannel.Description = description;
+            deviceChannel.ChannelType = (PelreLin.DranoVel.SignalIO.ChannelDataType)channelDataType;
             deviceChannel.AddressText = address;
             deviceChannel.DriverOperationName = driverOperationName;
             deviceChannel.ParameterItem = parameterItem;

@@ -281,6 +281,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 LineThickness = lineThickness,
                 LineType = (PelreLin.DranoVel.SignalIO.LineType)lineType,
                 Description = description,
+                ChannelType = (PelreLin.DranoVel.SignalIO.ChannelDataType)channelType,
                 MonitorIndex = monitorIndex
             };
             #endregion
@@ -350,6 +351,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 LineThickness = projectChannel.LineThickness,
                 LineType = (PelreLin.DranoVel.SignalIO.LineType)projectChannel.LineType,
                 Description = projectChannel.Description,
+                ChannelType = (PelreLin.DranoVel.SignalIO.ChannelDataType)projectChannel.ChannelType,
                 MonitorIndex = projectChannel.MonitorIndex
             };
 
