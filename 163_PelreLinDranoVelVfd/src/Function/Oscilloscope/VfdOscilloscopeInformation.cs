@@ -103,13 +103,14 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                     // Each group id must parse as an int once its first character is dropped; ids
                     // that do not parse are left out of the keys.
                     var groupIds = groupsId.Where(s=> int.TryParse(s.Remove(0, 1), out temp)).Select(s => int.Parse(s.Remove(0, 1)));
+                    var validGroupsId = groupsId.Where(s=> int.TryParse(s.Remove(0, 1), out temp)).ToList();
                     var count = groupIds.Count();
                     for(var i = 0;i< count; i++)
                     {
                         // Each parameter id must parse as an int once its first three characters
                         // are dropped. The Select is lazy, so a bad id throws when a caller
                         // enumerates the set, not here.
-                        this.parameterItems.Add(groupIds.ElementAt(i), this.vfdReosurce.ParameterUnit.GetParametersIdbyGroupId(groupsId[i]).Select(s => int.Parse(s.Remove(0, 3))));
+                        this.parameterItems.Add(groupIds.ElementAt(i), this.vfdReosurce.ParameterUnit.GetParametersIdbyGroupId(validGroupsId[i]).Select(s => int.Parse(s.Remove(0, 3))));
                     }                    
                 }
 
