@@ -236,9 +236,9 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter.Utility.FileFormatManager
                                     {
                                         foreach (XElement eachXmlParamNode in xmlParamNodes)
                                         {
-                                            // A Param without an Id attribute throws here. The
-                                            // whole load then ends with false.
-                                            var paramId = eachXmlParamNode.Attribute("Id").Value;
+                                            // A Param without an Id attribute gives a null id and
+                                            // is skipped.
+                                            var paramId = eachXmlParamNode.Attribute("Id")?.Value;
                                             if (paramId != null)
                                             {
                                                 // Converts an old two-part id before the lookup. Ids
