@@ -246,7 +246,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter.Utility.FileFormatManager
                                                     // Special Case[Open file]_Parameter not existence in new firmware
                                                     isLoadSuccess = false;
                                                 }
-                                                else
+                                                else if (paraItem != null)
                                                 {
                                                     bool isSpecialFormat = false;
                                                     XAttribute cultureInfo = xmlPs.Attribute("CultureInfo");
@@ -295,7 +295,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter.Utility.FileFormatManager
                                         isLoadSuccess = false;
                                     }
 
-                                    loadedGroups.Add(paraGroup);
+                                    if (!loadedGroups.Contains(paraGroup)) loadedGroups.Add(paraGroup);
                                     // Removing before adding keeps the handler from being attached
                                     // twice when the group was already wired.
                                     paraGroup.OnDataChanged -= ParameterSettingUnit.VfdParameterGroup_OnDataChanged;
