@@ -444,7 +444,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                     // writing before folding would send stale bits for the
                                     // siblings.
                                     result = vfdResource.Communication.SetValue(vfdParameter.Address, (short)vfdParameter.BufferValue, out exceptionType, isChecksum: false);
-                                    vfdParameter.Value = vfdParameter.BufferValue;
+                                    if (result)
+                                        vfdParameter.Value = vfdParameter.BufferValue;
                                 }
                                 else
                                 if (vfdParameter?.Configure?.IsBitParmeterChildren == true)
@@ -455,10 +456,10 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                     var parentParam = vfdParameter.ParentParam as VfdParameter;
                                     SetAllBitParamToParentParamBufferValue(parentParam);
                                     result = vfdResource.Communication.SetValue(parentParam.Address, (short)parentParam.BufferValue, out exceptionType, isChecksum: false);
-                                    // The parent's value is set right after the write, before the
-                                    // result check below, so it takes the buffer value even when
-                                    // the write failed.
-                                    parentParam.Value = parentParam.BufferValue;
+                                    // The parent's value takes the buffer value only when the
+                                    // write succeeded.
+                                    if (result)
+                                        parentParam.Value = parentParam.BufferValue;
                                 }
                             }
                             if (result)
