@@ -1996,9 +1996,10 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                             int index = 0;
                             string tempGroupName = parameterGroup.Name.Trim();
                             // Two trailing digits are treated as an index and removed, for example
-                            // "Motor 05" becomes "Motor". A name shorter than two characters
-                            // throws, and the outer catch logs it.
-                            bool bTail = Int32.TryParse(tempGroupName.Substring(tempGroupName.Length - 2), out index);
+                            // "Motor 05" becomes "Motor", unless another group already has that
+                            // name. A name shorter than two characters is kept as it is.
+                            bool bTail = tempGroupName.Length >= 2 && Int32.TryParse(tempGroupName.Substring(tempGroupName.Length - 2), out index)
+                                && !groups.Any(g => g.Name == tempGroupName.Substring(0, tempGroupName.Length - 2).Trim());
                             if (bTail)   //have the index number
                             {
                                 tempGroupName = tempGroupName.Substring(0, tempGroupName.Length - 2);
@@ -2114,7 +2115,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                             VfdParameterGroup parameterGroup = new VfdParameterGroup(xcFileContentParGroup);
                             int index = 0;
                             string tempGroupName = parameterGroup.Name.Trim();
-                            bool bTail = Int32.TryParse(tempGroupName.Substring(tempGroupName.Length - 2), out index);
+                            bool bTail = tempGroupName.Length >= 2 && Int32.TryParse(tempGroupName.Substring(tempGroupName.Length - 2), out index)
+                                && !tempGroups.Any(g => g.Name == tempGroupName.Substring(0, tempGroupName.Length - 2).Trim());
                             if (bTail)   //have the index number
                             {
                                 tempGroupName = tempGroupName.Substring(0, tempGroupName.Length - 2);
@@ -2142,9 +2144,9 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                         ParametersUnitLib.WriteErrorLogMessage(true, true, "[ParameterSetting]", "xmlGroupNodes is null", null);
                     }
 
-                    // Both collections were just created, so the swap always happens, even when
-                    // the XML had no groups.
-                    if (tempGroups != null && tempTotalParameter != null)
+                    // The swap happens only when the XML held at least one group node, so an
+                    // empty configuration leaves the current collections in place.
+                    if (tempGroups.Count > 0 && tempTotalParameter != null)
                     {
                         _groups.Clear();
                         _groups = null;

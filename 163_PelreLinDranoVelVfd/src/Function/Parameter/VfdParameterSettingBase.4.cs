@@ -576,9 +576,11 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                     int n = 0;
                                     string name = paramGroup.Name.Trim();
                                     // A trailing two-digit number is removed from the name. For
-                                    // example, "Motor 01" becomes "Motor". A name shorter than two
-                                    // characters makes Substring throw, which the catch swallows.
-                                    if (int.TryParse(name.Substring(name.Length - 2), out n))
+                                    // example, "Motor 01" becomes "Motor", unless another group
+                                    // already has that name. A name shorter than two characters is
+                                    // kept as it is.
+                                    if (name.Length >= 2 && int.TryParse(name.Substring(name.Length - 2), out n)
+                                        && !buildInGroup.Any(g => g.Name == name.Substring(0, name.Length - 2).Trim()))
                                     {
                                         name = name.Substring(0, name.Length - 2);
                                         paramGroup.Name = name.Trim();
@@ -610,8 +612,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                             {
                                 foreach (VfdParameterGroup item in groups)
                                 {
-                                    // Group names are dictionary keys. Two groups whose names
-                                    // match after the suffix is trimmed make Add throw.
+                                    // Group names are dictionary keys. The suffix is kept where
+                                    // trimming it would repeat a name, so Add finds no duplicate.
                                     totalParameter.Add(item.Name, item.Parameters);
                                 }
                                 

@@ -47,14 +47,15 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                             VfdParameterGroup vfdGroup = new VfdParameterGroup(grouptXml);
                             int index = 0;
                             string checkGroupName = vfdGroup.Name.Trim();
-                            // A name shorter than two characters makes Substring throw, and the
-                            // catch block then ends the whole parse. Two trailing digits are cut
-                            // off, so "Motor 01" becomes "Motor".
-                            if (int.TryParse(checkGroupName.Substring(checkGroupName.Length - 2), out index))
+                            // A name shorter than two characters is kept as it is. Two trailing
+                            // digits are cut off, so "Motor 01" becomes "Motor", unless another
+                            // group already has that name.
+                            if (checkGroupName.Length >= 2 && int.TryParse(checkGroupName.Substring(checkGroupName.Length - 2), out index)
+                                && !groups.Any(g => g.Name == checkGroupName.Substring(0, checkGroupName.Length - 2).Trim()))
                             {
-                                // After the digits are cut, two groups can end up with the same
-                                // name. The Add into totalParameter below would then throw on the
-                                // duplicate key.
+                                // After the digits are cut, the name differs from the groups added
+                                // so far, so the Add into totalParameter below finds no duplicate
+                                // key for it.
                                 checkGroupName = checkGroupName.Substring(0, checkGroupName.Length - 2);
                                 vfdGroup.Name = checkGroupName.Trim();
                             }
@@ -185,7 +186,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                             VfdParameterGroup vfdGroup = new VfdParameterGroup(grouptXml);
                             int index = 0;
                             string checkGroupName = vfdGroup.Name.Trim();
-                            if (int.TryParse(checkGroupName.Substring(checkGroupName.Length - 2), out index))
+                            if (checkGroupName.Length >= 2 && int.TryParse(checkGroupName.Substring(checkGroupName.Length - 2), out index)
+                                && !savedGroupList.Any(g => g.Name == checkGroupName.Substring(0, checkGroupName.Length - 2).Trim()))
                             {
                                 checkGroupName = checkGroupName.Substring(0, checkGroupName.Length - 2);
                                 vfdGroup.Name = checkGroupName.Trim();
@@ -219,10 +221,9 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                         }
                     }
 
-                    // Both locals are never null at this point, so the fields are replaced even
-                    // when the XML held no group nodes. In that case the fields become empty
-                    // containers.
-                    if (savedGroupList != null && _totalParameter != null)
+                    // The fields are replaced only when the XML held at least one group node, so
+                    // an empty configuration leaves the current containers in place.
+                    if (savedGroupList.Count > 0 && _totalParameter != null)
                     {
                         // This throws if _groups or totalParameter is already null. The catch
                         // block then logs the exception and ret stays false.
@@ -605,7 +606,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                         }
                     }
 
-                    if (_groups != null)
+                    if (_groups != null && tmpParameterGroups.Count > 0)
                     {
                         for (int i = 0; i < tmpParameterGroups.Count(); i++)
                         {
@@ -623,8 +624,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
 
                             totalParameter.Remove(oldGroup.Name);
                             // The entry is re-keyed under the rebuilt group's name, and its value
-                            // is the rebuilt group's parameter array, not the old one.
-                            totalParameter[newGroup.Name] = newGroup.Parameters;
+                            // is the old parameter array, whose items are updated below.
+                            totalParameter[newGroup.Name] = tmpParams;
                             // The old group object is renamed here too, which keeps it consistent
                             // with its new dictionary key while its parameters are still being
                             // updated below.
@@ -663,12 +664,14 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                     oldParameter.Configure.Default = defaultValue;
                                 }
                             }
+
+                            tmpParameterGroups[i] = oldGroup;
                         }
 
-                        // The list is swapped for the rebuilt groups only after the old parameter
-                        // objects have been updated in place. Old parameter objects that were
-                        // updated remain referenced through SelectedParameterGroup and any other
-                        // holders.
+                        // The list is swapped, holding the updated old groups in the paired
+                        // positions, only after the old parameter objects have been updated in
+                        // place. Old parameter objects that were updated remain referenced through
+                        // SelectedParameterGroup and any other holders.
                         _groups = tmpParameterGroups;
 
                         if (_parameterSettingView != null)
