@@ -496,9 +496,9 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                 if (dlg.ShowDialog() == DialogResult.OK)
                 {
                     string fileName = dlg.FileName;
-                    // The extension comparison is case-sensitive, so a file ending in ".csv" in
-                    // lower case is rejected here even though the dialog can list it.
-                    if (fileName != null && Path.GetExtension(fileName) == ".CSV")
+                    // The extension comparison ignores case, so ".csv" and ".CSV" are both
+                    // accepted here.
+                    if (fileName != null && string.Equals(Path.GetExtension(fileName), ".CSV", StringComparison.OrdinalIgnoreCase))
                     {
                         var filePath = PelreLin.DranoVel.IO.File.FileExtensionCheck(fileName, FILE_EXTENSION_CSV1);
                         if (PelreLin.DranoVel.IO.File.IsExist_File(filePath))
