@@ -118,25 +118,25 @@ namespace PelreLin.DranoVel.Vfd.Function.Security
                     {
                         // The third argument is true for the initial read and false for the result
                         // of a set or cancel.
-                        plcPassword.Invoke(true, PLCsysData.PWDRemainCount, true);
+                        plcPassword?.Invoke(true, PLCsysData.PWDRemainCount, true);
                     }
                     else
                     {
-                        plcPassword.Invoke(true, -1, true);
+                        plcPassword?.Invoke(true, -1, true);
                     }
                 }
                 else
                 {
-                    plcPassword.Invoke(false, -1, true);
+                    plcPassword?.Invoke(false, -1, true);
                 }
 
                 if (PLCsysData.PLCIDLock == 0x01)
                 {
-                    plcID.Invoke(true, true);
+                    plcID?.Invoke(true, true);
                 }
                 else
                 {
-                    plcID.Invoke(false, true);
+                    plcID?.Invoke(false, true);
                 }
             }
         }

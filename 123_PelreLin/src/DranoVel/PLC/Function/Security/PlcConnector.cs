@@ -131,26 +131,26 @@ namespace PelreLin.DranoVel.Plc.Function.Security
                 {
                     if (PLCsysData.SupportPWDCount)
                     {
-                        plcPassword(true, PLCsysData.PWDRemainCount, true);
+                        plcPassword?.Invoke(true, PLCsysData.PWDRemainCount, true);
                     }
                     else
                     {
-                        plcPassword(true, -1, true);
+                        plcPassword?.Invoke(true, -1, true);
                     }
                 }
                 else
                 {
-                    plcPassword(false, -1, true);
+                    plcPassword?.Invoke(false, -1, true);
                 }
 
                 //Get PLC's ID
                 if (PLCsysData.PLCIDLock == (byte)1)
                 {
-                    plcID(true, true);
+                    plcID?.Invoke(true, true);
                 }
                 else
                 {
-                    plcID(false, true);
+                    plcID?.Invoke(false, true);
                 }
             }
         }
