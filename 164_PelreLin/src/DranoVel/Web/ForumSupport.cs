@@ -158,7 +158,7 @@ namespace PelreLin.DranoVel.Web
         public async Task<List<SubTopics>> ReadAllTopics(HttpClientHandler httpClientHandler, string endClient = "", Int32 langId = 2057)
         {
             List<SubTopics> model = new List<SubTopics>();
-            using (var client = new HttpClient(httpClientHandler))
+            using (var client = new HttpClient(httpClientHandler, false))
             {
                 try
                 {
