@@ -70,7 +70,7 @@ namespace PelreLin.DranoVel.Web
         {
             var res = new List<FileOnStorage>();
 
-            using (var client = new HttpClient(httpClientHandler))
+            using (var client = new HttpClient(httpClientHandler, false))
             {
                 UserManagementAPIToken token = new UserManagementAPIToken();
                 string authToken = await token.GetAPIToken(httpClientHandler);
@@ -148,7 +148,7 @@ namespace PelreLin.DranoVel.Web
         {
             byte[] result;
 
-            using (var client = new HttpClient(httpClientHandler))
+            using (var client = new HttpClient(httpClientHandler, false))
             {
                 UserManagementAPIToken token = new UserManagementAPIToken();
 
@@ -224,7 +224,7 @@ namespace PelreLin.DranoVel.Web
         public async Task<long> GetUserFileStorageSpace(string userId, HttpClientHandler httpClientHandler)
         {
             long filesize;
-            using (var client = new HttpClient(httpClientHandler))
+            using (var client = new HttpClient(httpClientHandler, false))
             {
                 UserManagementAPIToken token = new UserManagementAPIToken();
 
@@ -295,7 +295,7 @@ namespace PelreLin.DranoVel.Web
         public async Task<string> ShareFile(ShareFileModel data, HttpClientHandler httpClientHandler)
         {
             var res = string.Empty;
-            using (var client = new HttpClient(httpClientHandler))
+            using (var client = new HttpClient(httpClientHandler, false))
             {
                 UserManagementAPIToken token = new UserManagementAPIToken();
 
@@ -367,7 +367,7 @@ namespace PelreLin.DranoVel.Web
         {
             var model = new FileOperationResult();
 
-            using (var client = new HttpClient(httpClientHandler))
+            using (var client = new HttpClient(httpClientHandler, false))
             {
                 UserManagementAPIToken token = new UserManagementAPIToken();
 
@@ -443,7 +443,7 @@ namespace PelreLin.DranoVel.Web
         public async Task<string> GetFtpIP(string code, HttpClientHandler httpClientHandler)
         {
             string ip;
-            using (var client = new HttpClient(httpClientHandler))
+            using (var client = new HttpClient(httpClientHandler, false))
             {
                 UserManagementAPIToken token = new UserManagementAPIToken();
 

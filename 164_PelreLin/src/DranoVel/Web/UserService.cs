@@ -67,10 +67,8 @@ namespace PelreLin.DranoVel.Web
         {
             User model = new User();
 
-            // Disposing this client also disposes the handler passed in, because the
-            // single-argument constructor takes ownership of it. A handler therefore cannot be
-            // reused after this method returns.
-            using (HttpClient client = new HttpClient(httpClientHandler))
+            // The client leaves the handler passed in undisposed, so the caller can reuse it.
+            using (HttpClient client = new HttpClient(httpClientHandler, false))
             {
                 Authentication.UserManagementAPIToken token = new PelreLin.DranoVel.Web.Authentication.UserManagementAPIToken();
                 // The token request uses the same handler. It runs before this client sends
@@ -127,13 +125,13 @@ namespace PelreLin.DranoVel.Web
         }
 
         /// <summary>
-        /// Handler variant of ReadSubscriptions. The handler ownership rule from the user overload
-        /// applies here too.
+        /// Handler variant of ReadSubscriptions. The caller's handler is left undisposed, as in the
+        /// user overload.
         /// </summary>
         public async Task<List<Subscription>> ReadSubscriptions(Guid UserId, int Type, int Lcid, HttpClientHandler httpClientHandler)
         {
             List<Subscription> model = new List<Subscription>();
-            using (HttpClient client = new HttpClient(httpClientHandler))
+            using (HttpClient client = new HttpClient(httpClientHandler, false))
             {
                 Authentication.UserManagementAPIToken token = new PelreLin.DranoVel.Web.Authentication.UserManagementAPIToken();
                 string AuthToken = await token.GetAPIToken(httpClientHandler);
@@ -187,12 +185,12 @@ namespace PelreLin.DranoVel.Web
         }
 
         /// <summary>
-        /// Handler variant of ReadBouquets. The handler is disposed together with the client.
+        /// Handler variant of ReadBouquets. The handler is not disposed together with the client.
         /// </summary>
         public async Task<List<BouquetModel>> ReadBouquets(int langId, HttpClientHandler httpClientHandler)
         {
             List<BouquetModel> model = new List<BouquetModel>();
-            using (HttpClient client = new HttpClient(httpClientHandler))
+            using (HttpClient client = new HttpClient(httpClientHandler, false))
             {
                 Authentication.UserManagementAPIToken token = new PelreLin.DranoVel.Web.Authentication.UserManagementAPIToken();
                 string AuthToken = await token.GetAPIToken(httpClientHandler);
@@ -242,13 +240,13 @@ namespace PelreLin.DranoVel.Web
         }
 
         /// <summary>
-        /// Handler variant of GetReleaseNotes. The caller's handler is disposed at the end of the
-        /// using block.
+        /// Handler variant of GetReleaseNotes. The caller's handler is not disposed at the end of
+        /// the using block.
         /// </summary>
         public async Task<List<BouquetModel>> GetReleaseNotes(HttpClientHandler httpClientHandler)
         {
             List<BouquetModel> model = new List<BouquetModel>();
-            using (HttpClient client = new HttpClient(httpClientHandler))
+            using (HttpClient client = new HttpClient(httpClientHandler, false))
             {
                 Authentication.UserManagementAPIToken token = new PelreLin.DranoVel.Web.Authentication.UserManagementAPIToken();
                 string AuthToken = await token.GetAPIToken(httpClientHandler);

@@ -36,7 +36,7 @@ namespace PelreLin.DranoVel.Web.Service
 
         public async Task<String> GetAppId(String appName, HttpClientHandler httpClientHandler)
         {
-            using (var client = new HttpClient(httpClientHandler))
+            using (var client = new HttpClient(httpClientHandler, false))
             {
                 UserManagementAPIToken token = new UserManagementAPIToken();
 
@@ -80,7 +80,7 @@ namespace PelreLin.DranoVel.Web.Service
 
         public async Task<Boolean> UpdateAppUsage(AppModel app, HttpClientHandler httpClientHandler)
         {
-            using (var client = new HttpClient(httpClientHandler))
+            using (var client = new HttpClient(httpClientHandler, false))
             {
                 UserManagementAPIToken token = new UserManagementAPIToken();
 
@@ -124,7 +124,7 @@ namespace PelreLin.DranoVel.Web.Service
 
         public async Task<Boolean> UpdateHeartbeat(AppModel appData, Dictionary<String, String> platformData, HttpClientHandler httpClientHandler)
         {
-            using (var client = new HttpClient(httpClientHandler))
+            using (var client = new HttpClient(httpClientHandler, false))
             {
                 UserManagementAPIToken token = new UserManagementAPIToken();
                 string authToken = await token.GetAPIToken(httpClientHandler);
