@@ -24,8 +24,10 @@ namespace PelreLin.DranoVel.Web.Service
             Document document = new Document();
             if (attachment != null)
             {
-                FileStream file1 = (System.IO.FileStream)attachment.ContentStream;
-                Byte[] bytes1 = File.ReadAllBytes(file1.Name);
+                MemoryStream file1 = new MemoryStream();
+                if (attachment.ContentStream.CanSeek) attachment.ContentStream.Position = 0;
+                attachment.ContentStream.CopyTo(file1);
+                Byte[] bytes1 = file1.ToArray();
                 String file =  Convert.ToBase64String(bytes1);
                 document.DocumentName = attachment.Name;
                 document.DocumentContent = bytes1;
@@ -46,8 +48,10 @@ namespace PelreLin.DranoVel.Web.Service
             Document document = new Document();
             if (attachment != null)
             {
-                FileStream file1 = (System.IO.FileStream) attachment.ContentStream;
-                Byte[] bytes1 = File.ReadAllBytes(file1.Name);
+                MemoryStream file1 = new MemoryStream();
+                if (attachment.ContentStream.CanSeek) attachment.ContentStream.Position = 0;
+                attachment.ContentStream.CopyTo(file1);
+                Byte[] bytes1 = file1.ToArray();
                 String file = Convert.ToBase64String(bytes1);
                 document.DocumentName = attachment.Name;
                 document.DocumentContent = bytes1;              
@@ -92,8 +96,10 @@ namespace PelreLin.DranoVel.Web.Service
             Document document = new Document();
             if (attachment != null)
             {
-                FileStream file1 = (System.IO.FileStream)attachment.ContentStream;
-                Byte[] bytes1 = File.ReadAllBytes(file1.Name);
+                MemoryStream file1 = new MemoryStream();
+                if (attachment.ContentStream.CanSeek) attachment.ContentStream.Position = 0;
+                attachment.ContentStream.CopyTo(file1);
+                Byte[] bytes1 = file1.ToArray();
                 String file = Convert.ToBase64String(bytes1);
                 document.DocumentName = attachment.Name;
                 document.DocumentContent = bytes1;
@@ -115,8 +121,10 @@ namespace PelreLin.DranoVel.Web.Service
             Document document = new Document();
             if (attachment != null)
             {
-                FileStream file1 = (System.IO.FileStream)attachment.ContentStream;
-                Byte[] bytes1 = File.ReadAllBytes(file1.Name);
+                MemoryStream file1 = new MemoryStream();
+                if (attachment.ContentStream.CanSeek) attachment.ContentStream.Position = 0;
+                attachment.ContentStream.CopyTo(file1);
+                Byte[] bytes1 = file1.ToArray();
                 String file = Convert.ToBase64String(bytes1);
                 document.DocumentName = attachment.Name;
                 document.DocumentContent = bytes1;
