@@ -47,10 +47,10 @@ namespace PelreLin.DranoVel.Web
                 AuthenticationHeaderValue("Bearer", AuthToken.ToString());
 
                 client.BaseAddress = new Uri(AppSettings.UserApiURI);
-                // The status code is never checked. An error response body is handed straight to
-                // the deserializer, which may throw or return an object whose fields are all
-                // defaults.
+                // A non-success status code throws before the body is read, so an error response
+                // body never reaches the deserializer.
                 HttpResponseMessage response = await client.GetAsync("api/user/" + UserId);
+                response.EnsureSuccessStatusCode();
                 String result = await response.Content.ReadAsStringAsync();
                 // On an empty body the deserializer returns null, so callers can get null even
                 // though model started as a new User.
@@ -86,6 +86,7 @@ namespace PelreLin.DranoVel.Web
 
                 client.BaseAddress = new Uri(AppSettings.UserApiURI);
                 HttpResponseMessage response = await client.GetAsync("api/user/" + UserId);
+                response.EnsureSuccessStatusCode();
                 String result = await response.Content.ReadAsStringAsync();
                 model = JsonConvert.DeserializeObject<User>(result);
             }
@@ -118,6 +119,7 @@ namespace PelreLin.DranoVel.Web
 
                 client.BaseAddress = new Uri(AppSettings.UserApiURI);
                 HttpResponseMessage response = await client.GetAsync(url);
+                response.EnsureSuccessStatusCode();
                 String result = await response.Content.ReadAsStringAsync();
                 model = JsonConvert.DeserializeObject<List<Subscription>>(result);
             }
@@ -148,6 +150,7 @@ namespace PelreLin.DranoVel.Web
 
                 client.BaseAddress = new Uri(AppSettings.UserApiURI);
                 HttpResponseMessage response = await client.GetAsync(url);
+                response.EnsureSuccessStatusCode();
                 String result = await response.Content.ReadAsStringAsync();
                 model = JsonConvert.DeserializeObject<List<Subscription>>(result);
             }
@@ -178,6 +181,7 @@ namespace PelreLin.DranoVel.Web
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
                 client.BaseAddress = new Uri(AppSettings.UserApiURI);
                 HttpResponseMessage response = await client.GetAsync("api/bouquet/?langId=" + langId.ToString());
+                response.EnsureSuccessStatusCode();
                 String result = await response.Content.ReadAsStringAsync();
                 model = JsonConvert.DeserializeObject<List<BouquetModel>>(result);
             }
@@ -205,6 +209,7 @@ namespace PelreLin.DranoVel.Web
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
                 client.BaseAddress = new Uri(AppSettings.UserApiURI);
                 HttpResponseMessage response = await client.GetAsync("api/bouquet/?langId=" + langId.ToString());
+                response.EnsureSuccessStatusCode();
                 String result = await response.Content.ReadAsStringAsync();
                 model = JsonConvert.DeserializeObject<List<BouquetModel>>(result);
             }
@@ -233,6 +238,7 @@ namespace PelreLin.DranoVel.Web
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
                 client.BaseAddress = new Uri(AppSettings.UserApiURI);
                 HttpResponseMessage response = await client.GetAsync("api/GetReleaseNotes");
+                response.EnsureSuccessStatusCode();
                 String result = await response.Content.ReadAsStringAsync();
                 model = JsonConvert.DeserializeObject<List<BouquetModel>>(result);
             }
@@ -261,6 +267,7 @@ namespace PelreLin.DranoVel.Web
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
                 client.BaseAddress = new Uri(AppSettings.UserApiURI);
                 HttpResponseMessage response = await client.GetAsync("api/GetReleaseNotes");
+                response.EnsureSuccessStatusCode();
                 String result = await response.Content.ReadAsStringAsync();
                 model = JsonConvert.DeserializeObject<List<BouquetModel>>(result);
             }
