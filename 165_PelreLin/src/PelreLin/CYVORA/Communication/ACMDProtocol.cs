@@ -141,8 +141,8 @@ namespace PelreLin.CYVORA.Communication
             int Length = 13;
             List<byte> Send = ReadData.ToList();
 
-            ReadData.AddRange(PacketOperation.BytesOperation.split(packNumber));
-            ReadData.AddRange(PacketOperation.BytesOperation.split((ushort)burnData.Length));
+            Send.AddRange(PacketOperation.BytesOperation.split(packNumber));
+            Send.AddRange(PacketOperation.BytesOperation.split((ushort)burnData.Length));
             Send.AddRange(burnData);
 
             comm.Send(Send);
