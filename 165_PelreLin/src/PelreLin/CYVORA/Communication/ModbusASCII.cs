@@ -165,18 +165,16 @@ namespace PelreLin.CYVORA.Communication
 
         public virtual Status SendAndRecv(byte[] sendData, out byte[] readBuf, int delayAfterSend = 0, int readPollingDelay = 0)
         {
-            // A read size of 0 is below the minimum, so this overload always ends with an
-            // exception status from Recv.
-            return SendAndRecv(sendData, out byte[] sentData, 0, out readBuf, delayAfterSend, readPollingDelay);
+            // Without a read size this overload reads whatever arrives.
+            return SendAndRecv(sendData, out byte[] sentData, readAllCode, out readBuf, delayAfterSend, readPollingDelay);
         }
 
         public (Status status, byte[] serviceData) RawToServiceData(Status status, byte[] rawData)
         {
             if (status == Status.Pass || status == Status.Timeout)
             {
-                // Any shorter or unframed reply falls through to NA with an empty array; an empty
-                // rawData would throw here.
-                if (rawData[0] == ascii_Header)
+                // Any shorter or unframed reply falls through to NA with an empty array.
+                if (rawData.Length >= headerTailLen && rawData[0] == ascii_Header)
                 {
                     if ((rawData[rawData.Length - 2] == ascii_Tailer[0]) && (rawData[rawData.Length - 1] == ascii_Tailer[1]))
                     {
