@@ -186,8 +186,8 @@ namespace PelreLin.CYVORA.Communication
                 bytesRead = 0;
                 do
                 {
-                    // The offset parameter is not used here; filling always starts at index 0.
-                    bytesRead = base.Read(readBuf, totalBytesRead, readSize - totalBytesRead);
+                    // Filling starts at offset.
+                    bytesRead = base.Read(readBuf, offset + totalBytesRead, readSize - totalBytesRead);
                     totalBytesRead += bytesRead;
                 } while (totalBytesRead < readSize);
                 end = DateTime.Now;
