@@ -29,7 +29,7 @@ namespace PelreLin.CYVORA.Communication
 			_isOpen = false;
 			Parity = Parity.None;
 			DataBits = 8;
-			StopBits = StopBits.None;
+			StopBits = StopBits.One;
 			InitSetting();
 		}
 
@@ -107,8 +107,7 @@ namespace PelreLin.CYVORA.Communication
 				portDcb.ByteSize = (byte)DataBits;
 				portDcb.Parity = (byte)Parity;
 
-				// StopBits.None is rejected, and the default constructor sets None, so StopBits
-				// must be set before Open.
+				// StopBits.None is rejected.
 				if (StopBits == System.IO.Ports.StopBits.One)
 					portDcb.StopBits = STOPBITS_ONESTOPBIT;
 				else if (StopBits == System.IO.Ports.StopBits.OnePointFive)
