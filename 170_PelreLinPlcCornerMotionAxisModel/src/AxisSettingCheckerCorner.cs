@@ -243,8 +243,8 @@ namespace PelreLin.Plc.Corner.Motion.Axis.Model
             }
         }
         /// <summary>
-        /// Bounds a velocity to 0..2147483647 × stroke. For example, a stroke of 0.5 allows up to
-        /// about 1073741823.5. Negative values are rejected.
+        /// Bounds a velocity to 0..2147483647 / stroke. For example, a stroke of 0.5 allows up to
+        /// about 4294967294. Negative values are rejected.
         /// </summary>
         internal void CheckVelocityParamWithStrokeMaxRange(IDdfParameterValue param)
         {
@@ -253,7 +253,7 @@ namespace PelreLin.Plc.Corner.Motion.Axis.Model
             {
                 double stroke = strokeValue.Item2;
 
-                double max = 2147483647d * (stroke);
+                double max = 2147483647d / (stroke);
                 double min = 0d;
 
                 DoubleRange range = new DoubleRange { Minimum = min, Maximum = max };

@@ -632,10 +632,10 @@ namespace PelreLin.Plc.Corner.Motion.Axis.UI.ViewModel
 
                     double stroke = result.Item2;
 
-                    // Velocity ceiling is Int32.MaxValue scaled up by the stroke, e.g. stroke
-                    // 0.001 gives about 2147483.6. It replaces the parameter Max only when
+                    // Velocity ceiling is Int32.MaxValue divided by the stroke, e.g. stroke
+                    // 1000 gives about 2147483.6. It replaces the parameter Max only when
                     // smaller.
-                    double tmpVal = Int32.MaxValue * stroke;
+                    double tmpVal = Int32.MaxValue / stroke;
                     if (tmpVal < val)
                         return tmpVal.ToString();
                 }
@@ -668,7 +668,7 @@ namespace PelreLin.Plc.Corner.Motion.Axis.UI.ViewModel
 
                     // Both the parameter Max and the stroke-scaled ceiling go through GetRpm, so
                     // the comparison and the returned value are in RPM, not user units.
-                    double tmpRpm = GetRpm(Int32.MaxValue * stroke);
+                    double tmpRpm = GetRpm(Int32.MaxValue / stroke);
 
                     if (tmpRpm < rpm)
                         return tmpRpm.ToString();
