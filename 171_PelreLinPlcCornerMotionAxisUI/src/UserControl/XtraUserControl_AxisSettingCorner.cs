@@ -118,14 +118,14 @@ namespace PelreLin.Plc.Corner.Motion.Axis.UI.UserControl
 
             this.XtraUserControl_BasicSettingQUAMEVIK1?.SetOnlineMode(isOnline);
             this.XtraUserControl_BasicSettingEncoder1?.SetOnlineMode(isOnline);
-            this.XtraUserControl_UnitAndTransmissionMechanismPage1.SetOnlineMode(isOnline);
-            this.XtraUserControl_MotionParameterSetting1.SetOnlineMode(isOnline);
+            this.XtraUserControl_UnitAndTransmissionMechanismPage1?.SetOnlineMode(isOnline);
+            this.XtraUserControl_MotionParameterSetting1?.SetOnlineMode(isOnline);
             // The homing editor gets the online state only while its page is shown.
             if (this.vModel.HomingPageVisible)
             {
-                this.XtraUserControl_HomingParameterSetting1.SetOnlineMode(isOnline);
+                this.XtraUserControl_HomingParameterSetting1?.SetOnlineMode(isOnline);
             }
-            this.XtraUserControl_ParameterSetting1.SetOnlineMode(isOnline);
+            this.XtraUserControl_ParameterSetting1?.SetOnlineMode(isOnline);
         }
 
         /// <summary>
