@@ -1149,8 +1149,9 @@ namespace PelreLin.Plc.Corner.Motion.Axis.UI.ViewModel
             //encoder settting tab
             this.paraBindingItems.Para_Accuracy.PropertyChanged += this.AccuracyOnPropertyChange;
 
-            // This handler assumes the encoder identifier editor was created, which happens only
-            // when the app function object is AxisAppImpFuncObjectCorner.
+            // This handler is wired only when the encoder identifier editor was created, which
+            // happens only when the app function object is AxisAppImpFuncObjectCorner.
+            if (this.EncoderDataSourceIdentifier != null)
             this.EncoderDataSourceIdentifier.DoCheckError += () =>
             {
                 var checker = new AxisSettingCheckerCorner(this._AxisPtr);
