@@ -38,11 +38,11 @@ namespace PelreLin.Plc.Corner.Motion.Axis.UI.ViewModel
 
       uint.TryParse(this.vm_PulsePerMotorRotation.EditValue.ToString(), out uint pulsesPerRev);
 
-      // Only Stroke is raised after an edit; PerPulse is also derived from this editor but is not
-      // notified.
+      // Stroke and PerPulse are both derived from this editor and are raised after an edit.
       this.vm_PulsePerMotorRotation.DoAfterEditValueSetted += () =>
       {
         this.OnPropertyChanged("Stroke");
+        this.OnPropertyChanged("PerPulse");
       };
 
       // Unsubscribed in Dispose; the pulses editor is not disposed here.
