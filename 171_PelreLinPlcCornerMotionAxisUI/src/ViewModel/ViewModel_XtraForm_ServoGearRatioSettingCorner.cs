@@ -37,6 +37,7 @@ namespace PelreLin.Plc.Corner.Motion.Axis.UI.ViewModel
       // The checkbox wraps the group item's own parameter, not a clone, so toggling it edits the
       // bound setting directly.
       this.Param_SpecifiesTheNumberOfPulsesPerRevolutionOfTheServo = new VM_GraphicCheckBox_Para(this._groupItemPtr.Para_SpecifiesTheNumberOfPulsesPerRev);
+      this.Param_SpecifiesTheNumberOfPulsesPerRevolutionOfTheServo.PropertyChanged += this.Param_SpecifiesTheNumberOfPulsesPerRevolutionOfTheServo_PropertyChanged;
     }
 
     #region 介面使用的成員
@@ -119,6 +120,7 @@ namespace PelreLin.Plc.Corner.Motion.Axis.UI.ViewModel
     public void Dispose()
     {
       this._groupItemPtr.UnitDisplay.PropertyChanged -= this.Unit_PropertyChanged;
+      this.Param_SpecifiesTheNumberOfPulsesPerRevolutionOfTheServo.PropertyChanged -= this.Param_SpecifiesTheNumberOfPulsesPerRevolutionOfTheServo_PropertyChanged;
     }
 
     /// <summary>
