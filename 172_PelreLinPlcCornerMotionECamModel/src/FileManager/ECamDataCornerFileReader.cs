@@ -35,18 +35,18 @@ namespace PelreLin.Plc.Corner.Motion.ECam.Model.FileManager
             // ECamDataCorner constructor. An element count that fails to parse becomes 0, because
             // TryParse writes 0.
             XmlElement xmlCompileOption = CamDataNode[CornerECamXmlKeyWords.Key_ECamDataCompileFormat];
-            if(xmlCompileOption.HasAttribute(CornerECamXmlKeyWords.Key_ECamDataCompileOutput))
+            if(xmlCompileOption != null && xmlCompileOption.HasAttribute(CornerECamXmlKeyWords.Key_ECamDataCompileOutput))
             {
                 var output = EnumHelper<CompileOption.OutputStyle>.Parse(xmlCompileOption.GetAttribute(CornerECamXmlKeyWords.Key_ECamDataCompileOutput));
                 ecamData.CompileOption.Output = output;
             }
-            if(xmlCompileOption.HasAttribute(CornerECamXmlKeyWords.Key_ECamDataCompileElement))
+            if(xmlCompileOption != null && xmlCompileOption.HasAttribute(CornerECamXmlKeyWords.Key_ECamDataCompileElement))
             {
                 uint element;
                 uint.TryParse(xmlCompileOption.GetAttribute(CornerECamXmlKeyWords.Key_ECamDataCompileElement), out element);
                 ecamData.CompileOption.Element = element;
             }
-            if (xmlCompileOption.HasAttribute(CornerECamXmlKeyWords.Key_ECamDataCompileElement2))
+            if (xmlCompileOption != null && xmlCompileOption.HasAttribute(CornerECamXmlKeyWords.Key_ECamDataCompileElement2))
             {
                 uint element2;
                 uint.TryParse(xmlCompileOption.GetAttribute(CornerECamXmlKeyWords.Key_ECamDataCompileElement2), out element2);
