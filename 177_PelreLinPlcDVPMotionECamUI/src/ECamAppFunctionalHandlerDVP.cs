@@ -123,6 +123,7 @@ namespace PelreLin.Plc.DVP.Motion.ECam.UI
                     string importFileName = openFileDialog.FileName;
                     // The extension is lowercased so a .dst file is recognised whatever its case.
                     string ext = Path.GetExtension(importFileName).ToLower();
+                    bool undoAdded = false;
                     try
                     {
                         if (!File.Exists(importFileName))
@@ -133,7 +134,10 @@ namespace PelreLin.Plc.DVP.Motion.ECam.UI
                         if (viewModel != null)
                         {
                             if (ecamData.UndoRedoManager.IsAllowedToAddUndo())
+                            {
                                 ecamData.UndoRedoManager.AddUndo(new CUndoCamOptionChanged(ecamData));
+                                undoAdded = true;
+                            }
                         }
 
                         // A .dst file is read as text and restored by its own routine; any other
@@ -167,9 +171,10 @@ namespace PelreLin.Plc.DVP.Motion.ECam.UI
                     }
                     catch (Exception ex)
                     {
-                        // Drops the snapshot taken before the failed import. When no snapshot was
-                        // recorded this pops whatever undo entry was last.
-                        ecamData.UndoRedoManager.PopLastUndo();
+                        // Drops the snapshot taken before the failed import, if this import took
+                        // one.
+                        if (undoAdded)
+                            ecamData.UndoRedoManager.PopLastUndo();
                         DisplayTool.MessageBox(ResourceGeneral.ImportFail + "\n* " + ex.Message, ResourceGeneral.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         return;
                     }

@@ -121,6 +121,7 @@ namespace PelreLin.Plc.AS.Motion.ECam.UI.ViewModel
 
                 if (openFileDialog.ShowDialog() == DialogResult.OK)
                 {
+                    bool undoAdded = false;
                     try
                     {
                         var filePath = openFileDialog.FileName;
@@ -129,6 +130,7 @@ namespace PelreLin.Plc.AS.Motion.ECam.UI.ViewModel
                         {
                             ecamData.UndoRedoManager.AddUndo(
                                 new CUndoCamOptionChanged(ecamData));
+                            undoAdded = true;
                         }
 
                         string result = File.ReadAllText(filePath);
@@ -145,8 +147,9 @@ namespace PelreLin.Plc.AS.Motion.ECam.UI.ViewModel
                     }
                     catch (Exception e)
                     {
-                        // Pops the last undo whether or not this call added one.
-                        ecamData.UndoRedoManager.PopLastUndo();
+                        // Pops the undo only when this call added one.
+                        if (undoAdded)
+                            ecamData.UndoRedoManager.PopLastUndo();
                         DisplayTool.MessageBox(ResourceGeneral.ImportFail + "\n" + e.Message, ResourceGeneral.Warning, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     }
                 }

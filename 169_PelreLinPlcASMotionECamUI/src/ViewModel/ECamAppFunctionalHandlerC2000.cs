@@ -114,6 +114,7 @@ namespace PelreLin.Plc.AS.Motion.ECam.UI.ViewModel
 
                 if (openFileDialog.ShowDialog() == DialogResult.OK)
                 {
+                    bool undoAdded = false;
                     try
                     {
                         var filePath = openFileDialog.FileName;
@@ -124,6 +125,7 @@ namespace PelreLin.Plc.AS.Motion.ECam.UI.ViewModel
                         {
                             ecamData.UndoRedoManager.AddUndo(
                                 new CUndoCamOptionChanged(ecamData));
+                            undoAdded = true;
                         }
 
                         string result = File.ReadAllText(filePath);
@@ -141,9 +143,10 @@ namespace PelreLin.Plc.AS.Motion.ECam.UI.ViewModel
                     }
                     catch (Exception e)
                     {
-                        // This pops the last undo even when none was added in this call, for
-                        // example in console mode or when undo was not allowed.
-                        ecamData.UndoRedoManager.PopLastUndo();
+                        // Only the undo added in this call is popped; none is in console mode
+                        // or when undo was not allowed.
+                        if (undoAdded)
+                            ecamData.UndoRedoManager.PopLastUndo();
                         DisplayTool.MessageBox(ResourceGeneral.ImportFail + "\n" + e.Message, ResourceGeneral.Warning, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     }
                 }

@@ -84,6 +84,7 @@ namespace PelreLin.Plc.Corner.Motion.ECam.UI.ViewModel
 				}
 
 				string fName = dialog.FileName;
+				bool undoAdded = false;
 
 				try
 				{
@@ -107,7 +108,10 @@ namespace PelreLin.Plc.Corner.Motion.ECam.UI.ViewModel
 					if (ECamEditorControl != null)
 					{
 						if (ecamData.UndoRedoManager.IsAllowedToAddUndo())
+						{
 							ecamData.UndoRedoManager.AddUndo(new CUndoCamOptionChanged(ecamData));
+							undoAdded = true;
+						}
 					}
 					// The same bytes are imported again into the real cam once the test parse and
 					// the unlock have succeeded.
@@ -131,9 +135,10 @@ namespace PelreLin.Plc.Corner.Motion.ECam.UI.ViewModel
 				}
 				catch (Exception ex)
 				{
-					// On failure, the last undo entry is dropped so the history does not hold a
-					// step for an import that never happened.
-					ecamData.UndoRedoManager.PopLastUndo();
+					// On failure, the undo entry added by this import is dropped so the history
+					// does not hold a step for an import that never happened.
+					if (undoAdded)
+						ecamData.UndoRedoManager.PopLastUndo();
 					DisplayTool.MessageBox($"{ResourceGeneral.ImportFail}\n" + ex.Message, ResourceGeneral.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				}
 			}

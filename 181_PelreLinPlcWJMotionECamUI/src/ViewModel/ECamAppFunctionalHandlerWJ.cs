@@ -73,10 +73,14 @@ namespace PelreLin.Plc.WJ.Motion.ECam.UI.ViewModel
             {
                 if (dialog.ShowDialog() != DialogResult.OK)
                     return;
+                bool undoAdded = false;
                 try
                 {
                     if (viewModel != null && ecamData.UndoRedoManager.IsAllowedToAddUndo())
+                    {
                         ecamData.UndoRedoManager.AddUndo(new CUndoCamOptionChanged(ecamData));
+                        undoAdded = true;
+                    }
                     ecamData.Import(File.ReadAllBytes(dialog.FileName));
                     if (viewModel == null)
                         ecamData.UndoRedoManager.Clear();
@@ -87,7 +91,8 @@ namespace PelreLin.Plc.WJ.Motion.ECam.UI.ViewModel
                 }
                 catch (Exception ex)
                 {
-                    ecamData.UndoRedoManager.PopLastUndo();
+                    if (undoAdded)
+                        ecamData.UndoRedoManager.PopLastUndo();
                     DisplayTool.MessageBox(ResourceGeneral.ImportFail + "\n* " + ex.Message, ResourceGeneral.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
             }
