@@ -75,9 +75,10 @@ namespace PelreLin.Plc.DVP.Motion.Axis.UI.UserControl
         protected override void OnlineEventUpdate(bool isOnline)
         {
             base.OnlineEventUpdate(isOnline);
-            // The sub-page exists only for supported axis types; for any other type this line
-            // throws a NullReferenceException.
-            this.XtraUserControl_UnitAndTransmissionMechanismPageNew1.SetOnlineMode(isOnline);           
+            // The sub-page exists only for supported axis types; for any other type there is
+            // nothing to update.
+            if (this.XtraUserControl_UnitAndTransmissionMechanismPageNew1 != null)
+                this.XtraUserControl_UnitAndTransmissionMechanismPageNew1.SetOnlineMode(isOnline);           
         }
 
         protected override void RefreshControls(int id, object obj)
