@@ -48,8 +48,6 @@ namespace PelreLin.Plc.DVP.Motion.ECam.Model
             var poly5 = new CurveInfo((int)ECamCurveDVP.Polynomial5, typeof(PelreLin.Component.Motion.ECam.Model.CurveAlgorithm.Polynomial5).FullName, false);
             Curves.AddCurve(poly5);
 
-            Curves.AddCurve(line);
-
             // These flags decide which columns the table editor shows.
             this.TableProperties.IsMasterPositionColumnVisible = true;
             this.TableProperties.IsSlavePositionColumnVisible = true;
@@ -109,7 +107,7 @@ namespace PelreLin.Plc.DVP.Motion.ECam.Model
             element.AppendChild(subElement);
 
             XmlElement e = document.CreateElement("SupportCurves");
-            // Count is the number of registered curves, including any repeated registration.
+            // Count is the number of registered curves.
             e.SetAttribute("Count", this.Curves.GetCurveCount().ToString());
             for (int index = 0; index < this.Curves.GetCurveCount(); index++)
             {
