@@ -53,6 +53,8 @@ namespace PelreLin.Plc.DVP.Motion.ECam.Model.FileManager
             xmlDoc.WriteTo(xtw);
             var xmlStr = sw.ToString();
             var zipBuff = ZipUtility.GZip(Encoding.UTF8.GetBytes(xmlStr));
+            if (zipBuff.Length > 1064 - 40)
+                throw new InvalidOperationException("Compressed profile data exceeds the 1024-byte zip field.");
             oneFieldBuff = BitConverter.GetBytes((UInt32)zipBuff.Length).Reverse().ToArray();
             Buffer.BlockCopy(oneFieldBuff, 0, fullCommBuffer, 36, oneFieldBuff.Length);
             Buffer.BlockCopy(zipBuff, 0, fullCommBuffer, 40, zipBuff.Length);
