@@ -130,18 +130,17 @@ namespace PelreLin.Plc.WJ.Motion.Axis.Model {
                     byte[] axisCommData = new ParamCodecWJ(aMgr.DescriptionLoader as AxisDescriptionLoader, 
                         (aSetting as AxisSettingWJ).ParameterItemsMgr).CreateCommunicationDataFromObject();
 
+                    // 填入200個基本資料位元組
+                    Buffer.BlockCopy(axisCommData, 16, buf, shiftIdx, 200);
+
                     // PLC通訊格式分離:EC主站的填入1001，填入乙太需要的CommType 1001，佔用兩個位元組
                     if (!aProps.IsEtherCatMachine)
                     {
-                        // This write always lands in the first axis record's node-ID field,
-                        // whatever shiftIdx is, and it comes before the 200-byte copy, which
-                        // overwrites that same range.
+                        // This write lands in the current axis record's node-ID field and comes
+                        // after the 200-byte copy, so that copy does not overwrite it.
                         bTemp = ByteExtension.ByteArraySwap(BitConverter.GetBytes((ushort)1001));
-                        Buffer.BlockCopy(bTemp, 0, buf, (int)DataBegin.AxisInfo_EtherCAT_NodeID + 16, bTemp.Length);
+                        Buffer.BlockCopy(bTemp, 0, buf, shiftIdx + (int)DataBegin.AxisInfo_EtherCAT_NodeID, bTemp.Length);
                     }
-
-                    // 填入200個基本資料位元組
-                    Buffer.BlockCopy(axisCommData, 16, buf, shiftIdx, 200);
 
 
                     // 填入名稱索引值(即變數名稱所在的位0移值)，共32個位元組，剩餘補0
