@@ -143,6 +143,7 @@ namespace PelreLin.Plc.WJ.Motion.Axis.Model {
                     devName = "%" + devPrefix + devHead + temp.ToString();
 
                     if (devBit >= 0) {
+                        devBit += (int)(baseDevNum - DevNumToByteVal(devHead, temp)) * 8;
                         devName = devName + "." + devBit.ToString();
                     }
                     else if (devHead.Equals("X")) {
