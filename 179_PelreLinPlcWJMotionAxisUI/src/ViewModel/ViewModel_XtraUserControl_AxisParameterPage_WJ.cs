@@ -532,7 +532,7 @@ namespace PelreLin.Plc.WJ.Motion.Axis.UI.ViewModel
             {
                 // User checked本是處在未check狀態且Total length = max 那當傳入 user check == true，Total length一定會達到Max，
                 // 但這個condition成立不代表user checked 想要true => false
-                if ((totalLength == MaxTotalLength) && !isUserChecked)
+                if ((totalLength == MaxTotalLength) && !isUserChecked && !_groupItemPtr._IsUserDefinedChecked)
                 // 若成立代表以下狀態:user check == false,userchecked 皆已被check同樣為 new value = true，
                 // 此情況下更改 new value => false 是正常情境。
                 {
