@@ -80,11 +80,10 @@ namespace PelreLin.Plc.WJ.Motion.ECam.Model
                 data = BitConverter.GetBytes(cam.RawDataCheck).Reverse().ToArray(); //RawDataCheckSum
                 Buffer.BlockCopy(data, 0, tableData, offset + 8, data.Length);
 
-                // The name bytes use the system default code page and are copied with no length
-                // check, so a name longer than 32 bytes overruns into the next slot or past the
-                // buffer.
+                // The name bytes use the system default code page and are cut to the 32 bytes
+                // left in the slot.
                 data = Encoding.Default.GetBytes(cam.IdentifierName.RString); //Cam Name
-                Buffer.BlockCopy(data, 0, tableData, offset + 12, data.Length);
+                Buffer.BlockCopy(data, 0, tableData, offset + 12, Math.Min(data.Length, 44 - 12));
 
                 // The step must equal ECamTableItem.ItemEnd so each slot lines up with the offsets
                 // above.
