@@ -288,7 +288,11 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Shell.Views
                 {
                     foreach (BaseLayoutItem item in this.CenterHost.Items)
                     {
-                        (item as LayoutGroup).DestroyOnClosingChildren = true;
+                        LayoutGroup group = item as LayoutGroup;
+                        if (group != null)
+                        {
+                            group.DestroyOnClosingChildren = true;
+                        }
                     }
                 }
                 else if (this.CenterHost.Items.Count == 1)
@@ -444,8 +448,16 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Shell.Views
                         case DevExpress.Xpf.Layout.Core.DockType.Top:
                         case DevExpress.Xpf.Layout.Core.DockType.Bottom:
                             // For Top and Bottom the new group is inserted at the target's index,
-                            // which shifts the target one place down.
-                            this.CenterHost.Insert(index, newGroup);
+                            // which shifts the target one place down; a target that is not a direct
+                            // child leads to the group being appended.
+                            if (index < 0)
+                            {
+                                this.CenterHost.Items.Add(newGroup);
+                            }
+                            else
+                            {
+                                this.CenterHost.Insert(index, newGroup);
+                            }
                             break;
                         case DevExpress.Xpf.Layout.Core.DockType.Left:
                         case DevExpress.Xpf.Layout.Core.DockType.Right:
