@@ -158,9 +158,6 @@ namespace PelreLin.DIAStudio.BribeLor.Modules.Solution
             if (info == CheckResult.Pass.ToString())
             {
                 this.CreateProject();
-                // A fresh default is suggested after creation, so a second OK does not reuse the
-                // name just taken.
-                this.Name = GetDefaultName();
             }
             else
             {
@@ -270,10 +267,13 @@ namespace PelreLin.DIAStudio.BribeLor.Modules.Solution
                 {
                     this.RaiseCanceled();
                 }
+                // A fresh default is suggested after creation, so a second OK does not reuse the
+                // name just taken.
+                this.Name = GetDefaultName();
             }
-            catch
+            catch (Exception ex)
             {
-
+                MessageBoxService.Show(ex.Message, UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxError"), string.Empty, MessageBoxButton.OK, MessageBoxImage.Hand);
             }
         }
 
