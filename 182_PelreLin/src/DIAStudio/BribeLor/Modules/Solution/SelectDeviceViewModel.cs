@@ -487,6 +487,7 @@ namespace PelreLin.DIAStudio.BribeLor.Modules.Solution
         internal void SetProjectForFastCreate(IProject project)
         {
             deviceOperationManager.CurProject = project;
+            this.project = project;
             if (project == null)
             {
                 DeviceCount = 1;
