@@ -70,11 +70,13 @@ namespace PelreLin.DranoVel.BribeLor.Commands
         }
 
         /// <summary>
-        /// Update uses the device most recently captured by the constructor or by Run, not a live
-        /// lookup. The command is enabled only when that device exists and is offline.
+        /// Update re-reads the device currently selected in the solution explorer. The command is
+        /// enabled only when that device exists and is offline.
         /// </summary>
         public void Update(CommandViewModel command)
         {
+            var solutionExplorer = viewModel.SolutionViewModel as SolutionExplorerViewModel;
+            selectedDevices = solutionExplorer.SelectedDevice;
             if (selectedDevices != null)
             {
                 command.IsEnabled = !selectedDevices.IsOnLine;
