@@ -30,8 +30,8 @@ namespace PelreLin.DranoVel.BribeLor.Commands
         private IProject project;
 
         /// <summary>
-        /// Selected device, device list and project are captured only here. Run and Update keep
-        /// using these values even if the solution or selection changes later.
+        /// Selected device, device list and project are captured here and read again from the
+        /// solution explorer before each Run and Update.
         /// </summary>
         public DownloadProjectCommandHandler(ShellViewModel vm)
         {
@@ -42,8 +42,17 @@ namespace PelreLin.DranoVel.BribeLor.Commands
             project = solutionExplorer.Solution?.CurrentProject;
         }
 
+        private void RefreshSelection()
+        {
+            var solutionExplorer = viewModel.SolutionViewModel as SolutionExplorerViewModel;
+            selectedDevices = solutionExplorer.SelectedDevice;
+            deviceList = solutionExplorer.Solution?.CurrentProject?.Devices;
+            project = solutionExplorer.Solution?.CurrentProject;
+        }
+
         public void Run(CommandViewModel command)
         {
+            RefreshSelection();
             // Marks the project as loading. The matching Loaded state is set only when the view
             // raises LoadFinishEvent.
             viewModel.UpdateLoadState(this, new DIAStudioLoadStateEventArgs(LoadState.Loading, LoadType.Downloading));
@@ -69,6 +78,7 @@ namespace PelreLin.DranoVel.BribeLor.Commands
 
         public void Update(CommandViewModel command)
         {
+            RefreshSelection();
             // With a device selected, the command is enabled only while that device is offline.
             // Without one, it is enabled when the captured project has at least one device.
             if (selectedDevices != null)
