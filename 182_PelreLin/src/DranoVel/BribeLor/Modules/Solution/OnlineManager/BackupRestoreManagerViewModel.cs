@@ -202,16 +202,20 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution.OnlineManager
         }
 
         /// <summary>
-        /// Only items that have a Device are unhooked. An item with children is recursed into
-        /// rather than disposed, and a leaf item is disposed after its handlers are removed.
+        /// Every item is unhooked, and DataChanged is removed for items that have a Device. An item
+        /// with children is recursed into rather than disposed, and a leaf item is disposed after
+        /// its handlers are removed.
         /// </summary>
         private void BackupRestoreItemsListDispose(List<BackupRestoreItem> backupRestoreItemsList)
         {
             foreach (BackupRestoreItem item in backupRestoreItemsList)
             {
-                if (item != null && item.Device != null)
+                if (item != null)
                 {
-                    item.Device.DataChanged -= Device_DataChanged;
+                    if (item.Device != null)
+                    {
+                        item.Device.DataChanged -= Device_DataChanged;
+                    }
                     item.PropertyChanged -= BackupRestoreItem_PropertyChanged;
                     if (item.ChildItems != null && item.ChildItems.Count > 0)
                     {
@@ -639,6 +643,10 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution.OnlineManager
                 // The setter raises no change notification, so the view is told about the new
                 // collection explicitly below. The rebuilt items start unselected with
                 // ResultStatus.None, so any device change clears the user's ticks and results.
+                if (BackupRestoreItemsList != null)
+                {
+                    BackupRestoreItemsListDispose(BackupRestoreItemsList.ToList());
+                }
                 BackupRestoreItemsList = null;
                 BackupRestoreItemsList = new ObservableCollection<BackupRestoreItem>();
                 List<IDevice> list = new List<IDevice>();
