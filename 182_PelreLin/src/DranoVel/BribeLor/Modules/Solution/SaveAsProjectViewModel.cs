@@ -123,26 +123,25 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
             get { return this.error; }
         }
         //Flag  
-        bool IsFileNameCurrect;
-        bool IsDirectoryCurrect;
+        bool IsFileNameCurrect = true;
+        bool IsDirectoryCurrect = true;
         public bool IsValid
         {
             get { return IsFileNameCurrect && IsDirectoryCurrect; }
         }
 
         /// <summary>
-        /// Both flags are reset on every call, so IsValid reflects only the property just queried;
-        /// a valid name clears a directory error.
+        /// Only the flag of the queried property is reset, so IsValid reflects the latest result
+        /// of each property.
         /// </summary>
         public string this[string columnName]
         {
             get
             {
-                IsFileNameCurrect = true;
-                IsDirectoryCurrect = true;
                 this.error = string.Empty;
                 if (columnName == "Name")
                 {
+                    IsFileNameCurrect = true;
                     error = this.Check();
                     // The checker returns the text of CheckResult.Normal on success and a message
                     // otherwise; Normal is mapped to an empty error.
@@ -158,6 +157,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
                 }
                 else if (columnName == "Directory")
                 {
+                    IsDirectoryCurrect = true;
                     error = this.CheckDirectory();
                   
                     if (error == CheckResult.Pass.ToString())
@@ -213,8 +213,8 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
                 defaultDirectory = Path.GetDirectoryName(currentProject.Directory);
             }
             this.Directory = defaultDirectory;
-            // currentProject is dereferenced here even when it was null above.
-            Name = currentProject.FileName;
+            // Without a project, the name is left empty.
+            Name = currentProject?.FileName;
         }
         #endregion
 
@@ -390,8 +390,11 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
 
                 this.RaiseCreated();
             }
-            catch
+            catch (Exception ex)
             {
+                string title = UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxError");
+                MessageBoxService.Show(ex.Message, title, string.Empty,
+                    MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
         #endregion
