@@ -228,9 +228,8 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
             // The add-device node is inserted before any device nodes, so it is always the first
             // child of the project node.
             projectNode.Nodes.Add(addDeviceNode);
-            // The network configuration children are built from the current project's devices, not
-            // from the project passed in. The two are only the same while that project is current.
-            this.networkTreeNodeManager.AppendNWCONFIGChildrenNodes(projectNode, this.Solution.CurrentProject.Devices);
+            // The network configuration children are built from the devices of the project passed in.
+            this.networkTreeNodeManager.AppendNWCONFIGChildrenNodes(projectNode, project.Devices);
             project.SetNetworkFileInfoEvent += this.SetNetworkFileInfo;
             projectNode.IsExpanded = true;            
             return projectNode;
