@@ -92,6 +92,13 @@ namespace PelreLin.DranoVel.BribeLor.Modules.WorkspaceManager
             // XAML bindings resolve against this view's own properties.
             DataContext = this;
             Unloaded += ManageWindowWorkspaceView_Unloaded;
+            Loaded += ManageWindowWorkspaceView_Loaded;
+        }
+
+        private void ManageWindowWorkspaceView_Loaded(object sender, RoutedEventArgs e)
+        {
+            this.manager.PropertyChanged -= Manager_PropertyChanged;
+            this.manager.PropertyChanged += Manager_PropertyChanged;
         }
 
         private void ManageWindowWorkspaceView_Unloaded(object sender, RoutedEventArgs e)
@@ -99,7 +106,6 @@ namespace PelreLin.DranoVel.BribeLor.Modules.WorkspaceManager
             // Detach from the manager so its PropertyChanged list no longer holds this view once
             // it leaves the visual tree.
             this.manager.PropertyChanged -= Manager_PropertyChanged;
-            this.manager = null;
         }
 
         private void Manager_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
