@@ -230,6 +230,12 @@ namespace EcEniEngine
             {
                 for (uint inst = 0; inst < slot.MaxInstances; ++inst)
                 {
+                    if (IsSlotAssigned(tmpSlotNumber))
+                    {
+                        // keep the existing assignment of this slot
+                        ++tmpSlotNumber;
+                        continue;
+                    }
                     var moduleIdent = slot.GetDefaultModule();
                     if (moduleIdent == null)
                     {
@@ -250,6 +256,18 @@ namespace EcEniEngine
                     ++tmpSlotNumber;
                 }
             }
+        }
+
+        private bool IsSlotAssigned(uint slotNumber)
+        {
+            foreach (EcConfigSlotModulePair pair in Settings.SlotModulePairs)
+            {
+                if (pair.UsedSlotNumber == slotNumber)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
     }
 }

@@ -156,8 +156,7 @@ namespace EcEniEngine.EniGenerator
                 // restore default settings
             else
             {
-                // Without forceReload, slot defaults are added to the existing SlotModulePairs
-                // without clearing them first.
+                // Without forceReload, slot defaults fill only the slots that hold no pair yet.
                 LoadSlotDefaults();
             }
 
@@ -340,6 +339,12 @@ namespace EcEniEngine.EniGenerator
                      slotInstanceNumber < curSlot.MaxInstances;
                      slotInstanceNumber++)
                 {
+                    // keep the existing assignment of this slot
+                    if (Settings.SlotModulePairs.Any(pair => pair.UsedSlotNumber == slotNumber))
+                    {
+                        slotNumber++;
+                        continue;
+                    }
                     // Determine the first module identifier
                     EcInfoModuleIdent defaultModuleIdent = curSlot.GetDefaultModule();
                     if (defaultModuleIdent == null)
