@@ -645,7 +645,7 @@ namespace EcEniEngine
         internal void DeserializeXml(EcSerializationInfo serInfo, XPathNodeIterator nodeIt)
         {
             // Loading replaces the slot data but does not clear this list, so pairs are appended
-            // to existing ones. A repeated UsedSlotNo throws on Add.
+            // to existing ones. A repeated UsedSlotNo keeps the data of its first pair.
             _slotAssignments.Clear();
 
             while (nodeIt.MoveNext())
@@ -659,7 +659,10 @@ namespace EcEniEngine
 
                     // This Dictionary stores all type definitions
                     // that are used for this device
-                    _slotAssignments.Add(slotModulePair.UsedSlotNumber, slotModulePair.Data);
+                    if (!_slotAssignments.ContainsKey(slotModulePair.UsedSlotNumber))
+                    {
+                        _slotAssignments.Add(slotModulePair.UsedSlotNumber, slotModulePair.Data);
+                    }
                 }
             }
         }
