@@ -51,9 +51,8 @@ namespace EcEniEngine
 
 			try
 			{
-				// The using block also disposes inStream itself, in both the gzip and the plain
-				// case.
-				using (Stream xmlInputStream = isCompressed ? new GZipStream(inStream, CompressionMode.Decompress) : inStream)
+				// In the plain case the using block also disposes inStream itself.
+				using (Stream xmlInputStream = isCompressed ? new GZipStream(inStream, CompressionMode.Decompress, true) : inStream)
 				{
 					var xmlReader = XmlReader.Create(xmlInputStream);
 
@@ -217,9 +216,8 @@ namespace EcEniEngine
 						navSlave = navSlave.SelectSingleNode("Slave");
 
 						EcEniSlave loadedSlave = LoadConfiguration(serInfo, device, navSlave, config);
-						// When ProcessSlavesWithValidEsiInfo is set, null slaves are added as
-						// well.
-						if (EcEniEngineDefaults.ProcessSlavesWithValidEsiInfo || loadedSlave != null)
+						// Null slaves are not added.
+						if (loadedSlave != null)
 							loadedSlaves.Add(loadedSlave);
 					}
 				}

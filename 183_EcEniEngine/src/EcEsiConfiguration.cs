@@ -418,9 +418,8 @@ namespace EcEniEngine
 
                     navigator = navigator.SelectSingleNode("Slave");
                     EcEniSlave slave = EcEsiConfiguration.LoadConfiguration(serInfo, device, navigator);
-                    // When ProcessSlavesWithValidEsiInfo is set, a null slave can be added here.
-                    // In that case slave.Ports, accessed on the first slave, throws.
-                    if (EcEniEngineDefaults.ProcessSlavesWithValidEsiInfo || (slave != null))
+                    // Null slaves are not added.
+                    if (slave != null)
                     {
                         if (slaves.Count == 0)
                         {
