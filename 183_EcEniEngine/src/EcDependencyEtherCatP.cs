@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Collections.Generic;
 
@@ -67,7 +68,7 @@ namespace EcEniEngine
                         // Repeats until the voltage change of the last computed slave is 0.01 or
                         // less; a breakdown returns 0 and also ends the loop.
                         ret = CalculateVoltageUs(suppliedSlaves, false);
-                    } while (ret > 0.01);
+                    } while (Math.Abs(ret) > 0.01);
                 }
 
                 // The Up potential is solved independently of Us, using the same iteration scheme.
@@ -78,7 +79,7 @@ namespace EcEniEngine
                     do
                     {
                         ret = CalculateVoltageUp(suppliedSlaves, false);
-                    } while (ret > 0.01);
+                    } while (Math.Abs(ret) > 0.01);
                 }
             }
         }
@@ -269,9 +270,8 @@ namespace EcEniEngine
 
                     if (!slave.Information.WireGauge.Contains("22"))
                     {
-                        // Other gauges divide by the length, so a length of zero gives an infinite
-                        // resistance.
-                        cableResistance = 0.175 / slave.Information.WireLength;
+                        // Other gauges also scale with the length.
+                        cableResistance = 0.175 * slave.Information.WireLength;
                     }
 
                     // The path resistance is this slave's input port plus the upstream output port
@@ -464,7 +464,9 @@ namespace EcEniEngine
                     // display current is equal to the present supplied system current
                     slave.Dependency.DisplayCurrentUp = suppliedSystemCurrent;
 
-                    // The supply's current is not subtracted here, unlike the Us pass.
+                    // new supplied system current is the former supplied system current minus the current of the power source
+                    suppliedSystemCurrent = suppliedSystemCurrent - slave.Dependency.ActualCurrentUp;
+
                     tmpSlave = slave;
                 }
 
@@ -484,13 +486,13 @@ namespace EcEniEngine
                             break;
                     }
 
-                    // The same cable formula as Us: "22" scales with length, other gauges divide
-                    // by the length.
+                    // The same cable formula as Us: "22" scales with length, other gauges also
+                    // scale with the length.
                     var cableResistance = 0.11 * slave.Information.WireLength;
 
                     if (!slave.Information.WireGauge.Contains("22"))
                     {
-                        cableResistance = 0.175 / slave.Information.WireLength;
+                        cableResistance = 0.175 * slave.Information.WireLength;
                     }
 
                     // resistance of the power path is sum of the slave, power cable and cable resistance

@@ -64,12 +64,12 @@ namespace EcEniEngine.EniGenerator
                 if (!deviation.Equals(0)) //precheck (0 if the voltage has dropped)
                 {
                     // Each pass recomputes the currents from the voltages of the previous pass. It
-                    // stops once the last slave's voltage moved by 0.01 V or less. A negative
-                    // change also ends the loop.
+                    // stops once the last slave's voltage moved by 0.01 V or less, in either
+                    // direction.
                     do //from this point precise value calculation is performed
                     {
                         deviation = CalculateVoltageUs(powerSuppliedSlaves, false);
-                    } while (deviation > 0.01);
+                    } while (Math.Abs(deviation) > 0.01);
                 }
                 //input voltage has been calculated now and all slaves in the list have been handled 
 
@@ -80,7 +80,7 @@ namespace EcEniEngine.EniGenerator
                     do
                     {
                         deviation = CalculateVoltageUp(powerSuppliedSlaves, false);
-                    } while (deviation > 0.01);
+                    } while (Math.Abs(deviation) > 0.01);
                 }
                 //all slaves in the network have been handled after this point
             }//all power supplies have been handled after this point
@@ -246,7 +246,7 @@ namespace EcEniEngine.EniGenerator
                         }
                         else
                         {
-                            cableResistance_temp = 0.175 / slave.Information.WireLength;
+                            cableResistance_temp = 0.175 * slave.Information.WireLength;
                         }
                         double resistance = slave.Information.Ports[(int)EcPortNumber.EPortA].ResistanceUs + portResistance + cableResistance_temp;
                         // This keeps the voltage from the last pass so the change can be returned
@@ -384,8 +384,9 @@ namespace EcEniEngine.EniGenerator
                     }
                     slave.Dependency.EtherCatP.ActualVoltageUp = userVoltageUp - sumCurrentUp * supplyLineResistance;
                     slave.Dependency.EtherCatP.DisplayCurrentUp = sumCurrentUp;
-                    // Unlike the Us rail, the supply's own current stays in the running sum, so it
-                    // flows through the first link as well.
+                    // The remaining current is reduced by the supply's own current before it flows
+                    // into the next slave.
+                    sumCurrentUp -= slave.Dependency.EtherCatP.ActualCurrentUp;
                     prevSlave = slave;
                 }
                 //ordinary slave
@@ -415,7 +416,7 @@ namespace EcEniEngine.EniGenerator
                         }
                         else
                         {
-                            cableResistance_temp = 0.175 / slave.Information.WireLength;
+                            cableResistance_temp = 0.175 * slave.Information.WireLength;
                         }
                         double resistance = slave.Information.Ports[(int)EcPortNumber.EPortA].ResistanceUp + portResistance + cableResistance_temp;
                         // This keeps the voltage from the last pass for the convergence measure
