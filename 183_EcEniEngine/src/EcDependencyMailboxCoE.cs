@@ -150,14 +150,14 @@ namespace EcEniEngine
 		/// <summary>
 		/// Strips trailing decimal zeros, starting from microseconds. For example 2000 us gives
 		/// mant 2 and exp -3, meaning 2 x 10^-3 s; 250 us gives mant 25 and exp -5. A value of 0
-		/// never ends the loop, because 0 % 10 is always 0.
+		/// gives mant 0 and exp -6.
 		/// </summary>
 		private void GetMantissaAndExp(uint cycleTimeUs, out uint mant, out int exp)
         {
 			// use the smallest possible exp
 			mant = cycleTimeUs;
 			exp = -6;
-			while (mant % 10 == 0)
+			while ((mant != 0) && (mant % 10 == 0))
             {
 				mant /= 10;
 				exp += 1;
