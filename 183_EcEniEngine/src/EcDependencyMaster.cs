@@ -105,7 +105,7 @@ namespace EcEniEngine
 			writer.WriteElementString("Source", Configuration.SourceMacAddress != null ? EcXmlUtility.ToHexBinary(Configuration.SourceMacAddress) : "ffffffffffff");
 			// Settings must be non-null here, because the frame type is read from them without a
 			// check.
-			writer.WriteElementString("EtherType", Configuration.Settings.EtherTypeUdp? "0080" : "a488");
+			writer.WriteElementString("EtherType", Configuration.Settings.EtherTypeUdp? "0008" : "a488");
 			writer.WriteEndElement();
 		}
 

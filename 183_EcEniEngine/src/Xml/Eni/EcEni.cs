@@ -1001,7 +1001,7 @@ namespace EcEniEngine.Xml.Eni
             writer.WriteElementString("Source", SourceMacAddress != null ? EcXmlUtility.ToHexBinary(SourceMacAddress) : "ffffffffffff");
             // EtherType is written as four hex digits; the chosen text depends only on
             // EtherTypeUdp.
-            writer.WriteElementString("EtherType", EtherTypeUdp ? "0080" : "a488");
+            writer.WriteElementString("EtherType", EtherTypeUdp ? "0008" : "a488");
             writer.WriteEndElement();
         }
         void GenerateConfigMasterInitCmds(EcEniFile eniFile, XmlWriter writer)
