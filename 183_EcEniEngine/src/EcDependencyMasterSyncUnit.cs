@@ -353,7 +353,7 @@ namespace EcEniEngine
                 // use the default MasterSyncUnit of the task
                 if (test.GroupSettings.BeginNewCyclicTask && !masterSyncUnit.TaskId.Equals("0") && !test.GroupSettings.PinGroup && test.GroupSettings.HotConnectGroupSettings == null)
                 {
-                    masterSyncUnit = masterSyncUnits.FirstOrDefault(m => m.TaskId.Equals(masterSyncUnit.TaskId));
+                    masterSyncUnit = masterSyncUnits.FirstOrDefault(m => m.TaskId.Equals(masterSyncUnit.TaskId)) ?? masterSyncUnit;
                 }
 
                 // Contains uses reference equality here, so a reused default is not added twice.

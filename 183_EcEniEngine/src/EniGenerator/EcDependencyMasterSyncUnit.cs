@@ -765,7 +765,7 @@ namespace EcEniEngine.EniGenerator
                 // instead of creating a new one.
                 if ((syncUnitGroup.GroupSettings.BeginNewCyclicTask) && (!masterSyncUnit.TaskId.Equals("0")) &&
                     (!syncUnitGroup.GroupSettings.PinGroup) && (syncUnitGroup.GroupSettings.HotConnectGroupSettings == null))
-                    masterSyncUnit = masterSyncUnits.FirstOrDefault(m => m.TaskId.Equals(masterSyncUnit.TaskId));
+                    masterSyncUnit = masterSyncUnits.FirstOrDefault(m => m.TaskId.Equals(masterSyncUnit.TaskId)) ?? masterSyncUnit;
 
                 // Contains compares by reference, so only an already listed unit is skipped.
                 if (masterSyncUnits.Contains(masterSyncUnit))
