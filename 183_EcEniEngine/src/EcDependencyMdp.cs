@@ -167,7 +167,7 @@ namespace EcEniEngine
                 if (pdo.DependOnSlot) {
                     // Example: slot 3 with SlotPdoIncrement 0x10 adds 2 * 0x10 = 0x20 to the PDO
                     // index.
-                    pdo.Index += (Configuration.IsNiSlotSlave ? SlotNrToModuleIndex(slotModuleIndex) : slotModuleIndex) * slotModulePair.Slot.SlotPdoIncrement;
+                    pdo.Index += (Configuration.IsNiSlotSlave ? SlotNrToModuleIndex(slotModulePair.UsedSlotNumber) : slotModuleIndex) * slotModulePair.Slot.SlotPdoIncrement;
                 }
                 if (pdo.DependOnSlotGroup) {
                     pdo.Index += (slotGroupNumber) * slotModulePair.Slot.SlotGroupPdoIncrement;
@@ -180,7 +180,7 @@ namespace EcEniEngine
                     if (pdoE.DependOnSlot) {
                         // Entries use SlotIndexIncrement, not the PDO increment, because they
                         // point into the object dictionary.
-                        pdoE.Index += (Configuration.IsNiSlotSlave ? SlotNrToModuleIndex(slotModuleIndex) : slotModuleIndex) * slotModulePair.Slot.SlotIndexIncrement;
+                        pdoE.Index += (Configuration.IsNiSlotSlave ? SlotNrToModuleIndex(slotModulePair.UsedSlotNumber) : slotModuleIndex) * slotModulePair.Slot.SlotIndexIncrement;
                     }
                     if (pdoE.DependOnSlotGroup) {
                         pdoE.Index += (slotGroupNumber) * slotModulePair.Slot.SlotGroupIndexIncrement;
@@ -189,7 +189,7 @@ namespace EcEniEngine
                 
                 foreach (EcInfoPdoExclude exclude in pdo.Exclude) {
                     if (exclude.DependOnSlot) {
-                        exclude.Index += (Configuration.IsNiSlotSlave ? SlotNrToModuleIndex(slotModuleIndex) : slotModuleIndex) * slotModulePair.Slot.SlotPdoIncrement;
+                        exclude.Index += (Configuration.IsNiSlotSlave ? SlotNrToModuleIndex(slotModulePair.UsedSlotNumber) : slotModuleIndex) * slotModulePair.Slot.SlotPdoIncrement;
                     }
                     if (exclude.DependOnSlotGroup) {
                         exclude.Index += (slotGroupNumber) * slotModulePair.Slot.SlotGroupPdoIncrement;
@@ -321,8 +321,8 @@ namespace EcEniEngine
             // A module profile without objects or data types adds nothing and is skipped.
             if (moduleProfile == null
                 || moduleProfile.ObjectDictionary == null
-                || moduleProfile.ObjectDictionary.Objects.Count == 0
-                || moduleProfile.ObjectDictionary.DataTypes.Count == 0) {
+                || (moduleProfile.ObjectDictionary.Objects.Count == 0
+                    && moduleProfile.ObjectDictionary.DataTypes.Count == 0)) {
                 // Leave if modules profile is empty
                 return;
             }

@@ -253,7 +253,7 @@ namespace EcEniEngine.EniGenerator
                 {
                     // For NI slot slaves the slot position is replaced by SlotNrToModuleIndex,
                     // which counts assigned positions rather than all positions.
-                    pdo.Index += (Configuration.IsNiSlotSlave ? SlotNrToModuleIndex(slotNumber) : slotNumber) * slotModulePair.Slot.SlotPdoIncrement;
+                    pdo.Index += (Configuration.IsNiSlotSlave ? SlotNrToModuleIndex(slotModulePair.UsedSlotNumber) : slotNumber) * slotModulePair.Slot.SlotPdoIncrement;
                 }
                 if (pdo.DependOnSlotGroup == true)
                 {
@@ -268,7 +268,7 @@ namespace EcEniEngine.EniGenerator
                     {
                         // Entries address objects and use the index increments; the pdo itself and
                         // its excludes use the pdo increments.
-                        pdoEntry.Index += (Configuration.IsNiSlotSlave ? SlotNrToModuleIndex(slotNumber) : slotNumber) * slotModulePair.Slot.SlotIndexIncrement;
+                        pdoEntry.Index += (Configuration.IsNiSlotSlave ? SlotNrToModuleIndex(slotModulePair.UsedSlotNumber) : slotNumber) * slotModulePair.Slot.SlotIndexIncrement;
                     }
                     if (pdoEntry.DependOnSlotGroup == true)
                     {
@@ -281,7 +281,7 @@ namespace EcEniEngine.EniGenerator
                 {
                     if (pdoEx.DependOnSlot == true)
                     {
-                        pdoEx.Index += (Configuration.IsNiSlotSlave ? SlotNrToModuleIndex(slotNumber) : slotNumber) * slotModulePair.Slot.SlotPdoIncrement;
+                        pdoEx.Index += (Configuration.IsNiSlotSlave ? SlotNrToModuleIndex(slotModulePair.UsedSlotNumber) : slotNumber) * slotModulePair.Slot.SlotPdoIncrement;
                     }
                     if (pdoEx.DependOnSlotGroup == true)
                     {
@@ -429,10 +429,9 @@ namespace EcEniEngine.EniGenerator
         {
             EcEniEngineApp eniEngine = Configuration.ConfigurationDevice.EniEngine;
             EcEsiInfoProfile profile = slotModulePair.Data.Profile;
-            // A module lacking either objects or data types contributes nothing, not even its
-            // objects.
-            if (profile == null || profile.ObjectDictionary == null || profile.ObjectDictionary.Objects.Count == 0
-                || profile.ObjectDictionary.DataTypes.Count == 0)
+            // A module lacking both objects and data types contributes nothing.
+            if (profile == null || profile.ObjectDictionary == null || (profile.ObjectDictionary.Objects.Count == 0
+                && profile.ObjectDictionary.DataTypes.Count == 0))
                 // CANMaster & EnptiyModule has no profile or object dictionary
                 return;
 
