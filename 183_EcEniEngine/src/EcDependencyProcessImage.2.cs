@@ -2072,7 +2072,9 @@ namespace EcEniEngine
 					// 
 					if (reg.BitSize >= 8)
 					{
-						bitOffset = ByteAlignUp(bitOffset);
+						var alignedBitOffset = ByteAlignUp(bitOffset);
+						bitLen += alignedBitOffset - bitOffset;
+						bitOffset = alignedBitOffset;
 					}
 
 					traceVariable.BitOffset = bitOffset;

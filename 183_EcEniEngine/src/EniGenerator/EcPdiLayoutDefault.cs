@@ -1648,7 +1648,9 @@ namespace EcEniEngine.EniGenerator
 						// places the second at offset 8.
 						if (cfgTraceVar.BitSize >= 8)
 						{
-							bitOffset = EcPdiUtils.ByteAlignUp(bitOffset);
+							uint alignedBitOffset = EcPdiUtils.ByteAlignUp(bitOffset);
+							bitSize += alignedBitOffset - bitOffset;
+							bitOffset = alignedBitOffset;
 						}
 
 						traceVariable.BitOffset = bitOffset;

@@ -1486,15 +1486,16 @@ namespace EcEniEngine.EniGenerator
 					// Byte align if the size of the traceVar is at least one byte.
 					if (traceVar.BitSize >= 8)
 					{
-						bitOffset = EcPdiUtils.ByteAlignUp(bitOffset);
+						UInt32 alignedBitOffset = EcPdiUtils.ByteAlignUp(bitOffset);
+						byteSizeTotal += alignedBitOffset - bitOffset;
+						bitOffset = alignedBitOffset;
 					}
 
 					// Trace variables start after the output cursor and are laid out in order.
 					// Variables of at least 8 bits are byte aligned; smaller ones are bit packed.
 					depTraceVar.BitOffset = bitOffset;
 					bitOffset += depTraceVar.Settings.BitSize;
-					// The total adds only variable sizes, not alignment gaps, so it can be smaller
-					// than the span from the first bitOffset to the last.
+					// The total adds the variable sizes and the alignment gaps above.
 					byteSizeTotal += depTraceVar.Settings.BitSize;
 
 					this.Configuration.Dependency.TraceVariables.Add(depTraceVar);
