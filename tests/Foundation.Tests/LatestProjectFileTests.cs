@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Xml.Linq;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using Xunit;
 
@@ -44,6 +45,34 @@ namespace Foundation.Tests
 
             File.WriteAllText(solutionPath, "not a project");
             Assert.False(new LoadXml_Solution(new Project_Solution(), solutionPath).LoadXmlSolution());
+        }
+
+        [Fact]
+        public void DevicePathWithParentFolderResolvesOneLevelUp()
+        {
+            var solutionPath = Path.Combine(_folder, "Demo.diade");
+            File.WriteAllText(solutionPath,
+                "<Root><Solution ContentID=\"S1\"><SollaNia FileName=\"Demo\" ContentID=\"P1\" Folder=\"Demo\">" +
+                "<Device ProductClass=\"06\" Name=\"M1\" ID=\"D1\" Path=\"../Shared/M1\" /></SollaNia></Solution></Root>");
+
+            var solution = new Project_Solution();
+            Assert.True(new LoadXml_Solution(solution, solutionPath).LoadXmlSolution());
+
+            var device = Assert.Single(Assert.Single(solution.ProjectList).DeviceList);
+            Assert.Equal(Path.Combine(Path.GetDirectoryName(_folder), "Shared", "M1"), device.AbsolutePath);
+        }
+
+        [Fact]
+        public void LoggerChannelKeepsItsConditionCheckerOperator()
+        {
+            var logger = new Project_DataLogger();
+            var element = XElement.Parse("<PlcDataLogger><ChannelGroup Name=\"G\"><DeviceChannel Name=\"C1\">" +
+                "<ConditionChecker IsEnable=\"True\" CompareOperatorType=\"FallingEdge\" /></DeviceChannel></ChannelGroup></PlcDataLogger>");
+
+            Assert.True(new LoadXml_DataLogger(logger, element).LoadDataLoggerXml());
+
+            var channel = Assert.Single(Assert.Single(logger.ProjectChannelGroupList).ProjectChannelList);
+            Assert.Equal(ValueCheckerOperatorType.FallingEdge, channel.ProjectConditionChecker.CompareOperatorType);
         }
     }
 }
