@@ -62,6 +62,38 @@ namespace SignalIO.Tests
         }
 
         [Fact]
+        public void ScopeLoadedFromXmlReportsSamplesAppendedToItsChannels()
+        {
+            var scope = new XyOscilloscope("Scope3", 1);
+            scope.SetSequence(Sequence("Speed", 10, 1), 0);
+            string path = Path.Combine(Path.GetTempPath(), "scope-" + Guid.NewGuid());
+            scope.SaveAsXml(path);
+            var loaded = XyOscilloscope.LoadFromXml(path);
+            File.Delete(path + ".xml");
+            var seen = new List<object>();
+            loaded.SequenceChanged += (s, e) => seen.Add(s);
+
+            loaded.GetSequence("Speed").Append(1.0, 2.0);
+
+            Assert.Same(loaded.GetChannel(0), Assert.Single(seen));
+        }
+
+        [Fact]
+        public void ExportedCsvHasAHeaderColumnForEveryDataColumn()
+        {
+            var scope = new XyOscilloscope("Scope4", 2);
+            scope.SetSequence(Sequence("Speed", 10, 1, 2), 1);
+            string path = Path.Combine(Path.GetTempPath(), "scope-" + Guid.NewGuid() + ".csv");
+
+            Assert.True(scope.ExportCSV(path));
+            string[] lines = File.ReadAllLines(path);
+            File.Delete(path);
+
+            Assert.Equal(3, lines[0].Split(',').Length);
+            Assert.Equal(new[] { "=\"0\"", "NULL", "1" }, lines[1].Split(','));
+        }
+
+        [Fact]
         public void FullSequenceDropsItsOldestSamples()
         {
             var sequence = Sequence("Ring", 3, 1, 2, 3, 4, 5);
