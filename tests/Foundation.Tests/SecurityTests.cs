@@ -43,6 +43,27 @@ namespace Foundation.Tests
         }
 
         [Fact]
+        public void FolderGivenWithATrailingSeparatorKeepsItsSubfolderNames()
+        {
+            var source = Path.Combine(_folder, "source");
+            Directory.CreateDirectory(Path.Combine(source, "sub"));
+            File.WriteAllText(Path.Combine(source, "sub", "a.txt"), "content");
+            File.WriteAllText(Path.Combine(source, "b.txt"), "top");
+            var zipConfig = ZipService.CreateZipConfig();
+            zipConfig.ZipName = Path.Combine(_folder, "archive.zip");
+            zipConfig.Selection = source + Path.DirectorySeparatorChar;
+            ZipService.Zip(zipConfig);
+
+            var target = Path.Combine(_folder, "target");
+            var unzipConfig = ZipService.CreateUnzipConfig();
+            unzipConfig.SelectFile = zipConfig.ZipName;
+            unzipConfig.ExtractLocation = target;
+            ZipService.UnzipOnce(unzipConfig);
+            Assert.Equal("content", File.ReadAllText(Path.Combine(target, "sub", "a.txt")));
+            Assert.Equal("top", File.ReadAllText(Path.Combine(target, "b.txt")));
+        }
+
+        [Fact]
         public void ZippedFolderWithPasswordUnzipsOnceWithIt()
         {
             var source = Path.Combine(_folder, "source");
