@@ -321,6 +321,43 @@ namespace DeviceFamilies.Tests
             Assert.Equal(0, controller[TempController.PresentValue]);
         }
 
+        /// <summary>A parameter of the description file with these limits and attributes, as the setting makes each one.</summary>
+        private static TcParameter DescriptionFileParameter(string type, string fieldAttribute, string defaultValue, string minimum, string maximum)
+        {
+            var source = new System.Xml.Linq.XElement("Param", new System.Xml.Linq.XAttribute("Description", "P"),
+                new System.Xml.Linq.XAttribute("Type", type), new System.Xml.Linq.XAttribute("Size", "1"), new System.Xml.Linq.XAttribute("FieldType", "3"),
+                new System.Xml.Linq.XAttribute("Address", "1005"), new System.Xml.Linq.XAttribute("FieldAttribute", fieldAttribute),
+                new System.Xml.Linq.XAttribute("Default", defaultValue), new System.Xml.Linq.XAttribute("Minimum", minimum), new System.Xml.Linq.XAttribute("Maximum", maximum));
+            return new TcParameter(0, "TC", "1.00", new TcParameterGroup("P", "1.00", null), source);
+        }
+
+        [Fact]
+        public void Parameters_AReferenceDefaultNamingAnotherParametersMaximumIsRead()
+        {
+            var parameter = DescriptionFileParameter("s16", "0008", "P00-02.Max", "0", "100");
+
+            var reference = Assert.Single(parameter.Configure.ReferenceParameterList);
+            Assert.Equal("P00-02", reference.BeReferencedParamId);
+            Assert.Equal(PelreLin.DranoVel.Product.Function.Parameter.ValueItem.Max, reference.BeReferencedValueItem);
+        }
+
+        [Fact]
+        public void Parameters_DescriptionFileDecimalsAreReadWithAPointUnderACommaCulture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var parameter = DescriptionFileParameter("fl32", "0000", "1.5", "0.5", "10.5");
+
+                Assert.Equal(new[] { 1.5, 0.5, 10.5 }, new[] { parameter.Configure.Default, parameter.Configure.Minimum, parameter.Configure.Maximum });
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
         [Fact]
         public void ProgramPlan_ThePlanDrawsThePatternReadFromTheControllerAndItsEditIsWritten()
         {
