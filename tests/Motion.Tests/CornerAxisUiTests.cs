@@ -96,21 +96,21 @@ namespace Motion.Tests
             Assert.Empty(manager.GetAxes());
         }
 
-        // A stroke of 0.0002 pulses per unit (1 pulse per turn over a pitch of 5000) caps the
+        // A stroke of 10000 pulses per unit (10000 pulses per turn over a pitch of 1) caps the
         // target velocity at 2147483647 pulses/s: the editor's maximum follows, and a velocity
         // beyond it, which the parameter itself takes, marks the motion parameter page in error.
         [Fact]
         public void TargetVelocityBeyondStrokeLimitIsAnError()
         {
-            var axis = NewVirtualAxis(new Pool(), "1", "5000");
+            var axis = NewVirtualAxis(new Pool(), "10000", "1");
             var vModel = new ViewModel_XtraUserControl_AxisSettingCorner(axis);
             var motion = vModel.VModel_MotionParameterSetting;
 
-            Assert.Equal(2147483647d * 0.0002, double.Parse(motion.TargetVelocity.Maximum), 6);
-            axis.GroupItemBinding.Para_TargetVelocity.SetValidValue("400000");
+            Assert.Equal(2147483647d / 10000, double.Parse(motion.TargetVelocity.Maximum), 6);
+            axis.GroupItemBinding.Para_TargetVelocity.SetValidValue("200000");
             Assert.False(vModel.IsMotionParameterPageGetErrors());
 
-            axis.GroupItemBinding.Para_TargetVelocity.SetValidValue("500000");
+            axis.GroupItemBinding.Para_TargetVelocity.SetValidValue("300000");
             Assert.True(vModel.IsMotionParameterPageGetErrors());
             Assert.IsType<ParameterWithStrokeVelocityMaxError>(motion.TargetVelocity.ErrorMgr.GetList().Single());
         }
