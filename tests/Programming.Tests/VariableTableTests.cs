@@ -2,6 +2,9 @@ using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Linq;
 using PelreLin.DIAStudio.UIFramework.Globalization;
+using PelreLin.DranoVel.IspProgramming.Address;
+using PelreLin.DranoVel.IspProgramming.Project;
+using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Plc.Devices.AS.Options;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.Programming.Checker.Tag;
@@ -41,7 +44,7 @@ namespace Programming.Tests
             VariableTableSettingOption.Instance().IsVariableTableAutoRefactoringRename = true;
         }
 
-        private static VariableTableViewModel OpenTable(ProgrammingProject project, VarWorkSheet sheet, System.Func<string, bool> checkNameDuplicated, ObservableCollection<VarScope> scopes)
+        private static VariableTableViewModel OpenTable(ProgrammingProject project, VarWorkSheet sheet, System.Func<string, bool> checkNameDuplicated, ObservableCollection<VarScope> scopes, AddressManager addresses = null)
         {
             // The AS controller's variable options (123), which its programming function joins to its ISP project.
             var options = new AsVarOptionManager();
@@ -60,6 +63,8 @@ namespace Programming.Tests
                 KeyWordManager = new KeyWordManager(),
                 VarNameChecker = new VarNameChecker(project),
                 CheckVariablesUpperLimit = 32767,
+                AddressManager = addresses,
+                VarAddressManager = addresses == null ? null : new IspVarAddressManager(project, addresses, new IspVarTypeSizer()),
             };
             viewModel.CurrentVarWorkSheet = sheet;
             return viewModel;
@@ -120,6 +125,47 @@ namespace Programming.Tests
             globalTable.AddCommand.Execute(null);
             globalTable.Variables[1].Name = "Count";
             Assert.Equal("Count", globals.VariableWorkSheet[1].Name);
+        }
+
+        // The initial value tree of a struct variable lists the members of its function block
+        // member: the block is looked up by that member's type, not by the struct row's.
+        [Fact]
+        public void InitialValueTreeExpandsFunctionBlockMemberOfStruct()
+        {
+            var globals = new GlobalVarWorkSheet();
+            var globalVarManager = new GlobalVarManager();
+            globalVarManager.AddVarWorkSheet(globals);
+            var project = new ProgrammingProject(new PouManager(), new DutManager(), globalVarManager, new TaskManager(), new FbInstanceManager(8), new InterfaceManager(), null, null);
+            var counterVars = new LocalVarWorkSheet();
+            counterVars.AddVariable(new Variable("Count", new ElementaryType(ElementaryDataType.INT), VarScope.VAR));
+            project.PouManager.AddPou(new POU("Counter", PouType.FUNCTION_BLOCK, new Body(new STWorkSheet()), new PouInterface(counterVars)));
+            var station = new StructType();
+            station.StructBody.Add(new Variable("Unit", new DerivedType("Counter"), VarScope.VAR));
+            project.DutManager.AddDataType(new DataType("Station", station));
+            globals.AddVariable(new Variable("Line", new DerivedType("Station"), VarScope.VAR_GLOBAL));
+            var table = OpenTable(project, globals, project.GlobalVarManager.CheckNameDuplicated, new ObservableCollection<VarScope> { VarScope.VAR_GLOBAL }, new IspAhAddressManager(new AsAddressOptionManager()));
+
+            var line = table.Variables.Single(v => v.Name == "Line");
+            new InitialValueViewModel(line);
+
+            var unit = Assert.Single(line.ChildItems);
+            Assert.Equal("Count", Assert.Single(unit.ChildItems).Name);
+        }
+
+        // An array of a derived element type gets the type chosen in the derived type list.
+        [Fact]
+        public void ArrayOfDerivedTypeTakesTheChosenType()
+        {
+            var arrayType = new ArrayTypeViewModel(new ObservableCollection<BaseType>(), new AsVarOptionManager(),
+                new ObservableCollection<DataType>(), new ObservableCollection<POU>(), true, null)
+            {
+                RadioEnum = DataTypeRadioEnum.DerivedType,
+                DimensionOneLower = 0,
+                DimensionOneUpper = 9,
+                SelectedDerivedType = "Station",
+            };
+
+            Assert.Equal("Station", ((DerivedType)arrayType.ArrayTypeResult.BaseType).Name);
         }
 
         private class NoTexts : PelreLin.DranoVel.UIFramework.Globalization.ILanguageResource
