@@ -112,8 +112,7 @@ namespace PelreLin.DranoVel.Vfd.Device
 
             libTreeNode.IsEnableRename = true;
 
-            // The null check here does not guard the later assignment, which reads
-            // DeviceDescription unconditionally and overwrites this value.
+            // The later assignment is guarded the same way and overwrites this value.
             if (DeviceDescription != null)
             {
                 libTreeNode.ExtensionName = string.Format("({0})", DeviceDescription.Product.ProdType);
@@ -145,7 +144,10 @@ namespace PelreLin.DranoVel.Vfd.Device
             var img = string.IsNullOrEmpty(iconPath) ? null : new BitmapImage(new Uri(iconPath));
             libTreeNode.Glyph = img;
 
-            libTreeNode.ExtensionName = string.Format("({0})", DeviceDescription.Product.ProdType);
+            if (DeviceDescription != null)
+            {
+                libTreeNode.ExtensionName = string.Format("({0})", DeviceDescription.Product.ProdType);
+            }
 
             return libTreeNode;
         }
