@@ -144,6 +144,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
 			{
 				this.thread.Abort();
 				this.thread = null;
+				this.IsAlive = false;
+				this.IsPause = false;
 			}
 		}
 	}
