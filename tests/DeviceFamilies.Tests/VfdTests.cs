@@ -337,5 +337,40 @@ namespace DeviceFamilies.Tests
 
             Assert.Equal(new[] { "X7>X27", "X10>X30" }, pairs.Select(p => p.Item1 + ">" + p.Item2));
         }
+
+        [Fact]
+        public void ScopeGroup_AnAddedChannelIsSavedAndLoadedBackWithItsChannelType()
+        {
+            var group = new PelreLin.DranoVel.Vfd.Function.Oscilloscope.VfdChannelGroup("Drive", "Drive", "Drive", 2, PelreLin.DranoVel.Vfd.Function.Oscilloscope.VfdChannelGroup.VfdChannelGroupType.Customize);
+            group.AddChannel().ChannelType = PelreLin.DranoVel.SignalIO.ChannelDataType.Xyz;
+            foreach (var channel in group.DeviceChannels)
+            {
+                channel.SelectedMNTRDefaultItem = new PelreLin.DranoVel.Vfd.Function.Oscilloscope.MNTRDefaultItem(null);
+            }
+            var xml = new System.Xml.Linq.XElement("ChannelGroup");
+            group.AppendXml(xml);
+
+            var loaded = PelreLin.DranoVel.Vfd.Function.Oscilloscope.VfdChannelGroup.ParseXml(xml);
+
+            Assert.Equal(3, loaded.ChannelNumber);
+            Assert.Equal(PelreLin.DranoVel.SignalIO.ChannelDataType.Xyz, loaded.GetDeviceChannel(2).ChannelType);
+        }
+
+        [Fact]
+        public void ScopeWorker_StartsAgainAfterAnAbort()
+        {
+            int rounds = 0;
+            var worker = new PelreLin.DranoVel.Vfd.Function.Oscilloscope.ThreadWorker(() => System.Threading.Interlocked.Increment(ref rounds), 1);
+            worker.Start();
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => System.Threading.Volatile.Read(ref rounds) > 0, 5000));
+
+            worker.Abort();
+            System.Threading.Thread.Sleep(100);
+            int before = System.Threading.Volatile.Read(ref rounds);
+            worker.Start();
+
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => System.Threading.Volatile.Read(ref rounds) > before, 5000));
+            worker.Stop();
+        }
     }
 }
