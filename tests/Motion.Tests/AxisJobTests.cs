@@ -125,9 +125,9 @@ namespace Motion.Tests
         // 32-byte name over the first reserved parameters, then the parameters themselves.
         private class PoolWJ : AxisPoolManagerWJ
         {
-            public PoolWJ() : base("DVP15MC")
+            public PoolWJ(string isEtherCatMachine = "1") : base("DVP15MC")
             {
-                Configuration.ParsingXmlStr("<DeviceInformation><Properties IsEtherCatMachine=\"1\" SupportMaxGroupNumber=\"8\"/></DeviceInformation>");
+                Configuration.ParsingXmlStr("<DeviceInformation><Properties IsEtherCatMachine=\"" + isEtherCatMachine + "\" SupportMaxGroupNumber=\"8\"/></DeviceInformation>");
             }
 
             protected override IAxisDescriptionLoader CreateDescriptionFileLoader() => new DescriptionLoader<GroupItem_ParaBindingWJ>(14, 54);
@@ -157,6 +157,19 @@ namespace Motion.Tests
 
             manager.DeleteAxis(axis);
             Assert.Empty(manager.GetAxes());
+        }
+
+        // On a machine without EtherCAT the axis record carries the communication type 1001.
+        [Fact]
+        public void WJAxisRecordCarriesCommTypeWithoutEtherCAT()
+        {
+            var manager = new PoolWJ("0");
+            var axis = manager.CreateAxis();
+            axis.IdentifierName.RString = "X";
+            manager.AddNewAxis(axis);
+
+            byte[] block = manager.CreateCommunicationDataFromObject();
+            Assert.Equal(1001, (block[16 + 198] << 8) | block[16 + 199]);
         }
 
         private class PoolAH : AxisPoolManagerAH

@@ -111,6 +111,34 @@ namespace Motion.Tests
             Assert.Equal(100, loaded.ControlPointManager.NodeControlPointList[1].SlavePositionReally, 6);
         }
 
+        // A Corner cam saved before compile options existed (no CompileFormat element) still loads.
+        [Fact]
+        public void CornerCamWithoutCompileFormatLoads()
+        {
+            ECamData cam = NewCam(CreateManager("Corner"));
+            cam.ControlPointManager.InsertNodeControlPoint(new Vector(30, 100));
+            XmlElement saved = cam.ToXmlElement(new XmlDocument());
+            foreach (XmlNode node in saved.GetElementsByTagName("CompileFormat").Cast<XmlNode>().ToList())
+                node.ParentNode.RemoveChild(node);
+
+            var loaded = (ECamData)CreateManager("Corner").CreateECamData();
+            loaded.FromXmlElement(saved);
+            Assert.Equal(100, loaded.ControlPointManager.NodeControlPointList[1].SlavePositionReally, 6);
+        }
+
+        // A WJ cam whose name is longer than the 32 bytes of its cam-table slot is saved and loaded.
+        [Fact]
+        public void WJCamWithLongNameSavesAndLoads()
+        {
+            ECamManager manager = CreateManager("WJ");
+            ECamData cam = NewCam(manager);
+            cam.IdentifierName.RString = "ECam_" + new string('A', 40);
+
+            ECamManager loaded = CreateManager("WJ");
+            loaded.LoadFileData(manager.CreateSaveFileData());
+            Assert.Equal(cam.IdentifierName.RString, ((ECamData)loaded.GetECamDatas().Single()).IdentifierName.RString);
+        }
+
         // A curve whose symmetry is 1 still ends at its end point.
         [Fact]
         public void CurveWithSymmetryOneEndsAtItsEndPoint()
