@@ -175,6 +175,44 @@ namespace EniBuilder.Tests
             Assert.Contains(noConfig.Err.Split('\n'), l => l.StartsWith("ERR |") && l.Contains("Configuration couldn't be loaded"));
         }
 
+        private EcEniEngine.EcEniDevice BuildDeviceForTheCppHost()
+        {
+            Directory.CreateDirectory(AppData);
+            Directory.Move(EsiDir, Path.Combine(AppData, "EtherCAT"));
+            var builder = EniBuilderCSharp.EniBuilder.Instance;
+            builder.Init(AppData, false);
+            builder.LoadEsiCache();
+            var cfg = new EcEniEngine.Xml.Ebi.EcEniBuilderConfig();
+            Assert.True(cfg.LoadConfiguration(WriteConfig()));
+            return builder.GenerateEniDevice(cfg, false);
+        }
+
+        [Fact]
+        public void The_trace_datagram_holds_the_gaps_before_byte_aligned_trace_variables()
+        {
+            var device = BuildDeviceForTheCppHost();
+            foreach (var (name, bits, type) in new[] { ("B1", 1u, "BOOL"), ("U1", 8u, "USINT"), ("B2", 1u, "BOOL"), ("U2", 8u, "USINT") })
+                device.TraceData.AddVariable(new EcEniEngine.EcEniDeviceTraceData.Variable { Name = name, BitSize = bits, DataType = type });
+
+            Assert.True(device.GenerateEni(EniFile));
+
+            var traceCmd = XDocument.Load(EniFile).Descendants("Cmd").Single(c => (string)c.Element("Comment") == "PD; NOP; Trace Data");
+            Assert.Equal("4", (string)traceCmd.Element("DataLength"));
+        }
+
+        [Fact]
+        public void Udp_framing_writes_the_ipv4_ether_type_in_the_master_info()
+        {
+            var device = BuildDeviceForTheCppHost();
+            device.SettingsData.EtherTypeUdp = true;
+            device.SettingsUpdate(device.SettingsData);
+
+            Assert.True(device.GenerateEni(EniFile));
+
+            var info = XDocument.Load(EniFile).Root.Element("Config").Element("Master").Element("Info");
+            Assert.Equal("0008", (string)info.Element("EtherType"));
+        }
+
         [Fact]
         public void The_builder_for_the_cpp_host_builds_the_same_network()
         {
