@@ -1079,10 +1079,10 @@ namespace PelreLin.DranoVel.VariableTable
                 }
 
                 // The modulus is Count - 1 because the last column (GlobalId) is hidden and must
-                // never be reached. With nine columns, going back from Name (1) gives 0 % 8 = 0,
+                // never be reached. With nine columns, going back from Name (1) gives 8 % 8 = 0,
                 // which is VariableClass.
                 this.grid.CurrentColumn = ((GridControl)this.grid).Columns[
-                    (((GridControl)this.grid).Columns.IndexOf(originalColumn as GridColumn) - 1) %
+                    (((GridControl)this.grid).Columns.IndexOf(originalColumn as GridColumn) - 1 + ((GridControl)this.grid).Columns.Count - 1) %
                     (((GridControl)this.grid).Columns.Count - 1)];
             }
             else
