@@ -230,7 +230,7 @@ namespace EcEniEngine
             {
                 for (uint inst = 0; inst < slot.MaxInstances; ++inst)
                 {
-                    if (IsSlotAssigned(tmpSlotNumber))
+                    if (Settings.SlotModulePairs.Exists(pair => pair.UsedSlotNumber == tmpSlotNumber))
                     {
                         // keep the existing assignment of this slot
                         ++tmpSlotNumber;
@@ -256,18 +256,6 @@ namespace EcEniEngine
                     ++tmpSlotNumber;
                 }
             }
-        }
-
-        private bool IsSlotAssigned(uint slotNumber)
-        {
-            foreach (EcConfigSlotModulePair pair in Settings.SlotModulePairs)
-            {
-                if (pair.UsedSlotNumber == slotNumber)
-                {
-                    return true;
-                }
-            }
-            return false;
         }
     }
 }

@@ -102,8 +102,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                     var groupsId = this.vfdReosurce.ParameterUnit.GetGroupIdList();
                     // Each group id must parse as an int once its first character is dropped; ids
                     // that do not parse are left out of the keys.
-                    var groupIds = groupsId.Where(s=> int.TryParse(s.Remove(0, 1), out temp)).Select(s => int.Parse(s.Remove(0, 1)));
                     var validGroupsId = groupsId.Where(s=> int.TryParse(s.Remove(0, 1), out temp)).ToList();
+                    var groupIds = validGroupsId.Select(s => int.Parse(s.Remove(0, 1)));
                     var count = groupIds.Count();
                     for(var i = 0;i< count; i++)
                     {

@@ -120,15 +120,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
 
             // These calls only queue image updates, so the lamp properties stay null until the UI
             // thread runs them. The lamps start from the monitor's current values.
-            RefreshOnlineStatus();
-            RefreshRunStopStatus(this.temperatureMonitor.IsLampOn_Run);
-            RefreshErrorStatus(this.temperatureMonitor.IsLampOn_Err);
-            RefreshO1Status(this.temperatureMonitor.IsLampOn_O1);
-            RefreshO2Status(this.temperatureMonitor.IsLampOn_O2);
-            RefreshAutoTuningLamp(this.temperatureMonitor.IsLampOn_AT);
-            // The alarm lamps also start from the monitor's current values.
-            RefreshAlarmLamp(1, this.temperatureMonitor.IsLampOn_Alarm_1);
-            RefreshAlarmLamp(2, this.temperatureMonitor.IsLampOn_Alarm_2);
+            RefreshAllLamps();
         }
         #endregion
 
@@ -354,6 +346,21 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
 
         #region private function
         /// <summary>
+        /// Refreshes the connection lamp and every other lamp from the monitor's current values.
+        /// </summary>
+        private void RefreshAllLamps()
+        {
+            this.RefreshOnlineStatus();
+            this.RefreshRunStopStatus(this.temperatureMonitor.IsLampOn_Run);
+            this.RefreshErrorStatus(this.temperatureMonitor.IsLampOn_Err);
+            this.RefreshO1Status(this.temperatureMonitor.IsLampOn_O1);
+            this.RefreshO2Status(this.temperatureMonitor.IsLampOn_O2);
+            this.RefreshAutoTuningLamp(this.temperatureMonitor.IsLampOn_AT);
+            this.RefreshAlarmLamp(1, this.temperatureMonitor.IsLampOn_Alarm_1);
+            this.RefreshAlarmLamp(2, this.temperatureMonitor.IsLampOn_Alarm_2);
+        }
+
+        /// <summary>
         /// Each event refreshes one lamp. Names are compared exactly and the first match returns. A
         /// change of IsOnline refreshes every lamp from the monitor's current values.
         /// </summary>
@@ -361,14 +368,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
         {
             if (e.PropertyName.Equals(nameof(this.TemperatureMonitor.IsOnline)))
             {
-                this.RefreshOnlineStatus();
-                this.RefreshRunStopStatus(this.temperatureMonitor.IsLampOn_Run);
-                this.RefreshErrorStatus(this.temperatureMonitor.IsLampOn_Err);
-                this.RefreshO1Status(this.temperatureMonitor.IsLampOn_O1);
-                this.RefreshO2Status(this.temperatureMonitor.IsLampOn_O2);
-                this.RefreshAutoTuningLamp(this.temperatureMonitor.IsLampOn_AT);
-                this.RefreshAlarmLamp(1, this.temperatureMonitor.IsLampOn_Alarm_1);
-                this.RefreshAlarmLamp(2, this.temperatureMonitor.IsLampOn_Alarm_2);
+                this.RefreshAllLamps();
                 return;
             }
             if (e.PropertyName.Equals(nameof(this.TemperatureMonitor.IsLampOn_Run)))
