@@ -1046,7 +1046,7 @@ namespace EcEniEngine
                     Comment = "clear sms",
                     Cmd = EcCommandType.EFpwr,
                     Adp = Configuration.Settings.PhysAddr,
-                    Ado = 0x0800u + indexOfFirst * 8u,
+                    Ado = 0x0800u + indexOfFirst.Value * 8u,
                     DataLength = cntInputOutputSms * 8u,
                     Retries = initCmdRetries,
                 };
@@ -1130,7 +1130,7 @@ namespace EcEniEngine
                     // instead of the PREOP to SAFEOP transition.
                     tempInitCmd.Transition = new List<EcTransitionType>
                     {
-                        infoSyncManager.OpOnly ? EcTransitionType.EOp : EcTransitionType.ESp,
+                        infoSyncManager.OpOnly ? EcTransitionType.ESo : EcTransitionType.EPs,
                     };
                     tempInitCmd.Comment = "set sm " + smIdx + " (" + (infoSyncManager.Type == EcSyncManagerType.EOutputs ? "outputs" : "inputs") + ")";
                     tempInitCmd.Cmd = EcCommandType.EFpwr;
@@ -1161,8 +1161,8 @@ namespace EcEniEngine
             var infoFmmu = Configuration.Information.Fmmus[(int)fmmuIdx];
 
             // The mailbox state FMMU is only written when the slave has a mailbox and the mailbox
-            // state mode is set to off.
-            if (Mailbox != null && Configuration.Settings.MailboxStateMode == EcMailboxState.EOff)
+            // state mode is not off.
+            if (Mailbox != null && Configuration.Settings.MailboxStateMode != EcMailboxState.EOff)
             {
                 // perform mailbox-state mapping
                 if (infoFmmu.Type == EcFmmuType.EMboxstate)
