@@ -58,6 +58,11 @@ namespace EcEniEngine
     {
       EcSchemaErrorHandler xsdHandling = new EcSchemaErrorHandler();
       var xsdList = EcEsiCache.Instance.GetSchema(EcEsiCache.ESchemaType.EInput);
+      int slaveCount = Slaves.Count;
+      int groupCount = Device.Groups.Count;
+      int cyclicTaskCount = Device.CyclicTasks.Count;
+      int masterSyncUnitCount = Device.MasterSyncUnits.Count;
+      int syncUnitPairCount = Device.SyncUnitPairs.Count;
 
       foreach (XmlSchemaSet xsd in xsdList)
       {
@@ -157,6 +162,11 @@ namespace EcEniEngine
           if (xsd != xsdList[xsdList.Length - 1] && e is XmlSchemaValidationException)
           {
             // try again with next schema file if not the last one and XSD error
+            Slaves.RemoveRange(slaveCount, Slaves.Count - slaveCount);
+            Device.Groups.RemoveRange(groupCount, Device.Groups.Count - groupCount);
+            Device.CyclicTasks.RemoveRange(cyclicTaskCount, Device.CyclicTasks.Count - cyclicTaskCount);
+            Device.MasterSyncUnits.RemoveRange(masterSyncUnitCount, Device.MasterSyncUnits.Count - masterSyncUnitCount);
+            Device.SyncUnitPairs.RemoveRange(syncUnitPairCount, Device.SyncUnitPairs.Count - syncUnitPairCount);
             continue;
           }
 
@@ -1057,6 +1067,10 @@ namespace EcEniEngine
           addItem.Add("Name", curItem["Name"]);
         }
         addItem.Add("Index", curItem["Index"]);
+        if (curItem.ContainsKey("SlotNr"))
+        {
+          addItem.Add("SlotNr", curItem["SlotNr"]);
+        }
         if (curItem.ContainsKey("Type"))
         {
           addItem.Add("Type", curItem["Type"]);
@@ -1099,7 +1113,19 @@ namespace EcEniEngine
         editItems.Add(editItem);
       }
 
-      WriteListNode("Pdo", addItems, removeItems, editItems);
+      if (slave.Pdos.Settings.ContainsKey("Sorting"))
+      {
+        _xmlWriter.WriteStartElement("Pdo");
+        _xmlWriter.WriteAttributeString("Sorting", slave.Pdos.Settings["Sorting"]);
+        WriteListEntry("Add", addItems);
+        WriteListEntry("Edit", editItems);
+        WriteListEntry("Remove", removeItems);
+        _xmlWriter.WriteEndElement();
+      }
+      else
+      {
+        WriteListNode("Pdo", addItems, removeItems, editItems);
+      }
     }
 
     private void WritePdoEntries(EcEbiSlave slave)
@@ -1362,7 +1388,7 @@ namespace EcEniEngine
       {
         var addItem = new Dictionary<string, string>()
         {
-          { "PhysAddr", curItem["DstSlavePhysAddr"] },
+          { "PhysAddr", curItem.ContainsKey("PhysAddr") ? curItem["PhysAddr"] : curItem["DstSlavePhysAddr"] },
           { "BitSize", curItem["BitSize"] },
           { "SrcBitOffs", curItem["SrcBitOffs"] },
           { "DstBitOffs", curItem["DstBitOffs"] },
@@ -1447,6 +1473,10 @@ namespace EcEniEngine
             {"Name", curItem["Name"]},
             {"Type", curItem["Type"]},
         };
+        if (curItem.ContainsKey("Count"))
+        {
+          inputItem.Add("Count", curItem["Count"]);
+        }
 
         inputs.Add(inputItem);
       }
@@ -1459,6 +1489,10 @@ namespace EcEniEngine
             {"Name", curItem["Name"]},
             {"Type", curItem["Type"]},
         };
+        if (curItem.ContainsKey("Count"))
+        {
+          outputItem.Add("Count", curItem["Count"]);
+        }
 
         outputs.Add(outputItem);
       }
