@@ -1599,7 +1599,7 @@ namespace EcEniEngine
             if (startIndex == -1)
                 return groupMembers;
 
-            for (int memberIdx = startIndex; memberIdx < startIndex + group.GroupMemberCnt; memberIdx++)
+            for (int memberIdx = startIndex; memberIdx < startIndex + group.GroupMemberCnt && memberIdx < slaves.Count; memberIdx++)
             {
                 groupMembers.Add(slaves[memberIdx]);
             }
@@ -1859,7 +1859,7 @@ namespace EcEniEngine
             if (!slave.IsEsiInfoValid) return false;
 
             var subDevices = slave.SlaveConfig.Information.SubDevices;
-            if (subDevices.Count == 0) return false;
+            if (subDevices == null || subDevices.Count == 0) return false;
 
             // Starting the list with the main slave makes index 0 the main slave, so parent
             // indexes of 0 refer to it.
