@@ -107,6 +107,7 @@ namespace EcEniEngine
 					null;
 				if (depMsu != null)
 				{
+					msu.EcMasterSyncUnitObject = depMsu;
 					msu.InputSize = depMsu.InputSize;
 					msu.OutputSize = depMsu.OutputSize;
 					// The command offset is the smallest input offset among the sync unit's
@@ -223,9 +224,9 @@ namespace EcEniEngine
 		{
 			var msus = new List<MasterSyncUnit>();
 
-			// Dependency itself is not null-checked here; a missing process image gives an empty
+			// Missing dependency data or a missing process image gives an empty
 			// list.
-			if (_device.ConfigDevice.Dependency.ProcessImage == null)
+			if (_device.ConfigDevice.Dependency == null || _device.ConfigDevice.Dependency.ProcessImage == null)
 				return msus;
 
 			var ecMsus = _device.ConfigDevice.Dependency.MasterSyncUnits;
@@ -255,7 +256,7 @@ namespace EcEniEngine
 		{
 			var pairs = new List<SyncUnitPair>();
 
-			if (_device.ConfigDevice.Dependency.ProcessImage == null)
+			if (_device.ConfigDevice.Dependency == null || _device.ConfigDevice.Dependency.ProcessImage == null)
 				return pairs;
 
 			var ecPairs = _device.ConfigDevice.Dependency.MasterSyncUnitPairs;
