@@ -84,7 +84,7 @@ namespace EcEniEngine
             {
                 CycleTime0 = _CycleTime0;
             }
-            ShiftTime = Information.SelectedOpMode.ShiftTimeSync0;
+            ShiftTime = _ShiftTime0;
 
             SwitchPdosForDcOperationMode(Information.InformationSlave.OutputPdos, OutputPdos);
             SwitchPdosForDcOperationMode(Information.InformationSlave.InputPdos, InputPdos);
