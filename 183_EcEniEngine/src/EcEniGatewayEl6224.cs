@@ -479,6 +479,8 @@ namespace EcEniEngine
                         iolinkDevice.VendorId = 0;
                         iolinkDevice.DeviceName = "";
                         iolinkDevice.Filename = "";
+                        iolinkDevice.Pdos.Clear();
+                        iolinkDevice.InitCmds.Clear();
 
                         if (string.IsNullOrEmpty(rawData))
                         {
