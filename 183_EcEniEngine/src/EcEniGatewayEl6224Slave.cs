@@ -162,6 +162,8 @@ namespace EcEniEngine
 				// Only the file name is kept, not the full path, and that is what later reads show
 				// in the "IODD File" entry.
 				Filename = Path.GetFileName(path);
+				Pdos.Clear();
+				InitCmds.Clear();
 				Pdos.AddRange(ioddFile.Pdos);
 				InitCmds.AddRange(ioddFile.InitCmds);
 			}
