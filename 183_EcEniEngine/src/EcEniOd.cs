@@ -47,11 +47,11 @@ namespace EcEniEngine
             {
                 return null;
             }
-            if (_slave.SlaveConfig.Settings.Profile == null)
+            if (_slave.SlaveConfig.Settings.EsiProfile == null)
             {
                 return null;
             }
-            if (_slave.SlaveConfig.Settings.Profile.ObjectDictionary == null)
+            if (_slave.SlaveConfig.Settings.EsiProfile.ObjectDictionary == null)
             {
                 return null;
             }
