@@ -329,7 +329,7 @@ namespace EcEniEngine
         {
             if (buf == null || buf.Length < 1 || buf.Length > 8 || newIntLen < 1 || newIntLen > 8) return false;
             RawValue = new byte[newIntLen];
-            Buffer.BlockCopy(buf, 0, RawValue, 0, Math.Min(RawValue.Length, (int)newIntLen));
+            Buffer.BlockCopy(buf, 0, RawValue, 0, Math.Min(buf.Length, (int)newIntLen));
             return true;
         }
 
@@ -350,7 +350,7 @@ namespace EcEniEngine
 
         public bool SetInt(Int32 intVal, uint byteLen)
         {
-            return RawIntegerConvert(BitConverter.GetBytes(intVal), byteLen);
+            return RawIntegerConvert(BitConverter.GetBytes((Int64)intVal), byteLen);
         }
     }
 }
