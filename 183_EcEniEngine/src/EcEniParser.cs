@@ -170,9 +170,13 @@ namespace EcEniEngine
                     // A schema validation failure moves on to the next schema version. Any other
                     // exception, or a failure on the last schema, ends parsing and reports one
                     // error from the collected handler. Devices and copy rules added before the
-                    // failure stay in the lists, so a later schema attempt appends to them.
+                    // failure are cleared, so a later schema attempt starts from empty lists.
                     if (schema != vs[vs.Length - 1] && ex is XmlSchemaValidationException)
+                    {
+                        SlaveList.Clear();
+                        CopyInfos.Clear();
                         continue;
+                    }
 
                     schemaErrorHandler.Get(out lNum, out lPos, out ex);
                     EniFile.EniEngine.Notify(EcEniEngineCode.EErrParsingEniFileFailed, ex.Message, lNum, lPos);
@@ -247,14 +251,14 @@ namespace EcEniEngine
         private IEnumerable<EcEniParserSlave> MatchSlaves(EcEniParserSlave.CopyInfo copyInfo, IEnumerable<EcEniParserSlave> slavesSorted, EcPdoType dir)
         {
             // The test keeps devices whose bit range overlaps the copy range. The end test uses
-            // <=, so a device that starts exactly at copyEnd also matches.
+            // <, so a device that starts exactly at copyEnd does not match.
             return from slave in slavesSorted
                    let slavePdi = dir == EcPdoType.EInput ? slave.Recv : slave.Send
                    let slaveStart = slavePdi.BitStart
                    let slaveEnd = slaveStart + slavePdi.BitLength
                    let copyStart = dir == EcPdoType.EInput ? copyInfo.SrcBitOffs : copyInfo.DstBitOffs
                    let copyEnd = copyStart + copyInfo.BitSize
-                   where copyStart < slaveEnd && slaveStart <= copyEnd
+                   where copyStart < slaveEnd && slaveStart < copyEnd
                    select slave;
         }
         private bool CalculateSlaveToSlaveLinks()
