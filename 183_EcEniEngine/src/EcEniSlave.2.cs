@@ -1722,7 +1722,7 @@ namespace EcEniEngine
             portInfo.Parse(physicsString);
             // Index 0 is the input port and indices 1 and up are output ports. An index past the
             // last output yields a blank rather than an exception.
-            if (i > 0 && i >= portInfo.OutPhysics.Length) return ' ';
+            if (i > 0 && i > portInfo.OutPhysics.Length) return ' ';
             return EcEniPortInfo.LookupPhysicsId(i == 0 ? portInfo.InPhysics : portInfo.OutPhysics[i - 1]);
         }
 
