@@ -149,9 +149,9 @@ namespace EcEniEngine
             var idx = infoCmdList.IndexOf(infoCmd);
             if (idx == -1) return false;
 
-            // A move is allowed only if the target slot is inside the list and the command
-            // currently there is not Fixed, so fixed commands keep their position.
-            return idx + step >= 0 && idx + step < infoCmdList.Count && !infoCmdList[idx + step].Fixed;
+            // A move is allowed only if the target slot is inside the list and neither the moved
+            // command nor the command currently there is Fixed, so fixed commands keep their position.
+            return !infoCmd.Fixed && idx + step >= 0 && idx + step < infoCmdList.Count && !infoCmdList[idx + step].Fixed;
         }
 
         public bool MoveInitCmd(InitCmd initCmd, int step)

@@ -1260,8 +1260,8 @@ namespace EcEniEngine {
         }
 
         /// <summary>
-        /// A move is allowed only when the target position exists and is not held by a fixed
-        /// command. The moved command itself may be fixed.
+        /// A move is allowed only when the target position exists and neither the moved command
+        /// nor the command at the target position is fixed.
         /// </summary>
         public bool CanMoveInitCmd(InitCmd initCmd, int step) {
             var initCmdsEni = Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands;
@@ -1272,7 +1272,7 @@ namespace EcEniEngine {
             var idx = initCmdsEni.IndexOf(curInitCmdEni);
             if (idx == -1) return false;
             if ((idx + step) >= 0 && (idx + step) < initCmdsEni.Count) {
-                return !initCmdsEni[idx + step].Fixed;
+                return !curInitCmdEni.Fixed && !initCmdsEni[idx + step].Fixed;
             }
             return false;
         }

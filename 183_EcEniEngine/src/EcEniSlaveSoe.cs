@@ -632,7 +632,7 @@ namespace EcEniEngine
             // check if move step is possible
             if (index + step >= 0 && index + step < infoCommands.Count)
             {
-                return !infoCommands[index + step].Fixed;
+                return !curInfoCmd.Fixed && !infoCommands[index + step].Fixed;
             }
             return false;
         }
