@@ -1358,7 +1358,7 @@ namespace EcEniEngine {
                 var coeInitCmds = Slave.SlaveConfig.Settings.CoEInitCommands;
                 if (coeInitCmds == null) return false;
 
-                var coeDependency = Slave.SlaveConfig.Dependency.Mailbox.Coe.CoEInitCommands.FirstOrDefault(c => c.Information.Id == initCmd.Id && c.Information.Index == initCmd.Index && c.Information.SubIndex == initCmd.SubIndex);
+                var coeDependency = Slave.SlaveConfig.Dependency.Mailbox.Coe.CoEInitCommands.FirstOrDefault(c => c.Information != null && c.Information.Id == initCmd.Id && c.Information.Index == initCmd.Index && c.Information.SubIndex == initCmd.SubIndex);
                 if (coeDependency == null) return false;
 
                 return !coeInitCmds.Contains(coeDependency.Information);
