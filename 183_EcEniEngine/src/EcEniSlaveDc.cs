@@ -150,8 +150,9 @@ namespace EcEniEngine
             {
                 // dst gets a new list, so later changes to dst's list do not reach src's list. The
                 // Sm objects themselves are shared by reference.
+                var srcSmList = src.SmList;
                 dst.SmList = new List<EcInfoDcOpMode.Sm>();
-                foreach (var t in src.SmList)
+                foreach (var t in srcSmList)
                 {
                     dst.SmList.Add(t);
                 }
