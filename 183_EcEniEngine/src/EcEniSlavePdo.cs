@@ -283,7 +283,7 @@ namespace EcEniEngine
                 // a unit exists for it.
                 var su = Slave.SlaveConfig.Information.GetSyncUnitForSm(pdo.Sm.Value);
                 if (su != null)
-                    ecInfoPdo.Su = su;
+                    pdo.Su = ecInfoPdo.Su = su;
             }
             // The backing object must be attached before the list add and before Write. Write
             // returns false while EcPdo is null.
