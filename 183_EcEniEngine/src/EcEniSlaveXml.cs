@@ -341,8 +341,8 @@ namespace EcEniEngine
 												// then C8.
 												data = BitConverter.GetBytes((short)Convert.ToByte(valueAsString));
 												; Array.Resize(ref data, 1); break;
-											case "UINT16": data = BitConverter.GetBytes(Convert.ToInt16(valueAsString)); break;
-											case "UINT32": data = BitConverter.GetBytes(Convert.ToInt32(valueAsString)); break;
+											case "UINT16": data = BitConverter.GetBytes(Convert.ToUInt16(valueAsString)); break;
+											case "UINT32": data = BitConverter.GetBytes(Convert.ToUInt32(valueAsString)); break;
 											default:
 												if (entry.SubEntries[(int)subindex].Type.StartsWith("OCTET_STRING"))
                                                     data = EcTypeConverter.ConvertStringToByteArray(valueAsString);
@@ -678,8 +678,8 @@ namespace EcEniEngine
 
 					if (IsFeatureSupported(EFeature.EVariablesAligment16Bit))
 					{
-						// Adds an index-0 gap entry of (total bits mod 16) bits. For example, a
-						// 24-bit total gets an 8-bit gap.
+						// Adds an index-0 gap entry that fills the total bits up to the next
+						// multiple of 16. For example, a 24-bit total gets an 8-bit gap.
 						uint bitLen = (uint)(pdo.PdoEntries.Aggregate(0u, (current, pdoEntry) => current + pdoEntry.BitLen)) % 16;
 						if (bitLen > 0)
 						{
@@ -687,7 +687,7 @@ namespace EcEniEngine
 							{
 								Index = 0,
 								Subindex = 0,
-								BitLen = bitLen,
+								BitLen = 16 - bitLen,
 								Name = null,
 								Datatype = null,
 								SortingOrder = 0
