@@ -862,11 +862,13 @@ namespace EcEniEngine
                     var pdos = k == 0 ? slave.SlaveConfig.Settings.InputPdos : slave.SlaveConfig.Settings.OutputPdos;
                     for (uint chan = 0; chan < terminal.ChannelCount; ++chan)
                     {
-                        // PDO index = base + idx + chan, so for a terminal with several channels
-                        // the indices run on into those of the next terminal's idx. For example,
-                        // idx 0 with 2 channels uses 0x1A00 and 0x1A01, and idx 1 starts at
-                        // 0x1A01.
+                        // PDO index = base + idx + chan, moved past the last PDO already in the
+                        // list when that one has the same or a higher index. For example, idx 0
+                        // with 2 channels uses 0x1A00 and 0x1A01, and idx 1 then starts at
+                        // 0x1A02.
                         var currentPdoIndex = k == 0 ? 0x1A00 + idx + chan : 0x1600 + idx + chan;
+                        if (pdos.Count > 0 && pdos[pdos.Count - 1].Index >= currentPdoIndex)
+                            currentPdoIndex = pdos[pdos.Count - 1].Index + 1;
                         // Each terminal owns a block of 16 object indices, e.g. idx 2 gives inputs
                         // at 0x6020 and outputs at 0x7020. All channels of that terminal share the
                         // one index and are told apart by subindex.
