@@ -573,10 +573,10 @@ namespace EcEniEngine
                         {
                             // As with modules, parameters of one station must be contiguous.
                             // prmInd is their position in that station's GSD PrmData list.
-                            if (prmId != parent.Id)
+                            if (prmId != parent.Id || gsdMaster == null)
                             {
+                                if (prmId != parent.Id) prmInd = 0;
                                 prmId = parent.Id;
-                                prmInd = 0;
                                 gsdMaster = new GsdParser();
                                 gsdMaster.ParseGsd(parent.FilterChildrenCollection[0].FilterSettings[0].SubEntries[8].ValueAsString);
                             }
@@ -777,7 +777,6 @@ namespace EcEniEngine
                     {
                         AddAlignmentPdoEntry(checkPdo, bitLen);
                     }
-                    slaveCountTx++;
                 }
 
                 foreach (var module in allModules)
@@ -832,10 +831,10 @@ namespace EcEniEngine
                 {
                     AddAlignmentPdoEntry(checkOutputPdo, bitLen);
                 }
-                // The output counter advances once per station, while slaveCountTx advances once
-                // per input module. The two PDO index series 0x1A00+n and 0x1600+n therefore do
-                // not line up with each other.
+                // Both counters advance once per station, so the two PDO index series 0x1A00+n
+                // and 0x1600+n line up with each other.
                 slaveCountRx++;
+                slaveCountTx++;
             }
         }
 
@@ -887,7 +886,10 @@ namespace EcEniEngine
             }
                 
             var checkPdo = _slave.Slave.SlaveConfig.Information.InputPdos.FirstOrDefault(p => p.Index == 0x1A84);
-            AddAlignmentPdoEntry(checkPdo, checkBits);
+            if (checkPdo != null)
+            {
+                AddAlignmentPdoEntry(checkPdo, checkBits);
+            }
         }
 
         private void AddAlignmentPdoEntry(EcInfoPdo pdo, uint bitLen)
@@ -1180,6 +1182,7 @@ namespace EcEniEngine
                                 foreach (var prmData in gsdParser.PrmData)
                                 {
                                     if (prmData.Id != Convert.ToInt32(extUserDataRef[2])) continue;
+                                    extentValues = 0;
                                     foreach (var filter in prm)
                                     {
                                         if (filter.Name != prmData.Name) continue;
@@ -1195,8 +1198,8 @@ namespace EcEniEngine
                                         }
                                     }
                                     // A zero value leaves the const byte unchanged. extentValues
-                                    // is not reset inside these loops, so a later ref can see the
-                                    // value from an earlier match.
+                                    // is reset for each parameter, so a ref without a match adds
+                                    // nothing.
                                     if (extentValues == 0) continue;
                                     extentValues <<= Convert.ToByte(prmData.BitStart);
                                     mergePrm |= extentValues;
