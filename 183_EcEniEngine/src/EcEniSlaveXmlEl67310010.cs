@@ -216,8 +216,6 @@ namespace EcEniEngine
 			var generatedInitCmds = new List<EcInfoCoeInitCommand>();
 			_slave.GenerateInitCommands(_slave.XmlDataItem, generatedInitCmds);
 
-			_slave.GenerateInitCommands(_slave.XmlDataItem);
-
 			// Init commands are replaced only when they differ from the freshly generated set.
 			// This keeps an unchanged configuration unchanged.
 			if (!EcEniSlaveXml.InitCmdsEquals(_slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands, generatedInitCmds))
