@@ -950,6 +950,7 @@ namespace EcEniEngine
                                     }
                                 }
 
+                                if (hNode.FilterChildrenCollection.Count > 2)
                                 foreach (var hNode2 in hNode.FilterChildrenCollection[2].FilterChildrenCollection)
                                 {
                                     if (hNode2.Id == hFilter.ParentId)
@@ -1654,7 +1655,7 @@ namespace EcEniEngine
         /// Builds one input PDO 0x1A00 + n and one output PDO 0x1600 + n per module that has a
         /// mapped PDO. Each CAN PDO becomes a byte-array entry at 0x6000 + n·0x10 or 0x7000 +
         /// n·0x10. n counts only modules that added something, so indices stay contiguous. An
-        /// enabled CAN interface takes n = 0 for inputs only.
+        /// enabled CAN interface takes n = 0 for inputs and outputs.
         /// </summary>
         private void GenerateCanOpenVarPdos()
         {
@@ -1674,6 +1675,7 @@ namespace EcEniEngine
                     {
                         GenerateCanInterfacePdos(module);
                         ++moduleCountTx;
+                        ++moduleCountRx;
                     }
                 }
                 else
