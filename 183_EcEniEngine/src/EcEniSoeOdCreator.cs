@@ -287,9 +287,9 @@ namespace EcEniEngine
             UInt32 requiredIterations;
             EcEniSoeOdDataType SoeType = EcEniSoeOdDataType.ENoEntry;
             SoeType = SoeType.Parse(entryDtor.DataType.Name);
-            // Parse never returns ENoEntry, so this branch always holds and requiredIterations is
-            // 1.
-            if (SoeType != EcEniSoeOdDataType.ENoEntry)
+            // Parse yields EUnknown for a name that is not a known SoE type; such arrays are
+            // processed once per element.
+            if (SoeType != EcEniSoeOdDataType.EUnknown)
             {
                 requiredIterations = 1;
             }
@@ -322,7 +322,7 @@ namespace EcEniEngine
 
                 var name = "Index";
                 // is the whole array of the same type? Than index will also be appended to item index
-                if (SoeType == EcEniSoeOdDataType.ENoEntry)
+                if (SoeType == EcEniSoeOdDataType.EUnknown)
                 {
                     entryDtor.DataType = entryDataType;
                 }

@@ -298,7 +298,7 @@ namespace EcEniEngine.Xml.Esi
 			odType = EcEsiOdDataTypeHelper.Parse(odType, entryDtor.DataType.Name);
 
 			//handling of datatypes defined as a plain array
-			if (odType != EcEsiOdDataType.ENoEntry)
+			if (odType != EcEsiOdDataType.EUnknown)
 			{
 				numberOfSubIndices = 1;
 			}
@@ -339,7 +339,7 @@ namespace EcEniEngine.Xml.Esi
 					{
 						Flags = entryDtor.Flags,
 						Name = entryDtor.Name,
-						DataType = odType == EcEsiOdDataType.ENoEntry ? baseDataType : arrayDataType,
+						DataType = odType == EcEsiOdDataType.EUnknown ? baseDataType : arrayDataType,
 						SubIdx = currentSubIdx,
 					};
 
