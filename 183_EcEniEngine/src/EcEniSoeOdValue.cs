@@ -310,7 +310,7 @@ namespace EcEniEngine {
             }
 
             RawValue = new byte[newIntLen];
-            Buffer.BlockCopy(buf, 0, RawValue, 0, Math.Min(RawValue.Length, (int)newIntLen));
+            Buffer.BlockCopy(buf, 0, RawValue, 0, Math.Min(buf.Length, (int)newIntLen));
 
             return true;
         }
@@ -336,7 +336,7 @@ namespace EcEniEngine {
             return RawIntegerConvert(BitConverter.GetBytes(intVal), byteLen);
         }
         public bool SetInt(Int32 intVal, uint byteLen) {
-            return RawIntegerConvert(BitConverter.GetBytes(intVal), byteLen);
+            return RawIntegerConvert(BitConverter.GetBytes((Int64)intVal), byteLen);
         }
     }
 }
