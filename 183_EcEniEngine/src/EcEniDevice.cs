@@ -1864,6 +1864,7 @@ namespace EcEniEngine
             // Starting the list with the main slave makes index 0 the main slave, so parent
             // indexes of 0 refer to it.
             var subSlaves = new List<EcEniSlave> { slave };
+            var subSlaveEntries = new List<EcInfoSubDevice> { null };
             // fill subSlaves with all subDevice-information, but skip mainSlave (index 0)
             foreach (var subSlaveEntry in subDevices)
             {
@@ -1879,6 +1880,7 @@ namespace EcEniEngine
                 }
 
                 subSlaves.Add(subSlave);
+                subSlaveEntries.Add(subSlaveEntry);
             }
 
             subSlaves2 = new List<EcEniSlave>();
@@ -1892,7 +1894,8 @@ namespace EcEniEngine
                 EcEniSlave parentSlave;
                 int parentTreePortIdx;
 
-                var firstSubDevice = subSlave.SlaveConfig.Information.SubDevices.FirstOrDefault();
+                // The main slave's sub device entry tells where this sub slave attaches.
+                var firstSubDevice = subSlaveEntries[subIdx];
 
                 // Without explicit previous-device data the sub slave hangs off the preceding list
                 // entry, at its first compatible port. That port is taken at the end unless insert

@@ -58,9 +58,11 @@ namespace EcEniEngine
         private SubDeviceTreeNode BuildSubSlaveTree(List<SubDeviceSlave> allSubSlaves, SubDeviceSlave masterSlave)
         {
             var list = new List<SubDeviceTreeNode>();
+            var subDeviceRows = new List<EcEsiCacheDb.SubDeviceRow>();
             // The master is always list[0], so sub devices occupy positions 1..n. PreviousDevice
             // values index into this same list.
             list.Add(new SubDeviceTreeNode(masterSlave, null));
+            subDeviceRows.Add(null);
 
             foreach (EcEsiCacheDb.SubDeviceRow a in masterSlave.SubDevices)
             {
@@ -83,6 +85,7 @@ namespace EcEniEngine
                     Device = subDevice
                 };
                 list.Add(new SubDeviceTreeNode(subDeviceSlave, null));
+                subDeviceRows.Add(a);
             }
 
             // connect slaves: create tree
@@ -91,11 +94,11 @@ namespace EcEniEngine
                 SubDeviceTreeNode curSlaveTreeNode = list[uSlaveNum];
 
                 EcEsiCacheDb.SubDeviceRow _curSubDeviceAt = null;
-                if (curSlaveTreeNode.Value.SubDevices != null)
+                if (subDeviceRows[uSlaveNum] != null)
                 {
-                    // Only the first sub device row is read. Its PreviousDevice and PreviousPortNo
+                    // The master's sub device row for this node is read. Its PreviousDevice and PreviousPortNo
                     // describe where this node attaches.
-                    _curSubDeviceAt = curSlaveTreeNode.Value.SubDevices.FirstOrDefault();
+                    _curSubDeviceAt = subDeviceRows[uSlaveNum];
                 }
 
                 SubDeviceTreeNode preSlaveTreeNode;
@@ -124,7 +127,7 @@ namespace EcEniEngine
                     preSlaveTreeNode = list[uSlaveNum - 1];
                     // Without port data, the node is chained to the list entry before it. It takes
                     // the first free port whose medium matches its own port 0 medium.
-                    nextPortIdx = preSlaveTreeNode.GetFirstCompatiblePortIdx(curSlaveTreeNode.Value.Device.Physics[0], true);
+                    nextPortIdx = preSlaveTreeNode.GetFirstCompatiblePortIdx((curSlaveTreeNode.Value.Device.Physics.Length > 0) ? curSlaveTreeNode.Value.Device.Physics[0] : ' ', true);
                     if (nextPortIdx < 0)
                     {
                         continue; // no free and compatible port found!
@@ -172,7 +175,7 @@ namespace EcEniEngine
                 // Physics[i + 1] tests ESI ports 1, 2 and 3 in that order. For example, with
                 // Physics "Y Y" and a match of 'Y', port 1 is a space and port 2 matches, so node
                 // index 2 is returned.
-                if (defaultPhysics[i + 1] == matchPhysics && (!unusedOnly || Children[i] == null))
+                if (defaultPhysics[i + 1] == matchPhysics && (!unusedOnly || Children[EcEniPortUtility.MapPortIdxEsi2Node(i + 1)] == null))
                 {
                     return EcEniPortUtility.MapPortIdxEsi2Node(i + 1);
                 }
