@@ -750,6 +750,10 @@ namespace EcEniEngine
 
                 Stream refFile = null;
 
+                var deviceCount = Devices.Count;
+                var deviceIdxCnt = parserState.DeviceIdxCnt;
+                var deviceRow = parserState.DeviceRow;
+
                 try
                 {
                     refFile = IoManager.GetReadRelativeFileStream(reference, curXmlSource);
@@ -794,7 +798,12 @@ namespace EcEniEngine
                     // Comparing by reference to the last array entry assumes each schema set
                     // appears once in the array.
                     if (!ReferenceEquals(schemaSet, schemas[schemas.Length - 1]) && e is XmlSchemaValidationException)
+                    {
+                        Devices.RemoveRange(deviceCount, Devices.Count - deviceCount);
+                        parserState.DeviceIdxCnt = deviceIdxCnt;
+                        parserState.DeviceRow = deviceRow;
                         continue;
+                    }
 
                     // The handler chooses which of the collected errors is reported, which may
                     // differ from the current exception.

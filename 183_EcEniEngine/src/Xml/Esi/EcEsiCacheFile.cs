@@ -478,6 +478,9 @@ namespace EcEniEngine.Xml.Esi
 				XmlReader xmlReader = null;
 				Stream stream = null;
 				bool isFileRead = false;
+				var deviceCount = Devices.Count;
+				var deviceIdxCnt = parserState.DeviceIdxCnt;
+				var deviceRow = parserState.DeviceRow;
 				try
 				{
 					// A bundled stream takes priority over the file system; only streams opened
@@ -524,6 +527,9 @@ namespace EcEniEngine.Xml.Esi
 					if (xmlSchemaSet != schemaSets[schemaSets.Length - 1] && e is XmlSchemaValidationException)
 					{
 						// next try
+						Devices.RemoveRange(deviceCount, Devices.Count - deviceCount);
+						parserState.DeviceIdxCnt = deviceIdxCnt;
+						parserState.DeviceRow = deviceRow;
 						continue;
 					}
 
