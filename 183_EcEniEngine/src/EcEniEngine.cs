@@ -653,15 +653,16 @@ namespace EcEniEngine
                         "EsiReferenceList: id is null"))
                     return null;
                 id = NormalizeReference(id);
-                // A suffix match is tried before the exact key, and the first key that ends with
-                // id wins, so "b.xml" can return the stream stored under "dir\b.xml"; with several
-                // such keys, which one is found depends on dictionary order.
-                string fullId = _references.Keys.FirstOrDefault(k => k.EndsWith(id, StringComparison.InvariantCultureIgnoreCase));
-                if (fullId != null)
-                    return _references[fullId];
-
+                // An exact key wins; otherwise a key ending with a backslash and the id is
+                // preferred, so "b.xml" finds the stream stored under "dir\b.xml", then the first
+                // key that ends with id.
                 if (_references.ContainsKey(id))
                     return _references[id];
+
+                string fullId = _references.Keys.FirstOrDefault(k => k.EndsWith("\\" + id, StringComparison.InvariantCultureIgnoreCase))
+                    ?? _references.Keys.FirstOrDefault(k => k.EndsWith(id, StringComparison.InvariantCultureIgnoreCase));
+                if (fullId != null)
+                    return _references[fullId];
 
                 return null;
             }
@@ -682,8 +683,7 @@ namespace EcEniEngine
                 return false;
 
             id = NormalizeReference(id);
-            // This checks the exact key first, unlike the indexer; the answer is the same either
-            // way because an exact key also ends with itself.
+            // The answer is the same in either order, because an exact key also ends with itself.
             if (_references.ContainsKey(id))
                 return true;
 

@@ -53,8 +53,15 @@ namespace EcEniEngine
 
                 id = NormalizeReference(id);
                 // A stored key matches when it ends with the requested id, so a bare file name
-                // finds a full path. The first such key wins when several match.
-                var key = _references.Keys.FirstOrDefault(k => k.EndsWith(id, StringComparison.InvariantCultureIgnoreCase));
+                // finds a full path. An exact key wins; otherwise a key ending with a backslash
+                // and the id is preferred, then the first key ending with the id.
+                Stream exact;
+                if (_references.TryGetValue(id, out exact))
+                {
+                    return exact;
+                }
+                var key = _references.Keys.FirstOrDefault(k => k.EndsWith("\\" + id, StringComparison.InvariantCultureIgnoreCase))
+                    ?? _references.Keys.FirstOrDefault(k => k.EndsWith(id, StringComparison.InvariantCultureIgnoreCase));
                 if (key != null)
                 {
                     return _references[key];
