@@ -56,6 +56,7 @@ namespace EcEniEngine
         private static bool Test1(string binFile)
         {
             var data = EsiToEepromHelper.ReadFromFile(binFile);
+            if (data == null) { return false; }
             EsiToEepromHelper.WriteToFile(data, binFile + ".fromBin");
             var data2 = EsiToEepromHelper.ReadFromFile(binFile + ".fromBin");
             return data.Equals(data2);
@@ -376,8 +377,8 @@ namespace EcEniEngine
                     using (var reader = new BinaryReader(new MemoryStream(data)))
                     {
                         Fmmus.Clear();
-                        // The loop needs at least two bytes left before it reads one.
-                        while ((reader.BaseStream.Position + 1) < reader.BaseStream.Length)
+                        // The loop reads while at least one byte is left.
+                        while (reader.BaseStream.Position < reader.BaseStream.Length)
                         {
                             byte val = reader.ReadByte();
                             // Byte values other than 1, 2 and 3 add nothing to the list.
@@ -531,10 +532,12 @@ namespace EcEniEngine
                     using (var reader = new BinaryReader(new MemoryStream(data)))
                     {
                         SyncUnits.Clear();
-                        while ((reader.BaseStream.Position + 1) < reader.BaseStream.Length)
+                        while (reader.BaseStream.Position < reader.BaseStream.Length)
                         {
                             var su = new SyncUnit();
                             byte val = reader.ReadByte();
+                            // 0xFF is the fill byte that pads the payload to whole words.
+                            if (val == 0xFF) { break; }
                             if(EcByteArrayReader.GetBits(val, 0)) { su.SeparateSu = true; }
                             if (EcByteArrayReader.GetBits(val, 1)) { su.SeparateFrame = true; }
                             SyncUnits.Add(su);
@@ -1500,6 +1503,7 @@ namespace EcEniEngine
                         CycleTimeSync0 = opm.CycleTimeSync0,
                         ShiftTimeSync0 = (UInt32)opm.ShiftTimeSync0,
                         ShiftTimeSync1 = (UInt32)opm.ShiftTimeSync1,
+                        FactorCycleTimeSync1 = (Int16)((opm.FactorCycleTimeSync1 ?? 0)),
                         AssignActivate = (ushort)((opm.RegSyncControl << 8) | (opm.RegLatch)),
                         FactorCycleTimeSync0 = (Int16)((opm.FactorCycleTimeSync0 ?? 0)),
                         NameIdx = Strings.Add(opm.Name),
