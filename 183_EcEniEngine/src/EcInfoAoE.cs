@@ -139,8 +139,8 @@ namespace EcEniEngine
         internal void SerializeToXml(XmlWriter writer)
         {
             writer.WriteStartElement("InitCmd");
-            // Fixed is always written, as the text of Boolean.ToString, "True" or "False".
-            writer.WriteAttributeString("Fixed", Fixed.ToString());
+            // Fixed is always written, as the schema boolean text "true" or "false".
+            writer.WriteAttributeString("Fixed", XmlConvert.ToString(Fixed));
             foreach(EcTransitionType transitionType in Transition)
             {
                 writer.WriteElementString("Transition", EcTransitionTypeHelper.GetName(transitionType));
