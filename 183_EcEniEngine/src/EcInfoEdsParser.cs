@@ -314,7 +314,7 @@ namespace EcEniEngine
                 // Sub-index 0 holds the count, so it is left out of the element total: e.g. 5
                 // sub-items of 16 bits give 64 bits.
                 dtArr.BitSize = subItem.Type.BitSize * ((uint)dtCom.SubItems.Count - 1);
-                dtArr.Dim[0].Elements = (uint)dtCom.SubItems.Count;
+                dtArr.Dim[0].Elements = (uint)dtCom.SubItems.Count - 1;
                 dtArr.Dim[0].LBound = 1;
 
 
@@ -622,8 +622,8 @@ namespace EcEniEngine
                 case EcInfoCiaDataType.EReal32:
                 case EcInfoCiaDataType.EReal64:
                     double val;
-                    // Uses the current culture; text that does not parse leaves no default value.
-                    if (!double.TryParse(defaultValue, out val)) {
+                    // Uses the invariant culture; text that does not parse leaves no default value.
+                    if (!double.TryParse(defaultValue, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out val)) {
                         break;
                     }
 
