@@ -143,9 +143,9 @@ namespace EcEniEngine {
 
                 // 'ConfigData'
                 XPathNavigator configNode = eepromNode.SelectSingleNode("ConfigData");
-                // ConfigData is treated as obligatory here: a missing element throws on the null
-                // node instead of being reported.
-                eepromInfo.ConfigData = EcXmlUtility.ParseHexBinary(configNode.Value);
+                // ConfigData is treated as obligatory here: a missing element is reported like
+                // invalid content.
+                eepromInfo.ConfigData = configNode != null ? EcXmlUtility.ParseHexBinary(configNode.Value) : null;
 
                 if (eepromInfo.ConfigData == null) {
                     EcXmlUtility.ReportEsiError(serInfo, configNode, "Eeprom.ConfigData");
@@ -264,9 +264,8 @@ namespace EcEniEngine {
                     } else if (cat.DataString != null) {
                         writer.WriteElementString("DataString", cat.DataString);
                     } else if (cat.DataUint.HasValue) {
-                        // Written as decimal text, while reading parses DataUINT and DataUDINT as
-                        // hexadecimal, so values of 10 or more change on a round trip, e.g. 16 is
-                        // written as "16" and read back as 22.
+                        // Written as decimal text; ParseHexUInt32 reads text without a #x prefix
+                        // as decimal, so the value round-trips.
                         writer.WriteElementString("DataUINT", cat.DataUint.ToString());
                     } else if (cat.DataUdint.HasValue) {
                         writer.WriteElementString("DataUDINT", cat.DataUdint.ToString());

@@ -148,7 +148,7 @@ namespace EcEniEngine.Xml.Esi
 
                 XPathNavigator configDataNode = eepromNode.SelectSingleNode("ConfigData");
                 Debug.Assert(configDataNode != null);
-                eeprom.ConfigData = EcXmlUtility.ParseHexBinary(configDataNode.Value);
+                eeprom.ConfigData = configDataNode != null ? EcXmlUtility.ParseHexBinary(configDataNode.Value) : null;
                 if (eeprom.ConfigData == null)
                 {
                     EcXmlUtility.ReportEsiError(serInfo, configDataNode, "Eeprom.ConfigData");
