@@ -97,7 +97,7 @@ namespace EcEniEngine
         internal void SerializeToXml(XmlWriter writer)
         {
             writer.WriteStartElement("InitCmd");
-            writer.WriteAttributeString("Fixed", this.Fixed.ToString());
+            writer.WriteAttributeString("Fixed", XmlConvert.ToString(this.Fixed));
 
             foreach (EcTransitionType transition in this.Transition)
             {
