@@ -104,7 +104,7 @@ namespace EcEniEngine {
                         fmmu.Type = EcFmmuType.EUndefined;
                         break;
                     default:
-                        continue;
+                        break;
                 }
 
                 fmmuList.Add(fmmu);
