@@ -410,7 +410,7 @@ namespace EcEniEngine
             if (Info != null)
                 Info.SerializeToXml(writer);
             if (Flags != null)
-                Flags.SerializeToXml(writer);
+                Flags.SerializeToXml(writer, CompleteAccess);
             EcInfoOdDataTypeSimple.SerializeProperties(writer, Properties);
             writer.WriteEndElement();
         }
@@ -640,6 +640,11 @@ namespace EcEniEngine
 
         public void SerializeToXml(XmlWriter writer)
         {
+            SerializeToXml(writer, false);
+        }
+
+        internal void SerializeToXml(XmlWriter writer, bool completeAccess)
+        {
             if (Logger.InternalError.AssertArgument(writer != null, "SerializeToXml: writer is null!"))
                 return;
 
@@ -666,6 +671,8 @@ namespace EcEniEngine
             // Attribute is written as decimal.
             if (this.Attribute.HasValue)
                 writer.WriteElementString("Attribute", Attribute.ToString());
+            if (completeAccess)
+                writer.WriteElementString("SdoAccess", "CompleteAccess");
             if (this.Backup.HasValue)
                 writer.WriteElementString("Backup", Backup.Value ? "1" : "0");
             if (this.Setting.HasValue)
