@@ -286,8 +286,7 @@ namespace EcEniEngine
                 foreach (var e in DiagMessages)
                 {
                     writer.WriteStartElement("DiagMessage");
-                    // The id is written in decimal while deserialization parses TextId as hex, so
-                    // a written file read back may yield different ids.
+                    // Written in decimal; ParseHexInt reads text without a #x prefix as decimal.
                     writer.WriteElementString("TextId", e.Key.ToString());
                     writer.WriteElementString("MessageText", e.Value);
                     writer.WriteEndElement();
@@ -327,9 +326,11 @@ namespace EcEniEngine
 
         public EcInfoProfile ShallowCopy()
         {
-            // MemberwiseClone also copies _hash and _xml, so the copy serializes as the cached
-            // original until those fields are reset.
+            // MemberwiseClone also copies _hash and _xml; they are reset so the copy serializes
+            // its own content.
             var profile = (EcInfoProfile)MemberwiseClone();
+            profile._hash = 0;
+            profile._xml = null;
 
             if (ObjectDictionary != null)
             {
