@@ -923,6 +923,7 @@ namespace EcEniEngine {
         public void DeserializeXml(EcSerializationInfo serInfo, EcConfigSlaveId id)
         {
             XPathNavigator navigator = id.DeviceData.DeviceNode;
+            Ports.Clear();
             // The header must be read first, since RevisionNo is used below to build module cache
             // keys.
             DeserializeHeaderXml(serInfo, navigator);
