@@ -195,9 +195,9 @@ namespace EcEniEngine
             if (downloadModuleListTransition != String.Empty)
             {
                 slotList.DownloadModuleListTransition = EcTransitionTypeHelper.Parse(EcTransitionType.EUndef, downloadModuleListTransition);
-                // Only the IP, SP and SO transitions are accepted; any other value is reported and
+                // Only the IP, PS and SO transitions are accepted; any other value is reported and
                 // stored as EUndef.
-                if (new[] { EcTransitionType.EIp, EcTransitionType.ESp, EcTransitionType.ESo }.All(t => t != slotList.DownloadModuleListTransition))
+                if (new[] { EcTransitionType.EIp, EcTransitionType.EPs, EcTransitionType.ESo }.All(t => t != slotList.DownloadModuleListTransition))
                 {
                     // If the value doesn't match any of these we handle it by reverting back to undef.
                     slotList.DownloadModuleListTransition = EcTransitionType.EUndef;

@@ -149,12 +149,12 @@ namespace EcEniEngine.Xml.Esi
             string downloadModListTransition = slotsNode.GetAttribute("DownloadModuleListTransition", "");
             if (downloadModListTransition != string.Empty)
             {
-                // Only IP, SP and SO are accepted. Any other value, including an unknown one, is
+                // Only IP, PS and SO are accepted. Any other value, including an unknown one, is
                 // reset to EUndef so that it is not written back out, and an error is reported.
                 slotList.DownloadModuleListTransition = EcEsiTransitionTypeHelper.Parse(
                     EcEsiTransitionType.EUndef, downloadModListTransition);
 
-                EcEsiTransitionType[] acceptedTypes = { EcEsiTransitionType.EIp, EcEsiTransitionType.ESp, EcEsiTransitionType.ESo };
+                EcEsiTransitionType[] acceptedTypes = { EcEsiTransitionType.EIp, EcEsiTransitionType.EPs, EcEsiTransitionType.ESo };
                 if (acceptedTypes.All(t => t != slotList.DownloadModuleListTransition))
                 {
                     slotList.DownloadModuleListTransition = EcEsiTransitionType.EUndef;
