@@ -60,10 +60,10 @@ namespace EcEniEngine
             }
 
             Byte[] result = new byte[6];
-            // Tokens that are not hex are skipped and leave 0 in that byte. More than six tokens
-            // would index past the result array.
-            String[] split = macAddressAsString.Split(new Char[] { ' ' } );
-            for(int i=0; i < split.Length ; i++)
+            // Tokens that are not hex are skipped and leave 0 in that byte. Extra spaces are
+            // skipped, and tokens beyond the sixth are ignored.
+            String[] split = macAddressAsString.Split(new Char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            for(int i=0; i < split.Length && i < result.Length; i++)
             {
                 UInt32 currentByte;
                 if (UInt32.TryParse(split[i], NumberStyles.AllowHexSpecifier, null, out currentByte))

@@ -196,10 +196,9 @@ namespace EcEniEngine
             byte[] macAddress = new byte[6];
             // Expects hex bytes separated by single spaces, the format MacAddressToString
             // produces, such as "02 00 00 00 03 E9".
-            string[] strBytes = macAddressAsString.Split(' ');
-            // More than six tokens makes the index go past the 6-byte array and throws
-            // IndexOutOfRangeException.
-            for (int i = 0; i < strBytes.Length; i++)
+            string[] strBytes = macAddressAsString.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            // Tokens beyond the sixth are ignored.
+            for (int i = 0; i < strBytes.Length && i < macAddress.Length; i++)
             {
                 uint tmpByte;
                 // Tokens that are not valid hex are skipped and leave 0 in their position. A value
