@@ -332,13 +332,13 @@ namespace EcEniEngine
             }
 
             //// Decode min value
-            MinRawValue = ReadRaw(reader, this.AttrDataEncoding);
+            MinRawValue = (elementFlags & EcSoeElementFlags.EMin) != 0 ? ReadRaw(reader, this.AttrDataEncoding) : null;
 
             //// Decode max value
-            MaxRawValue = ReadRaw(reader, this.AttrDataEncoding);
+            MaxRawValue = (elementFlags & EcSoeElementFlags.EMax) != 0 ? ReadRaw(reader, this.AttrDataEncoding) : null;
 
             //// Decode current value
-            RawValue = ReadRaw(reader, this.AttrDataEncoding);
+            RawValue = (elementFlags & EcSoeElementFlags.EValue) != 0 ? ReadRaw(reader, this.AttrDataEncoding) : null;
 
             return true;
         }
