@@ -654,6 +654,11 @@ namespace EcEniEngine
 						parsingError = true;
 						break;
 					}
+					if (byteIndex >= bytes.Length)
+					{
+						parsingError = true;
+						break;
+					}
 					bytes[byteIndex++] = byte.Parse(newByteValue + "");
 				}
 				if (parsingError == false)
@@ -769,6 +774,10 @@ namespace EcEniEngine
 					return UpdateNumberValue(coeOdEntry, valueToWrite);
 				}
 				catch (FormatException)
+				{
+					return null;
+				}
+				catch (OverflowException)
 				{
 					return null;
 				}
