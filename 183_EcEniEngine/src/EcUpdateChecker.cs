@@ -69,15 +69,21 @@ namespace EcEniEngine
                 var versionSplitted = version.Split('.');
                 var thisVersionSplitted = EcEniEngineDefaults.AssemblyVersionString.Split('.');
 
-                if (versionSplitted.Length == 3 && thisVersionSplitted.Length == 3)
+                if (versionSplitted.Length >= 3 && thisVersionSplitted.Length >= 3)
                 {
                     if (int.Parse(thisVersionSplitted[0]) < int.Parse(versionSplitted[0])) return true;
                     if (int.Parse(thisVersionSplitted[0]) == int.Parse(versionSplitted[0]))
                     {
                         if (int.Parse(thisVersionSplitted[1]) < int.Parse(versionSplitted[1])) return true;
                         if (int.Parse(thisVersionSplitted[1]) == int.Parse(versionSplitted[1]))
+                        {
                             if (int.Parse(thisVersionSplitted[2]) < int.Parse(versionSplitted[2]))
                                 return true;
+                            if (int.Parse(thisVersionSplitted[2]) == int.Parse(versionSplitted[2]) &&
+                                versionSplitted.Length > 3 && thisVersionSplitted.Length > 3 &&
+                                int.Parse(thisVersionSplitted[3]) < int.Parse(versionSplitted[3]))
+                                return true;
+                        }
                     }
                 }
             }
