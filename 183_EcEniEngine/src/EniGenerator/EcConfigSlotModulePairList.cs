@@ -484,8 +484,8 @@ namespace EcEniEngine.EniGenerator
     }
 
     /// <summary>
-    /// Does nothing when the source slot has no data. If the target slot already has data, or the
-    /// source already has a pending move, Add throws after partial changes.
+    /// Does nothing when the source slot has no data. Data already on the target slot is replaced.
+    /// If the source already has a pending move, Add throws.
     /// </summary>
     public void MoveAssignment(uint fromSlotNo, uint toSlotNo)
     {
@@ -496,7 +496,7 @@ namespace EcEniEngine.EniGenerator
         // slot.
         _movedAssignments.Add(fromSlotNo, toSlotNo);
         _slotAssignments.Remove(fromSlotNo);
-        _slotAssignments.Add(toSlotNo, data);
+        _slotAssignments[toSlotNo] = data;
       }
     }
 
