@@ -403,7 +403,7 @@ namespace EcEniEngine.EniGenerator
             }
 
             // entry count + 4 byte per used slot
-            uint cmdDataSize = addressList ? (maxUsedSlotNr * 2 + 2) : (maxUsedSlotNr * 4 + 2);
+            uint cmdDataSize = maxUsedSlotNr * 4 + 2;
             EcInfoCoeInitCommand cmd = new EcInfoCoeInitCommand()
             {
                 Fixed = true,
