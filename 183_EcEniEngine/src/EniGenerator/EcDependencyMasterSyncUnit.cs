@@ -429,9 +429,9 @@ namespace EcEniEngine.EniGenerator
 
                     foreach (EcDependencyPdoEntry pdoEntry in pdo.PdoEntries)
                     {
-                        // An entry counts as connected when both the PDO index and the entry
+                        // An entry counts as connected when both the entry index and the entry
                         // subindex match a link.
-                        if (copyLink.Any(p => p.PdoInfo.PdoIndex == pdoEntry.Information.Index && p.PdoInfo.PdoEntrySubIndex == pdoEntry.Information.Subindex))
+                        if (copyLink.Any(p => p.PdoInfo.PdoEntryIndex == pdoEntry.Information.Index && p.PdoInfo.PdoEntrySubIndex == pdoEntry.Information.Subindex))
                         {
                             continue;
                         }
