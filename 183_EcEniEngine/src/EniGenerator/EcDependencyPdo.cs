@@ -231,6 +231,11 @@ namespace EcEniEngine.EniGenerator
                         equal = true;
                         break;
                     }
+                    if (newPdoList[i].PdoEntries.Count != genPdoList[i].PdoEntries.Count)
+                    {
+                        equal = true;
+                        break;
+                    }
                     for (int j = 0; j < newPdoList[i].PdoEntries.Count; j++)
                     {
                         if (newPdoList[i].PdoEntries[j].Index != genPdoList[i].PdoEntries[j].Index)
