@@ -147,9 +147,10 @@ namespace EcEniEngine.EniGenerator
                     ((baseName == pdoEntry.Information.Name) ||
                      (baseName == pdoEntry.Information.RootVarName)))
                 {
-                    // The length is added only when the root names also match, so such an entry is
-                    // neither merged nor emitted as a variable of its own.
-                    if (pdoEntry.Information.RootVarName == baseEntry.Information.RootVarName)
+                    // The length is added only when the root names also match or the root name equals
+                    // the base name, so any other such entry is neither merged nor emitted as a variable of its own.
+                    if ((pdoEntry.Information.RootVarName == baseEntry.Information.RootVarName) ||
+                        (baseName == pdoEntry.Information.RootVarName))
                         var.BitLen += pdoEntry.Information.BitLen;
 
                 }
