@@ -63,12 +63,13 @@ namespace EcEniEngine.EniGenerator
 
             foreach (EcEsiInfoSubDevice entry in serInfo.SlaveConfiguration.EsiInformation.SubDevices)
             {
-                // Only the product code, revision and previous port are taken from the ESI entry
+                // The product code, revision, previous device and previous port are taken from the ESI entry
                 // here.
                 EcInfoSubDevice item = new EcInfoSubDevice()
                 {
                     ProductCode     = entry.ProductCode,
                     RevisionNo      = entry.RevisionNo,
+                    PreviousDevice  = entry.PreviousDevice,
                     PreviousPortNo  = entry.PreviousPortNo
                 };
 
