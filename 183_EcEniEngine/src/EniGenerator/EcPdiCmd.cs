@@ -272,9 +272,9 @@ namespace EcEniEngine.EniGenerator
                             int scLogAddr = (initCmd.Data[3] << 24) | (initCmd.Data[2] << 16) | (initCmd.Data[1] << 8) | initCmd.Data[0];
                             int scLen = (initCmd.Data[5] << 8) | (initCmd.Data[4]);
 
-                            // A zero length never counts. The overlap test includes both ends, so
-                            // a command that ends exactly where this range starts still counts.
-                            if (scLen != 0 && (cmd.Addr) <= (scLogAddr + scLen) && (cmd.Addr + cmd.DataLength >= scLogAddr))
+                            // A zero length never counts. Only ranges that share at least one byte
+                            // count; a command that ends exactly where this range starts does not.
+                            if (scLen != 0 && (cmd.Addr) < (scLogAddr + scLen) && (cmd.Addr + cmd.DataLength > scLogAddr))
                             {
                                 if (initCmd.Data[12] == 0)
                                 {
@@ -511,9 +511,9 @@ namespace EcEniEngine.EniGenerator
             long sum = 0;
             for (int i = 0; i < frame.Commands.Count; i++)
             {
-                // The first command is never counted and never moved. A frame always keeps at
+                // The first command is counted but never moved. A frame always keeps at
                 // least it, so an oversized single command cannot cause an endless loop.
-                if (i == 0) continue;
+                if (i == 0) { sum += 12 + frame.Commands[i].DataLength; continue; }
                 uint cmdSize = 12 + frame.Commands[i].DataLength;
                 if ((sum + cmdSize) > 1498)
                 {
