@@ -296,8 +296,8 @@ namespace EcEniEngine.EniGenerator
                     // Create inital SU pairs.
                     var suIn = EcPdiLayoutDefault.CreateSyncUnit(slaveCfg, slaveCfg.Settings.OutputPdos, true, suIdx);
                     var suOut = EcPdiLayoutDefault.CreateSyncUnit(slaveCfg, slaveCfg.Settings.InputPdos, true, suIdx);
-                    // Only a complete in/out pair may use a logical command; a one-sided pair gets
-                    // false.
+                    // Only a complete in/out pair is joined into one LRW; a one-sided pair still gets
+                    // its own LRD or LWR (see EcDependencySyncUnitPair.CommandType).
                     EcPdiLayoutDefault.AddSuPair(syncUnitPairList, suIn, suOut, useLogCmd && suIn != null && suOut != null);
 
 
@@ -487,6 +487,7 @@ namespace EcEniEngine.EniGenerator
                 {
                     curCmd.WorkingCounter += suPair.WkcIncrement;
                 }
+                curPhysAddr = suPair.SlaveConfig.Settings.PhysAddr;
             }
 
 
