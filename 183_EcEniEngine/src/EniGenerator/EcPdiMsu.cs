@@ -94,6 +94,9 @@ namespace EcEniEngine.EniGenerator
             // Collect all pdo pairs
             foreach (var msu in configDevice.Dependency.MasterSyncUnits)
             {
+                if (msu.SyncUnitGroup == null)
+                    continue;
+
                 foreach (var syncUnitPair in msu.SyncUnitGroup.EsiSyncUnits)
                 {
                     // Ignore unused Master Sync Unit
@@ -105,7 +108,7 @@ namespace EcEniEngine.EniGenerator
                     // Find slave
                     var slave =
                         configDevice.Slaves.FirstOrDefault(s => s.Information == syncUnitPair.InformationSlave);
-                    if (slave == null)
+                    if (slave == null || slave.Dependency == null)
                         continue;
 
                     // NOTE: We need the zero based index instead of the SyncUnitPair.Settings.Index.
