@@ -37,17 +37,17 @@ namespace EcEniEngine.EniGenerator
                     continue;
 
                 uint startBitOffset = dependencyPdo.Offset;
-                if (copyLink.SrcPdoInfo.PdoEntryIndex != null)
+                if (copyLink.DstPdoInfo.PdoEntryIndex != null)
                 {
                     var pdoEntry = dependencyPdo.PdoEntries.FirstOrDefault(
                         p =>
-                            p.Information.Index == copyLink.SrcPdoInfo.PdoEntryIndex.Value &&
-                            p.Information.Subindex == copyLink.SrcPdoInfo.PdoEntrySubIndex);
+                            p.Information.Index == copyLink.DstPdoInfo.PdoEntryIndex.Value &&
+                            p.Information.Subindex == copyLink.DstPdoInfo.PdoEntrySubIndex);
                     if (pdoEntry != null)
                     {
                         startBitOffset = pdoEntry.BitOffs;
-                        if (copyLink.SrcPdoInfo.AliasOffset != null)
-                            startBitOffset = pdoEntry.BitOffs + copyLink.SrcPdoInfo.AliasOffset.Value;
+                        if (copyLink.DstPdoInfo.AliasOffset != null)
+                            startBitOffset = pdoEntry.BitOffs + copyLink.DstPdoInfo.AliasOffset.Value;
                     }
                 }
 
@@ -146,7 +146,7 @@ namespace EcEniEngine.EniGenerator
                 
                 // The pair references are swapped so that the pair with the higher image offset is
                 // the one that gets written.
-                if(lowestDstValueSuPair > lowestSrcValueSuPair)
+                if(lowestSrcValueSuPair > lowestDstValueSuPair)
                 {
                     var swapPair = depDstSuPair;
                     depDstSuPair = depSrcSuPair;
