@@ -237,6 +237,10 @@ namespace EcEniEngine.EniGenerator
             {
                 // The physics is read from the port the current slave is about to use, before that
                 // port gets connected.
+                if (currNode == null || portIdx < 0)
+                {
+                    return false;
+                }
                 var inputPhys = currNode.Port.OutPhysics[portIdx];
                 var tmpTreeNode = currNode.PhysicalTreeNode;
                 if (!tmpTreeNode.IsPortConnectableAndCompatible(portIdx, newSlave.Port.InPhysics))
