@@ -34,10 +34,10 @@ namespace EcEniEngine.EniGenerator
             if (previousChildren.Count <= 0)
                 return;
 
-            // previousChildren[0] holds a copied null slot whenever Init ran before, and reading
-            // .Value on it throws.
-            var isPreviousDefined = previousChildren[0].Value.SlaveConfig.Settings.HasPreviousPort;
-            if (!isPreviousDefined)
+            // previousChildren[0] holds a copied null slot whenever Init ran before, so it is
+            // only read when a child is present.
+            var isPreviousDefined = previousChildren[0] != null && previousChildren[0].Value.SlaveConfig.Settings.HasPreviousPort;
+            if (!isPreviousDefined && previousChildren[0] != null)
                 isPreviousDefined = previousChildren[0].Value.SlaveConfig.Settings.GroupSettings == null || previousChildren[0].Value.SlaveConfig.Settings.GroupSettings.HotConnectGroupSettings == null;
 
             // A first child without a hot-connect group, or with a previous port set, goes into
