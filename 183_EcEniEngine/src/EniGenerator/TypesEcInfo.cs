@@ -425,7 +425,8 @@ namespace EcEniEngine.EniGenerator
             IdentificationAdo = serInfo.SlaveConfiguration.EsiInformation.Info.IdentificationAdo;
             IdentificationReg134 = serInfo.SlaveConfiguration.EsiInformation.Info.IdentificationReg134;
 
-            // Appends to Ports, so the list grows by one entry per ESI port each time this runs.
+            // Cleared first so that a repeated load replaces ports instead of appending duplicates.
+            Ports.Clear();
             foreach (EcEsiInfoSlave.Port port in serInfo.SlaveConfiguration.EsiInformation.Info.Ports)
             {
                 var p = new Port
