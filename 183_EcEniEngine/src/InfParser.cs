@@ -189,7 +189,7 @@ namespace EcEniEngine
             {
                 // A key matches only when the whole key text, ignoring case, equals the name; the
                 // value is everything up to the first ';' with surrounding whitespace trimmed.
-                if (String.Compare(match.Groups["Key"].Value, key, StringComparison.InvariantCultureIgnoreCase) == 0)
+                if (String.Compare(match.Groups["Key"].Value.Trim(), key, StringComparison.InvariantCultureIgnoreCase) == 0)
                 {
                     Ctx.Indenting = match.Groups["Indenting"].Value;
                     Ctx.Comment = match.Groups["Comment"].Value;
@@ -238,8 +238,12 @@ namespace EcEniEngine
 
                 if (isInSection)
                 {
-                    // Once inside the section the scan never leaves on a new header, so a missing
-                    // key keeps searching into the sections that follow.
+                    // Once inside the section the scan stops at the next header, so a missing
+                    // key is not searched for in the sections that follow.
+                    if (line.StartsWith("["))
+                    {
+                        return false;
+                    }
                     if (KeyMatched(line, key, ref value))
                     {
                         Ctx.LineNo = lineNo + 1; // skip key and continue with next line.
