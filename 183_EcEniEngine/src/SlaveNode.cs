@@ -209,6 +209,8 @@ namespace EcEniEngine
             int newSlaveslpPortIdx = (int)EcEniPortHelper.ToIdx(childPort);//child physics of next slave is childs inphysics of last slave
             foreach (EcEniSlave newSlave in newSlaves)
             {
+                if (lastSlave == null)
+                    return false;
                 EcEniPortPhysics childPhysics = lastSlave.Port.OutPhysics[newSlaveslpPortIdx];
                 var physicalTreeNode = lastSlave.PhysicalTreeNode;
                 // A physics mismatch or an occupied port ends the chain with false. Slaves
