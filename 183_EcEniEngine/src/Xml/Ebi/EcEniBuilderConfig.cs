@@ -50,6 +50,7 @@ namespace EcEniEngine.Xml.Ebi
         public bool LoadConfiguration(StringReader stringReader, bool ignoreEbiSchema = false)
         {
             var schemaErrorHandler = new EcSchemaErrorHandler();
+            string configText = stringReader.ReadToEnd();
             XmlSchemaSet[] xmlSchema = EcSchema.Instance.GetSchema(EcSchema.ESchemaType.EInput);
 
             foreach (XmlSchemaSet schema in xmlSchema)
@@ -66,7 +67,7 @@ namespace EcEniEngine.Xml.Ebi
                 try
                 {
                     // Read the xml file
-                    reader = XmlReader.Create(stringReader, settings);
+                    reader = XmlReader.Create(new StringReader(configText), settings);
                     reader.MoveToContent();
 
                     bool success = true;
@@ -143,6 +144,8 @@ namespace EcEniEngine.Xml.Ebi
                     if (schema != xmlSchema[xmlSchema.Length-1] && ex is XmlSchemaValidationException)
                     {
                         // try to load with an other (hopefully older) config version
+                        Slaves.Clear();
+                        Device = new EcEbiDevice();
                         continue;
                     }
                     schemaErrorHandler.Get(out errorLineNr, out errorColNr, out ex);
@@ -252,6 +255,8 @@ namespace EcEniEngine.Xml.Ebi
                     if (schema != xmlSchema[xmlSchema.Length - 1] && ex is XmlSchemaValidationException)
                     {
                         // try to load with an other (hopefully older) config version
+                        Slaves.Clear();
+                        Device = new EcEbiDevice();
                         continue;
                     }
                     schemaErrorHandler.Get(out errorLineNr, out errorColNr, out ex);
@@ -1112,6 +1117,7 @@ namespace EcEniEngine.Xml.Ebi
                 if (i.ContainsKey("Name")) { dataAdd.Add("Name", i["Name"]); }
                 dataAdd.Add("Index", i["Index"]);
                 if (i.ContainsKey("Type")) { dataAdd.Add("Type", i["Type"]); }
+                if (i.ContainsKey("SlotNr")) { dataAdd.Add("SlotNr", i["SlotNr"]); }
                 add.Add(dataAdd);
             }
 
@@ -1119,6 +1125,7 @@ namespace EcEniEngine.Xml.Ebi
             foreach (var i in slave.Pdos.DataToRemove)
             {
                 var dataRemove = new Dictionary<string, string> { { "Index", i["Index"] } };
+                if (i.ContainsKey("SlotNr")) { dataRemove.Add("SlotNr", i["SlotNr"]); }
                 remove.Add(dataRemove);
             }
 
@@ -1132,7 +1139,19 @@ namespace EcEniEngine.Xml.Ebi
                 edit.Add(dataEdit);
             }
 
-            WriteListNode("Pdo", add, remove, edit);
+            if (slave.Pdos.Settings.ContainsKey("Sorting"))
+            {
+                this._xmlWriter.WriteStartElement("Pdo");
+                this._xmlWriter.WriteAttributeString("Sorting", slave.Pdos.Settings["Sorting"]);
+                WriteListEntry("Add", add);
+                WriteListEntry("Edit", edit);
+                WriteListEntry("Remove", remove);
+                this._xmlWriter.WriteEndElement();
+            }
+            else
+            {
+                WriteListNode("Pdo", add, remove, edit);
+            }
         }
         private void WritePdoEntries(EcEbiSlave slave)
         {
@@ -1458,6 +1477,7 @@ namespace EcEniEngine.Xml.Ebi
             foreach (var i in slave.TypeSpecific.Inputs)
             {
                 var dataAdd = new Dictionary<string, string> { {"Name", i["Name"]}, {"Type", i["Type"]} };
+                if (i.ContainsKey("Count")) { dataAdd.Add("Count", i["Count"]); }
                 inputs.Add(dataAdd);
             }
 
@@ -1465,6 +1485,7 @@ namespace EcEniEngine.Xml.Ebi
             foreach (var i in slave.TypeSpecific.Outputs)
             {
                 var dataAdd = new Dictionary<string, string> { { "Name", i["Name"] }, { "Type", i["Type"] } };
+                if (i.ContainsKey("Count")) { dataAdd.Add("Count", i["Count"]); }
                 outputs.Add(dataAdd);
             }
             WriteTypeSpecificNode("TypeSpecific", settings, inputs, outputs);
@@ -1534,6 +1555,8 @@ namespace EcEniEngine.Xml.Ebi
 
             this._xmlWriter.WriteStartElement(name);
             WriteListEntry("Settings", settings);
+            WriteListEntry("Inputs", inputs);
+            WriteListEntry("Outputs", outputs);
             this._xmlWriter.WriteEndElement();
         }
         #endregion
