@@ -156,7 +156,13 @@ namespace EcEniEngine.Xml.Eni
                     // schema; any other exception, or a failure on the last schema, ends the
                     // parse.
                     if (schemaSet != schemaSets[schemaSets.Length - 1] && ex is XmlSchemaValidationException)
+                    {
+                        SlaveList.Clear();
+                        CopyInfos.Clear();
+                        InputVariables.Clear();
+                        OutputVariables.Clear();
                         continue;
+                    }
 
                     // Reports the error the handler returns rather than only the exception just
                     // caught.
@@ -322,10 +328,10 @@ namespace EcEniEngine.Xml.Eni
         #region Slave to Slave
 
         /// <summary>
-        /// Returns the devices whose process data range touches the copy range. For input the range
+        /// Returns the devices whose process data range overlaps the copy range. For input the range
         /// is the device's Recv area against the source offset; for output it is the Send area
         /// against the destination offset. Example: Recv 100..164 and a copy from 150 with 32 bits
-        /// matches because 150 &lt; 164 and 100 &lt;= 182.
+        /// matches because 150 &lt; 164 and 100 &lt; 182.
         /// </summary>
         private static IEnumerable<EcEniParserSlave> MatchSlaves(EcEniParserSlave.CopyInfo copyInfo, IEnumerable<EcEniParserSlave> slavesSorted, EcPdoType dir)
         {
@@ -336,7 +342,7 @@ namespace EcEniEngine.Xml.Eni
                                         let slaveEnd = slaveStart + slavePdi.BitLength
                                         let copyStart = (dir == EcPdoType.EInput) ? copyInfo.SrcBitOffs : copyInfo.DstBitOffs
                                         let copyEnd = copyStart + copyInfo.BitSize
-                                        where copyStart < slaveEnd && slaveStart <= copyEnd
+                                        where copyStart < slaveEnd && slaveStart < copyEnd
                                         select slave;
 
             return slaveLastCopyInfoEnds;
