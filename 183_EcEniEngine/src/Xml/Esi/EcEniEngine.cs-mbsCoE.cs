@@ -331,7 +331,7 @@ namespace EcEniEngine.Xml.Esi
             writer.WriteStartElement("InitCmd");
 
             EcXmlUtility.WriteOptionalBoolAttr(writer, "CompleteAccess", this.CompleteAccess);
-            writer.WriteAttributeString("Fixed", this.Fixed.ToString());
+            writer.WriteAttributeString("Fixed", XmlConvert.ToString(this.Fixed));
             // MdpSlotNo is always written as decimal, so an unbound command carries
             // MdpSlotNo="4294967295".
             writer.WriteAttributeString("MdpSlotNo", this.MdpSlotNo.ToString());

@@ -158,7 +158,7 @@ namespace EcEniEngine.Xml.Esi
         {
             writer.WriteStartElement("InitCmd");
 
-            writer.WriteAttributeString("Fixed", this.Fixed.ToString());
+            writer.WriteAttributeString("Fixed", XmlConvert.ToString(this.Fixed));
 
             foreach (var transition in this.Transition)
             {

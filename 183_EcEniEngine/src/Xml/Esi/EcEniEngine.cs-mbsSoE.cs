@@ -186,7 +186,7 @@ namespace EcEniEngine.Xml.Esi
         {
             writer.WriteStartElement("InitCmd");
 
-            writer.WriteAttributeString("Fixed", this.Fixed.ToString());
+            writer.WriteAttributeString("Fixed", XmlConvert.ToString(this.Fixed));
             EcXmlUtility.WriteOptionalIntAttr(writer, "Chn", this.Chn);
 
             foreach (var transition in this.Transition)
