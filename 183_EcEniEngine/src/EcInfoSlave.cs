@@ -686,11 +686,11 @@ namespace EcEniEngine {
         {
             writer.WriteStartElement("Info");
             {
-                // Electrical, and EtherCATp with it, is written only when an EBus current is
-                // known, so EtherCATp data without EbusCurrent is lost on save.
-                if (EbusCurrent != null) {
+                // Electrical is written when an EBus current is known or EtherCATp is supported.
+                if (EbusCurrent != null || EtherCatpSupported) {
                     writer.WriteStartElement("Electrical");
-                    writer.WriteElementString("EBusCurrent", EbusCurrent.Value.ToString());
+                    if (EbusCurrent != null)
+                        writer.WriteElementString("EBusCurrent", EbusCurrent.Value.ToString());
 
                     if (EtherCatpSupported) {
                         writer.WriteStartElement("EtherCATp");

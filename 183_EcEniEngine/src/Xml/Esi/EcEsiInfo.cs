@@ -613,14 +613,14 @@ namespace EcEniEngine.Xml.Esi
         /// <param name="writer">The XmlWriter to write the serialized xml to.</param>
         private void SerializeInfoToXml(XmlWriter writer)
         {
-            // Electrical, including EtherCATp, is written only when EbusCurrent is set, so
-            // EtherCATp data without EBusCurrent is not written.
+            // Electrical is written when EbusCurrent is set or EtherCATp is supported.
             writer.WriteStartElement("Info");
 
-			if (EbusCurrent != null)          
+			if (EbusCurrent != null || EtherCatpSupported)
             {
                 writer.WriteStartElement(@"Electrical");
-                writer.WriteElementString(@"EBusCurrent", ((int)EbusCurrent).ToString());
+                if (EbusCurrent != null)
+                    writer.WriteElementString(@"EBusCurrent", ((int)EbusCurrent).ToString());
 
 				if (EtherCatpSupported)
 				{
