@@ -72,8 +72,8 @@ namespace EcEniEngine.Xml.Esi
         internal void SerializeToXml(XmlWriter writer)
         {
             writer.WriteStartElement("InitCmd");
-            // bool.ToString gives "True" or "False" with a capital letter.
-            writer.WriteAttributeString("Fixed", Fixed.ToString());
+            // XmlConvert gives the schema form, "true" or "false".
+            writer.WriteAttributeString("Fixed", XmlConvert.ToString(Fixed));
             foreach (EcEsiTransitionType transition in Transition)
             {
                 writer.WriteElementString("Transition", EcEsiTransitionTypeHelper.GetName(transition));
