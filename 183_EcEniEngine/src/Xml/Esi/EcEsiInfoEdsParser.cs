@@ -719,9 +719,9 @@ namespace EcEniEngine.Xml.Esi
                 // Sub-index 0 is not an element. Example: sub0 plus 4 UINT entries gives 5
                 // sub-items and 16 * 4 = 64 bits.
                 arrayType.BitSize = subItem.Type.BitSize * (uint)(complexType.SubItems.Count - 1);
-                // This is set to the total sub-item count, sub-index 0 included. In the example
-                // above it is 5.
-                arrayType.Dim[0].Elements = (uint)complexType.SubItems.Count;
+                // This is set to the element count, sub-index 0 excluded. In the example above it
+                // is 4.
+                arrayType.Dim[0].Elements = (uint)(complexType.SubItems.Count - 1);
                 arrayType.Dim[0].LBound = 1;
 
                 // The elements start after a fixed 16-bit slot for sub-index 0. In the example
@@ -814,9 +814,9 @@ namespace EcEniEngine.Xml.Esi
                 if (rm.Success)
                 {
                     var subSection = rm.Groups["SubSection"].Value;
-                    // Byte.TryParse reads the digits as decimal, so a sub-index containing hex
-                    // letters ends the loop.
-                    if (!Byte.TryParse(subSection, out subIndex))
+                    // The sub-index digits are read as hex.
+                    if (!Byte.TryParse(subSection, System.Globalization.NumberStyles.AllowHexSpecifier,
+                        System.Globalization.CultureInfo.InvariantCulture, out subIndex))
                         return;
                 }
 
@@ -1009,10 +1009,11 @@ namespace EcEniEngine.Xml.Esi
                 case EcInfoCiaDataType.EReal64:
                     {
                         double fDefVal;
-                        // Parsed with the current culture. Text that cannot be read leaves no
+                        // Parsed with the invariant culture. Text that cannot be read leaves no
                         // default. The bytes are in host byte order, 4 bytes for REAL32 and 8 for
                         // REAL64.
-                        if (Double.TryParse(defaultValue, out fDefVal))
+                        if (Double.TryParse(defaultValue, System.Globalization.NumberStyles.Float,
+                            System.Globalization.CultureInfo.InvariantCulture, out fDefVal))
                         {
                             esiInfo.DefaultData = dataType == EcInfoCiaDataType.EReal32 ? BitConverter.GetBytes((float)fDefVal) : BitConverter.GetBytes(fDefVal);
                         }
