@@ -114,8 +114,8 @@ namespace EcEniEngine.Xml.Esi
             // key they were read from.
             ModuleList = modulesList;
             // Only the init command list is created here; RxPdo, TxPdo and SafetyParaMapping stay
-            // null until DeserializeXml assigns them, and SerializeToXml iterates them without a
-            // null check.
+            // null until DeserializeXml assigns them, and SerializeToXml treats a null list as
+            // empty.
             CoEInitCommands = new List<EcEsiInfoCoeInitCommand>();
         }
 
@@ -281,17 +281,17 @@ namespace EcEniEngine.Xml.Esi
             EcXmlUtility.WriteMultiLangText(writer, "Name", Name);
 
             // PDOs
-            foreach (EcEsiInfoPdo rxPdo in RxPdo)
+            foreach (EcEsiInfoPdo rxPdo in RxPdo ?? Enumerable.Empty<EcEsiInfoPdo>())
             {
                 rxPdo.SerializeToXml(writer);
             }
 
-            foreach (EcEsiInfoPdo txPdo in TxPdo)
+            foreach (EcEsiInfoPdo txPdo in TxPdo ?? Enumerable.Empty<EcEsiInfoPdo>())
             {
                 txPdo.SerializeToXml(writer);
             }
 
-            foreach (EcEsiInfoPdo safetyParaMapping in SafetyParaMapping)
+            foreach (EcEsiInfoPdo safetyParaMapping in SafetyParaMapping ?? Enumerable.Empty<EcEsiInfoPdo>())
             {
                 safetyParaMapping.SerializeToXml(writer);
             }
