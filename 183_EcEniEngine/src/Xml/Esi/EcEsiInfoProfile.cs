@@ -524,6 +524,9 @@ namespace EcEniEngine.Xml.Esi
             // ShallowCopy gives a fresh empty dictionary; the objects and data types are then
             // copied into it from this profile's own dictionary.
             var result = ShallowCopy();
+            result.ChannelInfo = ChannelInfo.ConvertAll(c => new EcEsiInfoProfileChannelInfo { ProfileNo = c.ProfileNo, AddInfo = c.AddInfo, DisplayName = c.DisplayName });
+            result.DiagMessages = new Dictionary<uint, EcEsiText>(DiagMessages);
+            result.ResetCacheData();
 
             if (result.ObjectDictionary != null)
             {
