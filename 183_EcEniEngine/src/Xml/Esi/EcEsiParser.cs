@@ -253,7 +253,7 @@ namespace EcEniEngine.Xml.Esi
             var m = KeyValRegex.Match (line);
             if (m.Success)
             {
-                var keyCurrent = m.Groups["Key"].Value;
+                var keyCurrent = m.Groups["Key"].Value.Trim ();
                 if (String.Compare (keyCurrent, key, StringComparison.InvariantCultureIgnoreCase) == 0)
                 {
                     Ctx.Indenting = m.Groups["Indenting"].Value;
@@ -302,7 +302,7 @@ namespace EcEniEngine.Xml.Esi
                 }
 
 
-                if (start)
+                if (start && !line.StartsWith ("["))
                 {
                     //key
                     if (KeyMatched (line, key, ref value))
@@ -316,12 +316,13 @@ namespace EcEniEngine.Xml.Esi
                 {
                     //section
                     string name = "";
-                    if (SectionMatched (line, section, ref name))
+                    bool matched = SectionMatched (line, section, ref name);
+                    if (matched)
                         s++;
 
                     // Only the SectionNo-th matching header opens the search; a later non-matching
                     // header closes it again.
-                    start = (s == Cfg.SectionNo);
+                    start = matched && (s == Cfg.SectionNo);
                     if (start && m_key)
                     {
                         Ctx.LineNo = i+1;
