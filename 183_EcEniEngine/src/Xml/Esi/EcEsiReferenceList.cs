@@ -23,19 +23,19 @@ namespace EcEniEngine.Xml.Esi
         }
 
         /// <summary>
-        /// Suffix match comes first, so "b.xml" finds a stream stored as "dir\b.xml"; with several
+        /// Exact match comes first; otherwise "b.xml" finds a stream stored as "dir\b.xml"; with several
         /// matching keys the first enumerated one wins.
         /// </summary>
         private Stream GetStream(string id)
         {
             id = NormalizeReference(id);
-            var key = _references.Keys.FirstOrDefault(k => k.EndsWith(id, System.StringComparison.InvariantCultureIgnoreCase));
+            if (_references.ContainsKey(id))
+                return _references[id];
 
-            if (key != null)
-                return _references[key];
+            var key = _references.Keys.FirstOrDefault(k => k.EndsWith("\\" + id, System.StringComparison.InvariantCultureIgnoreCase));
 
-            // Exact lookup after the suffix search; it only matters when no key ends with id.
-            return _references.ContainsKey(id) ? _references[id] : null;
+            // Suffix search after the exact lookup; only whole path segments match.
+            return key != null ? _references[key] : null;
         }
 
         public Stream this[string id]
