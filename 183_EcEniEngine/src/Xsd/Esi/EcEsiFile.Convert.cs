@@ -91,10 +91,10 @@ namespace EcEniEngine.Xsd.Esi
                 }
 
                 slave.Information.Invisible = device.Invisible;
-                // The checksum text is read with Convert.ToUInt32, which expects decimal digits,
-                // unlike the hex parsing used for the other numeric attributes.
+                // The checksum text is read with the same hex parsing used for the other numeric
+                // attributes.
                 if (!string.IsNullOrEmpty(device.Crc32))
-                    slave.Information.Crc32 = Convert.ToUInt32(device.Crc32);
+                    slave.Information.Crc32 = EcXmlUtility.ParseHexUInt32(device.Crc32);
 
                 if (device.Info != null)
                 {
@@ -173,20 +173,22 @@ namespace EcEniEngine.Xsd.Esi
                     if (device.Info.Port != null)
                     {
                         List<EcEsiInfoSlave.Port> ports = new List<EcEsiInfoSlave.Port>();
-                        // Every port is expected to carry an EtherCATp element with Up and Us; a
-                        // plain port without one throws here.
+                        // A port with an EtherCATp element is expected to carry Up and Us; plain
+                        // ports keep only their type and label.
                         foreach (var port in device.Info.Port)
                         {
                             EcEsiInfoSlave.Port p1 = new EcEsiInfoSlave.Port()
                             {
                                 Type = ConvertPorts(port.Type),
-                                Label = port.Label,
-
-                                MaxCurrentUp = port.EtherCATp.Up.MaxCurrent,
-                                MaxCurrentUs = port.EtherCATp.Us.MaxCurrent,
-                                ResistanceUp = port.EtherCATp.Up.Resistance,
-                                ResistanceUs = port.EtherCATp.Us.Resistance
+                                Label = port.Label
                             };
+                            if (port.EtherCATp != null)
+                            {
+                                p1.MaxCurrentUp = port.EtherCATp.Up.MaxCurrent;
+                                p1.MaxCurrentUs = port.EtherCATp.Us.MaxCurrent;
+                                p1.ResistanceUp = port.EtherCATp.Up.Resistance;
+                                p1.ResistanceUs = port.EtherCATp.Us.Resistance;
+                            }
                             ports.Add(p1);
                         }
                         slave_info.Ports.AddRange(ports);
@@ -364,15 +366,15 @@ namespace EcEniEngine.Xsd.Esi
                 if (device.Slots != null)
                 {
                     // MaxSlotCount and MaxSlotGroupCount may be null; the increments are always
-                    // converted, and a null string gives 0 through Convert.ToUInt32.
+                    // converted, and a null string gives 0.
                     slave.Information.Slots = new EcEsiInfoSlotList()
                     {
-                        MaxSlotCount = device.Slots.MaxSlotCount == null ? (uint?)null : Convert.ToUInt32(device.Slots.MaxSlotCount),
-                        MaxSlotGroupCount = device.Slots.MaxSlotGroupCount == null ? (uint?)null : Convert.ToUInt32(device.Slots.MaxSlotGroupCount),
-                        SlotPdoIncrement = Convert.ToUInt32(device.Slots.SlotPdoIncrement),
-                        SlotGroupPdoIncrement = Convert.ToUInt32(device.Slots.SlotGroupPdoIncrement),
-                        SlotIndexIncrement = Convert.ToUInt32(device.Slots.SlotIndexIncrement),
-                        SlotGroupIndexIncrement = Convert.ToUInt32(device.Slots.SlotGroupIndexIncrement),
+                        MaxSlotCount = device.Slots.MaxSlotCount == null ? (uint?)null : EcXmlUtility.ParseHexUInt32(device.Slots.MaxSlotCount),
+                        MaxSlotGroupCount = device.Slots.MaxSlotGroupCount == null ? (uint?)null : EcXmlUtility.ParseHexUInt32(device.Slots.MaxSlotGroupCount),
+                        SlotPdoIncrement = device.Slots.SlotPdoIncrement == null ? 0 : EcXmlUtility.ParseHexUInt32(device.Slots.SlotPdoIncrement),
+                        SlotGroupPdoIncrement = device.Slots.SlotGroupPdoIncrement == null ? 0 : EcXmlUtility.ParseHexUInt32(device.Slots.SlotGroupPdoIncrement),
+                        SlotIndexIncrement = device.Slots.SlotIndexIncrement == null ? 0 : EcXmlUtility.ParseHexUInt32(device.Slots.SlotIndexIncrement),
+                        SlotGroupIndexIncrement = device.Slots.SlotGroupIndexIncrement == null ? 0 : EcXmlUtility.ParseHexUInt32(device.Slots.SlotGroupIndexIncrement),
                         DownloadModuleIdentList = device.Slots.DownloadModuleIdentList,
                         DownloadModuleAddressList = !device.Slots.DownloadModuleAddressListSpecified ? (bool?)null : device.Slots.DownloadModuleAddressList,
                         DownloadModuleListTransition = ConvertDownloadTransition(device.Slots.DownloadModuleListTransition),
@@ -402,9 +404,8 @@ namespace EcEniEngine.Xsd.Esi
                 
                 if (_xmlContent.Descriptions.Modules != null)
                 {
-                    // Modules are attached only when the file has InfoReference entries. Without
-                    // them InfoReferenceList stays null and the modules described inline are
-                    // skipped.
+                    // Without InfoReference entries the list made by the EcEsiInfoSlave
+                    // constructor stays empty, so the modules described inline are still attached.
                     if (slave.Information.InfoReferenceList != null)
                     {
                         // When the reference list is empty, one unnamed list is added so the
@@ -439,7 +440,7 @@ namespace EcEniEngine.Xsd.Esi
                                     CoEInitCommands = ConvertModuleMailbox(module.Mailbox),
                                     Profile = ConvertProfile(module.Profile),
                                     DcOpModeName = module.DcOpModeName,
-                                    ImageData16X14 = (byte[])module.Item                                        
+                                    ImageData16X14 = module.Item as byte[]
                                 };
 
                                 if (module.RxPdo != null)
