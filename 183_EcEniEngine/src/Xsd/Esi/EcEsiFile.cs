@@ -100,8 +100,7 @@ namespace EcEniEngine.Xsd.Esi
                     }
                     else
                     {
-                        XmlSerializer serializer = XmlSerializer.FromTypes(
-                                  new Type[] { typeof(EtherCATInfo) })[0];
+                        XmlSerializer serializer = new XmlSerializer(typeof(EtherCATInfo));
                         _xmlContent = (EtherCATInfo)serializer.Deserialize(stream);
                     }
 
@@ -239,8 +238,7 @@ namespace EcEniEngine.Xsd.Esi
                     }
                     else
                     {
-                        XmlSerializer serializer = XmlSerializer.FromTypes(
-                                  new Type[] { typeof(EtherCATInfo) })[0];
+                        XmlSerializer serializer = new XmlSerializer(typeof(EtherCATInfo));
                         serializer.Serialize(memoryStream, _xmlContent);
                     }
 
