@@ -351,12 +351,13 @@ namespace EcEniEngine.Xsd.Esi
                         {
                             ProfileNo = GetProfileIdName(channelInfo.ProfileNo),
                             AddInfo = (int)channelInfo.AddInfo.GetValueOrDefault(),
+                            AddInfoSpecified = channelInfo.AddInfo.HasValue,
                             DisplayName = ConvertNameType(channelInfo.DisplayName)
                         };
                         channelInfoList.Add(channelInfoNew);
                     }
-                    // Channel infos keep their list order. A null AddInfo is written as 0, and no
-                    // Specified flag is set here.
+                    // Channel infos keep their list order. A null AddInfo is written as 0 with the
+                    // Specified flag false.
                     newProfile.Items = channelInfoList.ToArray();
                 }
                 // Add Object dictionary
@@ -609,8 +610,8 @@ namespace EcEniEngine.Xsd.Esi
                         // Idents
                         entry.ModuleIdents = ConvertModuleIdents(slot.Items);
                     }
-                    slotsList.Add(entry);
                 }
+                slotsList.Add(entry);
             }
             return slotsList;
         }

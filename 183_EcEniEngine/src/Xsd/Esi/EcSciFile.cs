@@ -941,6 +941,7 @@ namespace EcEniEngine.Xsd.Esi
 					{
 						ProfileNo = GetProfileIdName(channelInfo.ProfileNo),
 						AddInfo = channelInfo.AddInfo.GetValueOrDefault(),
+						AddInfoSpecified = channelInfo.AddInfo.HasValue,
 						DisplayName = ConvertNameType(channelInfo.DisplayName)
 					};
 					infos.Add(newChannelInfo);
