@@ -213,9 +213,9 @@ namespace EcEniEngine.Xsd.Esi
 				}
 				else
 				{
-                    // FromTypes returns one serializer per requested type, in order, so index 0
-                    // serializes EtherCATInfo.
-                    var serializer = XmlSerializer.FromTypes(new[] { typeof(EtherCATInfo) })[0];
+                    // The XmlSerializer(Type) constructor reuses one generated assembly for
+                    // EtherCATInfo across calls.
+                    var serializer = new XmlSerializer(typeof(EtherCATInfo));
 					serializer.Serialize(memStream, _xmlContent);
 				}
 				// ToArray copies only the bytes written, not the spare buffer capacity.
