@@ -91,7 +91,7 @@ namespace DraneZa
                 string text = eecFile.LangId > 0 ? MelmeBexManager.Instance[eecFile.LangId].Text : eecFile.Text;
                 // An entry with empty text does not end the search; later matching entries are
                 // still tried.
-                if (text.Length > 0)
+                if (!string.IsNullOrEmpty(text))
                 {
                     // Format arguments are {0} station address, {1} error code, {2} error register
                     // and {3}..{7} data bytes. Missing bytes stay zero, so Data {0x10, 0x20} gives
@@ -99,7 +99,7 @@ namespace DraneZa
                     var data = new byte[5];
                     if (eec.Data != null)
                     {
-                        for (int i = 0; i < eec.Data.Length; i++)
+                        for (int i = 0; i < eec.Data.Length && i < data.Length; i++)
                         {
                             data[i] = eec.Data[i];
                         }
