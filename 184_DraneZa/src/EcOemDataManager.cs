@@ -17,7 +17,7 @@ namespace DraneZa
         /// Key = Item ID, e.g. TITLE_MAIN<p />
         /// Value = Text in the current language.
         /// </summary>
-        private Dictionary<string, string> _items;
+        private Dictionary<string, string> _items = new Dictionary<string, string>();
         private string _languageTag;
 
         private EcOemDataManager()
