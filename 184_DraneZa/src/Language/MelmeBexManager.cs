@@ -312,7 +312,16 @@ namespace DraneZa.Language
             dict = new Dictionary<int, MelmeBexTextItem>();
 
             // Each language can consist of a number of files
-            string[] files = Directory.GetFiles(LanguagePath + languageId, fileFilterPattern);
+            string[] files;
+            try
+            {
+                files = Directory.GetFiles(LanguagePath + languageId, fileFilterPattern);
+            }
+            catch (Exception err)
+            {
+                LogManager.GlobalLogger.LogException("MelmeBexManager.LoadLanguage(" + languageId + ")", err);
+                return false;
+            }
 
             foreach(string fname in files)
             {
