@@ -23,7 +23,8 @@ namespace EnConfigLauncher
                 {
                     if (Directory.Exists(item))
                     {
-                        Copy(item, targetPath + Path.GetFileName(item));
+                        if (!Copy(item, targetPath + Path.GetFileName(item)))
+                            return false;
                     }
                     else
                         FileExtension.CopyAndSetFileNotReadOnly(item, targetPath + Path.GetFileName(item));
