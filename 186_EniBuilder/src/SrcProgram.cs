@@ -201,7 +201,10 @@ namespace EniBuilder
         static void Main(string[] args)
         {
             var program = new Program();
-            program.Startup(args);
+            if (!program.Startup(args))
+            {
+                Environment.ExitCode = 1;
+            }
         }
     }
 
