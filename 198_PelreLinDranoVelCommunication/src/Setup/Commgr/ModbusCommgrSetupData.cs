@@ -51,10 +51,10 @@ namespace PelreLin.DranoVel.Communication.Setup.Commgr
                 if (value == null) return;
 
                 string[] ip = value.Split(':');
-                if (ip.Length >= 2)
+                if (ip.Length >= 2 && ushort.TryParse(ip[1], out ushort port))
                 {
                     IP = ip[0];
-                    Port = ushort.Parse(ip[1]);
+                    Port = port;
                 }
 
                 OnPropertyChanged("CompleteIP");
