@@ -55,12 +55,12 @@ namespace PelreLin.DranoVel.Communication.Setup.EthernetIP
         }
 
         /// <summary>
-        /// Checks the driver held in DriverName. It passes only if that driver's adapter address
+        /// Checks the driver with the given name. It passes only if that driver's adapter address
         /// equals the IPv4 address of an adapter that is up.
         /// </summary>
         public bool ValidateDriver(string driverName)
         {
-            if (!commgrHelper.GetDriver(tmpDriverName, out CommgrDriver driver))
+            if (!commgrHelper.GetDriver(driverName, out CommgrDriver driver))
             {
                 return false;
             }
