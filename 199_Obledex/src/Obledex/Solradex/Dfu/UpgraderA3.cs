@@ -494,8 +494,8 @@ namespace Obledex.Solradex.Dfu
                     switch (BitConverter.ToUInt32(rcvbuf, 0))
                     {
                         case 0x03FF0300:
-                            if (this.imgFile.FirstChild.Attributes["DfuModel_2838x"].Value == "AGV2_E_28388D" ||
-                                this.imgFile.FirstChild.Attributes["DfuModel_2838x"].Value == "AGV2_L_28388D") this.driveDSPType = 0;
+                            if (this.imgFile.FirstChild.Attributes["DfuModel_2838x"]?.Value == "AGV2_E_28388D" ||
+                                this.imgFile.FirstChild.Attributes["DfuModel_2838x"]?.Value == "AGV2_L_28388D") this.driveDSPType = 0;
                             else this.driveDSPType = 1;
                             this.AppendLineToDetailText(String.Format("<< DSP 28388"));
                             break;
@@ -519,7 +519,9 @@ namespace Obledex.Solradex.Dfu
             try
             {
                 this.AppendLineToDetailText(">> Get Driver State");
-                byte[] rcvbuf = SetActionWithRecvLength((DfuCmd)DfuCmd.WhoAreYou, 2, 0);
+                byte[] rcvbuf = SetAction((DfuCmd)DfuCmd.WhoAreYou);
+                while (rcvbuf.Length < 2 && !(rcvbuf.Length == 1 && rcvbuf[0] == 0x70))
+                    rcvbuf = rcvbuf.Concat(ReceiveWithRetry(0)).ToArray();
                 if (rcvbuf.Length >= 2)
                 {
                     switch (BitConverter.ToUInt16(rcvbuf, 0))
@@ -788,6 +790,8 @@ namespace Obledex.Solradex.Dfu
                         SendLargeDataWithoutAck(this.cpu1Loader);
                     }
                 }
+                else if (only_28388D == 1)
+                    SendLargeDataWithoutAck(cpu1Loader_28388);
                 else
                     SendLargeDataWithoutAck(this.cpu1Loader);
                 this.EnumrateAndOpenAsdaUsb();
@@ -1195,6 +1199,8 @@ namespace Obledex.Solradex.Dfu
                                     ProgressItemName = "dfu1";
                                     if (this.multiDSPType == 1 && this.driveDSPType == 1)
                                         ProgramCpu1(this.dfu1SectorIndex, this.dfu1SectorLength, this.dfu1WithCommEncrypted_28388);
+                                    else if (only_28388D == 1)
+                                        ProgramCpu1(this.dfu1SectorIndex, this.dfu1SectorLength, this.dfu1WithCommEncrypted_28388);
                                     else
                                         ProgramCpu1(this.dfu1SectorIndex, this.dfu1SectorLength, this.dfu1WithCommEncrypted);
                                 }
@@ -1226,8 +1232,9 @@ namespace Obledex.Solradex.Dfu
         {
             ProgressItemName = "boot loader";
 
-            if (imgFile.FirstChild.Attributes["DfuModel_2838x"].Value == "AGV2_E_28388D" ||
-                imgFile.FirstChild.Attributes["DfuModel_2838x"].Value == "AGV2_L_28388D") this.driveDSPType = 0;
+            XmlAttribute dspModelAttr = imgFile.FirstChild.Attributes["DfuModel_2838x"];
+            if (dspModelAttr != null && (dspModelAttr.Value == "AGV2_E_28388D" ||
+                dspModelAttr.Value == "AGV2_L_28388D")) this.driveDSPType = 0;
 
             if (this.multiDSPType == 1)
             {
@@ -1550,6 +1557,7 @@ namespace Obledex.Solradex.Dfu
 
             fpgaFromImgList.Clear();
             fpgaWithCommEncryptedList.Clear();
+            isCyclonecontains = false;
 
             TiBootText tibootText = new TiBootText();
             List<StartEndSector> conditionSectorList;
@@ -1818,6 +1826,8 @@ namespace Obledex.Solradex.Dfu
                     SendLargeDataWithoutAck(this.cpu1Loader);
                 }
             }
+            else if (only_28388D == 1)
+                SendLargeDataWithoutAck(cpu1Loader_28388);
             else
                 SendLargeDataWithoutAck(this.cpu1Loader);
             ProgressItemName = "loading";
