@@ -205,6 +205,7 @@ namespace Obledex.Solradex.Dfu
             fpgaWithCommEncryptedList.Clear();
             ertec200pFromImgList.Clear();
             ertec200pWithCommEncryptedList.Clear();
+            isCyclonecontains = false;
             List<StartEndSector> sectorList;
             TiBootText tiBootText = new TiBootText();
             foreach (XmlNode node in imgFile.FirstChild.ChildNodes)
