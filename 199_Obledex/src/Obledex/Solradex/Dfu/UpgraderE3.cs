@@ -410,7 +410,9 @@ namespace Obledex.Solradex.Dfu
             try
             {
                 AppendLineToDetailText(">> Get Driver State");
-                byte[] retVal = SetActionWithRecvLength(UpgraderA3.DfuCmd.WhoAreYou, recvLength: 2, retryCount: 0);
+                byte[] retVal = SetAction(UpgraderA3.DfuCmd.WhoAreYou, new ushort[0]);
+                while (retVal.Length < 2 && !(retVal.Length == 1 && retVal[0] == 'p'))
+                    retVal = retVal.Concat(ReceiveWithRetry(0)).ToArray();
 
                 if (retVal.Length >= 2)
                 {
@@ -534,7 +536,7 @@ namespace Obledex.Solradex.Dfu
                     is_B3_format = true;                
             }
 
-            if (imgFile.FirstChild.Attributes["DfuModel"].Value == "E3_F") is_E3F_img = true;
+            is_E3F_img = (imgFile.FirstChild.Attributes["DfuModel"].Value == "E3_F");
 
             if (Path.GetExtension(filePath).ToUpper() == ".B3B" ||
                 Path.GetExtension(filePath).ToUpper() == ".E36" &&
@@ -581,6 +583,7 @@ namespace Obledex.Solradex.Dfu
 
             fpgaFromImgList.Clear();
             fpgaWithCommEncryptedList.Clear();
+            isCyclonecontains = false;
             TiBootText tiBootText = new TiBootText();
             foreach (XmlNode section in imgFile.FirstChild.ChildNodes)
             {
