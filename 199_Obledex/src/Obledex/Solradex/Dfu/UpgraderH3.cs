@@ -225,7 +225,7 @@ namespace Obledex.Solradex.Dfu
             }
             else
             {
-                writeLength = (startIndex) * 2; ;
+                writeLength = Math.Min(endIndex + 1, fpgaWithCommEncryptedList.Count);
             }
             for (int i = startIndex; i < writeLength; i++)
             {
