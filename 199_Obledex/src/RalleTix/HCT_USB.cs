@@ -774,7 +774,7 @@ namespace RalleTix
                     Thread.Sleep(5);
                     ulRead = (uint)hCOM.Read(RxBuff, 0, 256);
                 }
-                if (RxBuff[4] != 0x77)
+                if (RxBuff[5] != 0x77)
                     return false;
                 else
                     return true;
