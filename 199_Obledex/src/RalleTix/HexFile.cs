@@ -238,6 +238,16 @@ namespace RalleTix
 									RetryType = RetType_CntEnd;
 									break;
 								}
+
+								if( 1 == RecoAddr(0) )
+								{
+									RetryType = RetType_Err;
+									break;
+								}
+							}
+							else
+							{
+								RetryType = RetType_AddrEnd;
 							}
 						}
 					} while (IntelDataCnt < ByteNum);
