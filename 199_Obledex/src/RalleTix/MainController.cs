@@ -203,22 +203,28 @@ namespace RalleTix
             ObservableCollection<Port> ports = new ObservableCollection<Port>(); // 暫存地，暫時一個個存起來，不會GUI變更
             Thread tmpThreadA = new Thread(() =>
             {
+                try
+                {
                 using (ManagementObjectSearcher query = new ManagementObjectSearcher("SELECT DeviceId, Caption, PNPDeviceId, ConfigManagerErrorCode FROM WIN32_SerialPort"))
                     foreach (ManagementObject o in query.Get())
                     {
                         // int.Parse on the text of ConfigManagerErrorCode throws if WMI returns
-                        // null. The exception ends only this worker, so its flag never gets set
+                        // null. The exception is caught in this worker, so its flag never gets set
                         // and the wait runs out to the 20 s timeout.
                         Port port = new Port(o["DeviceId"].ToString(), o["Caption"].ToString(), o["PNPDeviceId"].ToString(), int.Parse(o["ConfigManagerErrorCode"].ToString()));
                         lock (lockObj) ports.Add(port);
                     }
                 isCompletionA = true;
+                }
+                catch (Exception) { }
             });
             isCompletionA = false;
             tmpThreadA.Start();
 
             Thread tmpThreadB = new Thread(() =>
             {
+                try
+                {
                 using (ManagementObjectSearcher query = new ManagementObjectSearcher("select DeviceId, Caption, PNPDeviceId, ConfigManagerErrorCode "
                     + "from Win32_PnPEntity where PNPDeviceId like '%VID_1CBE&PID_00FF%'"))
                     foreach (ManagementObject o in query.Get())
@@ -237,6 +243,8 @@ namespace RalleTix
                         break; // 只需要拿一组就好，後面顯示0xD3資訊
                     }
                 isCompletionB = true;
+                }
+                catch (Exception) { }
             });
             isCompletionB = false;
             tmpThreadB.Start();
@@ -756,6 +764,8 @@ namespace RalleTix
                     }
 
                     Thread.Sleep(200);
+                    try
+                    {
                     while (true)
                     {
                         // Makes up to 6 enumerations spaced 500 ms apart, about 3 s plus query
@@ -764,8 +774,8 @@ namespace RalleTix
                         {
                             Thread.Sleep(500);
                             // Set before enumerating so that UpdatePortList leaves out the USB
-                            // bootloader entry. It is cleared only on success; a thrown exception
-                            // leaves it set.
+                            // bootloader entry. It is cleared when the search ends, whether it
+                            // succeeds or throws.
                             this.UpdatePortList_flag = true;
                             tmpPort = this.UpdatePortList(ref tmpPortList);
                             count++;
@@ -798,6 +808,11 @@ namespace RalleTix
                                 throw new DfuException("COM port enumeration fail.");
                             }
                         }
+                    }
+                    }
+                    finally
+                    {
+                        this.UpdatePortList_flag = false;
                     }
 
                     count = 0;
