@@ -384,6 +384,7 @@ namespace SolsaVel.Communication.IfdSeries
             if (!_communication.ModbusPacketFactory.Unpack(reply))
             {
                 CommunicationFailedOrCancelled(_communication.ModbusPacketFactory.GetLastError());
+                return false;
             }
             MyResult<string> ret = GetObjectValueByObjectId(1);
             if (!ret.Result)
@@ -436,6 +437,7 @@ namespace SolsaVel.Communication.IfdSeries
             if (!_communication.ModbusPacketFactory.Unpack(reply))
             {
                 CommunicationFailedOrCancelled(_communication.ModbusPacketFactory.GetLastError());
+                return false;
             }
             MyResult<string> ret = GetObjectValueByObjectId(2);
             if (!ret.Result)
