@@ -632,12 +632,12 @@ namespace FileManager
                 return MyResult.OK();
             }
 
-            bool isAnyOneNotExisted = true;
-            // Only the last ID decides the result, because each pass overwrites the flag. The
+            bool isAnyOneNotExisted = false;
+            // Any ID that is not installed sets the flag, and later passes keep it set. The
             // database lookup adds the "0x" prefix to the ID.
             fileList.ForEach(tempFileName =>
             {
-                isAnyOneNotExisted = DdfReader.CheckFileExistedByProdCode("0x" + tempFileName) == false;
+                isAnyOneNotExisted |= DdfReader.CheckFileExistedByProdCode("0x" + tempFileName) == false;
             });
 
             if (isAnyOneNotExisted == false)
@@ -650,7 +650,7 @@ namespace FileManager
             {
                 var fileName = "0001" + tempFileName;
                 var file = this.FileList.FirstOrDefault(x => Path.GetFileNameWithoutExtension(x) == fileName);
-                if (file == null)
+                if (file == null && DdfReader.CheckFileExistedByProdCode("0x" + tempFileName) == false)
                 {
                     if (string.IsNullOrEmpty(message))
                     {
