@@ -106,9 +106,8 @@ namespace FileManager
                             return;
                         }
 
-                        // Mode is set to ReadingUninstallInfo after the constructor, so the
-                        // constructor locks the install-reading page and the uninstall-reading
-                        // page is not touched there.
+                        // Mode is set to ReadingUninstallInfo after the constructor; both modes
+                        // show the same reading page, which the constructor locks.
                         var readingInfoState = new ReadingInfoState(Form)
                         {
                             Mode = StateMode.ReadingUninstallInfo
@@ -551,9 +550,10 @@ namespace FileManager
                 Run(() =>
                 {
                     Form.FileOperator.UpdateProgress = UpdateProgress;
-                    // The result of Uninstall is not read, so the completion page looks the same
-                    // whether it succeeded or not.
+                    // Uninstall returns no result: a failure throws, and the completion page is not
+                    // reached. The memo is hidden so that an error from an earlier run is not shown.
                     Form.FileOperator.Uninstall(Form.IsNeedToUpdateProductList);
+                    Form.memoEdit1.SafeInvoke(() => { Form.memoEdit1.Visible = false; });
                 });
             }, CancellationTokenSource.Token).ContinueWith(x => NextAction(), System.Threading.Tasks.TaskContinuationOptions.OnlyOnRanToCompletion);
         }
