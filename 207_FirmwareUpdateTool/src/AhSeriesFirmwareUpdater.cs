@@ -701,7 +701,7 @@ namespace FirmwareUpdateTool
                     return false;
                 }
 
-                fileStream = new FileStream(path, FileMode.Open);
+                fileStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 _headerData = new byte[FIRMWARE_FILE_HEADER_LENGTH];
                 if (fileStream.Read(_headerData, 0, _headerData.Length) != FIRMWARE_FILE_HEADER_LENGTH)
                 {
