@@ -35,8 +35,9 @@ namespace HW_Tag_transfer
                 catch (Exception e)
                 {
                     Console.WriteLine(e.Message);
+                    return -1;
                 }
-                // Returns 1 even when compression failed; the error only appears on the console.
+                // Returns 1 when compression succeeded; a failure is printed and returns -1.
                 return 1;
             }
             else if (select_ == "decompress")
@@ -53,6 +54,7 @@ namespace HW_Tag_transfer
                 catch (Exception e)
                 {
                     Console.WriteLine(e.Message);
+                    return -1;
                 }
                 return 2;
             }
