@@ -32,6 +32,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using SolsaVel.DescriptionFile.Manager;
@@ -49,6 +50,7 @@ namespace HWCONFIG
         private UiState _uiState = UiState.SoftwareFrame;
         private readonly Dictionary<string, IPlugin> _Plugins = new Dictionary<string, IPlugin>();
         private readonly Dictionary<string, IProjectFile> _IProjectFiles = new Dictionary<string, IProjectFile>();
+        private SynchronizationContext _loadContext;
 
         #region Constructor (Public/Internal) and Destructor
 
@@ -310,6 +312,7 @@ namespace HWCONFIG
         {
             if (ProjectInfo.StartupType == AppStartupMethod.Standalone)
             {
+                _loadContext = SynchronizationContext.Current;
                 return Task.Run(() =>
                 {
                     {
@@ -327,7 +330,15 @@ namespace HWCONFIG
                 DiaReader.ReloadDb();
             }
 
-            LoadProject_Standalone();
+            if (ProjectInfo.StartupType != AppStartupMethod.NO_PROJECT_LOADED)
+            {
+                MyResult ispResult = LoadProject_FromIspSoft();
+
+                if (!ispResult.Result)
+                {
+                    MyRestrictMessageBox.ShowDialog(ispResult.ErrorMessage, Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
+            }
             return Task.CompletedTask;
         }
 
@@ -341,10 +352,23 @@ namespace HWCONFIG
 
                 if (!result.Result)
                 {
-                    MyRestrictMessageBox.ShowDialog(result.ErrorMessage, Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    // Closing from inside the load may happen on the worker thread that
-                    // LoadProjectAsync started.
-                    this.Close();
+                    String errorMessage = result.ErrorMessage;
+                    Action showErrorAndClose = () =>
+                    {
+                        MyRestrictMessageBox.ShowDialog(errorMessage, Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        this.Close();
+                    };
+
+                    // The load may run on the worker thread that LoadProjectAsync started, so
+                    // the message and the close are posted to the UI thread.
+                    if (_loadContext != null)
+                    {
+                        _loadContext.Post(_ => showErrorAndClose(), null);
+                    }
+                    else
+                    {
+                        showErrorAndClose();
+                    }
                     return;
                 }
 
