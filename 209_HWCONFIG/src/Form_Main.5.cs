@@ -221,6 +221,7 @@ namespace HWCONFIG
                         return devicePage;
                     }
                 case SolsaVel.Define.Enum.DeviceViewType.MainControllerWithFen02:
+                case SolsaVel.Define.Enum.DeviceViewType.SubControllerWithFen02:
                     {
                         var devicePage = new UserControl_AS_DeviceViewContainer(nodeInformation, stationId, this._externalSoftwareHelper)
                         {
@@ -229,8 +230,7 @@ namespace HWCONFIG
 
                         return devicePage;
                     }
-                // SubControllerWithFen02, which GetDeviceViewType can return, has no case here and
-                // ends in this exception along with None.
+                // None, and any value without a case above, ends in this exception.
                 case SolsaVel.Define.Enum.DeviceViewType.None:
                 default:
                     throw new NotImplementedException();
