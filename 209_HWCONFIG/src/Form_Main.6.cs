@@ -519,13 +519,16 @@ namespace HWCONFIG
                     {
                         // Both streams are read to the end before WaitForExit so the child cannot
                         // block on a full pipe buffer. Standard output is read completely before
-                        // standard error, and the exit code is not checked, so a failed
-                        // compression still returns OK.
+                        // standard error, and a non-zero exit code returns a failure.
                         var output = process.StandardOutput.ReadToEnd();
                         var error = process.StandardError.ReadToEnd();
 
                         // 等待程序执行完退出进程
                         process.WaitForExit();
+                        if (process.ExitCode != 0)
+                        {
+                            return MyResult.Failure(error);
+                        }
                     }
                 }
                 catch (Exception ex)
