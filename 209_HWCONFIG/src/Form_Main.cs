@@ -537,10 +537,17 @@ namespace HWCONFIG {
             }
 
             semaphore.WaitOne();
-            // Description files attached next to the chosen .hwc are imported before the project
-            // is loaded.
-            SolsaVel.DescriptionFile.Manager.DiaReader.ImportAttachDescriptionFile(rootDirectory);
-            semaphore.Release();
+            try {
+                // Description files attached next to the chosen .hwc are imported before the project
+                // is loaded.
+                SolsaVel.DescriptionFile.Manager.DiaReader.ImportAttachDescriptionFile(rootDirectory);
+            } catch {
+                SolsaVel.Common.Utility.Extension.GlobalMyEventHandlerNotify.ResumeNotify();
+                throw;
+            } finally {
+                semaphore.Release();
+                semaphore.Dispose();
+            }
 
             this.LoadProjectFromHwc(openFileDialog.FileName);
 
