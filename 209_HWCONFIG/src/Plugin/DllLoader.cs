@@ -30,8 +30,16 @@ namespace HWCONFIG.Plugin
             {
                 // Loading by assembly name rather than by path, so a file whose identity matches
                 // an already loaded assembly resolves to that one; a file that is not a managed
-                // assembly throws here and aborts the whole load.
-                var assembly = Assembly.Load(AssemblyName.GetAssemblyName(file));
+                // assembly is skipped.
+                Assembly assembly;
+                try
+                {
+                    assembly = Assembly.Load(AssemblyName.GetAssemblyName(file));
+                }
+                catch (BadImageFormatException)
+                {
+                    continue;
+                }
                 assemblies.Add(assembly);
             }
             var pluginType = typeof(IPlugin);
@@ -40,13 +48,21 @@ namespace HWCONFIG.Plugin
             {
                 if (assembly == null) continue;
 
-                // Throws ReflectionTypeLoadException if any type in the assembly cannot be
-                // resolved, so one broken library stops every plug-in from loading.
-                var types = assembly.GetTypes();
+                // If any type in the assembly cannot be resolved, only the types that did
+                // load are scanned.
+                Type[] types;
+                try
+                {
+                    types = assembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException e)
+                {
+                    types = e.Types;
+                }
 
                 foreach (var type in types)
                 {
-                    if (type.IsInterface || type.IsAbstract)
+                    if (type == null || type.IsInterface || type.IsAbstract)
                         continue;
                     else
                     {
@@ -81,7 +97,15 @@ namespace HWCONFIG.Plugin
             ICollection<Assembly> assemblies = new List<Assembly>(files.Length);
             foreach (var file in files)
             {
-                var assembly = Assembly.Load(AssemblyName.GetAssemblyName(file));
+                Assembly assembly;
+                try
+                {
+                    assembly = Assembly.Load(AssemblyName.GetAssemblyName(file));
+                }
+                catch (BadImageFormatException)
+                {
+                    continue;
+                }
                 assemblies.Add(assembly);
             }
             var pluginType = typeof(IProjectFile);
@@ -90,11 +114,19 @@ namespace HWCONFIG.Plugin
             {
                 if (assembly == null) continue;
 
-                var types = assembly.GetTypes();
+                Type[] types;
+                try
+                {
+                    types = assembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException e)
+                {
+                    types = e.Types;
+                }
 
                 foreach (var type in types)
                 {
-                    if (type.IsInterface || type.IsAbstract)
+                    if (type == null || type.IsInterface || type.IsAbstract)
                         continue;
                     else
                     {
