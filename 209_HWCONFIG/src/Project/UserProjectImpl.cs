@@ -494,7 +494,7 @@ namespace HWCONFIG.Project
                 {
                     FileName = Name,
                     Filter = "HWCONFIG Project (New Folder)|*.*",
-                    InitialDirectory = Directory.GetParent(newDirectory).FullName,
+                    InitialDirectory = String.IsNullOrWhiteSpace(newDirectory) ? string.Empty : Directory.GetParent(newDirectory).FullName,
                     RestoreDirectory = true,
                 };
 
@@ -1049,7 +1049,7 @@ namespace HWCONFIG.Project
                     // folder names depend on it.
                     if (iStation.StationUiId != null)
                     {
-                        _stations[stationIndex].StationUiId = iStation.StationUiId;
+                        GetStationBase(stationId).StationUiId = iStation.StationUiId;
                     }
 
                     masterNodeId = GetMasterNodeId(stationId);
@@ -1167,7 +1167,7 @@ namespace HWCONFIG.Project
 
                             if (!UnknownDevice)
                             {
-                                GetStationBases()[stationIndex]
+                                GetStationBase(stationId)
                                     .AddNetwork(iNetwork, projectObject);
                             }
                             else
@@ -1220,19 +1220,19 @@ namespace HWCONFIG.Project
                             }
                             else
                             {
-                                _stations[stationIndex].AddEcatNetwork(iNetwork);
+                                GetStationBase(stationId).AddEcatNetwork(iNetwork);
                             }
                         }
                         #endregion
 
                         // Compiled before tags are loaded, so the tag manager sees the compiled
                         // layout.
-                        _stations[stationIndex].CompileHardwareConfiguration();
+                        GetStationBase(stationId).CompileHardwareConfiguration();
 
                         // 專案的 Tag 狀態讀取到 project tag 表中
-                        if (projectObject.TagInfoList != null && _stations[stationIndex].HWTagManager != null)
+                        if (projectObject.TagInfoList != null && GetStationBase(stationId).HWTagManager != null)
                         {
-                            _stations[stationIndex].HWTagManager.LoadTag(projectObject.TagInfoList);
+                            GetStationBase(stationId).HWTagManager.LoadTag(projectObject.TagInfoList);
                         }
                     }
                 }
