@@ -372,9 +372,9 @@ namespace HWCONFIG.View.ToolBar.Packet
                         else
                         {
                             // The highlight is drawn only when the checkbox is on and the sum of
-                            // TEXT_OFFSET, start*3 and length*3 is smaller than the current
-                            // paragraph length.
-                            if (this.checkEditHighLightStatus.Checked && (TEXT_OFFSET + ((int)this.spinEditHighLightStartByte.Value * 3) + ((int)this.spinEditHighLightLength.Value * 3) < paragraph.Range.Length))
+                            // TEXT_OFFSET, timestamp length + 1, start*3 and length*3 is smaller
+                            // than the current paragraph length.
+                            if (this.checkEditHighLightStatus.Checked && (TEXT_OFFSET + DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss.fff tt").Length + 1 + ((int)this.spinEditHighLightStartByte.Value * 3) + ((int)this.spinEditHighLightLength.Value * 3) < paragraph.Range.Length))
                             {
                                 // Each byte is printed as "XX " and so takes 3 characters. The
                                 // start byte is therefore multiplied by 3, and the length becomes
