@@ -245,6 +245,11 @@ namespace HWCONFIG.View.ToolBar.PurchasingList
 
         private void SimpleButtonExport_Click(object sender, EventArgs e)
         {
+            if (this._focusButton == null)
+            {
+                return;
+            }
+
             // Clears the unsaved flag before the save dialog opens, so even a cancelled export
             // skips the close confirmation.
             this._isEdited = false;
@@ -537,9 +542,8 @@ namespace HWCONFIG.View.ToolBar.PurchasingList
             }
 
             /// <summary>
-            /// Copy constructor used only by Clone. SwitchList is shared, not copied. Assigning the
-            /// counts through their setters recomputes the cable and board maps in the copy, and
-            /// may reset them to defaults.
+            /// Copy constructor used only by Clone. SwitchList is shared, not copied. The deep-cloned
+            /// switches carry the counts with the cable and board maps as they are.
             /// </summary>
             private PartList(PartList partList)
             {
@@ -547,8 +551,6 @@ namespace HWCONFIG.View.ToolBar.PurchasingList
                 ModuleCount = partList.ModuleCount;
                 Relay = partList.Relay.DeepClone();
                 Transistor = partList.Transistor.DeepClone();
-                TransistorCount = partList.TransistorCount;
-                RelayCount = partList.RelayCount;
             }
 
             #endregion
