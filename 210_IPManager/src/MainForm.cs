@@ -1040,7 +1040,8 @@ namespace IPManager
             string[] ip = info.Split('.');
             foreach (string str in ip)
             {
-                if (Convert.ToInt32(str) > 255)
+                int num;
+                if (!int.TryParse(str, out num) || num > 255)
                     return false;
             }
             return true;
@@ -1166,7 +1167,8 @@ namespace IPManager
         /// </summary>
         private bool checkPort(string port)
         {
-            if (port.Length > 2)
+            int portNum;
+            if (port.Length > 2 || !int.TryParse(port, out portNum))
             {
                 MessageBox.Show(MultiLanguage.GetString("Manager", "WrongPort") + ": "
                         + port, MultiLanguage.GetString("Manager", "Error"));
