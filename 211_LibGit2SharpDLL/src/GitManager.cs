@@ -112,7 +112,7 @@ namespace LibGit2SharpDLL
                 {
                     CreatBlankData(locationInHunkData, hunkData, dsv.RightDiff);
                 }
-                else
+                else if (dsv.RightDiff.Count > dsv.LeftDiff.Count)
                 {
                     CreatBlankData(locationInHunkData, hunkData, dsv.LeftDiff);
                 }
@@ -131,9 +131,9 @@ namespace LibGit2SharpDLL
             int count = startIndex + 1;
             int i = 0;
 
-            while (count < diffContents.Count)
+            while (count < diffContents.Count && !diffContents[count].StartsWith("@@ "))
             {
-                if (!Diff.Where(n => n.Text.Trim().Contains(diffContents[count].Trim())).Any())
+                if (!Diff.Where(n => n.Text.Trim().Contains(diffContents[count].Substring(Math.Min(1, diffContents[count].Length)).Trim())).Any())
                 {
 
                     DiffLineViewModel dlvm = new DiffLineViewModel();
@@ -147,7 +147,7 @@ namespace LibGit2SharpDLL
                 {
                     // FindIndex returns -1 when only a Contains match exists, so the next insert
                     // goes to index 0.
-                    i = Diff.FindIndex(p => p.Text.Trim() == diffContents[count].Trim());
+                    i = Diff.FindIndex(p => p.Text.Trim() == diffContents[count].Substring(Math.Min(1, diffContents[count].Length)).Trim());
                 }
 
                 count++;
