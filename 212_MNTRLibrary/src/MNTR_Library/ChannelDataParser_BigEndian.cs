@@ -90,7 +90,7 @@ namespace MNTR_Library
 
                 // Samples are interleaved as 16-bit words; channel n starts at 4 + (n - 1) * 2 and
                 // steps by channel count * 2, e.g. channel 2 of 4 reads bytes 6, 14, 22 and so on.
-                for (int xAxis = scopeDataStartIndex + (targetCh.TargetChannel - 1) * 2; xAxis < scopeDataEndIndex; xAxis += _decodeChannelNumber * 2)
+                for (int xAxis = scopeDataStartIndex + (targetCh.TargetChannel - 1) * 2; xAxis < scopeDataEndIndex && eachChannelIndex < _decodeEachChannelLength; xAxis += _decodeChannelNumber * 2)
                 {
                     data.ChannelData[channelDatasIndex, eachChannelIndex] = CalcDataByChannelType(scopeData, xAxis, targetCh.VariableType);
                     eachChannelIndex++;
