@@ -95,6 +95,8 @@ namespace MNTR_Library
             // at a time, and AddCmd blocks until the callback returns. Dequeue on an empty queue
             // throws.
             Monitor.Enter(cmdQueueLock);
+            try
+            {
             ValueTuple<Action<byte[]>, byte[]> temp;
             if (cmdSource == CmdSource.Outer)
             {
@@ -110,7 +112,11 @@ namespace MNTR_Library
                 popSendData = temp.Item2;
                 popFunc(popSendData);
             }
-            Monitor.Exit(cmdQueueLock);
+            }
+            finally
+            {
+                Monitor.Exit(cmdQueueLock);
+            }
         }
 
         //=========================  ack  ======================
