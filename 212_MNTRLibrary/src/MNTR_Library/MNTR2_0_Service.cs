@@ -221,8 +221,8 @@ namespace MNTR_Library
             const byte MNTR_NAME_MAXLEN = 25;
             const byte TOTAL_TABLE_COUNT = 0xFF;
 
-            // Entries are never cleared here, so calling this twice throws ArgumentException when
-            // Add meets a key already present.
+            // Entries from any earlier read are cleared first, so each call starts from an empty map.
+            dataMap.Cmd0x77_TableName.Clear();
             configure.commIO.CalcCheckSumStartIndex = 1;
             List<byte> TargetMultiTrans = MakeTotalTargetMultiTransStation();
             foreach (byte targetStation in TargetMultiTrans)
