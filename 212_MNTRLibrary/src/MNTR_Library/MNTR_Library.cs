@@ -618,6 +618,7 @@ namespace MNTR_Library
                 if (connector != null)
                 {
                     InitMNTRPortAndCmdQueue(connector);
+                    configure.commIO = ModbusTypeParser(configure.Original_ComSetting.ModbusType).Item2;
 
                     SyncErrorState(out errorState, ErrorState.None);
                     return true;
