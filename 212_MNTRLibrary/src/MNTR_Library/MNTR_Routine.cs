@@ -11,6 +11,7 @@ namespace MNTR_Library
         CmdQueueProcessor cmdQueue;
         bool cts;
         object ctsObj = new object();
+        volatile Thread worker;
         public int routineTime = 100;
         Stopwatch timer;
         public bool WithLenInfo = true;
@@ -79,11 +80,15 @@ namespace MNTR_Library
                 };
             }          
 
-            while (cts)
+            while (cts && Thread.CurrentThread == worker)
             {
                 // Sleeps before every poll, so the first keep-alive goes out one routineTime after
                 // Start.
                 Thread.Sleep(routineTime);
+                if (!cts || Thread.CurrentThread != worker)
+                {
+                    return;
+                }
                 // Leaving scope mode ends the thread without clearing cts.
                 if (!configure.mntr_port.isScopeMode)
                 {
@@ -121,9 +126,10 @@ namespace MNTR_Library
         /// </summary>
         public void Start()
         {
-            // Each call starts a new thread, so calling Start twice runs two polling loops.
+            // Each call starts a new thread; an earlier thread ends after its current sleep.
             SafeSetCts(true);
             Thread t = new Thread(new ThreadStart(TryRoutinTask));
+            worker = t;
             t.Start();
         }
 
