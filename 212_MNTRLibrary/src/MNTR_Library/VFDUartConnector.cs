@@ -162,12 +162,19 @@ namespace MNTR_Library
         {
             // Locking on this instance keeps a write from interleaving with a Receive call.
             // OnDataSend runs after the lock is released.
-            lock (this)
+            byte[] data = buffer;
+            if (offset != 0 || count != buffer.Length)
             {
-                this.mntr_port.Send(buffer);
+                data = new byte[count];
+                Array.Copy(buffer, offset, data, 0, count);
             }
 
-            this.OnDataSend(this, buffer);
+            lock (this)
+            {
+                this.mntr_port.Send(data);
+            }
+
+            this.OnDataSend(this, data);
         }
 
         public override void Send(byte[] data)
@@ -288,7 +295,9 @@ namespace MNTR_Library
             int writeBufferSize = int.Parse(values[7]);
             int readTimeout = int.Parse(values[8]);
             int writeTimeout = int.Parse(values[9]);
-            return new VFDUartConnector(portName, baudrate, dataBits, parity, stopBits, 12000, 1024, 1000 , 500, name);
+            VFDUartConnector connector = new VFDUartConnector(portName, baudrate, dataBits, parity, stopBits, readBufferSize, writeBufferSize, readTimeout, writeTimeout, name);
+            connector.ReadTimeout = readTimeout;
+            return connector;
         }
     }
 }
