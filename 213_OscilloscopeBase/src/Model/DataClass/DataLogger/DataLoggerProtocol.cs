@@ -404,9 +404,9 @@ namespace OscilloscopeBase.Model.DataClass.DataLogger
                 for (int i = 0; i < totalRecordCount; i++)
                 {
                     Int32 tmp = (Int32)helper.ReverseBytes(reader.ReadUInt32());
-                    // The four bytes are converted as an integer value and are not reinterpreted
-                    // as IEEE float bits. A raw 0x3F800000 becomes 1065353216.0f, not 1.0f.
-                    realRecords[i] = tmp;
+                    // The four bytes are reinterpreted as IEEE float bits. A raw 0x3F800000
+                    // becomes 1.0f.
+                    realRecords[i] = BitConverter.ToSingle(BitConverter.GetBytes(tmp), 0);
                 }
             }
             return totalRecordCount;
@@ -508,7 +508,7 @@ namespace OscilloscopeBase.Model.DataClass.DataLogger
                 for (int i = 0; i < realDeviceCount; i++)
                 {
                     Int32 tmp = (Int32)helper.ReverseBytes(reader.ReadUInt32());
-                    realRecords[i] = tmp;
+                    realRecords[i] = BitConverter.ToSingle(BitConverter.GetBytes(tmp), 0);
                 }
             }           
         }
@@ -848,15 +848,33 @@ namespace OscilloscopeBase.Model.DataClass.DataLogger
 
                 for (int i = 0; i < totalRecordCount; i++)
                 {
-                    // The four bytes are converted numerically as an integer and are not
-                    // reinterpreted as float bits.
+                    // The four bytes are reinterpreted as IEEE float bits.
                     Int32 tmp = (Int32)helper.ReverseBytes(reader.ReadUInt32());
-                    realRecords[i] = tmp;
+                    realRecords[i] = BitConverter.ToSingle(BitConverter.GetBytes(tmp), 0);
+                }
+            }
+            else if (type == DeviceDataType.Type_LWord)
+            {
+                lwordRecords = new Int64[totalRecordCount];
+
+                for (int i = 0; i < totalRecordCount; i++)
+                {
+                    lwordRecords[i] = (Int64)helper.ReverseBytes(reader.ReadUInt64());
+                }
+            }
+            else if (type == DeviceDataType.Type_LReal)
+            {
+                lrealRecords = new double[totalRecordCount];
+
+                for (int i = 0; i < totalRecordCount; i++)
+                {
+                    Int64 tmp = (Int64)helper.ReverseBytes(reader.ReadUInt64());
+                    lrealRecords[i] = BitConverter.Int64BitsToDouble(tmp);
                 }
             }
             
-            // Type_LWord, Type_LReal and any other type leave every output array untouched and do
-            // not read the payload, but the count is still returned.
+            // Any other type leaves every output array untouched and does not read the payload,
+            // but the count is still returned.
             return totalRecordCount;
         }
 
