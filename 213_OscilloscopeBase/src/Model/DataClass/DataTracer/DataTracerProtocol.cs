@@ -478,7 +478,7 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
                 for (int i = 0; i < numOfRecord; i++)
                 {
                     var tmpValue = (int)commonMgr.ReverseBytes(read.ReadUInt32());
-                    realRecords[i] = tmpValue;
+                    realRecords[i] = BitConverter.ToSingle(BitConverter.GetBytes(tmpValue), 0);
                 }
             }
 
@@ -645,7 +645,7 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
                 for (int i = 0; i < realLength; ++i)
                 {
                     int data = (int)commonMgr.ReverseBytes(read.ReadUInt32()); //realLength必為範圍0~20，且讀值一定是4bytes
-                    realRecords[i] = data;
+                    realRecords[i] = BitConverter.ToSingle(BitConverter.GetBytes(data), 0);
                 }
             }
 
@@ -1521,7 +1521,7 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
                 for (int i = 0; i < numOfRecord; i++)
                 {
                     var tmpValue = (int)commonMgr.ReverseBytes(read.ReadUInt32());
-                    realRecords[i] = tmpValue;
+                    realRecords[i] = BitConverter.ToSingle(BitConverter.GetBytes(tmpValue), 0);
                 }
             }
             else if (type == DeviceInfo.DeviceDataType.Type_LWord)
@@ -1539,7 +1539,7 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
                 for (int i = 0; i < numOfRecord; i++)
                 {
                     long tmpValue = (long)commonMgr.ReverseBytes(read.ReadUInt64());
-                    lrealRecords[i] = tmpValue;
+                    lrealRecords[i] = BitConverter.Int64BitsToDouble(tmpValue);
                 }
             }
 
