@@ -283,7 +283,7 @@ namespace OscilloscopeBase.Model
             double x = 0.0;
             if (this.usingHorizAxis == AvailableHorizAxis.IntegerAxis)
             {
-                x = dotCounter + 1;
+                x = rawPoints.Count > 0 ? rawPoints.Last().X + 1 : dotCounter + 1;
             }
             else if (this.usingHorizAxis == AvailableHorizAxis.DateTimeAxis)
             {
