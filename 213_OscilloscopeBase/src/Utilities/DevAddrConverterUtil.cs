@@ -357,7 +357,8 @@ namespace OscilloscopeBase.Utilities
         {
             bool res = false;
             string restr = this.GetRegexStr(pairs, withDot);
-            // An empty pattern matches only an empty string.
+            // An empty pattern would match any string, so an empty table matches nothing.
+            if (restr.Length == 0) return res;
             Regex r = new Regex(restr, RegexOptions.IgnoreCase | RegexOptions.Compiled);
             Match s = r.Match(registerStr);
             if (s.Success)
@@ -520,9 +521,9 @@ namespace OscilloscopeBase.Utilities
                             }
                             if (!isMatchCond)
                             {
-                                // Non-octal pool registers use the written number as offset from
-                                // BeginAddr directly; WordBeginIdx is not applied on this path.
-                                passToAddr = d.BeginAddr + (UInt32)tokenData.WordNum;
+                                // Non-octal pool registers use the written number less WordBeginIdx
+                                // as offset from BeginAddr.
+                                passToAddr = d.BeginAddr + (UInt32)tokenData.WordNum - d.WordBeginIdx;
                                 passToRegisterType = d.RegisterType;
                                 if (!d.AtThisRange(passToAddr)) throw new Exception(errExStr);
                                 isMatchCond = true;
