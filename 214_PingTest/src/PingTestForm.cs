@@ -219,9 +219,9 @@ namespace PingTest {
     /// </summary>
     /// <param name="pingIPAddressList"></param>
     private void PingIPAddress(List<string> pingIPAddressList) {
-      // This counts only the addresses actually queued, after .255 ones are dropped;
-      // CheckShowButton compares the shown rows against it.
-      totalIpNumber = pingIPAddressList.Count;
+      // This counts the results already stored plus the addresses actually queued, after .255
+      // ones are dropped; CheckShowButton compares the stored results against it.
+      totalIpNumber = resultList.Count + pingIPAddressList.Count;
 
       foreach (var item in pingIPAddressList) {
         // Cancellation is checked only between addresses; a ping already sent, with its retry and
@@ -391,9 +391,8 @@ namespace PingTest {
           item.SubItems.Add(ipAddress);
           item.SubItems.Add(hostName);
           listView1.Items.Add(item);
-
-          CheckShowButton();
         }
+        CheckShowButton();
       }
       else {
         if (resultInfo.Succeeed) {
@@ -421,8 +420,8 @@ namespace PingTest {
     /// </summary>
     private void CheckShowButton() {
 
-      // Inputs are enabled again only when the number of visible rows equals totalIpNumber.
-      if (listView1.Items.Count == totalIpNumber) {
+      // Inputs are enabled again only when the number of stored results equals totalIpNumber.
+      if (resultList.Count == totalIpNumber) {
         setElementEnable(true);
       }
       else {
@@ -590,7 +589,7 @@ namespace PingTest {
         pingIPAddressList.Add(ipAddress);
         // A stop of an earlier scan must not cancel this ping.
         this.cts = new CancellationTokenSource();
-        // This pings on the UI thread and resets totalIpNumber to 1 for the single address.
+        // This pings on the UI thread and adds the single address to totalIpNumber.
         PingIPAddress(pingIPAddressList);
       }
     }
