@@ -1648,6 +1648,8 @@ namespace Prj_DataLogger.Model
                     {
                         try {
                             DownloadAllConfig();//throws ScopeApException.
+                            GetDeviceAddr(ref devices);
+                            config = GetSamplingConfig();
                         }
                         catch (ScopeApException sae)
                         {
