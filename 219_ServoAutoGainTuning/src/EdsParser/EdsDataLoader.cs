@@ -58,7 +58,7 @@ namespace EdsParser
                 {
                     foreach (ParameterExtend subPara in pr.SubParameters)
                     {
-                        if (subPara != null)
+                        if (subPara != null && !_paramNameDictionary.ContainsKey(subPara.ParameterName))
                         {
                             // Sub-entries are reachable by name only; the index dictionary holds
                             // the parent, and GetParameterByIndex picks the sub-entry by position.
