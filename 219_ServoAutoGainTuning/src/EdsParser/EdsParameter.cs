@@ -60,10 +60,10 @@ namespace EdsParser
                     // type, a value set while limits exist is dropped without notice.
                     if (EdsType.MappinType.FullName == "System.Int16" || EdsType.MappinType.FullName == "System.Int32")
                     {
-                        // The limits are hex strings converted as unsigned 16-bit, so they range
-                        // from 0 to 65535.
-                        int highLimit = MaxValue.ConvertHexStringToUInt16();
-                        int lowLimit = MinValue.ConvertHexStringToUInt16();
+                        // The limits are hex strings converted as the signed mapped type.
+                        bool isInt16 = EdsType.MappinType.FullName == "System.Int16";
+                        int highLimit = isInt16 ? Convert.ToInt16(MaxValue, 16) : Convert.ToInt32(MaxValue, 16);
+                        int lowLimit = isInt16 ? Convert.ToInt16(MinValue, 16) : Convert.ToInt32(MinValue, 16);
                         try
                         {
                             string checkValue = value;
