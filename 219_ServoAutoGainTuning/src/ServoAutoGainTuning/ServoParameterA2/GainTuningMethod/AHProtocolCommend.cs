@@ -437,8 +437,8 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 string str1 = BitConverter.ToString(recvData, 7, 1);
 
                 // The middle part takes the low nibble of byte 7 and the high nibble of byte 8.
-                // For example, with 0x15 and 0x2A, (0x150 | 0x02) formatted as X2 gives "152".
-                int highBit = recvData[7] << 4;
+                // For example, with 0x15 and 0x2A, (0x50 | 0x02) formatted as X2 gives "52".
+                int highBit = (recvData[7] & 0x0F) << 4;
                 int lowBit = recvData[8] >> 4;
                 string str2 = ((highBit) | (lowBit)).ToString("X2");
 
