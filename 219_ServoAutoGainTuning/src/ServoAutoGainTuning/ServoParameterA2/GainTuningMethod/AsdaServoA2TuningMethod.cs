@@ -79,19 +79,21 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool AskServoInformationFromPLC(PLCInformation _PLCInformation)
         {
+            int indexAccessCode = 0;
+            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "AskServoInformationFromPLC";
                 Utils.Debugger.StartRecord();
 
                 //獲取處理程序權限
-                int indexAccessCode;
                 // Every write sequence below takes an access code first and releases it at the
                 // end. Writes pass the code; reads only use _MacID.
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
+                accessCodeTaken = true;
 
                 //解RIA要先有先來先處理的邏輯，因此這邊逐個送出，下一個參數要在上一個參數回應之後才送出
                 List<EdsParser.ParameterExtend> asyncParameterList = new List<EdsParser.ParameterExtend>();
@@ -141,6 +143,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
+                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -150,6 +153,10 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
+                if (accessCodeTaken)
+                {
+                    SendReleaseAccessCodeAH4228(indexAccessCode);
+                }
                 if (Utils.Debugger.DebugFlag)
                 {
                     // With debugging on, the real error text is shown. Otherwise every failure
@@ -172,17 +179,19 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool ReadServoParameters()
         {
+            int indexAccessCode = 0;
+            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "ReadServoParameters";
                 Utils.Debugger.StartRecord();
 
                 //獲取處理程序權限
-                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
+                accessCodeTaken = true;
 
                 // These are the inertia ratio and gain parameters shown to the user. P2-04 must
                 // stay in the list, because the bandwidth is computed from it after the loop.
@@ -230,6 +239,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 _A2TuningManager.ReadBandWidthStr = _A2TuningManager.ComputeBandWidthByP2_04(edsDataLoader.GetParameterByParameterName(SolsaVelServoParameterNameDefine.P2_04).CommValue);
 
                 //釋放處理程序權限
+                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -239,6 +249,10 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
+                if (accessCodeTaken)
+                {
+                    SendReleaseAccessCodeAH4228(indexAccessCode);
+                }
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -258,17 +272,19 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// </summary>
         public bool BackupServoParameters()
         {
+            int indexAccessCode = 0;
+            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "BackupServoParameters";
                 Utils.Debugger.StartRecord();
 
                 //獲取處理程序權限
-                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
+                accessCodeTaken = true;
 
                 //要備份的參數
                 List<string> pCodeList = new List<string>()
@@ -334,6 +350,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
+                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -343,6 +360,10 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
+                if (accessCodeTaken)
+                {
+                    SendReleaseAccessCodeAH4228(indexAccessCode);
+                }
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -363,16 +384,18 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool SettingPRMode()
         {
+            int indexAccessCode = 0;
+            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "SettingPRMode";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
-                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
+                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -647,6 +670,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
+                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -656,6 +680,10 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
+                if (accessCodeTaken)
+                {
+                    SendReleaseAccessCodeAH4228(indexAccessCode);
+                }
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -740,16 +768,18 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool TurnServoOff()
         {
+            int indexAccessCode = 0;
+            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "TurnServoOff";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
-                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
+                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -772,6 +802,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
+                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -782,6 +813,10 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
+                if (accessCodeTaken)
+                {
+                    SendReleaseAccessCodeAH4228(indexAccessCode);
+                }
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -802,16 +837,18 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool SetServoOn()
         {
+            int indexAccessCode = 0;
+            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "SetServoOn";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
-                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
+                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -826,6 +863,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
+                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -835,6 +873,10 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
+                if (accessCodeTaken)
+                {
+                    SendReleaseAccessCodeAH4228(indexAccessCode);
+                }
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -855,16 +897,18 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool SetServoOff()
         {
+            int indexAccessCode = 0;
+            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "SetServoOff";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
-                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
+                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -879,6 +923,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
+                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -888,6 +933,10 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
+                if (accessCodeTaken)
+                {
+                    SendReleaseAccessCodeAH4228(indexAccessCode);
+                }
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -908,16 +957,18 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool ResetAlarm()
         {
+            int indexAccessCode = 0;
+            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "ResetAlarm";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
-                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
+                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -932,6 +983,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
+                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -941,6 +993,10 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
+                if (accessCodeTaken)
+                {
+                    SendReleaseAccessCodeAH4228(indexAccessCode);
+                }
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -961,16 +1017,18 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool JogLeftTurn()
         {
+            int indexAccessCode = 0;
+            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "JogLeftTurn";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
-                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
+                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -1004,6 +1062,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
+                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -1013,6 +1072,10 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
+                if (accessCodeTaken)
+                {
+                    SendReleaseAccessCodeAH4228(indexAccessCode);
+                }
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -1033,16 +1096,18 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool JogStop()
         {
+            int indexAccessCode = 0;
+            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "JogStop";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
-                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
+                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -1065,6 +1130,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
+                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -1074,6 +1140,10 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
+                if (accessCodeTaken)
+                {
+                    SendReleaseAccessCodeAH4228(indexAccessCode);
+                }
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -1094,16 +1164,18 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool JogRightTurn()
         {
+            int indexAccessCode = 0;
+            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "JogRightTurn";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
-                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
+                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -1136,6 +1208,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
+                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -1145,6 +1218,10 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
+                if (accessCodeTaken)
+                {
+                    SendReleaseAccessCodeAH4228(indexAccessCode);
+                }
                 if (_A2TuningManager.IsEnableControlPanel)
 
                 {
@@ -1166,16 +1243,18 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool StartPRJog()
         {
+            int indexAccessCode = 0;
+            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "StartPRJog";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
-                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
+                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -1254,6 +1333,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 System.Threading.Thread.Sleep(200);
 
                 //釋放處理程序權限
+                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -1263,6 +1343,10 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
+                if (accessCodeTaken)
+                {
+                    SendReleaseAccessCodeAH4228(indexAccessCode);
+                }
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -1283,16 +1367,18 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool StopPRJog()
         {
+            int indexAccessCode = 0;
+            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "StopPRJog";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
-                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
+                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -1316,6 +1402,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
+                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -1325,6 +1412,10 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
+                if (accessCodeTaken)
+                {
+                    SendReleaseAccessCodeAH4228(indexAccessCode);
+                }
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -1345,16 +1436,18 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool RestoreBackupParameters()
         {
+            int indexAccessCode = 0;
+            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "RestoreBackupParameters";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
-                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
+                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -1478,6 +1571,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
+                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -1487,6 +1581,10 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
+                if (accessCodeTaken)
+                {
+                    SendReleaseAccessCodeAH4228(indexAccessCode);
+                }
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     // With the control panel enabled, an empty exception message shows nothing.
@@ -1513,16 +1611,18 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool DownloadParametersToPLC(List<string> parameterNames)
         {
+            int indexAccessCode = 0;
+            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "DownloadParametersToPLC";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
-                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
+                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 // Parameters are written in the order GetParameterList returns them. If a write
@@ -1548,6 +1648,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
+                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -1557,6 +1658,10 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
+                if (accessCodeTaken)
+                {
+                    SendReleaseAccessCodeAH4228(indexAccessCode);
+                }
                 if (_A2TuningManager.IsEnableControlPanel)
 
                 {
@@ -1578,16 +1683,18 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool DownloadAccDecScurveJogSpeedToPLC()
         {
+            int indexAccessCode = 0;
+            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "DownloadAccDecScurveJogSpeedToPLC";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
-                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
+                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -1666,6 +1773,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
+                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -1675,6 +1783,10 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
+                if (accessCodeTaken)
+                {
+                    SendReleaseAccessCodeAH4228(indexAccessCode);
+                }
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -1695,16 +1807,18 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool GetServoVersionNumber()
         {
+            int indexAccessCode = 0;
+            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "GetServoVersionNumber";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
-                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
+                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -1731,6 +1845,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 paramExtend.CommValue = "0x" + hexString;
 
                 //釋放處理程序權限
+                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -1741,6 +1856,10 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
+                if (accessCodeTaken)
+                {
+                    SendReleaseAccessCodeAH4228(indexAccessCode);
+                }
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
