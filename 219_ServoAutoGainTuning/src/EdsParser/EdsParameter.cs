@@ -72,7 +72,8 @@ namespace EdsParser
                                 char decimalSeparator = Convert.ToChar(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
                                 // For the one-decimal format the separator is removed, and the
                                 // digits are checked as tenths, e.g. "12.5" is checked as 125
-                                // against the limits.
+                                // and "12" as 120 against the limits.
+                                if (checkValue.IndexOf(",") < 0 && checkValue.IndexOf(".") < 0) checkValue += "0";
                                 if (checkValue.IndexOf(",")> 0) checkValue = checkValue.Remove(checkValue.IndexOf(","), 1);
                                 if (checkValue.IndexOf(".")> 0) checkValue = checkValue.Remove(checkValue.IndexOf("."), 1);
                             }

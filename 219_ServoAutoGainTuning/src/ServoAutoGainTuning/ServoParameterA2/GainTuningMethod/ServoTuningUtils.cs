@@ -71,6 +71,10 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 {
                     userstr = userstr.ToString().Remove(userstr.IndexOf(","), 1);
                 }
+                else
+                {
+                    userstr = userstr + "0";
+                }
             }
 
             string resultStr = string.Empty;
@@ -170,17 +174,17 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             else
             {
-                if (recvData != null && recvData.Length != 0)
+                if (recvData != null && recvData.Length >= 3)
                 {
                     byte[] exceptionCode = new byte[2];
-                    // This assumes the reply has at least 3 bytes, and at least 5 when byte 1 is
-                    // 0xC2.
+                    // Replies shorter than 3 bytes give no code; the sub-code is read only when
+                    // the reply has at least 5 bytes.
                     Buffer.BlockCopy(recvData, 1, exceptionCode, 0, exceptionCode.Length);
                     
                     //
                     commStr = TypeConverter.ByteArrayToHexString(exceptionCode);
 
-                    if (exceptionCode[0] == 0xC2)
+                    if (exceptionCode[0] == 0xC2 && recvData.Length >= 5)
                     {
                         byte[] exceptionSubCode = new byte[2];
                         Buffer.BlockCopy(recvData, 3, exceptionSubCode, 0, exceptionSubCode.Length);
