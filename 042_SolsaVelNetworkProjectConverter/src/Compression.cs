@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using SevenZip;
 
@@ -14,7 +15,14 @@ namespace SolsaVel.Network.ProjectConverter
         internal static bool Decompress7z(string archivePath, string destinationDirectory)
         {
             var entryCount = Directory.GetFileSystemEntries(destinationDirectory).Length;
-            new SevenZipHelper(@"7zTool\7za.exe").DecompressZip(archivePath, destinationDirectory);
+            try
+            {
+                new SevenZipHelper(@"7zTool\7za.exe").DecompressZip(archivePath, destinationDirectory);
+            }
+            catch (InvalidOperationException)
+            {
+                return false;
+            }
             return Directory.GetFileSystemEntries(destinationDirectory).Length > entryCount;
         }
     }

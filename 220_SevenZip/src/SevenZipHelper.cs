@@ -1,4 +1,6 @@
+using System;
 using System.Diagnostics;
+using System.Text;
 
 namespace SevenZip
 {
@@ -29,14 +31,21 @@ namespace SevenZip
             proc.StartInfo.RedirectStandardError = true;
             proc.StartInfo.CreateNoWindow = true;
 
+            var errors = new StringBuilder();
+            proc.ErrorDataReceived += (sender, e) => { if (e.Data != null) errors.AppendLine(e.Data); };
+
             proc.Start();
             // Both output streams are redirected, so they must be drained asynchronously;
             // otherwise the tool can block on a full pipe and WaitForExit would never return.
             proc.BeginOutputReadLine();
             proc.BeginErrorReadLine();
-            // Blocks the caller until the tool exits; the exit code is never read, so a failed
-            // archive or extraction raises no error here.
+            // Blocks the caller until the tool exits; a non-zero exit code raises an error with
+            // the tool's stderr.
             proc.WaitForExit();
+            if (proc.ExitCode != 0)
+            {
+                throw new InvalidOperationException("7z exited with code " + proc.ExitCode + ": " + errors.ToString());
+            }
         }
 
         /// <summary>
