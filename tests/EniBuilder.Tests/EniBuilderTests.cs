@@ -47,7 +47,7 @@ namespace EniBuilder.Tests
             return path;
         }
 
-        private static (string Out, string Err) Run(params string[] args)
+        private static (string Out, string Err, int Code) Run(params string[] args)
         {
             string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
                 "..", "..", "..", "..", "..", "186_EniBuilder", "bin", "Debug", "net48", "EniBuilder.exe"));
@@ -63,7 +63,7 @@ namespace EniBuilder.Tests
                 var err = p.StandardError.ReadToEndAsync();
                 string output = p.StandardOutput.ReadToEnd();
                 Assert.True(p.WaitForExit(120000));
-                return (output, err.Result);
+                return (output, err.Result, p.ExitCode);
             }
         }
 
@@ -173,6 +173,13 @@ namespace EniBuilder.Tests
 
             var noConfig = Run(new[] { Path.Combine(_dir, "missing.xml") }.Concat(AppAndEsi).ToArray());
             Assert.Contains(noConfig.Err.Split('\n'), l => l.StartsWith("ERR |") && l.Contains("Configuration couldn't be loaded"));
+        }
+
+        [Fact]
+        public void The_exit_code_is_0_when_the_eni_is_written_and_1_when_it_is_not()
+        {
+            Assert.Equal(0, Run(new[] { WriteConfig() }.Concat(AppAndEsi).ToArray()).Code);
+            Assert.Equal(1, Run(new[] { WriteConfig(doProductCode: 0x1003) }.Concat(AppAndEsi).ToArray()).Code);
         }
 
         private EcEniEngine.EcEniDevice BuildDeviceForTheCppHost()
