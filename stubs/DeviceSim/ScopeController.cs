@@ -3,7 +3,8 @@
 // Function 0x42A1 carries the logger's actions 0x0000-0x000E and the tracer's 0x8000-0x800E; 0x4229
 // reads the CPU module. A "v1" controller returns an empty parameter table (so the programs use the
 // V1 actions), a "v2" one returns its table. What is downloaded is kept and uploaded again; sampled
-// values are computed from the device addresses: value = address + record number, bits alternate.
+// values are computed from the device addresses: value = address + record number (reals as
+// IEEE bits), bits alternate.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -175,6 +176,11 @@ namespace DeviceSim
         private static void Value(MemoryStream reply, ushort type, long value, bool v1)
         {
             int size = v1 ? 4 : Size(type);
+            // A real (type 3) or long real (type 5) goes as its IEEE bits, as the protocol code reads it.
+            if (type == 3)
+                value = BitConverter.ToInt32(BitConverter.GetBytes((float)value), 0);
+            else if (type == 5)
+                value = BitConverter.DoubleToInt64Bits(value);
             for (int i = size - 1; i >= 0; i--)
                 reply.WriteByte((byte)(value >> (8 * i)));
         }
