@@ -124,6 +124,19 @@ public class ServoAutoGainTuningTests : IDisposable
     }
 
     [Fact]
+    public void AFullClosedLoopDriveStopsTheGainTuningAndTheAccessCodeIsGivenBack()
+    {
+        controller.SetDriveObject(0x214A, 0, 1);   // P1-74: full-closed loop
+        using (Ui ui = new Ui(typeof(ServoTuningA2Form), args: new[] { ProjectFile }))
+        {
+            Ui.Until(() => Value(ui, "P2-04") == "628");
+            ui.Run(() => Button(ui, "buttonOpenGainTuning").PerformClick());
+            Assert.Equal("Receiving data failed.", Ui.Answer(DialogResult.OK));   // the control panel is not open yet
+            Assert.False(controller.AccessCodeHandedOut);
+        }
+    }
+
+    [Fact]
     public void TheSettingValueIsDownloadedToTheSelectedParametersAndReadBack()
     {
         using (Ui ui = new Ui(typeof(ServoTuningA2Form), args: new[] { ProjectFile }))
