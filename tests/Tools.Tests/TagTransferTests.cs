@@ -18,15 +18,15 @@ public class TagTransferTests
     }
 
     [Fact]
-    public void ExitCodeTellsTheModeEvenWhenTheInputIsMissing()
+    public void ExitCodeTellsAFailureFromTheMode()
     {
         string dir = Tool.TempDir();
         string missing = Path.Combine(dir, "missing.txt"), output = Path.Combine(dir, "out");
 
         var compress = Tool.Run(Exe, "compress", missing, output);
-        Assert.Equal(1, compress.Code);
+        Assert.Equal(255, compress.Code); // -1
         Assert.Contains("missing.txt", compress.Out);
-        Assert.Equal(2, Tool.Run(Exe, "decompress", missing, output).Code);
+        Assert.Equal(255, Tool.Run(Exe, "decompress", missing, output).Code);
         Assert.False(File.Exists(output));
         Assert.Equal(3, Tool.Run(Exe, "pack", missing, output).Code);
         Assert.Equal(0, Tool.Run(Exe, "compress", missing).Code);
