@@ -154,6 +154,27 @@ namespace NetworkTools.Tests
         }
 
         [Fact]
+        public void ImportSkipsRowsWithoutANumericAddressOrPort()
+        {
+            WriteIni();
+            string csv = Path.Combine(dir, "list.csv");
+            File.WriteAllText(csv, "00183E0000A2,,1\r\n00183E0000A3,127.0.0.3,x\r\n" + Mac + ",127.0.0.1,1\r\n");
+            using (UiProgram app = new UiProgram(() => new MainForm()))
+            {
+                ListView list = app.Control<ListView>("listView2");
+                ChooseFile(app, "importBtn", csv);
+                for (int i = 0; i < 2; i++)
+                {
+                    Form message = UiProgram.WaitForForm(typeof(Form), f => !(f is MainForm));
+                    message.Invoke(new Action(message.Close));
+                    UiProgram.Until(() => !message.Visible);
+                }
+                UiProgram.Until(() => app.Run(() => list.Items.Count) == 1);
+                Assert.Equal(new[] { "", Mac, "127.0.0.1", "1", "", "" }, app.Run(() => Row(list.Items[0])));
+            }
+        }
+
+        [Fact]
         public void IPModeIsSetOnTheDevice()
         {
             WriteIni(Mac + ",127.0.0.1,1");

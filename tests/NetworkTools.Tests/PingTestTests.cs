@@ -66,6 +66,27 @@ namespace NetworkTools.Tests
         }
 
         [Fact]
+        public void AddressAddedAfterAScanLeavesTheInputsEnabled()
+        {
+            using (UiProgram app = new UiProgram(() => new PingTestForm()))
+            {
+                ListView list = app.Control<ListView>("listView1");
+                SetRange(app, "127.0.0.1", "127.0.0.2");
+                app.Run(() => app.Control<Button>("bt_StartScanning").PerformClick());
+                UiProgram.Until(() => app.Run(() => list.Items.Count) == 2 && Idle(app));
+                app.Click("bt_AddNewIp");
+                Form dialog = UiProgram.WaitForForm(typeof(AddNewIPForm));
+                dialog.Invoke(new System.Action(() =>
+                {
+                    ((Control)UiProgram.Field(dialog, "ipEdit")).Text = "127.0.0.3";
+                    ((Button)UiProgram.Field(dialog, "okBtn")).PerformClick();
+                }));
+                UiProgram.Until(() => app.Run(() => list.Items.Count) == 3);
+                Assert.True(Idle(app));
+            }
+        }
+
+        [Fact]
         public void ClearEmptiesTheList()
         {
             using (UiProgram app = new UiProgram(() => new PingTestForm()))
