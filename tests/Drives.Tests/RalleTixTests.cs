@@ -105,8 +105,8 @@ public class RalleTixTests : IDisposable
             ui.Run(() => ui.Control<Button>("btnStart").PerformClick());
             Assert.Equal("Update OK", Ui.Answer(DialogResult.OK));
             // Not verified here: E3 sends its loader to the boot port with acknowledges, which the
-            // stand-in's boot ROM does not give; H3 images of one DSP write no FPGA zone (UpgraderH3.ProgramFpga).
-            if (kind == "E3" || kind == "H3")
+            // stand-in's boot ROM does not give.
+            if (kind == "E3")
                 return;
             Ui.Until(() => ui.Run(() => ui.Control<Button>("btnStart").Enabled));
             if (kind == "A3")
