@@ -2,6 +2,8 @@
 // it. Each port is a pseudo-terminal; its slave is linked from the path given (a "tty" link in a
 // folder named after the port's PnP ID, which the WMI stand-in reads). One burst of bytes (ended
 // by a short silence) is one message.
+// First boot stage (Dfu1 set): the who-are-you command is answered with 'p', other commands and
+// frames go unanswered, and the first longer burst is taken as the DFU loader, which runs.
 // Running firmware: Modbus RTU frames (0x03 read, 0x10 write, 0x67 series and device ID) on the
 // parameters (Pg-ii at g * 0x100 + ii * 2); writing P5-01 = 0x21 (or 0x20) starts the DFU loader.
 // SCI boot port: 0x41 is echoed and the boot ROM takes what follows as the DFU loader, which runs
@@ -45,6 +47,7 @@ namespace DeviceSim
         }
 
         public ushort DeviceId { get; set; }
+        public bool Dfu1 { get; set; }
         public ushort SeriesId { get; set; }
 
         /// <param name="usbLink">Path of the link to the drive's USB serial port.</param>
@@ -114,7 +117,7 @@ namespace DeviceSim
                     continue;
                 byte[] answer;
                 lock (sync)
-                    answer = usbBoot ? UsbBoot() : sci ? Sci(message.ToArray()) : dfu || sciBoot ? Loader(message.ToArray()) : Firmware(message.ToArray());
+                    answer = usbBoot ? UsbBoot() : sci ? Sci(message.ToArray()) : Dfu1 ? FirstStage(message.ToArray()) : dfu || sciBoot ? Loader(message.ToArray()) : Firmware(message.ToArray());
                 if (answer != null)
                     write(fd, answer, answer.Length);
             }
@@ -131,6 +134,15 @@ namespace DeviceSim
         private byte[] UsbBoot()
         {
             sciBoot = true;
+            return null;
+        }
+
+        private byte[] FirstStage(byte[] m)
+        {
+            if (m.Length <= 8)
+                return m.Length == 4 && BitConverter.ToInt32(m, 0) == 0x00007370 ? new byte[] { 0x70 } : null;
+            Dfu1 = false;
+            dfu = true;
             return null;
         }
 
