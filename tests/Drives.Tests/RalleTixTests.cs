@@ -109,10 +109,10 @@ public class RalleTixTests : IDisposable
             if (kind == "E3")
                 return;
             Ui.Until(() => ui.Run(() => ui.Control<Button>("btnStart").Enabled));
-            if (kind == "A3")
+            if (kind == "A3" || kind == "H3")
             {
-                // A3 sends its loader with no autobaud (UpgraderA3.StartVerify): through the TI USB boot
-                // loader, which the drive shows in boot mode, not through a serial adapter.
+                // A3, and H3 built on it, send their loader with no autobaud (UpgraderA3.StartVerify):
+                // through the TI USB boot loader, which the drive shows in boot mode, not through a serial adapter.
                 Port("VID_1CBE&PID_00FF", "USB-VID_1CBE&PID_00FF");
                 ui.Run(() => ui.Control<Button>("btnRefresh").PerformClick());
                 Ui.Until(() => Ports(ui).Length == 3);
