@@ -47,6 +47,11 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         private string _LastErrorMsg = string.Empty;
 
         /// <summary>
+        /// The access code taken by SendGetAccessCodeAH4228 and not yet released, if any.
+        /// </summary>
+        private int? _heldAccessCode;
+
+        /// <summary>
         /// buildin catioal constructor
         /// </summary>
         /// <param name="a2TuningManager">A2 manager class pointer, it have all setting of TuningMethod.</param>
@@ -353,6 +358,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 // The access code is the big-endian 16-bit value at offsets 5 and 6 of the reply.
                 TypeConverter.ByteSwap(recvData, 5, coverArray, coverArray.Length);
                 accessCode = BitConverter.ToUInt16(coverArray, 0);
+                _heldAccessCode = accessCode;
             }
             catch (Exception exp)
             {
@@ -373,6 +379,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         protected bool SendReleaseAccessCodeAH4228(int accessCode)
         {
+            _heldAccessCode = null;
             this._LastErrorMsg = string.Empty;
             if (!_communication.IsConnected())
             {
@@ -401,6 +408,17 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// Releases the access code that a failed sequence still holds; does nothing when none is held.
+        /// </summary>
+        protected void ReleaseHeldAccessCode()
+        {
+            if (_heldAccessCode.HasValue)
+            {
+                SendReleaseAccessCodeAH4228(_heldAccessCode.Value);
+            }
         }
 
         /// <summary>

@@ -79,21 +79,19 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool AskServoInformationFromPLC(PLCInformation _PLCInformation)
         {
-            int indexAccessCode = 0;
-            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "AskServoInformationFromPLC";
                 Utils.Debugger.StartRecord();
 
                 //獲取處理程序權限
+                int indexAccessCode;
                 // Every write sequence below takes an access code first and releases it at the
                 // end. Writes pass the code; reads only use _MacID.
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
-                accessCodeTaken = true;
 
                 //解RIA要先有先來先處理的邏輯，因此這邊逐個送出，下一個參數要在上一個參數回應之後才送出
                 List<EdsParser.ParameterExtend> asyncParameterList = new List<EdsParser.ParameterExtend>();
@@ -143,7 +141,6 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
-                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -153,10 +150,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
-                if (accessCodeTaken)
-                {
-                    SendReleaseAccessCodeAH4228(indexAccessCode);
-                }
+                ReleaseHeldAccessCode();
                 if (Utils.Debugger.DebugFlag)
                 {
                     // With debugging on, the real error text is shown. Otherwise every failure
@@ -179,19 +173,17 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool ReadServoParameters()
         {
-            int indexAccessCode = 0;
-            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "ReadServoParameters";
                 Utils.Debugger.StartRecord();
 
                 //獲取處理程序權限
+                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
-                accessCodeTaken = true;
 
                 // These are the inertia ratio and gain parameters shown to the user. P2-04 must
                 // stay in the list, because the bandwidth is computed from it after the loop.
@@ -239,7 +231,6 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 _A2TuningManager.ReadBandWidthStr = _A2TuningManager.ComputeBandWidthByP2_04(edsDataLoader.GetParameterByParameterName(SolsaVelServoParameterNameDefine.P2_04).CommValue);
 
                 //釋放處理程序權限
-                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -249,10 +240,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
-                if (accessCodeTaken)
-                {
-                    SendReleaseAccessCodeAH4228(indexAccessCode);
-                }
+                ReleaseHeldAccessCode();
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -272,19 +260,17 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// </summary>
         public bool BackupServoParameters()
         {
-            int indexAccessCode = 0;
-            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "BackupServoParameters";
                 Utils.Debugger.StartRecord();
 
                 //獲取處理程序權限
+                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
-                accessCodeTaken = true;
 
                 //要備份的參數
                 List<string> pCodeList = new List<string>()
@@ -350,7 +336,6 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
-                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -360,10 +345,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
-                if (accessCodeTaken)
-                {
-                    SendReleaseAccessCodeAH4228(indexAccessCode);
-                }
+                ReleaseHeldAccessCode();
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -384,18 +366,16 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool SettingPRMode()
         {
-            int indexAccessCode = 0;
-            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "SettingPRMode";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
+                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
-                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -670,7 +650,6 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
-                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -680,10 +659,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
-                if (accessCodeTaken)
-                {
-                    SendReleaseAccessCodeAH4228(indexAccessCode);
-                }
+                ReleaseHeldAccessCode();
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -768,18 +744,16 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool TurnServoOff()
         {
-            int indexAccessCode = 0;
-            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "TurnServoOff";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
+                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
-                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -802,7 +776,6 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
-                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -813,10 +786,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
-                if (accessCodeTaken)
-                {
-                    SendReleaseAccessCodeAH4228(indexAccessCode);
-                }
+                ReleaseHeldAccessCode();
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -837,18 +807,16 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool SetServoOn()
         {
-            int indexAccessCode = 0;
-            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "SetServoOn";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
+                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
-                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -863,7 +831,6 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
-                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -873,10 +840,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
-                if (accessCodeTaken)
-                {
-                    SendReleaseAccessCodeAH4228(indexAccessCode);
-                }
+                ReleaseHeldAccessCode();
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -897,18 +861,16 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool SetServoOff()
         {
-            int indexAccessCode = 0;
-            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "SetServoOff";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
+                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
-                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -923,7 +885,6 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
-                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -933,10 +894,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
-                if (accessCodeTaken)
-                {
-                    SendReleaseAccessCodeAH4228(indexAccessCode);
-                }
+                ReleaseHeldAccessCode();
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -957,18 +915,16 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool ResetAlarm()
         {
-            int indexAccessCode = 0;
-            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "ResetAlarm";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
+                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
-                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -983,7 +939,6 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
-                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -993,10 +948,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
-                if (accessCodeTaken)
-                {
-                    SendReleaseAccessCodeAH4228(indexAccessCode);
-                }
+                ReleaseHeldAccessCode();
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -1017,18 +969,16 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool JogLeftTurn()
         {
-            int indexAccessCode = 0;
-            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "JogLeftTurn";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
+                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
-                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -1062,7 +1012,6 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
-                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -1072,10 +1021,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
-                if (accessCodeTaken)
-                {
-                    SendReleaseAccessCodeAH4228(indexAccessCode);
-                }
+                ReleaseHeldAccessCode();
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -1096,18 +1042,16 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool JogStop()
         {
-            int indexAccessCode = 0;
-            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "JogStop";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
+                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
-                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -1130,7 +1074,6 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
-                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -1140,10 +1083,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
-                if (accessCodeTaken)
-                {
-                    SendReleaseAccessCodeAH4228(indexAccessCode);
-                }
+                ReleaseHeldAccessCode();
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -1164,18 +1104,16 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool JogRightTurn()
         {
-            int indexAccessCode = 0;
-            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "JogRightTurn";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
+                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
-                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -1208,7 +1146,6 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
-                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -1218,10 +1155,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
-                if (accessCodeTaken)
-                {
-                    SendReleaseAccessCodeAH4228(indexAccessCode);
-                }
+                ReleaseHeldAccessCode();
                 if (_A2TuningManager.IsEnableControlPanel)
 
                 {
@@ -1243,18 +1177,16 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool StartPRJog()
         {
-            int indexAccessCode = 0;
-            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "StartPRJog";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
+                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
-                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -1333,7 +1265,6 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 System.Threading.Thread.Sleep(200);
 
                 //釋放處理程序權限
-                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -1343,10 +1274,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
-                if (accessCodeTaken)
-                {
-                    SendReleaseAccessCodeAH4228(indexAccessCode);
-                }
+                ReleaseHeldAccessCode();
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -1367,18 +1295,16 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool StopPRJog()
         {
-            int indexAccessCode = 0;
-            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "StopPRJog";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
+                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
-                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -1402,7 +1328,6 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
-                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -1412,10 +1337,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
-                if (accessCodeTaken)
-                {
-                    SendReleaseAccessCodeAH4228(indexAccessCode);
-                }
+                ReleaseHeldAccessCode();
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -1436,18 +1358,16 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool RestoreBackupParameters()
         {
-            int indexAccessCode = 0;
-            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "RestoreBackupParameters";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
+                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
-                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -1571,7 +1491,6 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
-                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -1581,10 +1500,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
-                if (accessCodeTaken)
-                {
-                    SendReleaseAccessCodeAH4228(indexAccessCode);
-                }
+                ReleaseHeldAccessCode();
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     // With the control panel enabled, an empty exception message shows nothing.
@@ -1611,18 +1527,16 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool DownloadParametersToPLC(List<string> parameterNames)
         {
-            int indexAccessCode = 0;
-            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "DownloadParametersToPLC";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
+                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
-                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 // Parameters are written in the order GetParameterList returns them. If a write
@@ -1648,7 +1562,6 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
-                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -1658,10 +1571,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
-                if (accessCodeTaken)
-                {
-                    SendReleaseAccessCodeAH4228(indexAccessCode);
-                }
+                ReleaseHeldAccessCode();
                 if (_A2TuningManager.IsEnableControlPanel)
 
                 {
@@ -1683,18 +1593,16 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool DownloadAccDecScurveJogSpeedToPLC()
         {
-            int indexAccessCode = 0;
-            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "DownloadAccDecScurveJogSpeedToPLC";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
+                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
-                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -1773,7 +1681,6 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 }
 
                 //釋放處理程序權限
-                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -1783,10 +1690,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
-                if (accessCodeTaken)
-                {
-                    SendReleaseAccessCodeAH4228(indexAccessCode);
-                }
+                ReleaseHeldAccessCode();
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -1807,18 +1711,16 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
         /// <returns></returns>
         public bool GetServoVersionNumber()
         {
-            int indexAccessCode = 0;
-            bool accessCodeTaken = false;
             try
             {
                 Utils.Debugger.DebugFileName = "GetServoVersionNumber";
                 Utils.Debugger.StartRecord();
                 //獲取處理程序權限
+                int indexAccessCode;
                 if (false == SendGetAccessCodeAH4228(out indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
                 }
-                accessCodeTaken = true;
 
                 EdsParser.EdsDataLoader edsDataLoader = _A2TuningManager.EdsDataLoader;
                 EdsParser.ParameterExtend paramExtend = null;
@@ -1845,7 +1747,6 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
                 paramExtend.CommValue = "0x" + hexString;
 
                 //釋放處理程序權限
-                accessCodeTaken = false;
                 if (false == SendReleaseAccessCodeAH4228(indexAccessCode))
                 {
                     throw new Exception(GetLastErrorMsg());
@@ -1856,10 +1757,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             }
             catch (Exception ex)
             {
-                if (accessCodeTaken)
-                {
-                    SendReleaseAccessCodeAH4228(indexAccessCode);
-                }
+                ReleaseHeldAccessCode();
                 if (_A2TuningManager.IsEnableControlPanel)
                 {
                     DevExpress.XtraEditors.XtraMessageBox.Show(ex.Message, Utils.UtilsResource.Warning, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
