@@ -80,7 +80,7 @@ namespace MNTR_Library
                 };
             }          
 
-            while (cts && Thread.CurrentThread == worker)
+            while (cts)
             {
                 // Sleeps before every poll, so the first keep-alive goes out one routineTime after
                 // Start.
