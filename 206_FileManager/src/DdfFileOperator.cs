@@ -632,25 +632,20 @@ namespace FileManager
                 return MyResult.OK();
             }
 
-            bool isAnyOneNotExisted = false;
-            // Any ID that is not installed sets the flag, and later passes keep it set. The
-            // database lookup adds the "0x" prefix to the ID.
-            fileList.ForEach(tempFileName =>
-            {
-                isAnyOneNotExisted |= DdfReader.CheckFileExistedByProdCode("0x" + tempFileName) == false;
-            });
+            // The IDs that are not installed; the database lookup adds the "0x" prefix to the ID.
+            var notInstalledList = fileList.Where(tempFileName => DdfReader.CheckFileExistedByProdCode("0x" + tempFileName) == false).ToList();
 
-            if (isAnyOneNotExisted == false)
+            if (notInstalledList.Any() == false)
             {
                 return MyResult.OK();
             }
 
             var message = string.Empty;
-            fileList.ForEach(tempFileName =>
+            notInstalledList.ForEach(tempFileName =>
             {
                 var fileName = "0001" + tempFileName;
                 var file = this.FileList.FirstOrDefault(x => Path.GetFileNameWithoutExtension(x) == fileName);
-                if (file == null && DdfReader.CheckFileExistedByProdCode("0x" + tempFileName) == false)
+                if (file == null)
                 {
                     if (string.IsNullOrEmpty(message))
                     {
