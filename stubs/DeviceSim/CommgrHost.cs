@@ -24,6 +24,8 @@ namespace DeviceSim
         public CommgrHost()
         {
             listener = new TcpListener(IPAddress.Loopback, ManagerPort);
+            // The fixed port may still hold the previous host's closed connections (TIME_WAIT).
+            listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             listener.Start();
             new Thread(AcceptLoop) { IsBackground = true }.Start();
         }
