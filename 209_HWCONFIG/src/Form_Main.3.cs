@@ -32,7 +32,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using SolsaVel.DescriptionFile.Manager;
@@ -50,7 +49,7 @@ namespace HWCONFIG
         private UiState _uiState = UiState.SoftwareFrame;
         private readonly Dictionary<string, IPlugin> _Plugins = new Dictionary<string, IPlugin>();
         private readonly Dictionary<string, IProjectFile> _IProjectFiles = new Dictionary<string, IProjectFile>();
-        private SynchronizationContext _loadContext;
+        private Task _loadTask;
 
         #region Constructor (Public/Internal) and Destructor
 
@@ -58,7 +57,7 @@ namespace HWCONFIG
         /// Runs the private constructor first, so the theme getters, the message box service and
         /// the station-collection handler exist before any project is loaded. The splash screen is
         /// shown before InitializeComponent so it covers control creation. LoadProjectAsync is
-        /// started before the controls are built, and its task is not awaited.
+        /// started before the controls are built, and MainForm_Load hands its end on.
         /// </summary>
         public Form_Main(AppStartupMethod startupType) : this()
         {
@@ -75,7 +74,7 @@ namespace HWCONFIG
             // In Standalone mode this returns a task that runs on a worker thread, so the project
             // may still be loading while InitializeComponent and InitForm run. In any other mode
             // the load finishes before this line returns.
-            LoadProjectAsync();
+            _loadTask = LoadProjectAsync();
             InitializeComponent();
             InitForm();
             ChangeDisplayMode();
@@ -312,7 +311,6 @@ namespace HWCONFIG
         {
             if (ProjectInfo.StartupType == AppStartupMethod.Standalone)
             {
-                _loadContext = SynchronizationContext.Current;
                 return Task.Run(() =>
                 {
                     {
@@ -346,29 +344,15 @@ namespace HWCONFIG
         {
             // The project is loaded only when a project directory was passed in. Without one the
             // form starts with no project loaded.
+            _loadProjectResult = MyResult.OK();
             if (Program.StandaloneArgs != null && !String.IsNullOrWhiteSpace(Program.StandaloneArgs.ProjectDirectory))
             {
                 MyResult<Guid> result = My.Project.UserProject.Io.LoadHwc(Program.StandaloneArgs.HwconfigProjectPath, null, out String _);
 
                 if (!result.Result)
                 {
-                    String errorMessage = result.ErrorMessage;
-                    Action showErrorAndClose = () =>
-                    {
-                        MyRestrictMessageBox.ShowDialog(errorMessage, Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                        this.Close();
-                    };
-
-                    // The load may run on the worker thread that LoadProjectAsync started, so
-                    // the message and the close are posted to the UI thread.
-                    if (_loadContext != null)
-                    {
-                        _loadContext.Post(_ => showErrorAndClose(), null);
-                    }
-                    else
-                    {
-                        showErrorAndClose();
-                    }
+                    // ShowLoadProjectResult shows it and closes the form, on the UI thread.
+                    _loadProjectResult = MyResult.Failure(result.ErrorMessage);
                     return;
                 }
 
@@ -502,7 +486,7 @@ namespace HWCONFIG
         private void MainForm_Load(Object sender, EventArgs e)
         {
             // The overlay stays up until CloseOverlayForm. When a project is loaded at startup,
-            // that call is made from outside this method.
+            // ShowLoadProjectResult makes that call once the load has ended.
             _overlaySplashScreenHandle = SplashScreenManager.ShowOverlayForm(this);
 
             dockManager.DockingOptions.CustomResizeZoneThickness = 5;
@@ -519,6 +503,10 @@ namespace HWCONFIG
             if (ProjectInfo.StartupType == AppStartupMethod.NO_PROJECT_LOADED)
             {
                 CloseOverlayForm();
+            }
+            else if (ProjectInfo.StartupType == AppStartupMethod.Standalone)
+            {
+                _loadTask.ContinueWith(_ => this.SafeInvoke(ShowLoadProjectResult));
             }
         }
 

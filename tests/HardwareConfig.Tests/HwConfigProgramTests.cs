@@ -93,6 +93,44 @@ namespace HardwareConfig.Tests
             return cpu;
         }
 
+        // The start that an ISP project makes, with its project file, the project's folder and its .hwc: the configurator
+        // opens standalone on the saved project, titled with its name, on the controller's device view with its modules.
+        [Fact]
+        public void StandaloneStartOpensTheProjectOnItsDeviceView()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "hwc-" + Guid.NewGuid().ToString("N"));
+            AsDescriptionFiles.Install(root, "0x00003283", "AS08AM10N", "DIO", @"<MachineCode><Module Code=""3283"" /></MachineCode>");
+            AsDescriptionFiles.Install(root, "0x00003284", "AS08AN01T", "DIO", @"<MachineCode><Module Code=""3284"" /></MachineCode>");
+            int cpu = Installed(root);
+            string hwc = Path.Combine(root, "Line3" + UserProject.PROJECT_FILE_SUFFIX), isp = Path.Combine(root, "Line3.isp");
+            try
+            {
+                using (var program = new MainFormLoop())
+                {
+                    program.NewProject("Line3", root, cpu);
+                    program.AddFromProductList("AS08AM10N");
+                    program.AddFromProductList("AS08AN01T");
+                    program.Click("Save");
+                    program.WaitIdle(() => File.Exists(hwc));
+                }
+                File.WriteAllText(isp, "[PRJ_DATA]\r\nLANG=ENG\r\nCPU=E005\r\n");
+                MainFormLoop.AsANewProcess();
+
+                using (var program = new MainFormLoop(isp, root, hwc))
+                {
+                    program.WaitIdle(() => program.Form.DiagramControlManager?.GetActiveDiagramView() != null);
+                    Assert.Equal("Line3 - HWCONFIG", program.Do(() => program.Form.Text));
+                    Assert.Equal(new[] { "AS08AM10N", "AS08AN01T", "AS332T" }, program.Drawn<Obledex.Diagram.AS.DeviceView.DiagramContainer_Module_As>()
+                        .Select(x => x.GetModuleBase().FieldBus.HardwareConfiguration.DdfInfo.Product.ProductInformation.ProdType).OrderBy(x => x));
+                    Assert.Empty(program.Errors);
+                }
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
         // Save-as from the ribbon: the name typed in the save dialog becomes a new folder beside the
         // project's, holding the project under that name, and the form goes on with that project.
         [Fact]

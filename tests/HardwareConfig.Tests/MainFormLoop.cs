@@ -23,12 +23,12 @@ namespace HardwareConfig.Tests
         private readonly Thread _thread;
         private readonly ManualResetEventSlim _shown = new ManualResetEventSlim();
 
-        public MainFormLoop()
+        public MainFormLoop(params string[] args)
         {
             _thread = new Thread(() =>
             {
                 Application.ThreadException += (s, e) => Errors.Add(e.Exception);
-                Form = new Form_Main(Program.ReadStartupType(new string[0]));
+                Form = new Form_Main(Program.ReadStartupType(args));
                 Form.Shown += (s, e) => _shown.Set();
                 Form.Disposed += (s, e) => Form.DiagramControlManager?.Dispose(); // as the process's end drops it: it follows the program's one station list
                 Form.Disposed += (s, e) => // and the form's hold on the connectors' packet notices (Mono invokes a closed form from another thread, which throws)
