@@ -15,7 +15,7 @@ using Xunit;
 namespace Plc.Tests
 {
     /// <summary>
-    /// Issue 11 job 3 on the AS controller the main application creates: its project compile (182
+    /// The AS controller the main application creates: its project compile (182
     /// OnProjectCompile calls the device's ProjectCompile) runs the ISP compilation function that
     /// AS.InitialToolFunction makes, and the download (AS DownloadManager) takes the code behind its
     /// header with the initial values and their CRC.

@@ -22,7 +22,7 @@ using Xunit;
 namespace Programming.Tests
 {
     /// <summary>
-    /// Issue 11 job 4: the address usage of a project (132's AddressUsageManager filled by the ISP
+    /// The address usage of a project (132's AddressUsageManager filled by the ISP
     /// scan manager of 106 over 136's scans) and the memory usage of the compiled project (137's
     /// CompilationResult raising CompileSucess into IspProgResourceFunction, as IspCompilationFunction
     /// joins them), over the AS controller's address options (123's AsAddressOptionManager, as its

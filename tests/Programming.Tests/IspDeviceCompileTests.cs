@@ -29,7 +29,7 @@ using Xunit;
 namespace Programming.Tests
 {
     /// <summary>
-    /// Issue 11 job 3: a drive's ISP compilation function, made as 163's VfdProgramming.InitialVfdCompilationFunction
+    /// A drive's ISP compilation function, made as 163's VfdProgramming.InitialVfdCompilationFunction
     /// makes it (the drive's own programming does not come up outside the shell: 163 creates no LibraryViewManager),
     /// compiled as the main application's project compile does (182 OnProjectCompile, the device's ProjectCompile),
     /// through the project's checks and the ISP compiler stand-in; then the download image made from it (64-byte

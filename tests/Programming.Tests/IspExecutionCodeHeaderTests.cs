@@ -11,7 +11,7 @@ using Xunit;
 namespace Programming.Tests
 {
     /// <summary>
-    /// Issue 11 job 3, "compile to the controller's code", up to what stands in the tree: the ISP
+    /// "Compile to the controller's code", up to what stands in the tree: the ISP
     /// compile manager (an ICompilationManager such as 163's VfdCompilationManager) and the
     /// controller's native compiler that turns the POUs into execution code stand nowhere. What
     /// follows the compiler is built: 137's ExecutionCodeHeader, the 64-byte header put before the

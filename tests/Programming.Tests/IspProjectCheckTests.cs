@@ -24,7 +24,7 @@ using Xunit;
 namespace Programming.Tests
 {
     /// <summary>
-    /// Issue 11 job 2, "check the project", through the ISP checkers the compile's pre-check runs
+    /// "Check the project", through the ISP checkers the compile's pre-check runs
     /// (DUT build, then the variable tables: 106's IspVariableChecker on 136's VariableChecker). The
     /// ISP compile manager that checks the POU bodies (and calls the controller's native compiler)
     /// stands nowhere in the tree, so an undeclared name is shown where the tables catch it: a

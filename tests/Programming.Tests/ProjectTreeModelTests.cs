@@ -12,7 +12,7 @@ using Xunit;
 namespace Programming.Tests
 {
     /// <summary>
-    /// Issue 11 job 1 through the project model that the programming tree's commands call: "Add POU"
+    /// Adding and deleting POUs through the project model that the programming tree's commands call: "Add POU"
     /// ends in NewProgramViewModel.OnAddPOU, which adds the new POU to the PouManager; the default name
     /// comes from GetVaildNameWithoutDuplicate; "Delete" removes it again. "Add DUT" opens 145's
     /// AddDUTViewModel (DutViewManager), which adds the data type with its code template.
