@@ -2,7 +2,7 @@ namespace Obledex.Diagram.AS.DeviceView
 {
     public sealed partial class UserControl_AS_DeviceView
     {
-        // components and Dispose stand in UserControl_AS_DeviceView.cs and .9.cs (the fuller Dispose).
+        // components and Dispose stand in UserControl_AS_DeviceView.cs and .LoadAndDispose.cs (the fuller Dispose).
 
         /// <summary>
         /// Required method for Designer support - do not modify
