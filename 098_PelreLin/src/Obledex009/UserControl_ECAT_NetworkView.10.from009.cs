@@ -1,4 +1,4 @@
-// Adapted from 009 (UserControl_ECAT_NetworkView.10.cs): only the members 098's own partials lack; bound to 120's network (PelreLin.DranoVel.Network.EtherCAT) instead of 038's.
+// Adapted from 009 (UserControl_ECAT_NetworkView.Redraw.cs): only the members 098's own partials lack; bound to 120's network (PelreLin.DranoVel.Network.EtherCAT) instead of 038's.
 using System;
 using System.Collections.Generic;
 using System.Drawing;

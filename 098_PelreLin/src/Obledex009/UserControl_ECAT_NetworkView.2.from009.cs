@@ -1,4 +1,4 @@
-// Adapted from 009 (UserControl_ECAT_NetworkView.2.cs): only the members 098's own partials lack; bound to 120's network (PelreLin.DranoVel.Network.EtherCAT) instead of 038's.
+// Adapted from 009 (UserControl_ECAT_NetworkView.ConnectionDrawing.cs): only the members 098's own partials lack; bound to 120's network (PelreLin.DranoVel.Network.EtherCAT) instead of 038's.
 using DevExpress.Diagram.Core;
 using DevExpress.Diagram.Core.Native;
 using DevExpress.Utils;

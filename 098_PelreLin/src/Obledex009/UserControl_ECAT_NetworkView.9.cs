@@ -1,4 +1,4 @@
-// Adapted from 009 (./UserControl_ECAT_NetworkView.9.cs): bound to 120's network (PelreLin.DranoVel.Network.EtherCAT) instead of 038's.
+// Adapted from 009 (./UserControl_ECAT_NetworkView.UiState.cs): bound to 120's network (PelreLin.DranoVel.Network.EtherCAT) instead of 038's.
 using System;
 using System.ComponentModel;
 using System.Linq;
