@@ -102,8 +102,7 @@ namespace Obledex.Diagram.AS.DeviceView
             // module nearest the marker, in the marker's direction.
             var neighborModule = (targetImage.ParentItem.ParentItem as DiagramContainer_VirtualRack).GetNearestModule(targetImage);
 
-            var r = _nodeOperatorAS.AppendModule(neighborModule.RackId, deviceId, targetImage.Direction, false);
-            return r;
+            return _nodeOperatorAS.AppendModule(neighborModule.RackId, deviceId, targetImage.Direction, false);
         }
 
         MyResult<Guid> AddMultipleByUiPreModule(DiagramImage_PreAddModule targetImage, int deviceId, uint quantity)
