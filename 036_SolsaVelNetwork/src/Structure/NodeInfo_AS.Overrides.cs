@@ -577,8 +577,7 @@ namespace SolsaVel.Network.Structure
             // Device ranges are updated before compiling so the operation rules check the current
             // addresses.
             this.DeviceRangeRule.Update();
-            var retval = this.DeviceOperationRule.Compile();
-            return retval;
+            return this.DeviceOperationRule.Compile();
         }
 
         /// <summary>
