@@ -318,8 +318,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                         v /= 10;
                     }
                     // "F01" always gives exactly one decimal.
-                    var value = v.ToString("F01").ToString();
-                    return value;
+                    return v.ToString("F01").ToString();
                 }
                 else
                 {
@@ -346,8 +345,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                     actualAccTime = SolradexInertiaEstimation.GetActualAccTime(jogSpeed, accTime, accDecSCurve);
                     // "00.00" pads to two integer digits and rounds to two decimals, so 5 gives
                     // "05.00" and 123.456 gives "123.46".
-                    var value = actualAccTime.ToString("00.00", System.Threading.Thread.CurrentThread.CurrentCulture);
-                    return value;
+                    return actualAccTime.ToString("00.00", System.Threading.Thread.CurrentThread.CurrentCulture);
                 }
                 else
                 {
@@ -367,8 +365,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                     double jogSpeed = double.Parse(JogSpeed);
                     // This caches maxAccTime for the same limit check.
                     maxAccTime = SolradexInertiaEstimation.GetMaxAccTime(jogSpeed);
-                    var value = maxAccTime.ToString("00.00", System.Threading.Thread.CurrentThread.CurrentCulture);
-                    return value;
+                    return maxAccTime.ToString("00.00", System.Threading.Thread.CurrentThread.CurrentCulture);
                 }
                 else
                 {
@@ -392,8 +389,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
 
                     // This caches actualDecTime for the deceleration limit check.
                     actualDecTime = SolradexInertiaEstimation.GetActualDecTime(jogSpeed, decTime, accDecSCurve);
-                    var value = actualDecTime.ToString("00.00", System.Threading.Thread.CurrentThread.CurrentCulture);
-                    return value;
+                    return actualDecTime.ToString("00.00", System.Threading.Thread.CurrentThread.CurrentCulture);
                 }
                 else
                 {
@@ -413,8 +409,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                     double jogSpeed = double.Parse(JogSpeed);
                     // This caches maxDecTime for the deceleration limit check.
                     maxDecTime = SolradexInertiaEstimation.GetMaxDecTime(jogSpeed);
-                    var value = maxDecTime.ToString("00.00", System.Threading.Thread.CurrentThread.CurrentCulture);
-                    return value;
+                    return maxDecTime.ToString("00.00", System.Threading.Thread.CurrentThread.CurrentCulture);
                 }
                 else
                 {
