@@ -12,7 +12,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
     /// <summary>
     /// The load-cell module (AS02LC) of the LC wizard, as 123's ASHWCommunicationManager asks for it. Its CR blocks
     /// are read with 4254 and written with 4253 in the module's area 4, the requests this manager sends for a
-    /// module's data-exchange table (ASCommProcessMgr.11.cs / .9.cs) and the area 048's LC wizard reads and writes
+    /// module's data-exchange table (ASCommProcessMgr.DataExchangeTableOnline.cs / .DownloadDataExchangeTable.cs) and the area 048's LC wizard reads and writes
     /// the module's CRs in (CommunicationDataArea.FromTo). First the word at the module's ID address must be its
     /// module ID. The blocker is closed as 040's ConfigureLcModules closes it: on firmware 1.04 and later (the two
     /// words at the version address), the blocker value is written to the blocker address. Upload, command and
@@ -37,7 +37,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
         /// <summary>
         /// Online: the blocks are read and reported pass after pass (as the hardware online mode schedules its next
-        /// pass when one ends, ASCommProcessMgr.19.cs) until the monitor goes offline or a pass fails.
+        /// pass when one ends, ASCommProcessMgr.ActionDispatch.cs) until the monitor goes offline or a pass fails.
         /// </summary>
         public override bool ExeOnlineLoadCellParameter(bool isOnline, LCModuleDataInfo loadCellDataInfo, Action<ICommResult> commResultEvent)
         {
@@ -153,7 +153,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 }
                 catch (Exception ex)
                 {
-                    // As the communication thread takes a failed step (ASCommProcessMgr.18.cs), the read fails.
+                    // As the communication thread takes a failed step (ASCommProcessMgr.ActionSchedule.cs), the read fails.
                     LogService.Error("[Title]ASCommProcessMgr\n[Function]TryReadModuleWords\nException", ex);
                     return false;
                 }
