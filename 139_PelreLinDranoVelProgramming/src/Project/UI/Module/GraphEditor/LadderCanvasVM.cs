@@ -83,7 +83,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// </summary>
         bool isCacheLoadingMode = false;
 
-        // inlineSTView, canvasSize, the drag properties and the active editors and shapes are declared beside their accessors in LadderCanvasVM.4.cs.
+        // inlineSTView, canvasSize, the drag properties and the active editors and shapes are declared beside their accessors in LadderCanvasVM.ConstructionAndLoading.cs.
 
         public Func<ProgramLocation, bool> OnSetBreakPointHandler;
         public Func<ProgramLocation, bool> OnUnsetBreakPointHandler;
