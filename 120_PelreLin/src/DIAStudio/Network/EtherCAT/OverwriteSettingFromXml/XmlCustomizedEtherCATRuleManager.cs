@@ -15,7 +15,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
         private const int BYTE_SZIE_IN_BITS = 8;
         private const string UNDEFINED_GROUP_NAME = "-";
         private static readonly string UNKNOWN_GROUP = "Unknown";
-        private static readonly IRestriction DEFAULT_RESTRICTION; // built by the static constructor (XmlCustomizedEtherCATRuleManager.4.cs)
+        private static readonly IRestriction DEFAULT_RESTRICTION; // built by the static constructor (XmlCustomizedEtherCATRuleManager.DefaultsAndInitCmdReset.cs)
         private static readonly IRestriction ALL_ALLOW_RESTRICTION;
 
         private readonly Func<string> _getFWVer;
