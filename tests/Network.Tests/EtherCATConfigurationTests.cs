@@ -24,7 +24,7 @@ namespace Network.Tests
     /// (DeviceCommonFunctionManager.CreateDeviceByDDF, tests/Plc.Tests' AsPlc) with its EtherCAT function as
     /// AS.InitialPlcEtherCAT creates it (PlcEtherCAT.Initial: 010's EtherCATManager with PlcEtherCATComponentResource,
     /// the RESTRICTED_AS_FECAT master), its network (120) reached as its network view reaches it, the I/O mapping and
-    /// tags the host asks for, the project saved and opened (AS.4.cs), the files its download makes
+    /// tags the host asks for, the project saved and opened (AS.SaveLoad.cs), the files its download makes
     /// (PlcEtherCAT.PrepareDownloadData, by the EniBuilder under ThirdPartyExe\ENIBuilder beside the program), and
     /// its download, online compare and upload through the controller's own communication to the controller stand-in.
     /// </summary>
@@ -131,7 +131,7 @@ namespace Network.Tests
             NetworkOf(plc).Slaves.Single(x => x.Id == slaves[0]).PdoMapping.TxPdos.Single(x => x.Index == 0x1A01).IsAssigned = false;
             Assert.Equal(new[] { ("Door", "AR0"), ("Lamp", "AR1") }, plc.PlcEtherCAT.GenerateEcatTagInfosBySecName(out message).Values.Select(x => (x.Variable, x.Address)));
 
-            // Saved with the controller project and opened in another controller's configuration (AS.4.cs).
+            // Saved with the controller project and opened in another controller's configuration (AS.SaveLoad.cs).
             var project = Path.Combine(folder, "PLC0");
             plc.PlcEtherCAT.Save(project);
             var opened = NewController(folder);

@@ -1,6 +1,6 @@
 // Moved verbatim out of PlcParameterSetting.cs and kept out of the build (123_PelreLin.csproj): the other version of
 // UploadFromDeviceAsync, written against another product's classes (PlcHWConfig, OnlineBase, the ESI parameters, ...) that stand
-// nowhere; the version built is the AS one in DranoVel/.../PlcParameterSetting.11.cs, which the upload manager reaches.
+// nowhere; the version built is the AS one in DranoVel/.../PlcParameterSetting.Upload.cs, which the upload manager reaches.
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Core;
 using PelreLin.DranoVel.Localization.Resources;

@@ -1,5 +1,5 @@
-// Moved verbatim out of PlcParameterSetting.10.cs and kept out of the build (123_PelreLin.csproj): a third version of
-// the parameter upload with the parameters of UploadFromDeviceAsync (PlcParameterSetting.11.cs), called by nothing, written
+// Moved verbatim out of PlcParameterSetting.UploadFromIOModuleData.cs and kept out of the build (123_PelreLin.csproj): a third version of
+// the parameter upload with the parameters of UploadFromDeviceAsync (PlcParameterSetting.Upload.cs), called by nothing, written
 // against another product's classes (DevicePC, PLCCpuModule, ParameterManagerLauncher, DiaLogger, ...) that stand nowhere.
 using ProgressStatus = PelreLin.DranoVel.Product.Function.ProgressStatus;
 using ResultStatus = PelreLin.DranoVel.Product.Function.ResultStatus;
