@@ -47,7 +47,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
     /// </summary>
     public sealed partial class STViewModel : TextEditorVM, IDiff, IPouEditor, IVarEditor, IObserver, IDebugable, ISetRegisterable, IToolBoxFunction, IApiToolBoxFunction, IShowToolBox, ILibraryFunction, ICommandRerouter, IBatchReplaceRegister, IPreCheck, IFindAllReference
     {
-        // enum CodeTemplateIndex: declared in STViewModel.9.cs (same members, explicit values).
+        // enum CodeTemplateIndex: declared in STViewModel.ReplaceAndEnums.cs (same members, explicit values).
 
         #region 变量声明相关
         /// <summary>
