@@ -16,7 +16,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
 {
     /// <summary>
     /// The oscilloscope's state, events and capture loop, written from what VfdOscilloscope.cs,
-    /// VfdOscilloscope.2.cs, the view and the device call. The drive is read through VfdCommunication.
+    /// VfdOscilloscope.ShutdownAndCaptureSetting.cs, the view and the device call. The drive is read through VfdCommunication.
     /// </summary>
     public partial class VfdOscilloscope
     {
