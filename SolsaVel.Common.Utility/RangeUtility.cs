@@ -47,8 +47,8 @@ namespace SolsaVel.Common.Utility
         public static bool IsIntersectWith(Section a, Section b)
         {
             return a.Length != 0 && b.Length != 0
-                && (ulong)a.StartValue < (ulong)b.StartValue + b.Length
-                && (ulong)b.StartValue < (ulong)a.StartValue + a.Length;
+                && a.StartValue < (ulong)b.StartValue + b.Length
+                && b.StartValue < (ulong)a.StartValue + a.Length;
         }
 
         /// <summary>

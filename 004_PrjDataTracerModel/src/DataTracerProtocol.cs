@@ -50,9 +50,9 @@ namespace Prj_DataTracer.Model
 
             writer.Write((Byte)0x01);
             writer.Write(comMgrLib.ReverseBytes(FunctionCode));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x8000));
+            writer.Write(comMgrLib.ReverseBytes(0x8000));
             // The payload length is 2 because the only payload is one 16-bit action word.
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x0002));
+            writer.Write(comMgrLib.ReverseBytes(0x0002));
             writer.Write(comMgrLib.ReverseBytes((UInt16)action));
             // The checksum covers every byte written so far, so it must be the last field.
             // Anything written after it would not be covered.
@@ -100,7 +100,7 @@ namespace Prj_DataTracer.Model
 
             writer.Write((Byte)0x01);
             writer.Write(comMgrLib.ReverseBytes(FunctionCode));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x8001));
+            writer.Write(comMgrLib.ReverseBytes(0x8001));
 
             // Each group adds a 2-byte count, which gives the 6, plus 4 bytes per address. For
             // example, 2 bit, 1 word and 0 real devices give 6 + 4*3 = 18.
@@ -161,9 +161,9 @@ namespace Prj_DataTracer.Model
 
             writer.Write((Byte)0x01);
             writer.Write(comMgrLib.ReverseBytes(FunctionCode));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x8002));
+            writer.Write(comMgrLib.ReverseBytes(0x8002));
 
-            writer.Write(comMgrLib.ReverseBytes((UInt16)16));
+            writer.Write(comMgrLib.ReverseBytes(16));
             // The trigger position is cut to 16 bits here, while the 0x800A form sends it as 32
             // bits.
             writer.Write(comMgrLib.ReverseBytes((UInt16)samplingConfig.TriggerPosition));
@@ -224,8 +224,8 @@ namespace Prj_DataTracer.Model
 
             writer.Write((Byte)0x01);
             writer.Write(comMgrLib.ReverseBytes(FunctionCode));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x8003));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x0000));
+            writer.Write(comMgrLib.ReverseBytes(0x8003));
+            writer.Write(comMgrLib.ReverseBytes(0x0000));
             writer.Write(comMgrLib.ReverseBytes((UInt16)AH_CRC.GetChecksum(pktStream.ToArray())));
 
             return pktStream.ToArray();
@@ -278,8 +278,8 @@ namespace Prj_DataTracer.Model
 
             writer.Write((Byte)0x01);
             writer.Write(comMgrLib.ReverseBytes(FunctionCode));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x8004));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x0000));
+            writer.Write(comMgrLib.ReverseBytes(0x8004));
+            writer.Write(comMgrLib.ReverseBytes(0x0000));
             writer.Write(comMgrLib.ReverseBytes((UInt16)AH_CRC.GetChecksum(pktStream.ToArray())));
 
             return pktStream.ToArray();
@@ -361,8 +361,8 @@ namespace Prj_DataTracer.Model
 
             writer.Write((Byte)0x01);
             writer.Write(comMgrLib.ReverseBytes(FunctionCode));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x8005));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x0002));
+            writer.Write(comMgrLib.ReverseBytes(0x8005));
+            writer.Write(comMgrLib.ReverseBytes(0x0002));
 
             writer.Write(comMgrLib.ReverseBytes(triggeredRegisterIndex));
             writer.Write(comMgrLib.ReverseBytes((UInt16)AH_CRC.GetChecksum(pktStream.ToArray())));
@@ -459,8 +459,8 @@ namespace Prj_DataTracer.Model
 
             writer.Write((Byte)0x01);
             writer.Write(comMgrLib.ReverseBytes(FunctionCode));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x8006));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x0000));
+            writer.Write(comMgrLib.ReverseBytes(0x8006));
+            writer.Write(comMgrLib.ReverseBytes(0x0000));
             writer.Write(comMgrLib.ReverseBytes((UInt16)AH_CRC.GetChecksum(pktStream.ToArray())));
 
             return pktStream.ToArray();
@@ -506,8 +506,8 @@ namespace Prj_DataTracer.Model
 
             writer.Write((Byte)0x01);
             writer.Write(comMgrLib.ReverseBytes(FunctionCode));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x8007));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x0000));
+            writer.Write(comMgrLib.ReverseBytes(0x8007));
+            writer.Write(comMgrLib.ReverseBytes(0x0000));
             writer.Write(comMgrLib.ReverseBytes((UInt16)AH_CRC.GetChecksum(pktStream.ToArray())));
 
             byte[] pktInBytes = pktStream.ToArray();
@@ -686,7 +686,7 @@ namespace Prj_DataTracer.Model
 
             writer.Write((Byte)0x01);
             writer.Write(comMgrLib.ReverseBytes(FunctionCode));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x8008));
+            writer.Write(comMgrLib.ReverseBytes(0x8008));
 
             ParamTableItems[] parameters = new ParamTableItems[] { ParamTableItems.Get_MaxDeviceCnt,
                                                                    ParamTableItems.Get_TriggeredDotCnt,
@@ -775,7 +775,7 @@ namespace Prj_DataTracer.Model
 
             writer.Write((Byte)0x01);
             writer.Write(comMgrLib.ReverseBytes(FunctionCode));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x8009));
+            writer.Write(comMgrLib.ReverseBytes(0x8009));
 
             // The length is a 2-byte count plus 6 bytes per device: a 2-byte type and a 4-byte
             // address. For example, 3 devices give 2 + 18 = 20.
@@ -847,7 +847,7 @@ namespace Prj_DataTracer.Model
 
             writer.Write((Byte)0x01);
             writer.Write(comMgrLib.ReverseBytes(FunctionCode));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x800A));
+            writer.Write(comMgrLib.ReverseBytes(0x800A));
 
             UInt16 paramCnt = 0;
             UInt16 byteLen = 2;
@@ -885,7 +885,7 @@ namespace Prj_DataTracer.Model
                     }
                     else
                     {
-                        ++paramCnt; byteLen += (UInt16)(dataBytes); // SampleParamItems.ComparisonValue1
+                        ++paramCnt; byteLen += (dataBytes); // SampleParamItems.ComparisonValue1
                     }
                 }
             }
@@ -898,35 +898,35 @@ namespace Prj_DataTracer.Model
 
             // The trigger position has ID 1 and type 2. It is the only fixed parameter sent as 32
             // bits. The other fixed parameters use type 1 and 16-bit values.
-            writer.Write(comMgrLib.ReverseBytes((UInt16)1));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)2));
+            writer.Write(comMgrLib.ReverseBytes(1));
+            writer.Write(comMgrLib.ReverseBytes(2));
             writer.Write(comMgrLib.ReverseBytes(samplingConfig.TriggerPosition));
 
-            writer.Write(comMgrLib.ReverseBytes((UInt16)2));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)1));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)samplingConfig.SamplingPeriod));
+            writer.Write(comMgrLib.ReverseBytes(2));
+            writer.Write(comMgrLib.ReverseBytes(1));
+            writer.Write(comMgrLib.ReverseBytes(samplingConfig.SamplingPeriod));
 
-            writer.Write(comMgrLib.ReverseBytes((UInt16)3));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)1));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)samplingConfig.RegisterIndex));
+            writer.Write(comMgrLib.ReverseBytes(3));
+            writer.Write(comMgrLib.ReverseBytes(1));
+            writer.Write(comMgrLib.ReverseBytes(samplingConfig.RegisterIndex));
 
             var trigConfigDataType = samplingConfig.TriggerCondition.HighByte;
             // The data type must go before the condition so that the device can tell a bit trigger
             // from a numeric one.
-            writer.Write(comMgrLib.ReverseBytes((UInt16)4));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)1));
+            writer.Write(comMgrLib.ReverseBytes(4));
+            writer.Write(comMgrLib.ReverseBytes(1));
             writer.Write(comMgrLib.ReverseBytes((UInt16)trigConfigDataType));
             if (trigConfigDataType == DeviceInfo.DeviceDataType.Bit) // Bit trigger condition
             {
-                writer.Write(comMgrLib.ReverseBytes((UInt16)5));
-                writer.Write(comMgrLib.ReverseBytes((UInt16)1));
-                writer.Write(comMgrLib.ReverseBytes((UInt16)samplingConfig.TriggerCondition.LowByte));
+                writer.Write(comMgrLib.ReverseBytes(5));
+                writer.Write(comMgrLib.ReverseBytes(1));
+                writer.Write(comMgrLib.ReverseBytes(samplingConfig.TriggerCondition.LowByte));
             }
             else // Numeric
             {
-                writer.Write(comMgrLib.ReverseBytes((UInt16)6));
-                writer.Write(comMgrLib.ReverseBytes((UInt16)1));
-                writer.Write(comMgrLib.ReverseBytes((UInt16)samplingConfig.TriggerCondition.LowByte));
+                writer.Write(comMgrLib.ReverseBytes(6));
+                writer.Write(comMgrLib.ReverseBytes(1));
+                writer.Write(comMgrLib.ReverseBytes(samplingConfig.TriggerCondition.LowByte));
 
                 GeneralValueTypes type = GeneralValueTypes.None;
                 // The comparison values are converted to the exact wire type of the trigger: float
@@ -969,19 +969,19 @@ namespace Prj_DataTracer.Model
                 if (cmpOp == TracerTriggerCondition.NumericCompareOp.ClosedInterval ||
                     cmpOp == TracerTriggerCondition.NumericCompareOp.ExceptClosedInterval)
                 {
-                    writer.Write(comMgrLib.ReverseBytes((UInt16)7));
+                    writer.Write(comMgrLib.ReverseBytes(7));
                     // The type word is the GeneralValueTypes value matched to the trigger data
                     // type. BinaryWriterHelper uses the same type to choose the value width.
                     writer.Write(comMgrLib.ReverseBytes((UInt16)type));
                     BinaryWriterHelper(word1InBytes, type, writer, comMgrLib);
 
-                    writer.Write(comMgrLib.ReverseBytes((UInt16)8));
+                    writer.Write(comMgrLib.ReverseBytes(8));
                     writer.Write(comMgrLib.ReverseBytes((UInt16)type));
                     BinaryWriterHelper(word2InBytes, type, writer, comMgrLib);
                 }
                 else
                 {
-                    writer.Write(comMgrLib.ReverseBytes((UInt16)7));
+                    writer.Write(comMgrLib.ReverseBytes(7));
                     writer.Write(comMgrLib.ReverseBytes((UInt16)type));
                     BinaryWriterHelper(word1InBytes, type, writer, comMgrLib);
                 }
@@ -1014,8 +1014,8 @@ namespace Prj_DataTracer.Model
 
             writer.Write((Byte)0x01);
             writer.Write(comMgrLib.ReverseBytes(FunctionCode));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x800B));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x0000));
+            writer.Write(comMgrLib.ReverseBytes(0x800B));
+            writer.Write(comMgrLib.ReverseBytes(0x0000));
 
             return pktStream.ToArray();
         }
@@ -1057,7 +1057,7 @@ namespace Prj_DataTracer.Model
 
             writer.Write((Byte)0x01);
             writer.Write(comMgrLib.ReverseBytes(FunctionCode));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x800C));
+            writer.Write(comMgrLib.ReverseBytes(0x800C));
 
             SampleParamItems[] parameters = new SampleParamItems[] {SampleParamItems.TriggerPosition,
                                                                     SampleParamItems.SamplingPeriod,
@@ -1238,8 +1238,8 @@ namespace Prj_DataTracer.Model
 
             writer.Write((Byte)0x01);
             writer.Write(comMgrLib.ReverseBytes(FunctionCode));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x800D));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x0002));
+            writer.Write(comMgrLib.ReverseBytes(0x800D));
+            writer.Write(comMgrLib.ReverseBytes(0x0002));
 
             writer.Write(comMgrLib.ReverseBytes(triggeredRegisterIndex));
 
@@ -1357,8 +1357,8 @@ namespace Prj_DataTracer.Model
 
             writer.Write((Byte)0x01);
             writer.Write(comMgrLib.ReverseBytes(FunctionCode));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x800E));
-            writer.Write(comMgrLib.ReverseBytes((UInt16)0x0000));
+            writer.Write(comMgrLib.ReverseBytes(0x800E));
+            writer.Write(comMgrLib.ReverseBytes(0x0000));
 
             return pktStream.ToArray();
         }
@@ -1390,9 +1390,9 @@ namespace Prj_DataTracer.Model
                 // Bit and Int16 values take 2 bytes, Int32 and Float take 4, and Int64 and Double
                 // take 8. An unrecognized type reads nothing and gives 0.
                 if (dataType == DeviceInfo.DeviceDataType.Bit || dataType == DeviceInfo.DeviceDataType.Int16)
-                    value = (long)comMgrLib.ReverseBytes(reader.ReadUInt16());
+                    value = comMgrLib.ReverseBytes(reader.ReadUInt16());
                 else if (dataType == DeviceInfo.DeviceDataType.Int32 || dataType == DeviceInfo.DeviceDataType.Float)
-                    value = (long)comMgrLib.ReverseBytes(reader.ReadUInt32());
+                    value = comMgrLib.ReverseBytes(reader.ReadUInt32());
                 else if (dataType == DeviceInfo.DeviceDataType.Int64 || dataType == DeviceInfo.DeviceDataType.Double)
                     value = (long)comMgrLib.ReverseBytes(reader.ReadUInt64());
 

@@ -332,7 +332,7 @@ namespace SolsaVel.Communication.AhSeries
                 {
                     // If no password was supplied, the user is asked for one. It is written back
                     // into the check structure so later calls reuse it without asking again.
-                    if (Common.CustomUI.MyPasswordRequest.ShowDialogAskPassword((string)null, out var plcPassword) == System.Windows.Forms.DialogResult.OK)
+                    if (Common.CustomUI.MyPasswordRequest.ShowDialogAskPassword(null, out var plcPassword) == System.Windows.Forms.DialogResult.OK)
                     {
                         ahStructureGetDeviceDataAndCheck.PlcPassword = plcPassword;
                     }
@@ -481,7 +481,7 @@ namespace SolsaVel.Communication.AhSeries
             var dataBytes = resReader.ReadBytes(byteCount);
             // The flag reads as on only when the first data byte is exactly 1. An empty payload
             // reads as off.
-            data = dataBytes.Length > 0 && dataBytes[0] == (byte)1;
+            data = dataBytes.Length > 0 && dataBytes[0] == 1;
 
             resStream.Close();
             resReader.Close();
@@ -544,7 +544,7 @@ namespace SolsaVel.Communication.AhSeries
                 if (ushort.Parse(ahStructureGetDeviceDataAndCheck.CpuCode, System.Globalization.NumberStyles.HexNumber) != productCode)
                 {
                     var prodType = ahStructureGetDeviceDataAndCheck.ProductInfoName;
-                    var cpuType = ((Define.Enum.ModuleMachineCode)productCode.ToString("X").GetEnumValueFromPrimaryKeyword<Define.Enum.ModuleMachineCode>()).GetDisplayName();
+                    var cpuType = (productCode.ToString("X").GetEnumValueFromPrimaryKeyword<Define.Enum.ModuleMachineCode>()).GetDisplayName();
                     LastErrorMessage = string.Format(Language.CpuIncorrect, prodType, cpuType);
                     return false;
                 }
@@ -809,7 +809,7 @@ namespace SolsaVel.Communication.AhSeries
         protected bool GetCpuEipDataExchangeTableVerifyCodes(short slaveID, short maxConn, out uint[] verifyCodeRecord)
         {
             return GetEipDataExchangeTableVerifyCodes(
-                () => { Communication.AhPacketFactory.Set4221FuncParams(slaveID, areaCode: 0x610, 0x0000, (int)maxConn); },
+                () => { Communication.AhPacketFactory.Set4221FuncParams(slaveID, areaCode: 0x610, 0x0000, maxConn); },
                 () => { Communication.AhPacketFactory.Set4221FuncParams(slaveID, areaCode: 0x610, (int)maxConn, (int)maxConn); },
                 maxConn,
                 out verifyCodeRecord
@@ -819,7 +819,7 @@ namespace SolsaVel.Communication.AhSeries
         protected bool GetModuleEipDataExchangeTableVerifyCodes(short slaveID, int bid, int sid, short maxConn, out uint[] verifyCodeRecord)
         {
             return GetEipDataExchangeTableVerifyCodes(
-                () => { Communication.AhPacketFactory.Set4254FuncParams(slaveID, bid, sid, 0x0610, 0, (int)maxConn); },
+                () => { Communication.AhPacketFactory.Set4254FuncParams(slaveID, bid, sid, 0x0610, 0, maxConn); },
                 () => { Communication.AhPacketFactory.Set4254FuncParams(slaveID, bid, sid, 0x0610, (int)maxConn, (int)maxConn); },
                 maxConn, out verifyCodeRecord
             );

@@ -587,7 +587,7 @@ namespace SolsaVel.Communication.AhSeries
                                     // in that same request.
                                     dataWordLength = (itemReadQuantity * dataExchangeItemByteLength) + DATA_EXCHANGE_LAST_DATA_WORD_LENGTH;
                                 }
-                                Communication.AhPacketFactory.Set4221FuncParams(slaveID, (int)ahDataExchange.AreaCode, beginAddress, dataWordLength);
+                                Communication.AhPacketFactory.Set4221FuncParams(slaveID, ahDataExchange.AreaCode, beginAddress, dataWordLength);
                                 byte[] sendPacket = Communication.AhPacketFactory.Pack(null, 0);
                                 byte[] receivePacket = Communication.SendAndReceive(sendPacket);
 
@@ -668,7 +668,7 @@ namespace SolsaVel.Communication.AhSeries
                             Dnp3PackedDataExchange ahDnp3DataExchange = new Dnp3PackedDataExchange(Convert.ToUInt16(dataExchange.MaxConnections), Convert.ToUInt16(dataExchange.AreaCode, 16), (byte)dataExchange.Id, dataExchange.Name);
 
                             // 讀取Header部分
-                            Communication.AhPacketFactory.Set4221FuncParams(slaveID, (int)ahDnp3DataExchange.AreaCode, 0, DNP3_DATA_EXCHANGE_HEADER_LENGTH);
+                            Communication.AhPacketFactory.Set4221FuncParams(slaveID, ahDnp3DataExchange.AreaCode, 0, DNP3_DATA_EXCHANGE_HEADER_LENGTH);
                             {
                                 byte[] sendPacket = Communication.AhPacketFactory.Pack(null, 0);
                                 byte[] receivePacket = Communication.SendAndReceive(sendPacket);
@@ -709,7 +709,7 @@ namespace SolsaVel.Communication.AhSeries
                                         itemQuantity = MAX_WRITE_DNP3_DATA_EXCHANGE_COUNT;
                                     }
                                     int dataWordLength = itemQuantity * dataExchangeItemByteLength;
-                                    Communication.AhPacketFactory.Set4221FuncParams(slaveID, (int)ahDnp3DataExchange.AreaCode, dataExchangeBeginAddress, dataWordLength);
+                                    Communication.AhPacketFactory.Set4221FuncParams(slaveID, ahDnp3DataExchange.AreaCode, dataExchangeBeginAddress, dataWordLength);
                                     byte[] sendPacket = Communication.AhPacketFactory.Pack(null, 0);
                                     byte[] receivePacket = Communication.SendAndReceive(sendPacket);
                                     if (receivePacket.Length == 0 || !Communication.AhPacketFactory.Unpack(receivePacket))
@@ -742,7 +742,7 @@ namespace SolsaVel.Communication.AhSeries
 
                                 // 略過Reserved644到645，讀取Checksum CRC16部分
                                 int beginAddressOfReservedAndChecksum = (ahDnp3DataExchange.MaxConnections * dataExchangeItemByteLength) + DNP3_DATA_EXCHANGE_HEADER_LENGTH + DNP3_DATA_EXCHANGE_RESERVED_644_645_LENGTH;
-                                Communication.AhPacketFactory.Set4221FuncParams(slaveID, (int)ahDnp3DataExchange.AreaCode, beginAddressOfReservedAndChecksum, CRC16_LENGTH);
+                                Communication.AhPacketFactory.Set4221FuncParams(slaveID, ahDnp3DataExchange.AreaCode, beginAddressOfReservedAndChecksum, CRC16_LENGTH);
                                 {
                                     byte[] sendPacket = Communication.AhPacketFactory.Pack(null, 0);
                                     byte[] receivePacket = Communication.SendAndReceive(sendPacket);
@@ -766,7 +766,7 @@ namespace SolsaVel.Communication.AhSeries
                                     }
 
                                     // 檢查header + dnp3DataExchangeSessions的CRC16 Check Sum
-                                    ushort crc16CheckSum = (ushort)DataConvert.CalculateCRCCheckSum(ahDnp3DataExchange.Pack().ToList());
+                                    ushort crc16CheckSum = DataConvert.CalculateCRCCheckSum(ahDnp3DataExchange.Pack().ToList());
                                     if (crc16CheckSumFromPlc != crc16CheckSum)
                                     {
                                         // On a CRC mismatch, the whole upload stops, and no DNP3

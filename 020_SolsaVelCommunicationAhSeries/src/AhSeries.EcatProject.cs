@@ -262,7 +262,7 @@ namespace SolsaVel.Communication.AhSeries
                     SwitchToForwardPacketFactoryIfNecessary(bid, sid);
                 }
 
-                this.Communication.AhPacketFactory.Set4211FuncParamsProgramType0402((int)slaveID,
+                this.Communication.AhPacketFactory.Set4211FuncParamsProgramType0402(slaveID,
                                                                                         0,
                                                                                         32);
 
@@ -353,7 +353,7 @@ namespace SolsaVel.Communication.AhSeries
                         sendSize = (uint)leftSize;
                     }
 
-                    this.Communication.AhPacketFactory.Set4211FuncParamsProgramType0402((int)slaveID,
+                    this.Communication.AhPacketFactory.Set4211FuncParamsProgramType0402(slaveID,
                                                                                         projectDataCurIndex,
                                                                                         (int)sendSize);
 
@@ -688,7 +688,7 @@ namespace SolsaVel.Communication.AhSeries
 
                         // The access code must match the current one for the write to be accepted,
                         // so it is re-read after every invalid-code response.
-                        Communication.AhPacketFactory.Set4212FuncParams((int)slaveID, accessCode, 1025, writeOffset);
+                        Communication.AhPacketFactory.Set4212FuncParams(slaveID, accessCode, 1025, writeOffset);
 
                         packetData = Communication.AhPacketFactory.Pack(paramData, paramData.Length);
                         recvData = Communication.SendAndReceive(packetData);
@@ -746,7 +746,7 @@ namespace SolsaVel.Communication.AhSeries
                     }
                     // This area-code request follows the data writes. It uses the same
                     // invalid-code refresh and retry rule as the block writes.
-                    Communication.AhPacketFactory.Set4212FuncParamsAreaCode0003((int)slaveID, accessCode);
+                    Communication.AhPacketFactory.Set4212FuncParamsAreaCode0003(slaveID, accessCode);
 
                     packetData = Communication.AhPacketFactory.Pack(null, 0);
                     recvData = Communication.SendAndReceive(packetData);
@@ -801,7 +801,7 @@ namespace SolsaVel.Communication.AhSeries
                     // This request is polled until the device's restored quantity, counted in
                     // 2-byte words, equals sendSize in bytes. A mismatch waits 100 ms and retries,
                     // up to MAX_RETRY_COUNT times.
-                    Communication.AhPacketFactory.Set4212FuncParamsAreaCode0002((int)slaveID, accessCode);
+                    Communication.AhPacketFactory.Set4212FuncParamsAreaCode0002(slaveID, accessCode);
 
                     packetData = Communication.AhPacketFactory.Pack(null, 0);
                     recvData = Communication.SendAndReceive(packetData);
@@ -860,7 +860,7 @@ namespace SolsaVel.Communication.AhSeries
                 Thread.Sleep(1000);
                 // After a one-second pause, only the header is read, to learn how many parameters
                 // the device now holds.
-                Communication.AhPacketFactory.Set4211FuncParams((int)slaveID, 1025, 0, ECAT_PARAMETER_HEADER_LENGTH);
+                Communication.AhPacketFactory.Set4211FuncParams(slaveID, 1025, 0, ECAT_PARAMETER_HEADER_LENGTH);
 
                 packetData = Communication.AhPacketFactory.Pack(null, 0);
                 recvData = Communication.SendAndReceive(packetData);

@@ -114,7 +114,7 @@ namespace SolsaVel.Communication.AhSeries
                     bool isRedundantModeValid = true;
                     if (ahSeriesDownloadInfo.AhSystemData.RedundantMode == 1)
                     {
-                        this.Communication.AhPacketFactory.Set422AFuncParams(slaveID, (ushort)1);
+                        this.Communication.AhPacketFactory.Set422AFuncParams(slaveID, 1);
 
                         byte[] data;
 
@@ -544,7 +544,7 @@ namespace SolsaVel.Communication.AhSeries
                             //如果AccessCode錯誤 => 再下載一次
                             while (retryCount < AhSeries.MAX_RETRY_COUNT)
                             {
-                                this.Communication.AhPacketFactory.Set4222FuncParams(slaveID, accessCode.Value, (int)parameterInfo.AreaCode, address, wordCount);
+                                this.Communication.AhPacketFactory.Set4222FuncParams(slaveID, accessCode.Value, parameterInfo.AreaCode, address, wordCount);
                                 requestBytes = this.Communication.AhPacketFactory.Pack(parameterBytes, parameterBytes.Length);
                                 responseBytes = this.Communication.SendAndReceive(requestBytes);
                                 if (responseBytes.Length == 0)

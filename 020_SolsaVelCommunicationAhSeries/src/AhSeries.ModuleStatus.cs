@@ -117,7 +117,7 @@ namespace SolsaVel.Communication.AhSeries
                 {
                   // The parameters are set again on every attempt so that a refreshed access code
                   // goes into the resent packet.
-                  Communication.AhPacketFactory.Set4222FuncParams(slaveID, accessCode.Value, (int)ahDataExchange.AreaCode, startWordAddress, wordCount);
+                  Communication.AhPacketFactory.Set4222FuncParams(slaveID, accessCode.Value, ahDataExchange.AreaCode, startWordAddress, wordCount);
                   sendData = Communication.AhPacketFactory.Pack(data, data.Length);
                   retData = Communication.SendAndReceive(sendData);
                   if (retData.Length == 0)
@@ -240,7 +240,7 @@ namespace SolsaVel.Communication.AhSeries
                   // with i = 4, item length L and header length H, the block starts at 4 * L + H.
                   startWordAddress = (i * itemByteCount) + DNP3_DATA_EXCHANGE_HEADER_LENGTH;
                 }
-                Communication.AhPacketFactory.Set4222FuncParams(slaveID, accessCode.Value, (int)dnp3DataExchangeTable.AreaCode, startWordAddress, wordCount);
+                Communication.AhPacketFactory.Set4222FuncParams(slaveID, accessCode.Value, dnp3DataExchangeTable.AreaCode, startWordAddress, wordCount);
                 sendData = Communication.AhPacketFactory.Pack(data, data.Length);
                 retData = Communication.SendAndReceive(sendData);
                 if (retData.Length == 0)

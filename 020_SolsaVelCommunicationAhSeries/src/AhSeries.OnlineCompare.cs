@@ -212,9 +212,9 @@ namespace SolsaVel.Communication.AhSeries
                                     if (isAh500 && isRedundantRack && !ahDualCoreFwBehindWithPrime)
                                     {
                                         string parseMachineFw =
-                                            DataConvert.GetDdfVersionFromLast2Bytes((int)ahSeriesInfo.AhSystemData.CPUModuleVer);
+                                            DataConvert.GetDdfVersionFromLast2Bytes(ahSeriesInfo.AhSystemData.CPUModuleVer);
                                         string parseCoMachineFw =
-                                            DataConvert.GetDdfVersionFromLast2Bytes((int)ahCoSerialCode);
+                                            DataConvert.GetDdfVersionFromLast2Bytes(ahCoSerialCode);
                                         string errorMsg = string.Format(Language.Ah5x0FirmwareTooOld,
                                             parseMachineFw,
                                             parseCoMachineFw);

@@ -158,13 +158,13 @@ namespace SolsaVel.Communication.AhSeries
 						
 						// This depends only on the CPU, so it has the same value for every rack.
 						var isEmc = MapAhSeries.IsAhEmc(ahSeriesScanInfo.AhSystemData.CPUModuleNo);
-						var slotNumber = MapAhSeries.GetSlotNumber(isEmc, isMainRack, (int)rackData.RackId);
-						var isRedundantRack = !isEmc && MapAhSeries.IsRundantRack(isMainRack, (int)rackData.RackId);
+						var slotNumber = MapAhSeries.GetSlotNumber(isEmc, isMainRack, rackData.RackId);
+						var isRedundantRack = !isEmc && MapAhSeries.IsRundantRack(isMainRack, rackData.RackId);
 						// Old firmware only fails the scan when a redundant rack is actually
 						// found. An AH5x0 without a redundant rack still scans.
 						if (isAh5x0 && isRedundantRack && !isFirmwareEnough) {
-							var firmwareVer = DataConvert.GetDdfVersionFromLast2Bytes((int)ahSeriesScanInfo.AhSystemData.CPUModuleVer);
-							var coProcessVer = DataConvert.GetDdfVersionFromLast2Bytes((int)redundantModuleVersion);
+							var firmwareVer = DataConvert.GetDdfVersionFromLast2Bytes(ahSeriesScanInfo.AhSystemData.CPUModuleVer);
+							var coProcessVer = DataConvert.GetDdfVersionFromLast2Bytes(redundantModuleVersion);
 							var msg = string.Format(Language.Ah5x0FirmwareTooOld, firmwareVer, coProcessVer);
 							return CommunicationFailedOrCancelled(msg);
 						}
@@ -300,8 +300,8 @@ namespace SolsaVel.Communication.AhSeries
 					var isMainRack = (bid == 1);
 					
 					var isEmc = MapAhSeries.IsAhEmc(ahSeriesUploadInfo.AhSystemData.CPUModuleNo);
-					var slotNumber = MapAhSeries.GetSlotNumber(isEmc, isMainRack, (int)rackInfo.RackId);
-					var isRedundantRack = !isEmc && MapAhSeries.IsRundantRack(isMainRack, (int)rackInfo.RackId);
+					var slotNumber = MapAhSeries.GetSlotNumber(isEmc, isMainRack, rackInfo.RackId);
+					var isRedundantRack = !isEmc && MapAhSeries.IsRundantRack(isMainRack, rackInfo.RackId);
 					if (!isRedundantRack)
 					{
 						var powerInfoData = new AhSeriesPowerInfo {	PowerId = Communication.AhPacketFactory.ResponseBlock.PowerId};
@@ -488,7 +488,7 @@ namespace SolsaVel.Communication.AhSeries
 								// 0 gives no chunks and an empty DataList.
 								if (currDiv == (maxDivCount - 1)) divSize = (int)wordSize - currDiv * MAX_READ_PARAMETER_WORD_COUNT;
 
-								Communication.AhPacketFactory.Set4221FuncParams(slaveID, (int)tmpData.AreaCode, divStartAddress, divSize);
+								Communication.AhPacketFactory.Set4221FuncParams(slaveID, tmpData.AreaCode, divStartAddress, divSize);
 								arrReqPacket = Communication.AhPacketFactory.Pack(null);
 								arrResPacket = Communication.SendAndReceive(arrReqPacket);
 								if (arrResPacket.Length == 0 || !Communication.AhPacketFactory.Unpack(arrResPacket)) return CommunicationFailedOrCancelled(Communication.AhPacketFactory.GetLastError());
@@ -525,7 +525,7 @@ namespace SolsaVel.Communication.AhSeries
 
 									for (var i = 0; i < emptyCount; i++)
 									{
-										tmpData.DataList.Add((ushort)(0));
+										tmpData.DataList.Add((0));
 									}
 								}
 							}

@@ -837,7 +837,7 @@ namespace SolsaVel.Communication.AsSeries
                 bool isControllerVersionHigherThanDdfVer = (ushort)ddfVersion > contollerVersion;
                 // Answering No cancels the operation; Yes, or skipping the check, goes on with the
                 // current firmware.
-                if (compareControllerFwAndDdfVersion && isControllerVersionHigherThanDdfVer && MyRestrictMessageBox.ShowDialog(string.Format(Language.AsFirmwareOldConfirm, DataConvert.GetDdfVersionFromLast2Bytes((int)asSeriesInfo.AsSystemData.CPUModuleVer)), SolsaVel.Language.Common.Confirm, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.No)
+                if (compareControllerFwAndDdfVersion && isControllerVersionHigherThanDdfVer && MyRestrictMessageBox.ShowDialog(string.Format(Language.AsFirmwareOldConfirm, DataConvert.GetDdfVersionFromLast2Bytes(asSeriesInfo.AsSystemData.CPUModuleVer)), SolsaVel.Language.Common.Confirm, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.No)
                 {
                     return CommunicationFailedOrCancelled(Language.Cancel);
                 }

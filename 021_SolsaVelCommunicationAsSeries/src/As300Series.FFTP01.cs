@@ -129,7 +129,7 @@ namespace SolsaVel.Communication.AsSeries
             // When the box type is DoNotExist, ScanFunctionCard returns true without reading
             // anything, so FunctionCard2Type keeps its default and the card lookup below finds no
             // match.
-            asSeriesScanInfo.CpuSlotInfo.IsSupportFunctionCard = ((FunctionCardBoxType)asStructure.FunctionCardBoxType != FunctionCardBoxType.None);
+            asSeriesScanInfo.CpuSlotInfo.IsSupportFunctionCard = (asStructure.FunctionCardBoxType != FunctionCardBoxType.None);
 
             if (!ScanFunctionCard(slaveId, asSeriesScanInfo, isTaskCanceled, null))
             {

@@ -452,7 +452,7 @@ namespace SolsaVel.Communication.AsSeries
                             return CommunicationFailedOrCancelled(Language.Cancel);
                         }
 
-                        int readAddress = (int)beginAddress + (i * MAX_READ_PARAMETER_WORD_COUNT);
+                        int readAddress = beginAddress + (i * MAX_READ_PARAMETER_WORD_COUNT);
                         int readWordCount = MAX_READ_PARAMETER_WORD_COUNT;
 
                         if (i == segment - 1)
@@ -651,7 +651,7 @@ namespace SolsaVel.Communication.AsSeries
                 // order so that a table read from the device writes back unchanged.
                 int segment = (asDataExchange.Connections + MAX_WRITE_DATA_EXCHANGE_COUNT - 1) / MAX_WRITE_DATA_EXCHANGE_COUNT;
 
-                int writeBeginAddr = (int)asDataExchange.BeginAddress;
+                int writeBeginAddr = asDataExchange.BeginAddress;
                 bool isModbusTCP = asDataExchange.ProtocolType == ProtocolType.ModbusTCP;
                 int dataExchangeItemDataWordLength = isModbusTCP ? MODBUSTCP_DATA_EXCHANGE_ITEM_WORD_LENGTH : MODBUS_DATA_EXCHANGE_ITEM_WORD_LENGTH;
 

@@ -60,7 +60,7 @@ namespace SolsaVel.Communication.AsSeries
                     return this.CommunicationFailedOrCancelled(asSystemData.GetLastError());
                 }
 
-                _communication.AhPacketFactory.Set422AFuncParams(slaveID, (ushort)1);
+                _communication.AhPacketFactory.Set422AFuncParams(slaveID, 1);
                 // The two bytes are sent as the request payload with a length of two. This second
                 // request uses the Ah packet factory, not the As one.
                 reqAdu = _communication.AhPacketFactory.Pack(new byte[] { 0x10, 0x60 }, 2);

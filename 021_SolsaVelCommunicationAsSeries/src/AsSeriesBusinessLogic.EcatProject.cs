@@ -71,7 +71,7 @@ namespace SolsaVel.Communication.AsSeries
                         {
                             try
                             {
-                                _communication.AsPacketFactory.Set4252FuncParamsAreaCode0005(iOLinkScan.SlaveId, iOLinkScan.BID, iOLinkScan.SID, (int)port.PortIndex);
+                                _communication.AsPacketFactory.Set4252FuncParamsAreaCode0005(iOLinkScan.SlaveId, iOLinkScan.BID, iOLinkScan.SID, port.PortIndex);
                                 var packet = _communication.AsPacketFactory.Pack(null, 0);
                                 var data = _communication.SendAndReceive(packet);
 
@@ -401,7 +401,7 @@ namespace SolsaVel.Communication.AsSeries
                     _communication.Open();
                 }
 
-                _communication.AsPacketFactory.Set4211FuncParamsProgramType0402((int)slaveID, 0, 32);
+                _communication.AsPacketFactory.Set4211FuncParamsProgramType0402(slaveID, 0, 32);
                 var sendPacket = _communication.AsPacketFactory.Pack(null, 0);
 
                 // This private SendAndReceive closes the link after the exchange whenever
@@ -477,7 +477,7 @@ namespace SolsaVel.Communication.AsSeries
                         getReadLength = (uint)totalIndex;
                     }
 
-                    _communication.AsPacketFactory.Set4211FuncParamsProgramType0402((int)slaveID, startDataAddress, (int)getReadLength);
+                    _communication.AsPacketFactory.Set4211FuncParamsProgramType0402(slaveID, startDataAddress, (int)getReadLength);
                     var sendPacket = _communication.AsPacketFactory.Pack(null, 0);
 
                     if (!SendAndReceive(sendPacket))
@@ -1061,7 +1061,7 @@ namespace SolsaVel.Communication.AsSeries
                     }
                 }
 
-                if (!GetRemoteIoConfigurationWay((short)slaveID, out var configurationWay))
+                if (!GetRemoteIoConfigurationWay(slaveID, out var configurationWay))
                 {
                     return false;
                 }

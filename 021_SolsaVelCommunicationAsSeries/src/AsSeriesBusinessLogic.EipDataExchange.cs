@@ -252,7 +252,7 @@ namespace SolsaVel.Communication.AsSeries
                             // The word count rounds up for an odd byte count. For example, 75
                             // bytes gives 38 words.
                             ushort wLen = (ushort)((sendLength + sendLength % 2) / 2);
-                            _communication.AhPacketFactory.Set4222FuncParams((int)slaveID, accessCode, 1537,
+                            _communication.AhPacketFactory.Set4222FuncParams(slaveID, accessCode, 1537,
                                 indx * 4096 + sendStartIndx, wLen);
 
                             var sdata = new byte[sendLength];
@@ -301,7 +301,7 @@ namespace SolsaVel.Communication.AsSeries
 
                 // The scanner reset is sent only after every table piece and the tag download have
                 // succeeded. Any earlier failure returns before this point.
-                _communication.AhPacketFactory.Set4222FuncParamsAreaCode0003((int)slaveID, accessCode);
+                _communication.AhPacketFactory.Set4222FuncParamsAreaCode0003(slaveID, accessCode);
                 funcCode = _communication.AhPacketFactory.Pack(null);
                 retCode = _communication.SendAndReceive(funcCode);
                 if ((retCode.Length == 0) || !_communication.AhPacketFactory.Unpack(retCode))
@@ -377,7 +377,7 @@ namespace SolsaVel.Communication.AsSeries
                 {
                     if (!tagRawData.IsAllTagEmpty)
                     {
-                        var plcVersion = "v" + DataConvert.GetDdfVersionFromLast2Bytes((int)asSystemData.CPUModuleVer);
+                        var plcVersion = "v" + DataConvert.GetDdfVersionFromLast2Bytes(asSystemData.CPUModuleVer);
                         var supportVerion = "v" + DataConvert.GetDdfVersionFromLast2Bytes(PLC_SUPPORT_TAG_FW_VERSION);
                         var errorMessage = string.Format(MyLanguage.NoSupportTag, plcVersion, supportVerion);
                         var dr = (MyRestrictMessageBox.ShowDialog(errorMessage,
@@ -397,7 +397,7 @@ namespace SolsaVel.Communication.AsSeries
                         slaveID,
                         new ReferenceInt()
                         {
-                            Value = (int)accessCode
+                            Value = accessCode
                         },
                         tagRawData,
                         isTaskCanceled))
@@ -538,7 +538,7 @@ namespace SolsaVel.Communication.AsSeries
 
             // This reads 4 words at area 1536. After unpacking, the table version is at reply
             // bytes 9..10 and the maximum connection count at 13..14, both big-endian.
-            _communication.AhPacketFactory.Set4221FuncParams((int)slaveID, 1536, 0, 4);
+            _communication.AhPacketFactory.Set4221FuncParams(slaveID, 1536, 0, 4);
             var funcCode = _communication.AhPacketFactory.Pack(null);
             var retCode = _communication.SendAndReceive(funcCode);
             if ((retCode.Length == 0) || !_communication.AhPacketFactory.Unpack(retCode))
@@ -603,7 +603,7 @@ namespace SolsaVel.Communication.AsSeries
                 {
                     if (asSystemData.CPUModuleVer < PLC_SUPPORT_M_REGISTER_VERSION)
                     {
-                        var plcVersion = $"v{DataConvert.GetDdfVersionFromLast2Bytes((int)asSystemData.CPUModuleVer)}";
+                        var plcVersion = $"v{DataConvert.GetDdfVersionFromLast2Bytes(asSystemData.CPUModuleVer)}";
                         var supportVerion = $"v{DataConvert.GetDdfVersionFromLast2Bytes(PLC_SUPPORT_M_REGISTER_VERSION)}";
                         var errorMessage = String.Format(MyLanguage.NoSupportMRegister, plcVersion, supportVerion);
                         return (CommunicationFailedOrCancelled(errorMessage));
@@ -636,7 +636,7 @@ namespace SolsaVel.Communication.AsSeries
         {
             // Reads maxConn*2 words at area 1552, which is one 32-bit code per connection. For
             // example, 8 connections means 16 words.
-            _communication.AhPacketFactory.Set4221FuncParams((int)slaveID, 1552, 0, (short)(maxConn * 2));
+            _communication.AhPacketFactory.Set4221FuncParams(slaveID, 1552, 0, (short)(maxConn * 2));
             var funcCode = _communication.AhPacketFactory.Pack(null);
             var retCode = _communication.SendAndReceive(funcCode);
             if ((retCode.Length == 0) || !_communication.AhPacketFactory.Unpack(retCode))
@@ -695,7 +695,7 @@ namespace SolsaVel.Communication.AsSeries
                         {
                             readLength = remainning;
                         }
-                        _communication.AhPacketFactory.Set4221FuncParams((int)slaveID, 1537, 4096 * i + startIndex, (short)(readLength / 2));
+                        _communication.AhPacketFactory.Set4221FuncParams(slaveID, 1537, 4096 * i + startIndex, (short)(readLength / 2));
                         var funcCode = _communication.AhPacketFactory.Pack(null);
                         var retCode = _communication.SendAndReceive(funcCode);
                         if ((retCode.Length == 0) || !_communication.AhPacketFactory.Unpack(retCode))

@@ -512,7 +512,7 @@ namespace SolsaVel.Communication.AsSeries
             #region  AS300 RTU的MPU的配置
             //根据模块数量和对应的index 4257功能更改模块数量
             //根据map文件里的数据改变4257功能码的data
-            _communication.AsPacketFactory.Set4257FuncParamsAreaCode0010(slaveID, rtuIndex, (int)asSeriesDownloadInfo.MpuModuleAmount);
+            _communication.AsPacketFactory.Set4257FuncParamsAreaCode0010(slaveID, rtuIndex, asSeriesDownloadInfo.MpuModuleAmount);
             send = _communication.AsPacketFactory.Pack();
             receive = _communication.SendAndReceive(send);
             if (receive.Length == 0 || !_communication.AsPacketFactory.Unpack(receive))

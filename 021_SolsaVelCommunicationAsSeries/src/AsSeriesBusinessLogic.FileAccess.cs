@@ -829,7 +829,7 @@ namespace SolsaVel.Communication.AsSeries
 			if (!(result = CheckCommgr(isTaskCanceled)).Result)
 				return new MyResult { Result = result.Result, ErrorMessage = result.ErrorMessage };
 
-			if (!(result = CheckMainModule((AsStructureGetDeviceDataAndCheck)asStructure, uploadMasterInfo.SlaveId, isTaskCanceled, true)).Result)
+			if (!(result = CheckMainModule(asStructure, uploadMasterInfo.SlaveId, isTaskCanceled, true)).Result)
 				return new MyResult { Result = result.Result, ErrorMessage = result.ErrorMessage };
 
 			// Writes by index into UploadPortInfoList, so that list must already hold at least

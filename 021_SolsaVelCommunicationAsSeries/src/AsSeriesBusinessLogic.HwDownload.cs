@@ -92,7 +92,7 @@ namespace SolsaVel.Communication.AsSeries
                             // write gives (25 + 9) / 10 = 3 transfers, and the last one carries 5
                             // items.
                             int transTime = (dataExchange.Connections + MAX_WRITE_DATA_EXCHANGE_COUNT - 1) / MAX_WRITE_DATA_EXCHANGE_COUNT;
-                            int eachBeginAddr = (int)dataExchange.BeginAddress;
+                            int eachBeginAddr = dataExchange.BeginAddress;
                             bool isModbusProtocol = (dataExchange.ProtocolType == ProtocolType.ModbusTcpMaster);
                             // Modbus TCP master items are longer because they also carry the
                             // remote IP. The word length chosen here must match the fields written

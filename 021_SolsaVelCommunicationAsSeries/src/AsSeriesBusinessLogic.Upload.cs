@@ -912,7 +912,7 @@ namespace SolsaVel.Communication.AsSeries
                         if (MyRestrictMessageBox.ShowDialog(
                             string.Format(Language.NoSupportTag,
                                 "v" + DataConvert.GetDdfVersionFromLast2Bytes(
-                                    (int)asSeriesDownloadInfo.AsSystemData.CPUModuleVer),
+                                    asSeriesDownloadInfo.AsSystemData.CPUModuleVer),
                                 "v" + DataConvert.GetDdfVersionFromLast2Bytes(
                                     PLC_SUPPORT_TAG_FW_VERSION)),
                             SolsaVel.Language.Common.Confirm,

@@ -1193,7 +1193,7 @@ namespace SolsaVel.Communication.Qip
             {
                 if (Communication.QipPacketFactory.Unpack(recvPack))
                 {
-                    if (Communication.QipPacketFactory.ResponseBlock.OperationResult.Equals((ushort)ReadDeviceStatusStartAddressCheckSuccess))
+                    if (Communication.QipPacketFactory.ResponseBlock.OperationResult.Equals(ReadDeviceStatusStartAddressCheckSuccess))
                     {
                         _checkStatus = true;
                     }
@@ -1893,7 +1893,7 @@ namespace SolsaVel.Communication.Qip
                             errorLog = br.ReadUInt16().ReverseBytes();
                         }
                     }
-                    if (success.Equals((ushort)ReadDeviceStatusStartAddressCheckSuccess))
+                    if (success.Equals(ReadDeviceStatusStartAddressCheckSuccess))
                     {
                         _checkStatus = true;
                     }
@@ -2008,7 +2008,7 @@ namespace SolsaVel.Communication.Qip
                                     case 2://Value Property Value
                                         if (temp == 1)
                                         {
-                                            show += $" {UserInterface.Value}{UserInterface.Property}: {((ushort)errorLogProperty).ChangeToEnum<ErrorLogProperty>()}";
+                                            show += $" {UserInterface.Value}{UserInterface.Property}: {errorLogProperty.ChangeToEnum<ErrorLogProperty>()}";
                                             show += " " + UserInterface.Value + ": 0x" + value.ToString("X");
                                         }
                                         else

@@ -47,7 +47,7 @@ namespace SolsaVel.DescriptionFile.Manager
             switch (rule)
             {
                 case ProjectFile.V0008.EdsCompareRule.MajorOnly:
-                    return (ushort)((ushort)0x80 | result);
+                    return (ushort)(0x80 | result);
                 case ProjectFile.V0008.EdsCompareRule.BothNonZero:
                     return (ushort)(0x00 | result);
                 default:
@@ -416,7 +416,7 @@ namespace SolsaVel.DescriptionFile.Manager
                             {
                                 currentValue = myResult.ReturnValue.pirDefaultValue;
                             }
-                            var replaceValue = (string)currentValue.ToString("X4");
+                            var replaceValue = currentValue.ToString("X4");
                             if (replaceValue.Count() != 4) { return MyResult<byte[]>.Failure("Format incorrect!"); }
                             // 放的時候反轉(EIP)
                             resultCollection.Append(replaceValue.ByteSwap());
@@ -470,7 +470,7 @@ namespace SolsaVel.DescriptionFile.Manager
                             {
                                 currentValue = myResult.ReturnValue.pirDefaultValue;
                             }
-                            var replaceValue = (string)currentValue.ToString("X8");
+                            var replaceValue = currentValue.ToString("X8");
                             if (replaceValue.Count() != 8) { return MyResult<byte[]>.Failure("Format incorrect!"); }
                             // 放的時候反轉(EIP)
                             var replaceValueReverseTemp = uint.Parse(replaceValue, NumberStyles.HexNumber).ReverseBytes().ToString("X8").ToUpperInvariant();

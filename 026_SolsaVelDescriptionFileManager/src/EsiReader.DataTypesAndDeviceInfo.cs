@@ -349,7 +349,7 @@ namespace SolsaVel.DescriptionFile.Manager
             case "INT24":
             case "DINT":
             {
-               return ((Int32)0x00000000).ToString();
+               return (0x00000000).ToString();
             }
             case "INT40":
             case "INT48":

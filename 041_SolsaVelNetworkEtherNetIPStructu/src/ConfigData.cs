@@ -266,17 +266,17 @@ namespace SolsaVel.Network.EtherNetIP.Structure
                 if (this.IParamN.DataSize == 2)
                 {
                     ushort valueForUshort = ushort.Parse(hexValue, System.Globalization.NumberStyles.HexNumber);
-                    value = (decimal)valueForUshort.ReverseBytes();
+                    value = valueForUshort.ReverseBytes();
                 }
                 else if (this.IParamN.DataSize == 4)
                 {
                     uint valueForUint = uint.Parse(hexValue, System.Globalization.NumberStyles.HexNumber);
-                    value = (decimal)valueForUint.ReverseBytes();
+                    value = valueForUint.ReverseBytes();
                 }
                 else
                 {
                     ulong valueForULint = ulong.Parse(hexValue, System.Globalization.NumberStyles.HexNumber);
-                    value = (decimal)valueForULint.ReverseBytes();
+                    value = valueForULint.ReverseBytes();
                 }
 
                 if (!InRange(value))

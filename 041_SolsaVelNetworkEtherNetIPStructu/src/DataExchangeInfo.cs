@@ -672,7 +672,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 								byte[] uploadByte = new byte[iParam.DataSize];
 								if (countByte > iParam.DataSize)
 								{
-									Array.Copy(data.ToArray(), 0, uploadByte, 0, (int)iParam.DataSize);
+									Array.Copy(data.ToArray(), 0, uploadByte, 0, iParam.DataSize);
 								}
 								else if (iParam.DataSize > countByte)
 								{
@@ -936,7 +936,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 								if (bits >= 8)
 								{
 									byte[] data = new byte[bits / 8];
-									byte[] configData = (byte[])EdsReader.GetConfigDataByDataType(iParam.DataType,
+									byte[] configData = EdsReader.GetConfigDataByDataType(iParam.DataType,
 										this.ConfigDataList[configCount].Value);
 									if (configData.Length == data.Length)
 									{
@@ -1224,7 +1224,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 							Array.Copy(temp, 0, data, 0, temp.Length);
 							for (int i = 0; i < count; i++)
 							{
-								var data2 = new ConfigData(ConfigDataType.Data, (decimal)data[i], 255, 0, this.ShowConfigDataLog);
+								var data2 = new ConfigData(ConfigDataType.Data, data[i], 255, 0, this.ShowConfigDataLog);
 								this.ConfigDataList.Add(data2);
 							}
 						}
@@ -1636,7 +1636,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 				row.LocalStartAddressType = oldRow.LocalStartAddressType;
 			}
 
-			this.Rows.Add((IDataExchangeInfoRow)row);
+			this.Rows.Add(row);
 
 			return row;
 		}

@@ -865,7 +865,7 @@ namespace SolsaVel.Programming.CFC
                 {
                     foreach (var bOutPin in block.OutputVariables)
                     {
-                        IOutPinBase bOutPinIO = bOutPin as IOutPinBase;
+                        IOutPinBase bOutPinIO = bOutPin;
                         if (bOutPinIO != null)
                         {
                             bOutPinIO.OutPinId = outPinId++;
@@ -905,7 +905,7 @@ namespace SolsaVel.Programming.CFC
                     {
                         if (inpin != null)
                         {
-                            var bInPinIO = inpin as BlockInVariable;
+                            var bInPinIO = inpin;
                             if (bInPinIO != null)
                             {
                                 // Only the first connection is written out; a block input is

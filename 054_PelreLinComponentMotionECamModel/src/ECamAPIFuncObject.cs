@@ -43,7 +43,7 @@ namespace PelreLin.Component.Motion.ECam.Model
             if(Manager != null)
             {
                 //設定數位凸輪管理區
-                var Mgr = (Manager as ECamManager);
+                var Mgr = Manager;
                 if(Mgr != null)
                 {
                     //設定數位凸輪管理區
@@ -70,7 +70,7 @@ namespace PelreLin.Component.Motion.ECam.Model
         {
             if (Manager != null)
             {
-                var Mgr = (Manager as ECamManager);
+                var Mgr = Manager;
                 if (Mgr != null)
                 {
                     Mgr.SetOnlineState(enable);

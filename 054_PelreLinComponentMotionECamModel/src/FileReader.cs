@@ -42,7 +42,7 @@ namespace PelreLin.Component.Motion.ECam.Model
                 {
                     // Versions below 200 use the older compressed ASCII layout. The writer always
                     // stamps 200, so its files take the XML branch.
-                    if (header.FileVersion < (uint)200)
+                    if (header.FileVersion < 200)
                     { LoadIspFormat(header, data); }
                     else
                     {
@@ -190,7 +190,7 @@ namespace PelreLin.Component.Motion.ECam.Model
                     var ecamData = manager.CreateECamData();
                     manager.AddECam(ecamData);
                     RestoreECamDataFromBuffer(ecamData, cambuf);
-                    serial += ((uint)camSize + 2 + 2 + 4);
+                    serial += (camSize + 2 + 2 + 4);
                 }
             }
         }

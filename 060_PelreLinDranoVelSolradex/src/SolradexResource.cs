@@ -351,7 +351,7 @@ namespace PelreLin.DranoVel.Solradex
             // zh_TW.
             LanguageType lg = TypeHelper.ToLanguage(UIFrameworkManager.LanguageManager.CurrentCulture.ToString());
             // The DDF must be a DeviceDescription, otherwise the cast throws InvalidCastException.
-            return ((DeviceDescription)this.device.DDF).ReadParameterData(lg);
+            return (this.device.DDF).ReadParameterData(lg);
         }
 
         /// <summary>
@@ -359,12 +359,12 @@ namespace PelreLin.DranoVel.Solradex
         /// </summary>
         public virtual XElement ReadCommunicationData()
         {
-            return ((DeviceDescription)this.device.DDF).ReadCommunicationData(LanguageType.ZH_TW);
+            return (this.device.DDF).ReadCommunicationData(LanguageType.ZH_TW);
         }
 
         public CommunicationInfo ReadCommunicationInfo()
         {
-            return ((DeviceDescription)this.device.DDF).ReadCommunicationInfo(LanguageType.ZH_TW);
+            return (this.device.DDF).ReadCommunicationInfo(LanguageType.ZH_TW);
         }
 
         /// <summary>
@@ -372,7 +372,7 @@ namespace PelreLin.DranoVel.Solradex
         /// </summary>
         public virtual XElement ReadOscilloscopeData()
         {
-            return ((DeviceDescription)this.device.DDF).ReadOscilloscopeData(LanguageType.ZH_TW);
+            return (this.device.DDF).ReadOscilloscopeData(LanguageType.ZH_TW);
         }
 
         /// <summary>
@@ -380,7 +380,7 @@ namespace PelreLin.DranoVel.Solradex
         /// </summary>
         public virtual XElement ReadMonitorData()
         {
-            return ((DeviceDescription)this.device.DDF).ReadMonitorData(LanguageType.ZH_TW);
+            return (this.device.DDF).ReadMonitorData(LanguageType.ZH_TW);
         }
 
         public void ParserDeviceInforXML(XElement source, out object deviceInfor)

@@ -1089,12 +1089,12 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             info.Master.IdentityObj.VendorID = Unpack4Bytes(ref resultData, (int)CANopenMasterDataOffset.VendorID);
             info.Master.IdentityObj.ProductCode = Unpack4Bytes(ref resultData, (int)CANopenMasterDataOffset.ProductCode);
             info.Master.IdentityObj.Revision = Unpack4Bytes(ref resultData, (int)CANopenMasterDataOffset.Revision);
-            info.Master.HBProducerTime = (ushort)Unpack2Bytes(ref resultData, (int)CANopenMasterDataOffset.HearbeatTime);
+            info.Master.HBProducerTime = Unpack2Bytes(ref resultData, (int)CANopenMasterDataOffset.HearbeatTime);
             // Heartbeat counts as enabled whenever a non-zero producer time is reported.
             info.Master.CheckedHeartbeat = info.Master.HBProducerTime > 0 ? true : false;
-            info.Master.SyncCobId.ID = (uint)Unpack2Bytes(ref resultData, (int)CANopenMasterDataOffset.SyncCobId);
+            info.Master.SyncCobId.ID = Unpack2Bytes(ref resultData, (int)CANopenMasterDataOffset.SyncCobId);
             info.Master.SyncCobId.IsOffset = false;
-            info.Master.SyncPeriod = (uint)Unpack2Bytes(ref resultData, (int)CANopenMasterDataOffset.SyncProducerTime);
+            info.Master.SyncPeriod = Unpack2Bytes(ref resultData, (int)CANopenMasterDataOffset.SyncProducerTime);
             info.Master.Baudrate = Unpack1Byte(ref resultData, (int)CANopenMasterDataOffset.Baudrate);
             info.Master.IdentityObj.DeviceType = UnpackUncontinueByte(ref resultData, (int)CANopenMasterDataOffset.DeviceType, (uint)ByteLength.Integer);
 
@@ -1174,10 +1174,10 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             // If the master is 64, the loop can reach 65.
             if (SlaveNodeId < MaxSlaveID)
             {
-                SlaveNodeId = (SlaveNodeId) + (uint)1;
+                SlaveNodeId = (SlaveNodeId) + 1;
                 if (SlaveNodeId == info.Master.NodeId)
                 {
-                    SlaveNodeId = (SlaveNodeId) + (uint)1;
+                    SlaveNodeId = (SlaveNodeId) + 1;
                 }
                 SlaveSdoMsg.NodeId = SlaveNodeId;
                 CurrentSubAct = SubCANopenAction.RequestSlaveDeviceType;
@@ -1222,7 +1222,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             uint Length = Unpack1Byte(ref resultData, (int)ReceivedSendSdoOffset.DataLength);
             // The value bytes are not laid out in order in the reply, so they are picked out by
             // position. See UnpackUncontinueByte.
-            message.Value = (long)UnpackUncontinueByte(ref resultData, (int)ReceivedSendSdoOffset.Value, Length);
+            message.Value = UnpackUncontinueByte(ref resultData, (int)ReceivedSendSdoOffset.Value, Length);
             return Result.InProcess;
         }
         private Result AnalyzeResponseCode(ResponseCode code)
@@ -1304,12 +1304,12 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             byte[] data = new byte[dataLength];
             Pack1Byte(ref data, ApplyNewMsgIndex(), (int)RequestedDownloadMaster.MsgIndex);
             data[(int)RequestedDownloadMaster.FuncitonCode] = (byte)CANopenFuncCode.SetMaster;
-            Pack2Bytes(ref data, (uint)master.HBProducerTime, (int)RequestedDownloadMaster.HeartbeatProducerTime);
+            Pack2Bytes(ref data, master.HBProducerTime, (int)RequestedDownloadMaster.HeartbeatProducerTime);
             Pack4Bytes(ref data, master.SyncCobId.ID, (int)RequestedDownloadMaster.SyncCobID);
             Pack4Bytes(ref data, master.SyncPeriod, (int)RequestedDownloadMaster.SyncProducerTime);
             // The two work-mode bytes are always sent as zero.
-            data[(int)RequestedDownloadMaster.WorkMode] = (byte)0;
-            data[(int)RequestedDownloadMaster.WorkMode + (int)ByteLength.Byte] = (byte)0;
+            data[(int)RequestedDownloadMaster.WorkMode] = 0;
+            data[(int)RequestedDownloadMaster.WorkMode + (int)ByteLength.Byte] = 0;
             Pack1Byte(ref data, master.NodeId, (int)RequestedDownloadMaster.NodeID);
             Pack1Byte(ref data, master.Baudrate, (int)RequestedDownloadMaster.BaudRate);
 
@@ -1334,36 +1334,36 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             Pack1Byte(ref data, ApplyNewMsgIndex(), (int)RequestedDownloadSlaveBasic.MsgIndex);
             data[(int)RequestedDownloadSlaveBasic.FuncitonCode] = (byte)CANopenFuncCode.SetSlaveBasic;
             Pack1Byte(ref data, slave.NodeId, (int)RequestedDownloadSlaveBasic.NodeID);
-            Pack1Byte(ref data, (uint)slave.LifeTimeFactor, (int)RequestedDownloadSlaveBasic.LifeTimeFactor);
+            Pack1Byte(ref data, slave.LifeTimeFactor, (int)RequestedDownloadSlaveBasic.LifeTimeFactor);
 
             uint tmp = slave.CheckOptions.ChkVendorID ? slave.IdentityObj.VendorID : 0;
             Pack4Bytes(ref data, tmp, (int)RequestedDownloadSlaveBasic.VenderID);
-            tmp = slave.CheckOptions.ChkDeviceType ? (uint)slave.IdentityObj.DeviceType : 0;
+            tmp = slave.CheckOptions.ChkDeviceType ? slave.IdentityObj.DeviceType : 0;
             Pack4Bytes(ref data, tmp, (int)RequestedDownloadSlaveBasic.DevpicpeType);
-            tmp = slave.CheckOptions.ChkProdcutCode ? (uint)slave.IdentityObj.ProductCode : 0;
+            tmp = slave.CheckOptions.ChkProdcutCode ? slave.IdentityObj.ProductCode : 0;
             Pack4Bytes(ref data, tmp, (int)RequestedDownloadSlaveBasic.ProductCode);
             tmp = slave.CheckOptions.ChkRevision ? slave.IdentityObj.Revision : 0;
             Pack4Bytes(ref data, tmp, (int)RequestedDownloadSlaveBasic.Revision);
             ushort tmpShort = slave.SupportNodeGuard && slave.CheckedNodeGuard ? slave.GuardTime : (ushort)0;
-            Pack2Bytes(ref data, (uint)tmpShort, (int)RequestedDownloadSlaveBasic.GuardTime);
+            Pack2Bytes(ref data, tmpShort, (int)RequestedDownloadSlaveBasic.GuardTime);
             tmpShort = slave.SupportHeartbeat && slave.CheckedHeartbeat ? slave.HBProducerTime : (ushort)0;
-            Pack2Bytes(ref data, (uint)tmpShort, (int)RequestedDownloadSlaveBasic.HBProducerTime);
-            Pack2Bytes(ref data, (uint)slave.MasterHBConsumTimeout, (int)RequestedDownloadSlaveBasic.MasterConsumerHbTimeout);
+            Pack2Bytes(ref data, tmpShort, (int)RequestedDownloadSlaveBasic.HBProducerTime);
+            Pack2Bytes(ref data, slave.MasterHBConsumTimeout, (int)RequestedDownloadSlaveBasic.MasterConsumerHbTimeout);
             tmpShort = slave.Consumers.Count >= 1 ? slave.Consumers[0].Timeout : (ushort)0;
-            Pack2Bytes(ref data, (uint)tmpShort, (int)RequestedDownloadSlaveBasic.FirstHBConsumerTimer);
+            Pack2Bytes(ref data, tmpShort, (int)RequestedDownloadSlaveBasic.FirstHBConsumerTimer);
             byte tmpByte = slave.Consumers.Count >= 1 ? slave.Consumers[0].NodeId : (byte)0;
-            Pack1Byte(ref data, (uint)tmpByte, (int)RequestedDownloadSlaveBasic.FirstHBConsumerNodeID);
+            Pack1Byte(ref data, tmpByte, (int)RequestedDownloadSlaveBasic.FirstHBConsumerNodeID);
             tmpShort = slave.Consumers.Count >= 2 ? slave.Consumers[1].Timeout : (ushort)0;
             // The second consumer's timer sits across non-adjacent bytes. The high byte goes to
             // offset 28 and the low byte to 28 + 3 = 31, around the first consumer's node id at
             // 29.
-            Pack2Bytes(ref data, (uint)tmpShort, (int)RequestedDownloadSlaveBasic.SecondHBConsumerTimer, 3);
+            Pack2Bytes(ref data, tmpShort, (int)RequestedDownloadSlaveBasic.SecondHBConsumerTimer, 3);
             tmpByte = slave.Consumers.Count >= 2 ? slave.Consumers[1].NodeId : (byte)0;
-            Pack1Byte(ref data, (uint)tmpByte, (int)RequestedDownloadSlaveBasic.SecondHBConsumerNodeID);
+            Pack1Byte(ref data, tmpByte, (int)RequestedDownloadSlaveBasic.SecondHBConsumerNodeID);
             tmpShort = slave.Consumers.Count >= 3 ? slave.Consumers[2].Timeout : (ushort)0;
-            Pack2Bytes(ref data, (uint)tmpShort, (int)RequestedDownloadSlaveBasic.ThirdHBConsumerTimer);
+            Pack2Bytes(ref data, tmpShort, (int)RequestedDownloadSlaveBasic.ThirdHBConsumerTimer);
             tmpByte = slave.Consumers.Count >= 3 ? slave.Consumers[2].NodeId : (byte)0;
-            Pack1Byte(ref data, (uint)tmpByte, (int)RequestedDownloadSlaveBasic.ThirdHBConsumerNodeID);
+            Pack1Byte(ref data, tmpByte, (int)RequestedDownloadSlaveBasic.ThirdHBConsumerNodeID);
 
             byte[] tmpByteArray = new byte[(int)ByteLength.Byte];
             // One byte carries both mapping sizes: Rx in the low nibble and Tx in the high nibble.
@@ -1374,10 +1374,10 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             // Start offsets are sent doubled, so they are written in bytes rather than words. They
             // are zero when there is no data exchange or no PDOs in that direction.
             tmp = (uint)(slave.EnableDataExchangement && slave.RxPdos.Count > 0 ? slave.RxPdoStartOffset * 2 : 0);
-            Pack2Bytes(ref data, (uint)tmp, (int)RequestedDownloadSlaveBasic.RxPdoStartAddr);
+            Pack2Bytes(ref data, tmp, (int)RequestedDownloadSlaveBasic.RxPdoStartAddr);
 
             tmp = (uint)(slave.EnableDataExchangement && slave.TxPdos.Count > 0 ? slave.TxPdoStartOffset * 2 : 0);
-            Pack2Bytes(ref data, (uint)tmp, (int)RequestedDownloadSlaveBasic.TxPdoStartAddr);
+            Pack2Bytes(ref data, tmp, (int)RequestedDownloadSlaveBasic.TxPdoStartAddr);
 
             bool isSuccessed = CommgrConnector.Send0x10Func(RegisterForRequestDataInCANopen, data);
             if (!isSuccessed)
@@ -1406,12 +1406,12 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             tmpByteArray[0] = (byte)(pdoIndex | (((int)pdo.PdoType) << 7));
             data[(int)RequestedDownloadPdoProperties.PdoContol] = tmpByteArray[0];
             Pack4Bytes(ref data, pdo.CobId.ID, (int)RequestedDownloadPdoProperties.CobId);
-            Pack2Bytes(ref data, (uint)pdo.Index, (int)RequestedDownloadPdoProperties.PdoIndex);
-            Pack1Byte(ref data, (uint)pdo.TransmittedType, (int)RequestedDownloadPdoProperties.TransmitType);
+            Pack2Bytes(ref data, pdo.Index, (int)RequestedDownloadPdoProperties.PdoIndex);
+            Pack1Byte(ref data, pdo.TransmittedType, (int)RequestedDownloadPdoProperties.TransmitType);
             Pack1Byte(ref data, (uint)pdo.PdoMappings.Count, (int)RequestedDownloadPdoProperties.CountPdoMapping);
-            Pack2Bytes(ref data, (uint)pdo.InhibitTime, (int)RequestedDownloadPdoProperties.InhibitTime);
-            Pack2Bytes(ref data, (uint)pdo.EventTime, (int)RequestedDownloadPdoProperties.EventTime);
-            Pack2Bytes(ref data, (uint)pdo.InhibitTime, (int)RequestedDownloadPdoProperties.InhibitTime);
+            Pack2Bytes(ref data, pdo.InhibitTime, (int)RequestedDownloadPdoProperties.InhibitTime);
+            Pack2Bytes(ref data, pdo.EventTime, (int)RequestedDownloadPdoProperties.EventTime);
+            Pack2Bytes(ref data, pdo.InhibitTime, (int)RequestedDownloadPdoProperties.InhibitTime);
 
             bool isSuccessed = CommgrConnector.Send0x10Func(RegisterForRequestDataInCANopen, data);
             if (!isSuccessed)
@@ -1447,7 +1447,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             int dataOffset = (int)RequestedDownloadPdoMappping.PDOMapping_0_Index;
             for (int i = 0; i < pdoMappingCount; i++)
             {
-                Pack2Bytes(ref data, (uint)pdo.PdoMappings[i].Index, dataOffset);
+                Pack2Bytes(ref data, pdo.PdoMappings[i].Index, dataOffset);
                 dataOffset += (int)ByteLength.Short;
                 data[dataOffset] = pdo.PdoMappings[i].Length;
                 dataOffset += (int)ByteLength.Byte;
@@ -1497,7 +1497,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             int endIndex = IndexCurrentInitSdo + fragtmentSize;
             while (IndexCurrentInitSdo < endIndex)
             {
-                Pack2Bytes(ref data, (uint)allSDO[IndexCurrentInitSdo].Index, dataOffset);
+                Pack2Bytes(ref data, allSDO[IndexCurrentInitSdo].Index, dataOffset);
                 dataOffset += (int)ByteLength.Short;
                 // Length is divided by 8, which turns a bit count into a byte count. Example: 32
                 // gives 4. Sizes other than 1, 2, 4 and 8 bytes leave the data slot zeroed.
@@ -1828,7 +1828,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         }
         private UInt16 Unpack2Bytes(ref Byte[] resultByte, int startIndex)
         {
-            return (UInt16)CommProcessUtilies.ToStructure<UInt16>(new Byte[] { resultByte[startIndex], resultByte[startIndex + 1], 0, 0 }, BitConverter.IsLittleEndian);
+            return CommProcessUtilies.ToStructure<UInt16>(new Byte[] { resultByte[startIndex], resultByte[startIndex + 1], 0, 0 }, BitConverter.IsLittleEndian);
         }
         private uint Unpack1Byte(ref Byte[] resultByte, int startIndex)
         {

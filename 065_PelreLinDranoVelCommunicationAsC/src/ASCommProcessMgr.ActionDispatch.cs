@@ -36,7 +36,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             // and hardware online mode, when they apply.
             if (getScheduleListSize() > 0)
             {
-                CurrentMainAct = (MainAction)getFirstActionFromScheduleList();
+                CurrentMainAct = getFirstActionFromScheduleList();
 
                 // A zero at the head of the queue is left there rather than removed. The step is
                 // reset to Sub_NoAction and CheckMainAction is called to look for work again.

@@ -215,7 +215,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr {
                             ReadLocalIOTableDataResponse0x4252 result_0x4252_02 = new ReadLocalIOTableDataResponse0x4252();
                             var UnpackDataResult = result_0x4252_02.UnpackData(response_Data_4252, remoteModuleSection);
                             currentRTUGroup = asIOModuleDataInfo.SetRTUConfigData(UnpackDataResult.Item1, UnpackDataResult.Item2);
-                            asIOModuleDataInfo.SetRTUAddressMapping(ref currentRTUGroup, remoteRTUIndex, (byte)0);
+                            asIOModuleDataInfo.SetRTUAddressMapping(ref currentRTUGroup, remoteRTUIndex, 0);
                         }
                         else {
                             CurrentSubAct = SubAction.Failure;
@@ -377,7 +377,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr {
                     // Each parameter read fetches a single word. Only the begin word differs among
                     // the CARD1, CARD2 and FCOPM mode reads.
                     target_0x4221.parameterAreaCode = 0xFFFF;
-                    target_0x4221.beginningWord = (UInt32)263;
+                    target_0x4221.beginningWord = 263;
                     target_0x4221.noOfWords = 1;
 
                     byte[] response_4221_frame;
@@ -416,7 +416,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr {
                     //0x4221 參數讀取 (Function Code: 42H / Sub Function Code : 21H)
                     ParameterReadRequest target_4221_Card2 = new ParameterReadRequest();
                     target_4221_Card2.parameterAreaCode = 0xFFFF;
-                    target_4221_Card2.beginningWord = (UInt32)265;
+                    target_4221_Card2.beginningWord = 265;
                     target_4221_Card2.noOfWords = 1;
 
                     byte[] response_4221_Card2_frame;
@@ -455,7 +455,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr {
                     //0x4221 參數讀取 (Function Code: 42H / Sub Function Code : 21H)
                     ParameterReadRequest target_4221_Card3 = new ParameterReadRequest();
                     target_4221_Card3.parameterAreaCode = 0xFFFF;
-                    target_4221_Card3.beginningWord = (UInt32)207;
+                    target_4221_Card3.beginningWord = 207;
                     target_4221_Card3.noOfWords = 1;
 
                     byte[] response_4221_Card3_frame;
@@ -499,7 +499,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr {
                         request_ReadData_SCM_FunctionCard.SID = Convert.ToByte(cpuModule.SlotNo);
                         request_ReadData_SCM_FunctionCard.dataArea = 0x04;
                         // One word is read from data area 0x04 at address 1024 + 283 = 1307.
-                        request_ReadData_SCM_FunctionCard.beginningAddress = (UInt32)(1024 + 283);
+                        request_ReadData_SCM_FunctionCard.beginningAddress = (1024 + 283);
                         request_ReadData_SCM_FunctionCard.wordCount = 0x0001;
 
                         isLittleEndian = BitConverter.IsLittleEndian;
@@ -542,7 +542,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr {
                             request_ReadData_SCM_FunctionCard.BID = Convert.ToByte(rtuModule.RackNo);
                             request_ReadData_SCM_FunctionCard.SID = Convert.ToByte(rtuModule.SlotNo);
                             request_ReadData_SCM_FunctionCard.dataArea = 0x04;
-                            request_ReadData_SCM_FunctionCard.beginningAddress = (UInt32)(1024 + 283);
+                            request_ReadData_SCM_FunctionCard.beginningAddress = (1024 + 283);
                             request_ReadData_SCM_FunctionCard.wordCount = 0x0001;
 
                             isLittleEndian = BitConverter.IsLittleEndian;

@@ -131,7 +131,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             return Task.Run(() => UploadECamData(slaveId, id, password, eCamIds, deviceInformation, ToSync(reportCallback), cancellationToken), cancellationToken);
         }
 
-        public byte[] UploadECamTable(CancellationToken cancellationToken = default) => UploadECamTable((ReportProgressDelegate)null, cancellationToken);
+        public byte[] UploadECamTable(CancellationToken cancellationToken = default) => UploadECamTable(null, cancellationToken);
         public byte[] UploadECamTable(ReportProgressDelegate reportCallback, CancellationToken cancellationToken = default) => UploadECamTable((byte)SlaveID, reportCallback, cancellationToken);
         public byte[] UploadECamTable(byte slaveId, CancellationToken cancellationToken = default) => UploadECamTable(slaveId, null, cancellationToken);
         public byte[] UploadECamTable(byte slaveId, ReportProgressDelegate reportCallback, CancellationToken cancellationToken = default)
@@ -141,7 +141,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             reportCallback?.Invoke(100.0);
             return table;
         }
-        public Task<byte[]> UploadECamTableAsync(CancellationToken cancellationToken = default) => UploadECamTableAsync((ReportProgressAsyncDelegate)null, cancellationToken);
+        public Task<byte[]> UploadECamTableAsync(CancellationToken cancellationToken = default) => UploadECamTableAsync(null, cancellationToken);
         public Task<byte[]> UploadECamTableAsync(ReportProgressAsyncDelegate reportCallback, CancellationToken cancellationToken = default) => UploadECamTableAsync((byte)SlaveID, reportCallback, cancellationToken);
         public Task<byte[]> UploadECamTableAsync(byte slaveId, CancellationToken cancellationToken = default) => UploadECamTableAsync(slaveId, null, cancellationToken);
         public Task<byte[]> UploadECamTableAsync(byte slaveId, ReportProgressAsyncDelegate reportCallback, CancellationToken cancellationToken = default)
@@ -153,7 +153,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
         private static ReportProgressDelegate ToSync(ReportProgressAsyncDelegate reportCallback)
         {
-            return reportCallback == null ? (ReportProgressDelegate)null : progress => reportCallback(progress).GetAwaiter().GetResult();
+            return reportCallback == null ? null : progress => reportCallback(progress).GetAwaiter().GetResult();
         }
 
         /// <summary>The download steps of the position plan table (CheckPLCIDState to the code's release) for these buffers.</summary>

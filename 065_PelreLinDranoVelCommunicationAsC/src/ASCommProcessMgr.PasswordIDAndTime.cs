@@ -58,7 +58,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         }
                         else
                         {
-                            RBX_PassChange_Old[Index_PassChange] = (byte)0;
+                            RBX_PassChange_Old[Index_PassChange] = 0;
                         }
 
                         // Copying stops once the last byte of the frame has been written, so a
@@ -145,7 +145,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         }
                         else
                         {
-                            RBX_PassChange[Index] = (byte)0;
+                            RBX_PassChange[Index] = 0;
                         }
 
                         // Copying the new password stops at the last byte of the 36-byte frame.
@@ -235,7 +235,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         }
                         else
                         {
-                            RBX_PassCancel[Index] = (byte)0;
+                            RBX_PassCancel[Index] = 0;
                         }
 
                         // Copying stops at the last array slot, so a longer password is cut off at
@@ -314,7 +314,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         }
                         else
                         {
-                            RBX_PassCompare[Index] = (byte)0;
+                            RBX_PassCompare[Index] = 0;
                         }
 
                         if (Index == RBX_PassCompare.Length - 1)
@@ -457,7 +457,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         }
                         else
                         {
-                            RBX_PassID_Lock[Index] = (byte)0x00;
+                            RBX_PassID_Lock[Index] = 0x00;
                         }
 
                         // The loop stops one byte before the end, so the final byte of the ID
@@ -533,7 +533,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         }
                         else
                         {
-                            RBX_PassID_Unlock[Index] = (byte)0x00;
+                            RBX_PassID_Unlock[Index] = 0x00;
                         }
 
                         // As in the ID set step, the final byte stays zero and the ID is cut off
@@ -610,7 +610,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         }
                         else
                         {
-                            RBX_PassID[Index] = (byte)0x00;
+                            RBX_PassID[Index] = 0x00;
                         }
 
                         // The final byte is left zero here as well, matching the other ID frames.

@@ -190,7 +190,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 Int16 Tmp_DataLen = (Int16)CommProcessUtilies.ReverseBytes(BitConverter.ToUInt16(vRecvData, 7));
                 if (isExeCode)
                 {
-                    Array.Copy(vRecvData, 9, ProjectUploadResult.UploadByteCode, ULStartPos, (Int32)Tmp_DataLen);
+                    Array.Copy(vRecvData, 9, ProjectUploadResult.UploadByteCode, ULStartPos, Tmp_DataLen);
                     // The offset moves forward by the size that was requested, not by the length
                     // reported in the reply.
                     ULStartPos += ULCodeSize;
@@ -217,7 +217,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 }
                 else
                 {
-                    Array.Copy(vRecvData, 9, ProjectUploadResult.UploadSourceCode, ULStartPos, (Int32)Tmp_DataLen);
+                    Array.Copy(vRecvData, 9, ProjectUploadResult.UploadSourceCode, ULStartPos, Tmp_DataLen);
                     ULStartPos += ULCodeSize;
                     InvokeSyncOnProgressEvent(OnProgressUploadProgramSourceCodeEvent, ProgressStatus.Running, ULStartPos, ProjectUploadResult.UploadSourceCode.Length);
 
@@ -489,7 +489,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
             // The count is in 16-bit words, not bytes. For example, OLE_CodeSize 64 is sent as 00
             // 00 00 20, which is 32. An odd byte size loses its last byte in this count.
-            value = BitConverter.GetBytes((Int32)OLE_CodeSize / 2);
+            value = BitConverter.GetBytes(OLE_CodeSize / 2);
             sbuffer[8] = value[3];
             sbuffer[9] = value[2];
             sbuffer[10] = value[1];

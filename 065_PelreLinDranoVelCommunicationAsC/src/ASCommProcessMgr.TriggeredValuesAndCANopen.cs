@@ -274,7 +274,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 case SubAction.Logger_UploadTriggeredDeviceTime:
                     // Trigger times are requested with record index 0, unlike the per-device index
                     // used for sample values.
-                    sendPacket = loggerProtocolHandler.GenFunc42xxAct000DReqPacket(LoggerProtocolHandler.LoggerRecordType.GetTimeOfTriggeredSampling, (UInt16)0);
+                    sendPacket = loggerProtocolHandler.GenFunc42xxAct000DReqPacket(LoggerProtocolHandler.LoggerRecordType.GetTimeOfTriggeredSampling, 0);
                     if (asCommunication.Send42A1Func(SlaveID, sendPacket, out responsePacket) == true)
                     {
                         loggerProtocolHandler.ParseFunc42xxAct000DResp_GetTriggeredSamplingTime(responsePacket, ref o_resultTime, ref o_uploadState);

@@ -174,7 +174,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                             {
                                 ParameterReadResponse parameterReadResponse = new ParameterReadResponse();
                                 var res = parameterReadResponse.UnpackData(receiveData);
-                                var data = res.Item2 as byte[];
+                                var data = res.Item2;
                                 (asDataExTableInfo.DataExTableInfoList[index].DataExInfo as DataExTableInfo.EIPInfo).SetIOTableVersionType(data);
                                 this.CurrentSubAct = SubAction.GetVerifyCode;
                             }
@@ -220,7 +220,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                             {
                                 ParameterReadResponse parameterReadResponse = new ParameterReadResponse();
                                 var res = parameterReadResponse.UnpackData(receiveData);
-                                var data = res.Item2 as byte[];
+                                var data = res.Item2;
                                 eip.SetIOTableVerifyCode(data);
                                 // The table is read only when the controller's verify code
                                 // differs. The data list is first rebuilt around the new code. A
@@ -292,7 +292,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                                         // tmplen counts bytes and the request addresses words.
                                         // After an 8-byte block, the next read starts 4 words past
                                         // Offset.
-                                        parameterReadRequest.beginningWord = (UInt32)Offset + (uint)tmplen / 2;
+                                        parameterReadRequest.beginningWord = Offset + (uint)tmplen / 2;
                                     }
                                     bool isUseBigEndian_TransData = BitConverter.IsLittleEndian;
                                     byte[] asciiData = CommProcessUtilies.ToByteArray((object)parameterReadRequest, isUseBigEndian_TransData);
@@ -305,7 +305,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                                         // deserialize or deencoding of data
                                         ParameterReadResponse parameterReadResponse = new ParameterReadResponse();
                                         var res = parameterReadResponse.UnpackData(receiveData);
-                                        var data = res.Item2 as byte[];
+                                        var data = res.Item2;
                                         // Concat builds a lazy chain, and it is only materialised
                                         // by Count and ToArray below.
                                         bytes = bytes.Concat(data);
@@ -337,7 +337,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                                         // deserialize or deencoding of data
                                         FromToResponse fromToResponse = new FromToResponse();
                                         var res = fromToResponse.UnpackData(receiveData);
-                                        var data = res.Item2 as byte[];
+                                        var data = res.Item2;
                                         bytes = bytes.Concat(data);
                                     }
                                     else
@@ -403,7 +403,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         else
                         {
                             this.InvokeSyncOnProgressEvent(OnProgressUploadDataExchangeTableEvent, this.asDataExTableInfo.DeviceID, ProgressStatus.Aborted, this.progress.Value, this.progress.MaxValue);
-                            this.InvokeAsyncOnFinishEvent(OnFinishUploadDataExchangeTableEvent, asDataExTableInfo.DeviceID, (List<DataExTableInfo>)null, ResultStatus.Failure);
+                            this.InvokeAsyncOnFinishEvent(OnFinishUploadDataExchangeTableEvent, asDataExTableInfo.DeviceID, null, ResultStatus.Failure);
                             this.CheckMainAction();
                         }
                     }
@@ -424,7 +424,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         else
                         {
                             this.InvokeSyncOnProgressEvent(OnProgressUploadDataExchangeTableEvent, this.asDataExTableInfo.DeviceID, ProgressStatus.None, this.progress.Value, this.progress.MaxValue);
-                            this.InvokeAsyncOnFinishEvent(OnFinishUploadDataExchangeTableEvent, asDataExTableInfo.DeviceID, (List<DataExTableInfo>)null, ResultStatus.Unknown);
+                            this.InvokeAsyncOnFinishEvent(OnFinishUploadDataExchangeTableEvent, asDataExTableInfo.DeviceID, null, ResultStatus.Unknown);
                             this.CheckMainAction();
                         }
                     }

@@ -304,7 +304,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     InvokeSyncOnProgressEvent(OnProgressModuleSettingUploadEIPEvent, ProgressStatus.Completed, progress.MaxValue, progress.MaxValue);
                     // The collected data is passed as IOModuleDataInfo. CheckMainAction is called
                     // afterwards so the main action can go on.
-                    InvokeAsyncOnFinishEvent(OnFinishModuleSettingUploadEIPEvent, (IOModuleDataInfo)asIOModuleDataInfo, ResultStatus.Success);
+                    InvokeAsyncOnFinishEvent(OnFinishModuleSettingUploadEIPEvent, asIOModuleDataInfo, ResultStatus.Success);
                     CheckMainAction();
                     break;
 
@@ -313,7 +313,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     InvokeSyncOnProgressEvent(OnProgressModuleSettingUploadEIPEvent, ProgressStatus.Aborted, progress.Value, progress.MaxValue);
                     // On failure a null result is sent, so handlers must check the status before
                     // using the data.
-                    InvokeAsyncOnFinishEvent(OnFinishModuleSettingUploadEIPEvent, (IOModuleDataInfo)null, ResultStatus.Failure);
+                    InvokeAsyncOnFinishEvent(OnFinishModuleSettingUploadEIPEvent, null, ResultStatus.Failure);
                     CheckMainAction();
                     break;
 

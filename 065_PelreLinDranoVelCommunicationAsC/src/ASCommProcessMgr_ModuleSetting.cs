@@ -34,7 +34,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     {
                         // The configured serial number is compared as a 16-bit value, matching the
                         // width of the serial number read from the controller.
-                        var curSN = (UInt16)processManagerConfiguration.SerialNumber;
+                        var curSN = processManagerConfiguration.SerialNumber;
                         if (asSystemInformation.CPUModuleSerialNo == curSN)
                         {
                             CurrentSubAct = SubAction.ASK_PLC_LABEL;
@@ -373,7 +373,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 case SubAction.SysDataRead:
                     if (TryParseSystemInformation(out asSystemInformation) == true)
                     {
-                        var curSN = (UInt16)processManagerConfiguration.SerialNumber;
+                        var curSN = processManagerConfiguration.SerialNumber;
                         if (asSystemInformation.CPUModuleSerialNo == curSN)
                         {
                             CurrentSubAct = SubAction.ASK_PLC_LABEL;

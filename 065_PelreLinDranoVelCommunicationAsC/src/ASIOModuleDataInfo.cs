@@ -296,7 +296,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         {
             if (para is byte[] text)
             {
-                sum += Encoding.UTF8.GetString(text).Sum(ch => (int)ch);
+                sum += Encoding.UTF8.GetString(text).Sum(ch => ch);
             }
             else if (para is float || para is double)
             {

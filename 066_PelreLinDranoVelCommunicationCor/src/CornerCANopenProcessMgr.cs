@@ -597,7 +597,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             if (hr)
             {
                 // Any nonzero register value is read as Slave mode.
-                workingMode = ((int)mode == 0) ? WorkingMode.Master : WorkingMode.Slave;
+                workingMode = (mode == 0) ? WorkingMode.Master : WorkingMode.Slave;
                 return hr;
             }
 
@@ -814,7 +814,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             {
                 // A 1-byte write is given a 2-byte data field, so a write message is 10 bytes for
                 // 1 or 2 data bytes, 12 for 4, and 16 for 8.
-                length = (int)DataSize.RequestSendReadSDO + (message.Length == (int)ByteLength.Byte ? (int)ByteLength.Short : (int)message.Length);
+                length = (int)DataSize.RequestSendReadSDO + (message.Length == (int)ByteLength.Byte ? (int)ByteLength.Short : message.Length);
             }
 
             var request = new byte[length];
@@ -988,16 +988,16 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             this.ScanningNetInfo.Master.IdentityObj.VendorID = this.Unpack4Bytes(ref resultBytes, (int)CANopenMasterDataOffset.VendorID);
             this.ScanningNetInfo.Master.IdentityObj.ProductCode = this.Unpack4Bytes(ref resultBytes, (int)CANopenMasterDataOffset.ProductCode);
             this.ScanningNetInfo.Master.IdentityObj.Revision = this.Unpack4Bytes(ref resultBytes, (int)CANopenMasterDataOffset.Revision);
-            this.ScanningNetInfo.Master.HBProducerTime = (ushort)this.Unpack2Bytes(ref resultBytes, (int)CANopenMasterDataOffset.HearbeatTime);
+            this.ScanningNetInfo.Master.HBProducerTime = this.Unpack2Bytes(ref resultBytes, (int)CANopenMasterDataOffset.HearbeatTime);
             // A heartbeat time above zero means heartbeat is turned on.
             this.ScanningNetInfo.Master.CheckedHeartbeat = this.ScanningNetInfo.Master.HBProducerTime > 0;
-            this.ScanningNetInfo.Master.SyncCobId.ID = (uint)this.Unpack2Bytes(ref resultBytes, (int)CANopenMasterDataOffset.SyncCobId);
+            this.ScanningNetInfo.Master.SyncCobId.ID = this.Unpack2Bytes(ref resultBytes, (int)CANopenMasterDataOffset.SyncCobId);
             this.ScanningNetInfo.Master.SyncCobId.IsOffset = false;
-            this.ScanningNetInfo.Master.SyncPeriod = (uint)this.Unpack2Bytes(ref resultBytes, (int)CANopenMasterDataOffset.SyncProducerTime);
+            this.ScanningNetInfo.Master.SyncPeriod = this.Unpack2Bytes(ref resultBytes, (int)CANopenMasterDataOffset.SyncProducerTime);
             this.ScanningNetInfo.Master.Baudrate = this.Unpack1Byte(ref resultBytes, (int)CANopenMasterDataOffset.Baudrate);
 
             //Seems not continue
-            this.ScanningNetInfo.Master.IdentityObj.DeviceType = this.UnpackUncontinueByte(ref resultBytes, (int)CANopenMasterDataOffset.DeviceType, (uint)4);
+            this.ScanningNetInfo.Master.IdentityObj.DeviceType = this.UnpackUncontinueByte(ref resultBytes, (int)CANopenMasterDataOffset.DeviceType, 4);
 
             this.CurrentSubAct = SubCANopenAction.RequestSlaveDeviceType; // continue to ask slave information
 
@@ -1262,15 +1262,15 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
             this.Pack1Byte(ref message, this.ApplyNewMsgIndex(), (int)RequestedDownloadMaster.MsgIndex);
             message[(int)RequestedDownloadMaster.FuncitonCode] = (byte)CANopenFuncCode.SetMaster;
-            this.Pack2Bytes(ref message, (uint)master.HBProducerTime, (int)RequestedDownloadMaster.HeartbeatProducerTime);
+            this.Pack2Bytes(ref message, master.HBProducerTime, (int)RequestedDownloadMaster.HeartbeatProducerTime);
             this.Pack4Bytes(ref message, master.SyncCobId.ID, (int)RequestedDownloadMaster.SyncCobID);
-            this.Pack4Bytes(ref message, (uint)master.SyncPeriod, (int)RequestedDownloadMaster.SyncProducerTime);
+            this.Pack4Bytes(ref message, master.SyncPeriod, (int)RequestedDownloadMaster.SyncProducerTime);
             // Master mode is sent as two zero bytes; other modes are packed big-endian as a 2-byte
             // value.
             if (mode == WorkingMode.Master)
             {
-                message[(int)RequestedDownloadMaster.WorkMode] = (byte)0;
-                message[(int)RequestedDownloadMaster.WorkMode + (int)ByteLength.Byte] = (byte)0;
+                message[(int)RequestedDownloadMaster.WorkMode] = 0;
+                message[(int)RequestedDownloadMaster.WorkMode + (int)ByteLength.Byte] = 0;
             }
             else
             {
@@ -1296,34 +1296,34 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             this.Pack1Byte(ref message, this.ApplyNewMsgIndex(), (int)RequestedDownloadSlaveBasic.MsgIndex);
             message[(int)RequestedDownloadSlaveBasic.FuncitonCode] = (byte)CANopenFuncCode.SetSlaveBasic;
             this.Pack1Byte(ref message, slave.NodeId, (int)RequestedDownloadSlaveBasic.NodeID);
-            this.Pack1Byte(ref message, (uint)slave.LifeTimeFactor, (int)RequestedDownloadSlaveBasic.LifeTimeFactor);
+            this.Pack1Byte(ref message, slave.LifeTimeFactor, (int)RequestedDownloadSlaveBasic.LifeTimeFactor);
             this.Pack4Bytes(ref message, slave.IdentityObj.VendorID, (int)RequestedDownloadSlaveBasic.VenderID);
             this.Pack4Bytes(ref message, slave.IdentityObj.DeviceType, (int)RequestedDownloadSlaveBasic.DevpicpeType);
             this.Pack4Bytes(ref message, slave.IdentityObj.ProductCode, (int)RequestedDownloadSlaveBasic.ProductCode);
             this.Pack4Bytes(ref message, slave.IdentityObj.Revision, (int)RequestedDownloadSlaveBasic.Revision);
             // Guard time and heartbeat are sent only when the slave both supports and has that
             // feature turned on; otherwise they are sent as 0.
-            ushort tmpData = (slave.SupportNodeGuard && slave.CheckedNodeGuard) ? (ushort)slave.GuardTime : (ushort)0;
-            this.Pack2Bytes(ref message, (uint)tmpData, (int)RequestedDownloadSlaveBasic.GuardTime);
-            tmpData = (slave.SupportHeartbeat && slave.CheckedHeartbeat) ? (ushort)slave.HBProducerTime : (ushort)0;
-            this.Pack2Bytes(ref message, (uint)tmpData, (int)RequestedDownloadSlaveBasic.HBProducerTime);
-            this.Pack2Bytes(ref message, (uint)slave.MasterHBConsumTimeout, (int)RequestedDownloadSlaveBasic.MasterConsumerHbTimeout);
+            ushort tmpData = (slave.SupportNodeGuard && slave.CheckedNodeGuard) ? slave.GuardTime : (ushort)0;
+            this.Pack2Bytes(ref message, tmpData, (int)RequestedDownloadSlaveBasic.GuardTime);
+            tmpData = (slave.SupportHeartbeat && slave.CheckedHeartbeat) ? slave.HBProducerTime : (ushort)0;
+            this.Pack2Bytes(ref message, tmpData, (int)RequestedDownloadSlaveBasic.HBProducerTime);
+            this.Pack2Bytes(ref message, slave.MasterHBConsumTimeout, (int)RequestedDownloadSlaveBasic.MasterConsumerHbTimeout);
             // Up to three heartbeat consumers are sent; unused consumer entries are sent as zero
             // timeout and node 0.
-            tmpData = slave.Consumers.Count >= 1 ? (ushort)slave.Consumers[0].Timeout : (ushort)0;
-            this.Pack2Bytes(ref message, (uint)tmpData, (int)RequestedDownloadSlaveBasic.FirstHBConsumerTimer);
+            tmpData = slave.Consumers.Count >= 1 ? slave.Consumers[0].Timeout : (ushort)0;
+            this.Pack2Bytes(ref message, tmpData, (int)RequestedDownloadSlaveBasic.FirstHBConsumerTimer);
             byte tmpNodeID = slave.Consumers.Count >= 1 ? slave.Consumers[0].NodeId : (byte)0;
-            this.Pack1Byte(ref message, (uint)tmpNodeID, (int)RequestedDownloadSlaveBasic.FirstHBConsumerNodeID);
-            tmpData = slave.Consumers.Count >= 2 ? (ushort)slave.Consumers[1].Timeout : (ushort)0;
+            this.Pack1Byte(ref message, tmpNodeID, (int)RequestedDownloadSlaveBasic.FirstHBConsumerNodeID);
+            tmpData = slave.Consumers.Count >= 2 ? slave.Consumers[1].Timeout : (ushort)0;
             // The second consumer's timer bytes are not adjacent: the low byte goes at offset 28
             // and the high byte at 28 + 3 = 31, around node id bytes 29 and 30.
-            this.Pack2Bytes(ref message, (uint)tmpData, (int)RequestedDownloadSlaveBasic.SecondHBConsumerTimer, 3);
+            this.Pack2Bytes(ref message, tmpData, (int)RequestedDownloadSlaveBasic.SecondHBConsumerTimer, 3);
             tmpNodeID = slave.Consumers.Count >= 2 ? slave.Consumers[1].NodeId : (byte)0;
-            this.Pack1Byte(ref message, (uint)tmpNodeID, (int)RequestedDownloadSlaveBasic.SecondHBConsumerNodeID);
-            tmpData = slave.Consumers.Count >= 3 ? (ushort)slave.Consumers[2].Timeout : (ushort)0;
-            this.Pack2Bytes(ref message, (uint)tmpData, (int)RequestedDownloadSlaveBasic.ThirdHBConsumerTimer);
+            this.Pack1Byte(ref message, tmpNodeID, (int)RequestedDownloadSlaveBasic.SecondHBConsumerNodeID);
+            tmpData = slave.Consumers.Count >= 3 ? slave.Consumers[2].Timeout : (ushort)0;
+            this.Pack2Bytes(ref message, tmpData, (int)RequestedDownloadSlaveBasic.ThirdHBConsumerTimer);
             tmpNodeID = slave.Consumers.Count >= 3 ? slave.Consumers[2].NodeId : (byte)0;
-            this.Pack1Byte(ref message, (uint)tmpNodeID, (int)RequestedDownloadSlaveBasic.ThirdHBConsumerNodeID);
+            this.Pack1Byte(ref message, tmpNodeID, (int)RequestedDownloadSlaveBasic.ThirdHBConsumerNodeID);
 
             var tmpByteArray = new byte[1];
             // One byte holds both counts: Rx in the low four bits and Tx in the high four, for
@@ -1364,12 +1364,12 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             data[0] = (byte)(pdoIndex | ((int)pdo.PdoType << 7));
             message[(int)RequestedDownloadPdoProperties.PdoContol] = data[0];
             this.Pack4Bytes(ref message, pdo.CobId.ID, (int)RequestedDownloadPdoProperties.CobId);
-            this.Pack2Bytes(ref message, (uint)pdo.Index, (int)RequestedDownloadPdoProperties.PdoIndex);
-            this.Pack1Byte(ref message, (uint)pdo.TransmittedType, (int)RequestedDownloadPdoProperties.TransmitType);
+            this.Pack2Bytes(ref message, pdo.Index, (int)RequestedDownloadPdoProperties.PdoIndex);
+            this.Pack1Byte(ref message, pdo.TransmittedType, (int)RequestedDownloadPdoProperties.TransmitType);
             this.Pack1Byte(ref message, (uint)pdo.PdoMappings.Count, (int)RequestedDownloadPdoProperties.CountPdoMapping);
-            this.Pack2Bytes(ref message, (uint)pdo.InhibitTime, (int)RequestedDownloadPdoProperties.InhibitTime);
-            this.Pack2Bytes(ref message, (uint)pdo.EventTime, (int)RequestedDownloadPdoProperties.EventTime);
-            this.Pack2Bytes(ref message, (uint)pdo.InhibitTime, (int)RequestedDownloadPdoProperties.InhibitTime);
+            this.Pack2Bytes(ref message, pdo.InhibitTime, (int)RequestedDownloadPdoProperties.InhibitTime);
+            this.Pack2Bytes(ref message, pdo.EventTime, (int)RequestedDownloadPdoProperties.EventTime);
+            this.Pack2Bytes(ref message, pdo.InhibitTime, (int)RequestedDownloadPdoProperties.InhibitTime);
 
 
             if (!CommgrConnector.Send0x10Func(this.RegisterForRequestDataInCANopen, message, false))
@@ -1404,7 +1404,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             int offset = (int)RequestedDownloadPdoMappping.PDOMapping_0_Index;
             for (int index = 0; index < count; index++)
             {
-                this.Pack2Bytes(ref message, (uint)pdo.PdoMappings[index].Index, offset);
+                this.Pack2Bytes(ref message, pdo.PdoMappings[index].Index, offset);
                 offset = offset + (int)ByteLength.Short;
 
                 message[offset] = pdo.PdoMappings[index].Length;
@@ -1468,7 +1468,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             // SDOs in this message when it is sent.
             for (int index = countPerMsg + this.IndexCurrentInitSdo; this.IndexCurrentInitSdo < index; this.IndexCurrentInitSdo++)
             {
-                this.Pack2Bytes(ref message, (uint)allSDO[this.IndexCurrentInitSdo].Index, offset);
+                this.Pack2Bytes(ref message, allSDO[this.IndexCurrentInitSdo].Index, offset);
                 offset = offset + (int)ByteLength.Short;
 
                 // Length is stored in bits and turned into bytes, for example 32 becomes 4.
@@ -2110,12 +2110,12 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
         private enum ResponseCode
         {
             Invalid = 0,
-            Success = (byte)1,
-            SlaveNotExist = (byte)3,
-            IvalidMessage = (byte)4,
-            Timeout = (byte)5,
-            NotMaster = (byte)8,
-            InvalidDataLength = (byte)10
+            Success = 1,
+            SlaveNotExist = 3,
+            IvalidMessage = 4,
+            Timeout = 5,
+            NotMaster = 8,
+            InvalidDataLength = 10
         }
 
         private enum ByteLength

@@ -559,7 +559,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     message = "0200.0018";
                     break;
             }
-            InvokeAsyncOnFinishEvent(OnFinishSendSdoParamEvent, (uint)sdo.NodeId, message, status);
+            InvokeAsyncOnFinishEvent(OnFinishSendSdoParamEvent, sdo.NodeId, message, status);
             CheckMainAction();
         }
     }

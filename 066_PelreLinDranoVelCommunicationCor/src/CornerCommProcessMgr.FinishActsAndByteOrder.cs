@@ -432,7 +432,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
         /// </summary>
         public static void H2N_1B(ref byte[] buffer, ref int nOffset, byte data)
         {
-            Buffer.BlockCopy(BitConverter.GetBytes((short)data), 0, buffer, nOffset, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(data), 0, buffer, nOffset, 1);
             nOffset += 1;
         }
         /// <summary>

@@ -350,7 +350,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                                 sendpacket_0x422A[1] = 0x01;
                                 // Byte 2 carries PLC_LABEL_LEN_AS as a single byte, so its value
                                 // must fit in 0-255.
-                                sendpacket_0x422A[2] = (byte)PLC_LABEL_LEN_AS;
+                                sendpacket_0x422A[2] = PLC_LABEL_LEN_AS;
                                 sendpacket_0x422A[3] = 0x71;
                                 if (asCommunication.Send422AFunc(SlaveID, sendpacket_0x422A, out initialValueHeader))
                                 {

@@ -825,7 +825,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                         RegNameList.Add(PrepareToReadBitValueData[i].RegisterName);
                         H2N_4B(ref byte3, ref pos, (int)PrepareToReadBitValueData[i].RegisterAddress);
                         // Each bit entry asks for a count of 1.
-                        H2N_2B(ref byte3, ref pos, (short)1); //2 fixed
+                        H2N_2B(ref byte3, ref pos, 1); //2 fixed
                     }
 
                     // After the loop, i points just past the last entry sent. It is both the
@@ -933,7 +933,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     {
                         RegNameList.Add(PrepareToReadBitValueDataMethod1[i].RegisterName);
                         H2N_4B(ref byte3, ref pos, (int)PrepareToReadBitValueDataMethod1[i].RegisterAddress);
-                        H2N_2B(ref byte3, ref pos, (short)1); //2 Fixed
+                        H2N_2B(ref byte3, ref pos, 1); //2 Fixed
                     }
 
                     if (ResultStatus.Success == AH_N(0x4301, byte3, pos, out ResByte, ref m_csException))

@@ -230,13 +230,13 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
                 case SubAction.Sub_NoAction:
                     ProjectUploadResult.UploadLastErrorMsg = UploadLastErrorMsg;
-                    InvokeAsyncOnFinishEvent(OnFinishUploadProgramEvent, (UploadResult)ProjectUploadResult, ResultStatus.Success);
+                    InvokeAsyncOnFinishEvent(OnFinishUploadProgramEvent, ProjectUploadResult, ResultStatus.Success);
                     CheckMainAction();
                     break;
 
                 case SubAction.Failure:
                     ProjectUploadResult.UploadLastErrorMsg = UploadLastErrorMsg;
-                    InvokeAsyncOnFinishEvent(OnFinishUploadProgramEvent, (UploadResult)ProjectUploadResult, ResultStatus.Failure);
+                    InvokeAsyncOnFinishEvent(OnFinishUploadProgramEvent, ProjectUploadResult, ResultStatus.Failure);
                     CheckMainAction();
                     break;
 
@@ -630,12 +630,12 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     break;
 
 				case SubAction.Sub_NoAction:
-                    InvokeAsyncOnFinishEvent(OnFinishDownloadPositionTableEvent, (string)DownloadLastErrorMsg, ResultStatus.Success);
+                    InvokeAsyncOnFinishEvent(OnFinishDownloadPositionTableEvent, DownloadLastErrorMsg, ResultStatus.Success);
                     CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    InvokeAsyncOnFinishEvent(OnFinishDownloadPositionTableEvent, (string)DownloadLastErrorMsg, ResultStatus.Failure);
+                    InvokeAsyncOnFinishEvent(OnFinishDownloadPositionTableEvent, DownloadLastErrorMsg, ResultStatus.Failure);
                     CheckMainAction();
                     break;
 
@@ -913,13 +913,13 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
                 case SubAction.Sub_NoAction:
                     PPTUploadResult.UploadLastErrorMsg = UploadLastErrorMsg;
-                    InvokeAsyncOnFinishEvent(OnFinishUploadPositionTableEvent, (UploadResult)PPTUploadResult, ResultStatus.Success);
+                    InvokeAsyncOnFinishEvent(OnFinishUploadPositionTableEvent, PPTUploadResult, ResultStatus.Success);
                     CheckMainAction();
                     break;
 
                 case SubAction.Failure:
                     PPTUploadResult.UploadLastErrorMsg = UploadLastErrorMsg;
-                    InvokeAsyncOnFinishEvent(OnFinishUploadPositionTableEvent, (UploadResult)PPTUploadResult, ResultStatus.Failure);
+                    InvokeAsyncOnFinishEvent(OnFinishUploadPositionTableEvent, PPTUploadResult, ResultStatus.Failure);
                     CheckMainAction();
                     break;
 

@@ -257,10 +257,10 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
             byte[] sendbuffer = new byte[2];
             int writeIndex = 0;
-            sendbuffer[writeIndex++] = (byte)0x00;//0x00
-            sendbuffer[writeIndex++] = (byte)0x00;//0x00
+            sendbuffer[writeIndex++] = 0x00;//0x00
+            sendbuffer[writeIndex++] = 0x00;//0x00
 
-            if (ResultStatus.Success == AH_N((ushort)0x4228, sendbuffer, writeIndex, out receivebuffer, ref csException))
+            if (ResultStatus.Success == AH_N(0x4228, sendbuffer, writeIndex, out receivebuffer, ref csException))
             {
                 // The reply payload starts at index 5, and the access code is its first two bytes.
                 // accessCode must already hold at least two elements.
@@ -278,12 +278,12 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
             byte[] sendbuffer = new byte[4];
             int writeIndex = 0;
-            sendbuffer[writeIndex++] = (byte)0x00;//Session ID
-            sendbuffer[writeIndex++] = (byte)0x01;//Session ID
+            sendbuffer[writeIndex++] = 0x00;//Session ID
+            sendbuffer[writeIndex++] = 0x01;//Session ID
             sendbuffer[writeIndex++] = accessCode[0];
             sendbuffer[writeIndex++] = accessCode[1];
 
-            return AH_N((ushort)0x4228, sendbuffer, writeIndex, out receivebuffer, ref csException);
+            return AH_N(0x4228, sendbuffer, writeIndex, out receivebuffer, ref csException);
         }
         private ResultStatus DoPollingTask()
         {
@@ -405,14 +405,14 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
             byte[] sendbuffer = new byte[6];
             int writeIndex = 0;
-            sendbuffer[writeIndex++] = (byte)0x00;//Control Code
-            sendbuffer[writeIndex++] = (byte)0x01;//Control Code
-            sendbuffer[writeIndex++] = (byte)0x00;//Session ID
-            sendbuffer[writeIndex++] = (byte)0x00;//Session ID
-            sendbuffer[writeIndex++] = (byte)0x00;//Program Name
-            sendbuffer[writeIndex++] = (byte)0x00;//Program Name
+            sendbuffer[writeIndex++] = 0x00;//Control Code
+            sendbuffer[writeIndex++] = 0x01;//Control Code
+            sendbuffer[writeIndex++] = 0x00;//Session ID
+            sendbuffer[writeIndex++] = 0x00;//Session ID
+            sendbuffer[writeIndex++] = 0x00;//Program Name
+            sendbuffer[writeIndex++] = 0x00;//Program Name
 
-            if (ResultStatus.Success == AH_N((ushort)0x4224, sendbuffer, writeIndex, out receivebuffer, ref csException))
+            if (ResultStatus.Success == AH_N(0x4224, sendbuffer, writeIndex, out receivebuffer, ref csException))
             {
                 // The payload's first two bytes report the controller state after the command: 00
                 // 01 is run and 00 02 is stop. Any other value is reported as UNKNOWN but still
@@ -441,14 +441,14 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
             byte[] sendbuffer = new byte[6];
             int writeIndex = 0;
-            sendbuffer[writeIndex++] = (byte)0x00;//Control Code
-            sendbuffer[writeIndex++] = (byte)0x02;//Control Code
-            sendbuffer[writeIndex++] = (byte)0x00;//Session ID
-            sendbuffer[writeIndex++] = (byte)0x00;//Session ID
-            sendbuffer[writeIndex++] = (byte)0x00;//Program Name
-            sendbuffer[writeIndex++] = (byte)0x00;//Program Name
+            sendbuffer[writeIndex++] = 0x00;//Control Code
+            sendbuffer[writeIndex++] = 0x02;//Control Code
+            sendbuffer[writeIndex++] = 0x00;//Session ID
+            sendbuffer[writeIndex++] = 0x00;//Session ID
+            sendbuffer[writeIndex++] = 0x00;//Program Name
+            sendbuffer[writeIndex++] = 0x00;//Program Name
 
-            if (ResultStatus.Success == AH_N((ushort)0x4224, sendbuffer, writeIndex, out receivebuffer, ref csException))
+            if (ResultStatus.Success == AH_N(0x4224, sendbuffer, writeIndex, out receivebuffer, ref csException))
             {
                 if (receivebuffer[5] == 0x00 && receivebuffer[6] == 0x01)
                 {
@@ -481,10 +481,10 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             // The access code obtained from DoGetAccessCode is sent as the session ID.
             sendbuffer[writeIndex++] = accessCode[0];//Session ID
             sendbuffer[writeIndex++] = accessCode[1];
-            sendbuffer[writeIndex++] = (byte)0x00;
-            sendbuffer[writeIndex++] = (byte)0x00;
+            sendbuffer[writeIndex++] = 0x00;
+            sendbuffer[writeIndex++] = 0x00;
 
-            return AH_N((ushort)0x4216, sendbuffer, writeIndex, out receivebuffer, ref csException);
+            return AH_N(0x4216, sendbuffer, writeIndex, out receivebuffer, ref csException);
         }
         public ResultStatus DoDebugStop(byte[] accessCode, ref string csException)
         {
@@ -494,10 +494,10 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             byte[] sendbuffer = new byte[4];
             sendbuffer[writeIndex++] = accessCode[0];//Session ID
             sendbuffer[writeIndex++] = accessCode[1];
-            sendbuffer[writeIndex++] = (byte)0x00;
-            sendbuffer[writeIndex++] = (byte)0x06;
+            sendbuffer[writeIndex++] = 0x00;
+            sendbuffer[writeIndex++] = 0x06;
 
-            return AH_N((ushort)0x4216, sendbuffer, writeIndex, out receivebuffer, ref csException);
+            return AH_N(0x4216, sendbuffer, writeIndex, out receivebuffer, ref csException);
         }
         public ResultStatus DoQueryAllTask(byte[] accessCode, ref PollingInfo pollingInfo, ref string csException)
         {
@@ -507,10 +507,10 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             byte[] sendbuffer = new byte[4];
             sendbuffer[writeIndex++] = accessCode[0];
             sendbuffer[writeIndex++] = accessCode[1];
-            sendbuffer[writeIndex++] = (byte)0x00;
-            sendbuffer[writeIndex++] = (byte)0x0A;
+            sendbuffer[writeIndex++] = 0x00;
+            sendbuffer[writeIndex++] = 0x0A;
 
-            if (ResultStatus.Success == AH_N((ushort)0x4216, sendbuffer, writeIndex, out receivebuffer, ref csException))
+            if (ResultStatus.Success == AH_N(0x4216, sendbuffer, writeIndex, out receivebuffer, ref csException))
             {
                 int lenOfCppName = 0;
                 string nameOfCppName;
@@ -587,8 +587,8 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             byte[] sendbuffer = new byte[6 + activeTaskName.Length];
             sendbuffer[writeIndex++] = accessCode[0];//Session ID
             sendbuffer[writeIndex++] = accessCode[1];
-            sendbuffer[writeIndex++] = (byte)0x00;
-            sendbuffer[writeIndex++] = (byte)0x02;
+            sendbuffer[writeIndex++] = 0x00;
+            sendbuffer[writeIndex++] = 0x02;
             H2N_2B(ref sendbuffer, ref writeIndex, (Int16)activeTaskName.Length);
             SetStringToByteArray(ref sendbuffer, ref writeIndex, activeTaskName);
 
@@ -599,7 +599,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 pollingInfo.m_taskList[activeTaskName].oldRunState = CornerTask.RUN_STATE.kRunning;
             }
 
-            return AH_N((ushort)0x4216, sendbuffer, writeIndex, out receivebuffer, ref csException);
+            return AH_N(0x4216, sendbuffer, writeIndex, out receivebuffer, ref csException);
         }
         public ResultStatus DoStepInto(byte[] accessCode, string activeTaskName, ref PollingInfo pollingInfo, ref string csException)
         {
@@ -609,8 +609,8 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             byte[] sendbuffer = new byte[6 + activeTaskName.Length];
             sendbuffer[writeIndex++] = accessCode[0];//Session ID
             sendbuffer[writeIndex++] = accessCode[1];
-            sendbuffer[writeIndex++] = (byte)0x00;
-            sendbuffer[writeIndex++] = (byte)0x03;
+            sendbuffer[writeIndex++] = 0x00;
+            sendbuffer[writeIndex++] = 0x03;
             H2N_2B(ref sendbuffer, ref writeIndex, (Int16)activeTaskName.Length);
             SetStringToByteArray(ref sendbuffer, ref writeIndex, activeTaskName);
 
@@ -619,7 +619,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 pollingInfo.m_taskList[activeTaskName].oldRunState = CornerTask.RUN_STATE.kRunning;
             }
 
-            return AH_N((ushort)0x4216, sendbuffer, writeIndex, out receivebuffer, ref csException);
+            return AH_N(0x4216, sendbuffer, writeIndex, out receivebuffer, ref csException);
         }
         public ResultStatus DoStepOut(byte[] accessCode, string activeTaskName, ref PollingInfo pollingInfo, ref string csException)
         {
@@ -629,8 +629,8 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             byte[] sendbuffer = new byte[6 + activeTaskName.Length];
             sendbuffer[writeIndex++] = accessCode[0];//Session ID
             sendbuffer[writeIndex++] = accessCode[1];
-            sendbuffer[writeIndex++] = (byte)0x00;
-            sendbuffer[writeIndex++] = (byte)0x0B;
+            sendbuffer[writeIndex++] = 0x00;
+            sendbuffer[writeIndex++] = 0x0B;
             H2N_2B(ref sendbuffer, ref writeIndex, (Int16)activeTaskName.Length);
             SetStringToByteArray(ref sendbuffer, ref writeIndex, activeTaskName);
 
@@ -639,7 +639,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 pollingInfo.m_taskList[activeTaskName].oldRunState = CornerTask.RUN_STATE.kRunning;
             }
 
-            return AH_N((ushort)0x4216, sendbuffer, writeIndex, out receivebuffer, ref csException);
+            return AH_N(0x4216, sendbuffer, writeIndex, out receivebuffer, ref csException);
         }
         public ResultStatus DoTaskStopLoop(byte[] accessCode, string activeTaskName, ref PollingInfo pollingInfo, ref string csException)
         {   
@@ -699,22 +699,22 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             byte[] sendbuffer = new byte[8 + activeTaskName.Length];
             sendbuffer[writeIndex++] = accessCode[0];//Session ID
             sendbuffer[writeIndex++] = accessCode[1];
-            sendbuffer[writeIndex++] = (byte)0x00;
-            sendbuffer[writeIndex++] = (byte)0x07;            
+            sendbuffer[writeIndex++] = 0x00;
+            sendbuffer[writeIndex++] = 0x07;            
             sendbuffer[writeIndex++] = 0x00;
             // Any status other than E_Run is sent as pause (0x02).
             if (eTaskStatus == E_TaskStatus.E_Run)
             {
-                sendbuffer[writeIndex++] = (byte)0x01;
+                sendbuffer[writeIndex++] = 0x01;
             }
             else
             {
-                sendbuffer[writeIndex++] = (byte)0x02;
+                sendbuffer[writeIndex++] = 0x02;
             }
             H2N_2B(ref sendbuffer, ref writeIndex, (Int16)activeTaskName.Length);
             SetStringToByteArray(ref sendbuffer, ref writeIndex, activeTaskName);
 
-            return AH_N((ushort)0x4216, sendbuffer, writeIndex, out receivebuffer, ref csException);
+            return AH_N(0x4216, sendbuffer, writeIndex, out receivebuffer, ref csException);
         }
         public ResultStatus DoAddDelBreakPoint(byte[] accessCode, bool bAdd, uint stepNum, string filename, ref string csException)
         {
@@ -726,24 +726,24 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             byte[] sendbuffer = new byte[10 + filename.Length];
             sendbuffer[writeIndex++] = accessCode[0];//Session ID
             sendbuffer[writeIndex++] = accessCode[1];
-            sendbuffer[writeIndex++] = (byte)0x00;
-            sendbuffer[writeIndex++] = (byte)0x04;
+            sendbuffer[writeIndex++] = 0x00;
+            sendbuffer[writeIndex++] = 0x04;
 
-            sendbuffer[writeIndex++] = (byte)0x00;
+            sendbuffer[writeIndex++] = 0x00;
             if (bAdd)
             {
-                sendbuffer[writeIndex++] = (byte)0x01;
+                sendbuffer[writeIndex++] = 0x01;
             }
             else
             {
-                sendbuffer[writeIndex++] = (byte)0x00;
+                sendbuffer[writeIndex++] = 0x00;
             }
             // The cast to Int16 keeps only the low 16 bits of stepNum.
             H2N_2B(ref sendbuffer, ref writeIndex, (Int16)stepNum);
             H2N_2B(ref sendbuffer, ref writeIndex, (Int16)filename.Length);
             SetStringToByteArray(ref sendbuffer, ref writeIndex, filename);
 
-            return AH_N((ushort)0x4216, sendbuffer, writeIndex, out receivebuffer, ref csException);
+            return AH_N(0x4216, sendbuffer, writeIndex, out receivebuffer, ref csException);
         }
         #endregion
         #region IO module

@@ -550,7 +550,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
                         if (b.Length % 2 == 0)//even to odd data count
                         {
-                            Array.Copy(b, 0, _mSetCmdBuff, mTotSetNum, (Int32)(b.Length));
+                            Array.Copy(b, 0, _mSetCmdBuff, mTotSetNum, (b.Length));
                             mTotSetNum += Convert.ToUInt16(b.Length);
                         }
                         else
@@ -558,7 +558,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                             // For odd lengths, a zero byte is placed before the last byte, so the
                             // last word holds it in its low half. Bytes b0 b1 b2 are sent as b0 b1
                             // 00 b2.
-                            Array.Copy(b, 0, _mSetCmdBuff, mTotSetNum, (Int32)(b.Length - 1));
+                            Array.Copy(b, 0, _mSetCmdBuff, mTotSetNum, (b.Length - 1));
                             mTotSetNum += Convert.ToUInt16(b.Length - 1);
                             _mSetCmdBuff[mTotSetNum++] = 0x00;
                             _mSetCmdBuff[mTotSetNum++] = b[b.Length - 1];

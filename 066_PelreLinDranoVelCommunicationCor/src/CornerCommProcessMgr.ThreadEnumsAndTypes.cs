@@ -482,7 +482,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 case DataExTableInfo.FieldbusType.CANopen:
                     
                     var tmpModbusInfo1_1 = FieldbusData.DataExInfo as DataExTableInfo.ModbusInfo;
-                    var tmpPacketData1_1 = FieldbusData.PackData<DataExTableInfo.ModbusInfo.Data>(tmpModbusInfo1_1.DataList, tmpModbusInfo1_1.MaxIOConnections, (int)tmpModbusInfo1_1.StartMode).FragmentPacket(FRAGMENT_DATA_LENGTH);//for CANOpen
+                    var tmpPacketData1_1 = FieldbusData.PackData<DataExTableInfo.ModbusInfo.Data>(tmpModbusInfo1_1.DataList, tmpModbusInfo1_1.MaxIOConnections, tmpModbusInfo1_1.StartMode).FragmentPacket(FRAGMENT_DATA_LENGTH);//for CANOpen
                     packetDataList.Add(tmpPacketData1_1);
                     areaCode = (ushort)CornerDataExTableInfo.AreaCodeType.AS_SERIALS;//for CANOpen
                     // The CPU branch maps CARD1 to a COM port and COM1 or COM2 to a CAN card port.
@@ -530,7 +530,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 case DataExTableInfo.FieldbusType.ModbusTcp:
 
                     var tmpModbusInfo2_1 = FieldbusData.DataExInfo as DataExTableInfo.ModbusTCPInfo;
-                    var tmpPacketData2_1 = FieldbusData.PackData<DataExTableInfo.ModbusTCPInfo.Data>(tmpModbusInfo2_1.DataList, tmpModbusInfo2_1.MaxIOConnections, (int)tmpModbusInfo2_1.StartMode).FragmentPacket(FRAGMENT_DATA_LENGTH);//for Modbus TCP
+                    var tmpPacketData2_1 = FieldbusData.PackData<DataExTableInfo.ModbusTCPInfo.Data>(tmpModbusInfo2_1.DataList, tmpModbusInfo2_1.MaxIOConnections, tmpModbusInfo2_1.StartMode).FragmentPacket(FRAGMENT_DATA_LENGTH);//for Modbus TCP
                     packetDataList.Add(tmpPacketData2_1);
                     areaCode = (ushort)CornerDataExTableInfo.AreaCodeType.AS_SERIALS;//for Modbus TCP
 

@@ -209,57 +209,57 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
             switch (mainAct)
             {
                 case MainAction.ReadDeviceOperation:
-                    subActionDictionary.Add(SubAction.ReadDeviceOperation, (Action)this.dispatch_ReadDeviceOperationStatus);
+                    subActionDictionary.Add(SubAction.ReadDeviceOperation, this.dispatch_ReadDeviceOperationStatus);
                     SubActionStart(SubAction.ReadDeviceOperation);
                     break;
                 case MainAction.SCAN_DeviceType:
-                    subActionDictionary.Add(SubAction.ReadRightModuleCount, (Action)this.dispatch_ReadRightModuleCount);
+                    subActionDictionary.Add(SubAction.ReadRightModuleCount, this.dispatch_ReadRightModuleCount);
 					SubActionStart(SubAction.ReadRightModuleCount);
                     break;
                 case MainAction.DownloadResistanceTable_Second:
-                    subActionDictionary.Add(SubAction.Sub_Initial, (Action)this.dispatch_TurnOnDownloadResistanceTableFlag_Second);
+                    subActionDictionary.Add(SubAction.Sub_Initial, this.dispatch_TurnOnDownloadResistanceTableFlag_Second);
                     SubActionStart(SubAction.Sub_Initial);
                     break;
                 case MainAction.UploadResistanceTable_Second:
-                    subActionDictionary.Add(SubAction.Sub_Initial, (Action)this.dispatch_UploadInitial_Second);
+                    subActionDictionary.Add(SubAction.Sub_Initial, this.dispatch_UploadInitial_Second);
                     SubActionStart(SubAction.Sub_Initial);
                     break;
                 case MainAction.DownloadResistanceTable:
-                    subActionDictionary.Add(SubAction.Sub_Initial, (Action)this.dispatch_SetTemperatureDataFormat);
+                    subActionDictionary.Add(SubAction.Sub_Initial, this.dispatch_SetTemperatureDataFormat);
                     SubActionStart(SubAction.Sub_Initial);
                     break;
                 case MainAction.UploadResistanceTable:
-                    subActionDictionary.Add(SubAction.Sub_Initial, (Action)this.dispatch_ReadTemperatureDataFormat);
+                    subActionDictionary.Add(SubAction.Sub_Initial, this.dispatch_ReadTemperatureDataFormat);
                     SubActionStart(SubAction.Sub_Initial);
                     break;
                 case MainAction.TestCase1_Add:
-                    subActionDictionary.Add(SubAction.Sub_Initial, (Func<SubAction>)this.dispatch_ControllerTestCaseInitial);
-                    subActionDictionary.Add(SubAction.ReadSystemInformation, (Func<SubAction>)this.dispatch_ControllerReadSystemInformation);
-                    subActionDictionary.Add(SubAction.Tmp_ReadSystemInformation, (Func<SubAction>)this.dispatch_ControllerTestCase1);
-                    subActionDictionary.Add(SubAction.SubTestCase2, (Func<SubAction>)this.dispatch_ControllerTestCase2);
-                    subActionDictionary.Add(SubAction.Success, (Action<ResultStatus>)this.dispatch_FinishTestCase1_Add);
-                    subActionDictionary.Add(SubAction.Failure, (Action<ResultStatus>)this.dispatch_FinishTestCase1_Add);
+                    subActionDictionary.Add(SubAction.Sub_Initial, this.dispatch_ControllerTestCaseInitial);
+                    subActionDictionary.Add(SubAction.ReadSystemInformation, this.dispatch_ControllerReadSystemInformation);
+                    subActionDictionary.Add(SubAction.Tmp_ReadSystemInformation, this.dispatch_ControllerTestCase1);
+                    subActionDictionary.Add(SubAction.SubTestCase2, this.dispatch_ControllerTestCase2);
+                    subActionDictionary.Add(SubAction.Success, this.dispatch_FinishTestCase1_Add);
+                    subActionDictionary.Add(SubAction.Failure, this.dispatch_FinishTestCase1_Add);
                     // This relies on CurrentMainAct still being set by the scheduler.
                     mainActionDictionary[CurrentMainAct].InvokeAsyncOnProgressEvent(ProgressStatus.Running, 6);
                     SubActionStart(SubAction.Sub_Initial);
                     break;
                 case MainAction.TestCase2_Add:
-                    subActionDictionary.Add(SubAction.Sub_Initial, (Func<SubAction>)this.dispatch_ControllerTestCaseInitial);
-                    subActionDictionary.Add(SubAction.ReadSystemInformation, (Func<SubAction>)this.dispatch_ControllerReadSystemInformation);
-                    subActionDictionary.Add(SubAction.Tmp_ReadSystemInformation, (Func<SubAction>)this.dispatch_ControllerTestCase4);
-                    subActionDictionary.Add(SubAction.Success, (Action<ResultStatus>)this.dispatch_FinishTestCase2_Add);
-                    subActionDictionary.Add(SubAction.Failure, (Action<ResultStatus>)this.dispatch_FinishTestCase2_Add);
+                    subActionDictionary.Add(SubAction.Sub_Initial, this.dispatch_ControllerTestCaseInitial);
+                    subActionDictionary.Add(SubAction.ReadSystemInformation, this.dispatch_ControllerReadSystemInformation);
+                    subActionDictionary.Add(SubAction.Tmp_ReadSystemInformation, this.dispatch_ControllerTestCase4);
+                    subActionDictionary.Add(SubAction.Success, this.dispatch_FinishTestCase2_Add);
+                    subActionDictionary.Add(SubAction.Failure, this.dispatch_FinishTestCase2_Add);
                     SubActionStart(SubAction.Sub_Initial);
                     break;
                 case MainAction.TestCase3_Add:
-                    subActionDictionary.Add(SubAction.Sub_Initial, (Func<SubAction>)this.dispatch_ControllerTestCase3Initial);
-                    subActionDictionary.Add(SubAction.SubTestCase3, (Func<Int32, Int32, SubAction>)this.dispatch_ControllerTestCase3);
-                    subActionDictionary.Add(SubAction.Success, (Action<ResultStatus>)this.dispatch_FinishTestCase3_Add);
-                    subActionDictionary.Add(SubAction.Failure, (Action<ResultStatus>)this.dispatch_FinishTestCase3_Add);
+                    subActionDictionary.Add(SubAction.Sub_Initial, this.dispatch_ControllerTestCase3Initial);
+                    subActionDictionary.Add(SubAction.SubTestCase3, this.dispatch_ControllerTestCase3);
+                    subActionDictionary.Add(SubAction.Success, this.dispatch_FinishTestCase3_Add);
+                    subActionDictionary.Add(SubAction.Failure, this.dispatch_FinishTestCase3_Add);
                     SubActionStart(SubAction.Sub_Initial);
                     break;
                 case MainAction.Control_RunAct:
-                    subActionDictionary.Add(SubAction.SetRun, (Action)this.dispatch_SetDeivceRun);
+                    subActionDictionary.Add(SubAction.SetRun, this.dispatch_SetDeivceRun);
                     SubActionStart(SubAction.SetRun);
                     break;
 
@@ -664,7 +664,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
             CRTableStartAddress address = MappingCRTableAddressDic[downloadTableStruct.TableIndex];
 
             // For example, table 3 writes 0x5002.
-            byte[] tableStartAddress = CommProcessUtilies.ToByteArray((UInt16)GetTableCommand(address), System.BitConverter.IsLittleEndian);
+            byte[] tableStartAddress = CommProcessUtilies.ToByteArray(GetTableCommand(address), System.BitConverter.IsLittleEndian);
 
             bool success = WriteSingleCR(downloadTableStruct.ModuleNum, numberCR, tableStartAddress, out exceptionCode);
             if (success)

@@ -390,7 +390,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
                     {
                         if (pdoMappings[j].Length != 0 && pdoMappings[j].Length % 8 == 0)
                         {
-                            byte byteSize = (byte)pdoMappings[j].Length;
+                            byte byteSize = pdoMappings[j].Length;
                             dataLength += (uint)(byteSize / 8);
                         }
                     }
@@ -420,7 +420,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
                     {
                         if (pdoMappings[j].Length != 0 && pdoMappings[j].Length % 8 == 0)
                         {
-                            byte byteSize = (byte)pdoMappings[j].Length;
+                            byte byteSize = pdoMappings[j].Length;
                             dataLength += (uint)(byteSize / 8);
                         }
                     }
@@ -561,7 +561,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
                     pdoMapping.Index = (ushort)((defaultValue >> 16) & 0xFFFF);
                     pdoMapping.SubIndex = (byte)((defaultValue >> 8) & 0xFF);
                     pdoMapping.Length = (byte)(defaultValue & 0xFF);
-                    pdo.Length += (byte)(pdoMapping.Length);      //calculate total data length for pdo
+                    pdo.Length += (pdoMapping.Length);      //calculate total data length for pdo
 
                     //parameter name
                     string mappingKey = pdoMapping.Index.ToString("X4");

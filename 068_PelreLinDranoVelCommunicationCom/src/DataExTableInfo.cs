@@ -1379,7 +1379,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
 
                     return GetPortNumber();
                 }
-                public string GetRemoteDeviceType() => GetRemoteDeviceType((ulong)RemoteType);
+                public string GetRemoteDeviceType() => GetRemoteDeviceType(RemoteType);
 
                 public string GetIPAddress() => new IPAddress(IPAddress).ToString();
             }

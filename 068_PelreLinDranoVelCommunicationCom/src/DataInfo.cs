@@ -109,7 +109,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         {
             // Only the low 7 bits of Major are kept, so two majors that differ only in bit 7 give
             // the same type string.
-            ushort MajorWithoutREF = (ushort)((ushort)0x7F & Major);
+            ushort MajorWithoutREF = (ushort)(0x7F & Major);
             // Each field is written as 4 hex digits, giving a fixed 20-character string.
             return Vendor.ToString("X4") + Devtype.ToString("X4") + Code.ToString("X4") + MajorWithoutREF.ToString("X4") + Minor.ToString("X4");
         }

@@ -128,7 +128,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
             PLCIDLock = data[head + 54];
             PasswdLock = data[head + 55];
             SupportPWDCount = data[head + 56] != 0;
-            PWDRemainCount = SupportPWDCount ? (short)data[head + 57] : (short)-1;
+            PWDRemainCount = SupportPWDCount ? data[head + 57] : (short)-1;
             MaxExeStep = DWord(data, head + 76);
             ILCodeStep = DWord(data, head + 80);
             MaxSrcStep = DWord(data, head + 84);

@@ -90,13 +90,13 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
                     var inputStartNo = BitConverter.GetBytes(PM.ConfigData.dInStartNo);
                     // The byte lengths and start numbers are widened to 2 bytes, so each takes one
                     // word in the hash.
-                    var inputLength = BitConverter.GetBytes((Int16)PM.ConfigData.dInLength);
+                    var inputLength = BitConverter.GetBytes(PM.ConfigData.dInLength);
                     var outputStartNo = BitConverter.GetBytes(PM.ConfigData.dOutStartNo);
-                    var outputLength = BitConverter.GetBytes((Int16)PM.ConfigData.dOutLength);
-                    var xStartNo = BitConverter.GetBytes((Int16)PM.ConfigData.xStartNo);
-                    var xLength = BitConverter.GetBytes((Int16)PM.ConfigData.xLength);
-                    var yStartNo = BitConverter.GetBytes((Int16)PM.ConfigData.yStartNo);
-                    var yLength = BitConverter.GetBytes((Int16)PM.ConfigData.yLength);
+                    var outputLength = BitConverter.GetBytes(PM.ConfigData.dOutLength);
+                    var xStartNo = BitConverter.GetBytes(PM.ConfigData.xStartNo);
+                    var xLength = BitConverter.GetBytes(PM.ConfigData.xLength);
+                    var yStartNo = BitConverter.GetBytes(PM.ConfigData.yStartNo);
+                    var yLength = BitConverter.GetBytes(PM.ConfigData.yLength);
                     var buffer1_D_StartNo = BitConverter.GetBytes(PM.ConfigData.buffer1_D_StartNo);
                     var buffer2_D_StartNo = BitConverter.GetBytes(PM.ConfigData.buffer2_D_StartNo);
 

@@ -120,7 +120,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
                 return Tuple.Create(false, (short)-1);
             }
             bool support = value[0] == 0x01;
-            return Tuple.Create(support, support ? (short)value[1] : (short)-1);
+            return Tuple.Create(support, support ? value[1] : (short)-1);
         }
 
         protected ushort[] ParseSystemInformation(byte[] value)

@@ -45,7 +45,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
                 // register (n = 2) the value occupies bytes 19 to 22 (5 + 6n + 2 onward).
                 reader.ReadBytes(2);
                 // BinaryReader always reads little-endian, whatever the host byte order.
-                uint value = (uint)reader.ReadUInt32();
+                uint value = reader.ReadUInt32();
                 entry.setRegisterValue(value);
 
                 if (!WordDictionary.ContainsKey(registerItem))
@@ -161,7 +161,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
 				}
 				else
 				{
-					entry.setRegisterValue((uint)reader.ReadUInt16());
+					entry.setRegisterValue(reader.ReadUInt16());
 				}
 
 				//先判斷是否已有此名稱存在

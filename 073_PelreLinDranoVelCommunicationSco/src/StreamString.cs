@@ -65,7 +65,7 @@ namespace PelreLin.DranoVel.Communication.ScopeIPC
             // Only the first 65535 bytes are written; anything longer is silently dropped.
             if (bufferLen > UInt16.MaxValue)
             {
-                bufferLen = (int)UInt16.MaxValue;
+                bufferLen = UInt16.MaxValue;
             }
 
             this.ioStream.Write(outBuffer, 0, bufferLen);

@@ -390,7 +390,7 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
             // The high byte holds the register data type and the low byte holds the bit condition
             // or compare operator. Example: type 2 with operator 3 packs into 0x0203.
             Int16 int16 = (Int16)(((Int16)regType << 8) | samplingConfig.TriggerCondition.LowByte);
-            binaryWriter.Write(IPAddress.HostToNetworkOrder((Int16)int16)); 
+            binaryWriter.Write(IPAddress.HostToNetworkOrder(int16)); 
 
             // Integer encoding is the default for both comparison values, so every type other than
             // Real sends the values cast to 32-bit integers.
@@ -555,7 +555,7 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
                 // to the register type. Any type other than Word, DWord or Real leaves both values
                 // at 0.
                 UInt32 tmp_v1 = (UInt32)IPAddress.NetworkToHostOrder(reader.ReadInt32());
-                Int32 tmp_v2 = (Int32)IPAddress.NetworkToHostOrder(reader.ReadInt32());
+                Int32 tmp_v2 = IPAddress.NetworkToHostOrder(reader.ReadInt32());
                 Byte[] buf_v1 = BitConverter.GetBytes(tmp_v1);
                 Byte[] buf_v2 = BitConverter.GetBytes(tmp_v2);
 
@@ -563,13 +563,13 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
                 {
                     // For Word only the low 16 bits of each 32-bit value are kept, read as a
                     // signed 16-bit number.
-                    cmpValue1 = (Double)BitConverter.ToInt16(buf_v1,0);
-                    cmpValue2 = (Double)BitConverter.ToInt16(buf_v2,0);
+                    cmpValue1 = BitConverter.ToInt16(buf_v1,0);
+                    cmpValue2 = BitConverter.ToInt16(buf_v2,0);
                 }
                 else if (regDataType == RegisterDataTypes.Type_DWord)
                 {
-                    cmpValue1 = (Double)BitConverter.ToInt32(buf_v1, 0);
-                    cmpValue2 = (Double)BitConverter.ToInt32(buf_v2, 0);
+                    cmpValue1 = BitConverter.ToInt32(buf_v1, 0);
+                    cmpValue2 = BitConverter.ToInt32(buf_v2, 0);
                 }
                 else if (regDataType == RegisterDataTypes.Type_Real)
                 {
@@ -667,7 +667,7 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
                 wordRecords = new Int32[returnNumber];
                 for (UInt32 indx = 0; indx < returnNumber; ++indx)
                 {
-                    wordRecords[indx] = (Int32)IPAddress.NetworkToHostOrder(reader.ReadInt32());
+                    wordRecords[indx] = IPAddress.NetworkToHostOrder(reader.ReadInt32());
                 }
             }
             else if (type == RegisterDataTypes.Type_Real)
@@ -730,7 +730,7 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
             TracerRespErrorHandling(connChkCode, slaveID, functionCode, actTypeOrExceptionCode);
 
 
-            Int64 bcdTime = (Int64)IPAddress.NetworkToHostOrder(reader.ReadInt64());
+            Int64 bcdTime = IPAddress.NetworkToHostOrder(reader.ReadInt64());
             // Despite the bcd names, each field is divided as a plain binary number. Example: a
             // month field of 1231 gives month 12 and day 31.
             UInt16 bcdYear = (UInt16)(bcdTime >> 48);
@@ -801,7 +801,7 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
             {
                 wordRecords = new Int32[returnWordDatNumer];
                 for (int indx = 0; indx < returnWordDatNumer; ++indx)
-                    wordRecords[indx] = (Int32)IPAddress.NetworkToHostOrder(reader.ReadInt32());
+                    wordRecords[indx] = IPAddress.NetworkToHostOrder(reader.ReadInt32());
             }
             UInt16 returnRealDatNumer = (UInt16)IPAddress.NetworkToHostOrder(reader.ReadInt16());
             if (returnRealDatNumer > 0)
@@ -809,7 +809,7 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
                 realRecords = new Single[returnRealDatNumer];
                 for (int indx = 0; indx < returnRealDatNumer; ++indx)
                 {
-                    Int32 tmpBuf = (Int32)IPAddress.NetworkToHostOrder(reader.ReadInt32());
+                    Int32 tmpBuf = IPAddress.NetworkToHostOrder(reader.ReadInt32());
                     // As in 0x8005, the value is reinterpreted as IEEE single bits.
                     realRecords[indx] = BitConverter.ToSingle(BitConverter.GetBytes(tmpBuf), 0);
                 }
@@ -1121,13 +1121,13 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
             {
                 binaryWriter.Write(IPAddress.HostToNetworkOrder((Int16)5));
                 binaryWriter.Write(IPAddress.HostToNetworkOrder((Int16)GeneralValueTypes.ShortInteger));
-                binaryWriter.Write(IPAddress.HostToNetworkOrder((Int16)samplingConfig.TriggerCondition.LowByte));
+                binaryWriter.Write(IPAddress.HostToNetworkOrder(samplingConfig.TriggerCondition.LowByte));
             }
             else
             {
                 binaryWriter.Write(IPAddress.HostToNetworkOrder((Int16)6));
                 binaryWriter.Write(IPAddress.HostToNetworkOrder((Int16)GeneralValueTypes.ShortInteger));
-                binaryWriter.Write(IPAddress.HostToNetworkOrder((Int16)samplingConfig.TriggerCondition.LowByte));
+                binaryWriter.Write(IPAddress.HostToNetworkOrder(samplingConfig.TriggerCondition.LowByte));
 
                 GeneralValueTypes tmpType = GeneralValueTypes.None;
                 Byte[] Word1Bin = BitConverter.GetBytes((Int32)samplingConfig.TriggerCondition.Word1);
@@ -1341,8 +1341,8 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
                     else if (requestItem == SampleParamItems.TriggerRegisterDataType) regType = (RegisterDataTypes)shortVal;
                     else if (requestItem == SampleParamItems.BitTriggerCondition) bitCond = (TracerTriggerCondition.BitTypeCondition)shortVal;
                     else if (requestItem == SampleParamItems.ValueTriggerCondition) compareOp = (TracerTriggerCondition.NumericCompareOp)shortVal;
-                    else if (requestItem == SampleParamItems.ComparisonValue1) cmpValue1 = (Double)shortVal;
-                    else if (requestItem == SampleParamItems.ComparisonValue2) cmpValue2 = (Double)shortVal;
+                    else if (requestItem == SampleParamItems.ComparisonValue1) cmpValue1 = shortVal;
+                    else if (requestItem == SampleParamItems.ComparisonValue2) cmpValue2 = shortVal;
                 }
                 else if (returnType == GeneralValueTypes.Integer)
                 {
@@ -1350,8 +1350,8 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
                     // TriggerPosition is accepted only as an Integer item. In any other type its
                     // value is read and then dropped.
                     if (requestItem == SampleParamItems.TriggerPosition) tracerCfg.TriggerPosition = (UInt32)intVal;
-                    else if (requestItem == SampleParamItems.ComparisonValue1) cmpValue1 = (Double)intVal;
-                    else if (requestItem == SampleParamItems.ComparisonValue2) cmpValue2 = (Double)intVal;
+                    else if (requestItem == SampleParamItems.ComparisonValue1) cmpValue1 = intVal;
+                    else if (requestItem == SampleParamItems.ComparisonValue2) cmpValue2 = intVal;
                     else if (requestItem == SampleParamItems.TriggeredDotCnt)
                     {
                         tracerCfg.TriggeredDotCnt = intVal;
@@ -1363,8 +1363,8 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
                 else if (returnType == GeneralValueTypes.LongInteger)
                 {
                     Int64 longVal = IPAddress.NetworkToHostOrder(reader.ReadInt64());
-                    if (requestItem == SampleParamItems.ComparisonValue1) cmpValue1 = (Double)longVal;
-                    else if (requestItem == SampleParamItems.ComparisonValue2) cmpValue2 = (Double)longVal;
+                    if (requestItem == SampleParamItems.ComparisonValue1) cmpValue1 = longVal;
+                    else if (requestItem == SampleParamItems.ComparisonValue2) cmpValue2 = longVal;
                 }
                 else if (returnType == GeneralValueTypes.Real)
                 {
@@ -1515,7 +1515,7 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
                 {// UInt64 array
                     lwordRecords = new Int64[returnNumber];
                     for (UInt32 indx = 0; indx < returnNumber; ++indx)
-                        lwordRecords[indx] = (Int64)IPAddress.NetworkToHostOrder(reader.ReadInt64());
+                        lwordRecords[indx] = IPAddress.NetworkToHostOrder(reader.ReadInt64());
                 }
                 else if (type == RegisterDataTypes.Type_LReal)
                 {// Double array
@@ -1571,7 +1571,7 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
                 if (type == RegisterDataTypes.Type_Bit || type == RegisterDataTypes.Type_Word)
                 {
                     // A 16-bit value is sign-extended into the 64-bit field.
-                    value_i64 = (Int64)IPAddress.NetworkToHostOrder(reader.ReadInt16());
+                    value_i64 = IPAddress.NetworkToHostOrder(reader.ReadInt16());
                 }
                 else if (type == RegisterDataTypes.Type_DWord || type == RegisterDataTypes.Type_Real)
                 {

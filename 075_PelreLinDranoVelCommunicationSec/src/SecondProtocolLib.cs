@@ -43,7 +43,7 @@ namespace PelreLin.DranoVel.Communication.SecondProtocol
             // then the payload. A payload of 3 bytes gives an 8-byte packet.
             byte[] sendCommandPackage = new byte[SendDataBufPt + 5];
 
-            byte[] byte_slaveID = BitConverter.GetBytes((int)slaveID);
+            byte[] byte_slaveID = BitConverter.GetBytes(slaveID);
 
             // Only the lowest byte of the slave ID goes into the packet on a little-endian
             // machine, so 258 is sent as 0x02.
@@ -82,7 +82,7 @@ namespace PelreLin.DranoVel.Communication.SecondProtocol
             // what was sent.
             sendData = new byte[SendDataBufPt + 5];
 
-            byte[] byte_slaveID = BitConverter.GetBytes((int)slaveID);
+            byte[] byte_slaveID = BitConverter.GetBytes(slaveID);
 
             sendData[0] = byte_slaveID[0];
             sendData[1] = FunNum;

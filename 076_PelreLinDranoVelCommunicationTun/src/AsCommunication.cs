@@ -2259,7 +2259,7 @@ namespace PelreLin.DranoVel.Communication.Tunnel.AS
                     // Bytes 3 and 4 carry a big-endian count of the bytes after the 5-byte header.
                     // For example, 00 06 followed by six payload bytes gives lengthFromAS = 6 and
                     // lengthActual = 6, which passes.
-                    int lengthFromAS = (int)recvData[3] << 8 | recvData[4];
+                    int lengthFromAS = recvData[3] << 8 | recvData[4];
                     int lengthActual = recvData.Length - 5;
                     if (sendCommandPackage[1] == recvData[1] && sendCommandPackage[2] == recvData[2] && lengthFromAS <= lengthActual)
                     {

@@ -41,7 +41,7 @@ namespace PelreLin.DranoVel.Communication.Tunnel.AS
             System.Buffer.BlockCopy(rawData, 0, headerByteData, 0, headerByteLength);
             var isLittleEndian = BitConverter.IsLittleEndian;
             Header = headerByteData.ToStructure<FactoryInformationReadHeader>(isLittleEndian);
-            int dataByteLengh = (int)Header.length;
+            int dataByteLengh = Header.length;
             Data = new byte[dataByteLengh];
             System.Buffer.BlockCopy(rawData, headerByteLength, Data, 0, Data.Length);
 

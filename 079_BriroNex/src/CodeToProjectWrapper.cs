@@ -43,7 +43,7 @@ namespace BriroNex
             if (converter != null)
             {
                 Module1.aij(converter);
-                Module1.delete((void*) converter, 0x18);
+                Module1.delete(converter, 0x18);
                 this.converter = null;
             }
         }

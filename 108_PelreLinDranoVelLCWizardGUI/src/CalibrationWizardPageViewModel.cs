@@ -154,7 +154,7 @@ namespace PelreLin.DranoVel.LCWizard.GUI {
                         //:  컨트롤러 통신실패
                         message = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_COMMUNICATION_FAIL");
                         title   = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_Error");
-                        msg3    = (string)null;
+                        msg3    = null;
 
                         PelreLin.DranoVel.UIFramework.Modules.MessageBox.MessageBoxService.Show(message, title, msg3, MessageBoxButton.OK, MessageBoxImage.Error, MessageBoxResult.OK, PelreLin.DranoVel.UIFramework.Modules.MessageBox.ButtonType.Normal);
                     } else {
@@ -182,7 +182,7 @@ namespace PelreLin.DranoVel.LCWizard.GUI {
                         //:  컨트롤러 통신실패
                         message = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_COMMUNICATION_FAIL");
                         title   = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_Error");
-                        message2    = (string)null;
+                        message2    = null;
 
                         PelreLin.DranoVel.UIFramework.Modules.MessageBox.MessageBoxService.Show(message, title, message2, MessageBoxButton.OK, MessageBoxImage.Error, MessageBoxResult.OK, PelreLin.DranoVel.UIFramework.Modules.MessageBox.ButtonType.Normal);
                         e.Cancel = true;
@@ -206,7 +206,7 @@ namespace PelreLin.DranoVel.LCWizard.GUI {
                         //:  컨트롤러 통신실패
                         message = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_COMMUNICATION_FAIL");
                         title = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_Error");
-                        message2 = (string)null;
+                        message2 = null;
 
                         PelreLin.DranoVel.UIFramework.Modules.MessageBox.MessageBoxService.Show(message, title, message2, MessageBoxButton.OK, MessageBoxImage.Error, MessageBoxResult.OK, PelreLin.DranoVel.UIFramework.Modules.MessageBox.ButtonType.Normal);
                         e.Cancel = true;

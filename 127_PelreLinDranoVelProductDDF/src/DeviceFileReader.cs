@@ -28,7 +28,7 @@ namespace PelreLin.DranoVel.Product.DDF
             if (File.Exists(str))
                 using (FileStream fileStream = new FileStream(str, FileMode.Open))
                 {
-                    DeviceFileReader.xmlDocument.Load((Stream)fileStream);
+                    DeviceFileReader.xmlDocument.Load(fileStream);
                     // The XElement is built from the XmlDocument just loaded, so both cached views
                     // hold the same file contents.
                     DeviceFileReader.deviceXMLFile = XElement.Load((XmlReader)new XmlNodeReader((XmlNode)DeviceFileReader.xmlDocument));
@@ -37,7 +37,7 @@ namespace PelreLin.DranoVel.Product.DDF
             {
                 // With the file missing, the document is cleared and the next LoadXmlDocument read
                 // retries the load. The cached XElement is not cleared here.
-                DeviceFileReader.xmlDocument = (XmlDocument)null;
+                DeviceFileReader.xmlDocument = null;
                 DDFManager.MsgWriteToLog("Cannot find the file " + str);
             }
         }

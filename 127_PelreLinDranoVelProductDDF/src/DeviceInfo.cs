@@ -217,12 +217,12 @@ namespace PelreLin.DranoVel.Product.DDF
 
             string prodFuncName = DeviceNode?.Attribute(NodeAttrName.Prodfuncname)?.Value?.Replace(".", "_")?.Replace(" ", "")?.Replace("&", "");
             this.productFunc = Enum.TryParse(prodFuncName, true, out this.productFunc)
-                   ? (ProductFunction)this.productFunc : ProductFunction.Unknown;
+                   ? this.productFunc : ProductFunction.Unknown;
             this.productCode = DeviceNode?.Attribute(NodeAttrName.Prodcode)?.Value;
             // A Device without a ProdType attribute throws here.
             this.productType = DeviceNode?.Attribute(NodeAttrName.Prodtype).Value;
             this.prodNodeType = Enum.TryParse(DeviceNode?.Attribute(NodeAttrName.Nodetype)?.Value, true, out this.prodNodeType)
-                                       ? (ProductNodeType)this.prodNodeType : ProductNodeType.None;
+                                       ? this.prodNodeType : ProductNodeType.None;
             this.productDescription = DeviceNode?.Attribute("ProdDescrName")?.Value;
             this.productBriefDescr = DeviceNode?.Attribute("ProdBriefName")?.Value;
             this.productSpecDescr = DeviceNode?.Attribute("ProdSpecName")?.Value;
@@ -306,11 +306,11 @@ namespace PelreLin.DranoVel.Product.DDF
 
                 string prodFuncName = DeviceNode?.Attribute(NodeAttrName.Prodfuncname)?.Value?.Replace(".", "_")?.Replace(" ", "")?.Replace("&", "");
                 this.productFunc = Enum.TryParse(prodFuncName, true, out this.productFunc)
-                                       ? (ProductFunction)this.productFunc : ProductFunction.Unknown;
+                                       ? this.productFunc : ProductFunction.Unknown;
                 this.productCode = DeviceNode?.Attribute(NodeAttrName.Prodcode)?.Value;
                 this.productType = DeviceNode?.Attribute(NodeAttrName.Prodtype).Value;
                 this.prodNodeType = Enum.TryParse(DeviceNode?.Attribute(NodeAttrName.Nodetype)?.Value, true, out this.prodNodeType)
-                                           ? (ProductNodeType)this.prodNodeType : ProductNodeType.None;
+                                           ? this.prodNodeType : ProductNodeType.None;
                 this.productDescription = DeviceNode?.Attribute("ProdDescrName")?.Value;
                 this.productBriefDescr = DeviceNode?.Attribute("ProdBriefName")?.Value;
                 this.productSpecDescr = DeviceNode?.Attribute("ProdSpecName")?.Value;

@@ -47,7 +47,7 @@ namespace PelreLin.DranoVel.Product.DDF
             // case-insensitive parse, so a name like "Drive & Active Front End" can match
             // DriveActiveFrontEnd; a name that fails to parse gives Unknown.
             this.prodCate = Enum.TryParse(prodCateNode?.Attribute("Name")?.Value?.Replace(".", "_")?.Replace(" ", "")?.Replace("&", ""), true, out this.prodCate)
-                                        ? (ProductCategory)this.prodCate : ProductCategory.Unknown;
+                                        ? this.prodCate : ProductCategory.Unknown;
             this.imagFilePath = prodCateNode?.Attribute("ImageFile")?.Value;
             // Only direct Series children are read, so a Device placed straight under the category
             // is not listed here.
@@ -64,7 +64,7 @@ namespace PelreLin.DranoVel.Product.DDF
         public ProdCategory(XElement prodCateNode, ProductNodeType nodeType, string mainCateName, string mainCateValue)
         {
             this.prodCate = Enum.TryParse(prodCateNode?.Attribute("Name")?.Value?.Replace(".", "_")?.Replace(" ", "")?.Replace("&", ""), true, out this.prodCate)
-                                        ? (ProductCategory)this.prodCate : ProductCategory.Unknown;
+                                        ? this.prodCate : ProductCategory.Unknown;
 
             // Collects every Device at any depth whose mainCateName attribute equals
             // mainCateValue; devices without that attribute never match.

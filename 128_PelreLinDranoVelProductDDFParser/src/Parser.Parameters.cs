@@ -1103,7 +1103,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
                         var CoilRegs = new List<RegisterUnit.AddressInfo>();
                         foreach (var reg in curRegUnit.AddressInfoList)
                         {
-                            if ((int)reg.DataModel.AccessCode == (int)AccessCode.COILS || reg.DataModel.AccessCode == AccessCode.DISCRETEINPUTS)
+                            if (reg.DataModel.AccessCode == (int)AccessCode.COILS || reg.DataModel.AccessCode == AccessCode.DISCRETEINPUTS)
                                 CoilRegs.Add(reg);
                         }
                         curRegUnit.AddressInfoList = CoilRegs;

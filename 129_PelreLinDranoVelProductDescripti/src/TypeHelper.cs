@@ -30,9 +30,9 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
             }
             if (isHex)
             {
-                return int.TryParse(value, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out int hex) ? hex : (int?)null;
+                return int.TryParse(value, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out int hex) ? hex : null;
             }
-            return int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out int dec) ? dec : (int?)null;
+            return int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out int dec) ? dec : null;
         }
 
         /// <summary>

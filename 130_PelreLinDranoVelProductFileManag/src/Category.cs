@@ -100,7 +100,7 @@ namespace PelreLin.DranoVel.Product.FileManager
 
         private static IDeviceInfo CreateDevice(XElement edsNode, FileFormat fileFormat)
         {
-            return fileFormat == FileFormat.EDS_EIP ? (IDeviceInfo)new EIPEDSDeviceInfo(edsNode) : new CANEDSDeviceInfo(edsNode);
+            return fileFormat == FileFormat.EDS_EIP ? new EIPEDSDeviceInfo(edsNode) : new CANEDSDeviceInfo(edsNode);
         }
 
         #region 其他方法

@@ -40,7 +40,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 this.mainGraphicCanvas.OnFocusOnPreviousBlock(networkCanvas, this.Block.ID, true);
                 // The end index path is taken after the insert and used by undo, because the
                 // block's position can differ from the start path.
-                parameter.GlobalEndPosIndexList = (networkCanvas as NetworkCanvasData).FindAbsoluteBlockIndexListByUUID(this.Block.ID);
+                parameter.GlobalEndPosIndexList = networkCanvas.FindAbsoluteBlockIndexListByUUID(this.Block.ID);
                 this.mainGraphicCanvas.OnContentModifiedByOperation();
                 (this.mainGraphicCanvas.FindNetworkByIndex(this.mainGraphicCanvas.CurrentNetworkIndex) as NetworkCanvasData).UpdateOnHitObjectNotificationEvent();
             }

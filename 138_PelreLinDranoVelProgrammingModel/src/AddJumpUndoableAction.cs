@@ -39,7 +39,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 this.mainGraphicCanvas.OnFocusOnPreviousBlock(networkCanvas, this.Block.ID, true);
                 // This end path records where the jump actually landed, and undo deletes from that
                 // path.
-                parameter.GlobalEndPosIndexList = (networkCanvas as NetworkCanvasData).FindAbsoluteBlockIndexListByUUID(this.Block.ID);
+                parameter.GlobalEndPosIndexList = networkCanvas.FindAbsoluteBlockIndexListByUUID(this.Block.ID);
                 this.mainGraphicCanvas.OnContentModifiedByOperation();
                 (this.mainGraphicCanvas.FindNetworkByIndex(this.mainGraphicCanvas.CurrentNetworkIndex) as NetworkCanvasData).UpdateOnHitObjectNotificationEvent();
             }

@@ -56,7 +56,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 this.mainGraphicCanvas.OnFocusOnPreviousBlock(networkCanvas, this.Block.ID, true);
                 // The end path is stored for undo, because the inserted trigger may not sit at the
                 // start path.
-                parameter.GlobalEndPosIndexList = (networkCanvas as NetworkCanvasData).FindAbsoluteBlockIndexListByUUID(this.Block.ID);
+                parameter.GlobalEndPosIndexList = networkCanvas.FindAbsoluteBlockIndexListByUUID(this.Block.ID);
                 this.mainGraphicCanvas.OnContentModifiedByOperation();
                 (this.mainGraphicCanvas.FindNetworkByIndex(this.mainGraphicCanvas.CurrentNetworkIndex) as NetworkCanvasData).UpdateOnHitObjectNotificationEvent();
             }

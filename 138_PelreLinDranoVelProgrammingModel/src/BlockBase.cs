@@ -821,7 +821,7 @@ namespace PelreLin.DranoVel.Programming.Model
                     if (GetLong2Guid(((dynamic)blockPart).CompilerRefGuid) == GetLong2Guid(objID))
                     {
                         focusSuccess = true;
-                        focusSuccessObj = blockPart as IObject;
+                        focusSuccessObj = blockPart;
                         break;
                     }
                 }
@@ -1051,7 +1051,7 @@ namespace PelreLin.DranoVel.Programming.Model
             {
                 foreach (var item in this.BlockUIPartsMap)
                 {
-                    ShapeBase shape = item.Value as ShapeBase;
+                    ShapeBase shape = item.Value;
                     switch (shape.ObjectType)
                     {
                         case OBJECT_TYPE.OBJ_RECT:

@@ -79,7 +79,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 this.mainGraphicCanvas.OnUpdateWhenContentChangedEvent();
                 // The end index path is taken after the full canvas update, and undo removes the
                 // new block by it.
-                createBlockParameter.GlobalEndPosIndexList = (networkCanvas as NetworkCanvasData).FindAbsoluteBlockIndexListByUUID(this.Block.ID);
+                createBlockParameter.GlobalEndPosIndexList = networkCanvas.FindAbsoluteBlockIndexListByUUID(this.Block.ID);
                 this.mainGraphicCanvas.OnContentModifiedByOperation();
                 (this.mainGraphicCanvas.FindNetworkByIndex(this.mainGraphicCanvas.CurrentNetworkIndex) as NetworkCanvasData).UpdateOnHitObjectNotificationEvent();
             }

@@ -105,7 +105,7 @@ namespace PelreLin.DranoVel.Programming.Model
                             // Line holds the network index set during the scan, so it also works
                             // as a position in networks.
                             copyInfo.ObjBlockGuid =
-                                GetObjBlockGuid(networks[(int)copyInfo.Line] as NetworkCanvasData,
+                                GetObjBlockGuid(networks[copyInfo.Line] as NetworkCanvasData,
                                     Utilities.LongToGuid(usageInfo.Obj.ID));
                             copyInfo.UsingObjectKey = usageInfo.ObjectName;
 
@@ -227,7 +227,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 }
 
                 newInfo.Category = UsageCategory.GraphicProgram;
-                newInfo.Location = new ProgramLocation(pouName, memberName, (int)copyInfo.Line,
+                newInfo.Location = new ProgramLocation(pouName, memberName, copyInfo.Line,
                     copyInfo.UsingItemGuid);
                 newInfo.Location.StartLocation = copyInfo.Location.StartLocation;
                 newInfo.Location.LocationShowingKey = copyInfo.Location.LocationShowingKey;
@@ -721,12 +721,12 @@ namespace PelreLin.DranoVel.Programming.Model
                 // after every network has its link info.
                 foreach (NetworkCanvasData network in networks)
                 {
-                    (network as NetworkCanvasData).UpdateCompilerInfoWithInOutLink();
+                    network.UpdateCompilerInfoWithInOutLink();
                 }
 
                 foreach (NetworkCanvasData network in networks)
                 {
-                    (network as NetworkCanvasData).UpdateCompilerJumpInfo();
+                    network.UpdateCompilerJumpInfo();
                 }
             }
         }

@@ -377,7 +377,7 @@ namespace PelreLin.DranoVel.Programming.Model
                     {
                         //變成支流內部方塊＋支流外部方塊
                         combineBlock = CombineBehindBlocksInBranch(
-                                                (BlockBase)currBranchBlock,
+                                                currBranchBlock,
                                                 currBlocks,
                                                 index,
                                                 insertBlocks);
@@ -490,7 +490,7 @@ namespace PelreLin.DranoVel.Programming.Model
                     {
                         //變成支流內部方塊＋支流外部方塊
                         combineBlock = CombineBehindBlocksInBranch(
-                                                (BlockBase)currBranchBlock,
+                                                currBranchBlock,
                                                 currBlocks,
                                                 index,
                                                 insertBlocks);

@@ -110,7 +110,7 @@ namespace PelreLin.DranoVel.Programming.Model
                             case OBJECT_TYPE.OBJ_COMMENT_EDITOR:
                                 {
                                     var objColor = objCommon as IColorProperty;
-                                    var obj = objCommon as ObjectBase;
+                                    var obj = objCommon;
                                     obj.Stroke = objColor?.DisableStrokeBrush();
                                     obj.InvalidateVisual();
 
@@ -219,7 +219,7 @@ namespace PelreLin.DranoVel.Programming.Model
                             case OBJECT_TYPE.OBJ_COMMENT_EDITOR:
                                 {
                                     var objColor = objCommon as IColorProperty;
-                                    var obj = objCommon as ObjectBase;
+                                    var obj = objCommon;
                                     obj.Stroke = objColor?.EnableStrokeBrush();
                                     obj.InvalidateVisual();
 
@@ -392,7 +392,7 @@ namespace PelreLin.DranoVel.Programming.Model
             IObject findObject = null;
             foreach (var item in this.BackgroundItems)
             {
-                IObject iObj = item as IObject;
+                IObject iObj = item;
                 if (iObj.ObjectType == objType)
                 {
                     findObject = iObj;
@@ -851,7 +851,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 indexList = new List<int>();
 
                 var lastBlock = this.LastBlock();
-                if (IsOutlinkBlockExisted(new List<ObjectBase> { lastBlock as ObjectBase }, INSERT_DIRECTION.IDIR_DOWN))
+                if (IsOutlinkBlockExisted(new List<ObjectBase> { lastBlock }, INSERT_DIRECTION.IDIR_DOWN))
                 {
                     indexList.Add(this.Blocks.Count - 1);
                 }
@@ -960,7 +960,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 {
                     break;
                 }
-                switch ((block as BlockBase).BlockType)
+                switch (block.BlockType)
                 {
                     case BLOCK_TYPE.BLOCK_NORMAL:
                         break;

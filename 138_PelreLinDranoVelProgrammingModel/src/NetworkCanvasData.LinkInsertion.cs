@@ -536,7 +536,7 @@ namespace PelreLin.DranoVel.Programming.Model
                         }
                         else
                         {
-                            switch ((nextBlock as BlockBase).BlockType)
+                            switch (nextBlock.BlockType)
                             {
                                 case BLOCK_TYPE.BLOCK_NORMAL:
                                     // 如果指到right, 先將currHitType更新到indent上.
@@ -552,14 +552,14 @@ namespace PelreLin.DranoVel.Programming.Model
                                     // the last row, and down adds it as the first row.
                                     if (insertDirect == INSERT_DIRECTION.INSERT_RI_DIRECT || Utilities.GetDirection(currHitType, true) == INSERT_DIRECTION.INSERT_IN_DIRECT)
                                     {
-                                        (nextBlock as BlockBase).BlockParts.Add(block);
-                                        block.Parent = nextBlock as BlockBase;
+                                        nextBlock.BlockParts.Add(block);
+                                        block.Parent = nextBlock;
                                         isInsertBlock = true;
                                     }
                                     else if (Utilities.GetDirection(currHitType, true) == INSERT_DIRECTION.INSERT_DN_DIRECT)
                                     {
-                                        (nextBlock as BlockBase).BlockParts.Insert(0, block);
-                                        block.Parent = nextBlock as BlockBase;
+                                        nextBlock.BlockParts.Insert(0, block);
+                                        block.Parent = nextBlock;
                                         isInsertBlock = true;
                                     }
                                     break;
@@ -600,7 +600,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 BlockBase objectTemp = FindNextBlockByUUID(block.ID) as BlockBase;
                 if (objectTemp != null)
                 {
-                    block = (objectTemp as BlockBase);
+                    block = objectTemp;
                 }
             }
             else if (hitDirection == INSERT_DIRECTION.INSERT_RI_DIRECT)
@@ -608,7 +608,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 BlockBase objectTemp = FindNextBlockByUUID(block.ID) as BlockBase;
                 if (objectTemp != null)
                 {
-                    block = (objectTemp as BlockBase);
+                    block = objectTemp;
                 }
             }
             // 因為要決定吃掉下一個物件,所以需要修正一下.
@@ -1008,7 +1008,7 @@ namespace PelreLin.DranoVel.Programming.Model
         private bool IsLastEndBlockInHorizentalList(List<ObjectBase> blockList, BlockCanvasData block)
         {
             // Requires a non-empty list. Only the final item of the list counts.
-            if ((blockList[blockList.Count - 1] as BlockBase).ID == (block as BlockCanvasData).ID)
+            if ((blockList[blockList.Count - 1] as BlockBase).ID == block.ID)
                 return true;
             return false;
         }

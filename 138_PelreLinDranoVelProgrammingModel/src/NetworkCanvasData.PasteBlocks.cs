@@ -86,7 +86,7 @@ namespace PelreLin.DranoVel.Programming.Model
                                 // The new out-link goes in parallel with the existing one. The hit
                                 // type is rebuilt as a move-top hit on that element's own type.
                                 currHitType = Utilities.GetHitType((findLastBlock as BlockCanvasData).ObjectType, INSERT_DIRECTION.MOVE_TOP);
-                                InsertBlock((findLastBlock as BlockBase).ID, currHitType, block);
+                                InsertBlock(findLastBlock.ID, currHitType, block);
                                 isInsert = true;
                             }
                         }
@@ -278,7 +278,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
             if (posIndexList != null && posIndexList.Count == 1)
             {
-                int blockCount = (int)posIndexList[0];
+                int blockCount = posIndexList[0];
 
                 if (direction == INSERT_DIRECTION.MOVE_LEFT || direction == INSERT_DIRECTION.MOVE_RIGHT)
                 {

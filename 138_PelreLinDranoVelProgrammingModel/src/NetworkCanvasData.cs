@@ -72,8 +72,8 @@ namespace PelreLin.DranoVel.Programming.Model
                     // The header and body are recoloured together, so selection changes both fills
                     // at once. The header stroke and the folding marker's stroke follow Enabled
                     // only.
-                    ObjNetworkHead objNtHead = this.Head as ObjNetworkHead;
-                    ObjNetworkBody objNtBody = this.Body as ObjNetworkBody;
+                    ObjNetworkHead objNtHead = this.Head;
+                    ObjNetworkBody objNtBody = this.Body;
                     IColorProperty networkBodyBP = FindBackgroundObject(OBJECT_TYPE.OBJ_NETWORK_BODY_FOLDING) as IColorProperty;
                     if (this.Enabled == true)
                     {

@@ -97,7 +97,7 @@ namespace PelreLin.DranoVel.ProjectFile
             if (!_versionDict.TryGetValue(version, out var migrationNode))
             {
                 LogService.Error($"Unable to load the project file: Incorrect project file version \"{version}\".");
-                return MyResult<T>.Failure(((ErrorType)ErrorType.VersionInconsistentError).GetDisplay());
+                return MyResult<T>.Failure(ErrorType.VersionInconsistentError.GetDisplay());
             }
 
             LogService.Info($"Loading to {migrationNode.Version} project structure.");

@@ -24,9 +24,9 @@ namespace PelreLin.Plc.AS.Motion.ECam.Model
                 // The id is truncated to 16 bits.
                 ary = BitConverter.GetBytes((UInt16)commObj.Id).Reverse().ToArray();
                 Buffer.BlockCopy(ary, 0, tableBuffer, idx, ary.Length);
-                ary = BitConverter.GetBytes((UInt32)commObj.HeaderCheckSum).Reverse().ToArray();
+                ary = BitConverter.GetBytes(commObj.HeaderCheckSum).Reverse().ToArray();
                 Buffer.BlockCopy(ary, 0, tableBuffer, 2 + idx, ary.Length);
-                ary = BitConverter.GetBytes((UInt32)commObj.RawDataCheckSum).Reverse().ToArray();
+                ary = BitConverter.GetBytes(commObj.RawDataCheckSum).Reverse().ToArray();
                 Buffer.BlockCopy(ary, 0, tableBuffer, 6 + idx, ary.Length);
                 idx += tableStructSize;
             }

@@ -68,7 +68,7 @@ namespace PelreLin.Plc.AS.Motion.ECam.Model
             this.IsPeriodic = false;
             // Points are spread evenly over the master range, e.g. 6 values give a spacing of 360
             // / 5 = 72.
-            double masterDifference = (this.MaxMasterPosition - this.MinMasterPosition) / (double)(arrayCount - 1);
+            double masterDifference = (this.MaxMasterPosition - this.MinMasterPosition) / (arrayCount - 1);
 
             var cpList = new List<ControlPoint>();
 

@@ -80,7 +80,7 @@ namespace PelreLin.Plc.AS.Motion.ECam.Model
 
             Buffer.BlockCopy(rawDataBuffer, 0, commBuffer, 54, rawDataBuffer.Length);
 
-            return new ECamDataBuffer(_EcamData as ECamData)
+            return new ECamDataBuffer(_EcamData)
             {
                 CommBuffer = commBuffer,
                 HeaderCheckSum = headerChecksum,

@@ -41,50 +41,50 @@ namespace PelreLin.Plc.AS.Motion.ECam.Model
         {
             var eCamData = _EcamData;
 
-            var root = this.CamDataNode[ComponentECamXmlKeyWords.Key_TransferConfiguration] as XmlElement;
+            var root = this.CamDataNode[ComponentECamXmlKeyWords.Key_TransferConfiguration];
 
             if (root.HasAttribute(ComponentECamXmlKeyWords.Key_TransferFileRegisterChecked))
             {
                 bool.TryParse(root.GetAttribute(ComponentECamXmlKeyWords.Key_TransferFileRegisterChecked), out bool frIsChecked);
-                eCamData.TransferConfig.FRChecked = (bool)frIsChecked;
+                eCamData.TransferConfig.FRChecked = frIsChecked;
             }
             if (root.HasAttribute(ComponentECamXmlKeyWords.Key_TransferFileRegisterStartPosition))
             {
                 uint.TryParse(root.GetAttribute(ComponentECamXmlKeyWords.Key_TransferFileRegisterStartPosition), out uint startPos);
-                eCamData.TransferConfig.FRStartPos = (uint)startPos;
+                eCamData.TransferConfig.FRStartPos = startPos;
             }
             if (root.HasAttribute(ComponentECamXmlKeyWords.Key_TransferFileRegisterEndPosition))
             {
                 uint.TryParse(root.GetAttribute(ComponentECamXmlKeyWords.Key_TransferFileRegisterEndPosition), out uint endPos);
-                eCamData.TransferConfig.FREndPos = (uint)endPos;
+                eCamData.TransferConfig.FREndPos = endPos;
             }
 
             if (root.HasAttribute(ComponentECamXmlKeyWords.Key_TransferServoNumber))
             {
                 // A value above 65535 fails to parse as ushort and is stored as 0.
                 ushort.TryParse(root.GetAttribute(ComponentECamXmlKeyWords.Key_TransferServoNumber), out ushort servoNum);
-                eCamData.TransferConfig.ServoNum = (ushort)servoNum;
+                eCamData.TransferConfig.ServoNum = servoNum;
             }
             if (root.HasAttribute(ComponentECamXmlKeyWords.Key_TransferServoStartPosition))
             {
                 uint.TryParse(root.GetAttribute(ComponentECamXmlKeyWords.Key_TransferServoStartPosition), out uint startPos);
-                eCamData.TransferConfig.ServoStartPos = (uint)startPos;
+                eCamData.TransferConfig.ServoStartPos = startPos;
             }
             if (root.HasAttribute(ComponentECamXmlKeyWords.Key_TransferServoEndPosition))
             {
                 uint.TryParse(root.GetAttribute(ComponentECamXmlKeyWords.Key_TransferServoEndPosition), out uint endPos);
-                eCamData.TransferConfig.ServoEndPos = (uint)endPos;
+                eCamData.TransferConfig.ServoEndPos = endPos;
             }
 
             if (root.HasAttribute(ComponentECamXmlKeyWords.Key_TransferIsSyncToPLC))
             {
                 bool.TryParse(root.GetAttribute(ComponentECamXmlKeyWords.Key_TransferIsSyncToPLC), out bool isSyncToPLC);
-                eCamData.TransferConfig.IsSyncToPLC = (bool)isSyncToPLC;
+                eCamData.TransferConfig.IsSyncToPLC = isSyncToPLC;
             }
             if (root.HasAttribute(ComponentECamXmlKeyWords.Key_TransferAreaNumber))
             {
                 uint.TryParse(root.GetAttribute(ComponentECamXmlKeyWords.Key_TransferAreaNumber), out uint areaNum);
-                eCamData.TransferConfig.TransAreaNum = (uint)areaNum;
+                eCamData.TransferConfig.TransAreaNum = areaNum;
             }
         }
         #endregion

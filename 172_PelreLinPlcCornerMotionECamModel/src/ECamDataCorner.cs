@@ -26,7 +26,7 @@ namespace PelreLin.Plc.Corner.Motion.ECam.Model
             // device defaults, which are 0 if the configuration supplied none.
             if (eCamMgr != null)
             {
-                var mgr = eCamMgr as ECamManagerCorner;
+                var mgr = eCamMgr;
                 _CompileOption.Element = (mgr.Properties as ECamPropertiesCorner).CompileFormatProp.DefaultElement1.DefaultValue;
                 _CompileOption.Element2 = (mgr.Properties as ECamPropertiesCorner).CompileFormatProp.DefaultElement2.DefaultValue;
             }

@@ -82,7 +82,7 @@ namespace PelreLin.Plc.DVP.Motion.Axis.Model.FileManager
 
                     // The parameter block goes after the 32-byte name and must fit in the
                     // remaining 128 bytes of the axis record, or it overruns into the next axis.
-                    byteControl = new ParamCodec(mgr.DescriptionLoader as AxisDescriptionLoader, ((IAxisSetting)axis as AxisSetting).ParameterItemsMgr).CreateCommunicationDataFromObject();
+                    byteControl = new ParamCodec(mgr.DescriptionLoader as AxisDescriptionLoader, (axis as AxisSetting).ParameterItemsMgr).CreateCommunicationDataFromObject();
                     Buffer.BlockCopy(byteControl, 0, buffer, indexHeader + 32, byteControl.Length);
 
                     indexHeader += ONE_AXIS_BUFFERSIZE;
@@ -180,7 +180,7 @@ namespace PelreLin.Plc.DVP.Motion.Axis.Model.FileManager
 
             // The axis records are read from offset 64 no matter what the stored data-zone pointer
             // says, so the count is checked against the buffer length separately.
-            if ((long)CommDataHeader.Axis_Data_Begin.GetHashCode() + (long)Index * ONE_AXIS_BUFFERSIZE > commData.Length)
+            if (CommDataHeader.Axis_Data_Begin.GetHashCode() + (long)Index * ONE_AXIS_BUFFERSIZE > commData.Length)
                 throw new Exception("axis count is not correct.");
 
             //2.parse data
@@ -215,7 +215,7 @@ namespace PelreLin.Plc.DVP.Motion.Axis.Model.FileManager
                 // The name is taken off the 160-byte record, so only 128 bytes are copied. The
                 // last 32 bytes of axisDataArray stay zero.
                 Array.Copy(commData, indexDataParser + axisName.Length, axisDataArray, 0, axisDataArray.Length - axisName.Length);
-                new ParamCodec(_Manager.DescriptionLoader as AxisDescriptionLoader, ((IAxisSetting)newAxis as AxisSetting).ParameterItemsMgr).RestoreCommunicationDataToObject(axisDataArray);
+                new ParamCodec(_Manager.DescriptionLoader as AxisDescriptionLoader, (newAxis as AxisSetting).ParameterItemsMgr).RestoreCommunicationDataToObject(axisDataArray);
 
                 indexDataParser += ONE_AXIS_BUFFERSIZE;
             }

@@ -212,7 +212,7 @@ namespace EcEniEngine
                 EcDependencyEni dependency = ConfigDevice.Dependency;
                 // The cast to uint applies to the sum of both branches. With no process image yet,
                 // for example before the first dependency update, the result is 0.
-                return (uint)(dependency.ProcessImage != null ? dependency.ProcessImage.GetImageInByteSize() : 0);
+                return (dependency.ProcessImage != null ? dependency.ProcessImage.GetImageInByteSize() : 0);
             }
         }
 
@@ -225,7 +225,7 @@ namespace EcEniEngine
             get
             {
                 EcDependencyEni dependency = ConfigDevice.Dependency;
-                return (uint)(dependency.ProcessImage != null ? dependency.ProcessImage.GetImageOutByteSize() : 0);
+                return (dependency.ProcessImage != null ? dependency.ProcessImage.GetImageOutByteSize() : 0);
             }
         }
 
@@ -1021,7 +1021,7 @@ namespace EcEniEngine
         public bool GenerateEni(Stream outStream)
         {
             // Check for valid restricted versions
-            uint? slaveCount = Slaves == null ? (uint?)null : (uint)Slaves.Count;
+            uint? slaveCount = Slaves == null ? null : (uint)Slaves.Count;
             // value is filled by the restriction check. Its meaning depends on the returned state:
             // it is cast to uint for the slave-count case and passed on to the patch step for the
             // valid case that applies it.
@@ -1199,7 +1199,7 @@ namespace EcEniEngine
                         var syncUnitIndex = syncUnits.IndexOf(syncUnit);
 
                         // use only first task
-                        uint taskIdx = (uint)(cyclicTasks.Count > syncUnit.DependencyCyclicTaskIdx ? syncUnit.DependencyCyclicTaskIdx : 0);
+                        uint taskIdx = (cyclicTasks.Count > syncUnit.DependencyCyclicTaskIdx ? syncUnit.DependencyCyclicTaskIdx : 0);
                         // Example: with 2 tasks, a sync unit with task index 5 is counted under
                         // task 0.
                         if (t != taskIdx) continue;
@@ -1335,8 +1335,8 @@ namespace EcEniEngine
                     ConfigDevice.Settings.CyclicTasks.Add(new EcConfigDeviceCyclicTask
                     {
                         Comment = task.Comment,
-                        CycleTime = (settings.CyclicTasks.IndexOf(task) != 0) ? task.CycleTime : (uint?)null,
-                        CycleFrequency = (settings.CyclicTasks.IndexOf(task) != 0) ? task.CycleFrequency : (uint?)null,
+                        CycleTime = (settings.CyclicTasks.IndexOf(task) != 0) ? task.CycleTime : null,
+                        CycleFrequency = (settings.CyclicTasks.IndexOf(task) != 0) ? task.CycleFrequency : null,
                         TaskId = task.TaskId
                     });
                 }
@@ -2665,14 +2665,14 @@ namespace EcEniEngine
                 uint cycleTimeNs = (uint)(1d / frequency * 1000d * 1000d * 1000d);
                 int divisor = 1;
                 uint time = (uint)(cycleTimeNs / 1000d);
-                uint checkNs = (uint)((long)time / divisor * 1000d);
+                uint checkNs = (uint)(time / divisor * 1000d);
 
                 // Each round raises the divisor and recomputes the scaled time, until the check
                 // value equals the period in nanoseconds.
                 while (checkNs != cycleTimeNs)
                 {
                     divisor++;
-                    time = (uint)((long)cycleTimeNs * divisor / 1000L);
+                    time = (uint)(cycleTimeNs * divisor / 1000L);
                     checkNs = (uint)((double)time / (double)divisor * 1000d);
                 }
 

@@ -113,7 +113,7 @@ namespace EcEniEngine
 					// The command offset is the smallest input offset among the sync unit's
 					// commands, e.g. commands at 40 and 24 give 24.
 					if (depMsu.Commands.Count > 0)
-						msu.CmdOffset = depMsu.Commands.Min(c => (uint) c.Command.InputOffs);
+						msu.CmdOffset = depMsu.Commands.Min(c => c.Command.InputOffs);
 				}
 
 				MasterSyncUnits.Add(msu);
@@ -241,7 +241,7 @@ namespace EcEniEngine
 				msu.InputSize = ecMsu.InputSize;
 				msu.OutputSize = ecMsu.OutputSize;
 				if (ecMsu.Commands.Count > 0)
-					msu.CmdOffset = ecMsu.Commands.Min(c => (uint)c.Command.InputOffs);
+					msu.CmdOffset = ecMsu.Commands.Min(c => c.Command.InputOffs);
 				msus.Add(msu);
 			}
 

@@ -382,7 +382,7 @@ namespace EcEniEngine
                     uint portNum = treeEntry.TypeDataAsUint;
                     entry = new OdEntry()
                     {
-                        Index = (uint)(0x8000 + ((portNum - 1) * 0x10)),
+                        Index = (0x8000 + ((portNum - 1) * 0x10)),
                         Name = string.Format("Port {0}", portNum),
                         Visible = true
                     };
@@ -460,7 +460,7 @@ namespace EcEniEngine
                 for (uint portNum = 0; portNum < 8; portNum++)
                 {
                     // 32768 and 16 are 0x8000 and 0x10, the same layout as ReadOdEntries.
-                    uint odIndex = (uint)(32768 + (portNum * 16));
+                    uint odIndex = (32768 + (portNum * 16));
                     EcEniTree.Entry portEntry = Tree.Entries.FirstOrDefault(e => e.TypeDataAsUint == portNum+1);
                     if (portEntry == null) continue;
                     EcEniGatewayEl6224Slave iolinkDevice = portEntry.Src as EcEniGatewayEl6224Slave;

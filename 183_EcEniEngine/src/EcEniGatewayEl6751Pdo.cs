@@ -163,7 +163,7 @@ namespace EcEniEngine
                     EcEniTree.Entry slaveEntry = Gateway.Tree.Entries.FirstOrDefault(e => e.Src == pdoEntry.Dst);
                     if (slaveEntry != null)
                     {
-                        if (slaveEntry.Dst is EcEniGatewayEl6751Slave) nodeId = (uint)((EcEniGatewayEl6751Slave)slaveEntry.Dst).Settings.NodeId;
+                        if (slaveEntry.Dst is EcEniGatewayEl6751Slave) nodeId = ((EcEniGatewayEl6751Slave)slaveEntry.Dst).Settings.NodeId;
                         if (slaveEntry.Dst is EcEniGatewayEl67510010) nodeId = (uint)((EcEniGatewayEl67510010)slaveEntry.Dst).Settings.NodeId;
                     }
                 }

@@ -477,7 +477,7 @@ namespace EcEniEngine {
 
                         string value = PrefixDict[(uint)prefix] + NumAndDenomDict[(uint)numerator];
                         if (denominator != 0) {
-                            value += "/" + NumAndDenomDict[(uint)denominator];
+                            value += "/" + NumAndDenomDict[denominator];
                         }
 
                         return value;
@@ -759,7 +759,7 @@ namespace EcEniEngine {
                         DefaultData = odEntry.Entries.Count > 0 ? odEntry.Entries[0].Value.RawValue : null
                     },
                     TypeName = (odEntry.Entries.Count > 0) ? EcEniOdDataTypeHelper.GetName(odEntry.Entries[0].Value.Type, (int)odEntry.Entries[0].BitSize / 8) : null,
-                    BitSize = (uint)(odEntry.Entries.Count > 0 ? odEntry.Entries[0].BitSize : 0)
+                    BitSize = (odEntry.Entries.Count > 0 ? odEntry.Entries[0].BitSize : 0)
                 };               
                 // Entry 0 is read without a count check, so every object is expected to have at
                 // least one entry.

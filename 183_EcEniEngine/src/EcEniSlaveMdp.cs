@@ -586,13 +586,13 @@ namespace EcEniEngine
             {
                 // Entry indices follow the slot's index increment, not its PDO increment. This
                 // differs from RelocatePdoIndex, which uses SlotPdoIncrement for the PDO itself.
-                return (uint)(pdoEntry.Index + (slotIndex * slot.EcSlot.Slot.SlotIndexIncrement));
+                return (pdoEntry.Index + (slotIndex * slot.EcSlot.Slot.SlotIndexIncrement));
             }
             else if (pdoEntry.DependOnSlotGroup)
             {
                 // The group offset uses the SlotGroup value as it stands, with no minus one, so
                 // group 0 keeps the base index.
-                return (uint)(pdoEntry.Index + (slotGroup * slot.EcSlot.Slot.SlotGroupIndexIncrement));
+                return (pdoEntry.Index + (slotGroup * slot.EcSlot.Slot.SlotGroupIndexIncrement));
             }
 
             return pdoEntry.Index;
@@ -745,7 +745,7 @@ namespace EcEniEngine
         {
             var module = SlotModulePairs.FirstOrDefault(p => p.Slot.Nr == slotNr);
             return module == null
-                ? (uint?)null
+                ? null
                 : module.EcSlotModulePair.Module.ModuleIdent;
         }
 
@@ -1146,8 +1146,8 @@ namespace EcEniEngine
                 // Name, slot and ident are joined without separators, so different triples can
                 // give the same string and the same hash. Example: slot 1 with ident 23 and slot
                 // 12 with ident 3 both add "123".
-                hashItemString += $"{(uint)(Slot != null ? Slot.Nr : 0)}";
-                hashItemString += $"{(uint)(ModuleEntry != null ? ModuleEntry.ModuleIdent : 0)}";
+                hashItemString += $"{(Slot != null ? Slot.Nr : 0)}";
+                hashItemString += $"{(ModuleEntry != null ? ModuleEntry.ModuleIdent : 0)}";
 
                 // String.GetHashCode is not guaranteed stable between runtimes or processes, so
                 // this value only compares within one run.

@@ -162,7 +162,7 @@ namespace EcEniEngine
             {
                 // The cast to object forces a reference comparison, whatever equality operators
                 // the types define.
-                if ((object)pdo.EcPdo != infoPdo)
+                if (pdo.EcPdo != infoPdo)
                     continue;
                 return pdo;
             }
@@ -873,7 +873,7 @@ namespace EcEniEngine
             private readonly ReadOnlyCollection<EcEniSlavePdo.Pdo> _list;
             public ItemListPdo(ReadOnlyCollection<EcEniSlavePdo.Pdo> list)
             {
-                if (DraneZa.Logger.InternalError.AssertListArgument((System.Collections.IEnumerable)list, "EcEniSlavePdo.ItemListPdo: list is null!"))
+                if (DraneZa.Logger.InternalError.AssertListArgument(list, "EcEniSlavePdo.ItemListPdo: list is null!"))
                     throw new System.ArgumentNullException("list");
                 this._list = list;
             }
@@ -984,7 +984,7 @@ namespace EcEniEngine
             {
                 // Summing as long avoids overflow in the sum itself; the cast to uint then keeps
                 // only the low 32 bits.
-                this.BitLen = (uint)PdoEntries.Sum(e => (long)e.BitLen);
+                this.BitLen = (uint)PdoEntries.Sum(e => e.BitLen);
             }
 
         }

@@ -94,7 +94,7 @@ namespace EcEniEngine
             // Falls back to 0x86 when there is no Eeprom or its ByteSize is zero or negative. The
             // cast to uint happens only after the > 0 check, so a negative size is never
             // converted. Write does not copy EepromSize back, and its setter is internal.
-            set.EepromSize = (Slave.SlaveConfig.Information.Eeprom != null && Slave.SlaveConfig.Information.Eeprom.ByteSize > 0) ? (uint)Slave.SlaveConfig.Information.Eeprom.ByteSize : 0x86; // If no EEPROM, then use default value
+            set.EepromSize = (Slave.SlaveConfig.Information.Eeprom != null && Slave.SlaveConfig.Information.Eeprom.ByteSize > 0) ? Slave.SlaveConfig.Information.Eeprom.ByteSize : 0x86; // If no EEPROM, then use default value
 
             // When there is no Eeprom, this reads as false. Write does not copy AssignToPdi back.
             set.AssignToPdi = (Slave.SlaveConfig.Information.Eeprom != null) ? Slave.SlaveConfig.Information.Eeprom.AssignToPdi : false;

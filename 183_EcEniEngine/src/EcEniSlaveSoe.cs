@@ -706,9 +706,9 @@ namespace EcEniEngine
         /// <returns>The ISN</returns>
         public static string IndexToIsn(uint index)
         {            
-            var setFlag = (uint)(index & 0x8000);
-            var driveNo = (uint)((index >> 12) & 0x0007);
-            var data =    (uint)(index & 0x0FFF);
+            var setFlag = (index & 0x8000);
+            var driveNo = ((index >> 12) & 0x0007);
+            var data =    (index & 0x0FFF);
             return string.Format(@"{0}-{1}-{2:D4}", (setFlag != 0) ? "P" : "S", driveNo, data);
         }
     }

@@ -172,12 +172,12 @@ namespace EcEniEngine
 			else if (type.Equals("UINT32"))
 			{
 				uint v;
-				return uint.TryParse(value, out v) ? v : (uint)0;
+				return uint.TryParse(value, out v) ? v : 0;
 			}
 			else if (type.Equals("UINT64"))
 			{
 				ulong v;
-				return ulong.TryParse(value, out v) ? v : (ulong)0;
+				return ulong.TryParse(value, out v) ? v : 0;
 			}
 			else if (type.Equals("SBYTE"))
 			{
@@ -339,7 +339,7 @@ namespace EcEniEngine
 												// to its first byte, which is the low byte on
 												// little-endian. For example, "200" gives C8 00 and
 												// then C8.
-												data = BitConverter.GetBytes((short)Convert.ToByte(valueAsString));
+												data = BitConverter.GetBytes(Convert.ToByte(valueAsString));
 												; Array.Resize(ref data, 1); break;
 											case "UINT16": data = BitConverter.GetBytes(Convert.ToUInt16(valueAsString)); break;
 											case "UINT32": data = BitConverter.GetBytes(Convert.ToUInt32(valueAsString)); break;
@@ -358,9 +358,9 @@ namespace EcEniEngine
 														break;
 													switch (entry.SubEntries[(int)subindex].Type)
 													{
-														case "BOOL":      data = BitConverter.GetBytes((short)Convert.ToByte(entry.SubEntries[(int)subindex].EnumValues[index2].Value));    Array.Resize(ref data, 1); break;
-														case "BYTE":      data = BitConverter.GetBytes((short)Convert.ToByte(entry.SubEntries[(int)subindex].EnumValues[index2].Value));    Array.Resize(ref data, 1); break;
-														case "SBYTE":     data = BitConverter.GetBytes((short)Convert.ToSByte(entry.SubEntries[(int)subindex].EnumValues[index2].Value));   Array.Resize(ref data, 1); break;
+														case "BOOL":      data = BitConverter.GetBytes(Convert.ToByte(entry.SubEntries[(int)subindex].EnumValues[index2].Value));    Array.Resize(ref data, 1); break;
+														case "BYTE":      data = BitConverter.GetBytes(Convert.ToByte(entry.SubEntries[(int)subindex].EnumValues[index2].Value));    Array.Resize(ref data, 1); break;
+														case "SBYTE":     data = BitConverter.GetBytes(Convert.ToSByte(entry.SubEntries[(int)subindex].EnumValues[index2].Value));   Array.Resize(ref data, 1); break;
 														case "INT32":     data = BitConverter.GetBytes(Convert.ToInt32(entry.SubEntries[(int)subindex].EnumValues[index2].Value));         break;
 														case "UINT8_ENUM": data = BitConverter.GetBytes(Convert.ToInt32(entry.SubEntries[(int)subindex].EnumValues[index2].Value));          Array.Resize(ref data, 1); break;
 														case "UINT32":    data = BitConverter.GetBytes(Convert.ToUInt32(entry.SubEntries[(int)subindex].EnumValues[index2].Value));        break;
@@ -680,7 +680,7 @@ namespace EcEniEngine
 					{
 						// Adds an index-0 gap entry that fills the total bits up to the next
 						// multiple of 16. For example, a 24-bit total gets an 8-bit gap.
-						uint bitLen = (uint)(pdo.PdoEntries.Aggregate(0u, (current, pdoEntry) => current + pdoEntry.BitLen)) % 16;
+						uint bitLen = (pdo.PdoEntries.Aggregate(0u, (current, pdoEntry) => current + pdoEntry.BitLen)) % 16;
 						if (bitLen > 0)
 						{
 							var pdoEntry = new EcInfoPdoEntry

@@ -1035,7 +1035,7 @@ namespace EcEniEngine
                     // Rounds each direction's total process data up to a 16-bit boundary: e.g.
                     // inputs summing to 37 bits give 37 % 16 = 5, so a 16 - 5 = 11 bit filler PDO
                     // is appended. Totals already on a boundary get nothing.
-                    var diffSum = pdoLists[i].Sum(p => (long) p.BitLen) % 16;
+                    var diffSum = pdoLists[i].Sum(p => p.BitLen) % 16;
                     if (diffSum != 0)
                     {
                         // Reached only when the sum is non-zero mod 16, so the list has at least

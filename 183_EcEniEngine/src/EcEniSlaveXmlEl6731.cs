@@ -75,7 +75,7 @@ namespace EcEniEngine
                 {
                     var entry = new EcEniSlaveXml.XmlData.DictionaryEntry
                     {
-                        Index = (uint)(0x1001 + i),
+                        Index = (0x1001 + i),
                         Name = "Slave Settings",
                         Visible = true
                     };
@@ -171,7 +171,7 @@ namespace EcEniEngine
                 {
                     var entry = new EcEniSlaveXml.XmlData.DictionaryEntry
                     {
-                        Index = (uint)(0x2000 + i),
+                        Index = (0x2000 + i),
                         Name = "Module Setting",
                         Visible = true
                     };
@@ -206,7 +206,7 @@ namespace EcEniEngine
                 {
                     var entry = new EcEniSlaveXml.XmlData.DictionaryEntry
                     {
-                        Index = (uint)(0x3000 + i),
+                        Index = (0x3000 + i),
                         Name = "PrmData Setting",
                         Visible = true
                     };
@@ -763,7 +763,7 @@ namespace EcEniEngine
                         BitLen = numberOfBytes * bitLen,
                         Name = ("DP_Module_" + slaveCountTx + "_InData"),
                         Datatype = "ARRAY [0.." + (numberOfBytes - 1) + "] OF USINT",
-                        Index = ((uint)(0x6000 + (16 * slaveCountTx))),
+                        Index = ((0x6000 + (16 * slaveCountTx))),
                         Subindex = index
                     };
                     pdo.PdoEntries.Add(entry);
@@ -818,7 +818,7 @@ namespace EcEniEngine
                         BitLen = numberOfBytes * bitLen,
                         Name = ("DP_Module_" + slaveCountRx + "_OutData"),
                         Datatype = "ARRAY [0.." + (numberOfBytes - 1) + "] OF USINT",
-                        Index = ((uint)(0x7000 + (16 * slaveCountRx))),
+                        Index = ((0x7000 + (16 * slaveCountRx))),
                         Subindex = index
                     };
                     pdo.PdoEntries.Add(entry);
@@ -982,7 +982,7 @@ namespace EcEniEngine
                     CompleteAccess = true,
                     Ccs = 0x01,
                     Comment = "DP Slave Parameter Set (80" + (station.Id - 2) +"0:00)",
-                    Index = 0x8000 + (uint)(16 * (station.Id - 2)),
+                    Index = 0x8000 + (16 * (station.Id - 2)),
                     SubIndex = 0x00,
                     Transition = new List<EcTransitionType>
                             {
@@ -1020,7 +1020,7 @@ namespace EcEniEngine
                     CompleteAccess = true,
                     Ccs = 0x01,
                     Comment = "DP PrmData Slave (80" + (station.Id - 2) + "1:00)",
-                    Index = 0x8001 + (uint)(16 * (station.Id - 2)),
+                    Index = 0x8001 + (16 * (station.Id - 2)),
                     SubIndex = 0x00,
                     Transition = new List<EcTransitionType>
                             {
@@ -1059,7 +1059,7 @@ namespace EcEniEngine
                     CompleteAccess = true,
                     Ccs = 0x01,
                     Comment = "DP CfgData Slave (80" + (station.Id - 2) + "2:00)",
-                    Index = 0x8002 + (uint)(16 * (station.Id - 2)),
+                    Index = 0x8002 + (16 * (station.Id - 2)),
                     SubIndex = 0x00,
                     Transition = new List<EcTransitionType>
                         {

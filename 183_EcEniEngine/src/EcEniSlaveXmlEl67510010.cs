@@ -76,7 +76,7 @@ namespace EcEniEngine
                 for (uint i = 1; i <= txPdoCount; i++)
                 {
                     var pdoItem = new EcEniSlaveXml.XmlData.DictionaryEntry
-                        {Index = (uint) 0x2000 + i, Name = "PDO Settings", Visible = true};
+                        {Index = 0x2000 + i, Name = "PDO Settings", Visible = true};
                     // Subentry order is fixed: 0 COB Id, 1 Trans. Type, 2 Event Time, 3 Remove, 4
                     // Name, 5 Use own COB-Id. ReadFilterData and GetPdoData0X80Xx index them by
                     // position, so keep the order in step.
@@ -141,7 +141,7 @@ namespace EcEniEngine
                 for (uint i = 1; i <= rxPdoCount; i++)
                 {
                     var pdoItem = new EcEniSlaveXml.XmlData.DictionaryEntry
-                        {Index = (uint) 0x2500 + i, Name = "PDO Settings", Visible = true};
+                        {Index = 0x2500 + i, Name = "PDO Settings", Visible = true};
                     pdoItem.SubEntries.Add(new EcEniSlaveXml.XmlData.DictionarySubEntry
                     {
                         Parent = pdoItem,
@@ -203,7 +203,7 @@ namespace EcEniEngine
                 for (uint i = 1; i <= varCount; i++)
                 {
                     var varItem = new EcEniSlaveXml.XmlData.DictionaryEntry
-                        {Index = (uint) 0x3000 + i, Name = "Variable Settings", Visible = true};
+                        {Index = 0x3000 + i, Name = "Variable Settings", Visible = true};
                     // Holds the filter Id of the PDO this variable belongs to; hidden because it
                     // is only set by assignment, not edited directly.
                     varItem.SubEntries.Add(new EcEniSlaveXml.XmlData.DictionarySubEntry

@@ -49,11 +49,11 @@ namespace EcEniEngine
 				get
 				{
 					byte[] buffer = new byte[0];
-					if (Type.Equals("BYTE")) buffer = BitConverter.GetBytes((short)Convert.ToByte(Value));
-					else if (Type.Equals("UINT8")) buffer = BitConverter.GetBytes((short)Convert.ToByte(Value));
+					if (Type.Equals("BYTE")) buffer = BitConverter.GetBytes(Convert.ToByte(Value));
+					else if (Type.Equals("UINT8")) buffer = BitConverter.GetBytes(Convert.ToByte(Value));
 					else if (Type.Equals("UINT16")) buffer = BitConverter.GetBytes(Convert.ToUInt16(Value));
 					else if (Type.Equals("UINT32")) buffer = BitConverter.GetBytes(Convert.ToUInt32(Value));
-					else if (Type.Equals("SBYTE")) buffer = BitConverter.GetBytes((short)Convert.ToSByte(Value));
+					else if (Type.Equals("SBYTE")) buffer = BitConverter.GetBytes(Convert.ToSByte(Value));
 					else if (Type.Equals("INT32")) buffer = BitConverter.GetBytes(Convert.ToInt32(Value));
                     if (buffer.Length == 0)
                         return ValueAsString;
@@ -71,11 +71,11 @@ namespace EcEniEngine
 				get
 				{
 					byte[] buffer = new byte[0];
-					if (Type.Equals("BYTE")) buffer = BitConverter.GetBytes((short)Convert.ToByte(Value));
-					else if (Type.Equals("UINT8")) buffer = BitConverter.GetBytes((short)Convert.ToByte(Value));
+					if (Type.Equals("BYTE")) buffer = BitConverter.GetBytes(Convert.ToByte(Value));
+					else if (Type.Equals("UINT8")) buffer = BitConverter.GetBytes(Convert.ToByte(Value));
 					else if (Type.Equals("UINT16")) buffer = BitConverter.GetBytes(Convert.ToUInt16(Value));
 					else if (Type.Equals("UINT32")) buffer = BitConverter.GetBytes(Convert.ToUInt32(Value));
-					else if (Type.Equals("SBYTE")) buffer = BitConverter.GetBytes((short)Convert.ToSByte(Value));
+					else if (Type.Equals("SBYTE")) buffer = BitConverter.GetBytes(Convert.ToSByte(Value));
 					else if (Type.Equals("INT32")) buffer = BitConverter.GetBytes(Convert.ToInt32(Value));
 					else if (Type.StartsWith("OCTET_STRING"))
                         buffer = EcTypeConverter.ConvertStringToByteArray(ValueAsString);

@@ -323,10 +323,10 @@ namespace EcEniEngine
                 {
                     EcEsiCacheDb.SubDeviceRow subRow = db.NewSubDeviceRow();
                     subRow.DeviceId = deviceRow.DeviceId;
-                    subRow.ProductCode = subDevice.ProductCode == null ? (uint?)null : EcXmlUtility.ParseUint(subDevice.ProductCode);
+                    subRow.ProductCode = subDevice.ProductCode == null ? null : EcXmlUtility.ParseUint(subDevice.ProductCode);
                     subRow.RevisionNo = subDevice.RevisionNo == null ? 0 : EcXmlUtility.ParseUint(subDevice.RevisionNo);
-                    subRow.PreviousDevice = subDevice.PreviousDevice == null ? (uint?)null : EcXmlUtility.ParseUint(subDevice.PreviousDevice);
-                    subRow.PreviousPortNo = subDevice.PreviousPortNo == null ? (uint?)null : EcXmlUtility.ParseUint(subDevice.PreviousPortNo);
+                    subRow.PreviousDevice = subDevice.PreviousDevice == null ? null : EcXmlUtility.ParseUint(subDevice.PreviousDevice);
+                    subRow.PreviousPortNo = subDevice.PreviousPortNo == null ? null : EcXmlUtility.ParseUint(subDevice.PreviousPortNo);
                     db.AddSubDeviceRow(subRow);
                 }
             }

@@ -95,7 +95,7 @@ namespace EcEniEngine
             if (bytes.Length > byteSize)
             {
                 var truncated = new byte[byteSize];
-                Array.Copy(bytes, truncated, (long)byteSize);
+                Array.Copy(bytes, truncated, byteSize);
                 return truncated;
             }
             return bytes;

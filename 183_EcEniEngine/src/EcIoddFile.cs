@@ -76,13 +76,13 @@ namespace EcEniEngine
                 EcInfoPdo inputPdo = new EcInfoPdo(EcPdoType.EInput);
                 // The input mapping index is 0x1A00 plus the zero-based port, so port 1 maps to
                 // 0x1A00; outputs do the same from 0x1600.
-                inputPdo.Index = (uint)(0x1A00 + (port - 1));
+                inputPdo.Index = (0x1A00 + (port - 1));
                 inputPdo.Name = "IO Inputs";
                 inputPdo.Sm = 1;
                 m.InputPdos.Add(inputPdo);
 
                 EcInfoPdo outputPdo = new EcInfoPdo(EcPdoType.EOutput);
-                outputPdo.Index = (uint)(0x1600 + (port - 1));
+                outputPdo.Index = (0x1600 + (port - 1));
                 outputPdo.Name = "IO Outputs";
                 outputPdo.Sm = 0;
                 m.OutputPdos.Add(outputPdo);
@@ -90,7 +90,7 @@ namespace EcEniEngine
                 EcEniSlaveCoe.InitCmd pdoMasterCmd = new EcEniSlaveCoe.InitCmd();
                 // Each port's settings object is 0x10 apart from 0x8000, so port 1 gives 0x8000
                 // and port 2 would give 0x8010.
-                pdoMasterCmd.Index = (uint)(0x8000 + (port - 1) * 0x10);
+                pdoMasterCmd.Index = (0x8000 + (port - 1) * 0x10);
                 pdoMasterCmd.SubIndex = 1;
                 m.InitCmds.Add(pdoMasterCmd);
 

@@ -472,7 +472,7 @@ namespace EcEniEngine
                 return 0;
 
             var items2 = items.ToList();
-            return (uint)(items2.Count > 0 ? items2.Max(c => c.GetItemId()) + 1 : 1);
+            return (items2.Count > 0 ? items2.Max(c => c.GetItemId()) + 1 : 1);
         }
 
         /// <summary>
@@ -484,7 +484,7 @@ namespace EcEniEngine
                 return 0;
 
             var items2 = items.ToList();
-            return (uint)(items2.Count > 0 ? items2.Max(c => c.GetItemId()) : 0);
+            return (items2.Count > 0 ? items2.Max(c => c.GetItemId()) : 0);
         }
 
         public interface IItemId

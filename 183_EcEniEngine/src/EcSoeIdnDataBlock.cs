@@ -129,7 +129,7 @@ namespace EcEniEngine
             }
 
             writer.Write((UInt16)text.Length);
-            writer.Write((UInt16)maxLen);
+            writer.Write(maxLen);
             // Non-ASCII characters become '?', one byte each, so the byte count still matches the
             // written length.
             writer.Write(new ASCIIEncoding().GetBytes(text));
@@ -206,7 +206,7 @@ namespace EcEniEngine
                     // The length is cast to UInt16, which is safe because it has just been checked
                     // against a UInt16 maximum.
                     writer.Write((UInt16)buf.Length);
-                    writer.Write((UInt16)maxLen);
+                    writer.Write(maxLen);
                     writer.Write(buf);
                     break;
             }
@@ -239,7 +239,7 @@ namespace EcEniEngine
 
             // Packs the attribute dword; e.g. factor 1, E32BitFix (2), EIntDec (2), decimal point
             // 3 gives 0x03220001.
-            attrData |= (UInt16)AttrConversionFactor & (UInt32)EcSoeAttributeMask.EConversionFactor;
+            attrData |= AttrConversionFactor & (UInt32)EcSoeAttributeMask.EConversionFactor;
             attrData |= ((UInt32)AttrDataEncoding << 16) & (UInt32)EcSoeAttributeMask.EDataEncoding; 
             attrData |= AttrProcedureCommand ? (UInt32)EcSoeAttributeMask.EProcedureCommand : 0;
             attrData |= ((UInt32)AttrDisplayFormat << 20) & (UInt32)EcSoeAttributeMask.EDataTypeAndDisplayFormat;

@@ -98,7 +98,7 @@ namespace EcEniEngine
 				if (value.Type >= EcEniOdDataType.EBit1 && value.Type <= EcEniOdDataType.EReal64)
 				{
 					var newValue = CreateNewCoeOdValue(coeEntry, 0);
-					return newValue != null ? (object) newValue.Value : null;
+					return newValue != null ? newValue.Value : null;
 				}
 				// Unset array values show as an empty hex string rather than null.
 				if (value.Type >= EcEniOdDataType.EArrayOfInteger16 && value.Type <= EcEniOdDataType.EArrayOfUnsigned32)

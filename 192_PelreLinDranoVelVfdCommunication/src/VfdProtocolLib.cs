@@ -213,11 +213,11 @@ namespace PelreLin.DranoVel.Vfd.Communication.Protocol
             // otherwise.
             if (isModbusTCP == true)
             {
-                resultBuffer[offset++] = (byte)0x01;
+                resultBuffer[offset++] = 0x01;
             }
             else
             {
-                resultBuffer[offset++] = (byte)0x0F;
+                resultBuffer[offset++] = 0x0F;
             }
             return offset;
         }

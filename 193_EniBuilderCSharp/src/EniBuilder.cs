@@ -265,7 +265,7 @@ namespace EniBuilderCSharp
                 // The configured StationAddress becomes the slave address. Every later lookup by
                 // address relies on it: previous port, hot connect groups, sync unit pairs and
                 // copy links.
-                slave.Address = (UInt32)slaveNode.StationAddress;
+                slave.Address = slaveNode.StationAddress;
                 slave.Name = slaveNode.Name;
 
                 // The dictionary is keyed by the configuration node object. Dictionary.Add throws

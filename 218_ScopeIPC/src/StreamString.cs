@@ -61,7 +61,7 @@ namespace ScopeIPC
             int len = outBuffer.Length;
             if (len > UInt16.MaxValue)
             {
-                len = (int)UInt16.MaxValue;
+                len = UInt16.MaxValue;
             }
 
             ioStream.Write(outBuffer, 0, len);

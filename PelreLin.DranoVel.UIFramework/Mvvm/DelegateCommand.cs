@@ -6,7 +6,7 @@ namespace PelreLin.DranoVel.UIFramework.Mvvm
     public class DelegateCommand : DelegateCommand<object>
     {
         public DelegateCommand(Action execute, Func<bool> canExecute = null)
-            : base(parameter => execute(), canExecute == null ? (Func<object, bool>)null : parameter => canExecute())
+            : base(parameter => execute(), canExecute == null ? null : parameter => canExecute())
         {
         }
     }

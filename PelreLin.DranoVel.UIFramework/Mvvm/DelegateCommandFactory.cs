@@ -8,7 +8,7 @@ namespace PelreLin.DranoVel.UIFramework.Mvvm
     {
         public static ICommand<object> Create(Action execute, Func<bool> canExecute = null)
         {
-            return new DelegateCommand<object>(parameter => execute(), canExecute == null ? (Func<object, bool>)null : parameter => canExecute());
+            return new DelegateCommand<object>(parameter => execute(), canExecute == null ? null : parameter => canExecute());
         }
 
         /// <summary>A command that can always run; WPF requeries it with the command manager either way.</summary>

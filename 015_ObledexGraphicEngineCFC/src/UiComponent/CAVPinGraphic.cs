@@ -153,7 +153,7 @@ namespace Obledex.GraphicEngine.CFC.UiComponent
             }
         }
 
-        [DefaultValue((string)null)]
+        [DefaultValue(null)]
         public System.Drawing.Image Backgroup
         {
             get { return this._backupgroup; }
@@ -294,8 +294,8 @@ namespace Obledex.GraphicEngine.CFC.UiComponent
             Rectangle targetRect = base.GetCollisionRectangle();
             // The collision box snaps to the grid cell containing the pin and is one cell square.
             // For example, with grid 10 and X = 37, the box X is 30 and the width is 10.
-            targetRect.X = (int)(targetRect.X / grateSize) * grateSize;
-            targetRect.Y = (int)(targetRect.Y / grateSize) * grateSize;
+            targetRect.X = (targetRect.X / grateSize) * grateSize;
+            targetRect.Y = (targetRect.Y / grateSize) * grateSize;
             targetRect.Width = targetRect.Height = grateSize;
             return targetRect;
         }
@@ -538,7 +538,7 @@ namespace Obledex.GraphicEngine.CFC.UiComponent
                 return (_externalPenSourceFunc.Invoke(this), false);
             }
 
-            return (new Pen(this.borderColor, (float)this.borderWidth), true);
+            return (new Pen(this.borderColor, this.borderWidth), true);
         }
 
         protected void DrawBorder(System.Drawing.Graphics g, Rectangle r)

@@ -292,7 +292,7 @@ namespace SolsaVel.DescriptionFile.Parser.DDF
                     // A present but blank bit number means no bit (null). Non-numeric or
                     // out-of-range text makes ushort.Parse throw rather than returning a Failure
                     // result.
-                    assocPar.SrcBitNo = string.IsNullOrWhiteSpace(xAttribute.Value) ? null : (ushort?)ushort.Parse(xAttribute.Value);
+                    assocPar.SrcBitNo = string.IsNullOrWhiteSpace(xAttribute.Value) ? null : ushort.Parse(xAttribute.Value);
                 }
 
                 // Attribute: Condition
@@ -338,14 +338,14 @@ namespace SolsaVel.DescriptionFile.Parser.DDF
                 xAttribute = xAssocPar.Attribute("DstBitNo");
                 if (xAttribute != null)
                 {
-                    assocPar.DstBitNo = string.IsNullOrWhiteSpace(xAttribute.Value) ? null : (ushort?)ushort.Parse(xAttribute.Value);
+                    assocPar.DstBitNo = string.IsNullOrWhiteSpace(xAttribute.Value) ? null : ushort.Parse(xAttribute.Value);
                 }
 
                 // Attribute: ComboGrpNo
                 xAttribute = xAssocPar.Attribute("ComboGrpNo");
                 if (xAttribute != null)
                 {
-                    assocPar.ComboGrpNo = string.IsNullOrWhiteSpace(xAttribute.Value) ? null : (ushort?)ushort.Parse(xAttribute.Value);
+                    assocPar.ComboGrpNo = string.IsNullOrWhiteSpace(xAttribute.Value) ? null : ushort.Parse(xAttribute.Value);
                 }
 
                 // Attribute: Control

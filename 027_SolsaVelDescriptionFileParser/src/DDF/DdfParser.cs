@@ -445,7 +445,7 @@ namespace SolsaVel.DescriptionFile.Parser.DDF
                 return MyResult<string>.Failure("[" + TAG_PARAMETER + "] -> [OrigVersion] is mandatory.");
             }
 
-            xAttribute = (XAttribute)xmlElementOrigVersion.Attribute("FWVer");
+            xAttribute = xmlElementOrigVersion.Attribute("FWVer");
             if (xAttribute == null)
             {
                 return MyResult<string>.Failure("[" + TAG_PARAMETER + "] -> [OrigVersion] -> \"FWVer\" is mandatory.");

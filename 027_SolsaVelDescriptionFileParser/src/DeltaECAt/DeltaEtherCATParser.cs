@@ -583,7 +583,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
             switch (numberRestrictionXml.ItemsElementName[0])
             {
                 case ItemsChoiceType1.Count:
-                    var count = (numberRestrictionXml.Items as object[])[0] as CountType;
+                    var count = numberRestrictionXml.Items[0] as CountType;
                     ParseMaxMinChoice(out minLen, out maxLen, count);
                     break;
                 case ItemsChoiceType1.OverwriteExistingAttributes:

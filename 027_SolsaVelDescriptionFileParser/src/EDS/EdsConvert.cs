@@ -2632,9 +2632,9 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
         {
             // PadLeft never truncates. A value above 0xFFFF gives more than four digits and makes
             // the name longer, and a negative int gives eight digits.
-            string VendCode = Convert.ToString((int)edsDevice.VendCode, 16).PadLeft(4, '0').ToUpperInvariant();
-            string ProdType = Convert.ToString((int)edsDevice.ProdType, 16).PadLeft(4, '0').ToUpperInvariant();
-            string ProdCode = Convert.ToString((int)edsDevice.ProdCode, 16).PadLeft(4, '0').ToUpperInvariant();
+            string VendCode = Convert.ToString(edsDevice.VendCode, 16).PadLeft(4, '0').ToUpperInvariant();
+            string ProdType = Convert.ToString(edsDevice.ProdType, 16).PadLeft(4, '0').ToUpperInvariant();
+            string ProdCode = Convert.ToString(edsDevice.ProdCode, 16).PadLeft(4, '0').ToUpperInvariant();
             string MajRev = Convert.ToString(edsDevice.MajRev, 16).PadLeft(4, '0').ToUpperInvariant();
             string MinRev = Convert.ToString(edsDevice.MinRev, 16).PadLeft(4, '0').ToUpperInvariant();
             

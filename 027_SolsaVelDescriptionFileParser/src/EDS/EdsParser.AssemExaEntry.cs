@@ -103,7 +103,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
 
                         // The data size is cast to ushort without a range check, so a value above
                         // 65535 keeps only its low 16 bits. For example, 70000 becomes 4464.
-                        assemExaNBase.Size = (ushort)paramVal.DataSize;
+                        assemExaNBase.Size = paramVal.DataSize;
                     }
                     else
                     {

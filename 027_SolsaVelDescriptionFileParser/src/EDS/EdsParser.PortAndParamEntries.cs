@@ -23,7 +23,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
             var entrys = _edsIni.GetAllKeys(sectionName);
             // An empty section gives OK with null rather than an empty Port. Callers can tell
             // "absent" from "present but empty" this way.
-            if (!entrys.Any()) return MyResult<Port>.OK((Port)null);
+            if (!entrys.Any()) return MyResult<Port>.OK(null);
             var port = new Port();
 
             // Common - ObjectClassEntry

@@ -30,7 +30,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                 // Blank text is not an error: it yields OK with no reference and the ErrorPath
                 // kind.
                 if (string.IsNullOrWhiteSpace(context))
-                    return MyResult<(object, ConnectionManager_ConnectionN_Format)>.OK(((object)refObject, format));
+                    return MyResult<(object, ConnectionManager_ConnectionN_Format)>.OK((refObject, format));
                 // Prefix order matters. "AssemExa" must be tested before "Assem", because
                 // "AssemExa5" also starts with "Assem" and would otherwise be looked up as a plain
                 // assembly. "ProxyAssem" does not start with "Assem", so its position is free.
@@ -156,7 +156,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                     format = ConnectionManager_ConnectionN_Format.ErrorPath;
                 }
 
-                return MyResult<(object, ConnectionManager_ConnectionN_Format)>.OK(((object)refObject, format));
+                return MyResult<(object, ConnectionManager_ConnectionN_Format)>.OK((refObject, format));
             }
         }
     }

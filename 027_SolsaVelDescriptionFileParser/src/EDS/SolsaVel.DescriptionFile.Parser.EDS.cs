@@ -100,16 +100,16 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
 				var result6 = EdsConvert.ToEdsUint(fieldList[1], 0, UInt16.MaxValue);
 				if (false == result6.Result)
 					return MyResult<Groups>.Failure($"[{sectionName}] - {keyName} - {result6.ErrorMessage}");
-				groupN.NumberOfMembers = (uint)result6.ReturnValue;
+				groupN.NumberOfMembers = result6.ReturnValue;
 				// Field 0 is the name and field 1 is the count, so the members start at index 2.
 				// More fields than the count is accepted, but fewer fails here. For example, a
 				// count of 4 needs at least 6 fields.
-				if ((long)groupN.NumberOfMembers > fieldList.Count - 2)
+				if (groupN.NumberOfMembers > fieldList.Count - 2)
 					return MyResult<Groups>.Failure($"[{sectionName}] - {keyName} - The size of \"Number of Members\" not match.");
 				var parameterProxyParameterOrVariantList = new List<GroupN.ParameterProxyParameterOrVariant>();
 				// Only the first NumberOfMembers fields are read. A count of 0 gives an empty
 				// member list and is not an error.
-				for (int i = 0; i < (long)groupN.NumberOfMembers; i++)
+				for (int i = 0; i < groupN.NumberOfMembers; i++)
 				{
 					var memberString = fieldList[i + 2].Trim();
 					// A blank member fails instead of being skipped, so a trailing comma inside

@@ -742,7 +742,7 @@ namespace SolsaVel.DescriptionFile.Parser.ESI
         {
             if (string.IsNullOrWhiteSpace(minValue))
             {
-                minValue = ((long)-549755813888).ToString();
+                minValue = (-549755813888).ToString();
             }
             if (string.IsNullOrWhiteSpace(maxValue))
             {
@@ -758,7 +758,7 @@ namespace SolsaVel.DescriptionFile.Parser.ESI
         {
             if (string.IsNullOrWhiteSpace(minValue))
             {
-                minValue = ((long)-140737488355328).ToString();
+                minValue = (-140737488355328).ToString();
             }
             if (string.IsNullOrWhiteSpace(maxValue))
             {
@@ -774,7 +774,7 @@ namespace SolsaVel.DescriptionFile.Parser.ESI
         {
             if (string.IsNullOrWhiteSpace(minValue))
             {
-                minValue = ((long)-36028797018963968).ToString();
+                minValue = (-36028797018963968).ToString();
             }
             if (string.IsNullOrWhiteSpace(maxValue))
             {

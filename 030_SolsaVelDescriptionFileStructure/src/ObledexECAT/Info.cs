@@ -44,12 +44,12 @@ namespace SolsaVel.DescriptionFile.Structure.ObledexECAT
             var sourceInfo = info as Info;
             var list = sourceInfo != null
                 ? sourceInfo.InheritPath.ToList()
-                : ((InheritableRestriction)info).InheritPath.ToList();
+                : info.InheritPath.ToList();
             list.Add(basePath);
             InheritPath = list; // reference
 
             // This cast likewise requires the source to implement IEsiDeviceOverwritable.
-            UseOriginalSettingOfEsi = ((IEsiDeviceOverwritable)info).UseOriginalSettingOfEsi;
+            UseOriginalSettingOfEsi = info.UseOriginalSettingOfEsi;
             CycleTimes = info.CycleTimes.ToList(); // copy
         }
 

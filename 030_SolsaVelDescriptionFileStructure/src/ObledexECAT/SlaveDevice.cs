@@ -20,7 +20,7 @@ namespace SolsaVel.DescriptionFile.Structure.ObledexECAT
         {
             Inherited = true;
             // basedDevice must also implement InheritableRestriction, or this cast throws.
-            var inherPath = ((InheritableRestriction)basedDevice).InheritPath.ToList();
+            var inherPath = basedDevice.InheritPath.ToList();
             inherPath.Add(basePath);
             InheritPath = inherPath;
             Name = basedDevice.Name;

@@ -511,12 +511,12 @@ namespace SolsaVel.Programming.CFC.GraphicObject
 
         public BaseGraphObject Parent
         {
-            get { return this as BaseGraphObject; }
+            get { return this; }
         }
 
         public IFBDObject FBDObject
         {
-            get { return this as IFBDObject; }
+            get { return this; }
         }
 
         #endregion

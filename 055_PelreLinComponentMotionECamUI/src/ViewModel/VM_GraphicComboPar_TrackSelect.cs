@@ -151,7 +151,7 @@ namespace PelreLin.Component.Motion.ECam.UI.ViewModel
             ushort nIndex = 0;
             var z = new VM_GraphicComboParItem()
             {
-                Id = (int)nIndex++,
+                Id = nIndex++,
                 Index = "0",
                 Name = ResourceECam.NotSelectTpGroup
             };
@@ -161,7 +161,7 @@ namespace PelreLin.Component.Motion.ECam.UI.ViewModel
             {
                 var x = new VM_GraphicComboParItem()
                 {
-                    Id = (int)nIndex++,
+                    Id = nIndex++,
                     Index = item.GroupID.ToString(),
                     Name = "Track " + item.GroupID.ToString(),
                 };

@@ -57,7 +57,7 @@ namespace PelreLin.DranoVel.Solradex.Function
             this.DepthParm = depth;
             this.WidthParm = width;
 
-            ((NotifyPropertyChanged)this.AutoResonanceSettingParm).PropertyChanged += AutoResonanceSetting_PropertyChanged;
+            this.AutoResonanceSettingParm.PropertyChanged += AutoResonanceSetting_PropertyChanged;
 
             // IsSupportManual has not been set yet here, so IsManual starts false and is re-read
             // on the next BufferValueText change.
@@ -99,7 +99,7 @@ namespace PelreLin.DranoVel.Solradex.Function
 
                 if (this.AutoResonanceSettingParm != null)
                 {
-                    ((NotifyPropertyChanged)this.AutoResonanceSettingParm).PropertyChanged -= AutoResonanceSetting_PropertyChanged;
+                    this.AutoResonanceSettingParm.PropertyChanged -= AutoResonanceSetting_PropertyChanged;
                     this.AutoResonanceSettingParm = null;
                 }
 

@@ -80,7 +80,7 @@ namespace PelreLin.DranoVel.Solradex.Function
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return (IEnumerator)items.GetEnumerator();
+            return items.GetEnumerator();
         }
     }
 }

@@ -162,7 +162,7 @@ namespace PelreLin.DranoVel.Solradex.Function
         public SolradexConfigParm(IParameterItem item)
         {
             this.parm = item;
-            ((INotifyPropertyChanged)this.parm).PropertyChanged += this.Parm_PropertyChanged;
+            this.parm.PropertyChanged += this.Parm_PropertyChanged;
 
             WeakEventHandler.Register(UIFrameworkManager.LanguageManager, (source, eventHandler) => source.LanguageChanged += eventHandler, (source, eventHandler) => source.LanguageChanged -= eventHandler,
               this, (Listener, sender, eventArgs) => Listener.LanguageManager_LanguageChanged(sender, eventArgs));
@@ -176,7 +176,7 @@ namespace PelreLin.DranoVel.Solradex.Function
         {
             this.parm = item;
             this.key = key;
-            ((INotifyPropertyChanged)this.parm).PropertyChanged += this.Parm_PropertyChanged;
+            this.parm.PropertyChanged += this.Parm_PropertyChanged;
             this.ResetDescription();
             
             WeakEventHandler.Register(UIFrameworkManager.LanguageManager, (source, eventHandler) => source.LanguageChanged += eventHandler, (source, eventHandler) => source.LanguageChanged -= eventHandler,
@@ -195,7 +195,7 @@ namespace PelreLin.DranoVel.Solradex.Function
             {
                 if (this.parm != null)
                 {
-                    ((INotifyPropertyChanged)this.parm).PropertyChanged -= this.Parm_PropertyChanged;
+                    this.parm.PropertyChanged -= this.Parm_PropertyChanged;
                     parm = null;
                 }
 

@@ -425,11 +425,11 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                 RegisterType outType = RegisterType.Unknown;
                 // A SupportInReg text that is not a RegisterType name (case-insensitive) falls
                 // back to NA.
-                RegInputType = Enum.TryParse(ModuleDDFHWInfo.SupportInReg, true, out outType) ? (RegisterType)outType : RegisterType.Unknown;
+                RegInputType = Enum.TryParse(ModuleDDFHWInfo.SupportInReg, true, out outType) ? outType : RegisterType.Unknown;
                 RegInputAddressLength = ModuleDDFHWInfo.DeviceDescription.Product.DEReadLen;
 
                 outType = RegisterType.Unknown;
-                RegOutputType = Enum.TryParse(ModuleDDFHWInfo.SupportOutReg, true, out outType) ? (RegisterType)outType : RegisterType.Unknown;
+                RegOutputType = Enum.TryParse(ModuleDDFHWInfo.SupportOutReg, true, out outType) ? outType : RegisterType.Unknown;
                 RegOutputAddressLength = ModuleDDFHWInfo.DeviceDescription.Product.DEWriteLen;
 
                 GeneralRegisterDataXml = ModuleDDFHWInfo.GetGeneralRegisterDataXml();

@@ -418,7 +418,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                 //DDF
                 if (DDF != null)
                 {
-                    ((IDisposable)DDF).Dispose();
+                    DDF.Dispose();
                     DDF = null;
                 }
 

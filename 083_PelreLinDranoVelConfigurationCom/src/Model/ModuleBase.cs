@@ -356,7 +356,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModelVFD.Model
 					// Every axis must implement IDisposable, because the cast throws otherwise.
 					foreach (IAxis dispElm in this.AxisList)
 					{
-						((IDisposable)dispElm).Dispose();
+						dispElm.Dispose();
 					}
 
 					// The lists are set to null, so AxisList and CardList return null after

@@ -19,7 +19,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.BaseVFD.ViewModel
         {
             // The command is looked up by type from the shared command manager, so it must be
             // registered before this menu is built.
-            ContextMenuCommands.Add(UIFrameworkManager.CommandManager.GetCommand(typeof(Command.OpenParameterViewCommand)) as ICommandModel);
+            ContextMenuCommands.Add(UIFrameworkManager.CommandManager.GetCommand(typeof(Command.OpenParameterViewCommand)));
         }
 
         public override ICommandHandler GetCommandHandler(CommandViewModel command)

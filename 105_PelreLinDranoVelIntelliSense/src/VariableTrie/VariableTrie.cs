@@ -604,7 +604,7 @@ namespace PelreLin.DranoVel.IntelliSense.VariableTrie
                     // The HasWord guard keeps a variable with an already-indexed GlobalId from
                     // being inserted twice under its name.
                     if (!this.HasWord(variable))
-                        this.AddWord(variable.Name, variable as Variable);
+                        this.AddWord(variable.Name, variable);
                 }
             }
 

@@ -130,13 +130,13 @@ namespace PelreLin.DranoVel.LCWizard.Function
         private bool StartCalibrationButtonClicked()
         {
             // StartCalibrationEvent must be assigned before the start button is used.
-            return StartCalibrationEvent((short)98);
+            return StartCalibrationEvent(98);
         }
 
         private bool FinishCalibrationButtonClicked()
         {
             // FinishCalibrationEvent must be assigned before the finish button is used.
-            return FinishCalibrationEvent((short)99);
+            return FinishCalibrationEvent(99);
         }
 
         #endregion Function

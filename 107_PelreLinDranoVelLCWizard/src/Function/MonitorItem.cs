@@ -137,7 +137,7 @@ namespace PelreLin.DranoVel.LCWizard.Function
             // indices 8 to 15.
             BitArray bitArrayFromMonitorByteArray = new BitArray(monitorByteArray);
             // Only the first 16 bits are examined. Any further bytes in the response are ignored.
-            for (int i = 0; i < (int)16; i++)
+            for (int i = 0; i < 16; i++)
             {
                 // Skips indices 4 and 5, which carry no lamp.
                 if (Enum.IsDefined(typeof(MonitorItemEnum), i))

@@ -112,7 +112,7 @@ namespace PelreLin.DranoVel.Motion.Project.BaseProject
             {
                 if (!sortedIDs.ContainsKey(axisVar.AxesID))
                 {
-                    sortedIDs.Add(axisVar.AxesID, (IAxisVar)axisVar);
+                    sortedIDs.Add(axisVar.AxesID, axisVar);
                 }
             }
 

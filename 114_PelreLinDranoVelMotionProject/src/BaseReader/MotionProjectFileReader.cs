@@ -232,7 +232,7 @@ namespace PelreLin.DranoVel.Motion.Project.BaseReader
             {
                 // The cast to IProjectHeader throws InvalidCastException when the project does not
                 // implement that interface, and the catch above does not handle it.
-                fileHeaderReader.Read(doc.Root.Element(PLCopenXMLTag.FileHeader), (IProjectHeader)project);
+                fileHeaderReader.Read(doc.Root.Element(PLCopenXMLTag.FileHeader), project);
             }
         }
 
@@ -245,7 +245,7 @@ namespace PelreLin.DranoVel.Motion.Project.BaseReader
         {
             if (doc.Root.Element(PLCopenXMLTag.ContentHeader) != null)
             {
-                contentHeaderReader.Read(doc.Root.Element(PLCopenXMLTag.ContentHeader), (IProjectHeader)project);
+                contentHeaderReader.Read(doc.Root.Element(PLCopenXMLTag.ContentHeader), project);
             }
         }
 

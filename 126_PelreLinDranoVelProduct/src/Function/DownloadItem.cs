@@ -388,7 +388,7 @@ namespace PelreLin.DranoVel.Product.Function
         {
             get
             {
-                return (bool)this.GetProperty(() => IsShowDescriptionButton);
+                return this.GetProperty(() => IsShowDescriptionButton);
             }
             set
             {

@@ -56,7 +56,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Function
         /// <param name="baseNode">The base node.</param>
         public void AppendRegisterCommentNode(ITreeNodeItem baseNode)
         {
-            ((IKeyword)RegCommentNode).Key = "PRG_Register_Comment";
+            RegCommentNode.Key = "PRG_Register_Comment";
             RegCommentNode.DoubleClick = delegate
              {
                  viewManager.OnRegisterComment();
@@ -72,7 +72,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Function
         /// <param name="baseNode">The base node.</param>
         public void AppendRegisterUsageNode(ITreeNodeItem baseNode)
         {
-            ((IKeyword)RegUsageNode).Key = "PRG_RegisterUsage";
+            RegUsageNode.Key = "PRG_RegisterUsage";
             RegUsageNode.DoubleClick = delegate
             {
                 viewManager.OnRegisterUsage("");
@@ -92,7 +92,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Function
             // callback.
             ITreeNodeItem RegAssign = TreeNodeItem.Create("BOP_Assignment");
 
-            ((IKeyword)RegAssign).Key = "BOP_Assignment";
+            RegAssign.Key = "BOP_Assignment";
             RegAssign.DoubleClick = delegate
             {
                 viewManager.OnRegisterAssignment();
@@ -106,7 +106,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Function
         /// <param name="baseNode">The base node.</param>
         public void AppendAddressEditNode(ITreeNodeItem baseNode)
         {
-            ((IKeyword)RegEditNode).Key = "PRG_Address_Edit"; 
+            RegEditNode.Key = "PRG_Address_Edit"; 
             RegEditNode.DoubleClick = delegate
             {
                 viewManager.OnAddressEdit();

@@ -81,7 +81,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
 
         private void LengthCombobox_Validate(object sender, DevExpress.Xpf.Editors.ValidationEventArgs e)
         {
-            var source = ((RoutedEventArgs)e).Source as DevExpress.Xpf.Editors.ComboBoxEdit;
+            var source = e.Source as DevExpress.Xpf.Editors.ComboBoxEdit;
             var list = source.ItemsSource as ObservableCollection<int>;
             if (list != null)
             {
@@ -108,7 +108,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
 
         private void DecimalCombobox_Validate(object sender, DevExpress.Xpf.Editors.ValidationEventArgs e)
         {
-            var source = ((RoutedEventArgs)e).Source as DevExpress.Xpf.Editors.ComboBoxEdit;
+            var source = e.Source as DevExpress.Xpf.Editors.ComboBoxEdit;
             var list = source.ItemsSource as ObservableCollection<string>;
             // If the items are not a string collection, validation is skipped and locationIsValid
             // or decimalIsValid keeps its old value.
@@ -272,7 +272,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
         {
             // The popup is cancelled after it has opened, deferred through the dispatcher, so
             // these combos change only by typing or the spin buttons.
-            Dispatcher.BeginInvoke((Action) (() =>
+            Dispatcher.BeginInvoke((() =>
                 {
                     ((DevExpress.Xpf.Editors.ComboBoxEdit) sender).CancelPopup();
                 }));
@@ -301,7 +301,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
                 LengthCombobox.Focus();
                     // The caret is moved to the end of the text after the focus change has been
                     // processed, so the existing text is not left selected.
-                    Dispatcher.BeginInvoke((Action)(() =>
+                    Dispatcher.BeginInvoke((() =>
                         {
                             LengthCombobox.Select(LengthCombobox.Text.Length, 0);
                         }));
@@ -310,7 +310,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
 
         private void LocationComboBox_Validate(object sender, DevExpress.Xpf.Editors.ValidationEventArgs e)
         {
-            var source = ((RoutedEventArgs)e).Source as DevExpress.Xpf.Editors.ComboBoxEdit;
+            var source = e.Source as DevExpress.Xpf.Editors.ComboBoxEdit;
             var list = source.ItemsSource as ObservableCollection<string>;
             if (list == null) return;
 

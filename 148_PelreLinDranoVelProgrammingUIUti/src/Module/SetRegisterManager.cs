@@ -97,7 +97,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
 
                 // Holds the model carried by the document that is now current. It may be null, and
                 // it is assigned to the panel as-is below.
-                SetRegisterWrappedModel oldModel = docu is ISetRegisterable ? (docu as ISetRegisterable).SetRegisterWrappedModel : null;
+                SetRegisterWrappedModel oldModel = docu is ISetRegisterable ? docu.SetRegisterWrappedModel : null;
                 SetRegisterWrappedModel model = setRegisterValueViewModel.Model;
 
                 if (model != null)

@@ -49,7 +49,7 @@ namespace PelreLin.DranoVel.VariableTable.Undo
                 // entries with the same name.
                 CheckForDuplicated();
 
-                ((VarWorkSheet)globalVarWorkSheetList.First()).AddVariable(oldVar);
+                (globalVarWorkSheetList.First()).AddVariable(oldVar);
                 // The captured index is reused on undo, so the current sheet must be the same one
                 // this action was built against.
                 vm.CurrentVarWorkSheet.RemoveVariable(varModel.Variable);
@@ -68,7 +68,7 @@ namespace PelreLin.DranoVel.VariableTable.Undo
             var globalVarWorkSheetList = vm.GlobalVarManager.GlobalVarWorkSheetList
                 .Where(varWorkSheet => varWorkSheet.Type == GlobalVarSheetType.Default);
 
-            ((VarWorkSheet)globalVarWorkSheetList.First()).RemoveVariable(oldVar);
+            (globalVarWorkSheetList.First()).RemoveVariable(oldVar);
         }
 
         /// <summary>

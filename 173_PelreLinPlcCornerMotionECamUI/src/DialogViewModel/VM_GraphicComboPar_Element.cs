@@ -14,8 +14,8 @@ namespace PelreLin.Plc.Corner.Motion.ECam.UI.DialogViewModel
             this._element = element;
             ushort num = 0;
             // Ids count up from 0 in list order, giving 128 Id 0 and 256 Id 1.
-            ComboParList.Add(new CommonViewModel.VM_GraphicComboParItem { Id = (ushort)(num++), Index = "128", Name = "128" });
-            ComboParList.Add(new CommonViewModel.VM_GraphicComboParItem { Id = (ushort)(num++), Index = "256", Name = "256" });
+            ComboParList.Add(new CommonViewModel.VM_GraphicComboParItem { Id = (num++), Index = "128", Name = "128" });
+            ComboParList.Add(new CommonViewModel.VM_GraphicComboParItem { Id = (num++), Index = "256", Name = "256" });
 
             // Matches by text, so an element value other than 128 or 256 leaves CurrentValue null.
             CurrentValue = ComboParList.FirstOrDefault(x => x.Index.Equals(this._element.ToString()));

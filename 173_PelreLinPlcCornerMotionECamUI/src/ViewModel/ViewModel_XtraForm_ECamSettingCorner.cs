@@ -61,22 +61,22 @@ namespace PelreLin.Plc.Corner.Motion.ECam.UI.ViewModel
 		internal ViewModel_XtraForm_ECamSettingCorner(ECamDataCorner ecamData)
 		{
 			CamData = ecamData;
-			Manager = ((ECamData)CamData).SuperManager;
+			Manager = CamData.SuperManager;
 
-			var idChecker = ((Manager as IComponentManager).AppImpFuncObj as ECamAppImpFuncObject).IdentifierCheckHelper;
-			vm_IdentifierName = new VM_GraphicTextEditorIdentifierModifyErrorChecker(ResourceGeneral.IdentifierName, idChecker, ((ECamData)CamData).IdentifierName.RString);
+			var idChecker = (Manager.AppImpFuncObj as ECamAppImpFuncObject).IdentifierCheckHelper;
+			vm_IdentifierName = new VM_GraphicTextEditorIdentifierModifyErrorChecker(ResourceGeneral.IdentifierName, idChecker, CamData.IdentifierName.RString);
 			var manager_Prop = Manager.Properties as ECamPropertiesCorner;
 
 			vm_CamIdModify = new VM_GraphicComboPar_CamIdModify(Manager, CamData);
 
-			var valDis = ((ECamProperties)manager_Prop).ValueDisplay;
+			var valDis = manager_Prop.ValueDisplay;
 
 			// Master start may be 0 but master end must be at least 1. Slave positions may be
 			// negative, down to -2147483648.
-			vm_MasterStartPosition = new VM_GraphicTextEditorDouble(((ECamData)CamData).MinMasterPosition, 0d, 2147483647d, valDis.CompareRoundNumberMasterPosition);
-			vm_MasterEndPosition = new VM_GraphicTextEditorDoubleErrorChecker(ResourceECam.MasterEndPosition, ((ECamData)CamData).MaxMasterPosition, 1, 2147483647d, valDis.CompareRoundNumberMasterPosition);
-			vm_SlaveStartPosition = new VM_GraphicTextEditorDoubleErrorChecker(ResourceECam.SlaveStartPosition, ((ECamData)CamData).MinSlavePosition, -2147483648d, 2147483647d, valDis.CompareRoundNumberSlavePosition);
-			vm_SlaveEndPosition = new VM_GraphicTextEditorDoubleErrorChecker(ResourceECam.SlaveEndPosition, ((ECamData)CamData).MaxSlavePosition, -2147483648d, 2147483647d, valDis.CompareRoundNumberSlavePosition);
+			vm_MasterStartPosition = new VM_GraphicTextEditorDouble(CamData.MinMasterPosition, 0d, 2147483647d, valDis.CompareRoundNumberMasterPosition);
+			vm_MasterEndPosition = new VM_GraphicTextEditorDoubleErrorChecker(ResourceECam.MasterEndPosition, CamData.MaxMasterPosition, 1, 2147483647d, valDis.CompareRoundNumberMasterPosition);
+			vm_SlaveStartPosition = new VM_GraphicTextEditorDoubleErrorChecker(ResourceECam.SlaveStartPosition, CamData.MinSlavePosition, -2147483648d, 2147483647d, valDis.CompareRoundNumberSlavePosition);
+			vm_SlaveEndPosition = new VM_GraphicTextEditorDoubleErrorChecker(ResourceECam.SlaveEndPosition, CamData.MaxSlavePosition, -2147483648d, 2147483647d, valDis.CompareRoundNumberSlavePosition);
 
 			// Both slave editors run the same start-before-end check. After one changes, the other
 			// is refreshed so its error is checked again; otherwise a stale error could stay on
@@ -99,8 +99,8 @@ namespace PelreLin.Plc.Corner.Motion.ECam.UI.ViewModel
 				vm_SlaveStartPosition?.RefreshEditValue();
 			};
 			vm_CompileFormat = new ViewModel_CompileFormat(CamData.CompileOption);
-			vmTextEdit_Element = new VM_GraphicTextEditorUInt32ErrorChecker(ResourceECamCorner.Element, CamData.CompileOption.Element, manager_Prop.CompileFormatProp.DefaultElement1.MinValue, (uint)manager_Prop.CompileFormatProp.DefaultElement1.MaxValue);
-			vmTextEdit_Element2 = new VM_GraphicTextEditorUInt32ErrorChecker(ResourceECamCorner.Element, CamData.CompileOption.Element2, manager_Prop.CompileFormatProp.DefaultElement2.MinValue, (uint)manager_Prop.CompileFormatProp.DefaultElement2.MaxValue);
+			vmTextEdit_Element = new VM_GraphicTextEditorUInt32ErrorChecker(ResourceECamCorner.Element, CamData.CompileOption.Element, manager_Prop.CompileFormatProp.DefaultElement1.MinValue, manager_Prop.CompileFormatProp.DefaultElement1.MaxValue);
+			vmTextEdit_Element2 = new VM_GraphicTextEditorUInt32ErrorChecker(ResourceECamCorner.Element, CamData.CompileOption.Element2, manager_Prop.CompileFormatProp.DefaultElement2.MinValue, manager_Prop.CompileFormatProp.DefaultElement2.MaxValue);
 			vm_WarningLimitSetting = new ViewModel_XtraUserControl_WarningLimitSetting(ecamData);
 
 		}
@@ -188,21 +188,21 @@ namespace PelreLin.Plc.Corner.Motion.ECam.UI.ViewModel
 		{
 			// TryParse leaves 0 when the text cannot be parsed.
 			int.TryParse(vm_CamIdModify.EditValue.ToString(), out int camId);
-			((ECamData)CamData).Id.Value = camId;
+			CamData.Id.Value = camId;
 
-			((ECamData)CamData).IdentifierName.RString = vm_IdentifierName.EditValue.ToString();
+			CamData.IdentifierName.RString = vm_IdentifierName.EditValue.ToString();
 
 			double.TryParse(vm_MasterEndPosition.EditValue.ToString(), out double MaxMasterPosition);
-			((ECamData)CamData).MaxMasterPosition = MaxMasterPosition;
+			CamData.MaxMasterPosition = MaxMasterPosition;
 
 			double.TryParse(vm_SlaveEndPosition.EditValue.ToString(), out double MaxSlavePosition);
-			((ECamData)CamData).MaxSlavePosition = MaxSlavePosition;
+			CamData.MaxSlavePosition = MaxSlavePosition;
 
 			double.TryParse(vm_SlaveStartPosition.EditValue.ToString(), out double MinSlavePosition);
-			((ECamData)CamData).MinSlavePosition = MinSlavePosition;
+			CamData.MinSlavePosition = MinSlavePosition;
 
-			((ECamData)CamData).ControlPointManager.MakeAllControlPointInRange();
-			((ECamData)CamData).TappetGroupManager.MackAllTappetDataInRange();
+			CamData.ControlPointManager.MakeAllControlPointInRange();
+			CamData.TappetGroupManager.MackAllTappetDataInRange();
 			// Only the element of the chosen output style is written. The other keeps its previous
 			// value.
 			CamData.CompileOption.Output = vm_CompileFormat.OutSyle;

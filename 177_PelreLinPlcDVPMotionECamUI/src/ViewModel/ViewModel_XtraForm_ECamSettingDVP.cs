@@ -52,7 +52,7 @@ namespace PelreLin.Plc.DVP.Motion.ECam.UI.ViewModel
             Manager = ecamData.SuperManager;
             IsCamPageEdit = isCamPageEdit;
 
-            var idChecker = ((Manager as IComponentManager).AppImpFuncObj as ECamAppImpFuncObject).IdentifierCheckHelper;
+            var idChecker = (Manager.AppImpFuncObj as ECamAppImpFuncObject).IdentifierCheckHelper;
             vm_IdentifierName = new VM_GraphicTextEditorIdentifierModifyErrorChecker(ResourceGeneral.IdentifierName, idChecker, CamData.IdentifierName.RString);
             vm_CamIdModify = new VM_GraphicComboPar_CamIdModify(Manager, CamData);
 

@@ -266,7 +266,7 @@ namespace EcEniEngine.EniGenerator
                     if (lpes.Count > 1)
                     {
                         // Works only if the bit length is the same
-                        if (odd.BitSize == lpes.Sum(e => (long)e.BitLen))
+                        if (odd.BitSize == lpes.Sum(e => e.BitLen))
                         {
                             // RootVarName is set only when the summed bit lengths equal the array
                             // size; for example 16 bits made of 2+1+1+1+2+1+1+1+1+... entries must

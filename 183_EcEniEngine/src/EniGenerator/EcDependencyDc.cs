@@ -72,7 +72,7 @@ namespace EcEniEngine.EniGenerator
             CycleTime0 = IntCycleTime0;
             // Written as the gap after sync0 plus the mode's sync1 shift. Example: IntCycleTime0
             // 1000000, IntCycleTime1 3000000, shift 0 gives 2000000.
-            CycleTime1 = (int) (IntCycleTime1 - IntCycleTime0 + (int) Information.SelectedOpMode.ShiftTimeSync1);
+            CycleTime1 = (int) (IntCycleTime1 - IntCycleTime0 + Information.SelectedOpMode.ShiftTimeSync1);
             // A sync0 factor of exactly 0 means the mode's fixed sync0 cycle time is used instead
             // of the computed one.
             CycleTime0 = (Information.SelectedOpMode.FactorCycleTimeSync0 != null && Information.SelectedOpMode.FactorCycleTimeSync0.Value == 0)

@@ -106,7 +106,7 @@ namespace EcEniEngine.EniGenerator
                 // manager that was cleared above with no PDOs stays empty.
                 foreach (var pdoGroup in GroupedPdoLists)
                 {
-                    GenerateCoEInitCmdPdoAssignment(CoEInitCommands, pdoGroup.ToList(), (uint)pdoGroup.Key);
+                    GenerateCoEInitCmdPdoAssignment(CoEInitCommands, pdoGroup.ToList(), pdoGroup.Key);
                 }
             }
 
@@ -175,7 +175,7 @@ namespace EcEniEngine.EniGenerator
             // Base exponent -6 because the input is in microseconds; with zero the result is
             // mantissa 0, exponent -6.
             mant = cycleTimeUs;
-            exp = (int)-6;           
+            exp = -6;           
 
             if (cycleTimeUs == 0)
                 return;

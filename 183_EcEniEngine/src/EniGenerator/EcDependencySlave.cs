@@ -183,7 +183,7 @@ namespace EcEniEngine.EniGenerator
                 Comment = "set device state to INIT",
                 Requires = EcRequiresType.ECycle,
                 Cmd = EcCommandType.EApwr,
-                Adp = (uint)(UInt16)AutoIncrementAddress,
+                Adp = (UInt16)AutoIncrementAddress,
                 Ado = 0x120, // 0x120 AL control register
                 Data = new byte[] { 0x01, 0x00 },
                 Timeout = Configuration.Information.BackToInitTimeout
@@ -215,7 +215,7 @@ namespace EcEniEngine.EniGenerator
                         Comment = "clear DC activation",
                         Requires = EcRequiresType.ECycle,
                         Cmd = EcCommandType.EApwr,
-                        Adp = (uint)(UInt16)AutoIncrementAddress,
+                        Adp = (UInt16)AutoIncrementAddress,
                         Ado = 0x980, // DC sync/latch Control
                         Data = new byte[2],
                         Retries = retries
@@ -237,7 +237,7 @@ namespace EcEniEngine.EniGenerator
                 Comment = "check device state for INIT",
                 Requires = EcRequiresType.ECycle,
                 Cmd = EcCommandType.EAprd,
-                Adp = (uint)(UInt16)AutoIncrementAddress,
+                Adp = (UInt16)AutoIncrementAddress,
                 Ado = 0x130, // 0x130 AL status register
                 Data = new byte[] { 0x00, 0x00 },
                 Retries = retries,
@@ -260,7 +260,7 @@ namespace EcEniEngine.EniGenerator
                 Comment = "check device state for INIT",
                 Requires = EcRequiresType.ECycle,
                 Cmd = EcCommandType.EAprd,
-                Adp = (uint)(UInt16)AutoIncrementAddress,
+                Adp = (UInt16)AutoIncrementAddress,
                 Ado = 0x130, // 0x130 AL status register
                 Data = new byte[] { 0x00, 0x00 },
                 Retries = retries,
@@ -537,7 +537,7 @@ namespace EcEniEngine.EniGenerator
 
             // From here on, commands address the slave by the configured station address. That
             // address is written on I->P and I->B while auto-increment addressing is still used.
-            phyAddr = (uint)Configuration.Settings.PhysAddr;
+            phyAddr = Configuration.Settings.PhysAddr;
             cmd = new EcDependencyInitCommand()
             {
                 Transition = new List<EcTransitionType>
@@ -1114,7 +1114,7 @@ namespace EcEniEngine.EniGenerator
                 Comment = "set device state to SAFEOP",
                 Requires = EcRequiresType.ECycle,
                 Cmd = EcCommandType.EFpwr,
-                Adp = (uint)phyAddr,
+                Adp = phyAddr,
                 Ado = 0x120, // 0x120 AL control register
                 Data = new byte[] { 0x04, 0x00 },
                 Cnt = 1,
@@ -1129,7 +1129,7 @@ namespace EcEniEngine.EniGenerator
                     Comment = "check device state for SAFEOP",
                     Requires = EcRequiresType.ECycle,
                     Cmd = EcCommandType.EFprd,
-                    Adp = (uint)phyAddr,
+                    Adp = phyAddr,
                     Ado = 0x130, // 0x130 AL status register
                     Data = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 },
                     Cnt = 1,
@@ -1170,7 +1170,7 @@ namespace EcEniEngine.EniGenerator
                         },
                         Comment = "clear output sm",
                         Cmd = EcCommandType.EFpwr,
-                        Adp = (uint)Configuration.Settings.PhysAddr,
+                        Adp = Configuration.Settings.PhysAddr,
                         Ado = 0x800 + smIdx * 0x8,
                         Data = new byte[8],
                         Retries = retries
@@ -1215,7 +1215,7 @@ namespace EcEniEngine.EniGenerator
 
                 cmd.Comment = String.Format("set sm {0} ({1})", smIdx, (sm.Type == EcSyncManagerType.EOutputs ? "outputs" : "inputs"));
                 cmd.Cmd = EcCommandType.EFpwr;
-                cmd.Adp = (uint)Configuration.Settings.PhysAddr;
+                cmd.Adp = Configuration.Settings.PhysAddr;
                 // Each SM has 8 register bytes starting at 0x800. For example, SM 3 is at 0x818.
                 cmd.Ado = 0x800 + smIdx * 0x8;
                 cmd.Data = new byte[] { 
@@ -1282,7 +1282,7 @@ namespace EcEniEngine.EniGenerator
                         },
                         Comment = "set fmmu " + fmmuIdx + " (mailbox state)",
                         Cmd = EcCommandType.EFpwr,
-                        Adp = (uint)Configuration.Settings.PhysAddr,
+                        Adp = Configuration.Settings.PhysAddr,
                         Ado = 0x600 + fmmuIdx * 0x10,
                         Data = new byte[] { 
                             (byte)(mailboxStartBytePos), (byte)(mailboxStartBytePos >> 8), (byte)(mailboxStartBytePos >> 16), (byte)(mailboxStartBytePos >> 24), 
@@ -1361,7 +1361,7 @@ namespace EcEniEngine.EniGenerator
             Debug.Assert(pdi != null, "pdi != null");
             // When no sync unit holds this SM, the FMMU gets zero logical start, length and bits,
             // and byte 12 is 0.
-            EcDependencySyncUnit syncUnit = pdi.LookupSyncUnit((uint)Configuration.Settings.PhysAddr, smIdx);
+            EcDependencySyncUnit syncUnit = pdi.LookupSyncUnit(Configuration.Settings.PhysAddr, smIdx);
             if (syncUnit != null)
             {
                 typeSm = 1;
@@ -1390,7 +1390,7 @@ namespace EcEniEngine.EniGenerator
             cmd.Transition = new List<EcTransitionType> { EcTransitionType.EPs };
             cmd.Comment = "set fmmu " + fmmuIdx + " (" + (fmmu.Type == EcFmmuType.EOutputs ? "outputs" : "inputs") + ")";
             cmd.Cmd = EcCommandType.EFpwr;
-            cmd.Adp = (uint)Configuration.Settings.PhysAddr;
+            cmd.Adp = Configuration.Settings.PhysAddr;
             cmd.Ado = 0x600 + fmmuIdx * 0x10;
             cmd.Data = new byte[] {
                 (byte)(logStart), (byte)(logStart >> 8), (byte)(logStart >> 16), (byte)(logStart >> 24), 
@@ -1441,7 +1441,7 @@ namespace EcEniEngine.EniGenerator
 
                 cmd.Comment = "clear fmmu " + fmmuIdx;
                 cmd.Cmd = EcCommandType.EFpwr;
-                cmd.Adp = (uint)Configuration.Settings.PhysAddr;
+                cmd.Adp = Configuration.Settings.PhysAddr;
                 cmd.Ado = 0x600 + fmmuIdx * 0x10;
                 cmd.Data = new byte[] { 
                 0x00, 0x00, 0x00, 0x00, 
@@ -1488,7 +1488,7 @@ namespace EcEniEngine.EniGenerator
                     Transition = new List<EcTransitionType> { EcTransitionType.EIp, EcTransitionType.ESp, EcTransitionType.ESi, EcTransitionType.EOp, EcTransitionType.EOi },
                     Comment = "clear sms",
                     Cmd = EcCommandType.EFpwr,
-                    Adp = (uint)Configuration.Settings.PhysAddr,
+                    Adp = Configuration.Settings.PhysAddr,
                     Ado = 0x800 + lowestSmIdx * 0x8,
                     DataLength = processDataSmCnt * 0x8,
                     Retries = retries
@@ -1539,7 +1539,7 @@ namespace EcEniEngine.EniGenerator
                             Comment = "check sm status",
                             Requires = EcRequiresType.ECycle,
                             Cmd = EcCommandType.EFprd,
-                            Adp = (uint)phyAddr,
+                            Adp = phyAddr,
                             Ado = 0x081D,
                             Data = new byte[] { 0x00 },
                             Cnt = 1,
@@ -1601,7 +1601,7 @@ namespace EcEniEngine.EniGenerator
                         },
                         Comment = "clear sm 0/1 (mailbox out/in)",
                         Cmd = EcCommandType.EFpwr,
-                        Adp = (uint)Configuration.Settings.PhysAddr,
+                        Adp = Configuration.Settings.PhysAddr,
                         Ado = 0x800,
                         Data = new byte[16],
                         Retries = retries
@@ -1637,11 +1637,11 @@ namespace EcEniEngine.EniGenerator
                         },
                         Comment = "set sm 0 (mailbox out)",
                         Cmd = EcCommandType.EFpwr,
-                        Adp = (uint)Configuration.Settings.PhysAddr,
+                        Adp = Configuration.Settings.PhysAddr,
                         Ado = 0x800,
                         Data = new byte[] {
                             (byte)(mboxOutSm.StartAddress), (byte)(mboxOutSm.StartAddress >> 8), (byte)(mboxOutSize), (byte)(mboxOutSize >> 8), 
-                            (byte)(mboxOutSm.ControlByte), 0x00, (byte)((mboxOutSm.Enable.HasValue && mboxOutSm.Enable.Value == false) ? 0 : 1), 0x00 },
+                            (mboxOutSm.ControlByte), 0x00, (byte)((mboxOutSm.Enable.HasValue && mboxOutSm.Enable.Value == false) ? 0 : 1), 0x00 },
                         Cnt = 1,
                         Retries = retries
                     };
@@ -1681,11 +1681,11 @@ namespace EcEniEngine.EniGenerator
                         },
                         Comment = "set sm 1 (mailbox in)",
                         Cmd = EcCommandType.EFpwr,
-                        Adp = (uint)Configuration.Settings.PhysAddr,
+                        Adp = Configuration.Settings.PhysAddr,
                         Ado = 0x808,
                         Data = new byte[] {
                             (byte)(mboxInStart), (byte)(mboxInStart >> 8), (byte)(mboxInSize), (byte)(mboxInSize >> 8), 
-                            (byte)(mboxInSm.ControlByte), 0x00, (byte)((mboxInSm.Enable.HasValue && mboxInSm.Enable.Value == false) ? 0 : 1), 0x00 },
+                            (mboxInSm.ControlByte), 0x00, (byte)((mboxInSm.Enable.HasValue && mboxInSm.Enable.Value == false) ? 0 : 1), 0x00 },
                         Cnt = 1,
                         Retries = retries
                     };
@@ -1713,12 +1713,12 @@ namespace EcEniEngine.EniGenerator
                         },
                     Comment = "set sm 0 (bootstrap out)",
                     Cmd = EcCommandType.EFpwr,
-                    Adp = (uint)Configuration.Settings.PhysAddr,
+                    Adp = Configuration.Settings.PhysAddr,
                     Ado = 0x800,
                     Data = new byte[] {
                             Configuration.Information.Eeprom.BootStrap[0], Configuration.Information.Eeprom.BootStrap[1], 
                             Configuration.Information.Eeprom.BootStrap[2], Configuration.Information.Eeprom.BootStrap[3], 
-                            (byte)(mboxOutSm.ControlByte), 0x00, (byte)((mboxOutSm.Enable.HasValue && mboxOutSm.Enable.Value == false) ? 0 : 1), 0x00 },
+                            (mboxOutSm.ControlByte), 0x00, (byte)((mboxOutSm.Enable.HasValue && mboxOutSm.Enable.Value == false) ? 0 : 1), 0x00 },
                     Cnt = 1,
                     Retries = retries
                 };
@@ -1734,12 +1734,12 @@ namespace EcEniEngine.EniGenerator
                         },
                     Comment = "set sm 1 (bootstrap in)",
                     Cmd = EcCommandType.EFpwr,
-                    Adp = (uint)Configuration.Settings.PhysAddr,
+                    Adp = Configuration.Settings.PhysAddr,
                     Ado = 0x808,
                     Data = new byte[] {
                             Configuration.Information.Eeprom.BootStrap[4], Configuration.Information.Eeprom.BootStrap[5], 
                             Configuration.Information.Eeprom.BootStrap[6], Configuration.Information.Eeprom.BootStrap[7],
-                            (byte)(mboxInSm.ControlByte), 0x00, (byte)((mboxInSm.Enable.HasValue && mboxInSm.Enable.Value == false) ? 0 : 1), 0x00 },
+                            (mboxInSm.ControlByte), 0x00, (byte)((mboxInSm.Enable.HasValue && mboxInSm.Enable.Value == false) ? 0 : 1), 0x00 },
                     Cnt = 1,
                     Retries = retries
                 };
@@ -1773,7 +1773,7 @@ namespace EcEniEngine.EniGenerator
                         Comment = "set DC cycle time",
                         Requires = EcRequiresType.ECycle,
                         Cmd = EcCommandType.EFpwr,
-                        Adp = (uint)Configuration.Settings.PhysAddr,
+                        Adp = Configuration.Settings.PhysAddr,
                         Ado = 0x9a0,
                         Data = new byte[] {
                         (byte)(dc.CycleTime0), (byte)(dc.CycleTime0 >> 8), (byte)(dc.CycleTime0 >> 16), (byte)(dc.CycleTime0 >> 24),
@@ -1793,7 +1793,7 @@ namespace EcEniEngine.EniGenerator
                         Comment = "set DC start time",
                         Requires = EcRequiresType.ECycle,
                         Cmd = EcCommandType.EFpwr,
-                        Adp = (uint)Configuration.Settings.PhysAddr,
+                        Adp = Configuration.Settings.PhysAddr,
                         Ado = 0x910,
                         Data = new byte[8],
                         Retries = retries,
@@ -1830,7 +1830,7 @@ namespace EcEniEngine.EniGenerator
                         Comment = "set DC activation",
                         Requires = EcRequiresType.ECycle,
                         Cmd = EcCommandType.EFpwr,
-                        Adp = (uint)Configuration.Settings.PhysAddr,
+                        Adp = Configuration.Settings.PhysAddr,
                         Ado = 0x980,
                         Data = new byte[] { 
                         Configuration.Information.Dc.SelectedOpMode.RegLatch, 
@@ -1854,7 +1854,7 @@ namespace EcEniEngine.EniGenerator
                             Comment = "set DC latch cfg",
                             Requires = EcRequiresType.ECycle,
                             Cmd = EcCommandType.EFpwr,
-                            Adp = (uint)Configuration.Settings.PhysAddr,
+                            Adp = Configuration.Settings.PhysAddr,
                             Ado = 0x09A8,
                             Data = new byte[2],
                             Retries = retries
@@ -1873,7 +1873,7 @@ namespace EcEniEngine.EniGenerator
                             Comment = "set DC latch0 cfg",
                             Requires = EcRequiresType.ECycle,
                             Cmd = EcCommandType.EFpwr,
-                            Adp = (uint)Configuration.Settings.PhysAddr,
+                            Adp = Configuration.Settings.PhysAddr,
                             Ado = 0x09A8,
                             Data = new byte[1],
                             Cnt = 1,
@@ -1894,7 +1894,7 @@ namespace EcEniEngine.EniGenerator
                         Comment = "clear DC activation",
                         Requires = EcRequiresType.ECycle,
                         Cmd = EcCommandType.EFpwr,
-                        Adp = (uint)Configuration.Settings.PhysAddr,
+                        Adp = Configuration.Settings.PhysAddr,
                         Ado = 0x980,
                         Data = new byte[2],
                         Retries = retries
@@ -2002,7 +2002,7 @@ namespace EcEniEngine.EniGenerator
                 }
                 var pdi = Configuration.ConfigurationDevice.Dependency.ProcessImage;
                 Debug.Assert(pdi != null, "pdi != null");
-                EcDependencySyncUnit syncUnit = pdi.LookupSyncUnit((uint)Configuration.Settings.PhysAddr, smIdx);
+                EcDependencySyncUnit syncUnit = pdi.LookupSyncUnit(Configuration.Settings.PhysAddr, smIdx);
                 if (syncUnit == null)
                {
                     continue;

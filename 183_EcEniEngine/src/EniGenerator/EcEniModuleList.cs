@@ -354,7 +354,7 @@ namespace EcEniEngine.EniGenerator
                 var pairTmp = pair;
                 // Matches by reference to the stored module type as well as by ident, so only
                 // entries built from the same type objects match; the first match is used.
-                var resultList = from module in mdpModules from moduleEntry in module where moduleEntry.ModuleType.ModuleIdent == pairTmp.Module.ModuleIdent && (object)pairTmp.Module == moduleEntry.ModuleType select moduleEntry;
+                var resultList = from module in mdpModules from moduleEntry in module where moduleEntry.ModuleType.ModuleIdent == pairTmp.Module.ModuleIdent && pairTmp.Module == moduleEntry.ModuleType select moduleEntry;
                 foreach (var l in resultList)
                 {
                     AssignSlotInt(pair.UsedSlotNumber, l, pair.CustomModuleName);

@@ -219,7 +219,7 @@ namespace EcEniEngine.EniGenerator
                                 Index = pdo.Index,
                                 DependOnSlot = pdo.DependOnSlot,
                                 DependOnSlotGroup = pdo.DependOnSlotGroup,
-                                Name = EcEsiText.Get((IEcSerializationInfo)serInfo, pdo.Name)
+                                Name = EcEsiText.Get(serInfo, pdo.Name)
                             };
             foreach (uint value in pdo.ExcludedSm)
             {
@@ -246,7 +246,7 @@ namespace EcEniEngine.EniGenerator
                                          Index = pdoEntry.Index,
                                          Subindex = pdoEntry.Subindex,
                                          BitLen = pdoEntry.BitLen,
-                                         Name = EcEsiText.Get((IEcSerializationInfo)serInfo, pdoEntry.Name),
+                                         Name = EcEsiText.Get(serInfo, pdoEntry.Name),
                                          Comment = pdoEntry.Comment,
                                          DScale = pdoEntry.DScale,
                                          Datatype = pdoEntry.Datatype

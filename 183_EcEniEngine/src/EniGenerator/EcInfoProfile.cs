@@ -110,7 +110,7 @@ namespace EcEniEngine.EniGenerator
             rv.ObjectDictionary = EcInfoOd.DeserializeXml(serInfo, profileNode.ObjectDictionary);
             rv.DiagMessages.Clear();
             foreach (uint key in profileNode.DiagMessages.Keys)
-                rv.DiagMessages.Add(key, EcEsiText.Get((IEcSerializationInfo)serInfo, profileNode.DiagMessages[key]));
+                rv.DiagMessages.Add(key, EcEsiText.Get(serInfo, profileNode.DiagMessages[key]));
             
             return rv;
         }

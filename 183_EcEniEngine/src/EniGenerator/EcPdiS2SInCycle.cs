@@ -105,8 +105,8 @@ namespace EcEniEngine.EniGenerator
 
             // The lowest source and destination offsets decide the copy direction for every link:
             // whichever side starts higher is moved onto the other.
-            var lowestSrcValueSuPair = (uint)(srcSuPairOffsets.Count > 0 ? srcSuPairOffsets.Min() : 0);
-            var lowestDstValueSuPair = (uint)(dstSuPairOffsets.Count > 0 ? dstSuPairOffsets.Min() : 0);
+            var lowestSrcValueSuPair = (srcSuPairOffsets.Count > 0 ? srcSuPairOffsets.Min() : 0);
+            var lowestDstValueSuPair = (dstSuPairOffsets.Count > 0 ? dstSuPairOffsets.Min() : 0);
 
             List<EcDependencySyncUnitPair> changedSrcSuPairOffsets = new List<EcDependencySyncUnitPair>();
             List<EcDependencySyncUnitPair> changedDstSuPairOffsets = new List<EcDependencySyncUnitPair>();
@@ -233,11 +233,11 @@ namespace EcEniEngine.EniGenerator
             logicalAddress.StartByte |= ((ulong)initCmd.Data[3]) << 24;
             logicalAddress.StartByte |= ((ulong)initCmd.Data[2]) << 16;
             logicalAddress.StartByte |= ((ulong)initCmd.Data[1]) << 8;
-            logicalAddress.StartByte |= ((ulong)initCmd.Data[0]);
+            logicalAddress.StartByte |= (initCmd.Data[0]);
 
             logicalAddress.ByteLength = 0;
-            logicalAddress.ByteLength |= (uint)((uint)initCmd.Data[5]) << 8;
-            logicalAddress.ByteLength |= (uint)((uint)initCmd.Data[4]);
+            logicalAddress.ByteLength |= ((uint)initCmd.Data[5]) << 8;
+            logicalAddress.ByteLength |= ((uint)initCmd.Data[4]);
 
             logicalAddress.StartBit = initCmd.Data[6];
             // The bit count is end minus start plus 1. Example: start 2, end 5 gives 4 bits.

@@ -50,7 +50,7 @@ namespace EcEniEngine.EniGenerator
             EcDependencySyncUnitPair suPair = SyncUnitPairs.FirstOrDefault(suPair2 => suPair2 != null && suPair2.Su1 != null && suPair2.Su1.Type == type);
             // Returns the offset of the first pair whose Su1 matches the type, or null when there
             // is none.
-            return suPair != null ? suPair.Offset : (uint?) null;
+            return suPair != null ? suPair.Offset : null;
         }
     }
 }

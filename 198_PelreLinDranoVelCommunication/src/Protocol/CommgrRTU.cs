@@ -105,7 +105,7 @@ namespace PelreLin.DranoVel.Communication.Protocol
                     Array.Copy(decodeBuffer, 2, resultBuffer, 0, resultBuffer.Length);
                     result = ResultType.CompleteData;
                 }
-                else if ((decodeBuffer[0] & (byte)0x80) != 0)        //Exception Command
+                else if ((decodeBuffer[0] & 0x80) != 0)        //Exception Command
                 {
                     if (resultLength - 2 < 2)
                     {

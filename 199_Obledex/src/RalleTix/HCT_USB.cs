@@ -359,7 +359,7 @@ namespace RalleTix
                         // acknowledgement.
                         if ((CPU_No == 8) || (CPU_No == 10))
                         {
-                            bRetOK = bRetOK && (ReadUSBPacket(hUSB, RxBuff, (uint)64, ref ulRead, INFINITE, hBreak) == ERROR_SUCCESS);
+                            bRetOK = bRetOK && (ReadUSBPacket(hUSB, RxBuff, 64, ref ulRead, INFINITE, hBreak) == ERROR_SUCCESS);
                             bRetOK = bRetOK && (RxBuff[0] == tmp[0]);
                         }
                     }
@@ -432,8 +432,8 @@ namespace RalleTix
                 Boolean bRet = false;
                 if (bUseUSB)
                 {
-                    bRet = WriteUSBPacket(hUSB, bHead, (uint)length, ref ulWrite);
-                    bRet = bRet && (ReadUSBPacket(hUSB, RxBuff, (uint)64, ref ulRead, INFINITE, hBreak) == ERROR_SUCCESS);
+                    bRet = WriteUSBPacket(hUSB, bHead, length, ref ulWrite);
+                    bRet = bRet && (ReadUSBPacket(hUSB, RxBuff, 64, ref ulRead, INFINITE, hBreak) == ERROR_SUCCESS);
                     // Over USB the device must echo the first byte. Over serial no reply is read.
                     bRet = bRet && (RxBuff[0] == bHead[0]);
                     return bRet;
@@ -503,7 +503,7 @@ namespace RalleTix
                         TxLen = 64;
                         Array.Copy(lpBuffer, iSend, tmp, 0, TxLen);
                         bRetOK = WriteUSBPacket(hUSB, tmp, (uint)TxLen, ref ulWrite);
-                        bRetOK = bRetOK && (ReadUSBPacket(hUSB, RxBuff, (uint)64, ref ulRead, INFINITE, hBreak) == ERROR_SUCCESS);
+                        bRetOK = bRetOK && (ReadUSBPacket(hUSB, RxBuff, 64, ref ulRead, INFINITE, hBreak) == ERROR_SUCCESS);
                         bRetOK = bRetOK && (RxBuff[0] == tmp[0]);
                     }
                     else
@@ -579,7 +579,7 @@ namespace RalleTix
             if (bUseUSB)
             {
                 bRetOK = WriteUSBPacket(hUSB, chDcsmPw, 16, ref ulWrite);
-                bRetOK = bRetOK && (ReadUSBPacket(hUSB, RxBuff, (uint)64, ref ulRead, INFINITE, hBreak) == ERROR_SUCCESS);
+                bRetOK = bRetOK && (ReadUSBPacket(hUSB, RxBuff, 64, ref ulRead, INFINITE, hBreak) == ERROR_SUCCESS);
                 // Success means the reply's first byte equals the first key byte as sent.
                 bRetOK = bRetOK && (RxBuff[0] == chDcsmPw[0]);
                 return bRetOK;
@@ -664,7 +664,7 @@ namespace RalleTix
                     {
                         if (bUseUSB)
                         {
-                            bRetOK = bRetOK && (ReadUSBPacket(hUSB, RxBuff, (uint)64, ref ulRead, INFINITE, hBreak) == ERROR_SUCCESS);
+                            bRetOK = bRetOK && (ReadUSBPacket(hUSB, RxBuff, 64, ref ulRead, INFINITE, hBreak) == ERROR_SUCCESS);
                             bRetOK = bRetOK && (RxBuff[0] == tmp[0]);
                         }
                         else
@@ -716,7 +716,7 @@ namespace RalleTix
                 if (bUseUSB)
                 {
                     IntPtr hBreak = (IntPtr)0;
-                    if (ReadUSBPacket(hUSB, RxBuff, (uint)64, ref ulRead, INFINITE, hBreak) != ERROR_SUCCESS)
+                    if (ReadUSBPacket(hUSB, RxBuff, 64, ref ulRead, INFINITE, hBreak) != ERROR_SUCCESS)
                         return (-1);
                     else
                         return (int)ulRead;
@@ -749,9 +749,9 @@ namespace RalleTix
             IntPtr hBreak = (IntPtr)0;
             TxLen = 0;
 
-            TxBuff[TxLen++] = (byte)station;
-            TxBuff[TxLen++] = (byte)0x77;
-            TxBuff[TxLen++] = (byte)0x00;
+            TxBuff[TxLen++] = station;
+            TxBuff[TxLen++] = 0x77;
+            TxBuff[TxLen++] = 0x00;
             TxBuff[TxLen++] = (byte)SetCmd;
             App_CRC(TxBuff, TxLen);
             TxLen += 2;
@@ -801,8 +801,8 @@ namespace RalleTix
             ushort Addr = GetAdr(Grp, Idx);
 
             TxLen = 0;
-            TxBuff[TxLen++] = (byte)station;
-            TxBuff[TxLen++] = (byte)0x03;
+            TxBuff[TxLen++] = station;
+            TxBuff[TxLen++] = 0x03;
             TxBuff[TxLen++] = (byte)(Addr >> 8);
             TxBuff[TxLen++] = (byte)(Addr & 0xFF);
             TxBuff[TxLen++] = (byte)(Data_no >> 8);
@@ -856,8 +856,8 @@ namespace RalleTix
             IntPtr hBreak = (IntPtr)0;
             ushort Addr = GetAdr(Grp, Idx);
             TxLen = 0;
-            TxBuff[TxLen++] = (byte)station;
-            TxBuff[TxLen++] = (byte)0x10;
+            TxBuff[TxLen++] = station;
+            TxBuff[TxLen++] = 0x10;
             TxBuff[TxLen++] = (byte)(Addr >> 8);
             TxBuff[TxLen++] = (byte)(Addr & 0xFF);
             TxBuff[TxLen++] = (byte)(Data_no >> 8);
@@ -920,12 +920,12 @@ namespace RalleTix
             Array.Clear(RxBuff, 0, RxBuff.Length);
             TxLen = 0;
 
-            TxBuff[TxLen++] = (byte)station;
-            TxBuff[TxLen++] = (byte)0x67;
-            TxBuff[TxLen++] = (byte)0x00;
-            TxBuff[TxLen++] = (byte)0x12;
-            TxBuff[TxLen++] = (byte)0x00;
-            TxBuff[TxLen++] = (byte)0x03;
+            TxBuff[TxLen++] = station;
+            TxBuff[TxLen++] = 0x67;
+            TxBuff[TxLen++] = 0x00;
+            TxBuff[TxLen++] = 0x12;
+            TxBuff[TxLen++] = 0x00;
+            TxBuff[TxLen++] = 0x03;
 
             App_CRC(TxBuff, TxLen);
             TxLen += 2;

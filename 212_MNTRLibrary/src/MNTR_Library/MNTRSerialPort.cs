@@ -45,7 +45,7 @@ namespace MNTR_Library
         object SendAndRecvlockObj = new object();
         byte mntrModbusStation = 255;
         byte outerModbusStation = 255;
-        PelreLin.CYVORA.Communication.ModbusRTU rtu = new ModbusRTU((ISerialPort)null);
+        PelreLin.CYVORA.Communication.ModbusRTU rtu = new ModbusRTU(null);
 
         /// <summary>
         /// Method to initial update.

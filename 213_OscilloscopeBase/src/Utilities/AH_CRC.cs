@@ -11,7 +11,7 @@ namespace OscilloscopeBase.Utilities
             uint ret = 0;
             for (int i = 0; i < data.Length; i++)
             {
-                ret += (uint)data[i];
+                ret += data[i];
             }
             // Negate the sum: bitwise NOT plus one. Example: bytes 0x01, 0x02 sum to 3, result
             // 0xFFFFFFFD. An empty array gives 0.

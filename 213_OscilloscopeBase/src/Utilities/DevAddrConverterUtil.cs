@@ -304,7 +304,7 @@ namespace OscilloscopeBase.Utilities
                     tmpBitIdx = (passToLengthForSpecificCase & 0xF) + matchDev.BitBeginIdx;
                 }
                 // Octal names print the raw offset in base 8. Example: offset 10 prints "X12".
-                fullDevice += (isOctalDevice ? Convert.ToString((Int64)passToLengthForSpecificCase, 8) : tmpWordIdx.ToString());
+                fullDevice += (isOctalDevice ? Convert.ToString(passToLengthForSpecificCase, 8) : tmpWordIdx.ToString());
                 if (matchDev.IsWithDot)
                 {
                     fullDevice += ("." + tmpBitIdx.ToString());

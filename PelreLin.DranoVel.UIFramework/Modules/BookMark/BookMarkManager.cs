@@ -96,9 +96,9 @@ namespace PelreLin.DranoVel.UIFramework.Modules.BookMark
         {
             string id = (string)element.Attribute("ContentId");
             int line = (int?)element.Attribute("Line") ?? 0;
-            var item = new BookMarkItem((string)element.Attribute("Location"), (string)element.Attribute("Comment"), parentId == null ? (int?)null : line,
+            var item = new BookMarkItem((string)element.Attribute("Location"), (string)element.Attribute("Comment"), parentId == null ? null : line,
                 (bool?)element.Attribute("IsEnable") ?? true, (bool?)element.Attribute("IsVisible") ?? true, (bool?)element.Attribute("IsExpanded") ?? false,
-                Guid.TryParse(id, out Guid guid) ? (object)guid : id, parentId);
+                Guid.TryParse(id, out Guid guid) ? guid : id, parentId);
             foreach (XElement child in element.Elements(ChildNodeName).Elements(ItemNodeName))
             {
                 item.AddChildItem(FromXml(child, item.ContentId));

@@ -581,7 +581,7 @@ namespace PelreLin.DranoVel.Solradex.Function.ASDASoft
 
                 ushort driverId = 0;
                 // If the driver name cannot be resolved to an ID, the file is not written.
-                if (!commgrSetup.CommgrHelper.GetDriverId((string)commgrData.DriverName, out driverId))
+                if (!commgrSetup.CommgrHelper.GetDriverId(commgrData.DriverName, out driverId))
                 {
                     return (false);
                 }

@@ -156,8 +156,8 @@ namespace PelreLin.DranoVel.Solradex.Function.Configuration
             // reach the parameter unit through it.
             this.config = config;
 
-            ((NotifyPropertyChanged)ControlCommandParm).PropertyChanged += new PropertyChangedEventHandler(new WeakEventHandler<PropertyChangedEventArgs>(new EventHandler<PropertyChangedEventArgs>(this.ControlCommandPar_PropertyChanged)).Handler);
-            ((NotifyPropertyChanged)FullClosedLoopParm).PropertyChanged += new PropertyChangedEventHandler(new WeakEventHandler<PropertyChangedEventArgs>(new EventHandler<PropertyChangedEventArgs>(this.FullClosedLoopPar_PropertyChanged)).Handler);
+            ControlCommandParm.PropertyChanged += new PropertyChangedEventHandler(new WeakEventHandler<PropertyChangedEventArgs>(new EventHandler<PropertyChangedEventArgs>(this.ControlCommandPar_PropertyChanged)).Handler);
+            FullClosedLoopParm.PropertyChanged += new PropertyChangedEventHandler(new WeakEventHandler<PropertyChangedEventArgs>(new EventHandler<PropertyChangedEventArgs>(this.FullClosedLoopPar_PropertyChanged)).Handler);
         }
 
         /// <summary>

@@ -368,7 +368,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Oscilloscope
         }
         public long GetNormalItemSettingValue(int index)
         {
-            long sIndex = (long)index;
+            long sIndex = index;
             // Clearing bit 7 keeps bits 0-6 and 8-15 and sets bit 28: index 0x85 gives 0x10000005.
             return (0x10000000 | (sIndex & 0xff7f));
         }
@@ -379,8 +379,8 @@ namespace PelreLin.DranoVel.Solradex.Function.Oscilloscope
         /// </summary>
         public long GetParameterSettingValue(int groupId, int parameterID, int axisIndex)
         {
-            long gid = (long)groupId;
-            long pid = (long)parameterID;
+            long gid = groupId;
+            long pid = parameterID;
             pid = pid & 0xff;
             gid = gid << 8;
             return gid + pid + 0x20002000;
@@ -391,13 +391,13 @@ namespace PelreLin.DranoVel.Solradex.Function.Oscilloscope
         /// </summary>
         public long GetMonitorItemSettingValue(int index, int axisIndex)
         {
-            long sIndex = (long)index;
+            long sIndex = index;
             return (0x10000000 | (sIndex & 0xff7f));
         }
 
         public long GetAddressSettingValue(int index)
         {
-            long sindex = (long)index;
+            long sindex = index;
             // A3 and M devices take the address as given.
             if (solradexReosurce.DeviceTypeCode == Product.SolradexDeviceTypeCode.A3 || solradexReosurce.DeviceTypeCode == Product.SolradexDeviceTypeCode.M)
             {
@@ -419,8 +419,8 @@ namespace PelreLin.DranoVel.Solradex.Function.Oscilloscope
         }
         public long GetCANOpenSettingValue(int index, int sub)
         {
-            long sindex = (long)index;
-            long ssub = (long)sub;
+            long sindex = index;
+            long ssub = sub;
             // Sub-index goes into bits 16 and up, over the 0x20000000 base: index 0x6041 and sub 0
             // give 0x20006041.
             ssub = ssub << 16;

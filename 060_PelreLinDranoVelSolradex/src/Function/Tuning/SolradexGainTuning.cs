@@ -31,11 +31,11 @@ namespace PelreLin.DranoVel.Solradex.Function.Tuning
 
         public const string INITIAL_BANDWIDTH_VALUE = "100";
 
-        public const Double INITIAL_CURRENT_RIGID_HOLDING_VALUE = (Double)1;
+        public const Double INITIAL_CURRENT_RIGID_HOLDING_VALUE = 1;
 
-        public const Double INITIAL_MIN_RIGID_HOLDING_VALUE = (Double)0;
+        public const Double INITIAL_MIN_RIGID_HOLDING_VALUE = 0;
 
-        public const Double INITIAL_MAX_RIGID_HOLDING_VALUE = (Double)0;
+        public const Double INITIAL_MAX_RIGID_HOLDING_VALUE = 0;
 
 
         //增益调整自定义树节点
@@ -577,7 +577,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Tuning
                 // The cast assumes SolradexConfigParm derives from NotifyPropertyChanged. If it does
                 // not, the exception is caught and logged, and ARSMode no longer follows P2.047.
                 if (P2_47AutoResonanceSettingParm != null)
-                    ((NotifyPropertyChanged)P2_47AutoResonanceSettingParm).PropertyChanged += P2_47AutoResonanceSettingParm_PropertyChanged;
+                    P2_47AutoResonanceSettingParm.PropertyChanged += P2_47AutoResonanceSettingParm_PropertyChanged;
                 else
                     SolradexTuning.WriteErrorLogMessage(/*Enable*/true, /*Local*/true, "[SolradexTuning]", "P2_47AutoResonanceSettingParm is null");
             }
@@ -592,7 +592,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Tuning
             try
             {
                 if (P2_47AutoResonanceSettingParm != null)
-                    ((NotifyPropertyChanged)P2_47AutoResonanceSettingParm).PropertyChanged -= P2_47AutoResonanceSettingParm_PropertyChanged;
+                    P2_47AutoResonanceSettingParm.PropertyChanged -= P2_47AutoResonanceSettingParm_PropertyChanged;
             }
             catch (Exception ex)
             {

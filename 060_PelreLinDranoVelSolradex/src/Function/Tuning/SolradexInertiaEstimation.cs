@@ -790,7 +790,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Tuning
                     // same node adds another double-click handler.
                     sourceNode.DoubleClick += delegate
                     {
-                        FrameworkElement element = GetView() as FrameworkElement;
+                        FrameworkElement element = GetView();
                         //windows title before "Inertia Estimation" text has added"SOLRADEX name" text.
                         SolradexInertiaEstimationWindow = WindowService.CreateWindow(this.SolradexResource.Device.Name + " " + UIFrameworkManager.LanguageManager.GetString("CMS_InertiaEstimation"), element);
                         SolradexInertiaEstimationWindow.SizeToContent = System.Windows.SizeToContent.WidthAndHeight;

@@ -119,7 +119,7 @@ namespace PelreLin.DranoVel.Communication.Protocol.CIP
             // address item.
             byte[] data = new byte[4 + Length];
             Array.Copy(BitConverter.GetBytes((ushort)TypeId), 0, data, 0, 2);
-            Array.Copy(BitConverter.GetBytes((ushort)Length), 0, data, 2, 2);
+            Array.Copy(BitConverter.GetBytes(Length), 0, data, 2, 2);
 
             // Data is null when Length is 0, so the copy is skipped.
             if (Length > 0)

@@ -161,7 +161,7 @@ namespace PelreLin.DranoVel.Communication.Setup.Modbus
             }
             var connector = GetUartBySetupData(SetupData);
             Protocol.ModbusProtocolBase protocol = CustomProtocol
-                ?? (SetupData.Protocol == ProtocolType.Modbus_ASCII ? (Protocol.ModbusProtocolBase)new Protocol.ModbusASCII(SetupData.StationNumber) : new Protocol.ModbusRTU(SetupData.StationNumber));
+                ?? (SetupData.Protocol == ProtocolType.Modbus_ASCII ? new Protocol.ModbusASCII(SetupData.StationNumber) : new Protocol.ModbusRTU(SetupData.StationNumber));
             protocol.StationNumber = SetupData.StationNumber;
             ModbusComm?.Dispose();
             ModbusComm = new ModbusComm(connector, protocol) { ReceiveTimeout = ReceiveTimeout };

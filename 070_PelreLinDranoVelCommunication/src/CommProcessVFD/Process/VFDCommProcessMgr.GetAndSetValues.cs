@@ -65,10 +65,10 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                                         Q_WordActivateMdevice = 1058;
                                         break;
                                     default:
-                                        Q_WriteWordCountAddress = (ushort)220;
-                                        Q_WriteWordStartAddress = (ushort)221;
-                                        Q_ReadWordStartAddress = (ushort)400;
-                                        Q_WordActivateMdevice = (ushort)1024;
+                                        Q_WriteWordCountAddress = 220;
+                                        Q_WriteWordStartAddress = 221;
+                                        Q_ReadWordStartAddress = 400;
+                                        Q_WordActivateMdevice = 1024;
                                         break;
                                 }
                                 break;
@@ -428,9 +428,9 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                                         break;
                                     default:
                                         Q_WriteBitCountAddress = 0;
-                                        Q_WriteBitStartAddress = (ushort)1;
-                                        Q_ReadBitStartAddress = (ushort)200;
-                                        Q_BitActivateMdevice = (ushort)1024;
+                                        Q_WriteBitStartAddress = 1;
+                                        Q_ReadBitStartAddress = 200;
+                                        Q_BitActivateMdevice = 1024;
                                         break;
                                 }
                                 break;
@@ -625,11 +625,11 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                         // sixteen, because the existing comment marks them as 32-bit.
                         if (CurrentSection_DevType == "C" && CurrentSection_SendPt >= 200)
                         {       //200起為32位元
-                            SendPtAddend = (ushort)0x8;
+                            SendPtAddend = 0x8;
                         }
                         else
                         {
-                            SendPtAddend = (ushort)0x10;
+                            SendPtAddend = 0x10;
                         }
 
                         if (CurrentSection_DevType == "D")

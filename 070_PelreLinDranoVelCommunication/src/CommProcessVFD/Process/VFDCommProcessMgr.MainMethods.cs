@@ -943,7 +943,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
             else
                 this.regAddressHex = VFDCommRegAddressBase.RelayEP((ushort)(DLStartPos / 2));
 
-            if (this.IProcessManagerConfiguration.ModbusSetup.ModbusComm.TrySetValue((int)regAddressHex, LocalBuff, out exception, true))
+            if (this.IProcessManagerConfiguration.ModbusSetup.ModbusComm.TrySetValue(regAddressHex, LocalBuff, out exception, true))
             {
                 // DLStartPos only advances after a successful write, so a failed chunk is never
                 // counted in the progress report.

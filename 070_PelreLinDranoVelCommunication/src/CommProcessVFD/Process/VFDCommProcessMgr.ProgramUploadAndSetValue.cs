@@ -275,7 +275,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                                 // to the whole device memory so blocks can be copied at their byte
                                 // offset.
                                 ULCodeSize = DVP_DL_MAX_SIZE;
-                                ProjectUploadResult.ResizeUploadByteCode((int)PLCsysData.MemorySize);
+                                ProjectUploadResult.ResizeUploadByteCode(PLCsysData.MemorySize);
                                 IsReadEndCodeFg = false;
                                 UpLoadEndCodePt = 0;
                                 CurrentSubAct = SubAction.GetProgram;
@@ -456,7 +456,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                                         if (Reader.ReadByte() == 0xC4)
                                         {
                                             string temp = null;
-                                            Int16 DataLength = (Int16)(Reader.ReadByte());
+                                            Int16 DataLength = (Reader.ReadByte());
                                             // The loop ends at DataLength or at the first pair
                                             // whose marker is not 0xC4. A DataLength larger than
                                             // the buffer holds makes ReadByte throw at the end of

@@ -39,7 +39,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
             }
             else
             {
-                A = (ushort)(UInt16.Parse(addr));
+                A = (UInt16.Parse(addr));
             }
             #region Make Register Address (Transform to Modbus Register Address)
             switch (DevHeadName)
@@ -453,7 +453,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                 Int16 pwdLockRemaining;
                 if (data[0x05] != 0x00)
                 {
-                    pwdLockRemaining = (Int16)data[0x05];
+                    pwdLockRemaining = data[0x05];
                     deviceInformation.SupportPWDCount = true;
                 }
                 else

@@ -582,14 +582,14 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                             // least that many. The payload is a single byte, so SendDataBufPt is
                             // 1.
                             Array.Clear(SendDataBuf, 0, 210);
-                            SendDataBuf[0] = (byte)0x01;
+                            SendDataBuf[0] = 0x01;
                             SendDataBufPt = 1;
 
                             if (secondProtocolLib.SecondTransfer(
                                                         SlaveID,
-                                                        (byte)0x64,
-                                                        (byte)0x01,
-                                                        (byte)0x0c,
+                                                        0x64,
+                                                        0x01,
+                                                        0x0c,
                                                         SendDataBuf,
                                                         SendDataBufPt,
                                                         out recvBuf))
@@ -600,9 +600,9 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
 
                                 if (secondProtocolLib.SecondTransfer(
                                                             SlaveID,
-                                                            (byte)0x64,
-                                                            (byte)0x01,
-                                                            (byte)0x25,
+                                                            0x64,
+                                                            0x01,
+                                                            0x25,
                                                             SendDataBuf,
                                                             SendDataBufPt,
                                                             out recvBuf))
@@ -645,13 +645,13 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                         // The ID-lock query is always sent, whether or not the password steps ran
                         // or failed.
                         Array.Clear(SendDataBuf, 0, 210);
-                        SendDataBuf[0] = (byte)0x00;
+                        SendDataBuf[0] = 0x00;
                         SendDataBufPt = 1;
 
                         if (secondProtocolLib.SecondTransfer(SlaveID,
-                                                (byte)0x64,
-                                                (byte)0x01,
-                                                (byte)0x2a,
+                                                0x64,
+                                                0x01,
+                                                0x2a,
                                                 SendDataBuf,
                                                 SendDataBufPt,
                                                 out recvBuf))
@@ -879,9 +879,9 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
 
                     if (secondProtocolLib.SecondTransfer(
                                 SlaveID,
-                                (byte)0x64,
-                                (byte)0x01,
-                                (byte)0x14,
+                                0x64,
+                                0x01,
+                                0x14,
                                 SendDataBuf,
                                 SendDataBufPt,
                                 out SendRecvBuf,

@@ -74,17 +74,17 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                             {
                                 if (CurrentSection_SendPt + SendPtAddend < 4096) //不含4096
                                 {
-                                    regAddressHex = (ushort)(VFDCommRegAddressBase.RelayD(CurrentSection_SendPt));
+                                    regAddressHex = (VFDCommRegAddressBase.RelayD(CurrentSection_SendPt));
                                     registerQuatity = (ushort)(SendPtAddend * 2);
                                 }
                                 else if (CurrentSection_SendPt < 4096)
                                 {
-                                    regAddressHex = (ushort)(VFDCommRegAddressBase.RelayD(CurrentSection_SendPt));
+                                    regAddressHex = (VFDCommRegAddressBase.RelayD(CurrentSection_SendPt));
                                     registerQuatity = (ushort)((4096 - CurrentSection_SendPt) * 2);
                                 }
                                 else
                                 {
-                                    regAddressHex = (ushort)(VFDCommRegAddressBase.RelayED(CurrentSection_SendPt));
+                                    regAddressHex = (VFDCommRegAddressBase.RelayED(CurrentSection_SendPt));
                                     registerQuatity = (ushort)(SendPtAddend * 2);
                                 }
                             }
@@ -92,17 +92,17 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                             {
                                 if (CurrentSection_EndPost < 4096) //不含4096
                                 {
-                                    regAddressHex = (ushort)(VFDCommRegAddressBase.RelayD(CurrentSection_SendPt));
+                                    regAddressHex = (VFDCommRegAddressBase.RelayD(CurrentSection_SendPt));
                                     registerQuatity = (ushort)((CurrentSection_EndPost - CurrentSection_SendPt + 1) * 2);
                                 }
                                 else if (CurrentSection_SendPt < 4096)
                                 {
-                                    regAddressHex = (ushort)(VFDCommRegAddressBase.RelayD(CurrentSection_SendPt));
+                                    regAddressHex = (VFDCommRegAddressBase.RelayD(CurrentSection_SendPt));
                                     registerQuatity = (ushort)((4096 - CurrentSection_SendPt) * 2);
                                 }
                                 else
                                 {
-                                    regAddressHex = (ushort)(VFDCommRegAddressBase.RelayED(CurrentSection_SendPt));
+                                    regAddressHex = (VFDCommRegAddressBase.RelayED(CurrentSection_SendPt));
                                     registerQuatity = (ushort)((CurrentSection_EndPost - CurrentSection_SendPt + 1) * 2);
                                 }
                             }
@@ -111,12 +111,12 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                         {
                             if (CurrentSection_SendPt + SendPtAddend < CurrentSection_EndPost)
                             {
-                                regAddressHex = (ushort)(VFDCommRegAddressBase.RelayC(CurrentSection_SendPt));
+                                regAddressHex = (VFDCommRegAddressBase.RelayC(CurrentSection_SendPt));
                                 registerQuatity = (ushort)(SendPtAddend * 2);
                             }
                             else
                             {
-                                regAddressHex = (ushort)(VFDCommRegAddressBase.RelayC(CurrentSection_SendPt));
+                                regAddressHex = (VFDCommRegAddressBase.RelayC(CurrentSection_SendPt));
                                 registerQuatity = (ushort)((CurrentSection_EndPost - CurrentSection_SendPt + 1) * 2);
                             }
                         }
@@ -124,12 +124,12 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                         {
                             if (CurrentSection_SendPt + SendPtAddend < CurrentSection_EndPost)
                             {
-                                regAddressHex = (ushort)(VFDCommRegAddressBase.RelayT(CurrentSection_SendPt));
+                                regAddressHex = (VFDCommRegAddressBase.RelayT(CurrentSection_SendPt));
                                 registerQuatity = (ushort)(SendPtAddend * 2);
                             }
                             else
                             {
-                                regAddressHex = (ushort)(VFDCommRegAddressBase.RelayT(CurrentSection_SendPt));
+                                regAddressHex = (VFDCommRegAddressBase.RelayT(CurrentSection_SendPt));
                                 registerQuatity = (ushort)((CurrentSection_EndPost - CurrentSection_SendPt + 1) * 2);
                             }
                         }
@@ -275,21 +275,21 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                                 if (CurrentSection_SendPt + SendPtAddend < 1536) //不含1536
                                 {
                                     regAddressHex =
-                                        (ushort)(VFDCommRegAddressBase.RelayM(CurrentSection_SendPt));
+                                        (VFDCommRegAddressBase.RelayM(CurrentSection_SendPt));
                                     SendPtAddend = 256;
                                     NextSendPt = (ushort)(CurrentSection_SendPt + SendPtAddend);
                                 }
                                 else if (CurrentSection_SendPt < 1536)
                                 {
                                     regAddressHex =
-                                        (ushort)(VFDCommRegAddressBase.RelayM(CurrentSection_SendPt));
+                                        (VFDCommRegAddressBase.RelayM(CurrentSection_SendPt));
                                     SendPtAddend = (ushort)(1536 - CurrentSection_SendPt);
-                                    NextSendPt = (ushort)1536;
+                                    NextSendPt = 1536;
                                 }
                                 else
                                 {
                                     regAddressHex =
-                                        (ushort)(VFDCommRegAddressBase.RelayEM(CurrentSection_SendPt));
+                                        (VFDCommRegAddressBase.RelayEM(CurrentSection_SendPt));
                                     SendPtAddend = 256;
                                     NextSendPt = (ushort)(CurrentSection_SendPt + SendPtAddend);
                                 }
@@ -299,21 +299,21 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                                 if (CurrentSection_EndPost < 1536) //不含1536
                                 {
                                     regAddressHex =
-                                        (ushort)(VFDCommRegAddressBase.RelayM(CurrentSection_SendPt));
+                                        (VFDCommRegAddressBase.RelayM(CurrentSection_SendPt));
                                     SendPtAddend = (ushort)(CurrentSection_EndPost - CurrentSection_SendPt + 1);
                                     NextSendPt = (ushort)(CurrentSection_EndPost + 1);
                                 }
                                 else if (CurrentSection_SendPt < 1536)
                                 {
                                     regAddressHex =
-                                        (ushort)(VFDCommRegAddressBase.RelayM(CurrentSection_SendPt));
+                                        (VFDCommRegAddressBase.RelayM(CurrentSection_SendPt));
                                     SendPtAddend = (ushort)(1536 - CurrentSection_SendPt);
-                                    NextSendPt = (ushort)1536;
+                                    NextSendPt = 1536;
                                 }
                                 else
                                 {
                                     regAddressHex =
-                                        (ushort)(VFDCommRegAddressBase.RelayEM(CurrentSection_SendPt));
+                                        (VFDCommRegAddressBase.RelayEM(CurrentSection_SendPt));
                                     SendPtAddend = (ushort)(CurrentSection_EndPost - CurrentSection_SendPt + 1);
                                     // On this path NextSendPt is not used: SendPt passes EndPost
                                     // after adding the addend, and the section is complete.
@@ -438,21 +438,21 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                                 if (CurrentSection_SendPt + SendPtAddend < 1536) //不含1536
                                 {
                                     regAddressHex =
-                                        (ushort)(VFDCommRegAddressBase.RelayM(CurrentSection_SendPt));
+                                        (VFDCommRegAddressBase.RelayM(CurrentSection_SendPt));
                                     SendPtAddend = 256;
                                     NextSendPt = (ushort)(CurrentSection_SendPt + SendPtAddend);
                                 }
                                 else if (CurrentSection_SendPt < 1536)
                                 {
                                     regAddressHex =
-                                        (ushort)(VFDCommRegAddressBase.RelayM(CurrentSection_SendPt));
+                                        (VFDCommRegAddressBase.RelayM(CurrentSection_SendPt));
                                     SendPtAddend = (ushort)(1536 - CurrentSection_SendPt);
-                                    NextSendPt = (ushort)1536;
+                                    NextSendPt = 1536;
                                 }
                                 else
                                 {
                                     regAddressHex =
-                                        (ushort)(VFDCommRegAddressBase.RelayEM(CurrentSection_SendPt));
+                                        (VFDCommRegAddressBase.RelayEM(CurrentSection_SendPt));
                                     SendPtAddend = 256;
                                     NextSendPt = (ushort)(CurrentSection_SendPt + SendPtAddend);
                                 }
@@ -462,21 +462,21 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                                 if (CurrentSection_EndPost < 1536) //不含1536
                                 {
                                     regAddressHex =
-                                        (ushort)(VFDCommRegAddressBase.RelayM(CurrentSection_SendPt));
+                                        (VFDCommRegAddressBase.RelayM(CurrentSection_SendPt));
                                     SendPtAddend = (ushort)(CurrentSection_EndPost - CurrentSection_SendPt + 1);
                                     NextSendPt = (ushort)(CurrentSection_EndPost + 1);
                                 }
                                 else if (CurrentSection_SendPt < 1536)
                                 {
                                     regAddressHex =
-                                        (ushort)(VFDCommRegAddressBase.RelayM(CurrentSection_SendPt));
+                                        (VFDCommRegAddressBase.RelayM(CurrentSection_SendPt));
                                     SendPtAddend = (ushort)(1536 - CurrentSection_SendPt);
-                                    NextSendPt = (ushort)1536;
+                                    NextSendPt = 1536;
                                 }
                                 else
                                 {
                                     regAddressHex =
-                                        (ushort)(VFDCommRegAddressBase.RelayEM(CurrentSection_SendPt));
+                                        (VFDCommRegAddressBase.RelayEM(CurrentSection_SendPt));
                                     SendPtAddend = (ushort)(CurrentSection_EndPost - CurrentSection_SendPt + 1);
                                     NextSendPt = CurrentSection_EndPost;
                                 }

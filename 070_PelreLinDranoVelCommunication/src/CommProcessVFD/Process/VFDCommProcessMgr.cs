@@ -1001,7 +1001,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
         {
             // The write form sends subcode 0x0001 and then returns the same code big-endian, in
             // the same layout that GetAccessCodeByASProtocol reads.
-            byte[] request = { 0x00, (byte)0x01, (byte)(accessCode >> 8), (byte)accessCode }; // Write
+            byte[] request = { 0x00, 0x01, (byte)(accessCode >> 8), (byte)accessCode }; // Write
             byte[] response;
             if (!this._asCommunication.Send4228Func(slaveId, request, out response))
             {

@@ -730,7 +730,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable
             Int64 retint;
             // Pads the binary text to 32 characters so index 31 - toBit always points at bit
             // toBit; for "80" bits 7..7 give 1.
-            binaryval = Convert.ToString((long)Convert.ToUInt32(hexvalue, 16), 2).PadLeft(32, '0');
+            binaryval = Convert.ToString(Convert.ToUInt32(hexvalue, 16), 2).PadLeft(32, '0');
             // Values above 32 bits, or a toBit below fromBit, make Convert throw, which callers
             // catch or pass on.
             retint = Convert.ToUInt32(binaryval.Substring(31 - toBit, toBit - fromBit + 1), 2);

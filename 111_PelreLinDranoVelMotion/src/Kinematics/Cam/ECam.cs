@@ -340,7 +340,7 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
                     Point item = new Point();
                     // X is computed as a multiple of interval rather than by repeated addition, so
                     // rounding error does not build up along the table.
-                    item.X = masterAxis + interval * (double)i;
+                    item.X = masterAxis + interval * i;
                     int index = FindIndexInTwoItemMasterAxis(this.table, item.X);
                     item.Y = this.Table[index].Curve.GetY(item.X);
                     result.Add(item);
@@ -369,7 +369,7 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
                 int num = (int)((masterAxis2 - masterAxis) / interval + 1.0);
                 for (int i = 0; i < num; i++)
                 {
-                    double num2 = masterAxis + interval * (double)i;
+                    double num2 = masterAxis + interval * i;
                     int index = FindIndexInTwoItemMasterAxis(this.table, num2);
                     double y = this.Table[index].Curve.GetY(num2);
                     double x = num2;
@@ -416,9 +416,9 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
                         // UnitInterval must be positive while the next point lies ahead, since
                         // only reaching the next MasterAxis ends the loop. Points at 0 and 10 with
                         // UnitInterval 3 give 0, 3, 6, 9, then 10.
-                        for (int i = 0; masterAxis + (double)i * unitInterval < masterAxis2; i++)
+                        for (int i = 0; masterAxis + i * unitInterval < masterAxis2; i++)
                         {
-                            double num = masterAxis + (double)i * unitInterval;
+                            double num = masterAxis + i * unitInterval;
                             double y = eCamData.Curve.GetY(num);
                             double num2 = 0.0;
                             double num3 = 0.0;

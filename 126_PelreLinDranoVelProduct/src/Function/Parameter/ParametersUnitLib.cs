@@ -283,7 +283,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                         {
                             paraItemList = new List<IParameterItem>();
                             // Fetch the ParameterItem
-                            foreach (IParameterItem item in totalParameter[groupName] as IParameterItem[])
+                            foreach (IParameterItem item in totalParameter[groupName])
                             {
                                 paraItemList.Add(item);
                             }

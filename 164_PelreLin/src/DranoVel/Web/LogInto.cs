@@ -62,7 +62,7 @@ namespace PelreLin.DranoVel.Web
 
                 // Needs a WPF Application with MainWindow set. If it is null, the helper yields a
                 // zero handle or throws, and that exception is caught below as a generic error.
-                var window = System.Windows.Application.Current.MainWindow as Window;
+                var window = System.Windows.Application.Current.MainWindow;
                 var handle = new System.Windows.Interop.WindowInteropHelper(window).Handle;
 
                 // Because of ConfigureAwait(false), the code after this point may run off the UI
@@ -180,7 +180,7 @@ namespace PelreLin.DranoVel.Web
                     accounts = await app.GetAccountsAsync();
                 }
 
-                var window = System.Windows.Application.Current.MainWindow as Window;
+                var window = System.Windows.Application.Current.MainWindow;
                 var handle = new System.Windows.Interop.WindowInteropHelper(window).Handle;
 
 
@@ -305,7 +305,7 @@ namespace PelreLin.DranoVel.Web
                     accounts = await app.GetAccountsAsync();
                 }
 
-                var window = System.Windows.Application.Current.MainWindow as Window;
+                var window = System.Windows.Application.Current.MainWindow;
                 var handle = new System.Windows.Interop.WindowInteropHelper(window).Handle;
 
                 result = await app.AcquireTokenInteractive(scopes)

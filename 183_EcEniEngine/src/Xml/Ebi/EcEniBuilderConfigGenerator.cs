@@ -1063,7 +1063,7 @@ namespace EcEniEngine.Xml.Ebi
                 pdoDict.Add("Name", element.Name);
                 pdoDict.Add("Index", string.Format("#x{0:x}", element.Index));
                 // Type value 0 is written as "Tx"; every other value is written as "Rx".
-                pdoDict.Add("Type", ((int)element.Type == 0) ? "Tx" : "Rx");
+                pdoDict.Add("Type", (element.Type == 0) ? "Tx" : "Rx");
                 ebiSlave.Pdos.DataToAdd.Add(pdoDict);
             }
 
@@ -1094,7 +1094,7 @@ namespace EcEniEngine.Xml.Ebi
                 {
                     pdoDict.Add("Name", element.Name);
                 }
-                pdoDict.Add("Type", ((int)element.Type == 0) ? "Tx" : "Rx");
+                pdoDict.Add("Type", (element.Type == 0) ? "Tx" : "Rx");
                 ebiSlave.Pdos.DataToEdit.Add(pdoDict);
             }
 
@@ -1114,7 +1114,7 @@ namespace EcEniEngine.Xml.Ebi
             {
                 foreach (EcInfoPdoEntry entry in pdo.PdoEntries)
                 {
-                    if ((object)entry == pdoEntry)
+                    if (entry == pdoEntry)
                         return pdo.Index;
                 }
             }

@@ -496,7 +496,7 @@ namespace EcEniEngine.Xml.Eni
 
                     // is sum equal to variable size?
                     if (pdoEntry.BitLen +
-                        (ulong)structureElements.Sum(e => (long)e.BitLen) !=
+                        (ulong)structureElements.Sum(e => e.BitLen) !=
                         variable.BitSize)
                         continue;
 

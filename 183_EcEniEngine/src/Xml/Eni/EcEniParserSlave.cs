@@ -98,7 +98,7 @@ namespace EcEniEngine.Xml.Eni
                 Physics = ParseString(info, "Physics");
                 VendorId = ParseUInt(serInfo, info, "VendorId");
                 ProductCode = ParseUInt(serInfo, info, "ProductCode");
-                RevisionNo = info.SelectSingleNode("RevisionNo") != null ? ParseUInt(serInfo, info, "RevisionNo") : (uint?)null;
+                RevisionNo = info.SelectSingleNode("RevisionNo") != null ? ParseUInt(serInfo, info, "RevisionNo") : null;
                 XPathNavigator ident = info.SelectSingleNode("Identification");
                 if (ident != null)
                 {

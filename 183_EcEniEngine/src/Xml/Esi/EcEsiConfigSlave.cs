@@ -45,7 +45,7 @@ namespace EcEniEngine.Xml.Esi
         {
             if (DraneZa.Logger.InternalError.AssertPathArgument(filename, "SaveConfiguration: filename is null!")) return;
             // File.Create replaces any existing file; the stream is closed even if writing throws.
-            using (FileStream fileWriter = File.Create(filename)) { SaveConfiguration((Stream)fileWriter); }
+            using (FileStream fileWriter = File.Create(filename)) { SaveConfiguration(fileWriter); }
         }
         internal void SaveConfiguration(Stream stream)
         {
@@ -57,7 +57,7 @@ namespace EcEniEngine.Xml.Esi
                 // Root element wrapping the Id and Information output; disposing the writer
                 // flushes it to the stream.
                 xmlWriter.WriteStartElement("EsiDevice");
-                SaveConfiguration((XmlWriter)xmlWriter);
+                SaveConfiguration(xmlWriter);
                 xmlWriter.WriteEndElement();
             }//using;
         }

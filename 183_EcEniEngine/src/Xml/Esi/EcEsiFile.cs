@@ -1010,7 +1010,7 @@ namespace EcEniEngine.Xml.Esi
 
                 public EcDeviceKey(Stream stream, string fileName, uint deviceIdx)
                 {
-                    _stream = stream == null ? (int?)null : stream.GetHashCode();
+                    _stream = stream == null ? null : stream.GetHashCode();
                     _fileName = fileName;
                     _deviceIdx = deviceIdx;
                 }

@@ -75,7 +75,7 @@ namespace EcEniEngine.Xml.Esi
             EcXmlUtility.WriteOptionalBoolAttr(writer, "Default", Default);
             
             // Note: ET90xx EAL format will be enforced in XML creator
-            writer.WriteValue((Int64)Ident);
+            writer.WriteValue(Ident);
 
             writer.WriteEndElement();
         }

@@ -85,7 +85,7 @@ namespace EcEniEngine.Xml.Esi
 			    
             writer.WriteStartElement("SlotGroupData");
 
-            writer.WriteAttributeString("SlotGroup", EcXmlUtility.ToHexDec((uint) SlotGroup));
+            writer.WriteAttributeString("SlotGroup", EcXmlUtility.ToHexDec(SlotGroup));
 
             EcXmlUtility.WriteMultiLangText(writer, "Name", Name);
 

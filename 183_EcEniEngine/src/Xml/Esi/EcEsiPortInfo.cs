@@ -147,7 +147,7 @@ namespace EcEniEngine.Xml.Esi
             // A null trim set strips trailing whitespace, so unused ports at the end drop out:
             // Ethernet, EBus, unused, unused gives "YK" rather than "YK  ". Inner blanks stay, so
             // "Y K" keeps its space.
-            return physStr.ToString().TrimEnd((char[])null);
+            return physStr.ToString().TrimEnd(null);
         }
 
         /// <summary>

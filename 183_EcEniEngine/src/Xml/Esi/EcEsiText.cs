@@ -105,7 +105,7 @@ namespace EcEniEngine.Xml.Esi
 
 		public static string Get(EcEsiText text)
 		{
-			return Get((IEcSerializationInfo)null, text);
+			return Get(null, text);
 		}
 		/// <summary>
 		/// Empty or non-numeric text maps to the default language, 0x409.

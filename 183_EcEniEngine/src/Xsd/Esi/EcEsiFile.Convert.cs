@@ -48,7 +48,7 @@ namespace EcEniEngine.Xsd.Esi
                     // A missing product code or serial number becomes 0, while a missing revision
                     // stays null so later matching can tell "absent" from a real revision of 0.
                     slave.Information.ProductCode = device.Type.ProductCode == null ? 0 : EcXmlUtility.ParseHexUInt32(device.Type.ProductCode);
-                    slave.Information.RevisionNo = device.Type.RevisionNo == null ? (uint?)null : EcXmlUtility.ParseHexUInt32(device.Type.RevisionNo);
+                    slave.Information.RevisionNo = device.Type.RevisionNo == null ? null : EcXmlUtility.ParseHexUInt32(device.Type.RevisionNo);
                     slave.Information.SerialNo = device.Type.SerialNo == null ? 0 : EcXmlUtility.ParseHexUInt32(device.Type.SerialNo);
                     // Product code and serial number checks are on only for the EQ comparison; the
                     // revision check may allow more modes and goes through ConvertCheckType.
@@ -63,7 +63,7 @@ namespace EcEniEngine.Xsd.Esi
                 }
                 // The icon is kept only when the choice element is the 16x14 image; any other
                 // choice in Item leaves the icon null.
-                slave.Information.IconAsBytes = (device.Item != null && device.ItemElementName == ItemChoiceType6.ImageData16x14) ? (byte[])device.Item : null;
+                slave.Information.IconAsBytes = (device.Item != null && device.ItemElementName == ItemChoiceType6.ImageData16x14) ? device.Item : null;
 
                 if (device.Sci != null)
                 {
@@ -80,8 +80,8 @@ namespace EcEniEngine.Xsd.Esi
                         EcEsiInfoSubDevice device_sd = new EcEsiInfoSubDevice()
                         {
                             PreviousDevice = subdevice.PreviousDeviceSpecified ? (uint?)subdevice.PreviousDevice : null,
-                            ProductCode = subdevice.ProductCode == null ? (uint?)null : EcXmlUtility.ParseHexUInt32(subdevice.ProductCode),
-                            RevisionNo = subdevice.RevisionNo == null ? (uint?)null : EcXmlUtility.ParseHexUInt32(subdevice.RevisionNo),
+                            ProductCode = subdevice.ProductCode == null ? null : EcXmlUtility.ParseHexUInt32(subdevice.ProductCode),
+                            RevisionNo = subdevice.RevisionNo == null ? null : EcXmlUtility.ParseHexUInt32(subdevice.RevisionNo),
                             PreviousPortNo = subdevice.PreviousPortNoSpecified ? (uint?)subdevice.PreviousPortNo : null                            
                         };
                         // Sub-devices are appended in document order, and PreviousDevice refers
@@ -213,8 +213,8 @@ namespace EcEniEngine.Xsd.Esi
                         // unspecified SeparateSu or SeparateFrame stays null.
                         EcEsiInfoSyncUnit device_su = new EcEsiInfoSyncUnit(slave.Information)
                         {
-                            SeparateSu = !su.SeparateSuSpecified ? (bool?)null : su.SeparateSu,
-                            SeparateFrame = !su.SeparateFrameSpecified ? (bool?)null : su.SeparateFrame,
+                            SeparateSu = !su.SeparateSuSpecified ? null : su.SeparateSu,
+                            SeparateFrame = !su.SeparateFrameSpecified ? null : su.SeparateFrame,
                             Content = su.Value
                         };
                         slave.Information.SyncUnits.Add(device_su);
@@ -261,13 +261,13 @@ namespace EcEniEngine.Xsd.Esi
                         EcEsiInfoSyncManager device_sm = new EcEsiInfoSyncManager()
                         {
                             Type = ConvertSyncManagerType(sm.Value),
-                            DefaultSize = sm.DefaultSize == null ? (uint?)null : EcXmlUtility.ParseHexUInt32(sm.DefaultSize),
-                            MinSize = sm.MinSize == null ? (uint?)null : EcXmlUtility.ParseHexUInt32(sm.MinSize),
-                            MaxSize = sm.MaxSize == null ? (uint?)null : EcXmlUtility.ParseHexUInt32(sm.MaxSize),
-                            Virtual = !sm.VirtualSpecified ? (bool?)null : sm.Virtual,
+                            DefaultSize = sm.DefaultSize == null ? null : EcXmlUtility.ParseHexUInt32(sm.DefaultSize),
+                            MinSize = sm.MinSize == null ? null : EcXmlUtility.ParseHexUInt32(sm.MinSize),
+                            MaxSize = sm.MaxSize == null ? null : EcXmlUtility.ParseHexUInt32(sm.MaxSize),
+                            Virtual = !sm.VirtualSpecified ? null : sm.Virtual,
                             StartAddress = EcXmlUtility.ParseHexUInt32(sm.StartAddress),
                             ControlByte = (byte)EcXmlUtility.ParseHexUInt32(sm.ControlByte),
-                            Enable = string.IsNullOrEmpty(sm.Enable) ? (bool?)null : EcXmlUtility.ParseBoolean(sm.Enable),
+                            Enable = string.IsNullOrEmpty(sm.Enable) ? null : EcXmlUtility.ParseBoolean(sm.Enable),
                             OpOnly = sm.OpOnly
                         };
                         slave.Information.SyncManagers.Add(device_sm);
@@ -295,7 +295,7 @@ namespace EcEniEngine.Xsd.Esi
                 {
                     slave.Information.Mailbox = new EcEsiInfoMailbox(slave)
                     {
-                        DataLinkLayer = !device.Mailbox.DataLinkLayer ? (bool?)null : device.Mailbox.DataLinkLayer
+                        DataLinkLayer = !device.Mailbox.DataLinkLayer ? null : device.Mailbox.DataLinkLayer
                     };
 
                     if (device.Mailbox.AoE != null)
@@ -327,13 +327,13 @@ namespace EcEniEngine.Xsd.Esi
 
                         EcEsiInfoMailboxCoe coe = new EcEsiInfoMailboxCoe(slave)
                         {
-                            SdoInfo = !device.Mailbox.CoE.SdoInfoSpecified ? (bool?)null : device.Mailbox.CoE.SdoInfo,
-                            PdoAssign = !device.Mailbox.CoE.PdoAssignSpecified ? (bool?)null : device.Mailbox.CoE.PdoAssign,
-                            PdoConfig = !device.Mailbox.CoE.PdoConfigSpecified ? (bool?)null : device.Mailbox.CoE.PdoConfig,
-                            PdoUpload = !device.Mailbox.CoE.PdoUploadSpecified ? (bool?)null : device.Mailbox.CoE.PdoUpload,
-                            CompleteAccess = !device.Mailbox.CoE.CompleteAccessSpecified ? (bool?)null : device.Mailbox.CoE.CompleteAccess,
-                            SegmentedSdo = !device.Mailbox.CoE.SegmentedSdoSpecified ? (bool?)null : device.Mailbox.CoE.SegmentedSdo,
-                            DiagHistory = !device.Mailbox.CoE.DiagHistorySpecified ? (bool?)null : device.Mailbox.CoE.DiagHistory,
+                            SdoInfo = !device.Mailbox.CoE.SdoInfoSpecified ? null : device.Mailbox.CoE.SdoInfo,
+                            PdoAssign = !device.Mailbox.CoE.PdoAssignSpecified ? null : device.Mailbox.CoE.PdoAssign,
+                            PdoConfig = !device.Mailbox.CoE.PdoConfigSpecified ? null : device.Mailbox.CoE.PdoConfig,
+                            PdoUpload = !device.Mailbox.CoE.PdoUploadSpecified ? null : device.Mailbox.CoE.PdoUpload,
+                            CompleteAccess = !device.Mailbox.CoE.CompleteAccessSpecified ? null : device.Mailbox.CoE.CompleteAccess,
+                            SegmentedSdo = !device.Mailbox.CoE.SegmentedSdoSpecified ? null : device.Mailbox.CoE.SegmentedSdo,
+                            DiagHistory = !device.Mailbox.CoE.DiagHistorySpecified ? null : device.Mailbox.CoE.DiagHistory,
                             SdoUploadWithMaxLength = device.Mailbox.CoE.SdoUploadWithMaxLength,
                             TimeDistribution = device.Mailbox.CoE.TimeDistribution,
                             EdsFile = device.Mailbox.CoE.EdsFile,
@@ -369,14 +369,14 @@ namespace EcEniEngine.Xsd.Esi
                     // converted, and a null string gives 0.
                     slave.Information.Slots = new EcEsiInfoSlotList()
                     {
-                        MaxSlotCount = device.Slots.MaxSlotCount == null ? (uint?)null : EcXmlUtility.ParseHexUInt32(device.Slots.MaxSlotCount),
-                        MaxSlotGroupCount = device.Slots.MaxSlotGroupCount == null ? (uint?)null : EcXmlUtility.ParseHexUInt32(device.Slots.MaxSlotGroupCount),
+                        MaxSlotCount = device.Slots.MaxSlotCount == null ? null : EcXmlUtility.ParseHexUInt32(device.Slots.MaxSlotCount),
+                        MaxSlotGroupCount = device.Slots.MaxSlotGroupCount == null ? null : EcXmlUtility.ParseHexUInt32(device.Slots.MaxSlotGroupCount),
                         SlotPdoIncrement = device.Slots.SlotPdoIncrement == null ? 0 : EcXmlUtility.ParseHexUInt32(device.Slots.SlotPdoIncrement),
                         SlotGroupPdoIncrement = device.Slots.SlotGroupPdoIncrement == null ? 0 : EcXmlUtility.ParseHexUInt32(device.Slots.SlotGroupPdoIncrement),
                         SlotIndexIncrement = device.Slots.SlotIndexIncrement == null ? 0 : EcXmlUtility.ParseHexUInt32(device.Slots.SlotIndexIncrement),
                         SlotGroupIndexIncrement = device.Slots.SlotGroupIndexIncrement == null ? 0 : EcXmlUtility.ParseHexUInt32(device.Slots.SlotGroupIndexIncrement),
                         DownloadModuleIdentList = device.Slots.DownloadModuleIdentList,
-                        DownloadModuleAddressList = !device.Slots.DownloadModuleAddressListSpecified ? (bool?)null : device.Slots.DownloadModuleAddressList,
+                        DownloadModuleAddressList = !device.Slots.DownloadModuleAddressListSpecified ? null : device.Slots.DownloadModuleAddressList,
                         DownloadModuleListTransition = ConvertDownloadTransition(device.Slots.DownloadModuleListTransition),
                         SlotGroupDataList = ConvertSlotGroupData(device.Slots.SlotGroupData),
                         ModulePdoGroupList = ConvertSlotModulePdoGroup(device.Slots.ModulePdoGroup)
@@ -440,7 +440,7 @@ namespace EcEniEngine.Xsd.Esi
                                     CoEInitCommands = ConvertModuleMailbox(module.Mailbox),
                                     Profile = ConvertProfile(module.Profile),
                                     DcOpModeName = module.DcOpModeName,
-                                    ImageData16X14 = module.Item as byte[]
+                                    ImageData16X14 = module.Item
                                 };
 
                                 if (module.RxPdo != null)
@@ -480,8 +480,8 @@ namespace EcEniEngine.Xsd.Esi
                     slave.Information.Dc = new EcEsiInfoDc(slave.Information)
                     {
                         ExternalRefClock = device.Dc.ExternalRefClock,
-                        PotentialRefClock = !device.Dc.PotentialReferenceClockSpecified ? (bool?)null : device.Dc.PotentialReferenceClock,
-                        TimeLoopControlOnly = (bool?)(device.Dc.TimeLoopControlOnly),
+                        PotentialRefClock = !device.Dc.PotentialReferenceClockSpecified ? null : device.Dc.PotentialReferenceClock,
+                        TimeLoopControlOnly = (device.Dc.TimeLoopControlOnly),
                         Unknown64Bit = device.Dc.Unknown64Bit,
                         UnknownFrmw = device.Dc.UnknownFRMW,
                     };
@@ -496,9 +496,9 @@ namespace EcEniEngine.Xsd.Esi
                     // watchdog and SM watchdog. Each stays null when absent.
                     slave.Information.Esc = new EcEsiEsc()
                     {
-                        WatchdogMultiplier = device.ESC.Reg0400 == null ? (uint?)null : EcXmlUtility.ParseHexUInt32(device.ESC.Reg0400),
-                        PdiWatchdog = device.ESC.Reg0410 == null ? (uint?)null : EcXmlUtility.ParseHexUInt32(device.ESC.Reg0410),
-                        SmWatchdog = device.ESC.Reg0420 == null ? (uint?)null : EcXmlUtility.ParseHexUInt32(device.ESC.Reg0420)
+                        WatchdogMultiplier = device.ESC.Reg0400 == null ? null : EcXmlUtility.ParseHexUInt32(device.ESC.Reg0400),
+                        PdiWatchdog = device.ESC.Reg0410 == null ? null : EcXmlUtility.ParseHexUInt32(device.ESC.Reg0410),
+                        SmWatchdog = device.ESC.Reg0420 == null ? null : EcXmlUtility.ParseHexUInt32(device.ESC.Reg0420)
                     };
                 }
                 

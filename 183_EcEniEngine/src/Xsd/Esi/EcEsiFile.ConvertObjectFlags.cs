@@ -31,9 +31,9 @@ namespace EcEniEngine.Xsd.Esi
 				Category = flags.CategorySpecified ? this.ConvertCategory(flags.Category) : null,
 				PdoMapping = flags.PdoMappingSpecified ? this.ConvertPdoMapping(flags.PdoMapping) : null,
 				SafetyMapping = flags.SafetyMappingSpecified ? this.ConvertSafetyMapping(flags.SafetyMapping) : null,
-				Backup = flags.BackupSpecified ? (bool?)Convert.ToBoolean(flags.Backup) : null,
-				Setting = flags.SettingSpecified ? (bool?)Convert.ToBoolean(flags.Setting) : null,
-				Attribute = flags.Attribute != null ? Convert.ToUInt32(flags.Attribute) : (uint?)null,
+				Backup = flags.BackupSpecified ? Convert.ToBoolean(flags.Backup) : null,
+				Setting = flags.SettingSpecified ? Convert.ToBoolean(flags.Setting) : null,
+				Attribute = flags.Attribute != null ? Convert.ToUInt32(flags.Attribute) : null,
 				SdoAccess = flags.SdoAccessSpecified ? this.ConvertSdoAccess(flags.SdoAccess) : null
 			};
 
@@ -57,9 +57,9 @@ namespace EcEniEngine.Xsd.Esi
 				Category = flags.CategorySpecified ? ConvertCategorySub(flags.Category) : null,
 				PdoMapping = flags.PdoMappingSpecified ? this.ConvertPdoMappingSub(flags.PdoMapping) : null,
 				SafetyMapping = flags.SafetyMappingSpecified ? this.ConvertSafetyMappingSub(flags.SafetyMapping) : null,
-				Backup = flags.BackupSpecified ? (bool?)Convert.ToBoolean(flags.Backup) : null,
-				Setting = flags.SettingSpecified ? (bool?)Convert.ToBoolean(flags.Setting) : null,
-				Attribute = flags.Attribute != null ? Convert.ToUInt32(flags.Attribute) : (uint?)null
+				Backup = flags.BackupSpecified ? Convert.ToBoolean(flags.Backup) : null,
+				Setting = flags.SettingSpecified ? Convert.ToBoolean(flags.Setting) : null,
+				Attribute = flags.Attribute != null ? Convert.ToUInt32(flags.Attribute) : null
 			};
 
 			// Have access?

@@ -217,9 +217,9 @@ namespace EcEniEngine.Xsd.Esi
 			EcEsiInfoPdo result = new EcEsiInfoPdo(type)
 			{
 				Name = ConvertNameType(pdo.Name),
-				Fixed = pdo.FixedSpecified ? pdo.Fixed : (bool?)null,
-				Mandatory = pdo.MandatorySpecified ? pdo.Mandatory : (bool?)null,
-				Virtual = pdo.VirtualSpecified ? pdo.Virtual : (bool?)null,
+				Fixed = pdo.FixedSpecified ? pdo.Fixed : null,
+				Mandatory = pdo.MandatorySpecified ? pdo.Mandatory : null,
+				Virtual = pdo.VirtualSpecified ? pdo.Virtual : null,
 				Sm = pdo.SmSpecified ? (UInt32?)pdo.Sm : null,
 				Su = pdo.SuSpecified ? (UInt32?)pdo.Su : null,
 				Index = pdo.Index != null ? EcXmlUtility.ParseHexUInt32(pdo.Index.Value) : 0,
@@ -227,9 +227,9 @@ namespace EcEniEngine.Xsd.Esi
 				DependOnSlotGroup = (pdo.Index != null) && pdo.Index.DependOnSlotGroup,
 				OverwrittenByModule = pdo.OverwrittenByModule,
 				Exclude = ConvertExclude(pdo.Exclude),
-				OsFac = pdo.OSFacSpecified ? (Int32?)pdo.OSFac : null,
+				OsFac = pdo.OSFacSpecified ? pdo.OSFac : null,
 				ExcludedSm = pdo.ExcludedSm != null ? pdo.ExcludedSm.Select(excludedSm => (UInt32)excludedSm).ToList() : null,
-				OsIndexInc = pdo.OSIndexIncSpecified ? (Int32?)pdo.OSIndexInc : null,
+				OsIndexInc = pdo.OSIndexIncSpecified ? pdo.OSIndexInc : null,
 			};
 
 			// When the XML has no entries, PdoEntries is not assigned here, so it keeps whatever
@@ -248,7 +248,7 @@ namespace EcEniEngine.Xsd.Esi
 				Index = pdoEntry.Index != null ? EcXmlUtility.ParseHexUInt32(pdoEntry.Index.Value) : 0,
 				DependOnSlot = (pdoEntry.Index != null) && pdoEntry.Index.DependOnSlot,
 				DependOnSlotGroup = (pdoEntry.Index != null) && pdoEntry.Index.DependOnSlotGroup,
-				Subindex = pdoEntry.SubIndex == null ? (uint?)null : EcXmlUtility.ParseHexUInt32(pdoEntry.SubIndex),
+				Subindex = pdoEntry.SubIndex == null ? null : EcXmlUtility.ParseHexUInt32(pdoEntry.SubIndex),
 				BitLen = (uint)pdoEntry.BitLen,
 				Datatype = (pdoEntry.DataType != null) ? pdoEntry.DataType.Value : null,
 				DScale = ((pdoEntry.DataType != null) && pdoEntry.DataType.DScaleSpecified) ?

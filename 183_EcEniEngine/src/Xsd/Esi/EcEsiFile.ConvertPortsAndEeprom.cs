@@ -52,12 +52,12 @@ namespace EcEniEngine.Xsd.Esi
                                       {
                                           Name =
                                               ConvertNameType(mcl.Name),
-                                              ImageData16X14 = (byte[]) mcl.Item
+                                              ImageData16X14 = mcl.Item
                                       };
 
                 // The vendor id is parsed as a decimal string, which matches the ToString used
                 // when writing. A non-numeric value throws a FormatException.
-                moduleClass.VendorId = mcl.VendorId == null ? (uint?) null : Convert.ToUInt32(mcl.VendorId);
+                moduleClass.VendorId = mcl.VendorId == null ? null : Convert.ToUInt32(mcl.VendorId);
                 moduleClass.Class = mcl.Class;
 
                 result.Add(moduleClass);
@@ -397,7 +397,7 @@ namespace EcEniEngine.Xsd.Esi
                                            Name = opMode.Name,
                                            Desc = opMode.Desc,
                                            Sm = ConvertDcSm(opMode.SmList),
-                                           AssignActivate = EcXmlUtility.ToHexDec((uint) ((((uint)opMode.RegSyncControl) << 8) | opMode.RegLatch))
+                                           AssignActivate = EcXmlUtility.ToHexDec(((((uint)opMode.RegSyncControl) << 8) | opMode.RegLatch))
                                        };
 
                 // The Sync0 and Sync1 cycle and shift times are written only when they have a
@@ -477,26 +477,26 @@ namespace EcEniEngine.Xsd.Esi
                     gottenOpMode.CycleTimeSync0 = (uint)opMode.CycleTimeSync0.Value;
                     // An unspecified factor is read back as null, never as the default 0 the
                     // serializer fills in.
-                    gottenOpMode.FactorCycleTimeSync0 = !opMode.CycleTimeSync0.FactorSpecified ? (int?) null : opMode.CycleTimeSync0.Factor;
+                    gottenOpMode.FactorCycleTimeSync0 = !opMode.CycleTimeSync0.FactorSpecified ? null : opMode.CycleTimeSync0.Factor;
                 }
 
                 if (opMode.CycleTimeSync1 != null)
                 {
                     gottenOpMode.CycleTimeSync1 = (uint)opMode.CycleTimeSync1.Value;
-                    gottenOpMode.FactorCycleTimeSync1 = !opMode.CycleTimeSync1.FactorSpecified ? (int?) null : opMode.CycleTimeSync1.Factor;
+                    gottenOpMode.FactorCycleTimeSync1 = !opMode.CycleTimeSync1.FactorSpecified ? null : opMode.CycleTimeSync1.Factor;
                 }
 
                 if (opMode.ShiftTimeSync0 != null)
                 {
                     gottenOpMode.ShiftTimeSync0 = opMode.ShiftTimeSync0.Value;
-                    gottenOpMode.FactorShiftTimeSync0 = !opMode.ShiftTimeSync0.FactorSpecified ? (int?) null : opMode.ShiftTimeSync0.Factor;
+                    gottenOpMode.FactorShiftTimeSync0 = !opMode.ShiftTimeSync0.FactorSpecified ? null : opMode.ShiftTimeSync0.Factor;
                     gottenOpMode.InputShiftTimeSync0 = opMode.ShiftTimeSync0.Input;
                 }
 
                 if (opMode.ShiftTimeSync1 != null)
                 {
                     gottenOpMode.ShiftTimeSync1 = opMode.ShiftTimeSync1.Value;
-                    gottenOpMode.FactorShiftTimeSync1 = !opMode.ShiftTimeSync1.FactorSpecified ? (int?) null : opMode.ShiftTimeSync1.Factor;
+                    gottenOpMode.FactorShiftTimeSync1 = !opMode.ShiftTimeSync1.FactorSpecified ? null : opMode.ShiftTimeSync1.Factor;
                     gottenOpMode.InputShiftTimeSync1 = opMode.ShiftTimeSync1.Input;
                 }
 
@@ -594,7 +594,7 @@ namespace EcEniEngine.Xsd.Esi
                 var result = new EcEsiInfoDcOpMode.Sm.Pdo
                                  {
                                     Index= EcXmlUtility.ParseHexUInt32(pdo.Value),
-                                    OsFac = !pdo.OSFacSpecified ? (int?) null : pdo.OSFac
+                                    OsFac = !pdo.OSFacSpecified ? null : pdo.OSFac
                                  };
                 res.Add(result);
             }

@@ -376,7 +376,7 @@ namespace EcEniEngine.Xsd.Esi
 						MaxSize = smm.MaxSize.HasValue 				? smm.MaxSize.Value.ToString() 			: null,
 						VirtualSpecified = smm.Virtual.HasValue,
 						Virtual =  smm.Virtual.HasValue 			? smm.Virtual.Value						: false,
-						StartAddress = smm.StartAddress != 0 		? ((uint)smm.StartAddress).ToHexDec() 	: null,
+						StartAddress = smm.StartAddress != 0 		? smm.StartAddress.ToHexDec() 	: null,
 						Enable = smm.Enable.HasValue ? smm.Enable.Value ? "1" : "0" : null,
 						ControlByte = smm.ControlByte.ToString(),
 						OpOnly = smm.OpOnly,

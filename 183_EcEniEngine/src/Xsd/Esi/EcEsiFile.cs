@@ -86,7 +86,7 @@ namespace EcEniEngine.Xsd.Esi
             bool binary
             )
         {
-            if (!DraneZa.Logger.InternalError.AssertListArgument((System.Collections.IEnumerable)bytes, "EcEsiFile.LoadContent: bytes is null!"))
+            if (!DraneZa.Logger.InternalError.AssertListArgument(bytes, "EcEsiFile.LoadContent: bytes is null!"))
             {
                 try
                 {
@@ -202,7 +202,7 @@ namespace EcEniEngine.Xsd.Esi
                 {
                     using (Stream stream = compress ? 
                         new GZipStream(File.Create(filename), CompressionMode.Compress) : 
-                        File.Create(filename) as Stream)
+                        File.Create(filename))
                     {
                         byte[] bytes = SaveContent(binary);
                         if (bytes == null) return false;

@@ -115,7 +115,7 @@ namespace EcEniEngine.Xsd.Esi
                 profileInfo = new EcEsiInfoProfile()
                 {
                     ProfileNo = profile.ProfileNoSpecified ? ConvertEcEsiInfoProfileNo(profile.ProfileNo) : default(EcEsiInfoProfileNo),
-                    AddInfo = profile.AddInfoSpecified ? (int?)profile.AddInfo : null
+                    AddInfo = profile.AddInfoSpecified ? profile.AddInfo : null
                 };
 
                 // Add Additional channel info
@@ -137,7 +137,7 @@ namespace EcEniEngine.Xsd.Esi
                             EcEsiInfoProfileChannelInfo channelInfoNew = new EcEsiInfoProfileChannelInfo()
                             {
                                 ProfileNo = ConvertEcEsiInfoProfileNo(channelInfo.ProfileNo),
-                                AddInfo = channelInfo.AddInfoSpecified ? (int?)channelInfo.AddInfo : null,
+                                AddInfo = channelInfo.AddInfoSpecified ? channelInfo.AddInfo : null,
                                 DisplayName = ConvertNameType(channelInfo.DisplayName)
                             };
                             profileInfo.ChannelInfo.Add(channelInfoNew);
@@ -145,7 +145,7 @@ namespace EcEniEngine.Xsd.Esi
                     }
 
                 // Add obect dictionary        
-                DictionaryType dictionaryType = profile.Item as DictionaryType;
+                DictionaryType dictionaryType = profile.Item;
                 if (dictionaryType != null)
                 {
                     // The dictionary is created only when the profile carries one; otherwise
@@ -223,7 +223,7 @@ namespace EcEniEngine.Xsd.Esi
                                     if (subItemType != null)
                                     {
                                         EcEsiInfoOdDataTypeSubItem subItem = new EcEsiInfoOdDataTypeSubItem(odDataType) { Flags = ConvertFlagsSub(subItemType.Flags), BitOffs = (uint)subItemType.BitOffs, BitSize = (uint)subItemType.BitSize, Name = subItemType.Name, TypeName = subItemType.Type, Parent = odDataType };
-                                        subItem.SubIndex = string.IsNullOrEmpty(subItemType.SubIdx) ? null : (uint?)EcXmlUtility.ParseHexUInt32(subItemType.SubIdx);
+                                        subItem.SubIndex = string.IsNullOrEmpty(subItemType.SubIdx) ? null : EcXmlUtility.ParseHexUInt32(subItemType.SubIdx);
                                         // The explicit subindex is the key when present; otherwise
                                         // the synthetic counter value is used, so a missing SubIdx
                                         // still yields a distinct key.
@@ -324,7 +324,7 @@ namespace EcEniEngine.Xsd.Esi
                 // A profile number of zero is written as "not specified", which matches the read
                 // side mapping an absent ProfileNo to the default value.
                 newProfile.ProfileNoSpecified = Convert.ToInt32(profile.ProfileNo) != 0;
-                newProfile.AddInfo = (int)profile.AddInfo.GetValueOrDefault();
+                newProfile.AddInfo = profile.AddInfo.GetValueOrDefault();
                 // Absent AddInfo is written as 0 with the Specified flag false, so the serializer
                 // omits it and reading gives null again.
                 newProfile.AddInfoSpecified = profile.AddInfo.HasValue;
@@ -350,7 +350,7 @@ namespace EcEniEngine.Xsd.Esi
                         ProfileTypeChannelInfo channelInfoNew = new ProfileTypeChannelInfo()
                         {
                             ProfileNo = GetProfileIdName(channelInfo.ProfileNo),
-                            AddInfo = (int)channelInfo.AddInfo.GetValueOrDefault(),
+                            AddInfo = channelInfo.AddInfo.GetValueOrDefault(),
                             AddInfoSpecified = channelInfo.AddInfo.HasValue,
                             DisplayName = ConvertNameType(channelInfo.DisplayName)
                         };
@@ -522,8 +522,8 @@ namespace EcEniEngine.Xsd.Esi
                 EcEsiInfoModulePdoGroup entry = new EcEsiInfoModulePdoGroup()
                 {
                     Alignment = pdoGroup.AlignmentSpecified ? (uint?)pdoGroup.Alignment : null,
-                    RxPdo = pdoGroup.RxPdo == null ? null : (uint?)Convert.ToUInt32(pdoGroup.RxPdo),
-                    TxPdo = pdoGroup.TxPdo == null ? null : (uint?)Convert.ToUInt32(pdoGroup.TxPdo)
+                    RxPdo = pdoGroup.RxPdo == null ? null : Convert.ToUInt32(pdoGroup.RxPdo),
+                    TxPdo = pdoGroup.TxPdo == null ? null : Convert.ToUInt32(pdoGroup.TxPdo)
                 };
 
                 slotPdoGroups.Add(entry);
@@ -565,7 +565,7 @@ namespace EcEniEngine.Xsd.Esi
                 {
                     SlotGroup = Convert.ToUInt32(groupData.SlotGroup),
                     Name = ConvertNameType(groupData.Name),
-                    ImageData = (byte[])groupData.Item
+                    ImageData = groupData.Item
                 };
 
                 slotGroupDatas.Add(entry);
@@ -592,7 +592,7 @@ namespace EcEniEngine.Xsd.Esi
                     SlotGroupIndexIncrement = slot.SlotGroupIndexIncrement == null ? 0 : EcXmlUtility.ParseHexUInt32(slot.SlotGroupIndexIncrement),
                     TreeviewType = ConvertTreeView(slot.TreeView),
                     Name = ConvertNameType(slot.Name),
-                    ImageData16X14 = (byte[])slot.Item
+                    ImageData16X14 = slot.Item
                 };
 
                 if (slot.Items != null)

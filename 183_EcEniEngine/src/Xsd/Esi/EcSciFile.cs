@@ -433,7 +433,7 @@ namespace EcEniEngine.Xsd.Esi
 						newDevice.Info.Port = portList.ToArray();
 					}
 					// An identification address of 0 is left out.
-					newDevice.Info.IdentificationAdo = configSlave.Information.Info.IdentificationAdo != 0 ? EcXmlUtility.ToHexDec((uint)configSlave.Information.Info.IdentificationAdo) : null;
+					newDevice.Info.IdentificationAdo = configSlave.Information.Info.IdentificationAdo != 0 ? EcXmlUtility.ToHexDec(configSlave.Information.Info.IdentificationAdo) : null;
 					newDevice.Info.IdentificationReg134 = configSlave.Information.Info.IdentificationReg134;
 				}
 				if (configSlave.Information.SyncUnits != null)

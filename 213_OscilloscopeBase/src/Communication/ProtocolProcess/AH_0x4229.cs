@@ -375,7 +375,7 @@ namespace OscilloscopeBase.Communication.ProtocolProcess
             // goes out as the bytes 0x42 then 0x29.
             bw.Write(IPAddress.HostToNetworkOrder((Int16)functionCode));
             
-            bw.Write(IPAddress.HostToNetworkOrder((Int16)(Int16)0));  // subHeader
+            bw.Write(IPAddress.HostToNetworkOrder((Int16)0));  // subHeader
 
             // ToArray copies the stream contents, so the packet stays usable after the stream is
             // closed below.
@@ -410,29 +410,29 @@ namespace OscilloscopeBase.Communication.ProtocolProcess
                 
                 // The request code and sub-header are read only to reach the payload; they are not
                 // checked here.
-                UInt16 requestCode = (UInt16)IPAddress.NetworkToHostOrder((Int16)br.ReadInt16());
+                UInt16 requestCode = (UInt16)IPAddress.NetworkToHostOrder(br.ReadInt16());
 
-                UInt16 subHeader = (UInt16)IPAddress.NetworkToHostOrder((Int16)br.ReadInt16());
+                UInt16 subHeader = (UInt16)IPAddress.NetworkToHostOrder(br.ReadInt16());
 
                 // Every multi-byte field is big-endian on the wire; NetworkToHostOrder swaps it to
                 // host order before the cast to unsigned, e.g. the bytes 0x00 0x05 give 5.
-                outRecvData.CpuModuleNo = (UInt16)IPAddress.NetworkToHostOrder((Int16)br.ReadInt16());
+                outRecvData.CpuModuleNo = (UInt16)IPAddress.NetworkToHostOrder(br.ReadInt16());
 
-                outRecvData.CpuModuleVersion = (UInt16)IPAddress.NetworkToHostOrder((Int16)br.ReadInt16());
+                outRecvData.CpuModuleVersion = (UInt16)IPAddress.NetworkToHostOrder(br.ReadInt16());
 
-                outRecvData.CpuModuleStatus = (UInt16)IPAddress.NetworkToHostOrder((Int16)br.ReadInt16());
+                outRecvData.CpuModuleStatus = (UInt16)IPAddress.NetworkToHostOrder(br.ReadInt16());
 
-                outRecvData.PortNo = (UInt16)IPAddress.NetworkToHostOrder((Int16)br.ReadInt16());
+                outRecvData.PortNo = (UInt16)IPAddress.NetworkToHostOrder(br.ReadInt16());
 
-                outRecvData.AvgCycleTime = (UInt32)IPAddress.NetworkToHostOrder((Int32)br.ReadInt32());
+                outRecvData.AvgCycleTime = (UInt32)IPAddress.NetworkToHostOrder(br.ReadInt32());
 
-                outRecvData.MaxCycleTime = (UInt32)IPAddress.NetworkToHostOrder((Int32)br.ReadInt32());
+                outRecvData.MaxCycleTime = (UInt32)IPAddress.NetworkToHostOrder(br.ReadInt32());
 
-                outRecvData.MinCycleTime = (UInt32)IPAddress.NetworkToHostOrder((Int32)br.ReadInt32());
+                outRecvData.MinCycleTime = (UInt32)IPAddress.NetworkToHostOrder(br.ReadInt32());
 
-                outRecvData.ILChecksum = (UInt16)IPAddress.NetworkToHostOrder((Int16)br.ReadInt16());
+                outRecvData.ILChecksum = (UInt16)IPAddress.NetworkToHostOrder(br.ReadInt16());
 
-                outRecvData.NIOStatus = (UInt16)IPAddress.NetworkToHostOrder((Int16)br.ReadInt16());
+                outRecvData.NIOStatus = (UInt16)IPAddress.NetworkToHostOrder(br.ReadInt16());
 
                 // Reads exactly as many bytes as the current array length; if the buffer ends
                 // early, ReadBytes returns a shorter array without throwing.
@@ -444,37 +444,37 @@ namespace OscilloscopeBase.Communication.ProtocolProcess
 
                 // A reply shorter than this layout makes the ReadInt16 and ReadInt32 calls throw
                 // EndOfStreamException instead of returning false.
-                outRecvData.LockInfo = (UInt16)IPAddress.NetworkToHostOrder((Int16)br.ReadInt16());
+                outRecvData.LockInfo = (UInt16)IPAddress.NetworkToHostOrder(br.ReadInt16());
                 
-                outRecvData.RetryInfo = (UInt16)IPAddress.NetworkToHostOrder((Int16)br.ReadInt16());
+                outRecvData.RetryInfo = (UInt16)IPAddress.NetworkToHostOrder(br.ReadInt16());
 
-                outRecvData.ErrorInfo = (UInt16)IPAddress.NetworkToHostOrder((Int16)br.ReadInt16());
+                outRecvData.ErrorInfo = (UInt16)IPAddress.NetworkToHostOrder(br.ReadInt16());
 
-                outRecvData.ErrorLogAmount = (UInt16)IPAddress.NetworkToHostOrder((Int16)br.ReadInt16());
+                outRecvData.ErrorLogAmount = (UInt16)IPAddress.NetworkToHostOrder(br.ReadInt16());
 
-                outRecvData.ForceDevAmount = (UInt32)IPAddress.NetworkToHostOrder((Int32)br.ReadInt32());
+                outRecvData.ForceDevAmount = (UInt32)IPAddress.NetworkToHostOrder(br.ReadInt32());
 
-                outRecvData.DownloadLogAmount = (UInt16)IPAddress.NetworkToHostOrder((Int16)br.ReadInt16());
+                outRecvData.DownloadLogAmount = (UInt16)IPAddress.NetworkToHostOrder(br.ReadInt16());
 
-                outRecvData.PLCChangeLogAmount = (UInt16)IPAddress.NetworkToHostOrder((Int16)br.ReadInt16());
+                outRecvData.PLCChangeLogAmount = (UInt16)IPAddress.NetworkToHostOrder(br.ReadInt16());
 
                 outRecvData.SysInfo = br.ReadBytes(outRecvData.SysInfo.Length);
 
                 outRecvData.MemoryInfo = br.ReadBytes(outRecvData.MemoryInfo.Length);
                 
-                outRecvData.DDFVersion = (UInt16)IPAddress.NetworkToHostOrder((Int16)br.ReadInt16());
+                outRecvData.DDFVersion = (UInt16)IPAddress.NetworkToHostOrder(br.ReadInt16());
 
-                outRecvData.BSPVersion = (UInt16)IPAddress.NetworkToHostOrder((Int16)br.ReadInt16());
+                outRecvData.BSPVersion = (UInt16)IPAddress.NetworkToHostOrder(br.ReadInt16());
 
-                outRecvData.UserProgChecksum = (UInt32)IPAddress.NetworkToHostOrder((Int32)br.ReadInt32());
+                outRecvData.UserProgChecksum = (UInt32)IPAddress.NetworkToHostOrder(br.ReadInt32());
 
-                outRecvData.TotalAxisNo = (UInt16)IPAddress.NetworkToHostOrder((Int16)br.ReadInt16());
+                outRecvData.TotalAxisNo = (UInt16)IPAddress.NetworkToHostOrder(br.ReadInt16());
 
-                outRecvData.AxisParamChecksum = (UInt32)IPAddress.NetworkToHostOrder((Int32)br.ReadInt32());
+                outRecvData.AxisParamChecksum = (UInt32)IPAddress.NetworkToHostOrder(br.ReadInt32());
 
                 // The 14 reserved bytes after this field are never read, and neither is anything
                 // after them.
-                outRecvData.RedundantMode = (UInt16)IPAddress.NetworkToHostOrder((Int16)br.ReadInt16());
+                outRecvData.RedundantMode = (UInt16)IPAddress.NetworkToHostOrder(br.ReadInt16());
 
 
                 br.Close();

@@ -86,20 +86,20 @@ namespace SolsaVel.Define.Protocol.HWCONFIG.Ddf
                 // from the table.
                 var remoteRegisterClass = RegistersInfo[remoteRegisterType].RegisterClass;
 
-                return (ushort)23;
+                return 23;
             }
             else
             {
                 if (rowType == DataExchangeInfoRowTypeOptions.Read)
                 {
                     if (remoteRegisterType == RegisterType.Coil_Hex)
-                        return (ushort)0x01;
+                        return 0x01;
                     else if (remoteRegisterType == RegisterType.Input_Coil_Hex)
-                        return (ushort)0x02;
+                        return 0x02;
                     else if (remoteRegisterType == RegisterType.Holding_Register_Hex)
-                        return (ushort)0x03;
+                        return 0x03;
                     else if (remoteRegisterType == RegisterType.Input_Register_Hex)
-                        return (ushort)0x04;
+                        return 0x04;
                     else if (remoteRegisterType == RegisterType.Six_Digit)
                     {
                         // The address is padded to six digits and its leading digit selects the
@@ -107,13 +107,13 @@ namespace SolsaVel.Define.Protocol.HWCONFIG.Ddf
                         // 000012 and gives '0' and so 0x01.
                         char firstDigit = remoteAddressInteger.ToString().PadLeft(6, '0').First();
                         if (firstDigit.Equals('0'))
-                            return (ushort)0x01;
+                            return 0x01;
                         else if (firstDigit.Equals('1'))
-                            return (ushort)0x02;
+                            return 0x02;
                         else if (firstDigit.Equals('3'))
-                            return (ushort)0x04;
+                            return 0x04;
                         else if (firstDigit.Equals('4'))
-                            return (ushort)0x03;
+                            return 0x03;
                         else
                             throw new ArgumentException("Unknown primary table");
                     }
@@ -123,22 +123,22 @@ namespace SolsaVel.Define.Protocol.HWCONFIG.Ddf
                 else
                 {
                     if (remoteRegisterType == RegisterType.Multiple_Coil_Hex)
-                        return (ushort)0x0F;
+                        return 0x0F;
                     else if (remoteRegisterType == RegisterType.Multiple_Register_Hex)
-                        return (ushort)0x10;
+                        return 0x10;
                     else if (remoteRegisterType == RegisterType.Single_Coil_Hex)
-                        return (ushort)0x05;
+                        return 0x05;
                     else if (remoteRegisterType == RegisterType.Single_Register_Hex)
-                        return (ushort)0x06;
+                        return 0x06;
                     else if (remoteRegisterType == RegisterType.Six_Digit)
                     {
                         // Only the '0' table (coils) and the '4' table (registers) can be written
                         // here. An address starting with '1' or '3' throws.
                         char firstDigit = remoteAddressInteger.ToString().PadLeft(6, '0').First();
                         if (firstDigit.Equals('0'))
-                            return (ushort)0x0F;
+                            return 0x0F;
                         else if (firstDigit.Equals('4'))
-                            return (ushort)0x10;
+                            return 0x10;
                         else
                             throw new ArgumentException("Unknown primary table");
                     }

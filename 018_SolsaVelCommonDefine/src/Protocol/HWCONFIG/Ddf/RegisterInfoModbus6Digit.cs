@@ -66,9 +66,9 @@ namespace SolsaVel.Define.Protocol.HWCONFIG.Ddf
             // 12 gives "400012". Any code not listed falls back to the "#00012" form.
             if (functionCode.Equals((ushort)0x01) || functionCode.Equals((ushort)0x0F))
                 return "0" + string.Format("{0:D5}", addressInteger);
-            else if (functionCode.Equals((ushort)0x02))
+            else if (functionCode.Equals(0x02))
                 return "1" + string.Format("{0:D5}", addressInteger);
-            else if (functionCode.Equals((ushort)0x04))
+            else if (functionCode.Equals(0x04))
                 return "3" + string.Format("{0:D5}", addressInteger);
             else if (functionCode.Equals((ushort)0x03) || functionCode.Equals((ushort)0x10))
                 return "4" + string.Format("{0:D5}", addressInteger);

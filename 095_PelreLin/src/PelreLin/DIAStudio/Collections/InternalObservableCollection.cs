@@ -156,7 +156,7 @@ namespace PelreLin.DIAStudio.Collections
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return items.GetEnumerator() as IEnumerator;
+            return items.GetEnumerator();
         }
 
     }

@@ -493,7 +493,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                     traceVariable.Name = variableNode["Name"];
                     // The offset is the previous maximum plus one, not the sum of bit sizes. Three
                     // variables get offsets 0, 1 and 2 whatever their sizes.
-                    traceVariable.BitOffset = (uint) (device.TraceData.Variables.Count > 0
+                    traceVariable.BitOffset = (device.TraceData.Variables.Count > 0
                         ? device.TraceData.Variables.Max(v => v.BitOffset) + 1
                         : 0);
                     traceVariable.BitSize = EcXmlUtility.ParseHexInt(variableNode["BitSize"]);

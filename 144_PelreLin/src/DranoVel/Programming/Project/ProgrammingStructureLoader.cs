@@ -485,7 +485,7 @@ namespace PelreLin.DranoVel.Programming.Project
                         coildata.Name = name;
                         coildata.Variable = name;
                         coildata.GlobalID = Guid.NewGuid().ToString();
-                        list.Add(coildata as IspConvertData);
+                        list.Add(coildata);
                     }
                     else
                     {// link out coil
@@ -496,8 +496,8 @@ namespace PelreLin.DranoVel.Programming.Project
                         coildata.Name = name;
                         coildata.Variable = name;
                         coildata.GlobalID = Guid.NewGuid().ToString();
-                        list.Add(outlink as IspConvertData);
-                        list.Add(coildata as IspConvertData);
+                        list.Add(outlink);
+                        list.Add(coildata);
 
                     }
                 }
@@ -1147,7 +1147,7 @@ namespace PelreLin.DranoVel.Programming.Project
                     {
                         if (newBlock.BlockParts[0].ObjectType == GraphicDefition.OBJECT_TYPE.OBJ_BLOCK_INSTANCE_EDITOR)
                         {
-                            ObjBlockInstEditor blockInst = (newBlock.BlockParts.OfType<ObjBlockInstEditor>().ToList().First() as ObjBlockInstEditor);
+                            ObjBlockInstEditor blockInst = (newBlock.BlockParts.OfType<ObjBlockInstEditor>().ToList().First());
                             if (blockInst != null)
                                 blockInst.Text = BlockData[1][2];
                         }
@@ -1288,7 +1288,7 @@ namespace PelreLin.DranoVel.Programming.Project
 
                     if (newBlock.BlockParts[0].ObjectType == GraphicDefition.OBJECT_TYPE.OBJ_BLOCK_INSTANCE_EDITOR)
                     {
-                        (newBlock.BlockParts.OfType<ObjBlockInstEditor>().ToList().First() as ObjBlockInstEditor).Text = BlockData[1][2];
+                        (newBlock.BlockParts.OfType<ObjBlockInstEditor>().ToList().First()).Text = BlockData[1][2];
                     }
                     else
                     {
@@ -2031,7 +2031,7 @@ namespace PelreLin.DranoVel.Programming.Project
                 object[] method_paramters = new object[] { parentBlock, currBlock, setdirection, (PelreLin.DranoVel.Programming.Model.TRIGGER_TYPE)triggerType, variable, pasteguid, isForceInsert };
 
                 newBlock = method.Invoke(currNetwork, method_paramters) as BlockBase;
-                (newBlock.BlockParts.OfType<ObjFbTriggerEditor>().ToList().First() as ObjFbTriggerEditor).Text = variable;
+                (newBlock.BlockParts.OfType<ObjFbTriggerEditor>().ToList().First()).Text = variable;
 
                 ParentBlock = method_paramters[0] as BlockBase;
 
@@ -2073,7 +2073,7 @@ namespace PelreLin.DranoVel.Programming.Project
                 object[] method_paramters = new object[] { parentBlock, currBlock, setdirection, (PelreLin.DranoVel.Programming.Model.TRIGGER_TYPE)triggerType, variable, pasteguid, isForceInsert };
 
                 newBlock = method.Invoke(currNetwork, method_paramters) as BlockBase;
-                (newBlock.BlockParts.OfType<ObjFbTriggerEditor>().ToList().First() as ObjFbTriggerEditor).Text = variable;
+                (newBlock.BlockParts.OfType<ObjFbTriggerEditor>().ToList().First()).Text = variable;
 
                 ParentBlock = method_paramters[0] as BlockBase;
 

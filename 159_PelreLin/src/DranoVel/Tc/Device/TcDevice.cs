@@ -437,7 +437,7 @@ namespace PelreLin.DranoVel.Tc.Device
                     this.monitorThread.IsBackground = true;
                     this.monitorThread.Start();
 
-                    Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                    Application.Current.Dispatcher.BeginInvoke((() =>
                     {
                         String controllerIconOnPath = @"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Hardware/Lamp/HWC_Green_16x16.png";
                         this.ChangDeviceOnlineOfflineIcon(controllerIconOnPath);
@@ -459,7 +459,7 @@ namespace PelreLin.DranoVel.Tc.Device
             {
                 // Offline is also called from the polling thread. The glyph is a WPF image, so the
                 // change has to be sent to the UI dispatcher.
-                Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                Application.Current.Dispatcher.BeginInvoke((() =>
                 {
                     String controllerIconOnPath = @"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Network/ProductList/NWC_ProdList_Controller_16x16.png";
                     this.ChangDeviceOnlineOfflineIcon(controllerIconOnPath);

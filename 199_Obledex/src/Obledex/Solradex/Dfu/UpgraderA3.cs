@@ -386,7 +386,7 @@ namespace Obledex.Solradex.Dfu
 
             this.AppendLineToDetailText(">> dev Dfu Architecture / Device Id");
            
-            byte[] rcvbuf = SetActionWithRecvLength((DfuCmd)DfuCmd.GetDfuInfo, 6);
+            byte[] rcvbuf = SetActionWithRecvLength(DfuCmd.GetDfuInfo, 6);
 
             if (rcvbuf.Length >= 6)
             {
@@ -430,7 +430,7 @@ namespace Obledex.Solradex.Dfu
             this.AppendLineToDetailText(">> dev Dfu Architecture / Device Id");
             try
             {
-                byte[] rcvbuf = SetActionWithRecvLength((DfuCmd)DfuCmd.GetSeriesInfo, 2);
+                byte[] rcvbuf = SetActionWithRecvLength(DfuCmd.GetSeriesInfo, 2);
                 if (rcvbuf.Length >= 2)
                 {
                     switch (BitConverter.ToUInt16(rcvbuf, 0))
@@ -488,7 +488,7 @@ namespace Obledex.Solradex.Dfu
             try
             {
                 this.AppendLineToDetailText(">> Get Driver DSP Type");
-                byte[] rcvbuf = SetActionWithRecvLength((DfuCmd)DfuCmd.DSP_type, 4, 0);
+                byte[] rcvbuf = SetActionWithRecvLength(DfuCmd.DSP_type, 4, 0);
                 if (rcvbuf.Length >= 4)
                 {
                     switch (BitConverter.ToUInt32(rcvbuf, 0))
@@ -519,7 +519,7 @@ namespace Obledex.Solradex.Dfu
             try
             {
                 this.AppendLineToDetailText(">> Get Driver State");
-                byte[] rcvbuf = SetAction((DfuCmd)DfuCmd.WhoAreYou);
+                byte[] rcvbuf = SetAction(DfuCmd.WhoAreYou);
                 while (rcvbuf.Length < 2 && !(rcvbuf.Length == 1 && rcvbuf[0] == 0x70))
                     rcvbuf = rcvbuf.Concat(ReceiveWithRetry(0)).ToArray();
                 if (rcvbuf.Length >= 2)
@@ -757,7 +757,7 @@ namespace Obledex.Solradex.Dfu
                 this.EnumrateAndOpenAsdaUsb();
 
                 this.AppendLineToDetailText(String.Format(">> Are you 2DFU Architecture ? "));
-                this.SetAction((DfuCmd)0);
+                this.SetAction(0);
                 isFoundOnBootloader2 = true;
                 this.AppendLineToDetailText(String.Format("<< Yes"));
             }

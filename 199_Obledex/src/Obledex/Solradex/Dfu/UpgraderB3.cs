@@ -348,7 +348,7 @@ namespace Obledex.Solradex.Dfu
             UInt32 crc = 0;
             for (int i = 0; i < 16; i += 4)
             {
-                crc = (UInt32)(crc + dataOut[i + 0] + (UInt32)(dataOut[i + 1] << 8) + (UInt32)(dataOut[i + 2] << 16) + (UInt32)(dataOut[i + 3] << 24));
+                crc = (crc + dataOut[i + 0] + (UInt32)(dataOut[i + 1] << 8) + (UInt32)(dataOut[i + 2] << 16) + (UInt32)(dataOut[i + 3] << 24));
             }
             return crc;
         }
@@ -490,7 +490,7 @@ namespace Obledex.Solradex.Dfu
             SetAction(DfuCmd.Program_Exit);
             SetAction(DfuCmd.Cpu1);
             if (stampAddr != 0)
-                SetAction(DfuCmd.Program_Stamp, new ushort[] { (UInt16)(stampAddr >> 0 & 0xFFFF), (UInt16)(stampAddr >> 16 & 0xFFFF), (UInt16)(0x0001) });
+                SetAction(DfuCmd.Program_Stamp, new ushort[] { (UInt16)(stampAddr >> 0 & 0xFFFF), (UInt16)(stampAddr >> 16 & 0xFFFF), (0x0001) });
             SetAction(DfuCmd.Program_Exit);
         }
 

@@ -669,7 +669,7 @@ namespace Obledex.Solradex.Dfu
             uint imgMd5 = 0;
             for (int i = 0; i < 16; i += 4)
             {
-                imgMd5 = imgMd5 + (uint)hashResult[i] +
+                imgMd5 = imgMd5 + hashResult[i] +
                         ((uint)(hashResult[i + 1]) << 8) +
                         ((uint)(hashResult[i + 2]) << 16) +
                         ((uint)(hashResult[i + 3]) << 24);

@@ -200,7 +200,7 @@ namespace Obledex.Solradex.Dfu
         public override void ProgramFpga(uint stampAddr)
         {
             UInt16 chkFpga = 1;
-            chkFpga = (UInt16)ChkFPGAType();
+            chkFpga = ChkFPGAType();
 
             //auto DFU come into a program cmd firstly
             byte[] responseData = SetAction(DfuCmd.Fpga);

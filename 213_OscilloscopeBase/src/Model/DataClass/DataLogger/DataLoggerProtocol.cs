@@ -156,9 +156,9 @@ namespace OscilloscopeBase.Model.DataClass.DataLogger
             // so they go out big-endian.
             writer.Write((Byte)1);
             writer.Write(helper.ReverseBytes(FunctionCode));
-            writer.Write(helper.ReverseBytes((UInt16)0x0000));
+            writer.Write(helper.ReverseBytes(0x0000));
             // The byte length is 2 because the payload is a single UInt16 action.
-            writer.Write(helper.ReverseBytes((UInt16)0x0002));
+            writer.Write(helper.ReverseBytes(0x0002));
             writer.Write(helper.ReverseBytes((UInt16)action));
             // The checksum covers every byte written so far, from the slave id (1) through the
             // payload, and is appended big-endian.
@@ -198,7 +198,7 @@ namespace OscilloscopeBase.Model.DataClass.DataLogger
             COMMGRLib helper = new COMMGRLib();
             writer.Write((Byte)1);
             writer.Write(helper.ReverseBytes(FunctionCode));
-            writer.Write(helper.ReverseBytes((UInt16)0x0001));
+            writer.Write(helper.ReverseBytes(0x0001));
             // The 6 covers the three 2-byte count fields, and each device adds a 4-byte address.
             // Example: 2 bit devices and 1 word device give 6 + 3 * 4 = 18.
             UInt16 byteLength = (UInt16)(6 + (bitDevices.Length + wordDevices.Length + realDevices.Length) * 4);
@@ -246,10 +246,10 @@ namespace OscilloscopeBase.Model.DataClass.DataLogger
             COMMGRLib helper = new COMMGRLib();
             writer.Write((Byte)1);
             writer.Write(helper.ReverseBytes(FunctionCode));
-            writer.Write(helper.ReverseBytes((UInt16)0x0002));
+            writer.Write(helper.ReverseBytes(0x0002));
             // The byte length is three 2-byte fields. SamplingPeriod and SamplingDotCount are cast
             // to UInt16 here, so values above 65535 are truncated.
-            writer.Write(helper.ReverseBytes((UInt16)0x0006));
+            writer.Write(helper.ReverseBytes(0x0006));
             writer.Write(helper.ReverseBytes((UInt16)samplingConfig.SamplingPeriod));
             writer.Write(helper.ReverseBytes((UInt16)samplingConfig.SamplingDotCount));
             writer.Write(helper.ReverseBytes((UInt16)samplingConfig.RingBufferConfig));
@@ -277,8 +277,8 @@ namespace OscilloscopeBase.Model.DataClass.DataLogger
             COMMGRLib helper = new COMMGRLib();
             writer.Write((Byte)1);
             writer.Write(helper.ReverseBytes(FunctionCode));
-            writer.Write(helper.ReverseBytes((UInt16)0x0003));
-            writer.Write(helper.ReverseBytes((UInt16)0x0000));
+            writer.Write(helper.ReverseBytes(0x0003));
+            writer.Write(helper.ReverseBytes(0x0000));
             writer.Write(helper.ReverseBytes((UInt16)AH_CRC.GetChecksum(ms.ToArray())));
             return ms.ToArray();
         }
@@ -321,8 +321,8 @@ namespace OscilloscopeBase.Model.DataClass.DataLogger
             COMMGRLib helper = new COMMGRLib();
             writer.Write((Byte)1);
             writer.Write(helper.ReverseBytes(FunctionCode));
-            writer.Write(helper.ReverseBytes((UInt16)0x0004));
-            writer.Write(helper.ReverseBytes((UInt16)0x0000));
+            writer.Write(helper.ReverseBytes(0x0004));
+            writer.Write(helper.ReverseBytes(0x0000));
             writer.Write(helper.ReverseBytes((UInt16)AH_CRC.GetChecksum(ms.ToArray())));
             return ms.ToArray();
         }
@@ -353,8 +353,8 @@ namespace OscilloscopeBase.Model.DataClass.DataLogger
             COMMGRLib helper = new COMMGRLib();
             writer.Write((Byte)1);
             writer.Write(helper.ReverseBytes(FunctionCode));
-            writer.Write(helper.ReverseBytes((UInt16)0x0005));
-            writer.Write(helper.ReverseBytes((UInt16)0x0002));
+            writer.Write(helper.ReverseBytes(0x0005));
+            writer.Write(helper.ReverseBytes(0x0002));
             writer.Write(helper.ReverseBytes(registerIndex));
             writer.Write(helper.ReverseBytes((UInt16)AH_CRC.GetChecksum(ms.ToArray())));
             return ms.ToArray();
@@ -419,8 +419,8 @@ namespace OscilloscopeBase.Model.DataClass.DataLogger
             COMMGRLib helper = new COMMGRLib();
             writer.Write((Byte)1);
             writer.Write(helper.ReverseBytes(FunctionCode));
-            writer.Write(helper.ReverseBytes((UInt16)0x0006));
-            writer.Write(helper.ReverseBytes((UInt16)0x0000));
+            writer.Write(helper.ReverseBytes(0x0006));
+            writer.Write(helper.ReverseBytes(0x0000));
             writer.Write(helper.ReverseBytes((UInt16)AH_CRC.GetChecksum(ms.ToArray())));
             return ms.ToArray();
         }
@@ -459,8 +459,8 @@ namespace OscilloscopeBase.Model.DataClass.DataLogger
             COMMGRLib helper = new COMMGRLib();
             writer.Write((Byte)1);
             writer.Write(helper.ReverseBytes(FunctionCode));
-            writer.Write(helper.ReverseBytes((UInt16)0x0007));
-            writer.Write(helper.ReverseBytes((UInt16)0x0000));
+            writer.Write(helper.ReverseBytes(0x0007));
+            writer.Write(helper.ReverseBytes(0x0000));
             writer.Write(helper.ReverseBytes((UInt16)AH_CRC.GetChecksum(ms.ToArray())));
             return ms.ToArray();
         }
@@ -520,7 +520,7 @@ namespace OscilloscopeBase.Model.DataClass.DataLogger
             COMMGRLib helper = new COMMGRLib();
             writer.Write((Byte)1);
             writer.Write(helper.ReverseBytes(FunctionCode));// Function Code
-            writer.Write(helper.ReverseBytes((UInt16)0x0008));// Action Type
+            writer.Write(helper.ReverseBytes(0x0008));// Action Type
 
             ParamTableItems[] items = { ParamTableItems.Get_MaxDeviceCnt, ParamTableItems.Get_TotalRecordDotCnt, ParamTableItems.Get_SupportTriggeredSampling, ParamTableItems.Get_Support64BitDataType };
             UInt16 itemCnt = (UInt16)items.Length;
@@ -588,7 +588,7 @@ namespace OscilloscopeBase.Model.DataClass.DataLogger
             COMMGRLib helper = new COMMGRLib();
             writer.Write((Byte)1);
             writer.Write(helper.ReverseBytes(FunctionCode));// Function Code
-            writer.Write(helper.ReverseBytes((UInt16)0x0009));// Action Type
+            writer.Write(helper.ReverseBytes(0x0009));// Action Type
 
             // Each device entry is a 2-byte type followed by a 4-byte address, so the length is 2
             // + 6 * count. Example: three devices give 20.
@@ -626,7 +626,7 @@ namespace OscilloscopeBase.Model.DataClass.DataLogger
             COMMGRLib helper = new COMMGRLib();
             writer.Write((Byte)1);
             writer.Write(helper.ReverseBytes(FunctionCode));// Function Code
-            writer.Write(helper.ReverseBytes((UInt16)0x000A));// Action Type
+            writer.Write(helper.ReverseBytes(0x000A));// Action Type
 
             // This must match the number of item blocks written below.
             UInt16 itemCnt = 4;
@@ -660,7 +660,7 @@ namespace OscilloscopeBase.Model.DataClass.DataLogger
             writer.Write(helper.ReverseBytes((UInt16)GeneralValueTypes.Integer));
             // Each item is written as an item id, a value type and a value. The value width must
             // agree with both the declared type and the byteLength computed above.
-            writer.Write(helper.ReverseBytes((UInt32)samplingConfig.TriggeredSamplingRegister));
+            writer.Write(helper.ReverseBytes(samplingConfig.TriggeredSamplingRegister));
 
             return ms.ToArray();
         }
@@ -685,8 +685,8 @@ namespace OscilloscopeBase.Model.DataClass.DataLogger
             COMMGRLib helper = new COMMGRLib();
             writer.Write((Byte)1);
             writer.Write(helper.ReverseBytes(FunctionCode));// Function Code
-            writer.Write(helper.ReverseBytes((UInt16)0x000B));// Action Type
-            writer.Write(helper.ReverseBytes((UInt16)0x0000));// Byte Length   
+            writer.Write(helper.ReverseBytes(0x000B));// Action Type
+            writer.Write(helper.ReverseBytes(0x0000));// Byte Length   
             return ms.ToArray();
         }
 
@@ -721,7 +721,7 @@ namespace OscilloscopeBase.Model.DataClass.DataLogger
             COMMGRLib helper = new COMMGRLib();
             writer.Write((Byte)1);
             writer.Write(helper.ReverseBytes(FunctionCode));// Function Code
-            writer.Write(helper.ReverseBytes((UInt16)0x000C));// Action Type
+            writer.Write(helper.ReverseBytes(0x000C));// Action Type
 
             SampleParamItems[] items = { SampleParamItems.SamplingPeriod, SampleParamItems.SamplingDotsMax, SampleParamItems.UseRingBuffer, SampleParamItems.TriggeredSamplingRegister };
             UInt16 itemCnt = (UInt16)items.Length;
@@ -784,9 +784,9 @@ namespace OscilloscopeBase.Model.DataClass.DataLogger
             COMMGRLib helper = new COMMGRLib();
             writer.Write((Byte)1);
             writer.Write(helper.ReverseBytes(FunctionCode));// Function Code
-            writer.Write(helper.ReverseBytes((UInt16)0x000D));// Action Type
+            writer.Write(helper.ReverseBytes(0x000D));// Action Type
             // The payload is the record type followed by the register index, both 2 bytes.
-            writer.Write(helper.ReverseBytes((UInt16)0x0004));// Byte Length   
+            writer.Write(helper.ReverseBytes(0x0004));// Byte Length   
             writer.Write(helper.ReverseBytes((UInt16)recordType));
             writer.Write(helper.ReverseBytes(registerIndex));
             return ms.ToArray();
@@ -924,8 +924,8 @@ namespace OscilloscopeBase.Model.DataClass.DataLogger
             COMMGRLib helper = new COMMGRLib();
             writer.Write((Byte)1);
             writer.Write(helper.ReverseBytes(FunctionCode));//Function Code
-            writer.Write(helper.ReverseBytes((UInt16)0x000E));//Action Type
-            writer.Write(helper.ReverseBytes((UInt16)0x0000));//Byte Length   
+            writer.Write(helper.ReverseBytes(0x000E));//Action Type
+            writer.Write(helper.ReverseBytes(0x0000));//Byte Length   
             return ms.ToArray();
         }
 
@@ -954,7 +954,7 @@ namespace OscilloscopeBase.Model.DataClass.DataLogger
                 // Type_Bit and Type_Word values take 2 bytes, Type_DWord and Type_Real take 4, and
                 // Type_LWord and Type_LReal take 8. Any other type reads no value bytes, which
                 // leaves the stream misaligned for the entries after it.
-                if ((UInt16)type == (UInt16)DeviceDataType.Type_Bit || type == DeviceDataType.Type_Word) value = helper.ReverseBytes(reader.ReadUInt16());
+                if (type == (UInt16)DeviceDataType.Type_Bit || type == DeviceDataType.Type_Word) value = helper.ReverseBytes(reader.ReadUInt16());
                 else if (type == DeviceDataType.Type_DWord || type == DeviceDataType.Type_Real) value = helper.ReverseBytes(reader.ReadUInt32());
                 else if (type == DeviceDataType.Type_LWord || type == DeviceDataType.Type_LReal) value = (Int64)helper.ReverseBytes(reader.ReadUInt64());
 

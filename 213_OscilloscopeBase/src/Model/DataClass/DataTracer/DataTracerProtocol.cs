@@ -59,8 +59,8 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
             COMMGRLib commonMgr = new COMMGRLib();
             write.Write((byte)0x01);
             write.Write(commonMgr.ReverseBytes(DataTracerProtocol.FunctionCode)); // B42A1 = 17057
-            write.Write(commonMgr.ReverseBytes((ushort)0x8000)); // Action
-            write.Write(commonMgr.ReverseBytes((ushort)0x02)); // 一個參數2bytes
+            write.Write(commonMgr.ReverseBytes(0x8000)); // Action
+            write.Write(commonMgr.ReverseBytes(0x02)); // 一個參數2bytes
             write.Write(commonMgr.ReverseBytes((ushort)action));
 
             // The checksum covers every byte written so far, so it must be the last write. Adding
@@ -116,8 +116,8 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
 
             COMMGRLib commonMgr = new COMMGRLib();
             write.Write((byte)0x01);
-            write.Write(commonMgr.ReverseBytes((ushort)0x42A1)); // B42A1 = 17057
-            write.Write(commonMgr.ReverseBytes((ushort)0x8001)); // Action
+            write.Write(commonMgr.ReverseBytes(0x42A1)); // B42A1 = 17057
+            write.Write(commonMgr.ReverseBytes(0x8001)); // Action
 
             // Each device address takes 4 bytes, and the 6 covers the three 2-byte count fields.
             // With 2 bit, 1 word and 0 real devices the length is 6 + 3 * 4 = 18.
@@ -179,14 +179,14 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
 
             COMMGRLib commonMgr = new COMMGRLib();
             write.Write((byte)0x01);
-            write.Write(commonMgr.ReverseBytes((ushort)0x42A1)); // B42A1 = 17057
-            write.Write(commonMgr.ReverseBytes((ushort)0x8002)); // ACT:0x8002 - SetSamplingCondition
+            write.Write(commonMgr.ReverseBytes(0x42A1)); // B42A1 = 17057
+            write.Write(commonMgr.ReverseBytes(0x8002)); // ACT:0x8002 - SetSamplingCondition
             // Fixed payload of 16 bytes: position (2), period (2), register index (2), type word
             // (2), then two 4-byte comparison values.
-            write.Write(commonMgr.ReverseBytes((ushort)0x10)); // data length 
+            write.Write(commonMgr.ReverseBytes(0x10)); // data length 
             write.Write(commonMgr.ReverseBytes((ushort)samplingConfig.TriggerPosition));  // Trigger position
-            write.Write(commonMgr.ReverseBytes((ushort)samplingConfig.SamplingPeriod));// Sampling task execution period (ms units)
-            write.Write(commonMgr.ReverseBytes((ushort)samplingConfig.RegisterIndex)); //Trigger register index
+            write.Write(commonMgr.ReverseBytes(samplingConfig.SamplingPeriod));// Sampling task execution period (ms units)
+            write.Write(commonMgr.ReverseBytes(samplingConfig.RegisterIndex)); //Trigger register index
             DeviceInfo.DeviceDataType deviceType = samplingConfig.TriggerCondition.HighByte;
             // The high byte is the register data type and the low byte is the condition code. Data
             // type d with condition c gives d * 256 + c.
@@ -244,9 +244,9 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
 
             COMMGRLib commonMgr = new COMMGRLib();
             write.Write((byte)0x01);
-            write.Write(commonMgr.ReverseBytes((ushort)0x42A1)); // B42A1 = 17057
-            write.Write(commonMgr.ReverseBytes((ushort)0x8003)); // Action : GetDefinedTraceVariableList
-            write.Write(commonMgr.ReverseBytes((ushort)0x00));   // DataLength : 0
+            write.Write(commonMgr.ReverseBytes(0x42A1)); // B42A1 = 17057
+            write.Write(commonMgr.ReverseBytes(0x8003)); // Action : GetDefinedTraceVariableList
+            write.Write(commonMgr.ReverseBytes(0x00));   // DataLength : 0
 
             ushort checkSum = (ushort)AH_CRC.GetChecksum(packet.ToArray());
             write.Write(commonMgr.ReverseBytes(checkSum));
@@ -305,9 +305,9 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
 
             COMMGRLib commonMgr = new COMMGRLib();
             write.Write((byte)0x01);
-            write.Write(commonMgr.ReverseBytes((ushort)0x42A1)); // B42A1 = 17057
-            write.Write(commonMgr.ReverseBytes((ushort)0x8004)); // Action : GetSamplingCondition
-            write.Write(commonMgr.ReverseBytes((ushort)0x00));   // DataLength : 0
+            write.Write(commonMgr.ReverseBytes(0x42A1)); // B42A1 = 17057
+            write.Write(commonMgr.ReverseBytes(0x8004)); // Action : GetSamplingCondition
+            write.Write(commonMgr.ReverseBytes(0x00));   // DataLength : 0
 
             ushort checkSum = (ushort)AH_CRC.GetChecksum(packet.ToArray());
             write.Write(commonMgr.ReverseBytes(checkSum));
@@ -400,8 +400,8 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
             COMMGRLib commonMgr = new COMMGRLib();
             write.Write((byte)0x01);
             write.Write(commonMgr.ReverseBytes(DataTracerProtocol.FunctionCode)); // B42A1 = 17057
-            write.Write(commonMgr.ReverseBytes((ushort)0x8005));
-            write.Write(commonMgr.ReverseBytes((ushort)2)); // 一個參數2bytes
+            write.Write(commonMgr.ReverseBytes(0x8005));
+            write.Write(commonMgr.ReverseBytes(2)); // 一個參數2bytes
             write.Write(commonMgr.ReverseBytes(triggeredRegisterIndex));
 
             ushort checkSum = (ushort)AH_CRC.GetChecksum(packet.ToArray());
@@ -502,8 +502,8 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
             COMMGRLib commonMgr = new COMMGRLib();
             write.Write((byte)0x01);
             write.Write(commonMgr.ReverseBytes(DataTracerProtocol.FunctionCode)); // B42A1 = 17057
-            write.Write(commonMgr.ReverseBytes((ushort)0x8006));
-            write.Write(commonMgr.ReverseBytes((ushort)0x00));   // DataLength : 0
+            write.Write(commonMgr.ReverseBytes(0x8006));
+            write.Write(commonMgr.ReverseBytes(0x00));   // DataLength : 0
 
             ushort checkSum = (ushort)AH_CRC.GetChecksum(packet.ToArray());
             write.Write(commonMgr.ReverseBytes(checkSum));
@@ -571,8 +571,8 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
             COMMGRLib commonMgr = new COMMGRLib();
             write.Write((byte)0x01);
             write.Write(commonMgr.ReverseBytes(DataTracerProtocol.FunctionCode)); // B42A1 = 17057
-            write.Write(commonMgr.ReverseBytes((ushort)0x8007)); // Action : GetRecordList
-            write.Write(commonMgr.ReverseBytes((ushort)0x00));   // DataLength : 0
+            write.Write(commonMgr.ReverseBytes(0x8007)); // Action : GetRecordList
+            write.Write(commonMgr.ReverseBytes(0x00));   // DataLength : 0
 
             ushort checkSum = (ushort)AH_CRC.GetChecksum(packet.ToArray());
             write.Write(commonMgr.ReverseBytes(checkSum));
@@ -761,7 +761,7 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
             COMMGRLib commonMgr = new COMMGRLib();
             write.Write((byte)0x01);
             write.Write(commonMgr.ReverseBytes(DataTracerProtocol.FunctionCode)); // B42A1 = 17057
-            write.Write(commonMgr.ReverseBytes((ushort)0x8008));
+            write.Write(commonMgr.ReverseBytes(0x8008));
 
             ParamTableItems[] parameters = new ParamTableItems[]
             {
@@ -872,7 +872,7 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
             COMMGRLib commonMgr = new COMMGRLib();
             write.Write((byte)0x01);
             write.Write(commonMgr.ReverseBytes(DataTracerProtocol.FunctionCode)); // B42A1 = 17057
-            write.Write(commonMgr.ReverseBytes((ushort)0x8009));
+            write.Write(commonMgr.ReverseBytes(0x8009));
 
             // Each device takes 6 bytes, a 2-byte type followed by a 4-byte address. Three devices
             // give 2 + 3 * 6 = 20.
@@ -948,7 +948,7 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
             COMMGRLib commonMgr = new COMMGRLib();
             write.Write((byte)0x01);
             write.Write(commonMgr.ReverseBytes(DataTracerProtocol.FunctionCode)); // B42A1 = 17057
-            write.Write(commonMgr.ReverseBytes((ushort)0x800A));
+            write.Write(commonMgr.ReverseBytes(0x800A));
 
             // calculate data length
             int dataLength = 2; //細項數
@@ -1047,13 +1047,13 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
             {
                 write.Write(commonMgr.ReverseBytes((ushort)SampleParamItems.BitTriggerCondition)); //細項編號
                 write.Write(commonMgr.ReverseBytes((ushort)GeneralValueTypes.ShortInteger));   //型態 
-                write.Write(commonMgr.ReverseBytes((ushort)samplingConfig.TriggerCondition.LowByte));
+                write.Write(commonMgr.ReverseBytes(samplingConfig.TriggerCondition.LowByte));
             }
             else // numerical
             {
                 write.Write(commonMgr.ReverseBytes((ushort)SampleParamItems.ValueTriggerCondition)); //細項編號
                 write.Write(commonMgr.ReverseBytes((ushort)GeneralValueTypes.ShortInteger));   //型態 
-                write.Write(commonMgr.ReverseBytes((ushort)samplingConfig.TriggerCondition.LowByte));
+                write.Write(commonMgr.ReverseBytes(samplingConfig.TriggerCondition.LowByte));
 
 
                 GeneralValueTypes triggerValueType = GeneralValueTypes.None;
@@ -1126,7 +1126,7 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
             if (samplingConfig.SupportTriggDotCnt)
             {
                 write.Write(commonMgr.ReverseBytes((ushort)SampleParamItems.TriggeredDotCnt)); //細項編號
-                write.Write(commonMgr.ReverseBytes((ushort)2));   //型態 
+                write.Write(commonMgr.ReverseBytes(2));   //型態 
                 byte[] triggeredDotCntBytes = BitConverter.GetBytes(samplingConfig.TriggeredDotCnt);
                 BinaryWriterHelper(triggeredDotCntBytes, GeneralValueTypes.Integer, write, commonMgr);
             }
@@ -1164,8 +1164,8 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
             COMMGRLib commonMgr = new COMMGRLib();
             write.Write((byte)0x01);
             write.Write(commonMgr.ReverseBytes(DataTracerProtocol.FunctionCode)); // B42A1 = 17057
-            write.Write(commonMgr.ReverseBytes((ushort)0x800B));
-            write.Write(commonMgr.ReverseBytes((ushort)0x00));
+            write.Write(commonMgr.ReverseBytes(0x800B));
+            write.Write(commonMgr.ReverseBytes(0x00));
 
             // No checksum is appended, the same as the other parameter-table style frames.
             return packet.ToArray();
@@ -1191,7 +1191,7 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
             TracerRespErrorHandling(tempVal, slaveID, functionCode, actTypeOrExceptionCode);
 
             // Each device entry is a 2-byte type followed by a 4-byte address.
-            int deviceCnt = (int)commonMgr.ReverseBytes(read.ReadUInt16());
+            int deviceCnt = commonMgr.ReverseBytes(read.ReadUInt16());
             devices = new RegisterData[deviceCnt];
             for (int i = 0; i < deviceCnt; ++i)
             {
@@ -1218,7 +1218,7 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
             COMMGRLib commonMgr = new COMMGRLib();
             write.Write((byte)0x01);
             write.Write(commonMgr.ReverseBytes(DataTracerProtocol.FunctionCode)); // B42A1 = 17057
-            write.Write(commonMgr.ReverseBytes((ushort)0x800C));
+            write.Write(commonMgr.ReverseBytes(0x800C));
 
 
             // The item ids requested here are the ones the parser below recognizes. The motion
@@ -1341,11 +1341,11 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
                     }
                     else if (paramItem == SampleParamItems.ComparisonValue1) // Trigger compare value 1
                     {
-                        triggerRecord1 = (double)value;
+                        triggerRecord1 = value;
                     }
                     else if (paramItem == SampleParamItems.ComparisonValue2) // Trigger compare value 2
                     {
-                        triggerRecord2 = (double)value;
+                        triggerRecord2 = value;
                     }
                     else if (paramItem == SampleParamItems.TriggeredDotCnt) // Trigger point sample count
                     {
@@ -1361,11 +1361,11 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
 
                     if (paramItem == SampleParamItems.ComparisonValue1) // Trigger compare value 1
                     {
-                        triggerRecord1 = (Int64)value;
+                        triggerRecord1 = value;
                     }
                     else if (paramItem == SampleParamItems.ComparisonValue2) // Trigger compare value 2
                     {
-                        triggerRecord2 = (Int64)value;
+                        triggerRecord2 = value;
                     }
                 }
                 else if (paramValueType == GeneralValueTypes.Real)
@@ -1428,8 +1428,8 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
             COMMGRLib commonMgr = new COMMGRLib();
             write.Write((byte)0x01);
             write.Write(commonMgr.ReverseBytes(DataTracerProtocol.FunctionCode)); // B42A1 = 17057
-            write.Write(commonMgr.ReverseBytes((ushort)0x800D));
-            write.Write(commonMgr.ReverseBytes((ushort)2));
+            write.Write(commonMgr.ReverseBytes(0x800D));
+            write.Write(commonMgr.ReverseBytes(2));
             write.Write(commonMgr.ReverseBytes(triggeredRegisterIndex));
 
             byte[] result = packet.ToArray();
@@ -1558,8 +1558,8 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
             COMMGRLib commonMgr = new COMMGRLib();
             write.Write((byte)0x01);
             write.Write(commonMgr.ReverseBytes(DataTracerProtocol.FunctionCode)); // B42A1 = 17057
-            write.Write(commonMgr.ReverseBytes((ushort)0x800E));
-            write.Write(commonMgr.ReverseBytes((ushort)0x00));
+            write.Write(commonMgr.ReverseBytes(0x800E));
+            write.Write(commonMgr.ReverseBytes(0x00));
 
             return packet.ToArray();
         }

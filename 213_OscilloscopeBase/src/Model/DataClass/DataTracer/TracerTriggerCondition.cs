@@ -192,8 +192,8 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
             // The operands are parsed as float before widening to double, so values keep only
             // single precision. A value that differs from the saved double beyond float precision
             // will not compare equal in CompareTo.
-            condition.word1 = (double)float.Parse(itemTexts[2], System.Globalization.CultureInfo.InvariantCulture);
-            condition.word2 = (double)float.Parse(itemTexts[3], System.Globalization.CultureInfo.InvariantCulture);
+            condition.word1 = float.Parse(itemTexts[2], System.Globalization.CultureInfo.InvariantCulture);
+            condition.word2 = float.Parse(itemTexts[3], System.Globalization.CultureInfo.InvariantCulture);
             return condition;
         }
         #endregion

@@ -107,7 +107,7 @@ namespace PelreLin.DIAStudio.Quamevik.Communication.Protocol
             // Every multi-byte field is written most significant byte first, whatever the host
             // byte order.
             byte[] functionCodeBigEndianByteArray = GetBigEndianByteArray(DOWNLOAD_FUNCTION);
-            byte[] serviceIdBigEndianByteArray = GetBigEndianByteArray((ushort)0xFF02);
+            byte[] serviceIdBigEndianByteArray = GetBigEndianByteArray(0xFF02);
             byte[] fileSizeAddressBigEndianByteArray = GetBigEndianByteArray(FILE_SIZE_ADDRESS);
             byte[] fileSizeBigEndianByteArray = GetBigEndianByteArray(fileSize);
 
@@ -162,7 +162,7 @@ namespace PelreLin.DIAStudio.Quamevik.Communication.Protocol
             // never includes the data length.
             byte[] headerBytes = new byte[offset + 15];
             byte[] functionCodeBigEndianByteArray = GetBigEndianByteArray(DOWNLOAD_FUNCTION);
-            byte[] serviceIdBigEndianByteArray = GetBigEndianByteArray((ushort)0xFF02);
+            byte[] serviceIdBigEndianByteArray = GetBigEndianByteArray(0xFF02);
             byte[] fileSizeAddressBigEndianByteArray = GetBigEndianByteArray(beginningAddress);
             byte[] fileSizeBigEndianByteArray = GetBigEndianByteArray((ushort)fileRawData.Length);
 
@@ -266,7 +266,7 @@ namespace PelreLin.DIAStudio.Quamevik.Communication.Protocol
             resultBuffer = new byte[REQUEST_LENGTH_UPLOADING];
 
             byte[] functionCode = GetBigEndianByteArray(UPLOAD_FUNCTION);
-            byte[] serviceId = GetBigEndianByteArray((ushort)0xFF02);
+            byte[] serviceId = GetBigEndianByteArray(0xFF02);
             byte[] fileSizeStartAddress = GetBigEndianByteArray(FILE_SIZE_ADDRESS);
             // MAXIMAL_FILE_SIZE is used as the requested byte count here (8), matching the 64-bit
             // size field in the reply.
@@ -300,7 +300,7 @@ namespace PelreLin.DIAStudio.Quamevik.Communication.Protocol
         {
             resultBuffer = new byte[REQUEST_LENGTH_UPLOADING];
             byte[] functionCode = GetBigEndianByteArray(UPLOAD_FUNCTION);
-            byte[] serviceId = GetBigEndianByteArray((ushort)0xFF02);
+            byte[] serviceId = GetBigEndianByteArray(0xFF02);
             byte[] beginAddress = GetBigEndianByteArray((startAddress + FILE_START_ADDRESS));
             byte[] requestDataLength = GetBigEndianByteArray(requestedDataLength);
 

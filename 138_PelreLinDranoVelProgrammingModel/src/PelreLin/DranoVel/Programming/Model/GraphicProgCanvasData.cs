@@ -362,7 +362,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
                     LayoutCalculator.CalculateNetworkBlocksCanvasData(this, currNetwork.ID);
 
-                    currNetwork.SetSequenceNumber((int)index + 1);
+                    currNetwork.SetSequenceNumber(index + 1);
 
                     prevEndPos = currNetwork.Y + currNetwork.Height;
                 }

@@ -97,7 +97,7 @@ namespace PelreLin.DranoVel.Programming.Model
             if (!IsSelected)
                 eventObject.OnSelectNetworkHandler(BackgroundItems[0], true, false);
 
-            ObjectTextBase objAddressInfo = obj as ObjectTextBase;
+            ObjectTextBase objAddressInfo = obj;
             eventObject.OnSelectNetworkObject(objAddressInfo.ID);
             // Runs last, after network and object selection, so the editor takes on the newly
             // selected description's text.

@@ -288,7 +288,7 @@ namespace PelreLin.DranoVel.Programming.Project.BaseReader
         {
             // Library nodes are cast to LibraryItem with "as". A node of another kind gives null
             // here.
-            IEnumerable<ILibraryObject> srcLibraries = project.LibraryManager.Libraries.Where(n => ((ILibraryItem)n).Nodes.Where(child => (child as LibraryItem).Content is POU &&
+            IEnumerable<ILibraryObject> srcLibraries = project.LibraryManager.Libraries.Where(n => (n).Nodes.Where(child => (child as LibraryItem).Content is POU &&
             ((child as LibraryItem).Content as POU).Name.Equals(sourcePouName)).Any());
 
             if (srcLibraries.Any())
@@ -378,9 +378,9 @@ namespace PelreLin.DranoVel.Programming.Project.BaseReader
 
             // An item counts as used when its unit or type name equals a collected name and is not
             // the source unit's name.
-            var usageLibraryList =((ILibraryItem)lib).Nodes.Where(n => !(tmpLibList.Contains(n)) &&
+            var usageLibraryList =lib.Nodes.Where(n => !(tmpLibList.Contains(n)) &&
                     usageNameList.Distinct().Where(m =>
-                        IsLibraryItemUsage(n as LibraryItem, (string)m, sourcePouName)).Any());
+                        IsLibraryItemUsage(n as LibraryItem, m, sourcePouName)).Any());
 
             if (usageLibraryList.Any())
             {
@@ -390,11 +390,11 @@ namespace PelreLin.DranoVel.Programming.Project.BaseReader
                 {
                     if(((lb as LibraryItem).Content is POU))
                     {
-                        searchRelatedPou(tmpLibList, tmpVarList, lib as ILibraryObject, project, sourcePouName, ((lb as LibraryItem).Content as POU), isUsedNameSpace);
+                        searchRelatedPou(tmpLibList, tmpVarList, lib, project, sourcePouName, ((lb as LibraryItem).Content as POU), isUsedNameSpace);
                     }
                     else if((lb as LibraryItem).Content is DataType)
                     {
-                        searchRelatedPou(tmpLibList, tmpVarList,lib as ILibraryObject, project, sourcePouName, (lb as LibraryItem).Content as DataType, isUsedNameSpace);
+                        searchRelatedPou(tmpLibList, tmpVarList,lib, project, sourcePouName, (lb as LibraryItem).Content as DataType, isUsedNameSpace);
                     }
                 }
             }
@@ -413,12 +413,12 @@ namespace PelreLin.DranoVel.Programming.Project.BaseReader
             {
                 foreach (var name in usingPLCList)
                 {
-                    foreach (ILibraryItem item in ((ILibraryItem)lib).Nodes)
+                    foreach (ILibraryItem item in (lib).Nodes)
                     {
                         Variable variable;
                         if (((item as LibraryItem).Content is GlobalVarWorkSheet))
                         {
-                            if ((item as LibraryItem).Content is GlobalVarWorkSheet && ((item as LibraryItem).Content as GlobalVarWorkSheet).TryGetVariableByName((string)name, out variable))
+                            if ((item as LibraryItem).Content is GlobalVarWorkSheet && ((item as LibraryItem).Content as GlobalVarWorkSheet).TryGetVariableByName(name, out variable))
                             {
                                 Variable variableAdd = variable.DeepCopy();
                                 variableAdd.OldVarWorkSheetName = variable.OldVarWorkSheetName;

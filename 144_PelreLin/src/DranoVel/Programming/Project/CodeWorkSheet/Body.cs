@@ -149,7 +149,7 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
 				// Unsubscribe before disposing the worksheet, and only on an explicit Dispose,
 				// because the finalizer must not touch other managed objects.
 				this.CodeWorkSheet.ProjectModified -= this.ProjectModifiedEventHandler;
-				((IDisposable)this.CodeWorkSheet).Dispose();
+				this.CodeWorkSheet.Dispose();
 			}
 			this._isDisposed = true;
 		}

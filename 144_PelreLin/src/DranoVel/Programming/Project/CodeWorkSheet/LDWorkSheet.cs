@@ -93,7 +93,7 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
         {
             if (this.graphicCanvasData.IsOpenEditing == true)
             {
-                this.graphicCanvasData.ScanUsingInfoEvent((info as IBaseInfo).Name, args);
+                this.graphicCanvasData.ScanUsingInfoEvent(info.Name, args);
             }
             else
             {
@@ -648,9 +648,9 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
                 {
                     if (item is BlockCanvasData)
                     {
-                        if (((item as BlockCanvasData) as BlockBase).BlockParts.First().ObjectType == Utility.GraphicDefition.OBJECT_TYPE.OBJ_COIL)
+                        if (((item as BlockCanvasData)).BlockParts.First().ObjectType == Utility.GraphicDefition.OBJECT_TYPE.OBJ_COIL)
                         {
-                            foreach (ObjectBase objItem in ((item as BlockCanvasData) as BlockBase).BlockParts)
+                            foreach (ObjectBase objItem in ((item as BlockCanvasData)).BlockParts)
                             {
                                 if (objItem is ObjectTextBase)
                                 {
@@ -1827,7 +1827,7 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
                 }
                 else if (block.BlockParts.FirstOrDefault().ObjectType == Utility.GraphicDefition.OBJECT_TYPE.OBJ_COIL_CONTROL)
                 {
-                    BlockBase box = block as BlockBase;
+                    BlockBase box = block;
                     MacroControl macroControl = box.BlockParts.First() as MacroControl;
                     if (macroControl.MacroData.MacroType == Utility.GraphicDefition.MacroType.normal)
                     {

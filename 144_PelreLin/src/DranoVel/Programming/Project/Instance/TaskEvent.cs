@@ -58,7 +58,7 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
                 this.name = value;
                 // A null property name tells bindings that every property may have changed, not
                 // only Name.
-                this.RaisePropertyChanged((string)null);
+                this.RaisePropertyChanged(null);
             }
         }
 
@@ -76,7 +76,7 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
             set
             {
                 this.single = value;
-                this.RaisePropertyChanged((string)null);
+                this.RaisePropertyChanged(null);
             }
         }
 

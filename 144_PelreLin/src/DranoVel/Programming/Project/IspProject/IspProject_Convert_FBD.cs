@@ -280,7 +280,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
             {
                 return string.Join("♋", GetDataType(), Type, TypeName, ApiNum, GlobalID);
             }
-            object en = (Type == "API" || Type == "COMMAND") ? (object)ApiNum : EN;
+            object en = (Type == "API" || Type == "COMMAND") ? ApiNum : EN;
             return string.Join("♋", GetDataType(), Type, TypeName, InstanceName, en, ENO, OwnerName, GlobalID);
         }
 

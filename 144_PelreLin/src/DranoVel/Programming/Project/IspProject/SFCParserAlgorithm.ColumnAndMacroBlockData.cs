@@ -502,7 +502,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                     if ((item is IConnectionPointIn) && (item as IConnectionPointIn).ConnectionIn != null && firstObj != null)
                         if ((item as IConnectionPointIn).ConnectionIn.GlobalId == firstObj.GlobalId)
                         {
-                            this.ConnectionInItem = item as ISFCObject;
+                            this.ConnectionInItem = item;
                             break;
                         }
                 }

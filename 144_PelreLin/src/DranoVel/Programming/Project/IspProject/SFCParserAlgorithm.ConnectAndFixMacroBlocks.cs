@@ -213,11 +213,11 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                                 Description = errorMesg,
                                 SourceType = SourceType.ByGraphic,
                                 ErrorItem = source,
-                                Guid = (SFCObj as IBaseGraphObject).GlobalId,
+                                Guid = SFCObj.GlobalId,
                                 Source =POUName,
                                 ErrorCode = "0500.0233",
-                                Position = string.Format("({0}, {1})", (SFCObj as IBaseGraphObject).GraphPosition.X,
-                            (SFCObj as IBaseGraphObject).GraphPosition.Y),
+                                Position = string.Format("({0}, {1})", SFCObj.GraphPosition.X,
+                            SFCObj.GraphPosition.Y),
                             };
 
                             // A null list still gives a false result; only the collection of
@@ -453,7 +453,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                             // A group whose first object heads a column stored in the search table
                             // is replaced by that stored entry, and the entry is taken from the
                             // table.
-                            if (TryFindColumninCompleteSearchTable(((IBaseGraphObject)item.Value.First().GetColumnData().First()).GlobalId, out marklastObj))
+                            if (TryFindColumninCompleteSearchTable((item.Value.First().GetColumnData().First()).GlobalId, out marklastObj))
                             {
                                 macro.columnContent.AddRange(CompleteSearchTable[marklastObj]);
                                 CompleteSearchTable.Remove(marklastObj);
@@ -551,7 +551,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
             {
                 return GetMacroBlockFirstColumnGuid((data as MacroBlockData).columnContent.First().GetColumnData().First());
             }
-            return (data as IBaseGraphObject).GlobalId;
+            return (data).GlobalId;
         }
 
         /// <summary>

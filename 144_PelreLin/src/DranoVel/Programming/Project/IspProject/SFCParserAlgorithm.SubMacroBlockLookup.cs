@@ -79,7 +79,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                 }
                 else
                 {
-                    if ((RetItem as ISFCObject) is BreakPoint)
+                    if (RetItem is BreakPoint)
                     {
                         macroBlock.ParserFinished = false;
                     }

@@ -404,7 +404,7 @@ namespace PelreLin.DranoVel.Programming.Project.Library
             // is scanned and the library found there is installed into the first repository.
             var LibraryTargets = libraryRepository?.LibraryRepositories[0].Libraries.Where(lib => lib != null &&
                                                           lib.CanNotUninstall == true &&
-                                                        ((ILibraryItem)lib).DisplayName.Equals(DisplayName));
+                                                        lib.DisplayName.Equals(DisplayName));
             if (LibraryTargets.Any())
             {
                 SysLib = LibraryTargets.First();

@@ -306,7 +306,7 @@ namespace PelreLin.DranoVel.Programming.Project.Type
 					IEnumerable<ProgrammingFindResultInfo> obj = ((enumerable4 != null) ? enumerable4.Where((ProgrammingFindResultInfo x) => x.ProgrammingViewManagerType == ProgrammingViewManagerType.LoalVarWorkSheet) : null);
 					// Member names of local-variable hits in ladder code are recorded in the
 					// caller's LocalVariableNames.
-					info.ProgrammingLookAtInfo.LocalVariableNames.AddRange((IEnumerable<string>)((obj != null) ? obj.Select((ProgrammingFindResultInfo x) => x.ProgramLocation.MemberName) : null));
+					info.ProgrammingLookAtInfo.LocalVariableNames.AddRange(((obj != null) ? obj.Select((ProgrammingFindResultInfo x) => x.ProgramLocation.MemberName) : null));
 					list.AddRange(enumerable4);
 				}
 			}

@@ -940,7 +940,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 {
                                     // The S32 bounds are cast to double so the property holds the
                                     // exact 32-bit limits.
-                                    configuration.Minimum = (double)-2147483648;
+                                    configuration.Minimum = -2147483648;
                                     break;
                                 }
 
@@ -1059,13 +1059,13 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
 
                             case ParameterType.S32:
                                 {
-                                    configuration.Maximum = (double)2147483647;
+                                    configuration.Maximum = 2147483647;
                                     break;
                                 }
 
                             case ParameterType.U32:
                                 {
-                                    configuration.Maximum = (double)4294967295;
+                                    configuration.Maximum = 4294967295;
                                     break;
                                 }
                             case ParameterType.Fl32:

@@ -278,12 +278,12 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 string name = xcustomerParamGroup?.Attribute("Name").Value;
                                 if (name == "Selected List")
                                 {
-                                    ((ParameterCustomerGroup)this.ParameterSettingUnit.SelectedParameterGroup).ParserXml(xcustomerParamGroup);
+                                    this.ParameterSettingUnit.SelectedParameterGroup.ParserXml(xcustomerParamGroup);
                                     // "Selected List" fills the existing SelectedParameterGroup
                                     // instance instead of creating a new one, so anything already
                                     // holding that object sees the loaded contents. The cast
                                     // requires that object to be a ParameterCustomerGroup.
-                                    this.ParameterSettingUnit.CustomerParameterGroup.Add("Selected List", (ParameterCustomerGroup)this.ParameterSettingUnit.SelectedParameterGroup);
+                                    this.ParameterSettingUnit.CustomerParameterGroup.Add("Selected List", this.ParameterSettingUnit.SelectedParameterGroup);
                                 }
                                 else
                                 {

@@ -407,7 +407,7 @@ public byte[] ByteArrayValue
                 case ParameterType.U8:
                     // Int8 goes out as two bytes, one 16-bit register, with the value in the low
                     // byte.
-                    byteArray = BitConverter.GetBytes((short)((byte)(this.BufferValue)));
+                    byteArray = BitConverter.GetBytes(((byte)(this.BufferValue)));
                     break;
                 case ParameterType.S16:
                     byteArray = BitConverter.GetBytes((Int16)(this.BufferValue));

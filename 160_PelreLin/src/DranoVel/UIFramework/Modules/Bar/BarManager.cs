@@ -228,7 +228,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.Bar
                     IBarModel bar = item as IBarModel;
                     if (bar != null)
                     {
-                        bars.Add(bar as IBarModel);
+                        bars.Add(bar);
                     }
                 }
             }
@@ -257,7 +257,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.Bar
                     IBarModel bar = item as IBarModel;
                     if (bar != null)
                     {
-                        bars.Add(bar as IBarModel);
+                        bars.Add(bar);
                     }
                 }
             }

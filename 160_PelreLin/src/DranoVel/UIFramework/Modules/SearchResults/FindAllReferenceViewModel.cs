@@ -29,7 +29,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.SearchResults
         /// </summary>
         ~FindAllReferenceViewModel()
         {
-            ((ObservableCollection<IFindResultInfo>)this.ResultItems).CollectionChanged -= new System.Collections.Specialized.NotifyCollectionChangedEventHandler(this.ResultItems_CollectionChanged);
+            this.ResultItems.CollectionChanged -= new System.Collections.Specialized.NotifyCollectionChangedEventHandler(this.ResultItems_CollectionChanged);
             this.languageManager.LanguageChanged -= new EventHandler(this.LanguageManager_LanguageChanged);
         }
     }

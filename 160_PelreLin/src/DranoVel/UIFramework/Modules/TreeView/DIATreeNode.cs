@@ -219,7 +219,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.TreeView
 			}
 			else
 			{
-				result = this as IDIATreeNodeItem;
+				result = this;
 			}
 			return result;
 		}
@@ -364,7 +364,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.TreeView
 			// while its children are deleted.
 			if (ParentNode != null)
 			{
-				ParentNode.RemoveChildItem(this as IDIATreeNodeItem);
+				ParentNode.RemoveChildItem(this);
 			}
 			if (nodes.Count() > 0)
 			{

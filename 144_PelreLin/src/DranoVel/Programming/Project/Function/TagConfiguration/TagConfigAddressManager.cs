@@ -307,7 +307,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function.TagConfiguration
 
             if(bitOffset >= 16)
             {
-                byteOffsetInWordSize = (int)(bitOffset / 16);
+                byteOffsetInWordSize = (bitOffset / 16);
                 bitOffset %= 16;
             }
 

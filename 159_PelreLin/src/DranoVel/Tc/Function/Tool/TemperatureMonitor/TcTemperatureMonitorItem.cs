@@ -67,11 +67,11 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
             this.DotNumber = ((TcParameter)item).Configure.DotNumber;
             switch (this.address)
             {
-                case (ushort)0x1000:    // 切換回步驟值
-                case (ushort)0x1001:    // 真實檢出次數 MASK8
-                case (ushort)0x1002:    // 設定檢出次數 MASK8
-                case (ushort)0x1003:    // 檢出次數 Bit15不做LED顯示
-                case (ushort)0x1016:
+                case 0x1000:    // 切換回步驟值
+                case 0x1001:    // 真實檢出次數 MASK8
+                case 0x1002:    // 設定檢出次數 MASK8
+                case 0x1003:    // 檢出次數 Bit15不做LED顯示
+                case 0x1016:
                     {
                         // These addresses always show one decimal place, whatever the parameter
                         // configuration says.
@@ -364,7 +364,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
                     {
                         switch (this.address)
                         {
-                            case (ushort)0x102F:
+                            case 0x102F:
                                 break;
                             default:
                                 {
@@ -577,7 +577,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
                     if (this.isCoilRegItem == false)
                     {
                         stopwatch.Start(); // Note: include the check if TC is connected.
-                        isSucceeded = ((IDeviceCommunication)this.tcComm).GetValue(this.address.Value, out short regValue, out exceptionCode);
+                        isSucceeded = this.tcComm.GetValue(this.address.Value, out short regValue, out exceptionCode);
                         stopwatch.Stop();
                         TimeSpan ts = stopwatch.Elapsed;
                         // Milliseconds / 10 gives hundredths, so 1.234 s is logged as
@@ -693,7 +693,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
                             {
                                 stopwatch.Start(); // Note: include the check if TC is connected.
 
-                                isSucceeded = this.tcComm.SetValue(this.address.Value, (short)regValue, out exceptionCode);
+                                isSucceeded = this.tcComm.SetValue(this.address.Value, regValue, out exceptionCode);
 
                                 stopwatch.Stop();
                                 TimeSpan ts = stopwatch.Elapsed;
@@ -717,7 +717,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
                     else
                     {
                         // bit to 8bit
-                        var bitReverseArray = new BitArray(BitConverter.GetBytes((short)(byte)inputValue));
+                        var bitReverseArray = new BitArray(BitConverter.GetBytes((byte)inputValue));
                         coilValue = bitReverseArray[0];
                         if (tcResource.IsOnLine)
                         {

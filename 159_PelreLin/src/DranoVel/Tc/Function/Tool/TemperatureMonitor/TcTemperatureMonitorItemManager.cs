@@ -534,7 +534,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
                 var itemControlMode = this.GetMonitorItemInList(this.temperatureMonitor.ItemsSource_Control, 4101);
                 if (itemControlMode != null)
                 {
-                    this.temperatureMonitor.SwitchFunctionSetupArea((int)itemControlMode.SelectIndex);
+                    this.temperatureMonitor.SwitchFunctionSetupArea(itemControlMode.SelectIndex);
                 }
             }
         }
@@ -704,7 +704,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
                     if (monitorItem != null)
                     {
                         monitorItem.Rename(parameterItem.Description);
-                        monitorItem.RenameComboboxItems((Dictionary<string, object>)parameterItem.ComboboxItem);
+                        monitorItem.RenameComboboxItems(parameterItem.ComboboxItem);
                     }
                 }
             }
@@ -1037,7 +1037,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
                         if (itemSelect.Address == 4101)
                         {
                             isItemViewChanged = true;
-                            this.temperatureMonitor.SwitchFunctionSetupArea((int)itemSelect.SelectIndex);
+                            this.temperatureMonitor.SwitchFunctionSetupArea(itemSelect.SelectIndex);
                         }
                         if (isItemViewChanged || itemSelect.Address == 4201 || itemSelect.Address == 4202)
                         {
@@ -1104,7 +1104,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
                             // selection is buffered as text; with no match, FirstOrDefault yields
                             // a default pair and BufferValueText becomes null.
                             var itemInputType = this.temperatureMonitorResource.ParameterSetting.GetParameterByAddress(4100);
-                            var typeDescription = ((Dictionary<string, object>)itemInputType.ComboboxItem).FirstOrDefault(x => x.Value.ToString() == itemSelect.Value.ToString());
+                            var typeDescription = itemInputType.ComboboxItem.FirstOrDefault(x => x.Value.ToString() == itemSelect.Value.ToString());
                             itemInputType.BufferValueText = typeDescription.Key;
                         }
                         if (itemSelect.Address == TcTemperatureMonitorItem.DOT_NUMBER_PARAM_VIRTUAL_ADDRESS)

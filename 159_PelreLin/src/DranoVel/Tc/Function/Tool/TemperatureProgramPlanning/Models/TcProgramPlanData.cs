@@ -341,9 +341,9 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Models
         {
             //解除 PV連結
             if (TempertureParameter != null)
-                ((INotifyPropertyChanged)TempertureParameter).PropertyChanged -= TempItem_PropertyChanged;
+                TempertureParameter.PropertyChanged -= TempItem_PropertyChanged;
             if (TimeParameter != null)
-                ((INotifyPropertyChanged)TimeParameter).PropertyChanged -= TimeItem_PropertyChanged;
+                TimeParameter.PropertyChanged -= TimeItem_PropertyChanged;
             TempertureParameter = null;
             TimeParameter = null;
             base.OnDispose();

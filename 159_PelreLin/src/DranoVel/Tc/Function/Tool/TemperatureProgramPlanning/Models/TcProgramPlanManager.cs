@@ -381,7 +381,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Models
         /// </summary>
         public void RefreshUI()
         {
-            System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)delegate ()
+            System.Windows.Application.Current.Dispatcher.BeginInvoke(delegate ()
             {
                 DataSource = GetDataTable();
             });

@@ -549,7 +549,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Models
                 }
                 if (item != null)
                 {
-                    (item as NotifyPropertyChanged).PropertyChanged += this.Data_PropertyChanged;
+                    item.PropertyChanged += this.Data_PropertyChanged;
                     item.TransferTempertureValueEvent += this.Data_TransferTempertureValueEvent;
                     this.stepItems.Add(item);
                 }
@@ -592,7 +592,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Models
                 {
                     foreach (var item in this.StepItems)
                     {
-                        (item as NotifyPropertyChanged).PropertyChanged -= this.Data_PropertyChanged;
+                        item.PropertyChanged -= this.Data_PropertyChanged;
                         item.TransferTempertureValueEvent -= this.Data_TransferTempertureValueEvent;
                         item.Dispose();
                     }

@@ -624,24 +624,24 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     case OBJECT_TYPE.OBJ_BODY_INLAY:
                     case OBJECT_TYPE.OBJ_LABEL_INLAY:
                         {
-                            ((IBoundary)bgr).Y = nw.Y + NetworkSize.PADDING_SIZE.Height;//from title
-                            ((IBoundary)bgr).Height = nw.Height;
+                            bgr.Y = nw.Y + NetworkSize.PADDING_SIZE.Height;//from title
+                            bgr.Height = nw.Height;
                             ((ObjectBase)bgr).InvalidateVisual();
                         }
                         break;
                     case OBJECT_TYPE.OBJ_LABEL:
-                        titleEditorY = ((IBoundary)bgr).Y;
+                        titleEditorY = bgr.Y;
                         break;
                     case OBJECT_TYPE.OBJ_HEAD_SHAPE:
-                        ((IBoundary)bgr).Y = nw.Y + NetworkSize.PADDING_SIZE.Height;//from title
+                        bgr.Y = nw.Y + NetworkSize.PADDING_SIZE.Height;//from title
                         ((ObjectBase)bgr).InvalidateVisual();
                         break;
                     case OBJECT_TYPE.OBJ_NW_EDITOR:
-                        ((IBoundary)bgr).Y = titleEditorY;
+                        bgr.Y = titleEditorY;
                         ((ObjectBase)bgr).InvalidateVisual();
                         break;
                     case OBJECT_TYPE.OBJ_FOLDING_INLAY:
-                        ((IBoundary)bgr).Y = nw.Y + NetworkSize.FOLDING_PADDING.Height;//from title
+                        bgr.Y = nw.Y + NetworkSize.FOLDING_PADDING.Height;//from title
                         ((ObjectBase)bgr).InvalidateVisual();
                         break;
                 }
@@ -746,7 +746,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             List<ObjectBase> bgObjs = nw.BackgroundObjs(false);
             foreach (IObject bgr in bgObjs)
             {
-                switch ((OBJECT_TYPE)bgr.ObjectType)
+                switch (bgr.ObjectType)
                 {
                     case OBJECT_TYPE.OBJ_FOLDING_INLAY:
                         {
@@ -967,7 +967,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                             // A block's body area is stored separately and must move with it.
                             objBlock.blockBodyArea.Y = objBlock.blockBodyArea.Y + Yoffset;
                         }
-                        (obj as ObjectBase).InvalidateVisual();
+                        obj.InvalidateVisual();
                         // The lowest bottom among the moved shapes is returned.
                         if (updPt.Y < ((obj as ObjectBase).Y + (obj as ObjectBase).Height))
                         {
@@ -1349,7 +1349,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                 // left unchanged.
                                 if (boundaryRightY != 0)
                                 {
-                                    ObjectBase ob = branchObj as ObjectBase;
+                                    ObjectBase ob = branchObj;
                                     ob.Height = boundaryRightY - ob.Y;//from branch outline rect to right vertical line
                                     ob.InvalidateVisual();
                                 }
@@ -1364,7 +1364,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                             {
                                 if (boundaryRightY != 0)
                                 {
-                                    ObjectBase ob = branchObj as ObjectBase;
+                                    ObjectBase ob = branchObj;
                                     ob.Height = boundaryRightY - ob.Y;//from branch outline rect to right vertical line
                                     ob.InvalidateVisual();
                                 }
@@ -1793,7 +1793,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                             if (onlineObj != null)
                             {
                                 onlineObj.OnSyncSymbolAndAddressHandler(ref publishSymbol);
-                                block.AppendVisibleDeviceInRecord(onlineObj.Address, onlineObj as IObject);
+                                block.AppendVisibleDeviceInRecord(onlineObj.Address, onlineObj);
                             }
 
                             IObject usageObj = branchObj;
@@ -1994,7 +1994,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                             if (!isReadOnlyObj && onlineObj != null)
                             {
                                 onlineObj.OnSyncSymbolAndAddressHandler(ref publishSymbol);
-                                block.AppendVisibleDeviceInRecord(onlineObj.Address, onlineObj as IObject);
+                                block.AppendVisibleDeviceInRecord(onlineObj.Address, onlineObj);
                             }
 
                             IObject usageObj = branchObj;
@@ -2100,7 +2100,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                             if (onlineObj != null)
                             {
                                 onlineObj.OnSyncSymbolAndAddressHandler(ref publishSymbol);
-                                block.AppendVisibleDeviceInRecord(onlineObj.Address, onlineObj as IObject);
+                                block.AppendVisibleDeviceInRecord(onlineObj.Address, onlineObj);
                             }
 
                             IObject usageObj = branchObj;
@@ -2308,7 +2308,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
                             onlineObj = (branchObj as ObjOnlineObjBase);
                             onlineObj.OnSyncSymbolAndAddressHandler(ref publishSymbol);
-                            block.AppendVisibleDeviceInRecord(onlineObj.Address, onlineObj as IObject);
+                            block.AppendVisibleDeviceInRecord(onlineObj.Address, onlineObj);
                             if (onlineObj.Address != string.Empty)
                             {
                                 BlockPinAddressInfo pinAddrInfo = new BlockPinAddressInfo(branchObj, new List<string>() { onlineObj.Address }, targetCompilerRefGuid);
@@ -2506,7 +2506,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
                     case OBJECT_TYPE.OBJ_LINE:
                         {
-                            ObjectBase tobj = branchObj as ObjectBase;
+                            ObjectBase tobj = branchObj;
                             tobj.X = basePt.X;
                             tobj.Y = basePt.Y + (BlockSize.BRANCH_SIZE.Height * 2 / 3) + GetObjYOffset(registerYOffset);
                             tobj.Width = BlockSize.BRANCH_SIZE.Width;
@@ -2521,7 +2521,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                         break;
                 }
 
-                IBoundary compareBoundary = branchObj as IBoundary;
+                IBoundary compareBoundary = branchObj;
 
                 // Objects that have not been placed yet carry infinite coordinates, as Rect.Empty
                 // does. They are skipped so that they cannot stretch the network boundary.
