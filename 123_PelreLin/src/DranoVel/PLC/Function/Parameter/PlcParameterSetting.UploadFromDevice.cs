@@ -1,4 +1,4 @@
-// Moved verbatim out of PlcParameterSetting.cs and kept out of the build (123_PelreLin.csproj): the other version of
+// Moved verbatim out of PlcParameterSetting.TransferItemsAndDownload.cs and kept out of the build (123_PelreLin.csproj): the other version of
 // UploadFromDeviceAsync, written against another product's classes (PlcHWConfig, OnlineBase, the ESI parameters, ...) that stand
 // nowhere; the version built is the AS one in DranoVel/.../PlcParameterSetting.Upload.cs, which the upload manager reaches.
 using PelreLin.DranoVel.Communication.CommProcessMgr;

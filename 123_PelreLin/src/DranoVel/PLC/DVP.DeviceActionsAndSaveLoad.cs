@@ -82,7 +82,7 @@ namespace PelreLin.DranoVel.PLC
         }
 
         #region Managers
-        // The DVP managers and function nodes, held as the AS device holds its own (AS.cs, AS.BuildEventsAndMembers.cs).
+        // The DVP managers and function nodes, held as the AS device holds its own (AS.GnuCAndManagers.cs, AS.BuildEventsAndMembers.cs).
         PelreLin.DranoVel.Programming.Compilation.IspSystem.DebugManager debugManager = null;
         PelreLin.DranoVel.Plc.Devices.AS.ImportManager importManager = null;
         PelreLin.DranoVel.Plc.Devices.AS.ExportManager exportManager = null;
