@@ -34,7 +34,7 @@ namespace RoutingTreeLib {
       // that interface for callbacks to reach them.
       System.Guid tempGUID = new System.Guid(new byte[] { 223, 107, 76, 118, 96, 246, 27, 66, 189, 153, 59, 207, 52, 172, 174, 126 });
       this.m_ConnectionPointContainer.FindConnectionPoint(ref tempGUID, out tempConnectionPoint);
-      this.m_ConnectionPoint = ((tempConnectionPoint));
+      this.m_ConnectionPoint = tempConnectionPoint;
       this.m_aEventSinkHelpers = new System.Collections.ArrayList();
     }
     

@@ -49,9 +49,9 @@ namespace SolsaVel.DescriptionFile.Structure.ObledexECAT
             OpModes = new OverwriteOpModes(setting.OpModes);
             // The casts throw InvalidCastException if the source holds an implementation that does
             // not also implement ICloneable.
-            OverwriteInitCmds = (IOverwriteInitCmds)(setting.OverwriteInitCmds).Clone();
-            OverwriteRxPdos = (IOverwritePdos)(setting.OverwriteRxPdos).Clone();
-            OverwriteTxPdos = (IOverwritePdos)(setting.OverwriteTxPdos).Clone();
+            OverwriteInitCmds = (IOverwriteInitCmds)setting.OverwriteInitCmds.Clone();
+            OverwriteRxPdos = (IOverwritePdos)setting.OverwriteRxPdos.Clone();
+            OverwriteTxPdos = (IOverwritePdos)setting.OverwriteTxPdos.Clone();
             AllowRevisionRanges = setting.AllowRevisionRanges;
             ModuleSettings = setting.ModuleSettings;
         }

@@ -32,9 +32,9 @@ namespace SolsaVel.DescriptionFile.Structure.ObledexECAT
             this.Name = setting.Name;
             this.IsCANopenBuilderMotionVisibleDevice = setting.IsCANopenBuilderMotionVisibleDevice;
             this.ShouldOverwrite = setting.ShouldOverwrite;
-            this.OverwriteInitCmds = (IOverwriteInitCmds)(setting.OverwriteInitCmds).Clone();
-            this.OverwriteRxPdos = (IOverwritePdos)(setting.OverwriteRxPdos).Clone();
-            this.OverwriteTxPdos = (IOverwritePdos)(setting.OverwriteTxPdos).Clone();
+            this.OverwriteInitCmds = (IOverwriteInitCmds)setting.OverwriteInitCmds.Clone();
+            this.OverwriteRxPdos = (IOverwritePdos)setting.OverwriteRxPdos.Clone();
+            this.OverwriteTxPdos = (IOverwritePdos)setting.OverwriteTxPdos.Clone();
         }
 
         public bool IsCANopenBuilderMotionVisibleDevice { get; }

@@ -31,7 +31,7 @@ namespace SolsaVel.DescriptionFile.Structure.ObledexECAT
             List<IOverwritePdoEntry> list = new List<IOverwritePdoEntry>();
             foreach (IOverwritePdoEntry item in pdo.EntryList)
             {
-                list.Add((IOverwritePdoEntry)(item).Clone());
+                list.Add((IOverwritePdoEntry)item.Clone());
             }
             EntryList = list;
         }

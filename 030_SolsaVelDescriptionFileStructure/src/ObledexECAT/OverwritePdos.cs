@@ -63,7 +63,7 @@ namespace SolsaVel.DescriptionFile.Structure.ObledexECAT
             {
                 // The cast to OverwritePdo throws if a PdoSettings entry is some other
                 // IOverwritePdo implementation.
-                list.Add((OverwritePdo)(pdo).Clone());
+                list.Add((OverwritePdo)pdo.Clone());
             }
         }
 
