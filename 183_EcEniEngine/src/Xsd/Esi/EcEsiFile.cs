@@ -96,6 +96,7 @@ namespace EcEniEngine.Xsd.Esi
                     if (binary)
                     {
                         System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                        binaryFormatter.Binder = new EsiContentBinder();
                         _xmlContent = (EtherCATInfo)binaryFormatter.Deserialize(stream);
                     }
                     else
@@ -253,6 +254,25 @@ namespace EcEniEngine.Xsd.Esi
             return null;
         }
         #endregion
+
+        /// <summary>
+        /// Binds only the types that SaveContent writes: the generated ESI classes, strings,
+        /// primitives and arrays of them; any other type in the stream fails the load.
+        /// </summary>
+        private sealed class EsiContentBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                System.Reflection.Assembly esiAssembly = typeof(EtherCATInfo).Assembly;
+                Type type = (new System.Reflection.AssemblyName(assemblyName).Name == esiAssembly.GetName().Name ? esiAssembly : typeof(object).Assembly).GetType(typeName);
+                Type element = type;
+                while (element != null && element.HasElementType) element = element.GetElementType();
+                if (element == null || !(element.IsPrimitive || element == typeof(string) || element == typeof(object) ||
+                    (element.Assembly == esiAssembly && element.Namespace == typeof(EtherCATInfo).Namespace)))
+                    throw new System.Runtime.Serialization.SerializationException("EcEsiFile.LoadContent: type not allowed: " + typeName);
+                return type;
+            }
+        }
 
         #region Fields
         #region Generated
