@@ -42,7 +42,9 @@ namespace Obledex.Diagram.AH.DeviceView
             }
             set
             {
-                _isRedundancy = value;
+                // Without a standby rack id there is no standby rack to draw, so redundancy is
+                // kept off.
+                _isRedundancy = value && RedundantRackId != Guid.Empty;
 
                 if (_isRedundancy)
                 {

@@ -67,5 +67,27 @@ namespace HardwareConfig.Tests
                 Assert.Empty(program.Errors);
             }
         }
+
+        /// <summary>Redundancy turned on for the main rack while the node has no standby rack (its id empty) draws no standby rack.</summary>
+        [Fact]
+        public void RedundancyWithoutAStandbyRackDrawsNone()
+        {
+            var ids = AhDescriptionFiles.InstallSet(folder);
+            MainFormLoop.AsANewProcess();
+            using (var program = new MainFormLoop())
+            {
+                program.NewProject("Demo", Directory.CreateDirectory(Path.Combine(folder, "Demo")).FullName, ids.Cpu);
+                var op = UserProject.Node.GetNodeOperator(UserProject.Station.GetMasterNodeId(UserProject.Station.GetAllStationId().Single())).NodeInfoShell.GetNodeOperatorAH();
+                var main = program.Drawn<DiagramContainer_MasterEntityRack>().Single();
+                program.Do(() =>
+                {
+                    main.RedundantRackId = op.GetRedundantRackId();
+                    main.IsRedundancy = true;
+                    Assert.False(main.IsRedundancy);
+                    Assert.Null(main.GetRedundantRackDiagramEntityRackArea());
+                });
+                Assert.Empty(program.Errors);
+            }
+        }
     }
 }
