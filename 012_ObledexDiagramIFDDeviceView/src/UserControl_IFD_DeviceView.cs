@@ -255,7 +255,8 @@ namespace Obledex.Diagram.IFD.DeviceView
                     SetUiState(UiState.Normal, raiseNotify: true);
                     return false;
                 }
-                // Parameters are locked only after the module went online; Offline unlocks them.
+                // Parameters are locked only after the module went online; Offline, or a failed
+                // read in the polling task, unlocks them.
                 nodeOperator.LockParameter();
             }
             finally
@@ -580,6 +581,9 @@ namespace Obledex.Diagram.IFD.DeviceView
                     if (!ifdSeries.GetFirmwareVersion(slaveID, ifdStructure, out string value))
                     {
                         nodeOperator.SetOnlineMode(isOnlineMode: false);
+                        // The unlock runs on the UI thread, as Offline's does, so it comes after the
+                        // lock that Online takes once this task is started.
+                        this.SafeInvoke(delegate { nodeOperator.UnlockParameter(); });
                         // SetUiState marshals itself onto the UI thread through SafeInvoke, so
                         // calling it from this task is how the UI is updated.
                         SetUiState(UiState.Normal, raiseNotify: true);

@@ -43,8 +43,7 @@ namespace HardwareConfig.Tests
   <UserDefine><PLC><OrigVersion FWVer=""1.00""><InstallRestrictions><CPU RSlotCount=""0"" LSlotCount=""0"" /></InstallRestrictions><MachineCode><Module Code=""0x8540"" /><CPU Code=""0x8540"" /></MachineCode><Mode><Item Id=""1"" Name=""NormalModuleOnAHBasedBoard"" GroupAttr="""" /></Mode></OrigVersion></PLC></UserDefine>
 </DDF>";
 
-        [Fact]
-        public void AnIfdStationOpensInTheIfdView()
+        private int InstallIfd()
         {
             var xml = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(IfdDdf));
             var count = xml.Count(c => c == 'I' || c == 'a' || c == 'n');
@@ -53,7 +52,13 @@ namespace HardwareConfig.Tests
             File.WriteAllText(path, "0.6\n" + xml.Insert(count, count.ToString()));
             var imported = DiaReader.ImportDescriptionFromFilePath(FileTypeCode.DDF, path);
             Assert.True(imported.Result, imported.ErrorMessage);
-            var ifd = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.DDF, new DdfDevice { ProdClass = "PLC", ProdCode = "0x8540" }).ReturnValue;
+            return DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.DDF, new DdfDevice { ProdClass = "PLC", ProdCode = "0x8540" }).ReturnValue;
+        }
+
+        [Fact]
+        public void AnIfdStationOpensInTheIfdView()
+        {
+            var ifd = InstallIfd();
             MainFormLoop.AsANewProcess();
             using (var program = new MainFormLoop())
             {
@@ -63,6 +68,30 @@ namespace HardwareConfig.Tests
                 var main = UserProject.Node.GetNodeOperator(UserProject.Station.GetMasterNodeId(UserProject.Station.GetAllStationId().Single())).GetMainModuleBase();
                 Assert.IsType<Ifd8540>(main.FieldBus.HardwareConfiguration);
                 Assert.Equal(DeviceType.IFD, main.FieldBus.HardwareConfiguration.ProductInfo.DeviceType);
+                Assert.Empty(program.Errors);
+            }
+        }
+
+        /// <summary>
+        /// The ribbon's online mode on an IFD station whose gateway (127.0.0.1, a closed port) does not answer: the view goes
+        /// back to Normal and the gateway's parameters, locked while online, can be edited again.
+        /// </summary>
+        [Fact]
+        public void AnUnansweredOnlineUnlocksTheParameters()
+        {
+            var ifd = InstallIfd();
+            MainFormLoop.AsANewProcess();
+            using (var program = new MainFormLoop())
+            {
+                program.NewProject("Demo", Directory.CreateDirectory(Path.Combine(folder, "Demo")).FullName, ifd);
+                var op = UserProject.Node.GetNodeOperator(UserProject.Station.GetMasterNodeId(UserProject.Station.GetAllStationId().Single()));
+                program.Do(() => op.ConnectorSetting.DataSource = new SolsaVel.Common.Communication.ConnectorSource.TcpConnectorSource("127.0.0.1") { Port = 1, TimeoutMs = 500 });
+                var view = program.Do(() => Assert.IsType<Obledex.Diagram.IFD.DeviceView.UserControl_IFD_DeviceView>(program.Form.DiagramControlManager.GetActiveDiagramView()));
+                var station = op.GetMainModuleBase().FieldBus.HardwareConfiguration.ParameterBehavior.DdfParameterValueList.Single(x => x.Param_N == 1);
+
+                program.Click("Online Mode");
+                program.WaitIdle(() => view.UiState == SolsaVel.Common.Utility.UiState.Normal && !op.IsOnlineMode());
+                Assert.True(program.Do(() => station.Enabled));
                 Assert.Empty(program.Errors);
             }
         }
