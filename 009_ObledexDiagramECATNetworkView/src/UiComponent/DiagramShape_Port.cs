@@ -139,7 +139,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent
         /// <summary>
         /// Checks the layout of the node at the other end of the link, not this device. It is true
         /// when any port of that node sits at Left_Lower, whatever its number. Only connected MII
-        /// ports reach the lookup; an MII port with no link would throw on ConnectTo.
+        /// ports reach the lookup; an MII port with no link gives false.
         /// </summary>
         public bool IsSubGroupMaster
         {
@@ -150,7 +150,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent
                     return false;
                 }
 
-                if (_port.Port == Port.NONE || _port.IsMII == false)
+                if (_port.Port == Port.NONE || _port.IsMII == false || _port.ConnectTo == null)
                 {
                     return false;
                 }
