@@ -183,8 +183,8 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
                 string key = "Err" + _errorLogItem.ErrorCode.ToString("X4");
 
                 // The module's machine code is the ini section; unknown codes or keys give the hex
-                // code, and "%d" becomes the slot id, not the displayed slot number.
-                return _ini.ReadString(moduleMachineCode, key, "0x" + _errorLogItem.ErrorCode.ToString("X4")).Replace("%d", _sId.ToString());
+                // code, and "%d" becomes the displayed slot number, as in the SlotNo column.
+                return _ini.ReadString(moduleMachineCode, key, "0x" + _errorLogItem.ErrorCode.ToString("X4")).Replace("%d", _slotNo.ToString());
             }
         }
     }//Class end
