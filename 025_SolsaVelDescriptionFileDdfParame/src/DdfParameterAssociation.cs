@@ -208,9 +208,9 @@ namespace SolsaVel.DescriptionFile.DdfParameter
             switch (assocPar.Condition)
             {
                 case Condition.Between:
-                    // Matches only when SrcValue2 <= value <= SrcValue1, so SrcValue1 acts as the
-                    // upper bound here.
-                    return srcHexValue <= assocPar.SrcValue1 && srcHexValue >= assocPar.SrcValue2;
+                    // Matches only when SrcValue1 <= value <= SrcValue2, the range whose outside
+                    // NotBetween matches.
+                    return srcHexValue >= assocPar.SrcValue1 && srcHexValue <= assocPar.SrcValue2;
 
                 case Condition.NotBetween:
                     // Matches when value < SrcValue1 or value > SrcValue2, so here SrcValue1 acts
