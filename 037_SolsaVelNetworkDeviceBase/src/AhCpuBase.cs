@@ -148,8 +148,8 @@ namespace SolsaVel.Network.DeviceBase
             var paramNoList = para.ParamNo.SplitParamNoToList();
             var pList = this.ParameterBehavior.DdfParameterValueList;
 
-            // WordCount covers every listed parameter that exists, even ones whose data is not
-            // appended below.
+            // WordCount covers every listed parameter that exists, each of which is appended
+            // below.
             var totalParameterWords =
                 ParameterOperator.GetWordSizeOfTotalParameters
                     (pList.Where(x => paramNoList.Any(y => y == x.Param_N)));
@@ -161,8 +161,8 @@ namespace SolsaVel.Network.DeviceBase
                 WordCount = (ushort) totalParameterWords
             };
 
-            // A parameter that is not the last is appended only if the next listed number also
-            // exists, so a gap drops the entry before it from DataList.
+            // Every listed parameter that exists is appended, the ones WordCount counts; a missing
+            // number adds nothing.
             for (int i = 0; i < paramNoList.Count; i++)
             {
                 var param = pList.FirstOrDefault(x => x.Param_N == paramNoList[i])
@@ -180,13 +180,9 @@ namespace SolsaVel.Network.DeviceBase
                 }
                 else
                 {
-                    var nextParam = pList.FirstOrDefault(x => x.Param_N == paramNoList[i + 1]);
-                    if (nextParam != null)
-                    {
-                        var needWordSwap = this.IsParameterValueNeedWordSwapOnCommunication(param);
-                        var d = param.GetCommunicationValue(needWordSwap).ConvertHexStringToWords();
-                        getParam.DataList.AddRange(d);
-                    }
+                    var needWordSwap = this.IsParameterValueNeedWordSwapOnCommunication(param);
+                    var d = param.GetCommunicationValue(needWordSwap).ConvertHexStringToWords();
+                    getParam.DataList.AddRange(d);
                 }
             }
 

@@ -180,8 +180,8 @@ namespace SolsaVel.Network.DeviceBase
                 {
                     var paramNoList = item.ParamNo.SplitParamNoToList();
                     IEnumerable<IDdfParameterValue> ddfParameterValueList = ParameterBehavior.DdfParameterValueList;
-                    // Counts words over every listed parameter that exists, so it can exceed the
-                    // data added below when values are skipped.
+                    // Counts words over every listed parameter that exists, the same parameters
+                    // whose values are added below.
                     uint wordCount = ParameterOperator.GetWordSizeOfTotalParameters(ddfParameterValueList.Where(x => paramNoList.Any(y => y == x.Param_N)));
                     p = new ParameterInfo { AreaCode = item.AreaCode.ConvertHexStringToUInt16(), WordCount = (UInt16)wordCount };
                     for (int i = 0; i < paramNoList.Count; i++)
@@ -192,8 +192,8 @@ namespace SolsaVel.Network.DeviceBase
                         if (ddfparam != null)
                         {
                             var swap = this.IsParameterValueNeedWordSwapOnCommunication(ddfparam);
-                            // The last parameter is always added. Any earlier one is added only
-                            // when the next listed parameter also exists.
+                            // Every existing parameter is added, the last one as any earlier one,
+                            // so the data fills the word count counted above.
                             if (i == paramNoList.Count - 1)
                             {
                                 var tmp = ddfparam.GetCommunicationValue(swap).ConvertHexStringToWords();
@@ -201,12 +201,8 @@ namespace SolsaVel.Network.DeviceBase
                             }
                             else
                             {
-                                var nextParam = ddfParameterValueList.FirstOrDefault(x => x.Param_N == paramNoList[i + 1]);
-                                if (nextParam != null)
-                                {
-                                    var tmp = ddfparam.GetCommunicationValue(swap).ConvertHexStringToWords();
-                                    p.DataList.AddRange(tmp);
-                                }
+                                var tmp = ddfparam.GetCommunicationValue(swap).ConvertHexStringToWords();
+                                p.DataList.AddRange(tmp);
                             }
                         }
                     }
