@@ -36,9 +36,9 @@ namespace SolsaVel.Network.DeviceBase
 
         internal ClientCertification(ClientCertification certification)
         {
-            // The clone shares the same dictionary, so adding or removing on either copy changes
-            // both.
-            this._certificateParamNoFileMap = certification._certificateParamNoFileMap;
+            // The clone holds its own dictionary of the same files, so adding or removing on
+            // either copy leaves the other as it was.
+            this._certificateParamNoFileMap = new Dictionary<uint, FileStruct>(certification._certificateParamNoFileMap);
         }
 
         public bool HasClientCertification
