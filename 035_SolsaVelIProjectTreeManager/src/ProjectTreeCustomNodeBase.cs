@@ -85,19 +85,19 @@ namespace SolsaVel.IProjectTreeManager
 
         private static void BarManager_ShortcutItemClick(object sender, ShortcutItemClickEventArgs e)
         {
-            // Walks every item the manager holds, so the loop assumes all of them were created
-            // with a context-menu Bar in their Tag.
+            // Walks every item the manager holds, looking for one with a context-menu Bar in its
+            // Tag.
             foreach (BarItem item in (sender as BarManager).Items)
             {
                 // contextMenu被Dispose了 他下屬的Item會為null
                 var contextMenu = item.Tag as Bar;
                 // An item whose Tag is not a Bar (its menu was disposed, or it was never tagged)
-                // stops the whole search and cancels the shortcut rather than risking a click on a
-                // dead menu.
+                // cancels the shortcut's own click rather than risking a click on a dead menu, and
+                // the search goes on with the next item.
                 if (contextMenu == null)
                 {
                     e.Cancel = true;
-                    break;
+                    continue;
                 }
                 // The item that raised the shortcut is skipped so it is not clicked twice, and
                 // only a visible menu may fire, so a hidden menu's shortcut does nothing.
