@@ -70,8 +70,7 @@ namespace SolsaVel.Network.DeviceBase
                 if(p.ProductType == DetailModuleType.AH_Unknown || 
                    p.ProductType == DetailModuleType.AH_HMI ||
                    p.ProductType == DetailModuleType.AH_DidiCpu ||
-                   p.ProductType == DetailModuleType.AH_DidiIo ||
-                   p.ProductType == DetailModuleType.AH_LocalIo)
+                   p.ProductType == DetailModuleType.AH_DidiIo)
                 {
                     continue;
                 }
@@ -87,8 +86,7 @@ namespace SolsaVel.Network.DeviceBase
         {
             switch(position)
             {
-                // The left slot filters on AH_LocalIo, which ReloadCatalogs already removes, so
-                // this yields an empty sequence unless a derived class refills Catalogs.
+                // The left slot takes the local I/O modules of the catalog.
                 case ModulePosition.Left:
                     return this.Catalogs.Where(x => x.ProductType == DetailModuleType.AH_LocalIo);
                 case ModulePosition.Right:
