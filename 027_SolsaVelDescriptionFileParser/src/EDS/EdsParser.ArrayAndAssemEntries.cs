@@ -148,7 +148,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                 if (!parsedBitStringVariantN.Result)
                     return MyResult<ArrayN>.Failure(parsedBitStringVariantN.ErrorMessage ?? "");
                 result.ArrayElementType = parsedBitStringVariantN.ReturnValue;
-                result.ArrayElementTypeField = Assembly_Array_ArrayElementType.ConstructedParam;
+                result.ArrayElementTypeField = Assembly_Array_ArrayElementType.BitStringVariantN;
             }
             else if (currField.StartsWith("ConstructedParam"))
             {
