@@ -454,11 +454,12 @@ namespace SolsaVel.Network.EtherCAT
             {
                 return MyResult.Failure(Message_EtherCAT.ErrorCanNotFindTheSlave);
             }
-            // A non-fixed master has a null port A ConnectTo, which this dereference does not
-            // allow for.
+            // A non-fixed master has a null port A ConnectTo: its chain starts at the master itself
+            // and goes on through its output ports.
             var connectToParentPort = device.PortA.ConnectTo;
-            var parentPort = connectToParentPort.Node.Ports.FirstOrDefault(x => (x.Port == connectToParentPort.Port));
-            var allSlaves = GetAllSlaveConnectedToSpecificPort(parentPort, 0);
+            var parentPort = connectToParentPort?.Node.Ports.FirstOrDefault(x => (x.Port == connectToParentPort.Port));
+            var allSlaves = parentPort != null ? GetAllSlaveConnectedToSpecificPort(parentPort, 0)
+                : new List<NodeInfo_ECAT_DeviceBase> { device }.Concat(device.Ports.Where(x => (x != null && x.Input == false)).SelectMany(x => GetAllSlaveConnectedToSpecificPort(x, 0))).ToList();
             if (allSlaves.Count < count)
             {
                 return MyResult.Failure(Message_EtherCAT.ErrorHotConnectMemberCount);

@@ -224,6 +224,22 @@ namespace Network.Tests
         }
 
         [Fact]
+        public void NonFixedGroupShrinksAndDropsTheSlaveLeftOut()
+        {
+            var (network, first, second) = BuildTwoSlaves();
+            var deviceId = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.ESI, new EsiDevice { VendorId = 0x1DD, ProductCode = 0x200, RevisionNo = 0x10001 });
+            var third = network.InsertSlave(second, deviceId.ReturnValue, Port.B);
+            Assert.True(third.Result, third.ErrorMessage);
+            Assert.True(network.AddGroup("G", first, 3, false).Result);
+            Assert.True(network.IsGroupNonFixed("G").ReturnValue);
+
+            var edited = network.EditGroup(first, 2);
+
+            Assert.True(edited.Result, edited.ErrorMessage);
+            Assert.Equal(new[] { first, second }, network.Slaves.Select(x => x.Id));
+        }
+
+        [Fact]
         public void SlaveWithoutDescriptionIsRefused()
         {
             var network = NewNetwork(Guid.NewGuid(), Guid.NewGuid());
