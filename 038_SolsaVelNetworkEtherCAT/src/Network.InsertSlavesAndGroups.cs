@@ -489,6 +489,8 @@ namespace SolsaVel.Network.EtherCAT
                         // returned.
                         return MyResult.OK();
                     }
+                    // The kept chain must no longer lead to the deleted devices.
+                    beRemovedDeviceList.Select(x => x.PortA.ConnectTo.Node.Ports.FirstOrDefault(y => (y.Input == false && y.ConnectTo != null && y.ConnectTo.Node == x))).ForEach(port => { port.ConnectTo = null; });
                     Slaves.RemoveRange(beRemovedDeviceList);
                 }
                 else

@@ -237,6 +237,7 @@ namespace Network.Tests
 
             Assert.True(edited.Result, edited.ErrorMessage);
             Assert.Equal(new[] { first, second }, network.Slaves.Select(x => x.Id));
+            Assert.Null(network.Slaves.Single(x => x.Id == second).PortB.ConnectTo);
         }
 
         [Fact]
