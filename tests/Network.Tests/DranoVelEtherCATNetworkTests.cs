@@ -95,6 +95,24 @@ namespace Network.Tests
         }
 
         [Fact]
+        public void NonFixedGroupCanBeEdited()
+        {
+            var deviceId = Install(Esi, 0x300);
+            var network = NewNetwork(Guid.NewGuid(), Guid.NewGuid());
+            var first = network.InsertSlave(network.MasterNode.Id, deviceId, Port.B);
+            var second = network.InsertSlave(first.ReturnValue, deviceId, Port.B);
+            Assert.True(second.Result, second.ErrorMessage);
+            Assert.True(network.AddGroup("G", first.ReturnValue, 2, false).Result);
+            Assert.True(network.IsGroupNonFixed("G").ReturnValue);
+
+            var edited = network.EditGroup(first.ReturnValue, 2);
+
+            Assert.True(edited.Result, edited.ErrorMessage);
+            Assert.All(network.Slaves, x => Assert.Equal("G", x.Group.GroupName));
+            Assert.False(network.EditGroup(first.ReturnValue, 3).Result);
+        }
+
+        [Fact]
         public void TagOfAnAlignedDoubleWordNamesItsOwnAddress()
         {
             var esi = Esi.Replace("#x300", "#x302").Replace("</RxPdo>",

@@ -408,9 +408,11 @@ namespace PelreLin.DranoVel.Network.EtherCAT
             {
                 return MyResult.Failure(Message_EtherCAT.ErrorCanNotFindTheSlave);
             }
+            // A non-fixed master has no port A connection: its chain starts at the master itself.
             var pre = groupMaster.PortA.ConnectTo;
-            var preP = pre.Node.Ports.FirstOrDefault(x => x.Port == pre.Port);
-            var allSlave = GetAllSlaveConnectedToSpecificPort(preP, 0u);
+            var preP = pre?.Node.Ports.FirstOrDefault(x => x.Port == pre.Port);
+            var allSlave = preP != null ? GetAllSlaveConnectedToSpecificPort(preP, 0u)
+                : new List<NodeInfo_ECAT_DeviceBase> { groupMaster }.Concat(groupMaster.Ports.Where(x => x != null && !x.Input).SelectMany(x => GetAllSlaveConnectedToSpecificPort(x))).ToList();
             if (allSlave.Count < count)
             {
                 return MyResult.Failure(Message_EtherCAT.ErrorHotConnectMemberCount);
