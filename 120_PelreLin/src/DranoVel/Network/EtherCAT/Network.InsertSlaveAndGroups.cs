@@ -443,6 +443,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                         // Declining leaves the group unchanged and still reports success.
                         return MyResult.OK();
                     }
+                    // The kept chain must no longer lead to the deleted devices.
+                    beRemovedDeviceList.Select(x => x.PortA.ConnectTo.Node.Ports.FirstOrDefault(y => y.Input == false && (y.ConnectTo != null) && (ReferenceEquals(y.ConnectTo.Node, x)))).ForEach(port => port.ConnectTo = null);
                     Slaves.RemoveRange(beRemovedDeviceList);
                 }
                 else
