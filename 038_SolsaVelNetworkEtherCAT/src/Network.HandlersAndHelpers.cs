@@ -108,7 +108,6 @@ namespace SolsaVel.Network.EtherCAT
         private void OnECatTagChanged()
         {
             var result = GenerateEcatTagInfosBySecName();
-            _ecatTagInfosBySecName.Clear();
             if (!result.Result || !Enumerable.Any(result.ReturnValue))
             {
                 return;

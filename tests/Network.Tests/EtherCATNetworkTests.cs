@@ -241,6 +241,19 @@ namespace Network.Tests
         }
 
         [Fact]
+        public void TagEventFiresOnlyWhenATagChanges()
+        {
+            var (network, first, second) = BuildTwoSlaves();
+            var events = 0;
+            network.EcatTagsChanged += (s, e) => events++;
+
+            network.Slaves.Single(x => x.Id == first).IoMapping.IoMappings[0].Symbol = "Door";
+            network.Slaves.Single(x => x.Id == second).IoMapping.IoMappings[0].Comment = "spare";
+
+            Assert.Equal(1, events);
+        }
+
+        [Fact]
         public void SlaveWithoutDescriptionIsRefused()
         {
             var network = NewNetwork(Guid.NewGuid(), Guid.NewGuid());
