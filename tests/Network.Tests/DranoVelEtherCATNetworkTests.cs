@@ -113,6 +113,23 @@ namespace Network.Tests
         }
 
         [Fact]
+        public void TagEventFiresOnlyWhenATagChanges()
+        {
+            var deviceId = Install(Esi, 0x300);
+            var network = NewNetwork(Guid.NewGuid(), Guid.NewGuid());
+            var first = network.InsertSlave(network.MasterNode.Id, deviceId, Port.B);
+            var second = network.InsertSlave(first.ReturnValue, deviceId, Port.B);
+            Assert.True(second.Result, second.ErrorMessage);
+            var events = 0;
+            network.EcatTagsChanged += (s, e) => events++;
+
+            network.Slaves.Single(x => x.Id == first.ReturnValue).IoMapping.IoMappings[0].Symbol = "Lamp";
+            network.Slaves.Single(x => x.Id == second.ReturnValue).IoMapping.IoMappings[0].Comment = "spare";
+
+            Assert.Equal(1, events);
+        }
+
+        [Fact]
         public void TagOfAnAlignedDoubleWordNamesItsOwnAddress()
         {
             var esi = Esi.Replace("#x300", "#x302").Replace("</RxPdo>",

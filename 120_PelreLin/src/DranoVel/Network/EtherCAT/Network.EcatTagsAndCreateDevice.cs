@@ -282,8 +282,6 @@ namespace PelreLin.DranoVel.Network.EtherCAT
 
             // 檢查 Tag 是否有改變
             var result = GenerateEcatTagInfosBySecName(false);
-            // 暫時清除方便右鍵標籤資訊
-            _ecatTagInfosBySecName.Clear();
 
             // When tag generation fails or gives no tags, the method returns early and the stored
             // table is not replaced, so no tag event is raised.
