@@ -167,10 +167,11 @@ namespace SolsaVel.Communication.AhSeries
             // This default session is used as filler for unused slots so the table is always
             // written out to its full size.
             Dnp3PackedDataExchangeSession dnp3DataExchangeSession = new Dnp3PackedDataExchangeSession(); //實例一個結構變數
-            // MaxConnections is rounded down to a whole number of requests. Any request starting
-            // at or past this value is the final one. For example, 10 connections with 4 per
-            // request gives 8, so the request starting at i = 8 is last.
-            var tempCount = dnp3DataExchangeTable.MaxConnections / MAX_WRITE_DNP3_DATA_EXCHANGE_COUNT * MAX_WRITE_DNP3_DATA_EXCHANGE_COUNT;
+            // The last connection's index is rounded down to a whole number of requests. Any
+            // request starting at or past this value is the final one. For example, 10 connections
+            // with 4 per request gives 8, so the request starting at i = 8 is last; 8 connections
+            // give 4.
+            var tempCount = (dnp3DataExchangeTable.MaxConnections - 1) / MAX_WRITE_DNP3_DATA_EXCHANGE_COUNT * MAX_WRITE_DNP3_DATA_EXCHANGE_COUNT;
             for (int i = 0; i < dnp3DataExchangeTable.MaxConnections; i += MAX_WRITE_DNP3_DATA_EXCHANGE_COUNT)
             {
               byte[] data = null;

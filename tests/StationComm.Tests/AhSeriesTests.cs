@@ -3,6 +3,7 @@ using System.Text;
 using DeviceSim;
 using SolsaVel.Common.Communication.Connector;
 using SolsaVel.Common.Communication.Protocol.AH;
+using SolsaVel.Common.Communication.Protocol.DNP3;
 using SolsaVel.Common.Interface.Communication;
 using SolsaVel.Common.Utility;
 using SolsaVel.Communication.AhSeries;
@@ -62,6 +63,27 @@ namespace StationComm.Tests
                 Assert.Equal(100u, slot.AhSlotConfigData.InStartNo);
                 Assert.Equal(new ushort[] { 7, 8 }, slot.ConfigData);
                 Assert.Equal(new uint[] { 200, 201 }, slot.AhMsToDDataList.Select(m => m.DNumber));
+            }
+        }
+
+        [Fact]
+        public void DownloadOfADnp3TableWritesItsTrailer()
+        {
+            using (var controller = new AhStation())
+            {
+                // Ten connections are two whole write requests of five sessions each.
+                var table = new Dnp3PackedDataExchange(10, 0x20, 1, "DNP3") { IsDownload = true, OpMode = 1, CRC16Modbus = 0x1D0F };
+                table.Dnp3DataExchangeSessions.Add(new Dnp3PackedDataExchangeSession { Enable = 1, RemoteSessionNumber = 7 });
+                var station = new AhSeriesInfo();
+                station.CpuSlotInfo.Dnp3DataExchangeTableList.Add(table);
+                // The hardware download keeps the link open across its steps.
+                var ah = new AhSeries(ModbusMaster.GetModbusTCP(0, "127.0.0.1", controller.Port, 1000, 1)) { IsKeepCommunication = true };
+
+                Assert.True(ah.SetDataExchange(0, station, new ReferenceInt(0), new ReferenceBool()), ah.LastErrorMessage);
+                Assert.Equal((ushort)1, controller[0x20, 0]);
+                Assert.Equal((ushort)7, controller[0x20, 3]);
+                // The CRC stands after the header, the ten sessions and the reserved word.
+                Assert.Equal((ushort)0x1D0F, controller[0x20, 2 + 10 * 10 + 1]);
             }
         }
 
