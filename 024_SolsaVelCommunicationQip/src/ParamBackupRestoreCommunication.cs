@@ -1137,8 +1137,6 @@ namespace SolsaVel.Communication.Qip
                 {
                     return false;
                 }
-                // This overwrites the _checkStatus value just set by CheckParamBackupStatus.
-                _checkStatus = true;
                 return true;
             }
             catch (Exception ex)
@@ -1174,7 +1172,6 @@ namespace SolsaVel.Communication.Qip
                 {
                     return false;
                 }
-                _checkStatus = true;
                 return true;
             }
             catch (Exception ex)
@@ -1235,7 +1232,6 @@ namespace SolsaVel.Communication.Qip
                 {
                     return false;
                 }
-                _checkStatus = true;
                 return true;
             }
             catch (Exception ex)
@@ -1613,7 +1609,6 @@ namespace SolsaVel.Communication.Qip
                 {
                     return false;
                 }
-                _checkStatus = true;
                 return true;
             }
             catch (Exception ex)
@@ -1823,8 +1818,7 @@ namespace SolsaVel.Communication.Qip
             return fregmentPackets;
         }
         /// <summary>
-        /// Reads 3 status words from the mode address. This read sets _checkStatus to true whenever
-        /// the reply parses.
+        /// Reads 3 status words from the mode address. The success word ends up in _checkStatus.
         /// </summary>
         private bool Send470114_CheckSwitchEndDownloadMode(ref byte[] sendPack, out ushort success, out ushort errorCount, out ushort errorLog)
         {
@@ -1843,7 +1837,6 @@ namespace SolsaVel.Communication.Qip
                 {
                     return false;
                 }
-                _checkStatus = true;
                 return true;
             }
             catch (Exception ex)

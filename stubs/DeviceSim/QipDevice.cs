@@ -1,5 +1,6 @@
 // Stand-in for a controller that speaks QIP (function 0x47) inside Modbus TCP: a server on 127.0.0.1
-// that keeps a device status table (read device status, 0x14, answered word by word high byte first)
+// that keeps a device status table (read device status, 0x14, answered word by word high byte first;
+// write one status word, 0x15, answered with the result ModeResult, 0 when taken)
 // and a parameter file (write device parameter file, 0x17, answered with the count written), and
 // answers read device identification (0x2B / 0x0E) with objects from 0x80 on encrypted in the form
 // QipKey.Decrypt takes (two seed bytes, then the text). Other requests get an exception reply.
@@ -36,6 +37,12 @@ namespace DeviceSim
         public byte[] ParameterFile { get; } = new byte[4096];
 
         public Dictionary<byte, string> Identification { get; } = new Dictionary<byte, string>();
+
+        /// <summary>The result word that answers a status word write (0x15); the word is written only when 0.</summary>
+        public ushort ModeResult { get; set; }
+
+        /// <summary>The number of status word writes (0x15) received.</summary>
+        public int ModeWrites { get; private set; }
 
         public void Dispose()
         {
@@ -113,6 +120,16 @@ namespace DeviceSim
                     reply[5 + i] = (byte)(i % 2 == 0 ? word >> 8 : word);
                 }
                 return reply;
+            }
+            if (pdu.Length >= 9 && pdu[0] == 0x47 && pdu[1] == 0x01 && pdu[2] == 0x15)
+            {
+                // Two zero bytes, the word address, the word.
+                ModeWrites++;
+                if (ModeResult == 0)
+                {
+                    StatusTable[(pdu[5] << 8) | pdu[6]] = (ushort)((pdu[7] << 8) | pdu[8]);
+                }
+                return new byte[] { 0x47, 0x01, 0x15, 0x00, 0x02, (byte)(ModeResult >> 8), (byte)ModeResult };
             }
             if (pdu.Length >= 8 && pdu[0] == 0x47 && pdu[1] == 0x01 && pdu[2] == 0x17)
             {
