@@ -25,7 +25,8 @@ namespace SolsaVel.Communication.Qip
 
         public IEnumerable<ScanInfo> Scan()
         {
-            // Parallel.ForEach handles replies concurrently, so every read or write of scanInfos
+            // Parallel.ForEach handles replies concurrently, so every read or write of scanInfos,
+            // and each reply's Unpack on the shared packet factory with the read of its result,
             // takes this lock.
             object lockObject = new object();
             List<ScanInfo> scanInfos = new List<ScanInfo>();
@@ -49,13 +50,17 @@ namespace SolsaVel.Communication.Qip
                     {
                         #region ScanInfo
 
-                        if (!_communication.QipPacketFactory.Unpack(data.PacketBytes, true))
+                        List<(byte tag, byte length, byte[] value)> objectMessages;
+                        lock (lockObject)
                         {
-                            Log.Write(Level.Warning, _communication.QipPacketFactory.GetLastError());
-                            return;
-                        }
+                            if (!_communication.QipPacketFactory.Unpack(data.PacketBytes, true))
+                            {
+                                Log.Write(Level.Warning, _communication.QipPacketFactory.GetLastError());
+                                return;
+                            }
 
-                        List<(byte tag, byte length, byte[] value)> objectMessages = ParseObjectDataList(_communication.QipPacketFactory.ResponseBlock.Data);
+                            objectMessages = ParseObjectDataList(_communication.QipPacketFactory.ResponseBlock.Data);
+                        }
 
                         // Objects 0 and 8 are read below, so at least nine objects are required.
                         // Shorter replies are skipped silently.

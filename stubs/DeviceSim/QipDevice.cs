@@ -180,7 +180,7 @@ namespace DeviceSim
         /// The reverse of QipKey.Decrypt: the seed as the first two bytes, then each byte mixed
         /// with the key bytes that the seed starts and the previous byte carries on.
         /// </summary>
-        private static byte[] Encrypt(byte[] plain, ushort seed)
+        public static byte[] Encrypt(byte[] plain, ushort seed)
         {
             var result = new byte[plain.Length + 2];
             result[0] = (byte)(seed >> 8);
