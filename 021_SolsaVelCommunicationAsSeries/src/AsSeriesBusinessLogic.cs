@@ -650,11 +650,10 @@ namespace SolsaVel.Communication.AsSeries
                                 }
 
                                 var data = _communication.AsPacketFactory.ResponseBlock.Data;
-                                // The two response bytes are merged as data[0] << 4 | data[1], so
-                                // the fields overlap rather than forming a big-endian word; card 1
-                                // takes the low 3 bits and card 2 the next 8 bits. Example: data =
-                                // {0x01, 0x0B} gives 0x001B, so card 1 = 3 and card 2 = 3.
-                                var functionCardIdByte = (ushort)(data[0] << 4 | data[1]);
+                                // The two response bytes form a big-endian word; card 1 takes the
+                                // low 3 bits and card 2 the next 8 bits. Example: data =
+                                // {0x01, 0x0B} gives 0x010B, so card 1 = 3 and card 2 = 33.
+                                var functionCardIdByte = (ushort)(data[0] << 8 | data[1]);
                                 slotInfo.FunctionCard1Type = (ushort)(functionCardIdByte & 0x0007);
                                 slotInfo.FunctionCard2Type = (ushort)((functionCardIdByte & 0x07F8) >> 0x0003);
                             }

@@ -56,6 +56,31 @@ namespace StationComm.Tests
         }
 
         [Fact]
+        public void ScanReadsTheFunctionCardsOfAModuleWithACardBox()
+        {
+            using (var controller = new AsStation { CpuCode = 0x5A10 })
+            {
+                // An AS00SCM beside the CPU; its card type word (area 4, W1307) holds card 1 in
+                // bits 0-2 and card 2 in bits 3-10.
+                var cpuRack = new AsStation.Rack { Power = 0x0101 };
+                cpuRack.Modules.Add(Module(0x0401, 0));
+                controller.Installed.Racks[1] = cpuRack;
+                controller.Installed.ConfigQuantity = 1;
+                controller.ModuleWords[System.Tuple.Create(1, 1, 4, 1307)] = 0x0109;
+
+                var param = new ParameterInfo { Id = 1, Address = "0", Type = "u8", Size = "8", Field = "TextEdit_String", FieldAttr = "0" };
+                var scan = new AsStructureScan("5A10", "AS332T-A", "01.00.00", "CPU", 1, param, new DdfParameterValue(param, "AS332T-A", false), FunctionCardBoxType.None);
+                var logic = AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.As300, ModbusMaster.GetModbusTCP(0, "127.0.0.1", controller.Port, 1000, 1));
+
+                Assert.True(logic.Scan(0, scan, null, out AsSeriesInfo station, new ReferenceBool(), false), logic.LastErrorMessage);
+                var slot = station.RackInfoList[0].SlotInfoList.Single();
+                Assert.True(slot.IsSupportFunctionCard);
+                Assert.Equal((ushort)1, slot.FunctionCard1Type);
+                Assert.Equal((ushort)33, slot.FunctionCard2Type);
+            }
+        }
+
+        [Fact]
         public void ScanOfAnotherCpuIsRefused()
         {
             using (var controller = new AsStation { CpuCode = 0x5A11 })
