@@ -170,18 +170,9 @@ namespace SolsaVel.Network.DeviceBase
                     continue;
                 }
 
-                if (i == paramNoList.Count - 1)
-                {
-                    var needWordSwap = this.IsParameterValueNeedWordSwapOnCommunication(param);
-                    var d = param.GetCommunicationValue(needWordSwap).ConvertHexStringToWords();
-                    getParam.DataList.AddRange(d);
-                }
-                else
-                {
-                    var needWordSwap = this.IsParameterValueNeedWordSwapOnCommunication(param);
-                    var d = param.GetCommunicationValue(needWordSwap).ConvertHexStringToWords();
-                    getParam.DataList.AddRange(d);
-                }
+                var needWordSwap = this.IsParameterValueNeedWordSwapOnCommunication(param);
+                var d = param.GetCommunicationValue(needWordSwap).ConvertHexStringToWords();
+                getParam.DataList.AddRange(d);
             }
 
             return getParam;

@@ -192,18 +192,10 @@ namespace SolsaVel.Network.DeviceBase
                         if (ddfparam != null)
                         {
                             var swap = this.IsParameterValueNeedWordSwapOnCommunication(ddfparam);
-                            // Every existing parameter is added, the last one as any earlier one,
-                            // so the data fills the word count counted above.
-                            if (i == paramNoList.Count - 1)
-                            {
-                                var tmp = ddfparam.GetCommunicationValue(swap).ConvertHexStringToWords();
-                                p.DataList.AddRange(tmp);
-                            }
-                            else
-                            {
-                                var tmp = ddfparam.GetCommunicationValue(swap).ConvertHexStringToWords();
-                                p.DataList.AddRange(tmp);
-                            }
+                            // Every existing parameter is added, so the data fills the word count
+                            // counted above.
+                            var tmp = ddfparam.GetCommunicationValue(swap).ConvertHexStringToWords();
+                            p.DataList.AddRange(tmp);
                         }
                     }
                     // Id and DataList are set after construction, so the entry is complete only
