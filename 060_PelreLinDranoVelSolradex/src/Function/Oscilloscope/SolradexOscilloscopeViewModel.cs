@@ -923,12 +923,11 @@ namespace PelreLin.DranoVel.Solradex.Function.Oscilloscope
             string result;
             if (value is int)
             {
-                // The digits are decimal, not hexadecimal, and only left-padded with zeros, e.g.
-                // 255 becomes "00000255", while ConvertBack reads text as hexadecimal, so 255
-                // comes back as 0x255 = 597.
-                result = ((int)value).ToString();
-                // Values already 8 or more characters long, including a negative sign, are
-                // returned unchanged.
+                // Upper-case hexadecimal digits, left-padded with zeros, e.g. 255 becomes
+                // "000000FF", which ConvertBack reads back as 255.
+                result = ((int)value).ToString("X");
+                // Values already 8 characters long, such as negative ones (-1 gives "FFFFFFFF"),
+                // are returned unchanged.
                 while (result.Count() < 8)
                 {
                     result = "0" + result;
@@ -970,9 +969,9 @@ namespace PelreLin.DranoVel.Solradex.Function.Oscilloscope
             string result;
             if (value is int)
             {
-                // Same decimal padding as the 8-digit converter, but to 4 characters, e.g. 42
-                // becomes "0042".
-                result = ((int)value).ToString();
+                // Same hexadecimal padding as the 8-digit converter, but to 4 characters, e.g. 42
+                // becomes "002A".
+                result = ((int)value).ToString("X");
                 while (result.Count() < 4)
                 {
                     result = "0" + result;

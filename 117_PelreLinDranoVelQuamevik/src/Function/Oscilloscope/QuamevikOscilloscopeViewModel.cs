@@ -1107,10 +1107,10 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
         {
             if (value is int)
             {
-                string result = value.ToString();
-                // This pads the decimal text of the value with leading zeros up to 8 characters.
-                // It does not convert to hex: 255 gives "00000255". Text that is already 8 or more
-                // characters is returned unchanged.
+                string result = ((int)value).ToString("X");
+                // This pads the upper-case hex text of the value with leading zeros up to 8
+                // characters: 255 gives "000000FF". Text that is already 8 characters is returned
+                // unchanged.
                 while (result.Count() < 8)
                 {
                     result = "0" + result;
@@ -1154,8 +1154,8 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
         {
             if (value is int)
             {
-                string result = value.ToString();
-                // Same padding as the 8-digit converter but to 4 characters: 42 gives "0042".
+                string result = ((int)value).ToString("X");
+                // Same padding as the 8-digit converter but to 4 characters: 42 gives "002A".
                 while (result.Count() < 4)
                 {
                     result = "0" + result;
@@ -1179,8 +1179,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
         {
             string hex = value.ToString();
             int resultDez = 0;
-            // This reads the text as hex, so "0042" gives 66. Padding with Convert and reading
-            // back as hex do not round-trip for values above 9.
+            // This reads the text as hex, so "002A" gives 42, the value Convert was given.
             if (Int32.TryParse(hex, System.Globalization.NumberStyles.HexNumber, null, out resultDez))
             {
                 return resultDez;
