@@ -371,6 +371,20 @@ public class SolradexDriveTests : IDisposable
         Assert.Equal(1000, points[4].Y, 6);
     }
 
+    [Fact]
+    public void ParameterFileOfGroupsReadFromTheDriveReplacesTheDescriptionFileGroups()
+    {
+        // A project file of the earlier layout (no FormatVersion) whose groups were read from the
+        // drive itself: on load its groups take the place of those of the description file.
+        var group = new System.Xml.Linq.XElement("ParameterGroup", new System.Xml.Linq.XAttribute("Id", "0"), new System.Xml.Linq.XAttribute("Name", "P0.XXX"),
+            new System.Xml.Linq.XAttribute("Attribute", "0"), new System.Xml.Linq.XAttribute("needUpdateConfigurationData", true),
+            new System.Xml.Linq.XElement("Param", new System.Xml.Linq.XAttribute("Address", "0"), new System.Xml.Linq.XAttribute("Maximum", "FFFF")));
+        device.ParserDeviceToolsXML(new System.Xml.Linq.XElement("SolradexDevice", new System.Xml.Linq.XElement("ParameterSetting", group)));
+
+        Assert.True(device.ParameterSetting.NeedUpdateConfigurationData);
+        Assert.Single(Assert.Single(device.ParameterSetting.Groups).Parameters);
+    }
+
     /// <summary>The CN4 port of A2 drives: the custom protocol (HCT), which carries the scope stream.</summary>
     private const string CustomPort = @"<Port-2 Id=""2"" Name=""CN4"" DefItemNum=""1"" IsFwdEnb=""0"" IsPortScanEnb=""0"">
       <Item-1 InterfaceType=""RS-232"" ProtocolType=""HCT"" DefBaud=""1"" DefFormat=""1"" SupportedBauds=""1"" DefStationNum=""1"" DefMode=""RTU"" /></Port-2>";

@@ -48,7 +48,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Parameter
 
         #region Properties
 
-        public SolradexParameterGroup[] Groups => this.groups.ToArray();
+        public List<SolradexParameterGroup> Groups => this.groups;
 
         public Dictionary<string, IParameterItem[]> TotalParameter => this.totalParameter;
 
@@ -389,7 +389,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Parameter
 
         public List<string> GetGroupNamePathList() => this.groups.Select(g => g.Name).ToList();
 
-        public IParameterGroup GetGroupbyNamePath(string groupNamePath) => ParametersUnitLib.GetGroupbyName(groupNamePath, this.Groups);
+        public IParameterGroup GetGroupbyNamePath(string groupNamePath) => ParametersUnitLib.GetGroupbyName(groupNamePath, this.Groups.ToArray());
 
         public List<IParameterItem> GetParametersbyGroupNamePath(string groupNamePath) => ParametersUnitLib.GetParametersbyGroupName(groupNamePath, this.totalParameter);
 

@@ -258,7 +258,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Parameter.Utility.FileFormatManage
 
                         if (needUpdateConfigurationData)
                         {
-                            this.ParameterSettingUnit.Groups.ToList().Clear();
+                            this.ParameterSettingUnit.Groups.Clear();
                         }
 
                         foreach (XElement groupNode in xmlParaGroupNodes)
@@ -349,7 +349,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Parameter.Utility.FileFormatManage
                                                                         this.ParameterSettingUnit.SolradexResource.DeviceTypeCode,
                                                                         this.ParameterSettingUnit.SolradexResource.DeviceDescription.CurrentVersion
                                                                         );
-                                    this.ParameterSettingUnit.Groups.ToList().Add(insideSolradexParamGroup);
+                                    this.ParameterSettingUnit.Groups.Add(insideSolradexParamGroup);
                                     // Removing before adding keeps the handler attached exactly
                                     // once, even if this group was already subscribed.
                                     insideSolradexParamGroup.OnDataChanged -= this.ParameterSettingUnit.SolradexParameterGroup_OnDataChanged;
