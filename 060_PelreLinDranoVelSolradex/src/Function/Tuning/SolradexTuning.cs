@@ -175,8 +175,8 @@ namespace PelreLin.DranoVel.Solradex.Function.Tuning
 
         #region Method
         /// <summary>
-        /// Also runs from the finalizer and from CleanBeforeRemoveToolNode, so every step is
-        /// null-guarded to survive a second call.
+        /// Also runs from CleanBeforeRemoveToolNode, so every step is null-guarded to survive a
+        /// second call.
         /// </summary>
         public override void Dispose()
         {
@@ -245,11 +245,12 @@ namespace PelreLin.DranoVel.Solradex.Function.Tuning
         }
 
         /// <summary>
-        /// The finalizer reuses the full Dispose, including the base call and the child cleanup.
+        /// The finalizer only takes the base's own cleanup: the child tools and parameters may be
+        /// bound to views or finalized already, and are not touched from the finalizer thread.
         /// </summary>
         ~SolradexTuning()
         {
-            Dispose();
+            Dispose(false);
         }
 
         public void InitResource()
