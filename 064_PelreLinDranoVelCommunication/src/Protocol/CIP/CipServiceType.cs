@@ -40,6 +40,11 @@ namespace PelreLin.DranoVel.Communication.Protocol.CIP
 		ForwardOpenRely = 0xD4,
 
 		/// <summary>
+		/// Constant value = 0xCE
+		/// </summary>
+		ForwardCloseReply = 0xCE,
+
+		/// <summary>
 		/// 取得全部屬性的回復
 		/// </summary>
 		GetAttributeAllReply = 0x81,

@@ -210,9 +210,9 @@ namespace PelreLin.DranoVel.Communication.Protocol.Lib
             SendRRDataResponsePacket responseDataResponse = new SendRRDataResponsePacket(eipResponse.EncapsulatedData);
             CipResponsePacket cipResponse = new CipResponsePacket(responseDataResponse.CommonPacket.DataItem.Data);
 
-            // Success also requires that the reply's service is ForwardClose, so the reply to some
-            // other request on the same session is not taken as a close.
-            if (cipResponse.GeneralStatus != GeneratStatusType.Success || cipResponse.Service != CipServiceType.ForwardClose)
+            // Success also requires that the reply's service is the ForwardClose reply, so the reply
+            // to some other request on the same session is not taken as a close.
+            if (cipResponse.GeneralStatus != GeneratStatusType.Success || cipResponse.Service != CipServiceType.ForwardCloseReply)
             {
                 return false;
             }
