@@ -124,8 +124,8 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     break;
                 case SubAction.Failure:
                     #region Failure
-                    FinishMonitoringBitRegister = true;
-                    MonitorBitDictionary.Clear();
+                    FinishMonitoringWordRegister = true;
+                    MonitorWordDictionary.Clear();
                     InvokeAsyncOnFinishEvent(OnFinishWordMonitorRegisterMethod1Event, MonitorWordDictionary, ResultStatus.Failure);
 
                     CheckMainAction();

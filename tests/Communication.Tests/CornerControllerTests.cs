@@ -117,6 +117,34 @@ namespace Communication.Tests
         }
 
         [Fact]
+        public void Manager_AWordReadThatFailsAfterItsFirstBatch_ReportsNoValuesReadSoFar()
+        {
+            using (var controller = new CornerController(unitId: 1))
+            using (var host = new CommgrHost())
+            {
+                var setup = Apply(host, "127.0.0.1:" + controller.Port);
+                setup.ModbusComm.Connect();
+                var manager = new CornerCommProcessMgr(new ControllerLink(setup));
+                var read = new TaskCompletionSource<Tuple<int, ResultStatus>>();
+                manager.OnFinishWordMonitorRegisterMethod1Event += (values, status) => read.TrySetResult(Tuple.Create(values.Count, status));
+                // The controller goes away once the first batch (35 registers) has been read.
+                manager.OnProgressWordMonitorRegisterEvent += (progress, done, total) => controller.Dispose();
+                manager.StartCommthread();
+
+                var registers = new List<RegisterDataInfo>();
+                for (uint i = 0; i < 36; i++)
+                    registers.Add(Register(0x1000 + 2 * i));
+                manager.ExeReadWordValueMethod1(registers);
+                Assert.True(read.Task.Wait(10000));
+                Assert.Equal(ResultStatus.Failure, read.Task.Result.Item2);
+                Assert.Equal(0, read.Task.Result.Item1);
+
+                manager.StopCommThread();
+                setup.Dispose();
+            }
+        }
+
+        [Fact]
         public void Manager_ReportsAMatchingProgramChecksumAsSuccess()
         {
             // Firmware 1.05 has no initial value table to compare; the program checksum (0) matches.
