@@ -1716,6 +1716,8 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     if (this.IndexCurrentSlave < allSlaves.Count)
                     {
                         this.CurrentSubAct = SubCANopenAction.DownloadSlaveBasicInfo;
+                        this.IndexCurrentRxPdo = 0;
+                        this.IndexCurrentTxPdo = 0;
                     }
                     else
                     {
