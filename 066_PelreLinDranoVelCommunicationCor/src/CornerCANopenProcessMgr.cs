@@ -1623,12 +1623,14 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     this.CurrentSubAct = SubCANopenAction.DownloadRxPDO;
                     this.CurrentPdoType = PdoDirection.RxPDO;
                 }
-                else
+                else if (this.IndexCurrentTxPdo < slave.TxPdos.Count)
                 {
-                    // Goes to the Tx step even if no enabled Tx PDO is left, so the step after it
-                    // must check the Tx cursor.
                     this.CurrentSubAct = SubCANopenAction.DownloadTxPDO;
                     this.CurrentPdoType = PdoDirection.TxPDO;
+                }
+                else
+                {
+                    this.CurrentSubAct = SubCANopenAction.DownloadInitSDO;
                 }
             }
             return Result.InProcess;
@@ -1646,10 +1648,14 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     this.CurrentSubAct = SubCANopenAction.DownloadRxPDO;
                     this.CurrentPdoType = PdoDirection.RxPDO;
                 }
-                else
+                else if (this.IndexCurrentTxPdo < slave.TxPdos.Count)
                 {
                     this.CurrentSubAct = SubCANopenAction.DownloadTxPDO;
                     this.CurrentPdoType = PdoDirection.TxPDO;
+                }
+                else
+                {
+                    this.CurrentSubAct = SubCANopenAction.DownloadInitSDO;
                 }
             }
             else
