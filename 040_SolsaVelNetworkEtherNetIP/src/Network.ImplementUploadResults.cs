@@ -436,10 +436,13 @@ namespace SolsaVel.Network.EtherNetIP
                 }
 
                 //Set offboard area start from the largest main module coordinate
-                var sresult = mgr.DeviceRange.ResetDeviceRangeStartValue(railId, DataType.D, mainModuleStartSCoordinate.Value, DeviceRangeInOut.External);
-                if (!sresult.Result)
+                if (mainModuleStartSCoordinate != null)
                 {
-                    Log.Write(Level.Warn, sresult.ErrorMessage);
+                    var sresult = mgr.DeviceRange.ResetDeviceRangeStartValue(railId, DataType.D, mainModuleStartSCoordinate.Value, DeviceRangeInOut.External);
+                    if (!sresult.Result)
+                    {
+                        Log.Write(Level.Warn, sresult.ErrorMessage);
+                    }
                 }
                 if (mainModuleStartXCoordinate != null)
                 {
