@@ -89,5 +89,32 @@ namespace Communication.Tests
                 setup.Dispose();
             }
         }
+
+        [Fact]
+        public void ControllerInformation_WithoutADeviceIdTheVersionComesFromD1001()
+        {
+            using (var device = new VfdPlcDrive())
+            using (var host = new CommgrHost())
+            {
+                // The drive does not answer the device-ID request; D1001 holds a VFD-E PLC, version 2.1.
+                device[0x1000 + 1001] = 0x2100;
+                var setup = CornerControllerTests.Apply(host, "127.0.0.1:" + device.Port);
+                setup.ModbusComm.Connect();
+
+                var manager = new VFDCommProcessMgr(new DriveLink(setup));
+                var finished = new TaskCompletionSource<DeviceInfomation>();
+                manager.OnFinishGetControllerInformation += (info, message, status) => finished.TrySetResult(status == ResultStatus.Connection ? info : null);
+                manager.StartCommthread();
+
+                manager.ExeControllerInformation();
+                Assert.True(finished.Task.Wait(10000));
+                Assert.NotNull(finished.Task.Result);
+                Assert.Equal("VFD E TYPE", finished.Task.Result.MachineNameStr);
+                Assert.Equal("V2.1", finished.Task.Result.CPUVersion);
+
+                manager.StopCommThread();
+                setup.Dispose();
+            }
+        }
     }
 }

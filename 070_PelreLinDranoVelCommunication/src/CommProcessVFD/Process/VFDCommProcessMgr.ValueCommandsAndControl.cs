@@ -530,9 +530,9 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                             // The minor value is moved into the top 4 bits, the same place it sits
                             // in the raw FWVersion word on the device-ID path, so
                             // CheckSupportFunction sees one layout either way. For example, 1
-                            // becomes 0x1000.
+                            // becomes 0x1000; the version text shows the unshifted minor value.
                             MachineVersion2 <<= 12;
-                            PLCsysData.CPUVersion = "V" + MachineVersion1.ToString() + "." + MachineVersion2.ToString();
+                            PLCsysData.CPUVersion = "V" + MachineVersion1.ToString() + "." + (MachineVersion2 >> 12).ToString();
                         }
                         else
                         {
