@@ -439,9 +439,9 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
             /// Module Configuration enable
             if (this.ModuleEnable.HasModuleConfigurationEnable)
             {
-                // The BitArray is built only from the length, so every bit is false and the four
-                // appended bytes are all zero.
-                var bitArray = new System.Collections.BitArray(this.ModuleEnable.ModuleConfigurationEnable.Length);
+                // The BitArray is built from the enable flags: flag i becomes bit i of the four
+                // appended bytes, so enabled modules at positions 0 and 2 give 0x05, 0, 0, 0.
+                var bitArray = new System.Collections.BitArray(this.ModuleEnable.ModuleConfigurationEnable);
                 byte[] bitBytes = new byte[4];
                 // CopyTo throws if the array needs more than 32 bits, which happens once the
                 // enable list is longer than 32 entries.
