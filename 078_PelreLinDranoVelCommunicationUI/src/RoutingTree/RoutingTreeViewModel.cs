@@ -147,10 +147,12 @@ namespace PelreLin.DranoVel.Communication.UI.RoutingTree
                     // The event is cleared only on explicit disposal, which releases its
                     // subscribers.
                     OnGetDeviceInfoEvent = null;
+                    // The control is a managed UI object: only an explicit Dispose disposes it,
+                    // never the finalizer thread.
+                    this.routingTreeControl.Dispose();
                 }
 
                 // After this, the ?. calls below return null instead of reaching the control.
-                this.routingTreeControl.Dispose();
                 this.routingTreeControl = null;
 
                 disposed = true;
