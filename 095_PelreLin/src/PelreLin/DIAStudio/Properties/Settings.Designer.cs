@@ -15,7 +15,7 @@ namespace PelreLin.DIAStudio.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("es-US")]
+        [global::System.Configuration.DefaultSettingValueAttribute("en-US")]
         public global::System.Globalization.CultureInfo GeneralCulture {
             get {
                 return ((global::System.Globalization.CultureInfo)(this["GeneralCulture"]));
