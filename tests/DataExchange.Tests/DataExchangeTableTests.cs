@@ -7,6 +7,8 @@ using PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.Programming.Project.Instance;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.Product.DescriptionFile;
@@ -184,6 +186,40 @@ namespace DataExchange.Tests
             var row = Assert.Single(table.DataList);
             Assert.Equal(5u, row.StationAddress);
             Assert.Equal("2", row.SelectedSlaveDeviceName.DeviceID);
+        }
+
+        /// <summary>
+        /// With tags on, a new register layout rebuilds the master's CANopen tags; renaming the tag of
+        /// a PDO's high byte afterwards renames its variable.
+        /// </summary>
+        [Fact]
+        public void CANopenHighByteTagRenamedAfterLayoutChange()
+        {
+            var canopen = new CANopenNetwork();
+            canopen.AddMaster("1", 1, "PLC");
+            var slave = new CANopenSlave { DeviceId = "2", NodeId = 5, Name = "Drive", EnableDataExchangement = true };
+            var pdo = new PDO { Enable = true, Index = 0x1800 };
+            pdo.PdoMappings.Add(new PdoMapping("Status", 0x6041, 1, 8));
+            pdo.PdoMappings.Add(new PdoMapping("Mode", 0x6061, 0, 8));
+            slave.TxPdos.Add(pdo);
+            Assert.True(canopen.AddSlave(ref slave));
+            var tags = new GlobalVarManager();
+            tags.InitialGlobalVariableWorkSheet("CANopen", GlobalVarSheetType.CanOpen);
+            var network = new DataExNetworkInfo { FieldbusType = FieldbusType.CANopen, MasterPortId = 1, CANopenNetworkInfos = canopen };
+            var nodes = new List<NetworkNodeInfo> { Master(FieldbusType.CANopen), Node("2", "Drive", false, FieldbusType.CANopen, null, "5") };
+            var table = new CANopenTableViewModel { GlobalVarManagerDic = new CustomDictionary<string, GlobalVarManager> { { "1", tags } } };
+            table.CreateDataExchangeTable(network);
+            table.ConnectedDevModels = nodes;
+            table.AddExecute(nodes);
+            var row = Assert.Single(table.DataList);
+            row.SetPdoMappingTable("D", 100, 0, RWAttribute.Read);
+            row.SetPdoMappingTable("D", 300, 0, RWAttribute.Write);
+            row.IsTagEnable = true;
+            row.SetPdoMappingTable("D", 200, 0, RWAttribute.Read);
+            row.TxPdoDataListForTag[1].TagName = "DriveMode";
+            Assert.True(tags.TryGetVariableByName("DriveMode", out PelreLin.DranoVel.Tag.Variable variable));
+            Assert.Equal("D200", variable.Address);
+            Assert.Equal("DriveMode", row.TxPdoDataList[1].TagName);
         }
     
         /// <summary>

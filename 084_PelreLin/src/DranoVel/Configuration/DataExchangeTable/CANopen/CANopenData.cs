@@ -524,6 +524,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.CANopen
                 workSheetVar = new Variable(devMappingTable.TagName, new ElementaryType(tempDataType), VarScope.VAR_GLOBAL);
                 workSheetVar.Address = devMappingTable.Address;
                 workSheetVar.Comment = $@"[Node ID: {StationAddress}] {devMappingTable.ParameterName}";
+                workSheetVar.ByteType = (devMappingTable.ByteType == ByteType.HighByte) ? 1 : 0;
                 if (devMappingTable?.ByteType == ByteType.HighByte)
                 {
                     workSheetVar.Comment += " (High Byte)";
