@@ -40,6 +40,17 @@ namespace DataExchange.Tests
             InstallMaster();
         }
 
+        /// <summary>The user: every message box is answered with OK (a Yes/No question takes anything but No as Yes).</summary>
+        private class User : System.Runtime.Remoting.Proxies.RealProxy
+        {
+            public User() : base(typeof(PelreLin.DranoVel.UIFramework.Modules.MessageBox.IMessageBoxService)) { }
+            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage msg)
+            {
+                var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)msg;
+                return new System.Runtime.Remoting.Messaging.ReturnMessage(System.Windows.MessageBoxResult.OK, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
         private static bool installed;
 
         /// <summary>
@@ -245,6 +256,39 @@ namespace DataExchange.Tests
             table.AddCommand.Execute(null);
             var row = Assert.Single(table.DataList);
             Assert.Equal("127.0.0.2", row.IPAddress);
+            Assert.Equal("2", row.SelectedSlaveDeviceName.DeviceID);
+        }
+
+        /// <summary>
+        /// A tag of another device of the project, which has tags but no connection template on this
+        /// network, dropped on a connection and confirmed, leaves the connection as it was.
+        /// </summary>
+        [Fact]
+        public void EipTagOfDeviceWithoutTemplateLeavesConnection()
+        {
+            PelreLin.DranoVel.UIFramework.Modules.MessageBox.MessageBoxService.InitialMessageBoxService((PelreLin.DranoVel.UIFramework.Modules.MessageBox.IMessageBoxService)new User().GetTransparentProxy());
+            string folder = EdsManager.GetEIPFolder();
+            System.IO.Directory.CreateDirectory(folder);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "TestAdapter.eds"), string.Join("\r\n",
+                "[File]", "DescText = \"Test adapter\";", "[Device]", "VendCode = 1;", "ProdType = 12;", "ProdCode = 1;", "MajRev = 1;", "MinRev = 1;", "ProdName = \"Test adapter\";",
+                "[Connection Manager]", "Connection1 =", "0x04010002,0x44640405,,2,,,,2,,,\"Exclusive Owner\",\"\",\"20 04 24 80 2C 64 2C 65\";", ""));
+            var network = new DataExNetworkInfo { FieldbusType = FieldbusType.EtherNetIP, MasterPortId = 1 };
+            NetworkNodeInfo adapter = Node("2", "Adapter", false, FieldbusType.EtherNetIP, "127.0.0.2");
+            adapter.EDSNetworkNodeInfo = new EDSNetworkNodeInfo { EdsName = "TestAdapter" };
+            var nodes = new List<NetworkNodeInfo> { Master(FieldbusType.EtherNetIP), adapter };
+            var otherTags = new GlobalVarManager();
+            otherTags.InitialGlobalVariableWorkSheet("Global", GlobalVarSheetType.Default);
+            var other = new PelreLin.DranoVel.Tag.Variable("Other", new PelreLin.DranoVel.Tag.Type.ElementaryType(PelreLin.DranoVel.Tag.Type.ElementaryDataType.WORD), PelreLin.DranoVel.Tag.VarScope.VAR_GLOBAL);
+            otherTags.GlobalVarWorkSheetList[0].AddVariable(other);
+            var table = new PelreLin.DranoVel.Configuration.DataExchangeTable.EIP.EIPTableViewModel();
+            table.GlobalVarManagerDic = new CustomDictionary<string, GlobalVarManager> { { "1", new GlobalVarManager() }, { "3", otherTags } };
+            typeof(PelreLin.DranoVel.Configuration.DataExchangeTable.EIP.EIPTableViewModel).GetMethod("CreateDataExchangeTable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(table, new object[] { network });
+            table.ConnectedDevModels = nodes;
+            table.AddExecute(nodes);
+            table.AddCommand.Execute(null);
+            var row = Assert.Single(table.DataList);
+            table.ChangeToCurrentTag(other, 0);
+            Assert.Same(row, Assert.Single(table.DataList));
             Assert.Equal("2", row.SelectedSlaveDeviceName.DeviceID);
         }
     }

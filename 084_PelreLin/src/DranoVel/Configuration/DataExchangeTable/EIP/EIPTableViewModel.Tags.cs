@@ -239,10 +239,13 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                     if (res == UserAction.Confirm)
                     {
                         EIPData oldItem = DataList[selectRowIndex].DeepClone();
-                        // The backup row for the other device starts from a clean clone.
-                        // FirstOrDefault returns null when that device has no backup row, and this
-                        // line does not check for null.
-                        EIPData item = BackupDataList.FirstOrDefault(dataExTbl => dataExTbl.SelectedSlaveDeviceName.DeviceID == tempDeviceID).DeepClone();
+                        // The backup row for the other device starts from a clean clone. A device
+                        // with no backup row has no connection to swap in, so the row stays as it is.
+                        EIPData item = BackupDataList.FirstOrDefault(dataExTbl => dataExTbl.SelectedSlaveDeviceName.DeviceID == tempDeviceID)?.DeepClone();
+                        if (item == null)
+                        {
+                            return;
+                        }
                         // Replacing the whole EIPData would move the read and write addresses, so
                         // the old row's local registers are carried over.
                         item.ReadLocalReg = DataList[selectRowIndex].ReadLocalReg; //直接替換EIP Data會讓讀寫地址跑掉
