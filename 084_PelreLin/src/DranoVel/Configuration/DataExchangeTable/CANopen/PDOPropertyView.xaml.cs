@@ -35,8 +35,8 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.CANopen
                 e.ErrorContent = "Can't not be empty";
             }
 
-            // For non-numeric text num is 0 after TryParse, so such text passes the range check.
-            string rangeErrorMsg = ValidateService.CheckValueRange(num, 65535d, 0d);
+            // Non-numeric text is checked as -1, so it fails the range check and shows the range.
+            string rangeErrorMsg = ValidateService.CheckValueRange(isNum ? num : -1d, 65535d, 0d);
 
             if (!string.IsNullOrEmpty(rangeErrorMsg) && e.ErrorType != ErrorType.Critical)
             {
