@@ -141,11 +141,14 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                     string _validationValue = e.Value as string;
                     string _errorInfo = null;
 
-                    // The check receives the text by ref and may rewrite it, and the result is
-                    // written back to ReadLocalReg whether or not the check passed. The cell error
-                    // is raised only afterwards.
+                    // The check receives the text by ref and may rewrite it. Only text that passed
+                    // the check is written back to ReadLocalReg, so a refused entry leaves the stored
+                    // value untouched.
                     bool _isCheckSuccess = selectedRowData.CheckMasterTextFormat(selectedRowData.RegisterTables.ReadLocalRegTableList, RWAttribute.Read, ref _validationValue, ref _errorInfo);
-                    selectedRowData.ReadLocalReg = _validationValue;
+                    if (_isCheckSuccess)
+                    {
+                        selectedRowData.ReadLocalReg = _validationValue;
+                    }
 
                     if (!_isCheckSuccess)
                     {
@@ -159,10 +162,13 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                     string _validationValue = e.Value as string;
                     string _errorInfo = null;
 
-                    // This mirrors the read-side branch. WriteLocalReg takes whatever text the
-                    // check leaves behind, even when the check reports a failure.
+                    // This mirrors the read-side branch. WriteLocalReg takes the text the check
+                    // leaves behind only when the check passes.
                     bool _isCheckSuccess = selectedRowData.CheckMasterTextFormat(selectedRowData.RegisterTables.WriteLocalRegTableList, RWAttribute.Write, ref _validationValue, ref _errorInfo);
-                    selectedRowData.WriteLocalReg = _validationValue;
+                    if (_isCheckSuccess)
+                    {
+                        selectedRowData.WriteLocalReg = _validationValue;
+                    }
                     if (!_isCheckSuccess)
                     {
                         e.IsValid = false;
