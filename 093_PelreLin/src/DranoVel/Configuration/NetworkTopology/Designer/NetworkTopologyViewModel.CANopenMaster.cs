@@ -300,18 +300,21 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     };
 
                     // The handlers are local functions so they can capture addScannedDevModelList.
-                    // Devices are added only after the user confirms.
+                    // Devices are added only after the user confirms, each under the chosen master.
                     void ChooseMasterOnConfirmed(object confirmSender, EventArgs confirmArgs)
                     {
+                        window.Close();
+                        NetworkNodeInfo masterNetworkNodeInfo = networkNodeInfos.First(x => x.DeviceId == (confirmArgs as ProductEventArgs).Item.Data.ToString());
                         foreach (AddScannedDevModel scanModel in addScannedDevModelList)
                         {
-                            SetEDSDeviceNameAndAddIntoTopology(scanModel?.EdsName, scanModel);
+                            SetMappedMasterExecute(FieldbusType.EtherNetIP, masterNetworkNodeInfo, SetEDSDeviceNameAndAddIntoTopology(scanModel?.EdsName, scanModel));
                         }
                     }
 
                     // Cancelling adds nothing.
                     void ChooseMasterOnCanceled(object cancelSender, EventArgs cancelArgs)
                     {
+                        window.Close();
                     }
 
                     void KeyDownExecute(object sender, KeyEventArgs e)
