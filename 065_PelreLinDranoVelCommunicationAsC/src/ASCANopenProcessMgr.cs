@@ -1655,12 +1655,17 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     CurrentSubAct = SubCANopenAction.DownloadRxPDO;
                     CurrentPdoType = PdoDirection.RxPDO;
                 }
-                else
+                else if (IndexCurrentTxPdo < slave.TxPdos.Count)
                 {
-                    // After the last Rx PDO, the Tx branch runs. IndexCurrentTxPdo may point at a
-                    // disabled or missing PDO here, because GetIndexPdo is not applied to it.
+                    // After the last Rx PDO, the Tx branch runs from the first enabled Tx PDO,
+                    // found when the slave's basic info was loaded.
                     CurrentSubAct = SubCANopenAction.DownloadTxPDO;
                     CurrentPdoType = PdoDirection.TxPDO;
+                }
+                else
+                {
+                    // No enabled Tx PDO: init SDOs come next, as for a slave without PDOs.
+                    CurrentSubAct = SubCANopenAction.DownloadInitSDO;
                 }
             }
             return Result.InProcess;
@@ -1676,10 +1681,14 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     CurrentSubAct = SubCANopenAction.DownloadRxPDO;
                     CurrentPdoType = PdoDirection.RxPDO;
                 }
-                else
+                else if (IndexCurrentTxPdo < slave.TxPdos.Count)
                 {
                     CurrentSubAct = SubCANopenAction.DownloadTxPDO;
                     CurrentPdoType = PdoDirection.TxPDO;
+                }
+                else
+                {
+                    CurrentSubAct = SubCANopenAction.DownloadInitSDO;
                 }
             }
             else
