@@ -392,8 +392,8 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     this.CheckMainAction();
                     break;
                 case SubAction.Failure:
-                    this.FinishMonitoringBitRegister = true;
-                    this.MonitorBitDictionary.Clear();
+                    this.FinishMonitoringWordRegister = true;
+                    this.MonitorWordDictionary.Clear();
                     this.InvokeAsyncOnFinishEvent<Dictionary<string, WordRegisterEntry>>(OnFinishWordMonitorRegisterEvent, this.MonitorWordDictionary, CommProcessMgr.ResultStatus.Failure); 
                     this.CheckMainAction();
                     break;
@@ -492,8 +492,8 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     this.CheckMainAction();
                     break;
                 case SubAction.Failure:
-                    this.FinishMonitoringBitRegister = true;
-                    this.MonitorBitDictionary.Clear();
+                    this.FinishMonitoringWordRegister = true;
+                    this.MonitorWordDictionary.Clear();
                     this.InvokeAsyncOnFinishEvent<Dictionary<string, WordRegisterEntry>>(OnFinishWordMonitorRegisterMethod1Event, this.MonitorWordDictionary, CommProcessMgr.ResultStatus.Failure); 
                     this.CheckMainAction();
                     break;

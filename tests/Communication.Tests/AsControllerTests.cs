@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
@@ -91,6 +92,30 @@ namespace Communication.Tests
                 Assert.True(read.Task.Wait(5000));
                 Assert.Equal(-1234, read.Task.Result["D100"].getIntValue());
                 Assert.Equal(77, read.Task.Result["D200"].getIntValue());
+
+                manager.StopCommThread();
+                setup.Dispose();
+            }
+        }
+
+        [Fact]
+        public void Monitor_AReadWhoseSecondBatchFailsGivesNoWordValues()
+        {
+            var controller = new AsMonitorController(unitId: 1);
+            using (var host = new CommgrHost())
+            {
+                var setup = Apply(host, "127.0.0.1:" + controller.Port);
+                setup.ModbusComm.Connect();
+                var manager = new ASCommProcessMgr(new ControllerLink(setup));
+                // The controller goes away once the first batch (35 registers) is read.
+                manager.OnProgressWordMonitorRegisterEvent += (progress, done, total) => controller.Dispose();
+                var read = new TaskCompletionSource<(ResultStatus Status, int Count)>();
+                manager.OnFinishWordMonitorRegisterEvent += (values, status) => read.TrySetResult((status, values.Count));
+                manager.StartCommthread();
+
+                manager.ExeReadWordValue(Enumerable.Range(100, 36).Select(i => new RegisterDataInfo { RegisterName = "D" + i }).ToList());
+                Assert.True(read.Task.Wait(10000));
+                Assert.Equal((ResultStatus.Failure, 0), read.Task.Result);
 
                 manager.StopCommThread();
                 setup.Dispose();
