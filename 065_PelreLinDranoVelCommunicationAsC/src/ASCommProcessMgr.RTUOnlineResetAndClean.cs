@@ -150,7 +150,6 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     {
                         CurrentSubAct = SubAction.Failure;
                     }
-                    CurrentSubAct = SubAction.ReadLocalIOTableData;
                     RunSubAction();
                     break;
                 case SubAction.ReadLocalIOTableData:

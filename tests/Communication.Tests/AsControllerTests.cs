@@ -123,6 +123,30 @@ namespace Communication.Tests
         }
 
         [Fact]
+        public void RtuOnline_AModuleTableHeaderTheControllerRefusesFailsTheOnlineCheck()
+        {
+            // The controller answers the system data and the factory information, but not the
+            // header of its module table (4252, area 0x0010).
+            using (var controller = new AsPlcController(unitId: 1))
+            using (var host = new CommgrHost())
+            {
+                var setup = Apply(host, "127.0.0.1:" + controller.Port);
+                setup.ModbusComm.Connect();
+                var manager = new ASCommProcessMgr(new ControllerLink(setup));
+                var online = new TaskCompletionSource<ResultStatus>();
+                manager.OnFinishEIP_RTU_HwOnlineModeEvent += (system, modules, device, status) => online.TrySetResult(status);
+                manager.StartCommthread();
+
+                manager.ExeEIP_RTU_HwOnlineMode(null, "RTU 1", false, false);
+                Assert.True(online.Task.Wait(10000));
+                Assert.Equal(ResultStatus.Failure, online.Task.Result);
+
+                manager.StopCommThread();
+                setup.Dispose();
+            }
+        }
+
+        [Fact]
         public void ManagerNotListening_TheWriteFailsWithNoConnection()
         {
             ModbusCommgrSetup setup;
