@@ -589,8 +589,8 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         /// </summary>
         private void dispatch_ControllerIDCompareProcess()
         {
-            // The compare frame is built exactly like the cancel frame and is also sent with
-            // Send4276Func.
+            // The compare frame is built exactly like the cancel frame and is sent with
+            // Send4277Func.
             switch (CurrentSubAct)
             {
                 case SubAction.Sub_Initial:
@@ -621,7 +621,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         Index += 1;
                     }
 
-                    if (asCommunication.Send4276Func(this.SlaveID, RBX_PassID, out byte[] result))
+                    if (asCommunication.Send4277Func(this.SlaveID, RBX_PassID, out byte[] result))
                     {
                         CurrentSubAct = SubAction.Success;
                     }

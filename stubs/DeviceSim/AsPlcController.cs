@@ -4,7 +4,9 @@
 // and 4232 sets it from the seven bytes sent; 4229 (system data) also carries the password lock (55);
 // 42E2 reads the MAC address; 4221 of area FFFF reads the PLC label; 422C resets the controller,
 // refused while it runs (exception 0x7408); 4271 sets the password (retry status, retry times, 0,
-// length 16, the password), 4273 cancels it when the password sent matches (else exception 0x7208); the error log: its amount in
+// length 16, the password), 4273 cancels it when the password sent matches (else exception 0x7208); 4275 sets
+// the PLC ID (16 bytes, zero-padded), 4276 cancels it and 4277 checks it, each refused (exception
+// 0x7208) when the ID sent is not the one set; the error log: its amount in
 // the system data (60, low byte first) and 4226 type 0 reads its entries (a count word, then 12
 // bytes each: rack, slot, module id and error code low byte first, BCD date and time). For the
 // parameter backup download: coil 16599 (read 0x01, write 0x05) is the run state; 0x47 01 14 reads
@@ -23,12 +25,16 @@ namespace DeviceSim
         private readonly object sync = new object();
         private byte[] clock = new byte[7];
         private string password;
+        private string plcId;
 
         /// <summary>The resets the controller took (422C).</summary>
         public int Resets { get; private set; }
 
         /// <summary>The password set on the controller, null when none.</summary>
         public string Password { get { lock (sync) return password; } }
+
+        /// <summary>The PLC ID set on the controller, null when none.</summary>
+        public string PlcId { get { lock (sync) return plcId; } }
 
         public string Label { get; set; } = string.Empty;
 
@@ -142,6 +148,17 @@ namespace DeviceSim
                         if (password != Encoding.ASCII.GetString(body, 5, body.Length - 5).TrimEnd('\0'))
                             return new byte[] { UnitId, 0xC2, body[2], 0x72, 0x08 };
                         password = null;
+                    }
+                    return Reply(body[2], new byte[0]);
+                case 0x75:
+                case 0x76:
+                case 0x77:
+                    lock (sync)
+                    {
+                        string id = Encoding.ASCII.GetString(body, 5, body.Length - 5).TrimEnd('\0');
+                        if (body[2] != 0x75 && plcId != id)
+                            return new byte[] { UnitId, 0xC2, body[2], 0x72, 0x08 };
+                        plcId = body[2] == 0x75 ? id : body[2] == 0x76 ? null : plcId;
                     }
                     return Reply(body[2], new byte[0]);
                 default:

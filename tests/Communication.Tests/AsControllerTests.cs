@@ -147,6 +147,36 @@ namespace Communication.Tests
         }
 
         [Fact]
+        public void PlcId_ComparingTheIdSetOnTheControllerLeavesItSet()
+        {
+            using (var controller = new AsPlcController(unitId: 1))
+            using (var host = new CommgrHost())
+            {
+                var setup = Apply(host, "127.0.0.1:" + controller.Port);
+                setup.ModbusComm.Connect();
+                var manager = new ASCommProcessMgr(new ControllerLink(setup));
+                var set = new TaskCompletionSource<ResultStatus>();
+                manager.OnFinishPLCIDSettingEvent += (message, status) => set.TrySetResult(status);
+                var compared = new TaskCompletionSource<ResultStatus>();
+                manager.OnFinishPLCIDCompareEvent += (message, status) => compared.TrySetResult(status);
+                manager.StartCommthread();
+
+                manager.ExeControllerIDSet("Line7");
+                Assert.True(set.Task.Wait(5000));
+                Assert.Equal(ResultStatus.Success, set.Task.Result);
+                Assert.Equal("Line7", controller.PlcId);
+
+                manager.ExeControllerIDComparison("Line7");
+                Assert.True(compared.Task.Wait(5000));
+                Assert.Equal(ResultStatus.Success, compared.Task.Result);
+                Assert.Equal("Line7", controller.PlcId);
+
+                manager.StopCommThread();
+                setup.Dispose();
+            }
+        }
+
+        [Fact]
         public void ManagerNotListening_TheWriteFailsWithNoConnection()
         {
             ModbusCommgrSetup setup;
