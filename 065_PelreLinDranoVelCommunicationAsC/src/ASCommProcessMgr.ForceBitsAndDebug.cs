@@ -182,6 +182,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                             PrepareToForceSetResetBitDataStartPos += 35;
                             CurrentSubAct = SubAction.ForceRegisterSetReset;
                             RunSubAction();
+                            break;
                         }
 
                         CurrentSubAct = SubAction.Success;

@@ -1,7 +1,8 @@
 // Stand-in for an AS series controller as the AS communication manager monitors it: 4202 reads
 // registers named in text ("D100,2;" = two words from D100), each answered by a record of the
 // word count (word, high byte first) and the value (4 bytes, low word first, low byte first);
-// 4204 writes them ("D100,1,0x1234;", "D100,2,0x5678,0x1234;" = words in register order).
+// 4204 writes them ("D100,1,0x1234;", "D100,2,0x5678,0x1234;" = words in register order);
+// 4241 forces coils: each request is kept as sent and answered with success.
 // Other requests go to the AS station stand-in.
 using System;
 using System.Collections.Generic;
@@ -26,8 +27,17 @@ namespace DeviceSim
             set { lock (registers) registers[Key(register, 0)] = value; }
         }
 
+        /// <summary>The coil force requests (4241) taken, their data as sent.</summary>
+        public List<byte[]> ForceRequests { get; } = new List<byte[]>();
+
         protected override byte[] Answer(byte[] body)
         {
+            if (body.Length >= 5 && body[1] == 0x42 && body[2] == 0x41)
+            {
+                lock (ForceRequests)
+                    ForceRequests.Add(body.Skip(5).ToArray());
+                return new byte[] { UnitId, 0x42, 0x41, 0x00, 0x00 };
+            }
             if (body.Length < 5 || body[1] != 0x42 || (body[2] != 0x02 && body[2] != 0x04))
                 return base.Answer(body);
             var items = Encoding.ASCII.GetString(body, 5, body.Length - 5)

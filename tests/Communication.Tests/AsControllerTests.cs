@@ -177,6 +177,30 @@ namespace Communication.Tests
         }
 
         [Fact]
+        public void Force_MoreCoilsThanARequestTakesAreForcedInTwoRequests()
+        {
+            using (var controller = new AsMonitorController(unitId: 1))
+            using (var host = new CommgrHost())
+            {
+                var setup = Apply(host, "127.0.0.1:" + controller.Port);
+                setup.ModbusComm.Connect();
+                var manager = new ASCommProcessMgr(new ControllerLink(setup));
+                var forced = new TaskCompletionSource<ResultStatus>();
+                manager.OnFinishForceBitValueEvent += (message, status) => forced.TrySetResult(status);
+                manager.StartCommthread();
+
+                // 36 coils; a request takes 35.
+                manager.ExeForceSetResetBit(Enumerable.Range(1000, 36).Select(i => new RegisterDataInfo { RegisterName = "M" + i, RegisterCommand = 1 }).ToList());
+                Assert.True(forced.Task.Wait(5000));
+                Assert.Equal(ResultStatus.Success, forced.Task.Result);
+                Assert.Equal(2, controller.ForceRequests.Count);
+
+                manager.StopCommThread();
+                setup.Dispose();
+            }
+        }
+
+        [Fact]
         public void ManagerNotListening_TheWriteFailsWithNoConnection()
         {
             ModbusCommgrSetup setup;
