@@ -449,7 +449,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         // Interrupt and then moves on. A failure before any table was taken, such
                         // as a serial number mismatch, reports Interrupt for the whole list and
                         // stops.
-                        if (_listIdx < asDataExTableInfo.DataExTableInfoList.Count &&
+                        if (_listIdx < asDataExTableInfo.DataExTableInfoList?.Count &&
                             asDataExTableInfo.DataExTableInfoList[_listIdx].IsAlreadyUsed == true)
                         {
                             asDataExTableInfo.DataExTableInfoList[_listIdx].ResultStatus = ResultStatus.Aborted;
@@ -473,7 +473,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         // This is the same rule as in Failure, with None as the result. It applies
                         // to a table that was used but gave no result, and to a run where no table
                         // was taken at all.
-                        if (_listIdx < asDataExTableInfo.DataExTableInfoList.Count &&
+                        if (_listIdx < asDataExTableInfo.DataExTableInfoList?.Count &&
                             asDataExTableInfo.DataExTableInfoList[_listIdx].IsAlreadyUsed == true)
                         {
                             asDataExTableInfo.DataExTableInfoList[_listIdx].ResultStatus = ResultStatus.None;
