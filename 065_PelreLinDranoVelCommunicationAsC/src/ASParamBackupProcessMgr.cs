@@ -313,9 +313,9 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 			{
 				this.CurrentSubAct = SubAction.DownloadData;
 				this.StartIndex++;
-				// The address is advanced by the length of the packet at the new index, after the
-				// increment.
-				this.StartAddress += (ushort)this.PacketList[this.StartIndex].Length;
+				// The address is advanced by the length of the packet just sent, at the index
+				// before the increment.
+				this.StartAddress += (ushort)this.PacketList[this.StartIndex - 1].Length;
 			}
 			else
 			{

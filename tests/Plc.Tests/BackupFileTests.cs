@@ -43,5 +43,26 @@ namespace Plc.Tests
                 Assert.Equal(1, online.Controller.State);
             }
         }
+
+        [Fact]
+        public void AFileOfThreePacketsIsWrittenWithoutGaps()
+        {
+            using (var online = new OnlineAs())
+            {
+                // 450 bytes go in packets of 200, 200 and 50.
+                var parameters = Enumerable.Range(0, 450).Select(i => (byte)i).ToArray();
+                var request = new DownloadParameterBackupFileRequest
+                {
+                    DeviceName = "Target 1", AllParameters = string.Concat(parameters.Select(b => b.ToString("X2"))), IP = "192.168.1.5", Station = 2, Version = "1.2",
+                };
+                var finished = Download(online, request);
+
+                Assert.True(finished.Wait(10000));
+                Assert.Equal(("", "Target 1", ResultStatus.Success), finished.Result);
+                var file = online.Controller.BackupFile;
+                Assert.Equal(parameters, file.Skip(file.Length - 450));
+                Assert.Equal(new byte[] { 192, 168, 1, 5, 2, 0, 0, 0 }, file.Skip(6).Take(8));
+            }
+        }
     }
 }
