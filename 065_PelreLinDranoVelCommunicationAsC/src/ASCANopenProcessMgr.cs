@@ -1748,9 +1748,9 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     IndexCurrentSlave = GetIndexSlave(IndexCurrentSlave, allSlaves);
                     if (IndexCurrentSlave < allSlaves.Count)
                     {
-                        // The Rx and Tx PDO indexes are not reset here, unlike the other move to
-                        // the next slave.
                         CurrentSubAct = SubCANopenAction.DownloadSlaveBasicInfo;
+                        IndexCurrentRxPdo = 0;
+                        IndexCurrentTxPdo = 0;
                     }
                     else
                     {
