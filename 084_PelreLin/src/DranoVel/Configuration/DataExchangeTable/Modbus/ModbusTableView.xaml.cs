@@ -149,8 +149,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                     {
                         selectedRowData.ReadLocalReg = _validationValue;
                     }
-
-                    if (!_isCheckSuccess)
+                    else
                     {
                         e.IsValid = false;
                         e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
@@ -169,7 +168,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                     {
                         selectedRowData.WriteLocalReg = _validationValue;
                     }
-                    if (!_isCheckSuccess)
+                    else
                     {
                         e.IsValid = false;
                         e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
