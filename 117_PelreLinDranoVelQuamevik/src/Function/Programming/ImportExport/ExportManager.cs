@@ -20,6 +20,7 @@ using PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK;
 using PelreLin.DranoVel.Programming.Library.LibraryManager;
 using System.Windows.Forms;
 using PelreLin.DranoVel.Programming.Utility.Xml;
+using PelreLin.DranoVel.Security.Cryption;
 
 namespace PelreLin.DranoVel.Quamevik.Function.Programming.ImportExport
 {
@@ -436,11 +437,12 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.ImportExport
             saveFileDialog.Filter = "Export files (*.export)|*.EXPORT";
 
             System.Windows.Forms.DialogResult dialogResult = saveFileDialog.ShowDialog();
-            // OK stores the chosen path and Cancel clears it. Any other dialog result leaves the
-            // previous path unchanged.
+            // OK stores the chosen path and writes the export file there; Cancel clears it. Any
+            // other dialog result leaves the previous path unchanged.
             if (dialogResult == System.Windows.Forms.DialogResult.OK)
             {
                 this.filePath = saveFileDialog.FileName;
+                CryptionService.EncryptXml(exportFile, this.filePath, password);
                 return;
             }
             else if (dialogResult == System.Windows.Forms.DialogResult.Cancel)
