@@ -571,12 +571,11 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming
             programmingProjectFunction.ProjectNotifyCenter = new ProjectNotifyCenter(programmingProjectFunction.ProgrammingProject);
             programmingProjectFunction.ApiLibraryManager = LibraryFunction.ApiLibraryManager;
             programmingProjectFunction.KeyWordManager = new CornerKeyWordManager();
-            // VariableOptionManager is read here before it is assigned at line 523, so
-            // CsvImportManager receives whatever value the property held at this point.
+            programmingProjectFunction.VariableOptionManager = new QuamevikVarOptionManager();
+            // CsvImportManager takes the variable option manager assigned just above.
             programmingProjectFunction.CsvImportManager = new CornerTagImportManager(programmingProjectFunction.ProgrammingProject, programmingProjectFunction.VariableOptionManager);
             programmingProjectFunction.PouOptionManager = new QuamevikPouOptionManager();
             programmingProjectFunction.TaskOptionManager = new QuamevikTaskOptionManager();
-            programmingProjectFunction.VariableOptionManager = new QuamevikVarOptionManager();
             // IntelliSense reads the project and LibraryFunction, so both must already be set.
             InitialIntelliSenseFunction();
             programmingProjectFunction.TaskFileReader = new TaskFileReader(new TaskReader());
