@@ -133,6 +133,44 @@ namespace ShellDevice.Tests
         [Fact]
         public void AMotionControllerAddedToTheProjectHasItsFunctionNodes()
         {
+            var device = AddMotionController();
+            var nodes = new System.Collections.Generic.Dictionary<string, Type>
+            {
+                ["QUAMEVIKCommunication"] = typeof(PelreLin.DranoVel.Quamevik.Function.Communication.QuamevikCommunication),
+                ["ParameterSetting"] = typeof(PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter.QuamevikParameterSetting),
+                ["QuamevikHWConfig"] = typeof(PelreLin.DranoVel.Quamevik.Function.HWConfig.QuamevikHardwareConfiguration),
+                ["EtherCAT"] = typeof(PelreLin.DranoVel.Quamevik.Function.EtherCAT.QuamevikEtherCAT),
+                ["HWC_IOMAP_IOMAPPING"] = typeof(PelreLin.DranoVel.Quamevik.Function.IOMapping.IOMappingManager),
+                ["QuamevikOscilloscope"] = typeof(PelreLin.DranoVel.Quamevik.Function.Oscilloscope.QuamevikOscilloscope),
+                ["QuamevikProgramming"] = typeof(PelreLin.DranoVel.Quamevik.Function.Programming.QuamevikProgramming),
+                ["QuamevikMonitorTable"] = typeof(PelreLin.DranoVel.Quamevik.Function.Programming.QuamevikMonitorFunction),
+                ["MotionControl"] = typeof(PelreLin.DranoVel.Quamevik.Function.Motion.QuamevikMotionManager),
+            };
+            Assert.Equal(nodes.Keys.OrderBy(k => k), device.FunctionNode.Keys.OrderBy(k => k));
+            Assert.All(nodes, node => Assert.IsType(node.Value, device.FunctionNode[node.Key]));
+            device.Dispose();   // its communication thread stops
+        }
+
+        /// <summary>The controller's monitor reading its CPU running shows it online, and stopped, offline.</summary>
+        [Fact]
+        public void AMotionControllerWhoseCpuRunsIsShownOnline()
+        {
+            var device = AddMotionController();
+            var monitor = device.DeviceInfoObject.MonitorAdaptor;
+
+            monitor.CpuStatus = PelreLin.DranoVel.Communication.CommProcessMgr.CPUStatus.RUN;
+            Assert.Equal(PelreLin.DranoVel.Product.Function.DeviceStatus.Online, device.DeviceStatus);
+            monitor.CpuStatus = PelreLin.DranoVel.Communication.CommProcessMgr.CPUStatus.STOP;
+            Assert.Equal(PelreLin.DranoVel.Product.Function.DeviceStatus.Offline, device.DeviceStatus);
+            device.Dispose();
+        }
+
+        /// <summary>
+        /// A motion controller added to the project through the add-device dialog (099 CreateDeviceByDDF on a GMC
+        /// description file, class 000A).
+        /// </summary>
+        private PelreLin.DranoVel.QUAMEVIK.Device.QuamevikController AddMotionController()
+        {
             // The controller's communication thread takes the chosen language; its nodes' menus take every command the shell exports.
             var shellParts = IoC.GetInstance;
             var events = new EventAggregator();
@@ -153,22 +191,7 @@ namespace ShellDevice.Tests
             select.DeviceName = "Motion1";
             select.OKCommand.Execute(null);
 
-            var device = Assert.IsType<PelreLin.DranoVel.QUAMEVIK.Device.QuamevikController>(project.Devices.Single());
-            var nodes = new System.Collections.Generic.Dictionary<string, Type>
-            {
-                ["QUAMEVIKCommunication"] = typeof(PelreLin.DranoVel.Quamevik.Function.Communication.QuamevikCommunication),
-                ["ParameterSetting"] = typeof(PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter.QuamevikParameterSetting),
-                ["QuamevikHWConfig"] = typeof(PelreLin.DranoVel.Quamevik.Function.HWConfig.QuamevikHardwareConfiguration),
-                ["EtherCAT"] = typeof(PelreLin.DranoVel.Quamevik.Function.EtherCAT.QuamevikEtherCAT),
-                ["HWC_IOMAP_IOMAPPING"] = typeof(PelreLin.DranoVel.Quamevik.Function.IOMapping.IOMappingManager),
-                ["QuamevikOscilloscope"] = typeof(PelreLin.DranoVel.Quamevik.Function.Oscilloscope.QuamevikOscilloscope),
-                ["QuamevikProgramming"] = typeof(PelreLin.DranoVel.Quamevik.Function.Programming.QuamevikProgramming),
-                ["QuamevikMonitorTable"] = typeof(PelreLin.DranoVel.Quamevik.Function.Programming.QuamevikMonitorFunction),
-                ["MotionControl"] = typeof(PelreLin.DranoVel.Quamevik.Function.Motion.QuamevikMotionManager),
-            };
-            Assert.Equal(nodes.Keys.OrderBy(k => k), device.FunctionNode.Keys.OrderBy(k => k));
-            Assert.All(nodes, node => Assert.IsType(node.Value, device.FunctionNode[node.Key]));
-            device.Dispose();   // its communication thread stops
+            return Assert.IsType<PelreLin.DranoVel.QUAMEVIK.Device.QuamevikController>(project.Devices.Single());
         }
 
         /// <summary>The description file of a motion controller (class GMC), whose user section names its corner (its compiler settings).</summary>

@@ -985,11 +985,11 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
             {
                 if (monitorAdaptor.CpuStatus == CPUStatus.RUN)   //PLC_RUN
                 {
-                    this.DeviceStatus = DeviceStatus.Offline;
+                    this.DeviceStatus = DeviceStatus.Online;
                 }
                 else if (monitorAdaptor.CpuStatus == CPUStatus.STOP)//PLC_STOP
                 {
-                    this.DeviceStatus = DeviceStatus.Online;
+                    this.DeviceStatus = DeviceStatus.Offline;
                 }
             }
             else if (e.PropertyName.Equals("EtherNetIPMSStatus"))
