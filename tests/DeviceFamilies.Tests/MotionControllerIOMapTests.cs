@@ -24,6 +24,11 @@ namespace DeviceFamilies.Tests
 
         static MotionControllerIOMapTests()
         {
+            // A dummy module's image is a pack URI, as the WPF application registers it.
+            if (!System.UriParser.IsKnownScheme("pack"))
+            {
+                System.UriParser.Register(new System.GenericUriParser(System.GenericUriParserOptions.GenericAuthority), "pack", -1);
+            }
             var languageManager = new PelreLin.DIAStudio.UIFramework.Globalization.LanguageManager();
             languageManager.AddResource(new NoTexts());
             languageManager.ChangeLanguage("en-US", false);
@@ -84,6 +89,16 @@ namespace DeviceFamilies.Tests
             addresses.SetPdoIOMapItemAddress(first);
 
             Assert.False(addresses.IsAddressInVacancy(second, first.Address, "4", addresses.GetOccupiedAddressIOMappingItemList(IOMappingType.EtherCAT)));
+        }
+
+        [Fact]
+        public void AModuleGivesItsParameterAndIOMappingXmlUnderTheirOwnNames()
+        {
+            var module = new PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.Model.GeneralModule(null);
+            _ = new QuamevikModule(module);
+
+            Assert.Equal("ParameterEditor", module.GetParameterXML().Name.LocalName);
+            Assert.Equal("IOMapping", module.GetIOMappingXML().Name.LocalName);
         }
     }
 }

@@ -50,12 +50,12 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig
 
         private XElement Module_GetParameterXML()
         {
-            return new XElement("IOMapping");
+            return new XElement("ParameterEditor");
         } // Module_GetParameterXML
 
         private XElement Module_GetIOMappingXML()
         {
-            return new XElement("ParameterEditor");
+            return new XElement("IOMapping");
         } // Module_GetIOMappingXML
     } // QuamevikModule
 } // PelreLin.DranoVel.Quamevik.Function.HWConfig
