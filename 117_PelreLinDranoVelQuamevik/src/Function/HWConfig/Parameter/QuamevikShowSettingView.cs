@@ -3,6 +3,7 @@ using PelreLin.DranoVel.UIFramework.Helpers;
 using DevExpress.Xpf.Editors.Validation;
 using DevExpress.XtraEditors.DXErrorProvider;
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
@@ -15,6 +16,9 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
     /// </summary>
     public partial class QuamevikShowSettingView : UserControl
     {
+        // The editors whose last validation failed; the form is valid only while none is left.
+        private readonly HashSet<object> invalidEditors = new HashSet<object>();
+
         public QuamevikShowSettingView()
         {
             InitializeComponent();
@@ -34,9 +38,9 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
             if (vm == null)
                 return;
 
-            // The shared flag is cleared on every validation and set again only by this editor's
-            // failure, so it reflects the editor validated last, not all fields together.
-            vm.IsAnyInvalid = false;
+            // This editor counts as valid again until its check below fails; the shared flag stays
+            // set while any other editor is still invalid.
+            SetInvalid(vm, sender, false);
 
             IParameterItem paraItem = null;
 
@@ -88,7 +92,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 
                         if (!string.IsNullOrEmpty(message))
                         {
-                            vm.IsAnyInvalid = true;
+                            SetInvalid(vm, sender, true);
                             e.IsValid = false;
                             e.ErrorType = ErrorType.Critical;
                             e.ErrorContent = message;
@@ -96,7 +100,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                     }
                     catch (Exception)
                     {
-                        vm.IsAnyInvalid = true;
+                        SetInvalid(vm, sender, true);
                         e.IsValid = false;
                         e.ErrorType = ErrorType.Critical;
                         e.ErrorContent = "The input value is invalid, please check it.";
@@ -136,7 +140,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                             string message = ValidateService.CheckValueRange(valueDec, maxDec, minDec);
                             if (!string.IsNullOrEmpty(message))
                             {
-                                vm.IsAnyInvalid = true;
+                                SetInvalid(vm, sender, true);
                                 e.IsValid = false;
                                 e.ErrorType = ErrorType.Critical;
                                 e.ErrorContent = message;
@@ -157,7 +161,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                             string message = ValidateService.CheckValueRange(valueDec, maxDec, minDec);
                             if (!string.IsNullOrEmpty(message))
                             {
-                                vm.IsAnyInvalid = true;
+                                SetInvalid(vm, sender, true);
                                 e.IsValid = false;
                                 e.ErrorType = ErrorType.Critical;
                                 e.ErrorContent = message;
@@ -167,7 +171,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                     }
                     catch (Exception)
                     {
-                        vm.IsAnyInvalid = true;
+                        SetInvalid(vm, sender, true);
                         e.IsValid = false;
                         e.ErrorType = ErrorType.Critical;
                         e.ErrorContent = "The input value is invalid, please check it.";
@@ -210,7 +214,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
             if (vm == null)
                 return;
 
-            vm.IsAnyInvalid = false;
+            SetInvalid(vm, sender, false);
 
             DevExpress.Xpf.Editors.ComboBoxEdit combobox = (e.Source as DevExpress.Xpf.Editors.ComboBoxEdit) as DevExpress.Xpf.Editors.ComboBoxEdit;
 
@@ -233,7 +237,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                 }
             }
 
-            vm.IsAnyInvalid = true;
+            SetInvalid(vm, sender, true);
             e.IsValid = false;
             e.ErrorType = ErrorType.Critical;
             e.ErrorContent = "No matched item";
@@ -246,7 +250,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
             if (vm == null)
                 return;
 
-            vm.IsAnyInvalid = false;
+            SetInvalid(vm, sender, false);
 
             // An empty bit selection is treated as valid.
             if (e.Value == null || string.IsNullOrEmpty(e.Value.ToString()))
@@ -270,12 +274,26 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                 }
             }
 
-            vm.IsAnyInvalid = true;
+            SetInvalid(vm, sender, true);
             e.IsValid = false;
             e.ErrorType = ErrorType.Critical;
             e.ErrorContent = "No matched item";
         }
 
         #endregion
+
+        private void SetInvalid(QuamevikShowSettingViewModel vm, object editor, bool isInvalid)
+        {
+            if (isInvalid)
+            {
+                invalidEditors.Add(editor);
+            }
+            else
+            {
+                invalidEditors.Remove(editor);
+            }
+
+            vm.IsAnyInvalid = invalidEditors.Count > 0;
+        }
     }
 }
