@@ -291,6 +291,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
                     {
 
                         List<string> dataList = new List<string>();
+                        value = string.Empty;
 
                         for (uint i = 0; i < initCmd.initCmdInfo.Data.Value.Length; i++)
                         {
