@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using PelreLin.DranoVel.Network.EtherCAT;
 using PelreLin.DranoVel.Network.EtherCAT.Interface;
+using PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.DescriptionFile.Structure.ESI;
 using SolsaVel.Define.Enum;
@@ -146,6 +147,42 @@ namespace Network.Tests
 
             Assert.True(tags.Result, tags.ErrorMessage);
             Assert.Equal(new[] { "AR0", "AR2" }, tags.ReturnValue.Values.Select(x => x.Address));
+        }
+
+        // A slave whose ESI starts object 0x2000 (UINT) at 10 and whose customized setting keeps the ESI's init commands
+        // read-only: the slave's own commands are those of the ESI, so the rule check finds them right.
+        [Fact]
+        public void EsiInitCommandOfAReadonlyCustomizedSlaveIsConsistent()
+        {
+            var esi = Esi.Replace("#x300", "#x303").Replace("<Fmmu>", @"<Profile><Dictionary><DataTypes><DataType><Name>UINT</Name><BitSize>16</BitSize></DataType></DataTypes><Objects>
+          <Object><Index>#x2000</Index><Name>Filter</Name><Type>UINT</Type><BitSize>16</BitSize></Object>
+        </Objects></Dictionary></Profile>
+        <Fmmu>").Replace("</RxPdo>", "</RxPdo><Mailbox><CoE><InitCmd><Transition>PS</Transition><Index>#x2000</Index><SubIndex>0</SubIndex><Data><Value>0A00</Value></Data></InitCmd></CoE></Mailbox>");
+            var network = NewNetwork(Guid.NewGuid(), Guid.NewGuid());
+            Assert.True(network.InsertSlave(network.MasterNode.Id, Install(esi, 0x303), Port.B).Result);
+            const string UseEsi = "<UseOriginalSettingOfEsi>true</UseOriginalSettingOfEsi>";
+            File.WriteAllText(Path.Combine(folder, "CustomizedSetting.xml"), $@"<ObledexEtherCAT Version=""1.6""><Master Name=""Controller"" ProdCode=""0x50""><RestrictionByFWVer Version=""1.0"">
+  <Info><Unconstrained>true</Unconstrained></Info>
+  <NumberRestriction><Count><MaxLen>8</MaxLen></Count><Group Name=""IO""><IdRange Start=""1001"" Length=""10"" /><DeviceGroup>IO</DeviceGroup></Group><UndefinedGroup><IdRange Start=""2000"" Length=""10"" /></UndefinedGroup></NumberRestriction>
+  <Group Name=""IO""><Device Name=""IO Slave"" VendorID=""0x1DE"" ProductCode=""0x303""><WithCustomizedSettingByRevisions RevisionNumber=""0x10001"">
+    <RevisionNumberRange MinRevisionNumber=""0x10001"" MaxRevisionNumber=""0x10001"" /><OpModes>{UseEsi}</OpModes><InitCmds Readonly=""true"">{UseEsi}</InitCmds><RxPdos>{UseEsi}</RxPdos><TxPdos>{UseEsi}</TxPdos>
+  </WithCustomizedSettingByRevisions></Device></Group>
+</RestrictionByFWVer></Master></ObledexEtherCAT>");
+            ObledexEtherCATReader.SetFolderPath(folder);
+            ObledexEtherCATReader.Reload();
+            try
+            {
+                var rules = new XmlCustomizedEtherCATRuleManager(network, master.FWVer, master.ProdCode, false);
+
+                Assert.True(rules.Compile(out var messages, out var consistent).Result);
+
+                Assert.True(consistent, string.Join(Environment.NewLine, messages));
+            }
+            finally
+            {
+                ObledexEtherCATReader.ResetFolderPath();
+                ObledexEtherCATReader.Reload();
+            }
         }
 
         [Fact]

@@ -272,7 +272,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
                 {
                     // Only the first data byte is used to get the display value; if that fails,
                     // the object's default is used instead.
-                    var initValueResult = initCmd.objBase.GetDisplayValue("0x" + initCmd.initCmdInfo.Data.Value.First().ToString("X"), SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Hex);
+                    var initValueResult = initCmd.objBase.GetDisplayValue("0x" + initCmd.initCmdInfo.Data.Value.First().ToString("X"), SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Decimal);
 
                     if (initValueResult.Result)
                     {
