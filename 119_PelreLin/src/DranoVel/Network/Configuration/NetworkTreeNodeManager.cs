@@ -336,11 +336,12 @@ namespace PelreLin.DranoVel.Network.Configuration
                                             #region 連出去連線
                                             // 將連線裡的DeviceModel的ConnectionStatus裡對應連線 Remove掉，當連線已刪除時也須一併刪除
                                             var roConnectedFrom = model.ConnectionStatus.Connections.Find(conn => conn is DelegateConnectionInfo);
-                                            // A slave reached through a delegate connection is
-                                            // removed only if its connection list is already
-                                            // empty. Its connector is not deleted here.
+                                            // A slave reached through a delegate connection loses
+                                            // that connection and is removed once its connection
+                                            // list is empty. Its connector is not deleted here.
                                             if (roConnectedFrom != null)
                                             {
+                                                model.ConnectionStatus.Connections.Remove(roConnectedFrom);
                                                 if (model.ConnectionStatus.Connections.Count <= 0)
                                                 {
                                                     deleteDevList.Add(model);
