@@ -114,15 +114,14 @@ namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable
                         continue;
                     }
 
+                    // Type is set first because changing the register type resets the data type
+                    // and address and sets the address range.
+                    logRowData.RegisterType = projectRowData.RegisterType.ToString();
                     if (logRowData.RegisterAddress != null)
                     {
                         logRowData.RegisterAddress.Value = projectRowData.RegisterAddress;
                     }
 
-                    // Type is set before DataType because changing the register type resets the
-                    // data type and address, but the address was already written above and is
-                    // reset by this step.
-                    logRowData.RegisterType = projectRowData.RegisterType.ToString();
                     // Set after RegisterType, which would otherwise overwrite the stored format.
                     logRowData.DataType = projectRowData.DataType.ToString();
                     if (logRowData.DecimalPlaces != null)
