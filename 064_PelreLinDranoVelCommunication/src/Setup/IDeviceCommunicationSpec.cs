@@ -53,9 +53,9 @@ namespace PelreLin.DranoVel.Communication.Setup
         bool SerialPortSpecByPortName(string portName, out IModbusSerialPortSpec spec);
 
         /// <summary>
-        /// Unlike the serial lookup, spec is passed in, not out, so the caller does not receive a
-        /// spec from this call.
+        /// Try-style lookup, as the serial one: the spec comes back through the out parameter and
+        /// the bool tells whether the port name matched.
         /// </summary>
-        bool EthernetSpecByPortName(string portName, IModbusEthernetSpec spec);
+        bool EthernetSpecByPortName(string portName, out IModbusEthernetSpec spec);
     }
 }

@@ -80,9 +80,10 @@ namespace PelreLin.DranoVel.Vfd.Function.Communication.Spec
 
         public IVfdCommCardSpec CurrentCommunicaitonCardSpec { get; private set; }
 
-        public bool EthernetSpecByPortName(string portName, IModbusEthernetSpec spec)
+        public bool EthernetSpecByPortName(string portName, out IModbusEthernetSpec spec)
         {
-            return portName != null && ethernetByName.ContainsKey(portName);
+            spec = null;
+            return portName != null && ethernetByName.TryGetValue(portName, out spec);
         }
 
         public bool SerialPortSpecByPortName(string portName, out IModbusSerialPortSpec spec)

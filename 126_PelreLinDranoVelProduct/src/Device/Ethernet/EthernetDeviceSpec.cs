@@ -72,7 +72,7 @@ namespace PelreLin.DranoVel.Product.Device.Ethernet
             }
         }
 
-        public bool EthernetSpecByPortName(string portName, IModbusEthernetSpec spec)
+        public bool EthernetSpecByPortName(string portName, out IModbusEthernetSpec spec)
         {
             return this.ethernetPortNameSpecDictionary.TryGetValue(portName, out spec);
         }

@@ -15,6 +15,6 @@ namespace PelreLin.DranoVel.Product.Device.Ethernet
         /// <summary>
         /// Selects the spec for a named port. It returns false when no port has that name.
         /// </summary>
-        bool EthernetSpecByPortName(string portName, IModbusEthernetSpec spec);
+        bool EthernetSpecByPortName(string portName, out IModbusEthernetSpec spec);
     }
 }

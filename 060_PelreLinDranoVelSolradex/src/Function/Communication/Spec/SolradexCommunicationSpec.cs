@@ -167,7 +167,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication.Spec {
             return this.serialPortNameSpecDictionary.TryGetValue(portName, out spec);
         }
 
-        public bool EthernetSpecByPortName(string portName, IModbusEthernetSpec spec) {
+        public bool EthernetSpecByPortName(string portName, out IModbusEthernetSpec spec) {
             return this.ethernetPortNameSpecDictionary.TryGetValue(portName, out spec);
         }
         #endregion

@@ -84,10 +84,10 @@ namespace PelreLin.DranoVel.Quamevik.Function.Communication.Spec
         }
 
         /// <summary>
-        /// The spec argument is a by-value parameter, so the looked-up spec never reaches the
-        /// caller; only the bool result is visible.
+        /// The looked-up spec comes back through the out parameter; the bool tells whether the
+        /// port name matched.
         /// </summary>
-        public bool EthernetSpecByPortName(string portName, IModbusEthernetSpec spec)
+        public bool EthernetSpecByPortName(string portName, out IModbusEthernetSpec spec)
         {
             return this.ethernetPortNameSpecDictionary.TryGetValue(portName, out spec);
         }

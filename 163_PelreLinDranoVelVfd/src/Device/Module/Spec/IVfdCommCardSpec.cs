@@ -14,6 +14,6 @@ namespace PelreLin.DranoVel.Vfd.Device.Module.Spec
         bool HasEthernetPort { get; }
         IModbusEthernetSpec DefaultEthernetSpec { get; }
 
-        bool EthernetSpecByPortName(string portName, IModbusEthernetSpec spec);
+        bool EthernetSpecByPortName(string portName, out IModbusEthernetSpec spec);
     }
 }

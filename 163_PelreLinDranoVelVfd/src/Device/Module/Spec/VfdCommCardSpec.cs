@@ -64,10 +64,10 @@ namespace PelreLin.DranoVel.Vfd.Device.Module.Spec
         }
 
         /// <summary>
-        /// The spec is taken as a value parameter, so the found spec never reaches the caller; only
-        /// the bool result is usable.
+        /// The found spec comes back through the out parameter; the bool tells whether the port
+        /// name matched.
         /// </summary>
-        public bool EthernetSpecByPortName(string portName, IModbusEthernetSpec spec)
+        public bool EthernetSpecByPortName(string portName, out IModbusEthernetSpec spec)
         {
             return this.ethernetPortNameSpecDictionary.TryGetValue(portName, out spec);
         }

@@ -89,7 +89,7 @@ namespace PelreLin.DranoVel.Product.Device.General.Communication.Spec
         }
 
 
-        public bool EthernetSpecByPortName(string portName, IModbusEthernetSpec spec)
+        public bool EthernetSpecByPortName(string portName, out IModbusEthernetSpec spec)
         {
             return ethernetPortNameSpecDictionary.TryGetValue(portName, out spec);
         }

@@ -82,10 +82,10 @@ namespace PelreLin.DranoVel.Tc.Function.Communication
             DefaultSerialPortSpec = StandardSpec;
         }
 
-        public bool EthernetSpecByPortName(string portName, IModbusEthernetSpec spec)
+        public bool EthernetSpecByPortName(string portName, out IModbusEthernetSpec spec)
         {
-            // Reports whether the port name is known. Because spec is not an out parameter, the
-            // found value never reaches the caller.
+            // Reports whether the port name is known; the found spec comes back through the out
+            // parameter.
             return this.ethernetPortNameSpecDictionary.TryGetValue(portName, out spec);
         }
 

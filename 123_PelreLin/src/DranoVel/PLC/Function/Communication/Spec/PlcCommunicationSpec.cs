@@ -134,7 +134,7 @@ namespace PelreLin.DranoVel.Plc.Function.Communication.Spec
             return this.serialPortNameSpecDictionary.TryGetValue(portName, out spec);
         }
         
-        public bool EthernetSpecByPortName(string portName, IModbusEthernetSpec spec)
+        public bool EthernetSpecByPortName(string portName, out IModbusEthernetSpec spec)
         {
             return this.ethernetPortNameSpecDictionary.TryGetValue(portName, out spec);
         }
