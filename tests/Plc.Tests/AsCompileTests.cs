@@ -66,6 +66,18 @@ namespace Plc.Tests
             Assert.NotEqual(new byte[4], values.Skip(12).Take(4));
         }
 
+        /// <summary>The GNU C compile's check of each C resource (GNU_C_Compiler.CreateCFiles asks it with check type 1).</summary>
+        [Fact]
+        public void CResourceNameCheckReportsTwoResourcesOfOneName()
+        {
+            var plc = AsPlc.NewController();
+            var resources = plc.ProgrammingProjectFunction.ProgrammingProject.CLangResourceManager.CResourceList;
+            resources.Add(new POU("Util.c", PouType.C_RESOURCE, new Body(new CWorkSheet()), new PouInterface(new LocalVarWorkSheet())));
+            Assert.Equal(0, plc.IsCResourceFileNameConflict2POUNameHandler("Util.c", 1));
+            resources.Add(new POU("Util.c", PouType.C_RESOURCE, new Body(new CWorkSheet()), new PouInterface(new LocalVarWorkSheet())));
+            Assert.Equal(2, plc.IsCResourceFileNameConflict2POUNameHandler("Util.c", 1));
+        }
+
         /// <summary>The compile of an AS library (its node's Compile command, AsLibrary.Compile): every check of its project.</summary>
         [Fact]
         public void LibraryCompileReportsADuplicateNameOfItsFunctionBlock()

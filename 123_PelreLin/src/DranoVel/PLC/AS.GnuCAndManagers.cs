@@ -706,6 +706,14 @@ namespace PelreLin.DranoVel.PLC
                 }
             }
 
+            for (int i = 0; i < CResourceList.Count; i++)
+            {
+                if (CFileName == CResourceList[i].Name)
+                {
+                    CFileNameFindTimes++;
+                }
+            }
+
             // CheckType 0 treats any earlier occurrence of the file name as a duplicate. Any other
             // CheckType allows one occurrence, since the file being checked may already be
             // counted.
