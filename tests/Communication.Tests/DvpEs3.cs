@@ -30,7 +30,7 @@ namespace Communication.Tests
         /// <summary>Its description file: the main module's function is RCDevice, the one the module settings offer
         /// networks for (089 ModuleRemoteNetwork), the Ethernet port of the controller, and the axis parameters with
         /// the PLC areas that list them, which its axis service reads (052 AxisDescriptionLoaderPlc).</summary>
-        private static string Ddf()
+        internal static string Ddf()
         {
             string numbers = "1-" + AxisParameters.Length;
             string areas = string.Concat(new[] { "AllParameters", "ParameterSetting", "CommunicationData", "RestoreToDefaultParameters", "CanExportParameters" }

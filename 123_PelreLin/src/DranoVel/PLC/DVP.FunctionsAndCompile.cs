@@ -265,9 +265,9 @@ namespace PelreLin.DranoVel.PLC
 
 
             string apiIndex_USFilePath = string.Empty, apiIndex_TWFilePath = string.Empty, apiIndex_CNFilePath = string.Empty;
-            var IndexFile = string.Empty;
-            // Only ES3 sets an index-file prefix here. The three language index paths below are
-            // built from this prefix for every series.
+            var IndexFile = "APIIndex_DVP";
+            // ES3 has index files of its own; every other series reads the DVP ones. The three
+            // language index paths below are built from this prefix.
             if (this.IsES3Series) // ES3特别处理：因为ES3和ES2的API index file是不一样的
             {
                 IndexFile = "APIIndex_DVP_ES3_Series";
