@@ -91,8 +91,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Address
         }
 
         /// <summary>
-        /// Maps an IEC elementary type name to its storage unit. Names not listed, including WORD,
-        /// fall to DWORD.
+        /// Maps an IEC elementary type name to its storage unit. Names not listed fall to DWORD.
         /// </summary>
         private SizeUnit CheckSizeUnit(string typeString)
         {
@@ -122,9 +121,15 @@ namespace PelreLin.DranoVel.CornerProgramming.Address
                     return SizeUnit.L;
                 case "BYTE":
                     return SizeUnit.B;
+                case "WORD":
+                    return SizeUnit.W;
                 case "DWORD":
                     return SizeUnit.D;
                 case "LWORD":
+                case "LTIME":
+                case "LDATE":
+                case "LTOD":
+                case "LDT":
                     return SizeUnit.L;
                 default:
                     return SizeUnit.D;
