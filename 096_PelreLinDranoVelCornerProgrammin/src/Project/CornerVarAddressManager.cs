@@ -580,7 +580,6 @@ namespace PelreLin.DranoVel.CornerProgramming.Project
             address = string.Empty;
             type = null;
             string ahAddress = string.Empty;
-            string typeName = string.Empty;
             if (!Compiler.IsCompiled || !Corner.ActualAddressHelper.TryGetAhAddressByActualAddress(IecAddress, out ahAddress))
             {
                 result = false;
@@ -588,11 +587,9 @@ namespace PelreLin.DranoVel.CornerProgramming.Project
             else
             {
                 address = ahAddress.ToUpper();
-                ElementaryDataType ElementaryDataType;
-                // typeName is always empty here, so the returned type is always built from the
-                // enum's default value.
-                Enum.TryParse(typeName, out ElementaryDataType);
-                type = new ElementaryType(ElementaryDataType);
+                // The type is the one recorded for this address when its variable was looked up;
+                // an address whose variable was not looked up yet gives no type.
+                TryGetDataTypeFromAhAddress(ahAddress, out type);
             }
 
             return result;
