@@ -118,10 +118,6 @@ namespace PelreLin.DranoVel.ErrorCodeDefinition
         [Description("0200.0031")]
         public const string COM_E_SDO_INVALID_DATA_LENGTH = "0200.0031";
 
-        /// <summary>
-        /// "0200.0080" to "0200.0083" are shared with COM_E_PLC_COMMUNICATION_EXCEPTION_7401 to
-        /// 7404 further down, so a lookup by code may return either name.
-        /// </summary>
         [Description("0200.0080")]
         public const string COM_E_PARAM_RESTORE_WRITINGDATA_ERROR = "0200.0080";
 
@@ -291,20 +287,20 @@ namespace PelreLin.DranoVel.ErrorCodeDefinition
         public const string COM_I_COMMUNICATION_DOWNLOADING_RESPONSE_TIMEOUT = "0200.0079";
 
         /// <summary>
-        /// "0200.0080" to "0200.0083" are also the values of the four constants just above the
-        /// COM_I group, so two names share each of these codes.
+        /// "0200.0080" to "0200.0083" are the values of the four constants just above the COM_I
+        /// group, so 7401 to 7404 take the free codes "0200.0095" to "0200.0098".
         /// </summary>
-        [Description("0200.0080")]
-        public const string COM_E_PLC_COMMUNICATION_EXCEPTION_7401 = "0200.0080";
+        [Description("0200.0095")]
+        public const string COM_E_PLC_COMMUNICATION_EXCEPTION_7401 = "0200.0095";
 
-        [Description("0200.0081")]
-        public const string COM_E_PLC_COMMUNICATION_EXCEPTION_7402 = "0200.0081";
+        [Description("0200.0096")]
+        public const string COM_E_PLC_COMMUNICATION_EXCEPTION_7402 = "0200.0096";
 
-        [Description("0200.0082")]
-        public const string COM_E_PLC_COMMUNICATION_EXCEPTION_7403 = "0200.0082";
+        [Description("0200.0097")]
+        public const string COM_E_PLC_COMMUNICATION_EXCEPTION_7403 = "0200.0097";
 
-        [Description("0200.0083")]
-        public const string COM_E_PLC_COMMUNICATION_EXCEPTION_7404 = "0200.0083";
+        [Description("0200.0098")]
+        public const string COM_E_PLC_COMMUNICATION_EXCEPTION_7404 = "0200.0098";
 
         [Description("0200.0084")]
         public const string COM_E_PLC_COMMUNICATION_EXCEPTION_7405 = "0200.0084";
@@ -455,10 +451,8 @@ namespace PelreLin.DranoVel.ErrorCodeDefinition
                         {
                             if (errCodeObj.ConstructorArguments != null)
                             {
-                                // The first match wins. Codes "0200.0080" to "0200.0083" are each
-                                // held by two constants, a parameter backup or controller constant
-                                // and a PLC exception constant. Which name comes back for them
-                                // depends on the order GetMembers lists members in.
+                                // The first match wins, so each code must be held by one
+                                // constant only.
                                 if (code == errCodeObj.ConstructorArguments.FirstOrDefault().Value.ToString())
                                 {
                                     key = objinfo.Name;
