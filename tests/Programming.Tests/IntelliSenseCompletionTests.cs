@@ -65,6 +65,25 @@ namespace Programming.Tests
             Assert.Equal(CompletionDataType.LocalVariable, items.Single(x => x.Text == "MotorOn").Type);
         }
 
+        // A local named as a global takes its place; a pasted duplicate of that local, deleted again, leaves it so.
+        [Fact]
+        public void RemovingADuplicateLocalKeepsTheOtherHidingTheGlobal()
+        {
+            var (project, main) = MakeProject();
+            var logic = new StructTextSearchLogic(new IntelliSenseFunction(project, null), main.GlobalId);
+            var types = new BaseType[] { new ElementaryType(ElementaryDataType.BOOL), new ElementaryType(ElementaryDataType.INT) };
+            var locals = main.PouInterface.GetVarWorkSheet();
+            var copy = new Variable("MotorSpeed", new ElementaryType(ElementaryDataType.INT), VarScope.VAR);
+            locals.AddVariable(new Variable("MotorSpeed", new ElementaryType(ElementaryDataType.INT), VarScope.VAR));
+
+            locals.AddVariable(copy);
+            locals.RemoveVariable(copy);
+
+            var items = new List<ICompletionData>();
+            Assert.True(logic.TryGetMatchedItems("mot", types, ref items));
+            Assert.Equal(CompletionDataType.LocalVariable, items.Single(x => x.Text == "MotorSpeed").Type);
+        }
+
         [Fact]
         public void CompletionListsTheFunctionsOfTheProject()
         {

@@ -187,10 +187,20 @@ namespace PelreLin.DranoVel.IntelliSense.VariableTrie
                 // The handler is detached only when the variable was actually held by the node.
                 GetTrieNode(word).Variables.Remove(variable);
                 variable.VariableNameChanged -= VarName_Changed;
+
+                // Another variable of the same name keeps the node a word, shown by that variable.
+                VariableTrieNode node = GetTrieNode(word);
+                if (node.Variables.Any())
+                {
+                    node.WordCount--;
+                    node.Variable = node.Variables.Last();
+                    node.Name = node.Variable.Name;
+                    return 1;
+                }
             }
 
-            // This zeroes the whole node's count, not just one, and it trims the path even if the
-            // variable was not in the node's list.
+            // With no variable of that name left, this zeroes the whole node's count and trims
+            // the path, even if the variable was not in the node's list.
             return this.RemoveWord(GetTrieNodesStack(word));
         }
 
