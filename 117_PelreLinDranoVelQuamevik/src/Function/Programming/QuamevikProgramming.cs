@@ -572,7 +572,6 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming
             programmingProjectFunction.ApiLibraryManager = LibraryFunction.ApiLibraryManager;
             programmingProjectFunction.KeyWordManager = new CornerKeyWordManager();
             programmingProjectFunction.VariableOptionManager = new QuamevikVarOptionManager();
-            // CsvImportManager takes the variable option manager assigned just above.
             programmingProjectFunction.CsvImportManager = new CornerTagImportManager(programmingProjectFunction.ProgrammingProject, programmingProjectFunction.VariableOptionManager);
             programmingProjectFunction.PouOptionManager = new QuamevikPouOptionManager();
             programmingProjectFunction.TaskOptionManager = new QuamevikTaskOptionManager();
