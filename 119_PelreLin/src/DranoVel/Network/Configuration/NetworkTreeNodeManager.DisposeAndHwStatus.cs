@@ -278,12 +278,12 @@ namespace PelreLin.DranoVel.Network.Configuration
                                         if (dataExchangeTableViewModel.DicIOModelViewData.TryGetValue(key, out var monitorModel))
                                         {
                                             // The display format follows the checkboxes in order.
-                                            // Raw I/O text takes precedence, then the decimal
-                                            // value, and hexadecimal is the fallback.
+                                            // Raw I/O text takes precedence, then binary, and
+                                            // hexadecimal is the fallback.
                                             if (dataExchangeTableView.ChkBoxShowIOData.IsChecked == true)
                                                 row.VariableTableRow.IOFields.Value = monitorModel.IOViewData;
                                             else if (dataExchangeTableView.ChkShowDecValues.IsChecked == true)
-                                                row.VariableTableRow.IOFields.Value = monitorModel.IOViewData;
+                                                row.VariableTableRow.IOFields.Value = BinOrHexStringConvert.ConvertStringDecValueToCurrentLanguage(monitorModel.IOViewData, EnmBinHexType.Bin);
                                             else
                                                 row.VariableTableRow.IOFields.Value = BinOrHexStringConvert.ConvertStringDecValueToCurrentLanguage(monitorModel.IOViewData, EnmBinHexType.Hex);
                                         }
