@@ -185,11 +185,11 @@ namespace PelreLin.DranoVel.IntelliSense.VariableTrie
             if (GetTrieNode(word)?.Variables.Contains(variable) == true)
             {
                 // The handler is detached only when the variable was actually held by the node.
-                GetTrieNode(word).Variables.Remove(variable);
+                VariableTrieNode node = GetTrieNode(word);
+                node.Variables.Remove(variable);
                 variable.VariableNameChanged -= VarName_Changed;
 
                 // Another variable of the same name keeps the node a word, shown by that variable.
-                VariableTrieNode node = GetTrieNode(word);
                 if (node.Variables.Any())
                 {
                     node.WordCount--;
