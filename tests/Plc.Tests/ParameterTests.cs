@@ -41,5 +41,33 @@ namespace Plc.Tests
             var port = (PlcParameter)Assert.Single(group.Parameters);
             Assert.Equal("PC-USB", port.Configure.DefaultValueText);
         }
+
+        [Fact]
+        public void SafetyModuleProtocolModbus_LeavesOnlyItsProfilesSelectable()
+        {
+            var plc = AsPlc.NewController();
+            var source = XElement.Parse(@"<Group Id=""20"" Name=""SCM"">
+  <Param DdfId=""20"" Description=""Protocol"" FieldType=""21"" Type=""u16"" Address=""14"" Default=""7"">
+    <ComboboxItem Key=""Modbus"" Value=""0"" ItemGrpNo=""0"" />
+    <ComboboxItem Key=""CANopen"" Value=""7"" ItemGrpNo=""0"" />
+  </Param>
+  <Param DdfId=""21"" Description=""Profile"" FieldType=""21"" Type=""u16"" Address=""15"" Default=""1"">
+    <ComboboxItem Key=""Register"" Value=""0"" ItemGrpNo=""0"" />
+    <ComboboxItem Key=""Profile 1"" Value=""1"" ItemGrpNo=""0"" />
+    <ComboboxItem Key=""Profile 2"" Value=""2"" ItemGrpNo=""0"" />
+    <ComboboxItem Key=""Profile 3"" Value=""3"" ItemGrpNo=""0"" />
+    <ComboboxItem Key=""Device profile"" Value=""4"" ItemGrpNo=""0"" />
+  </Param>
+</Group>");
+            var group = new PlcParameterGroup("0x0C03", AsPlc.Version, source, new List<RegisterUnit>(), new Dictionary<int, List<int>>());
+            plc.ParameterSetting.TotalParameter["SCM"] = group.Parameters;
+            var protocol = (PlcParameter)plc.ParameterSetting.GetParameterById("Param-20", false);
+            protocol.BufferValueText = "Modbus";
+
+            PelreLin.DranoVel.Plc.Function.Parameter.Utility.PlcParameterSCMHelper.ApplyNIOSCMProtocolComboboxItems(plc.ParameterSetting, protocol);
+
+            var profile = (PlcParameter)plc.ParameterSetting.GetParameterById("Param-21", false);
+            Assert.Equal(new[] { "Register", "Profile 1", "Profile 2", "Profile 3" }, profile.ComboboxItem.Keys);
+        }
     }
 }

@@ -27,8 +27,8 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter.Utility
 
                 if (targetPlcParameter != null)
                 {
-                    // The subset is built here but never assigned back, so Param-21's item list
-                    // itself is left untouched.
+                    // The subset is built from the full spec list and then becomes Param-21's
+                    // item list.
                     Dictionary<string, object> ComboboxItemSpec = new Dictionary<string, object>();
 
                     // The entry whose value text is "0" is kept under both protocol branches, and
@@ -80,6 +80,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter.Utility
                             ComboboxItemSpec.Add(coProfile3, 3d);
                         }
                     }
+                    targetPlcParameter.UpdateComboBoxItem(ComboboxItemSpec);
                 }
             }
         }
@@ -146,6 +147,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter.Utility
                         }
                     }
 
+                    plcParameter.UpdateComboBoxItem(nwSelectDict);
                     // Runs whenever Param-20 exists, even if no profile key was found.
                     TriggerRefreshForParameterUI(plcParameter);
                 }
