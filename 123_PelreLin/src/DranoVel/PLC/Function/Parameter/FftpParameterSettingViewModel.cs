@@ -385,9 +385,10 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 UIFrameworkManager.LoadingDecoratorManager.Stop(null);
             }
             _parameterSetting.PlcResource.Communication.ProcessManager.OnFinishUploadFftpSettingEvent += OnFinishUploadFftpSettingEvent;
-            _parameterSetting.PlcResource.Communication.ProcessManager.ExeUploadFftpSetting(iiotStructure);
-            // The loading indicator stays up until the completion handler stops it.
+            // The loading indicator is started before the request, so a completion raised during
+            // the send still stops it; it stays up until the completion handler stops it.
             UIFrameworkManager.LoadingDecoratorManager.Start(null, null);
+            _parameterSetting.PlcResource.Communication.ProcessManager.ExeUploadFftpSetting(iiotStructure);
         }
 
         private void OnOpcuaDownload_ItemClick(object sender, ItemClickEventArgs e)
@@ -421,8 +422,8 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             if (IndustrialInternetOfThingsFactory.GetOpcuaZip(_parameterSetting, ref currentOpcuaZip))
                 iiotStructure.AddFileInfo(FileInfoType.OPCUA_UPLOAD_LIST, IndustrialInternetOfThingsFactory.DOWNLOAD_OPCUA_SAVE_ZIP_PATH, currentOpcuaZip);
             _parameterSetting.PlcResource.Communication.ProcessManager.OnFinishDownloadFftpSettingEvent += OnFinishDownloadFftpSettingEvent;
-            _parameterSetting.PlcResource.Communication.ProcessManager.ExeDownloadFftpSetting(iiotStructure);
             UIFrameworkManager.LoadingDecoratorManager.Start(null, null);
+            _parameterSetting.PlcResource.Communication.ProcessManager.ExeDownloadFftpSetting(iiotStructure);
         }
     }
 }
