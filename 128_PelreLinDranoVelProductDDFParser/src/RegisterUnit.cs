@@ -229,8 +229,8 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
             // optional
             strAttr = deviceElem?.Attribute("NumSys")?.Value?.Trim();
             // Enum.TryParse also accepts numbers, so "8" gives OCTAL. A missing value gives
-            // INVAILD.
-            this.InputBase = Enum.TryParse(strAttr, out InputBase numSys) ? numSys : InputBase.INVAILD;
+            // DECIMAL, an unknown one INVAILD.
+            this.InputBase = string.IsNullOrEmpty(strAttr) ? InputBase.DECIMAL : Enum.TryParse(strAttr, out InputBase numSys) ? numSys : InputBase.INVAILD;
 
             strAttr = deviceElem?.Attribute("DataExchReadLocViStus")?.Value?.Trim();
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Xml.Linq;
 using PelreLin.DranoVel.Product.DDF.Parser;
 using Xunit;
 
@@ -18,6 +19,15 @@ namespace ProductDDF.Tests
 
             Assert.True(RegisterUnit.ConvertToUserAddress(new List<RegisterUnit> { x }, 0x601, out string address));
             Assert.Equal("X11", address);
+        }
+
+        [Fact]
+        public void DeviceWithoutNumSysReadsItsAddressInDecimal()
+        {
+            var d = new RegisterUnit(XElement.Parse("<Device-1 Name='D' ObjType='WORD'><Address-1 UserRange='0' HexAddr='0x1000' AddrLen='100' /></Device-1>"));
+
+            Assert.True(RegisterUnit.ConvertToHexMemAddress(d, "17", out ulong hexAddress));
+            Assert.Equal(0x1011UL, hexAddress);
         }
     }
 }
