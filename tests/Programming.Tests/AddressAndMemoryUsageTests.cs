@@ -114,5 +114,16 @@ namespace Programming.Tests
             Assert.Equal((7L, 32768L), (rows[5].Used, rows[5].Total));
             Assert.All(rows, r => Assert.True(r.IsCompiled));
         }
+
+        [Fact]
+        public void ACopyOfALockedAndForcedMonitorValueStaysForced()
+        {
+            var source = new PelreLin.DranoVel.Programming.Address.OnLine.MonitorEnumWrapper { IsLocked = true, IsForceOn = true };
+
+            var copy = PelreLin.DranoVel.Programming.Address.OnLine.MonitorEnumWrapper.DeepCopy(source);
+
+            Assert.True(copy.IsLocked);
+            Assert.True(copy.IsForceOn);
+        }
     }
 }

@@ -160,9 +160,9 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
 
         public static MonitorEnumWrapper DeepCopy(MonitorEnumWrapper source)
         {
-            // The support list and base type are shared with the source, not copied. Setting
-            // IsForceOn and then IsLocked through the setters may not reproduce the source's pair
-            // exactly, because each setter changes the other.
+            // The support list and base type are shared with the source, not copied. The lock and
+            // force fields are copied directly, past the setters that change each other, so the
+            // pair matches the source.
             return new MonitorEnumWrapper()
             {
                 DisplayBit = source.DisplayBit,
@@ -170,8 +170,8 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
                 DefaultDisplayFormat = source.DefaultDisplayFormat,
                 DisplayFormatSupportList = source.DisplayFormatSupportList,
                 VarBaseType = source.VarBaseType,
-                IsForceOn = source.IsForceOn,
-                IsLocked = source.IsLocked,
+                isForceOn = source.isForceOn,
+                isLocked = source.isLocked,
                 ValueSetting = source.ValueSetting,
                 TokenText = source.TokenText,
                 CanSwithDisplaySize = source.CanSwithDisplaySize,

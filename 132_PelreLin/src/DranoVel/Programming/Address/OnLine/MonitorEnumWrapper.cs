@@ -147,8 +147,8 @@ namespace PelreLin.DranoVel.Programming.Address.OnLine
             this.DisplayFormat = displayFormat;
         }
         /// <summary>
-        /// The support list and VarBaseType are shared with the source, not cloned. IsForceOn and
-        /// IsLocked go through their coupled setters in the order listed.
+        /// The support list and VarBaseType are shared with the source, not cloned. The lock and
+        /// force fields are copied directly, past the coupled setters, so the pair matches the source.
         /// </summary>
         public static MonitorEnumWrapper DeepCopy(MonitorEnumWrapper source)
         {
@@ -159,8 +159,8 @@ namespace PelreLin.DranoVel.Programming.Address.OnLine
                 DefaultDisplayFormat = source.DefaultDisplayFormat,
                 DisplayFormatSupportList = source.DisplayFormatSupportList,
                 VarBaseType = source.VarBaseType,
-                IsForceOn = source.IsForceOn,
-                IsLocked = source.IsLocked,
+                isForceOn = source.isForceOn,
+                isLocked = source.isLocked,
                 ValueSetting = source.ValueSetting,
                 TokenText = source.TokenText,
                 CanSwithDisplaySize = source.CanSwithDisplaySize,
