@@ -125,5 +125,25 @@ namespace Programming.Tests
             Assert.True(copy.IsLocked);
             Assert.True(copy.IsForceOn);
         }
+
+        [Fact]
+        public void AValueTypedInThirtyTwoBitModeIsUndoableAndMarksTheProject()
+        {
+            var undo = new PelreLin.DranoVel.Undo.UndoableActionManager();
+            var word = new PelreLin.DranoVel.Programming.Address.AddressInfo { SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit.W };
+            var high = new PelreLin.DranoVel.Programming.Address.Edit.AddressEdit(true) { AddressInfo = word, UndoActionManager = undo };
+            var low = new PelreLin.DranoVel.Programming.Address.Edit.AddressEdit(true) { AddressInfo = word, UndoActionManager = undo, NextEdit = high };
+            int modified = 0;
+            low.ProjectModified += (s, e) => modified++;
+            low.SwitchEditBit(PelreLin.DIAStudio.Programming.Address.Edit.EditDisplayBit.Bit32);
+
+            // Only the lower half changes.
+            low.EditValue = "5";
+            Assert.Equal("5", low.ActualValue);
+            Assert.True(modified > 0);
+
+            undo.Undo();
+            Assert.Equal("0", low.ActualValue);
+        }
     }
 }

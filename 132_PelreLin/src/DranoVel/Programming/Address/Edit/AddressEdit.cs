@@ -284,15 +284,14 @@ namespace PelreLin.DranoVel.Programming.Address.Edit
                             String OutVal;
                             Conversion.TryByteArrayToSingedDecimal(SecondPart, BitSize.Bit16, out OutVal);
                             NextEdit.ActualValue = OutVal;
-                            Conversion.TryByteArrayToSingedDecimal(FirstPart, BitSize.Bit16, out this.actualValue);
-                            base.RaisePropertyChanged("EditValue");
+                            Conversion.TryByteArrayToSingedDecimal(FirstPart, BitSize.Bit16, out OutVal);
+                            this.ActualValue = OutVal;
                         }
                     }
                     else
                     {
                         // With no next edit the whole text is kept here as it is.
-                        this.actualValue = editValue;
-                        base.RaisePropertyChanged("EditValue");
+                        this.ActualValue = editValue;
                     }
                     break;
             }
