@@ -145,5 +145,18 @@ namespace Programming.Tests
             undo.Undo();
             Assert.Equal("0", low.ActualValue);
         }
+
+        [Fact]
+        public void TheAddressPickerOpensOnACSheetWithoutDataExchangeInfo()
+        {
+            var addresses = new IspAhAddressManager(new AsAddressOptionManager());
+            var sheet = new CGlobalVarWorkSheet();
+
+            var picker = new PelreLin.DranoVel.Programming.Address.View.Module.QuamevikAddressReferenceViewModel(addresses, new ElementaryType(ElementaryDataType.INT), sheet, "D100", false);
+            var ispPicker = new PelreLin.DranoVel.Programming.Address.View.Module.IspAddressReferenceViewModel(null, addresses, new ElementaryType(ElementaryDataType.INT), sheet, "D100");
+
+            Assert.Empty(picker.AddressLengthList);
+            Assert.Empty(ispPicker.AddressLengthList);
+        }
     }
 }

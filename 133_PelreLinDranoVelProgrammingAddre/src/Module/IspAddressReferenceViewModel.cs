@@ -158,7 +158,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
                 // Changing the area rebuilds both lists first, because the decimal flag reads the
                 // newly selected area's info. The bit position is enabled only when the area
                 // allows a dot and the data type passes the size-unit check.
-                EnableDecimalPlace = GetSelectedAddressInfo().CanDot && SelectedDataType();
+                EnableDecimalPlace = GetSelectedAddressInfo()?.CanDot == true && SelectedDataType();
             }
         }
         public object SelectedLength { get; set; }
@@ -238,7 +238,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             // Each range is expanded inclusively and the ranges are concatenated in order. For
             // example, 0..3 and 10..11 give 0,1,2,3,10,11. Overlapping ranges would produce
             // repeated numbers.
-            List<Range> rangeCollection = GetSelectedAddressInfo().GetRangeCollection;
+            List<Range> rangeCollection = GetSelectedAddressInfo()?.GetRangeCollection ?? new List<Range>();
             foreach (Range range in rangeCollection)
             {
                 for (int i = range.LowerBound; i <= range.UpperBound; i++)
@@ -250,7 +250,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
         void InitDecimalComboBox()
         {
             AddressInfo addressInfo = GetSelectedAddressInfo();
-            if (addressInfo.CanDot)
+            if (addressInfo?.CanDot == true)
             {
                 SetProperty(ref this.addressDecimalList, new ObservableCollection<string>(), () => AddressDecimalList);
                 // Only the first dot range is used. Any further entries in DotRangeCollection are
@@ -263,7 +263,8 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             else
             {
                 SetProperty(ref this.addressDecimalList, new ObservableCollection<string>(), () => AddressDecimalList);
-                // Areas without a dot still get a single "0" entry, so the list is never empty.
+                // Areas without a dot or without address info still get a single "0" entry, so the
+                // list is never empty.
                 this.addressDecimalList.Add("0");
             }
         }
@@ -483,7 +484,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
         }
         void InitAddressDecimalPlace(Addressing addressing)
         {
-            this.EnableDecimalPlace = GetSelectedAddressInfo().CanDot && SelectedDataType();
+            this.EnableDecimalPlace = GetSelectedAddressInfo()?.CanDot == true && SelectedDataType();
             // The bit list and its index are refreshed only when the bit position is enabled.
             // Otherwise SelectedDecimalIndex keeps its previous value.
             if (this.EnableDecimalPlace)

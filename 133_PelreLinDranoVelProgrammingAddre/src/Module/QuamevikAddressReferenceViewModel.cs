@@ -139,7 +139,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
                 this.selectedLocation = value;
                 InitLengthComboBox();
                 InitDecimalComboBox();
-                this.EnableDecimalPlace = GetSelectedAddressInfo().CanDot;
+                this.EnableDecimalPlace = GetSelectedAddressInfo()?.CanDot == true;
             }
         }
 
@@ -221,7 +221,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
         private void InitLengthComboBox()
         {
             AddressLengthList = new ObservableCollection<int>();
-            var allowedRanges = GetSelectedAddressInfo().GetRangeCollection;
+            var allowedRanges = GetSelectedAddressInfo()?.GetRangeCollection ?? new System.Collections.Generic.List<Range>();
             foreach (var item in allowedRanges)
             {
                 if (item.IsAllocatable == false)
@@ -235,12 +235,13 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
         }
 
         /// <summary>
-        /// Only the first dot range is used. A location without dots gets the single choice "0".
+        /// Only the first dot range is used. A location without dots, or without address info, gets
+        /// the single choice "0".
         /// </summary>
         private void InitDecimalComboBox()
         {
             AddressInfo addressInfo = GetSelectedAddressInfo();
-            if (addressInfo.CanDot)
+            if (addressInfo?.CanDot == true)
             {
                 SetProperty(ref this.addressDecimalList, new ObservableCollection<string>(), () => AddressDecimalList);
 
@@ -337,7 +338,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
         {
             // Decimals apply only to a dot-capable location holding a Bool-sized address.
             // Otherwise SelectedDecimalIndex keeps its value.
-            this.EnableDecimalPlace = GetSelectedAddressInfo().CanDot && addressing.SizeUnit == SizeUnit.X;
+            this.EnableDecimalPlace = GetSelectedAddressInfo()?.CanDot == true && addressing.SizeUnit == SizeUnit.X;
             if (this.EnableDecimalPlace)
             {
                 InitDecimalComboBox();
