@@ -704,7 +704,7 @@ namespace PelreLin.DranoVel.Product.DDF
                 string xpath = "//Exception//OrigVersion//Error";
                 DeviceDescription device = DDFManager.CreateDDFByFullProductCode(prodClass, prodCode, version) as DeviceDescription;
                 deviceErrorCodes.ProductType = device.ProductType;
-                device.Parser.GetNodeContentByXpath(version, xpath, out errarCodeXml, LanguageType.EN_US);
+                device.Parser.GetNodeContentByXpath(version, xpath, out errarCodeXml, langType);
                 deviceErrorCodes.ErrorCodeXml = errarCodeXml;
 
                 deviceErrorsCodesList.Add(deviceErrorCodes);

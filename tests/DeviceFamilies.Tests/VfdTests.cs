@@ -89,7 +89,7 @@ namespace DeviceFamilies.Tests
     <Baudrate><Baud-1 bps=""38400"" /></Baudrate><Format><Format-1 Type=""8,E,1"" /></Format><ProtocolMode><Mode-1 Mode=""RTU"" /></ProtocolMode>
   </OrigVersion></Communication>
   <Register><OrigVersion FWVer=""1.00"" /></Register>
-  <Exception><OrigVersion FWVer=""1.00""><Error><Item-1 Code=""0x0007"" DescrName=""Over-voltage during acceleration"" /></Error></OrigVersion></Exception>
+  <Exception><OrigVersion FWVer=""1.00""><Error><Item-1 Code=""0x0007"" DescrName=""Over-voltage during acceleration"" DescrName_CHT=""Over-voltage during acceleration (zh-TW)"" /></Error></OrigVersion></Exception>
 </DDF>"));
             int count = System.Linq.Enumerable.Count(text, c => c == 'I' || c == 'a' || c == 'n');
             File.WriteAllText(path, "0.6\n" + text.Insert(count, count.ToString()));
@@ -230,6 +230,16 @@ namespace DeviceFamilies.Tests
                 Assert.Equal(3000, drive[0x0101]);
                 Assert.Equal(0, drive[0x0006]);
             }
+        }
+
+        [Fact]
+        public void ErrorCodes_TheDrivesErrorNamesAreReadInTheLanguageAskedFor()
+        {
+            InstallDdf();
+
+            var codes = DeviceFileReader.GetErrorCodesRelatedToDeviceByProdClassProdCode("0006", "0x00002342", "1.00", LanguageType.ZH_TW);
+
+            Assert.Equal("Over-voltage during acceleration (zh-TW)", codes.Single().ErrorCodeXml.Element("Item-1").Attribute("DescrName").Value);
         }
 
         [Fact]
