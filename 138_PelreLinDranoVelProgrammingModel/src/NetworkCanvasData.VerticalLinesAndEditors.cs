@@ -92,17 +92,17 @@ namespace PelreLin.DranoVel.Programming.Model
             BlockBase descBlock = FindBlockByUUID(descObjID) as BlockBase;
             BlockBase commonParent = FindCommonParent(srcBlock, descBlock);
 
-            int topIndex;
-            // topIndex receives the position, inside the common parent, of the child that contains
-            // the source block. Comparing it with bottomIndex later decides which side is treated
-            // as the top group.
-            BlockBase topParent = commonParent.FindTopParent(srcBlock, out topIndex);
-
-            int bottomIndex;
-            BlockBase bottomParent = commonParent.FindTopParent(descBlock, out bottomIndex);
-
             if (commonParent != null)
             {
+                int topIndex;
+                // topIndex receives the position, inside the common parent, of the child that
+                // contains the source block. Comparing it with bottomIndex later decides which side
+                // is treated as the top group.
+                BlockBase topParent = commonParent.FindTopParent(srcBlock, out topIndex);
+
+                int bottomIndex;
+                BlockBase bottomParent = commonParent.FindTopParent(descBlock, out bottomIndex);
+
                 int topStart = 0;
                 // topStart receives the index of the source block's group within topParent.
                 topParent.FindBlockGroupIndex(srcBlock.ID, ref topStart);
@@ -141,8 +141,8 @@ namespace PelreLin.DranoVel.Programming.Model
                 }
             }
 
-            // Always returns true once it gets here.
-            return true;
+            // Blocks that share no parent are left as they are, and no line is reported.
+            return commonParent != null;
         }
 
         /// <summary>

@@ -144,6 +144,19 @@ namespace Programming.Tests.LadderEditor
         }
 
         [Fact]
+        public void VerticalLineBetweenTwoSeriesBlocks_IsNotDrawn_AndTheRungStays()
+        {
+            // The contact and the coil stand in series on the rung: they share no parent to regroup in.
+            var canvas = NewCanvas();
+            var rung = AddRung(canvas);
+            var contact = canvas.InsertSeriesSwitchUseUndoRedo(rung, CONTACT_TYPE.ST_OPEN, rung.ID, HIT_TYPE.HT_NETWORK_HIT, "X0");
+            var coil = canvas.InsertCoilUseUndoRedo(rung, COIL_TYPE.CT_OUT, contact.ID, HIT_TYPE.NODE, "Y0");
+
+            Assert.False(canvas.AddVerticalLineUseUndoRedo(rung.ID, contact.ID, HIT_TYPE.BOTTOM, coil.ID, HIT_TYPE.BOTTOM));
+            Assert.Equal(new[] { "ObjContact", "ObjCoil" }, Parts(rung));
+        }
+
+        [Fact]
         public void CoilLeftOfAContact_IsRefused_ByTheLadderEditingRules()
         {
             // Left of a contact only inputs stand (contacts, blocks); coils go to the rung's tail.
