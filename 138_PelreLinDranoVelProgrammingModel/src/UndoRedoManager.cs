@@ -157,6 +157,29 @@ namespace PelreLin.DranoVel.Programming.Model
                         }
 
                         break;
+
+                    // A recorded block add is undone by deleting the block, a block delete by
+                    // putting the block back with what its DeleteInfo kept.
+                    case UndoRedoOperation.TYPE.OP_ADD_BLOCK:
+                        if (OnUnRedoToDeleteBlockEvent != null)
+                        {
+                            OnUnRedoToDeleteBlockEvent(lastOp.NetworkID, lastOp.Block.ID);
+
+                            UndoOperations.Remove(lastOp);
+                            RedoOperations.Add(lastOp);
+                        }
+
+                        break;
+                    case UndoRedoOperation.TYPE.OP_DELETE_BLOCK:
+                        if (OnUnRedoToAddBlockEvent != null)
+                        {
+                            OnUnRedoToAddBlockEvent(lastOp.NetworkID, lastOp.Block, (lastOp as UndoRedoDelete)?.Info);
+
+                            UndoOperations.Remove(lastOp);
+                            RedoOperations.Add(lastOp);
+                        }
+
+                        break;
                     default:
                         break;
                 }
@@ -240,6 +263,28 @@ namespace PelreLin.DranoVel.Programming.Model
                             LastRedoModifyOperation = redoOp;
                         }
                         
+                        break;
+
+                    // Mirrors Undo: the added block is put back where it was recorded, the
+                    // deleted block is deleted again.
+                    case UndoRedoOperation.TYPE.OP_ADD_BLOCK:
+                        if (OnUnRedoToAddBlockEvent != null)
+                        {
+                            OnUnRedoToAddBlockEvent(redoOp.NetworkID, redoOp.Block, new DeleteInfo(redoOp.Block) { refBlockID = redoOp.TargetObjID, direction = redoOp.Direction });
+
+                            RedoOperations.Remove(redoOp);
+                            UndoOperations.Add(redoOp);
+                        }
+                        break;
+
+                    case UndoRedoOperation.TYPE.OP_DELETE_BLOCK:
+                        if (OnUnRedoToDeleteBlockEvent != null)
+                        {
+                            OnUnRedoToDeleteBlockEvent(redoOp.NetworkID, redoOp.Block.ID);
+
+                            RedoOperations.Remove(redoOp);
+                            UndoOperations.Add(redoOp);
+                        }
                         break;
                     default:
                         break;

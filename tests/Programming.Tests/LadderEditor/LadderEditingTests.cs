@@ -157,6 +157,24 @@ namespace Programming.Tests.LadderEditor
         }
 
         [Fact]
+        public void UndoOfARecordedBlockAdd_DeletesTheBlock_AndThenReachesTheStepBefore()
+        {
+            var canvas = NewCanvas();
+            var rung = AddRung(canvas);
+            var contact = canvas.InsertSeriesSwitchUseUndoRedo(rung, CONTACT_TYPE.ST_OPEN, rung.ID, HIT_TYPE.HT_NETWORK_HIT, "X0");
+            var manager = new UndoRedoManager { IsEnableManager = true };
+            var undone = new List<string>();
+            manager.OnUnRedoToDeleteNetworkEvent += id => { undone.Add("network " + id); return true; };
+            manager.OnUnRedoToDeleteBlockEvent += (networkID, blockID) => { undone.Add("block " + blockID); return true; };
+            manager.AddNetwork(rung, 0, INSERT_DIRECTION.IDIR_UP);
+            manager.AddBlock(rung.ID, contact, rung.ID, INSERT_DIRECTION.IDIR_EMPTY);
+
+            manager.Undo();
+            manager.Undo();
+            Assert.Equal(new[] { "block " + contact.ID, "network " + rung.ID }, undone);
+        }
+
+        [Fact]
         public void CoilLeftOfAContact_IsRefused_ByTheLadderEditingRules()
         {
             // Left of a contact only inputs stand (contacts, blocks); coils go to the rung's tail.
