@@ -519,10 +519,11 @@ namespace PelreLin.DranoVel.Programming.Model
                         if (currBlock.Parent == null)
                         {
                             // Only a top-level block gets the new block appended here. For a
-                            // nested block the list is left unchanged.
+                            // nested block the list is left unchanged, and no insertion is
+                            // reported.
                             blocks.Add(block);
+                            isInsertBlock = true;
                         }
-                        isInsertBlock = true;
                     }
                     else
                     {
@@ -531,8 +532,8 @@ namespace PelreLin.DranoVel.Programming.Model
                             if (currBlock.Parent == null)
                             {
                                 blocks.Add(block);
+                                isInsertBlock = true;
                             }
-                            isInsertBlock = true;
                         }
                         else
                         {
