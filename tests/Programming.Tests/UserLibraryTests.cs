@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using PelreLin.DranoVel.Programming.Library.LibraryManager;
+using PelreLin.DranoVel.Programming.Library.Menu;
 using PelreLin.DranoVel.Programming.Library.Project;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
@@ -57,6 +59,30 @@ namespace Programming.Tests
                     Directory.Delete(home, true);
                 }
             }
+        }
+
+        private class NoTexts : PelreLin.DranoVel.UIFramework.Globalization.ILanguageResource
+        {
+            public System.Globalization.CultureInfo CurrentCulture { get; set; } = new System.Globalization.CultureInfo("en-US");
+            public string BaseName => "Common";
+            public string GetString(string name) => null;
+        }
+
+        [Fact]
+        public void VersionNodeMenuOffersProperties()
+        {
+            // The context menu of a function-block version in a user-defined library. WPF registers the pack
+            // scheme of its icon address when it starts; Mono has no WPF.
+            if (!System.UriParser.IsKnownScheme("pack"))
+            {
+                System.UriParser.Register(new System.GenericUriParser(System.GenericUriParserOptions.GenericAuthority), "pack", -1);
+            }
+            var languageManager = new PelreLin.DIAStudio.UIFramework.Globalization.LanguageManager();
+            languageManager.AddResource(new NoTexts());
+            PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager = languageManager;
+            var menu = new UserDefinedLibraryNodeMenuViewModel(null, null, null, Enumerable.Empty<ILibraryNodeItem>());
+
+            Assert.Equal("PRG_W_PROPERTY", menu.ContextMenuCommands.Single().Key);
         }
     }
 }

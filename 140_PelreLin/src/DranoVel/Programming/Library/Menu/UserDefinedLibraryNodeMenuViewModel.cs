@@ -44,6 +44,7 @@ namespace PelreLin.DranoVel.Programming.Library.Menu
                 IsEnabled = true,
                 Glyph = new BitmapImage(new System.Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/ElementPart/FindInFiles_16x16.png"))
             };
+            this.ContextMenuCommands.Add(propertyCmd);
         }
 
         public override ICommandHandler GetCommandHandler(CommandViewModel command)
