@@ -242,7 +242,10 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
 
         public void OnPrint()
         {
-            LadderCanvasVM.GraphicCanvasModel();
+            // Print takes every network, as the preview's default range does.
+            var networks = LadderCanvasVM.GraphicCanvasModel().networks;
+            CreatePrintCanvasData(new LadderPrintNetworkRangeManager(networks.Count), networks);
+            this.PrintCanvasData.UpdateCanvas();
             // The first print builds and initializes the control, and initializing also renders.
             // Later prints only re-render into the existing control.
             if (ladderDiagramControlView == null)
