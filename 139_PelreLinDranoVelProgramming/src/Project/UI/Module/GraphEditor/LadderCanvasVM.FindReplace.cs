@@ -308,7 +308,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// </summary>
         private void ReleaseProjectEventObj()
         {
-            // Clears the device info so it no longer refers to the project state.
+            // Clears the project event object and the device info so they no longer refer to the
+            // project state.
+            ProjectEventObject = null;
             DeviceInfoObject = null;
         }
     }
