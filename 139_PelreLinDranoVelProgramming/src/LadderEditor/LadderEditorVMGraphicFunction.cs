@@ -433,8 +433,8 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
             {
                 var dataSource = new Dictionary<RenderType, object>()
                     {
-                        {RenderType.LadderVarTable, this.VariableWorkSheet},
-                        {RenderType.LadderPrint, this.PrintCanvasData}
+                        {RenderType.Display, this.VariableWorkSheet},
+                        {RenderType.Calculation, this.PrintCanvasData}
                     };
 
                 this.LadderDiagramControlVM.InitialDiagramControl(dataSource);
@@ -460,8 +460,8 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
         {
             var dataSource = new Dictionary<RenderType, object>()
                 {
-                    {RenderType.LadderVarTable, this.VariableWorkSheet},
-                    {RenderType.LadderPrint, graphicCanvasData}
+                    {RenderType.Display, this.VariableWorkSheet},
+                    {RenderType.Calculation, graphicCanvasData}
                 };
             // Skipped when the view model has no print calculator.
             ladderDiagramControlVM.PrintCalculator?.SetCanvasData(graphicCanvasData);
