@@ -39,6 +39,32 @@ namespace Programming.Tests
             Assert.Equal("Total := Total + 1;\nCounter := Total;", sheet.Text);
         }
 
+        [Fact]
+        public void ReplaceAllInAnStSheetWorksWhenTheBatchPairListIsNull()
+        {
+            var languageManager = new LanguageManager();
+            languageManager.AddResource(new NoTexts());
+            UIFrameworkManager.LanguageManager = languageManager;
+            var sheet = new STWorkSheet { Text = "Count := Count + 1;" };
+            var info = new FindReplaceInfo { FindEditorValue = "Count", ReplaceEditorValue = "Total", IsCheckedMatchWholeWord = true, IsCheckedMatchCase = true, ProgrammingLookAtMode = ProgrammingLookAtMode.All, BatchRegisterPairs = null };
+
+            Assert.Equal(2, sheet.ReplaceAll(info).Count());
+            Assert.Equal("Total := Total + 1;", sheet.Text);
+        }
+
+        [Fact]
+        public void ReplaceAllInAnInlineStBlockWorksWhenTheBatchPairListIsNull()
+        {
+            var languageManager = new LanguageManager();
+            languageManager.AddResource(new NoTexts());
+            UIFrameworkManager.LanguageManager = languageManager;
+            var text = "Count := Count + 1;";
+            var info = new FindReplaceInfo { FindEditorValue = "Count", ReplaceEditorValue = "Total", IsCheckedMatchWholeWord = true, IsCheckedMatchCase = true, ProgrammingLookAtMode = ProgrammingLookAtMode.All, BatchRegisterPairs = null };
+
+            PelreLin.DranoVel.Programming.Utility.Function.BatchReplaceUtility.InlineSTCoreReplaceAll(info, ref text, 0, System.Guid.Empty, 1, true, out _);
+            Assert.Equal("Total := Total + 1;", text);
+        }
+
         private class NoTexts : PelreLin.DranoVel.UIFramework.Globalization.ILanguageResource
         {
             public System.Globalization.CultureInfo CurrentCulture { get; set; } = new System.Globalization.CultureInfo("en-US");

@@ -133,11 +133,11 @@ public class BatchReplaceUtility
                 return rlResults;
         }
 
-        // Assumes info and BatchRegisterPairs are non-null here.
-        var findTransRegEx = info.BatchRegisterPairs.Any()
+        // info is non-null here; BatchRegisterPairs may be null.
+        var findTransRegEx = info.BatchRegisterPairs?.Any() == true
             ? StringMatch.GetBatchRegEx(info, true, false)
             : StringMatch.GetRegEx(info);
-        var replaceRegEx = info.BatchRegisterPairs.Any()
+        var replaceRegEx = info.BatchRegisterPairs?.Any() == true
             ? StringMatch.GetBatchRegEx(info, true, true)
             : StringMatch.GetRegEx(info, true, info.ReplaceEditorValue);
         var beforeText = text;

@@ -181,12 +181,12 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
             {
                 return result;
             }
-            Regex regExForMatching = info.BatchRegisterPairs.Any()
+            Regex regExForMatching = info.BatchRegisterPairs?.Any() == true
                ? StringMatch.GetBatchRegEx(info, true, getTuppleItem2: false)
                : StringMatch.GetRegEx(info, false, ""); // Regex to find correct target.
             // A second regex finds the inserted values in the edited text, since the original
             // matches no longer apply.
-            Regex regExByNewValueForMatching = info.BatchRegisterPairs.Any()
+            Regex regExByNewValueForMatching = info.BatchRegisterPairs?.Any() == true
               ? StringMatch.GetBatchRegEx(info, true, getTuppleItem2: true)
               : StringMatch.GetRegEx(info, true, info.ReplaceEditorValue); // Regex to locate replaced text.
             string beforeText = this.Text;
