@@ -63,6 +63,21 @@ namespace Programming.Tests
             Assert.Empty(((EnumType)color.dut.BaseType).EnumBody);
         }
 
+        [Fact]
+        public void AnEnumItemWithoutAValueTakesTheValueAfterThePreviousItem()
+        {
+            var dutManager = new DutManager();
+            var color = new EnumType();
+            color.AddValue(new EnumValue("Red"));
+            color.AddValue(new EnumValue("Green") { ItemValue = 5 });
+            color.AddValue(new EnumValue("Blue"));
+            dutManager.AddDataType(new DataType("Color", color));
+            int value = -1;
+
+            Assert.True(dutManager.GetEnumValue("Color", "Blue", ref value));
+            Assert.Equal(6, value);
+        }
+
         private static (DutParseWrapper parser, DataType dut) MakeEnum(string text)
         {
             var dutManager = new DutManager();

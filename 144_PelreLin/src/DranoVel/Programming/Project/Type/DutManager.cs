@@ -241,17 +241,19 @@ namespace PelreLin.DranoVel.Programming.Project.Type
                     return isDefined;
                 }
 
+                // An item without a value takes the previous item's value plus one, counting from 0.
+                int nextValue = 0;
                 foreach (var item in (dutType.BaseType as EnumType).EnumBody)
                 {
                     // Compares names with ToUpper instead of the case-insensitive helper. Null
                     // items and null names are skipped, but enumType itself must not be null.
                     if (item?.Name?.ToUpper() == enumType.ToUpper())
                     {
-                        // The matched item must carry a value. Reading Value on an item with no
-                        // value throws.
-                        enumValue = item.ItemValue.Value;
+                        enumValue = item.ItemValue ?? nextValue;
                         return true;
                     }
+
+                    nextValue = (item?.ItemValue ?? nextValue) + 1;
                 }
             }
 
