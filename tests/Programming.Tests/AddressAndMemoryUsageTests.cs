@@ -84,6 +84,24 @@ namespace Programming.Tests
         }
 
         [Fact]
+        public void ABitPastTheSizeOfAVariableIsNotFound()
+        {
+            var addresses = new IspAhAddressManager(new AsAddressOptionManager());
+            var project = new ProgrammingProject(new PouManager(), new DutManager(), new GlobalVarManager(), new TaskManager(), new FbInstanceManager(8), new InterfaceManager(), null, null);
+            project.TagTypeSizer = new IspVarTypeSizer();
+            project.AddressManager = addresses;
+            var locals = new LocalVarWorkSheet();
+            locals.AddVariable(new Variable("Count", new ElementaryType(ElementaryDataType.INT), VarScope.VAR) { Address = "D20" });
+            project.PouManager.AddPou(new POU("Main", PouType.PROGRAM, new Body(new STWorkSheet()), new PouInterface(locals)));
+            var varAddresses = new IspVarAddressManager(project, addresses, new IspVarTypeSizer());
+
+            Assert.True(varAddresses.TryGetVarAddressWithSource("Main", "Count.3", out string bit));
+            Assert.NotEqual("", bit);
+            // An INT holds bits 0 to 15.
+            Assert.False(varAddresses.TryGetVarAddressWithSource("Main", "Count.20", out _));
+        }
+
+        [Fact]
         public void CompiledUsageFillsTheResourceRows()
         {
             var addresses = new IspAhAddressManager(new AsAddressOptionManager());

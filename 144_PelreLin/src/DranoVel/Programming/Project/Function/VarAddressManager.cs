@@ -857,8 +857,9 @@ namespace PelreLin.DranoVel.Programming.Project.Function
                 VarTokenInfo varInfo = VarTokenParser.GetVariableInfo(layerVariableInfo.LayerVariables[0].OriginalName);
                 if (TryGetOneLayerVarAddressWithSource(source, varInfo, out address, out type))
                 {
-                    if (TryGetAddressWithExtraBitValue(address, bitValue, type, out address))
+                    if (TryGetAddressWithExtraBitValue(address, bitValue, type, out string bitAddress))
                     {
+                        address = bitAddress;
                         type = new ElementaryType(ElementaryDataType.BOOL);
                         return true;
                     }
