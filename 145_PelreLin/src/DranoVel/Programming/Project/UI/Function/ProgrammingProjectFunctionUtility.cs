@@ -195,11 +195,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Function
                         {
                             PaddingDoubleClickAtProgrammingFindResultInfo(item, projectFunction);
                         }
+                        results.AddRange(findResultInfo);
                     }
-                    // Unlike the other loops, this AddRange sits outside the null check, so a null
-                    // result from FindAll or ReplaceAll on an interface reaches AddRange, which
-                    // throws ArgumentNullException for a null collection.
-                    results.AddRange(findResultInfo);
                 }
             }
 
