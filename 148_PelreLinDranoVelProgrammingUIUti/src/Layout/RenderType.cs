@@ -41,7 +41,5 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Layout
         #endregion
         Calculation,
         Display,
-        LadderPrint,
-        LadderVarTable,
     }
 }
