@@ -408,8 +408,8 @@ namespace PelreLin.DranoVel.Programming.Model
                 // Objects without a display size are boolean-style and keep their format.
                 if (obj.DispSize != DisplayBit.NONE)
                 {
-                    // DEC and SDEC are applied only to FLOAT-sized objects that have an address
-                    // that is not a high-speed counter; other objects are left alone.
+                    // The floating formats are applied only to DWORD-sized objects that have an
+                    // address that is not a high-speed counter; other objects are left alone.
                     if (format == DisplayFormat.GeneralFloating)
                     {
                         if (obj.DispSize == DisplayBit.DWORD && obj.Address != string.Empty &&
