@@ -116,7 +116,7 @@ namespace Plc.Tests
             public void LoadXml(System.Xml.Linq.XElement xmlCommands) { }
         }
 
-        private static void Install()
+        internal static void Install()
         {
             if (installed)
             {

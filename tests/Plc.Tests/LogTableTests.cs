@@ -9,6 +9,8 @@ namespace Plc.Tests
         [Fact]
         public void LoadedRowKeepsItsRegisterAddress()
         {
+            // The program's language texts, which the rows' register types read.
+            AsPlc.Install();
             var logs = new LogSettingInformation(1);
             var table = logs.GetLogTable(1);
             var row = table.LogRowDataList[table.AddLogRowData() - 1];
